@@ -1,0 +1,41 @@
+namespace Telremex.Data.VSPEditor.DbProviders
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// List of GetSchemaTable result set column names.
+    /// </summary>
+    internal static class SchemaColumnNames
+    {
+        #region Constant Fields
+
+        /// <summary>
+        /// Each value must match a column name of the DataTable returned by GetSchemaTable exactly.
+        /// A renamed value would find no column in the result rather than the intended one.
+        /// </summary>
+        internal const string ColumnName = "ColumnName";
+        internal const string ColumnOrdinal = "ColumnOrdinal";
+        internal const string ColumnSize = "ColumnSize";
+        internal const string NumericPrecision = "NumericPrecision";
+        internal const string NumericScale = "NumericScale";
+        internal const string IsUnique = "IsUnique";
+        internal const string IsKey = "IsKey";
+        internal const string BaseCatalogName = "BaseCatalogName";
+        internal const string BaseColumnName = "BaseColumnName";
+        internal const string BaseSchemaName = "BaseSchemaName";
+        internal const string BaseTableName = "BaseTableName";
+        internal const string DataType = "DataType";
+        internal const string AllowDBNull = "AllowDBNull";
+        internal const string ProviderType = "ProviderType";
+        internal const string IsAliased = "IsAliased";
+        internal const string IsExpression = "IsExpression";
+        internal const string IsIdentity = "IsIdentity";
+        internal const string IsAutoIncrement = "IsAutoIncrement";
+        internal const string IsRowVersion = "IsRowVersion";
+        internal const string IsHidden = "IsHidden";
+        internal const string IsLong = "IsLong";
+        internal const string IsReadOnly = "IsReadOnly";
+
+        #endregion
+    }
+}

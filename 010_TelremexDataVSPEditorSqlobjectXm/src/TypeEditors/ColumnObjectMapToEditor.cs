@@ -1,0 +1,134 @@
+using System;
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+
+using Telremex.Data.VSPEditor.Controls.TypeEditors;
+
+namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
+{
+    /// <summary>
+    /// Drop-down editor that lets the user pick a column name for a ColumnObject, from the table
+    /// its unique constraint, extra table or parent relation points to.
+    /// </summary>
+    public class ColumnObjectMapToEditor : UITypeEditor
+    {
+        /// <summary>
+        /// Cached between calls; EditValue overwrites it only when a provider is given, so a null
+        /// provider reuses the previous service.
+        /// </summary>
+        private IWindowsFormsEditorService service;
+        /// <summary>
+        /// One control is created lazily and reused for every edit, so handlers and bindings from
+        /// earlier edits stay on it.
+        /// </summary>
+        private SelectionControl control;
+
+        #region Editor Methods
+
+        /// <summary>
+        /// Without an instance there is no table to list columns from, so no drop-down button is
+        /// offered.
+        /// </summary>
+        public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+        {
+            if (context == null || context.Instance == null)
+            {
+                return UITypeEditorEditStyle.None;
+            }
+            return UITypeEditorEditStyle.DropDown;
+        }
+
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            if (provider != null)
+            {
+                service = provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
+            }
+
+            if (service != null)
+            {
+                if (control == null) { control = new SelectionControl(); }
+                // Clears child controls left over from the previous edit before the control is
+                // bound again.
+                control.Controls.Clear();
+
+                // The sources are tried in order: unique constraint, then extra table, then
+                // relation parent table; the first non-null one wins even if its table or columns
+                // are null, leaving the list unbound.
+                if (context != null && context.Instance is ColumnObject)
+                {
+                    ColumnObject columnObject = context.Instance as ColumnObject;
+                    if (columnObject.UniqueConstraint != null)
+                    {
+                        if (columnObject.UniqueConstraint.Table != null
+                            && columnObject.UniqueConstraint.Table.Columns != null)
+                        {
+                            control.Bind(columnObject.UniqueConstraint.Table.Columns);
+                            // The current value is preselected only when it names an existing
+                            // column, so a stale name shows no selection.
+                            if (value is string)
+                            {
+                                Column c = columnObject.UniqueConstraint.Table.Columns.Find(value.ToString());
+                                if (c != null) { control.SelectedItem = value; }
+                            }
+                            // Adds a handler on every edit of the reused control, so the handler
+                            // count grows with each drop-down.
+                            control.SelectionItemChanged += new EventHandler<SelectionItemChangedArgs>(control_SelectionItemChanged);
+                        }
+                    }
+                    else if (columnObject.ExtraTable != null)
+                    {
+                        if (columnObject.ExtraTable.Table != null && columnObject.ExtraTable.Table.Columns != null)
+                        {
+                            control.Bind(columnObject.ExtraTable.Table.Columns);
+                            if (value is string)
+                            {
+                                Column c = columnObject.ExtraTable.Table.Columns.Find(value.ToString());
+                                if (c != null) { control.SelectedItem = value; }
+                            }
+                            control.SelectionItemChanged += new EventHandler<SelectionItemChangedArgs>(control_SelectionItemChanged);
+                        }
+                    }
+                    else if (columnObject.RelationObject != null && columnObject.RelationObject.ParentTable != null
+                        && columnObject.RelationObject.ParentTable.Columns != null)
+                    {
+                        control.Bind(columnObject.RelationObject.ParentTable.Columns);
+                        if (value is string)
+                        {
+                            Column c = columnObject.RelationObject.ParentTable.Columns.Find(value.ToString());
+                            if (c != null) { control.SelectedItem = value; }
+                        }
+                        control.SelectionItemChanged += new EventHandler<SelectionItemChangedArgs>(control_SelectionItemChanged);
+                    }
+                }
+
+                // Blocks until the drop-down closes, either by the selection handler or by the
+                // user dismissing it.
+                service.DropDownControl(control);
+
+                // A chosen Column is stored by name; otherwise the control's selection, possibly
+                // null or the preselected string, is returned.
+                if (control.SelectedItem is Column)
+                {
+                    value = ((Column)control.SelectedItem).Name;
+                }
+                else { value = control.SelectedItem; }
+            }
+
+            return value;
+        }
+
+        /// <summary>
+        /// Closes the drop-down as soon as an item is picked, so a single click commits the choice.
+        /// </summary>
+        private void control_SelectionItemChanged(object sender, SelectionItemChangedArgs e)
+        {
+            SelectionControl control = sender as SelectionControl;
+            if (control != null && service != null) { service.CloseDropDown(); }
+        }
+
+        #endregion
+    }
+}
