@@ -259,7 +259,7 @@ namespace Telremex.Collections.Generic
             if (newKey == null) throw new ArgumentNullException("newKey");
             if (!this.Contains(primaryKey))
             {
-                throw new KeyNotFoundException(Properties.Resources.KeyNotFoundExeption_NotContainsPrimaryKey);
+                throw new System.Collections.Generic.KeyNotFoundException(Properties.Resources.KeyNotFoundExeption_NotContainsPrimaryKey);
             }
             // A candidate whose runtime type is exactly TKey is checked against primary keys too,
             // so a reference key never shadows a primary key; a subtype of TKey skips this check.
@@ -361,7 +361,7 @@ namespace Telremex.Collections.Generic
                 }
             }
 
-            throw new KeyNotFoundException(Properties.Resources.KeyNotFoundExeption_CollectionNotContainsKey);
+            throw new System.Collections.Generic.KeyNotFoundException(Properties.Resources.KeyNotFoundExeption_CollectionNotContainsKey);
         }
         /// <summary>
 		/// 参照キーと親キーの連想配列内から、指定した親キーを参照している参照キーを取得します。
@@ -400,7 +400,7 @@ namespace Telremex.Collections.Generic
             {
                 keys.Add(refKey);
             }
-            return new ReadOnlyCollection(keys);
+            return ArrayList.ReadOnly(keys);
         }
 		/// <summary>
 		/// 指定した位置にある要素を置き換えます。

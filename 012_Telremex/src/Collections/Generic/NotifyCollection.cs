@@ -10,7 +10,7 @@ namespace Telremex.Collections.Generic
   [Serializable]
   [System.Diagnostics.DebuggerDisplay("Count = {Count}")]
   [System.Runtime.InteropServices.ComVisible(false)]
-  public class NotifyCollection<T> : System.Collections.Generic.ICollection<T>, INotifyCollectionChanged
+  public class NotifyCollection<T> : System.Collections.Generic.IList<T>, INotifyCollectionChanged
   {
     #region Fields
 
@@ -140,6 +140,52 @@ namespace Telremex.Collections.Generic
       args.OldStartingIndex = -1;
       if (collectionChanged != null)
       {
+        collectionChanged(this, args);
+      }
+    }
+
+    /// <summary>
+    /// Inserts an item into the collection at the specified index.
+    /// </summary>
+    public void Insert(int index, T item)
+    {
+      T[] newItems = new T[] { item };
+      NotifyCollectionChangedEventArgs args = new NotifyCollectionChangedEventArgs();
+      collection.Insert(index, item);
+      args.Action = NotifyCollectionChangedAction.Add;
+      args.NewItems = System.Collections.ArrayList.ReadOnly(newItems);
+      args.NewStartingIndex = index;
+      args.OldItems = null;
+      args.OldStartingIndex = -1;
+      if (collectionChanged != null)
+      {
+        collectionChanged(this, args);
+      }
+    }
+
+    /// <summary>
+    /// Returns the zero-based index of the first occurrence of the item, or -1.
+    /// </summary>
+    public int IndexOf(T item)
+    {
+      return collection.IndexOf(item);
+    }
+
+    /// <summary>
+    /// Removes the item at the specified index of the collection.
+    /// </summary>
+    public void RemoveAt(int index)
+    {
+      T[] oldItems = new T[] { collection[index] };
+      collection.RemoveAt(index);
+      if (collectionChanged != null)
+      {
+        NotifyCollectionChangedEventArgs args = new NotifyCollectionChangedEventArgs();
+        args.Action = NotifyCollectionChangedAction.Remove;
+        args.NewItems = null;
+        args.NewStartingIndex = -1;
+        args.OldItems = System.Collections.ArrayList.ReadOnly(oldItems);
+        args.OldStartingIndex = index;
         collectionChanged(this, args);
       }
     }

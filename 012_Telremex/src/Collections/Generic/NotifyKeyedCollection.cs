@@ -134,7 +134,7 @@ namespace Telremex.Collections.Generic
                 return result.Item;
             }
 
-            throw new KeyNotFoundException(Resources.KeyNotFoundException);
+            throw new System.Collections.Generic.KeyNotFoundException(Resources.KeyNotFoundException);
         }
 
         protected virtual TItem GetItem(int index)

@@ -589,6 +589,23 @@ namespace Telremex.Collections.Generic
         }
 
         /// <summary>
+        /// Returns the stored node whose value equals the specified value, or null when there is none.
+        /// </summary>
+        /// <param name="value">The value to look for.</param>
+        public UniqueLinkedListNode<T> Find(T value)
+        {
+            foreach (UniqueLinkedListNode<T> node in this.items)
+            {
+                if (EqualityComparer<T>.Default.Equals(node.Value, value))
+                {
+                    return node;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
         /// Builds a new Collection on each call by walking the links from First. Changing the
         /// result does not affect the list, and Values does the same work every time it is read.
         /// </summary>

@@ -100,27 +100,27 @@ namespace Telremex.Collections.Security
         /// i. Only the first item of an Add or Remove event is applied, so the views stay in step
         /// only while the list raises one event per item.
         /// </summary>
-        private void OnItemsChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        private void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             lock (keys)
             {
-                KeyValuePair<TKey, TValue>[] oldItems = e.OldItems as KeyValuePair<TKey, TValue>[];
-                KeyValuePair<TKey, TValue>[] newItems = e.NewItems as KeyValuePair<TKey, TValue>[];
+                System.Collections.IList oldItems = e.OldItems;
+                System.Collections.IList newItems = e.NewItems;
 
-                if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add) && (newItems != null) && (newItems.Length > 0))
+                if ((e.Action == NotifyCollectionChangedAction.Add) && (newItems != null) && (newItems.Count > 0))
                 {
                     // Insert at the event's index rather than append, so the order matches items.
-                    keys.InsertProtectedKey(e.NewStartingIndex, newItems[0].Key);
-                    values.InsertProtectedValue(e.NewStartingIndex, newItems[0].Value);
+                    keys.InsertProtectedKey(e.NewStartingIndex, ((KeyValuePair<TKey, TValue>)newItems[0]).Key);
+                    values.InsertProtectedValue(e.NewStartingIndex, ((KeyValuePair<TKey, TValue>)newItems[0]).Value);
                 }
-                else if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove) && (oldItems != null) && (oldItems.Length > 0))
+                else if ((e.Action == NotifyCollectionChangedAction.Remove) && (oldItems != null) && (oldItems.Count > 0))
                 {
                     keys.RemoveProtectedKey(e.OldStartingIndex);
                     values.RemoveProtectedValue(e.OldStartingIndex);
                 }
-                else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+                else if (e.Action == NotifyCollectionChangedAction.Clear)
                 {
-                    // Reset is raised by Clear and empties both views together.
+                    // Clear empties both views together.
                     keys.ClearProtecteKeys();
                     values.ClearProtectedValues();
                 }
