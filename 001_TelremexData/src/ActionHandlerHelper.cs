@@ -2,8 +2,6 @@ using System;
 
 using Telremex.Data;
 using Telremex.Data.Common;
-using Telremex.Data.General;
-using Telremex.Data.Providers;
 
 namespace Telremex.Data
 {

@@ -297,7 +297,7 @@ namespace Telremex.Data
         {
             // Each call builds a new column with its own unique number, so two default PK columns
             // are never Equal to each other.
-            return new Column(GUID, DbType.String, DataFactories.GetSchema());
+            return new Column(GUID, DbType.String, null);
         }
 
         /// <summary>

@@ -4,9 +4,9 @@ namespace Telremex.Data
 
     /// <summary>
     /// Fragment list that joins its items with the delimiter and caches the joined text until the
-    /// list changes.
+    /// list changes. The delimiter goes only between non-empty items.
     /// </summary>
-    internal sealed class ColumnSchema : Telremex.Collections.Generic.NotifyList<string>
+    public sealed class SqlTextBuilder : Telremex.Collections.Generic.NotifyCollection<string>
     {
         private bool dirty;
 
@@ -30,11 +30,11 @@ namespace Telremex.Data
         /// <summary>
         /// Defaults to a single-space delimiter.
         /// </summary>
-        public ColumnSchema() : this(" ") { }
+        public SqlTextBuilder() : this(" ") { }
 
         private string delimiter = " ", buffer = string.Empty;
 
-        public ColumnSchema(string delimiter)
+        public SqlTextBuilder(string delimiter)
         {
             SetDelimiter(delimiter);
             // Any change to the list marks the cached text as stale.
@@ -47,8 +47,8 @@ namespace Telremex.Data
         }
 
         /// <summary>
-        /// Returns the cached text while nothing has changed. For items "a", "b" with delimiter ",
-        /// " the result is "a, b"; an empty list gives an empty string.
+        /// Returns the cached text while nothing has changed. For items "a", "", "b" with delimiter
+        /// ", " the result is "a, b"; an empty list gives an empty string.
         /// </summary>
         public override string ToString()
         {
@@ -57,6 +57,8 @@ namespace Telremex.Data
             StringBuilder builder = new StringBuilder();
             foreach (string item in this)
             {
+                if (string.IsNullOrEmpty(item))
+                    continue;
                 if (builder.Length > 0)
                     builder.Append(delimiter);
                 builder.Append(item);

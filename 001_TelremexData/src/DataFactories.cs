@@ -5,8 +5,6 @@ using System.Configuration;
 using System.Reflection;
 
 using Telremex.Data.Common;
-using Telremex.Data.OleDb.Common;
-using Telremex.Data.SqlClient.Common;
 
 namespace Telremex.Data
 {
@@ -41,11 +39,13 @@ namespace Telremex.Data
             }
             else if (provider == ProviderName.OleDb)
             {
-                factory = OleDbDataFactory.Instance;
+                // Looked up by name, like the optional providers below, so the core builds and
+                // runs without the OleDb and SqlClient folders.
+                factory = GetInstanceInAssembly("Telremex.Data", "Telremex.Data.OleDb.Common.OleDbDataFactory");
             }
             else if (provider == ProviderName.SqlClient)
             {
-                factory = SqlDataFactory.Instance;
+                factory = GetInstanceInAssembly("Telremex.Data", "Telremex.Data.SqlClient.Common.SqlDataFactory");
             }
             else if (provider == ProviderName.OracleClient)
             {
@@ -135,19 +135,18 @@ namespace Telremex.Data
 
         #region Internal Members
 
-        internal static object CreateProcessFactory()
+        private static DataFactory GetInstanceInAssembly(string assemblyName, string typeName)
         {
-            return new ProcessFactory();
-        }
-
-        internal static string SqlMetaDataDict()
-        {
-            return MetaDataScripts.SqlServer.GetText();
-        }
-
-        internal static string OracleMetaDataDict()
-        {
-            return MetaDataScripts.Oracle.GetText();
+            Type factoryType = GetTypeInAssembly(assemblyName, typeName);
+            if (factoryType != null)
+            {
+                FieldInfo instanceField = factoryType.GetField("Instance", BindingFlags.Public | BindingFlags.Static);
+                if (instanceField != null)
+                {
+                    return instanceField.GetValue(null) as DataFactory;
+                }
+            }
+            return null;
         }
 
         /// <summary>

@@ -130,7 +130,7 @@ namespace Telremex.Data {
 				// The valid range is 0 to Size - 1 relative to the page, not the whole table. The
 				// last page may hold fewer than PageSize rows.
 				if (rowIndex < 0 || rowIndex >= Size) {
-					ExceptionHelper.Argument.OutOfRange.Throw("index", 0, Size);
+					ExceptionHelper.ThrowArgumentOutOfRange("index", rowIndex);
 				}
 
 				int startIndex = StartIndex;
@@ -140,7 +140,7 @@ namespace Telremex.Data {
 			}
 			
 			private DataRowCollection GetRawRows() {
-				return Page.MasterPages.DataRows;
+				return Page.MasterPages.Source;
 			}
 			
 			private int CalculateStartIndex() {

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms ;
 using System.Data.SqlClient ;
 
-using Telremex.Info   ;
-using Telremex.Data.SqlDom ;
 using Telremex.Data.Common ;
 
 namespace Telremex.Data

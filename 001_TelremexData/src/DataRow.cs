@@ -126,10 +126,10 @@ namespace Telremex.Data {
 		
 		private void CheckColumnIndex(int index) {
 			if (index < 0) {
-				Utility.ThrowArgumentOutOfRangeException("index", 0);
+				ExceptionHelper.ThrowArgumentOutOfRange("index", index);
 			}
 			if (index >= this.tableSchema.Count) {
-				Utility.ThrowIndexOutOfRangeException("index");
+				ExceptionHelper.ThrowArgumentOutOfRange("index", index);
 			}
 		}
 		
@@ -182,7 +182,7 @@ namespace Telremex.Data {
 				int totalColumnCount = this.tableSchema.Count;
 				PropertyDescriptor[] propertyDescriptors = new PropertyDescriptor[totalColumnCount];
 				for (int index = 0; index < totalColumnCount; index++) {
-					propertyDescriptors[index] = new DataColumnPropertyDescriptor(
+					propertyDescriptors[index] = new DataRowColumnPropertyDescriptor(
 								this, this.tableSchema, index, this.tableSchema[index]);
 				}
 				this.propertyDescriptorCollection = new PropertyDescriptorCollection(propertyDescriptors);

@@ -47,7 +47,7 @@ namespace Telremex.Data {
 				throw new ArgumentNullException("value");
 			}
 			if (!(value is DataRow)) {
-				Utility.ThrowInvalidTypeException("value", value, typeof(DataRow));
+				ExceptionHelper.ThrowTypeMismatch("value", value);
 			}
 		}
 
@@ -181,7 +181,7 @@ namespace Telremex.Data {
 				Array.Copy(this.viewRows.ToArray(), 0, array, index, this.viewRows.Count);
 			}
 			catch (ArrayTypeMismatchException) {
-				Utility.ThrowInvalidTypeException("array", array, typeof(DataRow[]));
+				ExceptionHelper.ThrowTypeMismatch("array", array);
 			}
 		}
 		

@@ -21,13 +21,13 @@ namespace Telremex.Data
 		{
 			get
 			{
-				return columnSchema[column];
+				return columnSchema[columnSchema.IndexOf(column)];
 			}
 			set
 			{
 				// Writes go straight to the wrapped schema, so every wrapper over the same schema
 				// sees the change.
-				columnSchema[column] = value;
+				columnSchema[columnSchema.IndexOf(column)] = (Column)value;
 			}
 		}
 

@@ -219,7 +219,7 @@ namespace Telremex.Data
                 {
                     entityFactory = factory.TableFactory;
 
-                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFields(dataSchema);
+                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFieldInfos(dataSchema);
 
                     List<Column> columns = _schemaColumns[dataSchema];
 
@@ -227,24 +227,25 @@ namespace Telremex.Data
 
                     // Only table objects get the provider and connection string attached, and only
                     // after their columns are filled.
-                    GetDataFactory().TableFactory.AttachConnection(result, _providerName, ConnectionString);
+                    GetDataFactory().TableFactory.SetDatabaseProvider(result, _providerName);
+                    GetDataFactory().TableFactory.SetUpDataProvider(result, ConnectionString);
                 }
-                else if (factory.FunctionFactory.TryGetFunctionAttribute(type, out functionAttribute))
+                else if (factory.FunctionFactory.IsValidType(type, out functionAttribute))
                 {
                     entityFactory = factory.FunctionFactory;
 
-                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFields(dataSchema);
+                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFieldInfos(dataSchema);
 
                     List<Column> columns = _schemaColumns[dataSchema];
 
                     // An aggregate's columns are split between column fields and return-scalar
                     // fields. Both fills pass false, so a column found in only one set is skipped
                     // instead of raising a missing-field error.
-                    if (functionAttribute.FunctionType == FunctionType.Aggregate)
+                    if (functionAttribute.FunctionType == FunctionType.Scalar)
                     {
                         this.FillColumns<T>(dataSchema, columnFields, columns, row, result, entityFactory, false);
 
-                        Dictionary<string, ReturnScalarFieldInfo> returnFields = entityFactory.GetReturnScalarFields(dataSchema);
+                        Dictionary<string, ReturnScalarFieldInfo> returnFields = entityFactory.GetReturnScalarFieldInfos(dataSchema);
 
                         this.FillReturnScalars<T>(dataSchema, returnFields, columns, row, result, entityFactory, false);
                     }
@@ -257,7 +258,7 @@ namespace Telremex.Data
                 {
                     entityFactory = factory.ProcedureFactory;
 
-                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFields(dataSchema);
+                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFieldInfos(dataSchema);
 
                     List<Column> columns = _schemaColumns[dataSchema];
 
@@ -265,7 +266,7 @@ namespace Telremex.Data
                 }
                 else if (throwOnError)
                 {
-                    Errors.Core.Schema.ThrowUnsupportedType();
+                    ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
                 }
             }
             else
@@ -277,7 +278,7 @@ namespace Telremex.Data
                 {
                     if (throwOnError)
                     {
-                        Errors.Core.Mapping.ThrowSchemaNotFound("dataSchema", dataSchema, this);
+                        ExceptionHelper.ThrowArgumentOutOfRange("dataSchema", dataSchema);
                     }
                 }
             }
@@ -311,7 +312,7 @@ namespace Telremex.Data
                 {
                     entityFactory = factory.TableFactory;
 
-                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFields(dataSchema);
+                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFieldInfos(dataSchema);
 
                     List<Column> columns = _schemaColumns[dataSchema];
 
@@ -323,20 +324,21 @@ namespace Telremex.Data
 
                         this.FillColumns<T>(dataSchema, columnFields, columns, row, item, entityFactory, throwOnError);
 
-                        GetDataFactory().TableFactory.AttachConnection(item, _providerName, ConnectionString);
+                        GetDataFactory().TableFactory.SetDatabaseProvider(item, _providerName);
+                        GetDataFactory().TableFactory.SetUpDataProvider(item, ConnectionString);
                     }
                 }
-                else if (factory.FunctionFactory.TryGetFunctionAttribute(type, out functionAttribute))
+                else if (factory.FunctionFactory.IsValidType(type, out functionAttribute))
                 {
                     entityFactory = factory.FunctionFactory;
 
-                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFields(dataSchema);
+                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFieldInfos(dataSchema);
 
                     List<Column> columns = _schemaColumns[dataSchema];
 
-                    if (functionAttribute.FunctionType == FunctionType.Aggregate)
+                    if (functionAttribute.FunctionType == FunctionType.Scalar)
                     {
-                        Dictionary<string, ReturnScalarFieldInfo> returnFields = entityFactory.GetReturnScalarFields(dataSchema);
+                        Dictionary<string, ReturnScalarFieldInfo> returnFields = entityFactory.GetReturnScalarFieldInfos(dataSchema);
 
                         foreach (DataRow row in _rows)
                         {
@@ -365,7 +367,7 @@ namespace Telremex.Data
                 {
                     entityFactory = factory.ProcedureFactory;
 
-                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFields(dataSchema);
+                    Dictionary<string, ColumnFieldInfo> columnFields = entityFactory.GetColumnFieldInfos(dataSchema);
 
                     List<Column> columns = _schemaColumns[dataSchema];
 
@@ -382,7 +384,7 @@ namespace Telremex.Data
                 {
                     if (throwOnError)
                     {
-                        Errors.Core.Schema.ThrowUnsupportedType();
+                        ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
                     }
 
                     // Returns the empty collection when the type is unsupported and throwOnError
@@ -404,7 +406,7 @@ namespace Telremex.Data
                     {
                         if (throwOnError)
                         {
-                            Errors.Core.Mapping.ThrowSchemaNotFound("dataSchema", dataSchema, this);
+                            ExceptionHelper.ThrowArgumentOutOfRange("dataSchema", dataSchema);
                         }
 
                         // Whether FillReturnTable returns null depends on the schema, not the row.
@@ -443,7 +445,7 @@ namespace Telremex.Data
             }
             else if (throwOnError)
             {
-                Errors.Core.Schema.ThrowUnsupportedType();
+                ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
             }
             else
             {
@@ -452,7 +454,7 @@ namespace Telremex.Data
                 return result;
             }
 
-            Dictionary<string, ReturnTableFieldInfo> returnTableFields = entityFactory.GetReturnTableFields(dataSchema);
+            Dictionary<string, ReturnTableFieldInfo> returnTableFields = entityFactory.GetReturnTableFieldInfos(dataSchema);
 
             Dictionary<string, ColumnFieldInfo> columnFields = null;
 
@@ -487,7 +489,7 @@ namespace Telremex.Data
                         // return-table fields.
                         if (!initialized)
                         {
-                            entityFactory.InitializeFields(result, _providerName, ConnectionString);
+                            entityFactory.InitDataSchema(result, _providerName, ConnectionString);
 
                             initialized = true;
 
@@ -506,7 +508,7 @@ namespace Telremex.Data
                         }
                     }
 
-                    columnFields = entityFactory.GetColumnFields(tableSchema);
+                    columnFields = entityFactory.GetColumnFieldInfos(tableSchema);
 
                     columns = _schemaColumns[tableSchema];
 
@@ -542,7 +544,7 @@ namespace Telremex.Data
                             continue;
                         }
 
-                        Errors.Core.Schema.ThrowMissingField(typeof(ColumnAttribute), column.Name, dataSchema);
+                        ExceptionHelper.ThrowFieldNotFound(typeof(ColumnAttribute), column.Name, dataSchema);
                     }
 
                     columnField = columnFields[column.Name];
@@ -558,7 +560,7 @@ namespace Telremex.Data
                             continue;
                         }
 
-                        entityFactory.InitializeFields(target, _providerName, ConnectionString);
+                        entityFactory.InitDataSchema(target, _providerName, ConnectionString);
 
                         initialized = true;
 
@@ -569,7 +571,7 @@ namespace Telremex.Data
                     {
                         // The field takes the view column's unique ID before its value, tying it
                         // to the column it was read from.
-                        field.SetUniqueID(column.UniqueID);
+                        field.SetHashCode(column.UniqueID);
 
                         field.SetValue(row[column]);
                     }
@@ -600,7 +602,7 @@ namespace Telremex.Data
                             continue;
                         }
 
-                        Errors.Core.Schema.ThrowMissingField(typeof(ReturnScalarAttribute), column.Name, dataSchema);
+                        ExceptionHelper.ThrowFieldNotFound(typeof(ReturnScalarAttribute), column.Name, dataSchema);
                     }
 
                     returnField = returnFields[column.Name];
@@ -614,7 +616,7 @@ namespace Telremex.Data
                             continue;
                         }
 
-                        entityFactory.InitializeFields(target, _providerName, ConnectionString);
+                        entityFactory.InitDataSchema(target, _providerName, ConnectionString);
 
                         initialized = true;
 
@@ -690,13 +692,13 @@ namespace Telremex.Data
         {
             if (dataSchema == null)
             {
-                Errors.Core.Argument.ThrowNull("dataSchema");
+                ExceptionHelper.ThrowArgumentNull("dataSchema");
             }
 
             // Valid row numbers run from 0 to Count - 1. An empty view rejects every row number.
             if (rowNumber < 0 || rowNumber >= _rows.Count)
             {
-                Errors.Core.Range.ThrowOutOfRange("rowNumber");
+                ExceptionHelper.ThrowArgumentOutOfRange("rowNumber", rowNumber);
             }
 
             DataRow row = _rows[rowNumber];
@@ -710,12 +712,12 @@ namespace Telremex.Data
         {
             if (dataSchema == null)
             {
-                Errors.Core.Argument.ThrowNull("dataSchema");
+                ExceptionHelper.ThrowArgumentNull("dataSchema");
             }
 
             if (rowNumber < 0 || rowNumber >= _rows.Count)
             {
-                Errors.Core.Range.ThrowOutOfRange("rowNumber");
+                ExceptionHelper.ThrowArgumentOutOfRange("rowNumber", rowNumber);
             }
 
             DataRow row = _rows[rowNumber];
@@ -727,7 +729,7 @@ namespace Telremex.Data
         {
             if (dataSchema == null)
             {
-                Errors.Core.Argument.ThrowNull("dataSchema");
+                ExceptionHelper.ThrowArgumentNull("dataSchema");
             }
 
             return this.FillDataSchemaRows<T>(dataSchema, true);

@@ -129,7 +129,7 @@ namespace Telremex.Data
         {
             if (column != null)
             {
-                _column = column.Original;
+                _column = column.SourceColumn;
                 // An empty alias leaves the column's own alias untouched.
                 if (!string.IsNullOrEmpty(this.AliasName))
                 {

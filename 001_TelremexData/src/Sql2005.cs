@@ -96,6 +96,27 @@ namespace Telremex.Data
         void Clear();
     }
 
+    /// <summary>
+    /// WHERE 子句。
+    /// </summary>
+    public interface IWhere : ISqlComponent, ISqlContainer, IComplexCondition
+    {
+    }
+
+    /// <summary>
+    /// ON 子句。
+    /// </summary>
+    public interface IOn : ISqlComponent, ISqlContainer, IComplexCondition
+    {
+    }
+
+    /// <summary>
+    /// HAVING 子句。
+    /// </summary>
+    public interface IHaving : ISqlComponent, ISqlContainer, IComplexCondition
+    {
+    }
+
     public interface IJoin : ISqlComponent, ISqlContainer
     {
         ITableComponent TableComponent { get; }
@@ -243,7 +264,8 @@ namespace Telremex.Data
         SqlClient,
         OracleClient,
         SqlServerCe,
-        MySql
+        MySql,
+        Unknown = -1
     }
 
     public enum SortOrder

@@ -297,9 +297,9 @@ namespace Telremex.Data
                     ForeignKeyDataSchema != null)
                 {
                     Dictionary<string, ColumnFieldInfo> dic1 =
-                        _dataFactory.TableFactory.GetTableColumns(PrimaryOrUniqueKeyDataSchema);
+                        _dataFactory.TableFactory.GetColumnFieldInfos(PrimaryOrUniqueKeyDataSchema);
                     Dictionary<string, ColumnFieldInfo> dic2 =
-                        _dataFactory.TableFactory.GetTableColumns(ForeignKeyDataSchema);
+                        _dataFactory.TableFactory.GetColumnFieldInfos(ForeignKeyDataSchema);
 
                     ColumnFieldInfo columnFieldInfo = null;
                     ColumnFieldInfo rightColumnFieldInfo = null;
@@ -342,7 +342,7 @@ namespace Telremex.Data
                             }
                             if (r > 0)
                             {
-                                tr.AcceptChanges();
+                                tr.ResetState();
                                 rows++;
                             }
                         }
@@ -369,7 +369,7 @@ namespace Telremex.Data
                         }
                         if (r > 0)
                         {
-                            tr.AcceptChanges();
+                            tr.ResetState();
                             rows++;
                         }
                     }
@@ -421,7 +421,7 @@ namespace Telremex.Data
                     }
                     if (r > 0)
                     {
-                        tr.AcceptChanges();
+                        tr.ResetState();
                         rows++;
                     }
                 }
@@ -498,7 +498,7 @@ namespace Telremex.Data
             // In the primary role the table's own rows use the primary or unique key schema.
             // Otherwise they use the foreign key schema. The cast throws if that object is not a
             // T.
-            if (_TableStatus == TableStatus.PrimaryTable)
+            if (_TableStatus == TableStatus.PrimaryOrUniqueTable)
             {
                 return (T)PrimaryOrUniqueKeyDataSchema;
             }
@@ -512,7 +512,7 @@ namespace Telremex.Data
         protected object GetOwnerDataSchema()
         {
             // This returns the schema on the opposite side of the relation from GetMyDataSchema.
-            if (_TableStatus == TableStatus.PrimaryTable)
+            if (_TableStatus == TableStatus.PrimaryOrUniqueTable)
             {
                 return ForeignKeyDataSchema;
             }
@@ -621,7 +621,7 @@ namespace Telremex.Data
                 }
                 if (dataSchema != null)
                 {
-                    dic = _dataFactory.TableFactory.GetTableColumns(dataSchema);
+                    dic = _dataFactory.TableFactory.GetColumnFieldInfos(dataSchema);
                     Column column = null;
                     foreach (ColumnFieldInfo columnFieldInfo in dic.Values)
                     {
@@ -773,7 +773,7 @@ namespace Telremex.Data
         {
             // Only the schema for the table's own role is created from its stored type. When the
             // primary role has no type, the foreign schema is created instead.
-            if (_TableStatus == TableStatus.PrimaryTable &&
+            if (_TableStatus == TableStatus.PrimaryOrUniqueTable &&
                 PrimaryOrUniqueKeyDataSchemaType != null)
             {
                 //创建架构对象。
@@ -913,9 +913,9 @@ namespace Telremex.Data
                 object dataSchema1 = DataSchema;
                 object dataSchema2 = OwnerDataSchema;
                 Dictionary<string, ColumnFieldInfo> dic1 =
-                    _dataFactory.TableFactory.GetTableColumns(PrimaryOrUniqueKeyDataSchemaType);
+                    _dataFactory.TableFactory.GetColumnFieldInfos(PrimaryOrUniqueKeyDataSchemaType);
                 Dictionary<string, ColumnFieldInfo> dic2 =
-                    _dataFactory.TableFactory.GetTableColumns(ForeignKeyDataSchemaType);
+                    _dataFactory.TableFactory.GetColumnFieldInfos(ForeignKeyDataSchemaType);
                 Dictionary<string, ColumnFieldInfo> columnDic = null;
                 Column leftColumn = null;
                 Column rightColumn = null;
@@ -924,7 +924,7 @@ namespace Telremex.Data
 
                 // In the primary role the result is made DISTINCT and projects the primary
                 // schema's columns. In the foreign role it projects the foreign schema's columns.
-                if (_TableStatus == TableStatus.PrimaryTable)
+                if (_TableStatus == TableStatus.PrimaryOrUniqueTable)
                 {
                     if (_selectFrom != null)
                     {
@@ -990,7 +990,7 @@ namespace Telremex.Data
                         // The join compares the two columns themselves; the cast to object selects
                         // the column-to-column overload.
                         innerJoin.On.Compare(leftColumn, ComparisonOperator.Equal, (object)rightColumn);
-                        if (_TableStatus == TableStatus.PrimaryTable)
+                        if (_TableStatus == TableStatus.PrimaryOrUniqueTable)
                         {
                             // The WHERE clause filters this table's column by the value currently
                             // held in the other side's column. That value is read now, while the
@@ -1042,11 +1042,11 @@ namespace Telremex.Data
                 Column column = null;
                 //缓存架构对象的信息。
                 Dictionary<string, ColumnFieldInfo> tableDataSchemaFieldInfoDic =
-                    _dataFactory.TableFactory.GetTableColumns(dataSchema);
+                    _dataFactory.TableFactory.GetColumnFieldInfos(dataSchema);
 
                 //获取主键或唯一键的列字段信息。
                 ColumnFieldInfo[] cfis =
-                    _dataFactory.TableFactory.GetPrimaryOrUniqueKeyColumns(tableDataSchemaFieldInfoDic);
+                    _dataFactory.TableFactory.GetTableColumns(tableDataSchemaFieldInfoDic);
 
                 if (cfis != null && cfis.Length > 0)
                 {
@@ -1096,11 +1096,11 @@ namespace Telremex.Data
                 Column column = null;
                 //缓存架构对象的信息。
                 Dictionary<string, ColumnFieldInfo> tableDataSchemaFieldInfoDic =
-                    _dataFactory.TableFactory.GetTableColumns(dataSchema);
+                    _dataFactory.TableFactory.GetColumnFieldInfos(dataSchema);
 
                 //获取主键或唯一键的列字段信息。
                 ColumnFieldInfo[] cfis =
-                    _dataFactory.TableFactory.GetPrimaryOrUniqueKeyColumns(tableDataSchemaFieldInfoDic);
+                    _dataFactory.TableFactory.GetTableColumns(tableDataSchemaFieldInfoDic);
 
                 if (cfis != null && cfis.Length > 0)
                 {
@@ -1149,7 +1149,7 @@ namespace Telremex.Data
                         Properties.Resources.InvalidType, "data");
                 }
                 Dictionary<string, ColumnFieldInfo> dic =
-                    _dataFactory.TableFactory.GetTableColumns(tableDataSchema);
+                    _dataFactory.TableFactory.GetColumnFieldInfos(tableDataSchema);
                 Column column = null;
                 ColumnFieldInfo cfi;
                 // Each stored condition has a primary or unique key column of the update schema as
@@ -1177,10 +1177,10 @@ namespace Telremex.Data
                     // A value component carries its own copy of the value, so both the stored
                     // operand value and the component are replaced. Otherwise the whole right
                     // operand is swapped.
-                    if ((object)cc.RightOperandComponent is ValueComponent)
+                    if ((object)cc.rightOperandComponent is ValueComponent)
                     {
-                        cc.RightOperandValue = column.Value;
-                        ((ValueComponent)(object)cc.RightOperandComponent).Value = new ComponentValue(column.Value);
+                        cc.rightOperand = column.Value;
+                        ((ValueComponent)(object)cc.rightOperandComponent).Value = column.Value;
                     }
                     else
                     {
@@ -1216,7 +1216,7 @@ namespace Telremex.Data
                         Properties.Resources.InvalidType, "data");
                 }
                 Dictionary<string, ColumnFieldInfo> dic =
-                    _dataFactory.TableFactory.GetTableColumns(tableDataSchema);
+                    _dataFactory.TableFactory.GetColumnFieldInfos(tableDataSchema);
                 Column column = null;
                 ColumnFieldInfo cfi;
                 // This mirrors SetComparisonConditions but for the DELETE statement. The key
@@ -1237,10 +1237,10 @@ namespace Telremex.Data
                         cc.RightOperand = cc.LeftOperand;
                         continue;
                     }
-                    if ((object)cc.RightOperandComponent is ValueComponent)
+                    if ((object)cc.rightOperandComponent is ValueComponent)
                     {
-                        cc.RightOperandValue = column.Value;
-                        ((ValueComponent)(object)cc.RightOperandComponent).Value = new ComponentValue(column.Value);
+                        cc.rightOperand = column.Value;
+                        ((ValueComponent)(object)cc.rightOperandComponent).Value = column.Value;
                     }
                     else
                     {
@@ -1262,7 +1262,7 @@ namespace Telremex.Data
 
         System.Collections.IList IListSource.GetList()
         {
-            return _rows.GetList();
+            return ((IListSource)_rows).GetList();
         }
 
         #endregion

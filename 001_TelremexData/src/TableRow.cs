@@ -195,7 +195,7 @@ namespace Telremex.Data
             if (_instance != dataSchema)
             {
                 _instance = dataSchema;
-                _columnFields = Telremex.Data.Common.DataFactory.Instance.TableFactory.FindColumnFields(_instance);
+                _columnFields = Telremex.Data.Common.DataFactory.Instance.TableFactory.GetColumnFieldInfos(_instance);
                 // Runs after _columnFields is replaced, so the unhook pass walks the new field
                 // list and not the previous one.
                 RefreshRowChangedEvent();

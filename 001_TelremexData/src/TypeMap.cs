@@ -59,7 +59,7 @@ namespace Telremex.Data
 		{
 			// The table starts empty; values are added only through Add, which is why the
 			// read-only access setting is passed here.
-			this.valueCollection = new DictionaryAccessControl<string, object>(CollectionAccess.ReadOnly);
+			this.valueCollection = new DictionaryAccessControl<string, object>(CollectionAccess.Read | CollectionAccess.Add);
 			this.mapNull = mapNull;
 			this.defaultMapper = defaultMapper;
 		}

@@ -232,7 +232,7 @@ namespace Telremex.Data
             // Index must fall in [0, Count); for example, with 3 maps, 3 is rejected.
             if (index < 0 || index >= _typeMaps.Count)
             {
-                Telremex.Diagnostics.ExceptionHelper.ThrowIndexOutOfRange("index");
+                ExceptionHelper.ThrowArgumentOutOfRange("index", index);
             }
 
             result = _typeMaps[index];

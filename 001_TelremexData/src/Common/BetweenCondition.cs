@@ -1,5 +1,4 @@
 using System;
-using Telremex.Diagnostics;
 using System.ComponentModel;
 
 namespace Telremex.Data.Common
@@ -218,7 +217,7 @@ namespace Telremex.Data.Common
                     // Null is rejected only when it differs from the current value. Because a new
                     // condition starts with null fields, assigning null to an unset operand is
                     // silently ignored.
-                    ExceptionHelper.ArgumentNull.Throw("value");
+                    ExceptionHelper.ThrowArgumentNull("value");
                 }
 
                 // The field is assigned before the old component is removed, so the getter already
@@ -262,7 +261,7 @@ namespace Telremex.Data.Common
             {
                 if (value == null)
                 {
-                    ExceptionHelper.ArgumentNull.Throw("value");
+                    ExceptionHelper.ThrowArgumentNull("value");
                 }
 
                 minValue = value;
@@ -301,7 +300,7 @@ namespace Telremex.Data.Common
             {
                 if (value == null)
                 {
-                    ExceptionHelper.ArgumentNull.Throw("value");
+                    ExceptionHelper.ThrowArgumentNull("value");
                 }
 
                 maxValue = value;
@@ -355,11 +354,11 @@ namespace Telremex.Data.Common
                         {
                             if (leftComponent == null)
                             {
-                                MoveComponentToFirst(betweenComponent);
+                                MoveFirst(betweenComponent);
                                 return;
                             }
 
-                            MoveComponentAfter(leftComponent, betweenComponent);
+                            MoveAfter(leftComponent, betweenComponent);
                             return;
                         }
                     }
@@ -369,7 +368,7 @@ namespace Telremex.Data.Common
                         {
                             // Only one BETWEEN keyword is allowed per condition. A second distinct
                             // one throws.
-                            ExceptionHelper.Argument.ThrowComponentExists("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
 
                         betweenComponent = component;
@@ -378,11 +377,11 @@ namespace Telremex.Data.Common
                         // later is expected to move in front of it.
                         if (leftComponent == null)
                         {
-                            MoveComponentToFirst(betweenComponent);
+                            MoveFirst(betweenComponent);
                             return;
                         }
 
-                        MoveComponentAfter(leftComponent, betweenComponent);
+                        MoveAfter(leftComponent, betweenComponent);
                     }
 
                     return;
@@ -402,19 +401,19 @@ namespace Telremex.Data.Common
                                 {
                                     if (leftComponent == null)
                                     {
-                                        MoveComponentToFirst(andComponent);
+                                        MoveFirst(andComponent);
                                         return;
                                     }
 
-                                    MoveComponentAfter(leftComponent, andComponent);
+                                    MoveAfter(leftComponent, andComponent);
                                     return;
                                 }
 
-                                MoveComponentAfter(betweenComponent, andComponent);
+                                MoveAfter(betweenComponent, andComponent);
                                 return;
                             }
 
-                            MoveComponentAfter(minComponent, andComponent);
+                            MoveAfter(minComponent, andComponent);
                             return;
                         }
                     }
@@ -424,7 +423,7 @@ namespace Telremex.Data.Common
                         {
                             // Only one AND keyword is allowed. Since the constructor always
                             // creates one, adding another distinct AND always throws.
-                            ExceptionHelper.Argument.ThrowComponentExists("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
 
                         andComponent = component;
@@ -435,19 +434,19 @@ namespace Telremex.Data.Common
                             {
                                 if (leftComponent == null)
                                 {
-                                    MoveComponentToFirst(andComponent);
+                                    MoveFirst(andComponent);
                                     return;
                                 }
 
-                                MoveComponentAfter(leftComponent, andComponent);
+                                MoveAfter(leftComponent, andComponent);
                                 return;
                             }
 
-                            MoveComponentAfter(betweenComponent, andComponent);
+                            MoveAfter(betweenComponent, andComponent);
                             return;
                         }
 
-                        MoveComponentAfter(minComponent, andComponent);
+                        MoveAfter(minComponent, andComponent);
                     }
 
                     return;
@@ -456,7 +455,7 @@ namespace Telremex.Data.Common
                 {
                     // A plain SqlComponent must carry exactly "BETWEEN" or "AND". Any other text
                     // is rejected because operands must come in through the operand setters.
-                    ExceptionHelper.Argument.ThrowInvalidPropertyValue("component", "SqlText", component, new object[] { "BETWEEN", "AND" });
+                    ExceptionHelper.ThrowInvalidPropertyValue("component", "SqlText", component, new object[] { "BETWEEN", "AND" });
                     return;
                 }
             }
@@ -480,7 +479,7 @@ namespace Telremex.Data.Common
                 if (component == betweenComponent ||
                     component == andComponent)
                 {
-                    ExceptionHelper.Argument.ThrowComponentNotRemovable("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
             }
 
@@ -570,15 +569,15 @@ namespace Telremex.Data.Common
             {
                 if (leftComponent == null)
                 {
-                    MoveComponentToFirst(minComponent);
+                    MoveFirst(minComponent);
                     return;
                 }
 
-                MoveComponentAfter(leftComponent, minComponent);
+                MoveAfter(leftComponent, minComponent);
                 return;
             }
 
-            MoveComponentAfter(betweenComponent, minComponent);
+            MoveAfter(betweenComponent, minComponent);
         }
 
         /// <summary>
@@ -597,23 +596,23 @@ namespace Telremex.Data.Common
                     {
                         if (leftComponent == null)
                         {
-                            MoveComponentToFirst(maxComponent);
+                            MoveFirst(maxComponent);
                             return;
                         }
 
-                        MoveComponentAfter(leftComponent, maxComponent);
+                        MoveAfter(leftComponent, maxComponent);
                         return;
                     }
 
-                    MoveComponentAfter(betweenComponent, maxComponent);
+                    MoveAfter(betweenComponent, maxComponent);
                     return;
                 }
 
-                MoveComponentAfter(minComponent, maxComponent);
+                MoveAfter(minComponent, maxComponent);
                 return;
             }
 
-            MoveComponentAfter(andComponent, maxComponent);
+            MoveAfter(andComponent, maxComponent);
         }
 
         #endregion

@@ -334,7 +334,7 @@ namespace Telremex.Data.Common
       {
         _dbType = dbType;
 
-        foreach (ISqlComponent component in SubComponents.Keys)
+        foreach (ISqlComponent component in components.Keys)
         {
           if (component is ValueComponent)
           {
@@ -467,7 +467,7 @@ namespace Telremex.Data.Common
           if (_firstValueComponent.Site == null ||
             _firstValueComponent.Site.Container != this)
           {
-            InsertComponent(_firstValueComponent);
+            PrependProtectedSqlComponent(_firstValueComponent);
           }
         }
         else if (_secondValueComponent == component)
@@ -475,7 +475,7 @@ namespace Telremex.Data.Common
           if (_secondValueComponent.Site == null ||
             _secondValueComponent.Site.Container != this)
           {
-            AppendComponent(_secondValueComponent);
+            AppendProtectedSqlComponent(_secondValueComponent);
           }
         }
         else
@@ -486,13 +486,13 @@ namespace Telremex.Data.Common
           {
             _firstValueComponent = component;
 
-            InsertComponent(_firstValueComponent);
+            PrependProtectedSqlComponent(_firstValueComponent);
           }
           else if (_secondValueComponent == null)
           {
             _secondValueComponent = component;
 
-            AppendComponent(_secondValueComponent);
+            AppendProtectedSqlComponent(_secondValueComponent);
           }
           else
           {
@@ -501,7 +501,7 @@ namespace Telremex.Data.Common
             RemoveComponent(_firstValueComponent);
             _firstValueComponent = component;
 
-            InsertComponent(_firstValueComponent);
+            PrependProtectedSqlComponent(_firstValueComponent);
           }
         }
       }
@@ -518,11 +518,11 @@ namespace Telremex.Data.Common
             // is still inserted ahead of it.
             if (_firstValueComponent == null)
             {
-              InsertComponent(_operatorComponent);
+              PrependProtectedSqlComponent(_operatorComponent);
             }
             else
             {
-              InsertComponentAfter(_firstValueComponent, _operatorComponent);
+              InsertProtectedSqlComponentAfter(_firstValueComponent, _operatorComponent);
             }
           }
         }
@@ -538,11 +538,11 @@ namespace Telremex.Data.Common
 
           if (_firstValueComponent == null)
           {
-            InsertComponent(_operatorComponent);
+            PrependProtectedSqlComponent(_operatorComponent);
           }
           else
           {
-            InsertComponentAfter(_firstValueComponent, _operatorComponent);
+            InsertProtectedSqlComponentAfter(_firstValueComponent, _operatorComponent);
           }
         }
       }
@@ -550,7 +550,7 @@ namespace Telremex.Data.Common
       {
         // Any child type other than value, simple expression or the three operator kinds is
         // rejected.
-        ExceptionHelper.Sql.ThrowInvalidComponent("component", this,
+        ExceptionHelper.ThrowInvalidComponentType("component", this,
           new System.Type[]
           {
             typeof(ValueComponent),

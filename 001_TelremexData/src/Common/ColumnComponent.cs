@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Data;
-using Telremex.Data.Design;
-using Telremex.Design;
 
 namespace Telremex.Data.Common
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-using Telremex.Data.Exceptions.ResourceManager;
 
 namespace Telremex.Data.Common
 {
@@ -63,7 +62,7 @@ namespace Telremex.Data.Common
 
 		public virtual bool ContainsSchema(Column column)
 		{
-			return this.schemaCollection.ContainsKey(column.Name);
+			return this.schemaCollection.ContainsKey(column);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -89,7 +88,7 @@ namespace Telremex.Data.Common
 
 		protected virtual ColumnComponent GetColumnComponent(Column column)
 		{
-			return this.schemaCollection[column.Name] as ColumnComponent;
+			return this.schemaCollection[column] as ColumnComponent;
 		}
 
 		/// <summary>
@@ -123,7 +122,7 @@ namespace Telremex.Data.Common
 
 			foreach (Column column in schema)
 			{
-				this.Add(column.Name);
+				this.Add(column);
 			}
 		}
 
@@ -134,9 +133,9 @@ namespace Telremex.Data.Common
 
 		protected internal virtual void Add(Column column)
 		{
-			if (this.schemaCollection.ContainsKey(column.Name))
+			if (this.schemaCollection.ContainsKey(column))
 			{
-				throw new ArgumentException(TelremexExceptionManager.DuplicateColumnMessage);
+				ExceptionHelper.ThrowColumnExists("column");
 			}
 
 			IColumnComponent component = this.CreateColumnComponent(column, this.tableSchema);
@@ -160,7 +159,7 @@ namespace Telremex.Data.Common
 
 		protected internal virtual bool Remove(Column column)
 		{
-			return this.schemaCollection.Remove(column.Name);
+			return this.schemaCollection.Remove(column);
 		}
 
 		private void CreateCollection()

@@ -208,11 +208,11 @@ namespace Telremex.Data.Common
 					{
 						if(this.leftOperandComponent != null)
 						{
-							InsertComponentAfter(this.leftOperandComponent, this.operatorComponent);
+							InsertAfter(this.leftOperandComponent, this.operatorComponent);
 						}
 						else
 						{
-							InsertFirstComponent(this.operatorComponent);
+							InsertFirst(this.operatorComponent);
 						}
 					}				
 				}
@@ -231,11 +231,11 @@ namespace Telremex.Data.Common
 
 					if(this.leftOperandComponent != null)
 					{
-						InsertComponentAfter(this.leftOperandComponent, this.operatorComponent);
+						InsertAfter(this.leftOperandComponent, this.operatorComponent);
 					}
 					else
 					{
-						InsertFirstComponent(this.operatorComponent);
+						InsertFirst(this.operatorComponent);
 					}
 				}
 			}
@@ -362,16 +362,16 @@ namespace Telremex.Data.Common
 			{
 				if (this.leftOperandComponent != null)
 				{
-					InsertComponentAfter(this.leftOperandComponent, this.rightOperandComponent);
+					InsertAfter(this.leftOperandComponent, this.rightOperandComponent);
 				}
 				else
 				{
-					InsertFirstComponent(this.rightOperandComponent);
+					InsertFirst(this.rightOperandComponent);
 				}
 			}
 			else
 			{
-				InsertComponentAfter(this.operatorComponent, this.rightOperandComponent);
+				InsertAfter(this.operatorComponent, this.rightOperandComponent);
 			}
 		}
 	}

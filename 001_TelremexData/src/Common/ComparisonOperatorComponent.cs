@@ -97,7 +97,7 @@ namespace Telremex.Data.Common
             case ComparisonOperator.Equal:
                 return "=";
             default:
-                throw new Telremex.Exceptions.ValueOutOfRangeException( "Operator" );
+                throw new System.ArgumentOutOfRangeException( "Operator" );
             }
         }
     }

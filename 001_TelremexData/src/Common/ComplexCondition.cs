@@ -505,21 +505,20 @@ namespace Telremex.Data.Common
             // cannot form an expression.
             if (conditionCount < 1)
             {
-                SqlExceptionHelper.Instance.ThrowCountException(
-                    GetSqlContainer());
+                ExceptionHelper.ThrowInvalidCondition();
             }
 
             // A non-zero balance means an open bracket lacks its close, or the reverse.
             if (leftBracketCount != 0)
             {
-                SqlExceptionHelper.Instance.ThrowCurveBracketException();
+                ExceptionHelper.ThrowInvalidCondition();
             }
 
             // In a well-formed chain, n conditions are joined by exactly n - 1 operators. A
             // dangling or doubled AND/OR breaks this equality.
             if (conditionCount - logicalOperatorCount != 1)
             {
-                SqlExceptionHelper.Instance.ThrowOperationException();
+                ExceptionHelper.ThrowInvalidCondition();
             }
         }
 
@@ -551,8 +550,7 @@ namespace Telremex.Data.Common
                             CurveBracket.Close ||
                             node.Key is ICondition)
                         {
-                            SqlExceptionHelper.Instance
-                                .ThrowOpenBracketException();
+                            ExceptionHelper.ThrowInvalidCondition();
                         }
                     }
                     // The counter moves only after the ordering check, so a rejected bracket is
@@ -570,8 +568,7 @@ namespace Telremex.Data.Common
                         CurveBracket.Open ||
                         node.Key is LogicalOperatorComponent))
                     {
-                        SqlExceptionHelper.Instance
-                            .ThrowCloseBracketException();
+                        ExceptionHelper.ThrowInvalidCondition();
                     }
                     // This goes negative when closes outnumber opens. Validation then reports the
                     // imbalance.
@@ -596,8 +593,7 @@ namespace Telremex.Data.Common
                         CurveBracket.Close ||
                         node.Key is ICondition)
                     {
-                        SqlExceptionHelper.Instance
-                            .ThrowConditionException();
+                        ExceptionHelper.ThrowInvalidCondition();
                     }
                 }
                 conditionCount++;
@@ -616,8 +612,7 @@ namespace Telremex.Data.Common
                     node.Key).Bracket == CurveBracket.Open ||
                     node.Key is LogicalOperatorComponent))
                 {
-                    SqlExceptionHelper.Instance
-                        .ThrowLogicalOperatorException();
+                    ExceptionHelper.ThrowInvalidCondition();
                 }
                 logicalOperatorCount++;
                 components.Add(component, new CommandData());
@@ -627,8 +622,7 @@ namespace Telremex.Data.Common
             {
                 // Only brackets, conditions and logical operators make up a compound condition.
                 // Any other component type is refused here.
-                SqlExceptionHelper.Instance.ThrowExpressionTypeException(
-                    this, new Type[] { typeof(CurveBracketComponent),
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(CurveBracketComponent),
                     typeof(ICondition), typeof(LogicalOperatorComponent) });
             }
             // Marking the instance as changed forces ComponentSqlBuilder to rebuild the text on
@@ -762,8 +756,8 @@ namespace Telremex.Data.Common
 
                 // Both buffers are emptied before each rebuild so that text and parameters from an
                 // earlier build never leak into the new one.
-                sqlStringBuilder.Clear();
-                parameterList.Clear();
+                sqlText.Clear();
+                parameters.Clear();
 
                 if (IsActive)
                 {
@@ -791,12 +785,12 @@ namespace Telremex.Data.Common
                             // are placed between neighbours.
                             if (!String.IsNullOrEmpty(item.Value.SqlText))
                             {
-                                sqlStringBuilder.Add(item.Value.SqlText);
+                                sqlText.Add(item.Value.SqlText);
                             }
 
                             if (item.Value.Parameters != null)
                             {
-                                parameterList.AddRange(
+                                parameters.AddRange(
                                     item.Value.Parameters);
                             }
                         }
@@ -806,16 +800,16 @@ namespace Telremex.Data.Common
                             // The whole expression is wrapped so it keeps its grouping when
                             // embedded in a larger condition. For example, "A OR B" becomes "(A OR
                             // B)".
-                            sqlStringBuilder.Insert(0, "(");
-                            sqlStringBuilder.Add(")");
+                            sqlText.Insert(0, "(");
+                            sqlText.Add(")");
                         }
 
                         if (container != null)
                         {
                             container.RegisterSql(this,
-                                sqlStringBuilder.ToString());
+                                sqlText.ToString());
                             container.RegisterParameter(this,
-                                parameterList.ToArray());
+                                parameters.ToArray());
                         }
                     }
                 }
@@ -826,9 +820,9 @@ namespace Telremex.Data.Common
                     if (container != null)
                     {
                         container.RegisterSql(this,
-                                sqlStringBuilder.ToString());
+                                sqlText.ToString());
                         container.RegisterParameter(this,
-                            parameterList.ToArray());
+                            parameters.ToArray());
                     }
                     built = true;
                 }

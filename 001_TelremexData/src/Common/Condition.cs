@@ -63,11 +63,11 @@ namespace Telremex.Data.Common
         /// </summary>
         internal General.KeyedLinkedListNode<ISqlComponent, CommandData> GetNode(ISqlComponent component)
         {
-            return this.Components.FindKey(component);
+            return this.components.FindKey(component);
         }
         internal General.KeyedLinkedListNode<ISqlComponent, CommandData> InsertFirst(ISqlComponent component)
         {
-            General.KeyedLinkedListNode<ISqlComponent, CommandData> node = this.Components.AddFirst(component, new CommandData());
+            General.KeyedLinkedListNode<ISqlComponent, CommandData> node = this.components.AddFirst(component, new CommandData());
             // A null node means the component was not added, and the condition is not marked as
             // changed.
             if (node != null)
@@ -81,14 +81,14 @@ namespace Telremex.Data.Common
         }
         internal General.KeyedLinkedListNode<ISqlComponent, CommandData> InsertAfter(ISqlComponent target, ISqlComponent component)
         {
-            General.KeyedLinkedListNode<ISqlComponent, CommandData> targetNode = this.Components.FindKey(target);
+            General.KeyedLinkedListNode<ISqlComponent, CommandData> targetNode = this.components.FindKey(target);
             // Both directional inserts need the target to already be in this condition's list, and
             // throw otherwise.
             if (targetNode == null)
             {
                 throw new ArgumentException(Messages.ArgumentIsNull,"target");
             }
-            General.KeyedLinkedListNode<ISqlComponent, CommandData> commandNode = this.Components.AddAfter(targetNode, component, new CommandData());
+            General.KeyedLinkedListNode<ISqlComponent, CommandData> commandNode = this.components.AddAfter(targetNode, component, new CommandData());
             if (commandNode != null)
             {
                 component.Site = this.CreateSqlSite(component);
@@ -98,12 +98,12 @@ namespace Telremex.Data.Common
         }
         internal General.KeyedLinkedListNode<ISqlComponent, CommandData> InsertBefore(ISqlComponent target, ISqlComponent component)
         {
-            General.KeyedLinkedListNode<ISqlComponent, CommandData> targetNode = this.Components.FindKey(target); 
+            General.KeyedLinkedListNode<ISqlComponent, CommandData> targetNode = this.components.FindKey(target); 
             if (targetNode == null)
             {
                 throw new ArgumentException(Messages.ArgumentIsNull,"target");
             }
-            General.KeyedLinkedListNode<ISqlComponent, CommandData> commandNode = this.Components.AddBefore(targetNode, component,new CommandData());
+            General.KeyedLinkedListNode<ISqlComponent, CommandData> commandNode = this.components.AddBefore(targetNode, component,new CommandData());
             if (commandNode != null)
             {
                 component.Site = this.CreateSqlSite(component);
@@ -113,7 +113,7 @@ namespace Telremex.Data.Common
         }
         internal General.KeyedLinkedListNode<ISqlComponent, CommandData> InsertLast(ISqlComponent component)
         {
-            General.KeyedLinkedListNode<ISqlComponent, CommandData> node = this.Components.AddLast(component,new CommandData());
+            General.KeyedLinkedListNode<ISqlComponent, CommandData> node = this.components.AddLast(component,new CommandData());
             if (node != null)
             {
                 component.Site = this.CreateSqlSite(component);
@@ -126,7 +126,7 @@ namespace Telremex.Data.Common
         {
             // Moves report success through the list's result, and only a successful move marks the
             // condition as changed.
-            bool result = this.Components.MoveFirst(component);
+            bool result = this.components.MoveFirst(component);
             if (result)
             {
                 this.Changed = true;
@@ -135,7 +135,7 @@ namespace Telremex.Data.Common
         }
         internal bool MoveAfter(ISqlComponent target,ISqlComponent component)
         {
-            bool result = this.Components.MoveAfter(target,component);
+            bool result = this.components.MoveAfter(target,component);
             if (result)
             {
                 this.Changed = true;
@@ -144,7 +144,7 @@ namespace Telremex.Data.Common
         }
         internal bool MoveBefore(ISqlComponent target, ISqlComponent component)
         {
-            bool result = this.Components.MoveBefore(target, component); 
+            bool result = this.components.MoveBefore(target, component); 
             if (result)
             {
                 this.Changed = true;
@@ -153,7 +153,7 @@ namespace Telremex.Data.Common
         }
         internal bool MoveLast(ISqlComponent component)
         {
-            bool result = this.Components.MoveLast(component);
+            bool result = this.components.MoveLast(component);
             if (result)
             {
                 this.Changed = true;

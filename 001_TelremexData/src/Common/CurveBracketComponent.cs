@@ -69,7 +69,7 @@ namespace Telremex.Data.Common
                 default:
                     // Only Open and Close are valid; any other value throws on build, not when it
                     // is assigned.
-                    throw new Telremex.Exceptions.ValueOutOfRangeException( "Bracket" );
+                    throw new System.ArgumentOutOfRangeException( "Bracket" );
                 }
                 if( container != null )
                 {

@@ -513,7 +513,7 @@ namespace Telremex.Data.Common
             {
                 switch (fieldInfo.TableStatus.Value)
                 {
-                    case TableStatus.NormalTable:
+                    case TableStatus.ForeignTable:
                         // A normal table is the foreign-key side of the relation. This schema's
                         // type must match ForeignKeyDataSchemaType exactly, because Equals is
                         // used, so a subclass does not match. The created Table<> is typed by the
@@ -755,7 +755,7 @@ namespace Telremex.Data.Common
                     {
                         // The incoming column's UniqueID is copied along with its value. Name,
                         // type, size and alias keep the values from the attribute.
-                        columnField.UniqueID = column.UniqueID;
+                        columnField.SetHashCode(column.UniqueID);
                         columnField.SetValue(column.Value);
                     }
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Data.Common;
 using System.Collections.Generic;
 
-using Telremex.Data.Common.Extensions;
 
 namespace Telremex.Data.Common
 {
@@ -353,17 +352,17 @@ namespace Telremex.Data.Common
 			{
 				if (this.TableFactory.IsValidType(schemaType))
 				{
-					entry = TableFactory.CreateSchemaObject(schemaType, columns, parameters, returns, tables, provider, proxyName, throwErrorOnNotFound);
+					entry = TableFactory.CreateDataSchema(schemaType, columns, parameters, returns, tables, provider, proxyName, throwErrorOnNotFound);
 				}
 				else if (this.FunctionFactory.IsValidType(schemaType))
 				{
 					// The provider and proxy name from the caller are dropped here on purpose to
 					// match the generic overload; only the table branch forwards them.
-					entry = FunctionFactory.CreateSchemaObject(schemaType, columns, parameters, returns, tables, default(ProviderName?), string.Empty, throwErrorOnNotFound);
+					entry = FunctionFactory.CreateDataSchema(schemaType, columns, parameters, returns, tables, default(ProviderName?), string.Empty, throwErrorOnNotFound);
 				}
 				else if (this.ProcedureFactory.IsValidType(schemaType))
 				{
-					entry = ProcedureFactory.CreateSchemaObject(schemaType, columns, parameters, returns, tables, default(ProviderName?), string.Empty, throwErrorOnNotFound);
+					entry = ProcedureFactory.CreateDataSchema(schemaType, columns, parameters, returns, tables, default(ProviderName?), string.Empty, throwErrorOnNotFound);
 				}
 				else
 				{
@@ -371,6 +370,147 @@ namespace Telremex.Data.Common
 				}
 			}
 			return entry;
+		}
+		#endregion
+
+		#region 提供者方法
+		/// <summary>
+		/// 在派生类中重写时，创建指定数据对象的 SELECT 语句。
+		/// </summary>
+		/// <param name="dataSchema">数据对象。</param>
+		/// <returns>SELECT 语句对象。</returns>
+		public virtual SelectFrom CreateSelectFrom(object dataSchema)
+		{
+			throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// 在派生类中重写时，创建指定数据对象的 INSERT 语句。
+		/// </summary>
+		/// <param name="dataSchema">数据对象。</param>
+		/// <returns>INSERT 语句对象。</returns>
+		public virtual InsertInto CreateInsertInto(object dataSchema)
+		{
+			throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// 在派生类中重写时，创建指定数据对象的 UPDATE 语句。
+		/// </summary>
+		/// <param name="dataSchema">数据对象。</param>
+		/// <returns>UPDATE 语句对象。</returns>
+		public virtual Update CreateUpdate(object dataSchema)
+		{
+			throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// 在派生类中重写时，创建指定数据对象的 DELETE 语句。
+		/// </summary>
+		/// <param name="dataSchema">数据对象。</param>
+		/// <returns>DELETE 语句对象。</returns>
+		public virtual DeleteFrom CreateDeleteFrom(object dataSchema)
+		{
+			throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// 在派生类中重写时，创建指定数据对象（表格或表值函数）的表格组件。
+		/// </summary>
+		/// <param name="dataSchema">数据对象。</param>
+		/// <param name="container">组件容器。</param>
+		/// <returns>表格组件。</returns>
+		public virtual ISqlComponent CreateTableForm(object dataSchema, ISqlContainer container)
+		{
+			throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// 在派生类中重写时，创建一个值组件。
+		/// </summary>
+		/// <param name="dbType">值的数据类型。</param>
+		/// <param name="value">值。</param>
+		/// <param name="container">组件容器。</param>
+		/// <returns>值组件。</returns>
+		public virtual ValueComponent CreateValueComponent(System.Data.DbType dbType, object value, ISqlContainer container)
+		{
+			throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// 在派生类中重写时，创建一个参数组件。
+		/// </summary>
+		/// <param name="param">参数。</param>
+		/// <param name="container">组件容器。</param>
+		/// <returns>参数组件。</returns>
+		public virtual ParameterComponent CreateParameterComponent(Parameter param, ISqlContainer container)
+		{
+			throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// 在派生类中重写时，返回写在 SQL 文本中的参数标记，例如 "@name"、"?" 或 ":name"。
+		/// </summary>
+		/// <param name="name">参数名称（不含前缀）。</param>
+		/// <returns>参数标记。</returns>
+		internal virtual string GetParameterMarker(string name)
+		{
+			return "@" + name;
+		}
+
+		/// <summary>
+		/// 在派生类中重写时，返回参数对象（DbParameter.ParameterName）使用的名称。
+		/// </summary>
+		/// <param name="name">参数名称（不含前缀）。</param>
+		/// <returns>参数对象的名称。</returns>
+		internal virtual string GetParameterName(string name)
+		{
+			return "@" + name;
+		}
+
+		/// <summary>
+		/// 在派生类中重写时，返回数据源的 ADO.NET 提供者工厂。
+		/// </summary>
+		/// <returns>提供者工厂；基类不对应任何数据源，返回 null。</returns>
+		internal virtual DbProviderFactory GetDbProviderFactory()
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// 用提供者工厂创建一个命令对象。
+		/// </summary>
+		/// <returns>命令对象。</returns>
+		public virtual DbCommand CreateCommand()
+		{
+			return GetDbProviderFactory().CreateCommand();
+		}
+
+		/// <summary>
+		/// 用提供者工厂创建一个连接对象。
+		/// </summary>
+		/// <returns>连接对象。</returns>
+		public virtual DbConnection CreateConnection()
+		{
+			return GetDbProviderFactory().CreateConnection();
+		}
+
+		/// <summary>
+		/// 用提供者工厂创建一个数据适配器。
+		/// </summary>
+		/// <returns>数据适配器。</returns>
+		public virtual DbDataAdapter CreateDataAdapter()
+		{
+			return GetDbProviderFactory().CreateDataAdapter();
+		}
+
+		/// <summary>
+		/// 用提供者工厂创建一个参数对象。
+		/// </summary>
+		/// <returns>参数对象。</returns>
+		public virtual DbParameter CreateParameter()
+		{
+			return GetDbProviderFactory().CreateParameter();
 		}
 		#endregion
 	}

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.Common;
 using System.Data.SqlTypes;
 
-using Telremex.Utilities;
 
 namespace Telremex.Data.Common
 {

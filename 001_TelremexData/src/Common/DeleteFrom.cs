@@ -48,7 +48,6 @@ namespace Telremex.Data.Common
 
 		public DeleteFrom()
 		{
-			ComponentGuard.Check();
 		}
 
 		#endregion
@@ -67,9 +66,9 @@ namespace Telremex.Data.Common
 			{
 				TableComponent table = this.GetTableComponent();
 
-				if (table != null && !string.IsNullOrEmpty(table.ConnectionString))
+				if (table != null && !string.IsNullOrEmpty(table.MappedConnectionString))
 				{
-					this.connectionString = table.ConnectionString;
+					this.connectionString = table.MappedConnectionString;
 				}
 			}
 

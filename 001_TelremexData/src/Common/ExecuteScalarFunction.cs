@@ -87,9 +87,6 @@ namespace Telremex.Data.Common
         public ExecuteScalarFunction()
             : base()
         {
-            // MapperEnvironment is initialized in every constructor, before any subclass
-            // constructor body runs.
-            MapperEnvironment.Initialize();
         }
 
         /// <returns></returns>

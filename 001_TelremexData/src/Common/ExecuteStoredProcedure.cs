@@ -88,9 +88,6 @@ namespace Telremex.Data.Common
         public ExecuteStoredProcedure()
             : base()
         {
-            // MapperEnvironment is initialized in every constructor, before any subclass
-            // constructor body runs.
-            MapperEnvironment.Initialize();
         }
 
         /// <returns></returns>

@@ -85,7 +85,7 @@ namespace Telremex.Data.Common
             }
             else
             {
-                throw new TelremexException("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -349,7 +349,7 @@ namespace Telremex.Data.Common
             }
             else
             {
-                throw new TelremexException("component", this, new System.Type[] { typeof(ValueComponent), typeof(SimpleExpressionComponent) });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new System.Type[] { typeof(ValueComponent), typeof(SimpleExpressionComponent) });
             }
         }
 
@@ -536,7 +536,7 @@ namespace Telremex.Data.Common
             else
             {
                 // Any other component type throws, naming the three types this expression accepts.
-                throw new TelremexException("component", this, new System.Type[] { typeof(UnaryOperatorComponent), typeof(ValueComponent), typeof(SimpleExpressionComponent) });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new System.Type[] { typeof(UnaryOperatorComponent), typeof(ValueComponent), typeof(SimpleExpressionComponent) });
             }
         }
 
@@ -580,7 +580,7 @@ namespace Telremex.Data.Common
             {
                 return new UnaryOperatorComponent((UnaryOperator)value, this);
             }
-            throw new TelremexException("value", value);
+            throw new System.ArgumentOutOfRangeException("value", value, null);
         }
     }
 }

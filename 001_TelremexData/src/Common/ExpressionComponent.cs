@@ -256,7 +256,7 @@ namespace Telremex.Data.Common {
             KeyedLinkedListNode<ISqlComponent, CommandData> existingNode = this.components.FindKey(existing);
             if (existingNode == null) {
                 // An unknown existing part throws before anything is added.
-                ExceptionHelper.Collection.Key.ThrowNotFound(existing);
+                ExceptionHelper.ThrowComponentNotFound(existing);
             }
 
             KeyedLinkedListNode<ISqlComponent, CommandData> node = this.components.AddAfter(existingNode, component, new CommandData());
@@ -274,7 +274,7 @@ namespace Telremex.Data.Common {
         internal KeyedLinkedListNode<ISqlComponent, CommandData> InsertProtectedSqlComponentBefore(ISqlComponent existing, ISqlComponent component) {
             KeyedLinkedListNode<ISqlComponent, CommandData> existingNode = this.components.FindKey(existing);
             if (existingNode == null) {
-                ExceptionHelper.Collection.Key.ThrowNotFound(existing);
+                ExceptionHelper.ThrowComponentNotFound(existing);
             }
 
             KeyedLinkedListNode<ISqlComponent, CommandData> node = this.components.AddBefore(existingNode, component, new CommandData());

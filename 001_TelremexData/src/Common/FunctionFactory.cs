@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Telremex.Data.Common.Providers;
 
 namespace Telremex.Data.Common
 {
@@ -191,7 +190,7 @@ namespace Telremex.Data.Common
             }
             else if (this.IsValidType(obj, FunctionType.Table))
             {
-                this.InitTableFunctionSchema(ref obj, columns, parameters, returns, tables, throwErrorOnNotFound);
+                this.SetDataSchema(ref obj, columns, parameters, returns, tables, throwErrorOnNotFound);
             }
             // The cast throws if CreateInstance returned an object that is not a T.
             return (T)obj;
@@ -220,7 +219,7 @@ namespace Telremex.Data.Common
                 }
                 else if (this.IsValidType(ret, FunctionType.Table))
                 {
-                    this.InitTableFunctionSchema(ref ret, columns, parameters, returns, tables, throwErrorOnNotFound);
+                    this.SetDataSchema(ref ret, columns, parameters, returns, tables, throwErrorOnNotFound);
                 }
             }
             return ret;
@@ -337,20 +336,20 @@ namespace Telremex.Data.Common
                 // Columns are first applied through the table path with throwErrorOnNotFound
                 // forced to false, so columns that only have return-scalar fields do not fail
                 // here. Those columns are then checked in the next call.
-                this.InitTableFunctionSchema(ref function, columns, false);
+                this.SetColumns(ref function, columns, false);
                 this.InitReturnScalarColumns(ref function, columns, throwErrorOnNotFound);
             }
             if (parameters != null)
             {
-                this.InitTableFunctionSchema(ref function, parameters, throwErrorOnNotFound);
+                this.SetParameters(ref function, parameters, throwErrorOnNotFound);
             }
             if (returns != null)
             {
-                this.InitTableFunctionSchema(ref function, returns, throwErrorOnNotFound);
+                this.SetReturns(ref function, returns, throwErrorOnNotFound);
             }
             if (tables != null)
             {
-                this.InitTableFunctionSchema(ref function, tables, throwErrorOnNotFound);
+                this.SetReturnTables(ref function, tables, throwErrorOnNotFound);
             }
         }
 
@@ -369,7 +368,7 @@ namespace Telremex.Data.Common
             if (columns != null)
             {
                 // Get all the return scalar fields of the function.
-                Dictionary<string, ReturnScalarFieldInfo> fields = this.GetReturnScalarFields(dataSchema);
+                Dictionary<string, ReturnScalarFieldInfo> fields = this.GetReturnScalarFieldInfos(dataSchema);
                 ReturnScalarFieldInfo fieldInfo = null;
                 Return retField = null;
                 foreach (Column column in columns)
@@ -384,7 +383,7 @@ namespace Telremex.Data.Common
                         }
                         // This path is expected to throw. If it returns, the indexer on the next
                         // line throws KeyNotFoundException.
-                        ExceptionHelper.Schema.Fields.ThrowFieldNotFound(typeof(ReturnScalarAttribute), column.Name, dataSchema);
+                        ExceptionHelper.ThrowFieldNotFound(typeof(ReturnScalarAttribute), column.Name, dataSchema);
                     }
                     fieldInfo = fields[column.Name];
                     // A field that is null, or that does not hold a Return, is skipped silently.

@@ -10,7 +10,7 @@ namespace Telremex.Data.Common
     public abstract class Having: SqlComponentContainerBase, IHaving, IComplexCondition
     {
         internal ParameterCollection _parameterCollection;
-        internal SqlTextCollection _tempSql;
+        internal SqlTextBuilder _tempSql;
         internal ComplexCondition _conditionRoot;
         private HavingComponent _having;
         private CommandData _command;
@@ -59,7 +59,7 @@ namespace Telremex.Data.Common
         private void InitialModuleLevelData()
         {
             _parameterCollection = new ParameterCollection();
-            _tempSql = new SqlTextCollection();
+            _tempSql = new SqlTextBuilder();
             _command = new CommandData();
             _beClearCommand = new CommandData();
         }
@@ -613,7 +613,7 @@ namespace Telremex.Data.Common
                     // The cast gives the error report the container view of this component,
                     // together with the two child types it accepts.
                     var sqlContainer = (ISqlContainer)this;
-                    ErrorReporter.Default.Components.ExistComponent(sqlContainer, new Type[] { typeof(HavingComponent), typeof(ComplexCondition) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", sqlContainer, new Type[] { typeof(HavingComponent), typeof(ComplexCondition) });
                 }
             }
         }
@@ -643,7 +643,7 @@ namespace Telremex.Data.Common
                 // and the method falls through to return false.
                 if (component == _having)
                 {
-                    ErrorReporter.Default.Removal.ChildCannotRemoved(nameof(component), component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable(nameof(component), component, this);
                 }
                 else if (component == _conditionRoot)
                 {

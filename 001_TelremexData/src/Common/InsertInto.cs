@@ -2,7 +2,6 @@ using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Data.Odbc;
 using System.ComponentModel;
-using Telremex.Windows.Forms;
 
 namespace Telremex.Data.Common
 {
@@ -81,9 +80,6 @@ namespace Telremex.Data.Common
         private string _ConnectionString = string.Empty;
         public InsertInto()
         {
-            // Runs in the base constructor, before any derived constructor body, so overrides
-            // called from it must not rely on derived fields.
-            InitializeContainer();
         }
         /// <summary>
         /// <b xml:lang="en">Get ConnectionString</b>
@@ -98,11 +94,11 @@ namespace Telremex.Data.Common
                 TableComponent tc = GetTableComponent();
                 // With no table, or a table without a string, nothing is cached and the next read
                 // checks the table again.
-                if (tc != null && !string.IsNullOrEmpty(tc.ConnectionString))
+                if (tc != null && !string.IsNullOrEmpty(tc.MappedConnectionString))
                 {
                     // The table's string is cached on first read, so later changes to the table's
                     // ConnectionString are not seen once a value is stored here.
-                    _ConnectionString = tc.ConnectionString;
+                    _ConnectionString = tc.MappedConnectionString;
                 }
             }
             // Returns the empty string, never null, when neither source has a value, unless null

@@ -47,11 +47,11 @@ namespace Telremex.Data.Common {
 					if (string.IsNullOrEmpty(paramName)) {
 						// A generated name is used when none is given, so each value gets its own
 						// placeholder.
-						paramName = DataFactories.GenerateParameterName();
+						paramName = UniqueNames.Parameter.Next();
 					}
-					string paraString = GetDataFactory().FormatParameterString(paramName);
-					string paramKey = GetDataFactory().FormatParameterKey(paramName);
-					DbParameter param = GetDataFactory().CreateParamterProvider().CreateParameter();
+					string paraString = GetDataFactory().GetParameterMarker(paramName);
+					string paramKey = GetDataFactory().GetParameterName(paramName);
+					DbParameter param = GetDataFactory().CreateParameter();
 					param.ParameterName = paramKey;
 					param.Direction = ParameterDirection.Input;
 					param.DbType = column.DbType;
@@ -80,11 +80,11 @@ namespace Telremex.Data.Common {
 					data.SqlText = "DEFAULT";
 				} else {
 					if (string.IsNullOrEmpty(paramName)) {
-						paramName = DataFactories.GenerateParameterName();
+						paramName = UniqueNames.Parameter.Next();
 					}
-					string paraString = GetDataFactory().FormatParameterString(paramName);
-					string paramKey = GetDataFactory().FormatParameterKey(paramName);
-					DbParameter param = GetDataFactory().CreateParamterProvider().CreateParameter();
+					string paraString = GetDataFactory().GetParameterMarker(paramName);
+					string paramKey = GetDataFactory().GetParameterName(paramName);
+					DbParameter param = GetDataFactory().CreateParameter();
 					param.ParameterName = paramKey;
 					param.Direction = ParameterDirection.Input;
 					param.DbType = column.DbType;
@@ -111,11 +111,11 @@ namespace Telremex.Data.Common {
 				data.SqlText = "DEFAULT";
 			} else {
 				if (string.IsNullOrEmpty(paramName)) {
-					paramName = DataFactories.GenerateParameterName();
+					paramName = UniqueNames.Parameter.Next();
 				}
-				string paraString = GetDataFactory().FormatParameterString(paramName);
-				string paramKey = GetDataFactory().FormatParameterKey(paramName);
-				DbParameter param = GetDataFactory().CreateParamterProvider().CreateParameter();
+				string paraString = GetDataFactory().GetParameterMarker(paramName);
+				string paramKey = GetDataFactory().GetParameterName(paramName);
+				DbParameter param = GetDataFactory().CreateParameter();
 				param.ParameterName = paramKey;
 				param.Direction = ParameterDirection.Input;
 				if (obj == null) {

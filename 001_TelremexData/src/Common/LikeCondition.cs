@@ -2,8 +2,6 @@ namespace Telremex.Data.Common
 {
     using System;
     using System.ComponentModel;
-    using Telremex.Data.Design;
-    using Telremex.Diagnostics;
 
     /// <summary>
     /// 表示一个LIKE条件。
@@ -224,7 +222,7 @@ namespace Telremex.Data.Common
                         {
                             if (leftComponent == null)
                             {
-                                MoveToFirst(operatorComponent);
+                                MoveFirst(operatorComponent);
                             }
                             else
                             {
@@ -238,7 +236,7 @@ namespace Telremex.Data.Common
                         // distinct one is rejected as a duplicate.
                         if (operatorComponent != null)
                         {
-                            ExceptionHelper.Component.ThrowDuplicate("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                         operatorComponent = component;
                         // Keeps the order left operand, operator, right operand: with no left
@@ -246,7 +244,7 @@ namespace Telremex.Data.Common
                         // operand.
                         if (leftComponent == null)
                         {
-                            MoveToFirst(operatorComponent);
+                            MoveFirst(operatorComponent);
                         }
                         else
                         {
@@ -256,7 +254,7 @@ namespace Telremex.Data.Common
                 }
                 else
                 {
-                    ExceptionHelper.Component.ThrowInvalidPropertyValue("component", "SqlText", component, "LIKE");
+                    ExceptionHelper.ThrowInvalidPropertyValue("component", "SqlText", component, "LIKE");
                 }
             }
             else
@@ -276,7 +274,7 @@ namespace Telremex.Data.Common
             // SetRightOperand throws if its old component is the operator.
             if (component is SqlComponent && component == operatorComponent)
             {
-                ExceptionHelper.Component.ThrowCannotRemove("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             }
             if (base.RemoveComponent(component))
             {
@@ -329,7 +327,7 @@ namespace Telremex.Data.Common
             {
                 if (leftComponent == null)
                 {
-                    MoveToFirst(rightComponent);
+                    MoveFirst(rightComponent);
                 }
                 else
                 {

@@ -110,7 +110,7 @@ namespace Telremex.Data.Common
                 default:
                     // The return after the throw only satisfies the compiler's need for a value on
                     // every path.
-                    ExceptionHelper.Common.Container.ThrowInvalidOperator("Operator");
+                    ExceptionHelper.ThrowArgumentOutOfRange("Operator", value);
                     return String.Empty;
             }
         }

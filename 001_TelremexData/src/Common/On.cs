@@ -410,7 +410,7 @@ namespace Telremex.Data.Common
 
             // Any other component type is rejected. Only OnComponent and ComplexCondition are
             // named as supported, although single conditions are also accepted above.
-            SqlExceptions.Instances.ComponentType.ThrowNotSupported(this, new Type[] { typeof(OnComponent), typeof(ComplexCondition) });
+            ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OnComponent), typeof(ComplexCondition) });
         }
 
         /// <summary>
@@ -440,7 +440,7 @@ namespace Telremex.Data.Common
                 {
                     // The ON keyword part can never be removed, since the generated text would
                     // have no keyword without it.
-                    SqlExceptions.Instances.ComponentRemoval.ThrowCannotRemove("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
                 else if (component == complexCondition)
                 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.ComponentModel;
-using Telremex.Data.Providers;
 
 namespace Telremex.Data.Common
 {

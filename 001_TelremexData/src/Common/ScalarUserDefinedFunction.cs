@@ -206,7 +206,7 @@ namespace Telremex.Data.Common
 		protected virtual void InitParameters()
 		{
 			Parameter parameter = null;
-			Dictionary<string, ParameterFieldInfo> parameterFields = GetDataFactory().FunctionFactory.GetParameterFields(this.dataSchema);
+			Dictionary<string, ParameterFieldInfo> parameterFields = GetDataFactory().FunctionFactory.GetParameterFieldInfos(this.dataSchema);
 			foreach (ParameterFieldInfo parameterField in parameterFields.Values)
 			{
 				// Fields whose value is null or is not a Parameter are left out, so the result may
@@ -226,7 +226,7 @@ namespace Telremex.Data.Common
 		{
 			Return returnValue = null;
 			object dataSchema = this.GetDataSchema();
-			Dictionary<string, ReturnScalarFieldInfo> returnScalarFields = GetDataFactory().FunctionFactory.GetReturnScalarFields(dataSchema);
+			Dictionary<string, ReturnScalarFieldInfo> returnScalarFields = GetDataFactory().FunctionFactory.GetReturnScalarFieldInfos(dataSchema);
 			foreach (ReturnScalarFieldInfo returnScalarField in returnScalarFields.Values)
 			{
 				// A field whose value is null or is not a Return yields null and does not take the
@@ -240,13 +240,13 @@ namespace Telremex.Data.Common
 				{
 					// A second field holding a non-null Return is rejected, because a scalar
 					// function has exactly one return value.
-					ExceptionHelper.ThrowAttempReturnIdentifier();
+					ExceptionHelper.ThrowInvalidReturn();
 				}
 			}
 			// At least one return field must hold a Return; otherwise construction fails.
 			if (null == this.returnValue)
 			{
-				ExceptionHelper.ThrowUnspecifiedReturnIdentifier();
+				ExceptionHelper.ThrowInvalidReturn();
 			}
 		}
 
@@ -266,7 +266,7 @@ namespace Telremex.Data.Common
 			}
 			if (!result)
 			{
-				ExceptionHelper.ThrowInvalidIdentifier("DataSchema", this.dataSchema);
+				ExceptionHelper.ThrowTypeMismatch("DataSchema", this.dataSchema);
 			}
 		}
 

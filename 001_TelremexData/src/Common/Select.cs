@@ -59,7 +59,7 @@ namespace Telremex.Data.Common {
         /// 当在派生类中重写时，执行SELECT语句，并返回生成的数据行。
         /// </summary>
         /// <returns>SELECT查询结果的DataView。</returns>
-        public abstract DataView Execute();
+        public abstract Telremex.Data.DataView Execute();
 
         /// <summary>
         /// 获取结果集中组成行的列。
@@ -83,9 +83,6 @@ namespace Telremex.Data.Common {
         /// 初始化Select对象的新实例。
         /// </summary>
         public Select() {
-            // InitInstance is called from the constructor, so a derived override runs before that
-            // derived class's own constructor body and field initializers beyond defaults.
-            this.InitInstance();
         }
 
         #region ISelect 成员

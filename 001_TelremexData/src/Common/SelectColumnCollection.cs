@@ -25,6 +25,11 @@ namespace Telremex.Data.Common
 		public abstract void Clear();
 		public abstract bool Remove(Column column);
 		public abstract IEnumerator GetEnumerator();
+		protected abstract AggregateFunction CreateAvg(Column column);
+		protected abstract AggregateFunction CreateCount(Column column);
+		protected abstract AggregateFunction CreateMax(Column column);
+		protected abstract AggregateFunction CreateMin(Column column);
+		protected abstract AggregateFunction CreateSum(Column column);
 
 		#endregion
 

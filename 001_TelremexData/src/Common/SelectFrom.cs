@@ -11,7 +11,6 @@ namespace Telremex.Data.Common
 		/// </summary>
 		public SelectFrom()
 		{
-			this.InitializeComponent();
 		}
 		#endregion
 

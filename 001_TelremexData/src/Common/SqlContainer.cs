@@ -19,7 +19,7 @@ namespace Telremex.Data.Common
         {
             components = new KeyedLinkedList<ISqlComponent, CommandData>();
             settings = new ComponentSettings();
-            sqlTexts = new SqlTextCollection();
+            sqlTexts = new SqlTextBuilder();
             parameters = new ParameterCollection(); ;
         }
 
@@ -28,7 +28,7 @@ namespace Telremex.Data.Common
         #region Variables
 
         internal KeyedLinkedList<ISqlComponent, CommandData> components;
-        internal SqlTextCollection sqlTexts;
+        internal SqlTextBuilder sqlTexts;
         internal ParameterCollection parameters;
         private ComponentSettings settings;
 
@@ -261,7 +261,7 @@ namespace Telremex.Data.Common
             {
                 // This throws when the existing component is absent, so AddAfter never receives a
                 // null node.
-                ExceptionHelper.Common.Container.ThrowComponentNotFound(existing);
+                ExceptionHelper.ThrowComponentNotFound(existing);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node = components.AddAfter(lastNode, component, new CommandData());
             if ((node != null))
@@ -279,7 +279,7 @@ namespace Telremex.Data.Common
             {
                 // This throws when the existing component is absent, so AddBefore never receives a
                 // null node.
-                ExceptionHelper.Common.Container.ThrowComponentNotFound(existing);
+                ExceptionHelper.ThrowComponentNotFound(existing);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node = components.AddBefore(firstNode, component, new CommandData());
             if ((node != null))

@@ -152,12 +152,12 @@ namespace Telremex.Data.Common {
                 // object.
                 ISqlComponent handlerTarget = handler.Target as ISqlComponent;
                 if (handlerTarget == null) {
-                    throw new SqlComponentException("参数 handler.Target 必须是 " + typeof(ISqlComponent).FullName + " 类型。");
+                    throw new SqlObjectException("参数 handler.Target 必须是 " + typeof(ISqlComponent).FullName + " 类型。");
                 }
                 // A component must be added to the container before it can subscribe; otherwise
                 // this throws.
                 if (!this.ContainsComponent(handlerTarget)) {
-                    throw new SqlComponentException("handler.Target对应的组件不包含在容器中。");
+                    throw new SqlObjectException("handler.Target对应的组件不包含在容器中。");
                 }
                 // Adding the same handler twice subscribes it twice, and it will then be invoked
                 // twice per change.
@@ -175,10 +175,10 @@ namespace Telremex.Data.Common {
                 // the container can no longer unsubscribe and gets an exception instead.
                 ISqlComponent handlerTarget = handler.Target as ISqlComponent;
                 if (handlerTarget == null) {
-                    throw new SqlComponentException("参数 handler.Target 必须是 " + typeof(ISqlComponent).FullName + " 类型。");
+                    throw new SqlObjectException("参数 handler.Target 必须是 " + typeof(ISqlComponent).FullName + " 类型。");
                 }
                 if (!this.ContainsComponent(handlerTarget)) {
-                    throw new SqlComponentException("handler.Target对应的组件不包含在容器中。");
+                    throw new SqlObjectException("handler.Target对应的组件不包含在容器中。");
                 }
                 this.sqlComponentChanged -= handler;
             }

@@ -223,7 +223,7 @@ namespace Telremex.Data.Common
 				}
 				else
 				{
-					ThrowHelper.Schema.Table.InvalidColumnField(table.FieldInfo.Name);
+					ExceptionHelper.ThrowInvalidColumn("DataSchema", table.FieldInfo.Name);
 				}
 			}
 		}
@@ -242,7 +242,7 @@ namespace Telremex.Data.Common
 
 			// The connection settings are copied from the attribute before the mismatch check, so
 			// they are kept even when the schema is then reported as mismatched.
-			bool isAccurateValue = GetDataFactory().TableFactory.ValidateTableSchema(DataSchema, out tableAttribute);
+			bool isAccurateValue = GetDataFactory().TableFactory.IsValidType(DataSchema, out tableAttribute);
 
 			if (tableAttribute != null)
 			{
@@ -251,7 +251,7 @@ namespace Telremex.Data.Common
 			}
 
 			if ( !isAccurateValue )
-				ThrowHelper.Schema.Table.SchemaMismatch();
+				ExceptionHelper.ThrowTypeMismatch("DataSchema", DataSchema);
 		}
 
 		#endregion

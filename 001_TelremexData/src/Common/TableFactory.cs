@@ -169,7 +169,7 @@ namespace Telremex.Data.Common
 
             if (table != null)
             {
-                Dictionary<string, RelationFieldInfo> fields = GetForeignColumns(table);
+                Dictionary<string, RelationFieldInfo> fields = GetRelationFieldInfos(table);
 
                 foreach (RelationFieldInfo field in fields.Values)
                 {
@@ -190,7 +190,7 @@ namespace Telremex.Data.Common
 
             if (table != null)
             {
-                Dictionary<string, RelationFieldInfo> fields = GetForeignColumns(table);
+                Dictionary<string, RelationFieldInfo> fields = GetRelationFieldInfos(table);
                 object value = null;
                 TableStatus? valid;
 
@@ -382,5 +382,42 @@ namespace Telremex.Data.Common
             return valid;
         }
         #endregion
+
+        /// <summary>
+        /// Copies the column values of a row's schema object into the statement's own schema
+        /// object, field by field, and runs the INSERT. Returns the number of rows affected.
+        /// </summary>
+        internal int Insert(InsertInto insertInto, object data)
+        {
+            CopyColumnValues(((IInsertInto)insertInto).Table.DataSchema, data);
+            return insertInto.Execute();
+        }
+
+        /// <summary>
+        /// Copies the column values of a row's schema object into the statement's own schema
+        /// object, field by field, and runs the UPDATE. Returns the number of rows affected.
+        /// </summary>
+        internal int Update(Update update, object data)
+        {
+            CopyColumnValues(((IUpdate)update).Table.DataSchema, data);
+            return update.Execute();
+        }
+
+        private void CopyColumnValues(object target, object source)
+        {
+            if (target == null || source == null || ReferenceEquals(target, source))
+            {
+                return;
+            }
+            foreach (ColumnFieldInfo field in GetColumnFieldInfos(source).Values)
+            {
+                Column sourceColumn = field.FieldInfo.GetValue(source) as Column;
+                Column targetColumn = field.FieldInfo.GetValue(target) as Column;
+                if (sourceColumn != null && targetColumn != null)
+                {
+                    targetColumn.Value = sourceColumn.Value;
+                }
+            }
+        }
     }
 }

@@ -206,7 +206,7 @@ namespace Telremex.Data.Common
             // Only parameter fields whose value on the schema object is a Parameter are collected;
             // fields holding null or another type are skipped, so the result can be shorter than
             // the field list.
-            foreach (var item in this.GetDataFactory().FunctionFactory.GetParameterFields(this._dataSchema).Values)
+            foreach (var item in this.GetDataFactory().FunctionFactory.GetParameterFieldInfos(this._dataSchema).Values)
             {
                 parameter = item.FieldInfo.GetValue(this._dataSchema) as Parameter;
                 if ((parameter != null))
@@ -229,7 +229,7 @@ namespace Telremex.Data.Common
         {
             FunctionAttribute functionAttribute = null;
 
-            bool isFunction = this.GetDataFactory().FunctionFactory.IsFunction(this._dataSchema, FunctionType.Table,
+            bool isFunction = this.GetDataFactory().FunctionFactory.IsValidType(this._dataSchema, FunctionType.Table,
                 out functionAttribute);
 
             // The connection settings are copied whenever an attribute is found, even when the
@@ -244,7 +244,7 @@ namespace Telremex.Data.Common
             // error naming DataSchema.
             if (!isFunction)
             {
-                ExceptionHandler.ThrowArgumentOutOfRange("DataSchema", this._dataSchema);
+                ExceptionHelper.ThrowArgumentOutOfRange("DataSchema", this._dataSchema);
             }
         }
 

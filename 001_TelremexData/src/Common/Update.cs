@@ -102,11 +102,11 @@ namespace Telremex.Data.Common
                 // own, and only if the table's value is non-empty.
                 TableComponent table = GetTableComponent();
                 if (table != null
-                    && !string.IsNullOrEmpty(table.ConnectionString))
+                    && !string.IsNullOrEmpty(table.MappedConnectionString))
                 {
                     // Cached on the first successful fallback. A later change to the table's
                     // connection string is not seen until this one is cleared.
-                    connectionString = table.ConnectionString;
+                    connectionString = table.MappedConnectionString;
                 }
             }
             // Can still be empty, when neither this instance nor the table has a connection

@@ -7,7 +7,6 @@ using System.Collections;
 #region
 
 using Telremex.Data.Common;
-using Telremex.Data.Common.Subtotal;
 
 #endregion
 
@@ -108,19 +107,19 @@ namespace Telremex.Data.Common
 					// blank.
 					if (string.IsNullOrEmpty(prefixName))
 					{
-						prefixName = DataFactories.CreateGuid();
+						prefixName = UniqueNames.Parameter.Next();
 					}
 					// The name placed in the SQL text and the name set on the parameter come from
 					// separate factory calls, because some providers write them differently.
-					string parameterName = this.GetDataFactory().GetParameterName(prefixName);
-					string parameterName1 = this.GetDataFactory().GetParameterMark(prefixName);
-					DbParameter comandParam = this.GetDataFactory().CreateDbCommand().CreateParameter();
+					string parameterName = this.GetDataFactory().GetParameterMarker(prefixName);
+					string parameterName1 = this.GetDataFactory().GetParameterName(prefixName);
+					DbParameter comandParam = this.GetDataFactory().CreateParameter();
 					comandParam.ParameterName = parameterName1;
 					comandParam.Direction = ParameterDirection.Input;
 					comandParam.DbType = column.DbType;
 					// Size comes from the schema column so string and binary parameters match the
 					// column width.
-					comandParam.Size = column.SchemaColumn.ColumnSize;
+					comandParam.Size = column.ColumnSchema.Size;
 					// A null value is sent as DBNull, since ADO.NET does not treat a null
 					// parameter value as SQL NULL.
 					comandParam.Value = column.Value == null ? DBNull.Value : column.Value;

@@ -154,13 +154,13 @@ namespace Telremex.Data.Common {
             ProcedureAttribute procedureAttribute;
             // Connection settings from the attribute are copied even when the lookup reports
             // failure, and only then is the exception thrown.
-            Boolean exists = this.GetDataFactory().ProcedureFactory.TryGetProcedureProviderType(this.dataSchema, out procedureAttribute);
+            Boolean exists = this.GetDataFactory().ProcedureFactory.IsValidType(this.dataSchema, out procedureAttribute);
             if (procedureAttribute != null) {
                 this.connectionName = procedureAttribute.ConnectionName;
                 this.connectionString = procedureAttribute.ConnectionString;
             }
             if (!exists) {
-                throw new SqlComponentException("DataSchema", this.dataSchema);
+                ExceptionHelper.ThrowArgumentOutOfRange("DataSchema", this.dataSchema);
             }
         }
 

@@ -131,7 +131,7 @@ namespace Telremex.Data.Common
             else
             {
                 //-- 不支持指定的 SQL 组件
-                ExceptionHelper.Component.Unsupported.Throw(this, new Type[] { typeof(WhereComponent), typeof(ComplexCondition) });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(WhereComponent), typeof(ComplexCondition) });
             }
         }
 
@@ -161,7 +161,7 @@ namespace Telremex.Data.Common
                 {
                     // The WHERE component cannot be removed; the call throws instead of returning
                     // false.
-                    ExceptionHelper.Component.NotRemovable.Throw("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
                 else if (component == complexCondition)
                 {
