@@ -298,7 +298,7 @@ namespace Telremex.Collections.Security
             if (HasAccess(CollectionAccess.Clear) == false)
                 throw new AccessViolationException("This operation requires Clear accesss.");
 
-            // Raises a Reset on items, which also empties the key and value views.
+            // Raises a Clear on items, which also empties the key and value views.
             items.Clear();
         }
 

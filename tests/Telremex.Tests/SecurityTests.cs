@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using Telremex.Collections.Security;
+using Telremex.Security.Cryptography;
+using Xunit;
+
+namespace Telremex.Tests
+{
+    public class SecurityTests
+    {
+        [Fact]
+        public void DictionaryAccessControl_LockedReadOnlyRefusesAddRemoveAndClear()
+        {
+            var dictionary = new DictionaryAccessControl<string, int>(CollectionAccess.Read);
+            dictionary.Add("a", 1);
+            dictionary.Lock();
+
+            Assert.Equal(1, dictionary["a"]);
+            Assert.Throws<AccessViolationException>(() => dictionary.Add("b", 2));
+            Assert.Throws<AccessViolationException>(() => dictionary.Remove("a"));
+            Assert.Throws<AccessViolationException>(() => dictionary.Clear());
+            Assert.Throws<AccessViolationException>(() => dictionary["a"] = 5);
+            Assert.Equal(1, dictionary.Count);
+        }
+
+        [Theory]
+        [InlineData(CollectionAccess.Read | CollectionAccess.Add, "add")]
+        [InlineData(CollectionAccess.Read | CollectionAccess.Remove, "remove")]
+        [InlineData(CollectionAccess.Read | CollectionAccess.Clear, "clear")]
+        public void DictionaryAccessControl_LockedAllowsOnlyTheGrantedOperation(CollectionAccess granted, string allowed)
+        {
+            var dictionary = new DictionaryAccessControl<string, int>(granted);
+            dictionary.Add("a", 1);
+            dictionary.Lock();
+
+            foreach (string operation in new[] { "add", "remove", "clear" })
+            {
+                Action act = operation == "add" ? () => dictionary.Add("b", 2)
+                    : operation == "remove" ? () => dictionary.Remove("a")
+                    : (Action)(() => dictionary.Clear());
+                if (operation == allowed)
+                    act();
+                else
+                    Assert.Throws<AccessViolationException>(act);
+            }
+        }
+
+        [Fact]
+        public void DictionaryAccessControl_KeysAndValuesFollowTheEntries()
+        {
+            var dictionary = new DictionaryAccessControl<string, int>(CollectionAccess.Read);
+            dictionary.Add("a", 1);
+            dictionary.Add("b", 2);
+            dictionary.Remove("a");
+
+            // The views refuse CopyTo, so they are read by enumerating.
+            Assert.Equal(new[] { "b" }, dictionary.Keys.Select(k => k).ToArray());
+            Assert.Equal(new[] { 2 }, dictionary.Values.Select(v => v).ToArray());
+
+            dictionary.Clear();
+            Assert.Equal(0, dictionary.Keys.Count);
+        }
+
+        [Fact]
+        public void MD5_EncryptToString_GivesTheKnownDigest()
+        {
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", new MD5().EncryptToString("abc"));
+        }
+
+        [Fact]
+        public void RSA_NewKeyEncryptThenDecryptRoundTrips()
+        {
+            RSA rsa = RSA.CreateNewKey();
+
+            string cipher = rsa.EncryptToBase64String("secret text");
+
+            Assert.NotEqual("secret text", cipher);
+            Assert.Equal("secret text", rsa.DecryptFromBase64StringToString(cipher));
+        }
+
+        [Fact]
+        public void RSA_PublicKeyOnlyCannotDecrypt()
+        {
+            RSA owner = RSA.CreateNewKey();
+            RSA sender = RSA.CreateFromKey(owner.GetRSAXMLKey(false));
+
+            string cipher = sender.EncryptToBase64String("secret text");
+
+            Assert.Throws<Exception>(() => sender.DecryptFromBase64StringToString(cipher));
+            Assert.Equal("secret text", owner.DecryptFromBase64StringToString(cipher));
+        }
+    }
+}
