@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using EntityAccordion;
+using static Telremex.Data.VSPEditor.Controls.EntityAccordion;
 
 namespace Telremex.Data.VSPEditor.Controls
 {
@@ -42,7 +42,7 @@ namespace Telremex.Data.VSPEditor.Controls
 		#region PRIVATE FIELDS
 		private ListBoxItem relationControlDestination;
 		private Color lineColorActive = Color.Red;
-		private Color lineColorInactive = RelationDefaults.Colors.LineInactive;
+		private Color lineColorInactive = DrawingResources.Colors.ShadowDark;
 		private GraphicsPath lineArea;
 		private LinearGradientBrush lineHighlight;
 		private SolidBrush lineClearBrush;
@@ -72,7 +72,7 @@ namespace Telremex.Data.VSPEditor.Controls
 				this._entityDescriptor = e;
 				if (this._entityDescriptor != null)
 				{
-					this.relationControlDestination = this._entityDescriptor.ListBoxItem(COLUMNS_TEXT, this.keyColumn);
+					this.relationControlDestination = this._entityDescriptor.GetRelationOnLocation(COLUMNS_TEXT, this.keyColumn);
 					if (this.relationControlDestination != null)
 					{
 						this.relationControlDestination.ConnectorType = ConnectorType.KeyColumn;
@@ -184,7 +184,7 @@ namespace Telremex.Data.VSPEditor.Controls
 		/// </summary>
 		protected override void InitRegion()
 		{
-			double lineAngle = GeometryHelper.Get2dSlope(this._lineStartingPoint, this._lineEndingPoint);
+			double lineAngle = Renderers.Distance(this._lineStartingPoint, this._lineEndingPoint);
 
 			// The region is only rebuilt for a positive slope and a positive width; otherwise the
 			// previous region stays in place, so hit-testing keeps using the last valid line
@@ -263,13 +263,13 @@ namespace Telremex.Data.VSPEditor.Controls
 		/// </summary>
 		private void CalculateLineHighlightArea()
 		{
-			double lineAngle = GeometryHelper.Get2dSlope(this._lineStartingPoint, this._lineEndingPoint);
+			double lineAngle = Renderers.Distance(this._lineStartingPoint, this._lineEndingPoint);
 			if (lineAngle > 0)
 			{
 				PointF loc1, loc2;
 				// The gradient runs across the line at 90 degrees over the line width, so the
 				// color shades from inactive to active between its two edges.
-				GeometryHelper.GetGradientVector(this._lineStartingPoint, this._lineEndingPoint, 90, this._lineWidth, out loc1, out loc2);
+				Renderers.Project(this._lineStartingPoint, this._lineEndingPoint, 90, this._lineWidth, out loc1, out loc2);
 				// Each recalculation replaces the brush; the old one is disposed here because the
 				// brush owns a GDI+ handle.
 				if (this.lineHighlight != null)

@@ -306,9 +306,9 @@ namespace Telremex.Data.VSPEditor.Controls
             private RectangleF _rectangleF;
             private Rectangle _rectangleForCollapseImage;
             private GraphicsPath _regionGraphicsPath;
-            private Color _backColor = Defaults.Colors.HeaderBack;
-            private Color _selectedBackColorInFocus = Defaults.Colors.SelectedInFocus;
-            private Color _selectedBackColorLostFocus = Defaults.Colors.SelectedLostFocus;
+            private Color _backColor = DrawingResources.Colors.HighlightLight;
+            private Color _selectedBackColorInFocus = DrawingResources.Colors.Selection;
+            private Color _selectedBackColorLostFocus = DrawingResources.Colors.Control;
             private Color _selectedTitleColor = Color.White;
             private Color _titleColor = Color.Black;
             private SolidBrush _backBrush;
@@ -481,7 +481,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
             public bool IsVisibleInCollapseImage(int x, int y)
             {
-                return DrawingUtility.Hit.IsVisible(_rectangleForCollapseImage, x, y);
+                return Renderers.SpecialRenderers.Contains(_rectangleForCollapseImage, x, y);
             }
 
             protected override void OnLocationChanged(LocationChangedArgs e)
@@ -582,8 +582,8 @@ namespace Telremex.Data.VSPEditor.Controls
                 _rectangleForCollapseImage = new Rectangle();
                 _rectangleF = new RectangleF();
                 _backBrush = new SolidBrush(BackColor);
-                _imageCollapse = Resources.Collapse;
-                _imageExpand = Resources.Expand;
+                _imageCollapse = Resources.Collapse_Sign_Open_11;
+                _imageExpand = Resources.Collapse_Sign_Close_11;
                 _titleBrush = new SolidBrush(TitleColor);
                 _titleFont = new Font(FontFamily.GenericSansSerif, 14, FontStyle.Regular, GraphicsUnit.Pixel);
                 InitLayout();
@@ -678,7 +678,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
             protected virtual void DrawTitle(Graphics g)
             {
-                g.DrawString(Title, _titleFont, _titleBrush, _rectangleF, Defaults.Formats.Text);
+                g.DrawString(Title, _titleFont, _titleBrush, _rectangleF, DrawingResources.StringFormats.LeftAligned);
             }
 
             private bool IsCollapsed
@@ -807,8 +807,8 @@ namespace Telremex.Data.VSPEditor.Controls
             private GraphicsPath _regionGraphicsPath;
             private Color _backColor = Color.White;
             private Color _textColor = Color.Black;
-            private Color _selectedBackColorInFocus = Defaults.Colors.SelectedInFocus;
-            private Color _selectedBackColorLostFocus = Defaults.Colors.SelectedLostFocus;
+            private Color _selectedBackColorInFocus = DrawingResources.Colors.Selection;
+            private Color _selectedBackColorLostFocus = DrawingResources.Colors.Control;
             private Color _selectedTextColor = Color.White;
             private Image _imageEntry;
             private Font _textFont;
@@ -1118,7 +1118,7 @@ namespace Telremex.Data.VSPEditor.Controls
                 // The list starts with zero height and grows only by item rows.
                 _clientRectangle = new Rectangle(0, 0, 100, 0);
                 _items.CollectionChanged += _items_CollectionChanged;
-                _imageEntry = Resources.Entry;
+                _imageEntry = Resources.Column_Table_16;
                 _textFont = new Font(FontFamily.GenericSansSerif, 14, FontStyle.Regular, GraphicsUnit.Pixel);
 
                 base.InitializeComponents();
@@ -1222,16 +1222,16 @@ namespace Telremex.Data.VSPEditor.Controls
                     switch (_accordionListType)
                     {
                         case AccordionListType.ColumnOfTable:
-                            _imageEntry = Resources.Entry;
+                            _imageEntry = Resources.Column_Table_16;
                             break;
                         case AccordionListType.RelationColumnOfTable:
-                            _imageEntry = Resources.FKColumn;
+                            _imageEntry = Resources.Rel_Column_Table_16;
                             break;
                         case AccordionListType.Parameter:
-                            _imageEntry = Resources.Parameter;
+                            _imageEntry = Resources.Parameter_In_16;
                             break;
                         case AccordionListType.ColumnOfDataObject:
-                            _imageEntry = Resources.Field;
+                            _imageEntry = Resources.Column_Object_16;
                             break;
                     }
 
@@ -1267,7 +1267,7 @@ namespace Telremex.Data.VSPEditor.Controls
                         InitItemWidth(item);
                     }
                 }
-                else if (e.Action == NotifyCollectionChangedAction.Refresh)
+                else if (e.Action == NotifyCollectionChangedAction.Reset)
                 {
                     int count = 0;
                     foreach (ListBoxItem i in _items.Values)
@@ -1621,7 +1621,7 @@ namespace Telremex.Data.VSPEditor.Controls
                 _relations.Add(r);
                 if (EntityDescriptor != null)
                 {
-                    EntityDescriptor._relations.Add(r);
+                    EntityDescriptor.RelationListAssociated.Add(r);
                 }
                 if (EntityDiagram != null)
                 {
@@ -1639,7 +1639,7 @@ namespace Telremex.Data.VSPEditor.Controls
                 _relations.Add(r);
                 if (EntityDescriptor != null)
                 {
-                    EntityDescriptor._relations.Add(r);
+                    EntityDescriptor.RelationListAssociated.Add(r);
                 }
                 if (EntityDiagram != null)
                 {
@@ -1682,7 +1682,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
                     if (EntityDescriptor != null)
                     {
-                        EntityDescriptor._relations.Remove(r);
+                        EntityDescriptor.RelationListAssociated.Remove(r);
                     }
                     return true;
                 }
@@ -1700,7 +1700,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
                     if (EntityDescriptor != null)
                     {
-                        EntityDescriptor._relations.Remove(r);
+                        EntityDescriptor.RelationListAssociated.Remove(r);
                     }
                 }
             }
@@ -1843,12 +1843,12 @@ namespace Telremex.Data.VSPEditor.Controls
                 // be created with a non-null parent.
                 _backBrush = new SolidBrush(Parent.BackColor);
                 _textBrush = new SolidBrush(Parent.TextColor);
-                _imageLeftForeignPlugIn = Resources.LeftForeignPlugIn;
-                _imageRightForeignPlugIn = Resources.RightForeignPlugIn;
-                _imageLeftPlugIn = Resources.LeftPlugIn;
-                _imageRightPlugIn = Resources.RightPlugIn;
-                _imageLeftMainPlugIn = Resources.LeftMainPlugIn;
-                _imageRightMainPlugIn = Resources.RightMainPlugIn;
+                _imageLeftForeignPlugIn = Resources.Col_Infinity_Left;
+                _imageRightForeignPlugIn = Resources.Col_Infinity_Right;
+                _imageLeftPlugIn = Resources.Class_Ref_Left;
+                _imageRightPlugIn = Resources.Class_Ref_Right;
+                _imageLeftMainPlugIn = Resources.Col_Key_Left;
+                _imageRightMainPlugIn = Resources.Col_Key_Right;
                 // The relation list is created here. AddRelation, AddClassReference and
                 // ShrinkRelation rely on it existing once the item is initialised.
                 _relations = new List<RelationBase>();
@@ -1967,7 +1967,7 @@ namespace Telremex.Data.VSPEditor.Controls
             {
                 if (HasLeftConnector)
                 {
-                    if (_connectorType == ConnectorType.MainColumn)
+                    if (_connectorType == ConnectorType.KeyColumn)
                     {
                         g.DrawImage(_imageLeftMainPlugIn, _rectangleForLeftPlugIn);
                     }
@@ -1983,7 +1983,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
                 if (HasRightConnector)
                 {
-                    if (_connectorType == ConnectorType.MainColumn)
+                    if (_connectorType == ConnectorType.KeyColumn)
                     {
                         g.DrawImage(_imageRightMainPlugIn, _rectangleForRightPlugIn);
                     }
@@ -2005,7 +2005,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
             protected virtual void DrawText(Graphics g)
             {
-                g.DrawString(_text, _font, _textBrush, _rectangleF, Defaults.Formats.Text);
+                g.DrawString(_text, _font, _textBrush, _rectangleF, DrawingResources.StringFormats.LeftAligned);
             }
 
             /// <summary>

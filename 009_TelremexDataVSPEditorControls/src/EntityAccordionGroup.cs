@@ -13,7 +13,7 @@ namespace Telremex.Data.VSPEditor.Controls
         private Color _borderColor = Color.FromArgb(0xff, 0xe3, 0xd1, 0x82);
         private Pen _borderPen;
         private Rectangle _borderRectangle;
-        private NotifyList<EntityAccordion> _groups = new NotifyList<EntityAccordion>();
+        private NotifyCollection<EntityAccordion> _groups = new NotifyCollection<EntityAccordion>();
         private GraphicsPath _regionPath;
 
         public event EventHandler<SizeChangedArgs> SizeChanged;
@@ -292,11 +292,11 @@ namespace Telremex.Data.VSPEditor.Controls
                     entityAccordion.SizeChanged += OnAccordionSizeChanged;
                     // Only the first relation of each listed item is passed on. Nothing is passed
                     // on when the parent is not an EntityDescriptor.
-                    foreach (EntityAccordion.ListBoxItem value in entityAccordion.List.ItemDictionary.Values)
+                    foreach (EntityAccordion.ListBoxItem value in entityAccordion.List.Items.Values)
                     {
                         if (value.HasRelation && EntityDescriptor != null)
                         {
-                            EntityDescriptor.AddRelation(value.Relations[0]);
+                            EntityDescriptor.RegisterRelation(value._relationsList[0]);
                         }
                     }
                 }
@@ -310,11 +310,11 @@ namespace Telremex.Data.VSPEditor.Controls
                 entityAccordion2.SizeChanged -= OnAccordionSizeChanged;
                 entityAccordion2.Parent = null;
                 entityAccordion2.ControlPainter = null;
-                foreach (EntityAccordion.ListBoxItem value2 in entityAccordion2.List.ItemDictionary.Values)
+                foreach (EntityAccordion.ListBoxItem value2 in entityAccordion2.List.Items.Values)
                 {
                     if (value2.HasRelation && EntityDescriptor != null)
                     {
-                        EntityDescriptor.RemoveRelation(value2.Relations[0]);
+                        EntityDescriptor.UnregisterRelation(value2._relationsList[0]);
                     }
                 }
             }

@@ -17,10 +17,10 @@ namespace Telremex.Data.VSPEditor.Controls
         {
             // A call with no left connectors left does nothing, so extra calls cannot make the
             // count negative.
-            if (_descriptorLeftConnectorCount > 0)
+            if (leftPlugInConnectors > 0)
             {
-                _descriptorLeftConnectorCount--;
-                if (_descriptorLeftConnectorCount <= 0)
+                leftPlugInConnectors--;
+                if (leftPlugInConnectors <= 0)
                 {
                     InitRegion();
                 }
@@ -33,10 +33,10 @@ namespace Telremex.Data.VSPEditor.Controls
         /// </summary>
         public void RemoveRightConnector()
         {
-            if (_descriptorRightConnectorCount > 0)
+            if (rightPlugInConnectors > 0)
             {
-                _descriptorRightConnectorCount--;
-                if (_descriptorRightConnectorCount <= 0)
+                rightPlugInConnectors--;
+                if (rightPlugInConnectors <= 0)
                 {
                     InitRegion();
                 }
@@ -73,19 +73,19 @@ namespace Telremex.Data.VSPEditor.Controls
         {
             // Header, item list and footer get the press before the ReadOnly check, so they still
             // react when the shape is read only.
-            _header.MouseDown(e);
-            _accordionGroup.MouseDown(e);
-            _footer.MouseDown(e);
+            header.MouseDown(e);
+            accordionGroup.MouseDown(e);
+            footer.MouseDown(e);
             if (ReadOnly)
             {
                 return;
             }
-            if (IsSelected)
+            if (Selected)
             {
-                // Holds the negative distance from the pointer to the top-left corner. With _left
+                // Holds the negative distance from the pointer to the top-left corner. With Left
                 // 100 and e.X 130, X is -30.
-                _mouseDownOffset = new Point(-(e.X - _left), -(e.Y - _top));
-                _mouseDownLocation = new Point(_left, _top);
+                _mouseDownOffset = new Point(-(e.X - Left), -(e.Y - Top));
+                _mouseDownLocation = new Point(Left, Top);
             }
             if (e.Button == MouseButtons.Left)
             {
@@ -96,7 +96,7 @@ namespace Telremex.Data.VSPEditor.Controls
                     if (EntityDiagram.WideningMarker == null)
                     {
                         EntityDiagram.WideningMarker = new WideningMarker(this, _clientRectangle, _wideningRectangle);
-                        EntityDiagram.WideningMarker.MinWidth = _wideningMinWidth;
+                        EntityDiagram.WideningMarker.MinWidth = minWidth;
                         // WideningActivatedStatus 0 marks a drag of the left edge; the right
                         // branch below sets 1.
                         EntityDiagram.WideningMarker.WideningActivatedStatus = 0;
@@ -106,7 +106,7 @@ namespace Telremex.Data.VSPEditor.Controls
                 else if (IsInRightWideningArea(e.X, e.Y) && EntityDiagram.WideningMarker == null)
                 {
                     EntityDiagram.WideningMarker = new WideningMarker(this, _clientRectangle, _wideningRectangle);
-                    EntityDiagram.WideningMarker.MinWidth = _wideningMinWidth;
+                    EntityDiagram.WideningMarker.MinWidth = minWidth;
                     EntityDiagram.WideningMarker.WideningActivatedStatus = 1;
                     EntityDiagram.WideningMarker.MouseDown(e);
                 }
@@ -123,9 +123,9 @@ namespace Telremex.Data.VSPEditor.Controls
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            _header.MouseUp(e);
-            _accordionGroup.MouseUp(e);
-            _footer.MouseUp(e);
+            header.MouseUp(e);
+            accordionGroup.MouseUp(e);
+            footer.MouseUp(e);
             // The widening marker is cleared only when the left button is released inside a
             // widening area.
             if (e.Button == MouseButtons.Left && IsInWideningArea(e.X, e.Y))
@@ -157,7 +157,7 @@ namespace Telremex.Data.VSPEditor.Controls
             }
             // The resize cursor is shown only on a selected shape, matching the edges that can be
             // dragged.
-            if (IsSelected && IsInWideningArea(x, y))
+            if (Selected && IsInWideningArea(x, y))
             {
                 Cursor = Cursors.SizeWE;
                 return;
@@ -191,8 +191,8 @@ namespace Telremex.Data.VSPEditor.Controls
                 return;
             }
             DrawConnector(g);
-            _accordionGroup.PaintTop(g);
-            if (IsSelected)
+            accordionGroup.PaintTop(g);
+            if (Selected)
             {
                 DrawSelectedMarker(g);
             }
@@ -206,13 +206,13 @@ namespace Telremex.Data.VSPEditor.Controls
             }
             // Relations are drawn first so the header, item list, footer and border are painted
             // over their lines.
-            foreach (RelationBase relation in _relations)
+            foreach (RelationBase relation in relationListAssociated)
             {
                 relation.Paint(g);
             }
-            _header.Paint(g);
-            _accordionGroup.Paint(g);
-            _footer.Paint(g);
+            header.Paint(g);
+            accordionGroup.Paint(g);
+            footer.Paint(g);
             DrawBorder(g);
         }
 
@@ -224,26 +224,26 @@ namespace Telremex.Data.VSPEditor.Controls
             }
             // The shadow is drawn before the part backgrounds so it stays underneath them.
             DrawShadow(g);
-            _header.PaintBackground(g);
-            _accordionGroup.PaintBackground(g);
-            _footer.PaintBackground(g);
+            header.PaintBackground(g);
+            accordionGroup.PaintBackground(g);
+            footer.PaintBackground(g);
         }
 
         protected override void OnPaintClear(Graphics g, Color c)
         {
             // One brush is kept and only its color is changed, so clearing does not create a new
             // brush on every paint.
-            if (_areaSolidBrush == null)
+            if (regionBrush == null)
             {
-                _areaSolidBrush = new SolidBrush(c);
+                regionBrush = new SolidBrush(c);
             }
-            else if (_areaSolidBrush.Color != c)
+            else if (regionBrush.Color != c)
             {
-                _areaSolidBrush.Color = c;
+                regionBrush.Color = c;
             }
             // Only the shape's region is cleared, then each relation clears its own area.
-            g.FillRegion(_areaSolidBrush, _region);
-            foreach (RelationBase relation in _relations)
+            g.FillRegion(regionBrush, _region);
+            foreach (RelationBase relation in relationListAssociated)
             {
                 relation.PaintClear(g, c);
             }
@@ -280,18 +280,18 @@ namespace Telremex.Data.VSPEditor.Controls
             // The base call runs first so _controlPainter holds the new painter before it is
             // handed to the header, item list and footer.
             base.SetControlPainter(p);
-            _header.ControlPainter = _controlPainter;
-            _accordionGroup.ControlPainter = _controlPainter;
-            _footer.ControlPainter = _controlPainter;
+            header.ControlPainter = _controlPainter;
+            accordionGroup.ControlPainter = _controlPainter;
+            footer.ControlPainter = _controlPainter;
         }
 
         protected override void SetWidth(int width)
         {
-            // Widths below MinWidth_c are raised to MinWidth_c. Drags and direct assignment are
+            // Widths below minWidth are raised to minWidth. Drags and direct assignment are
             // limited alike.
-            if (width < MinWidth_c)
+            if (width < minWidth)
             {
-                width = MinWidth_c;
+                width = minWidth;
             }
             base.SetWidth(width);
         }
@@ -306,49 +306,49 @@ namespace Telremex.Data.VSPEditor.Controls
             {
                 if (disposing)
                 {
-                    if (_primaryResource != null)
+                    if (collapseImage != null)
                     {
-                        _primaryResource.Dispose();
+                        collapseImage.Dispose();
                     }
-                    if (_secondaryResource != null)
+                    if (expandImage != null)
                     {
-                        _secondaryResource.Dispose();
+                        expandImage.Dispose();
                     }
-                    if (_drawingResource1 != null)
+                    if (borderPen != null)
                     {
-                        _drawingResource1.Dispose();
+                        borderPen.Dispose();
                     }
-                    if (_drawingResource2 != null)
+                    if (linePen != null)
                     {
-                        _drawingResource2.Dispose();
+                        linePen.Dispose();
                     }
-                    if (_drawingResource3 != null)
+                    if (dividerPen != null)
                     {
-                        _drawingResource3.Dispose();
+                        dividerPen.Dispose();
                     }
-                    if (_drawingResource4 != null)
+                    if (headerBrush != null)
                     {
-                        _drawingResource4.Dispose();
+                        headerBrush.Dispose();
                     }
-                    if (_areaSolidBrush != null)
+                    if (regionBrush != null)
                     {
-                        _areaSolidBrush.Dispose();
+                        regionBrush.Dispose();
                     }
                     if (_shadowSolidBrush != null)
                     {
                         _shadowSolidBrush.Dispose();
                     }
-                    if (_drawingResource5 != null)
+                    if (bodyBrush != null)
                     {
-                        _drawingResource5.Dispose();
+                        bodyBrush.Dispose();
                     }
-                    if (_drawingResource6 != null)
+                    if (innerBrush != null)
                     {
-                        _drawingResource6.Dispose();
+                        innerBrush.Dispose();
                     }
-                    if (_regionPath != null)
+                    if (normalRegionPath != null)
                     {
-                        _regionPath.Dispose();
+                        normalRegionPath.Dispose();
                     }
                 }
 
@@ -357,35 +357,34 @@ namespace Telremex.Data.VSPEditor.Controls
         }
 
         /// <summary>
-        /// Builds the parts and resources. _relations is created before UpdateRelations and before
+        /// Builds the parts and resources. relationListAssociated is created before UpdateRelations and before
         /// the connector points and markers are set up, and the base call runs last.
         /// </summary>
         protected override void InitializeComponents()
         {
-            _header = new Header(this);
-            _accordionGroup = new EntityAccordionGroup(this, ControlPainter);
-            _footer = new Footer(this);
-            // The starting client area is MinWidth_c wide and 60 high.
-            _clientRectangle = new Rectangle(0, 0, MinWidth_c, 60);
+            header = new Header(this);
+            accordionGroup = new EntityAccordionGroup(this, ControlPainter);
+            footer = new Footer(this);
+            // The starting client area is minWidth wide and 60 high.
+            _clientRectangle = new Rectangle(0, 0, minWidth, 60);
             _wideningRectangle = Rectangle.Empty;
-            _leftConnectorRectangle = new Rectangle(0, 0, 9, 27);
-            _rightConnectorRectangle = new Rectangle(0, 0, 9, 27);
-            _leftConnectorPoint = Point.Empty;
-            _rightConnectorPoint = Point.Empty;
-            _layoutRectangle1 = Rectangle.Empty;
-            _layoutRectangle2 = Rectangle.Empty;
-            _layoutRectangle3 = Rectangle.Empty;
-            _layoutRectangle4 = Rectangle.Empty;
-            _layoutRectangle5 = Rectangle.Empty;
-            _layoutRectangle6 = Rectangle.Empty;
-            _accordionGroup.SizeChanged += AccordionGroup_SizeChanged;
+            leftConnectorRectangle = new Rectangle(0, 0, 9, 27);
+            rightConnectorRectangle = new Rectangle(0, 0, 9, 27);
+            leftConnectorPoint = Point.Empty;
+            rightConnectorPoint = Point.Empty;
+            leftBorderRectangle = Rectangle.Empty;
+            rightBorderRectangle = Rectangle.Empty;
+            topBorderRectangle = Rectangle.Empty;
+            bottomBorderRectangle = Rectangle.Empty;
+            resizeGripRectangle = Rectangle.Empty;
+            shadowRectangle = Rectangle.Empty;
+            accordionGroup.SizeChanged += largeControl_SizeChanged;
             _shadowSolidBrush = new SolidBrush(_shadowColor);
-            _areaSolidBrush = new SolidBrush(Color.Black);
-            _primaryResource = DescriptorResources.PrimaryResource;
-            _secondaryResource = DescriptorResources.SecondaryResource;
+            regionBrush = new SolidBrush(Color.Black);
+            collapseImage = Resources.Collapse_Sign_Open;
+            expandImage = Resources.Collapse_Sign_Close;
             UseShadowing = true;
-            _relations = new List<RelationBase>();
-            InitMenuItems();
+            relationListAssociated = new List<RelationBase>();
             InitContextMenu();
             UpdateRelations();
             InitConnectorPoints();
@@ -401,19 +400,19 @@ namespace Telremex.Data.VSPEditor.Controls
             {
                 // The old path and region are disposed before they are replaced, so rebuilding on
                 // every move or resize does not leave graphics objects undisposed.
-                if (_regionPath != null)
+                if (normalRegionPath != null)
                 {
-                    _regionPath.Dispose();
+                    normalRegionPath.Dispose();
                 }
                 if (_region != null)
                 {
                     _region.Dispose();
                 }
-                _regionPath = new GraphicsPath();
-                _regionPath.StartFigure();
-                _regionPath.AddRectangle(_clientRectangle);
-                _regionPath.CloseFigure();
-                _region = new Region(_regionPath);
+                normalRegionPath = new GraphicsPath();
+                normalRegionPath.StartFigure();
+                normalRegionPath.AddRectangle(_clientRectangle);
+                normalRegionPath.CloseFigure();
+                _region = new Region(normalRegionPath);
             }
         }
         #endregion

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Telremex.Data.VSPEditor.Drawing;
 using System.Drawing;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
@@ -21,12 +20,12 @@ namespace Telremex.Data.VSPEditor.Controls
             EntityAccordion[] groups;
             EntityAccordion.ListBoxItem item;
 
-            if (!string.IsNullOrEmpty(name) && value != null && entityGrid != null)
+            if (!string.IsNullOrEmpty(name) && value != null && accordionGroup != null)
             {
                 // Only the first accordion in the named group whose list holds the key is used;
                 // later matches are ignored. Null or empty name, null value or no grid all give
                 // null.
-                groups = entityGrid.GetAccordions(name);
+                groups = accordionGroup.FindAccordions(name);
 
                 if (groups != null)
                 {
@@ -52,9 +51,9 @@ namespace Telremex.Data.VSPEditor.Controls
         {
             // Repeated registration leaves one entry locally, but the diagram is asked to register
             // the relation every time.
-            if (!_relations.Contains(relation))
+            if (!relationListAssociated.Contains(relation))
             {
-                _relations.Add(relation);
+                relationListAssociated.Add(relation);
             }
 
             if (EntityDiagram != null)
@@ -72,9 +71,9 @@ namespace Telremex.Data.VSPEditor.Controls
             // Without a diagram the relation is just dropped from the local list.
             if (EntityDiagram == null)
             {
-                return _relations.Remove(relation);
+                return relationListAssociated.Remove(relation);
             }
-            else if (_relations.Contains(relation))
+            else if (relationListAssociated.Contains(relation))
             {
                 EntityDiagram.UnRegister(relation);
 
@@ -82,7 +81,7 @@ namespace Telremex.Data.VSPEditor.Controls
                 // registered, and false is returned.
                 if (!relation.Registered)
                 {
-                    return _relations.Remove(relation);
+                    return relationListAssociated.Remove(relation);
                 }
             }
 
@@ -96,19 +95,19 @@ namespace Telremex.Data.VSPEditor.Controls
         /// <param name="value">Value indicates current entity is collapsed.</param>
         protected virtual void SetCollapse(bool value)
         {
-            if (value != _bCollapsed)
+            if (value != isCollapsed)
             {
-                _bCollapsed = value;
+                isCollapsed = value;
 
                 // The grid must be hidden or shown before InitDimensions, which reads its height
                 // only when expanded.
-                if (_bCollapsed)
+                if (isCollapsed)
                 {
-                    entityGrid.Hide();
+                    accordionGroup.Hide();
                 }
                 else
                 {
-                    entityGrid.Show();
+                    accordionGroup.Show();
                 }
 
                 InitDimensions();
@@ -121,10 +120,10 @@ namespace Telremex.Data.VSPEditor.Controls
         /// <param name="c">Border color of current entity.</param>
         protected virtual void SetBorderColor(Color c)
         {
-            if (_borderColor != c)
+            if (borderColor != c)
             {
-                _borderColor = c;
-                _borderPen.Color = c;
+                borderColor = c;
+                borderPen.Color = c;
             }
         }
 
@@ -134,7 +133,7 @@ namespace Telremex.Data.VSPEditor.Controls
         /// <param name="value">Value indicates current entity is selected or actived.</param>
         protected virtual void SetSelected(bool value)
         {
-            if (value != _bSelected)
+            if (value != isSelected)
             {
                 // The editor's selection manager is told first, so it learns of the new selection
                 // before this entity's state changes; deselecting does not notify it.
@@ -143,11 +142,11 @@ namespace Telremex.Data.VSPEditor.Controls
                     ((Editor)RootControl).SelectedControlManager.SelectedControl = this;
                 }
 
-                _bSelected = value;
+                isSelected = value;
 
                 // Path and region are rebuilt because the selected state changes the outline that
                 // is drawn and hit-tested.
-                InitPath();
+                InitHeader();
                 InitRegion();
                 Invalidate();
             }
@@ -156,10 +155,10 @@ namespace Telremex.Data.VSPEditor.Controls
         internal virtual void UpdateX(int X)
         {
             int x;
-            if (!region.X.Equals(X))
+            if (!_clientRectangle.X.Equals(X))
             {
-                x = region.X;
-                region.X = X;
+                x = _clientRectangle.X;
+                _clientRectangle.X = X;
 
                 // The shadow keeps a fixed offset from the box: with X = 100 and a range of 4 it
                 // starts at 104.
@@ -173,10 +172,10 @@ namespace Telremex.Data.VSPEditor.Controls
         internal virtual void UpdateY(int Y)
         {
             int y;
-            if (!region.Y.Equals(Y))
+            if (!_clientRectangle.Y.Equals(Y))
             {
-                y = region.Y;
-                region.Y = Y;
+                y = _clientRectangle.Y;
+                _clientRectangle.Y = Y;
 
                 _shadowRectangle.Y = Y + _shadowRange;
 
@@ -187,10 +186,10 @@ namespace Telremex.Data.VSPEditor.Controls
         internal virtual void UpdateHeight(int Height)
         {
             int height;
-            if (!region.Height.Equals(Height))
+            if (!_clientRectangle.Height.Equals(Height))
             {
-                height = region.Height;
-                region.Height = Height;
+                height = _clientRectangle.Height;
+                _clientRectangle.Height = Height;
 
                 // The shadow takes the box size unchanged; only its location is offset.
                 _shadowRectangle.Height = Height;
@@ -204,10 +203,10 @@ namespace Telremex.Data.VSPEditor.Controls
         internal virtual void UpdateWidth(int Width)
         {
             int width;
-            if (!region.Width.Equals(Width))
+            if (!_clientRectangle.Width.Equals(Width))
             {
-                width = region.Width;
-                region.Width = Width;
+                width = _clientRectangle.Width;
+                _clientRectangle.Width = Width;
 
                 _shadowRectangle.Width = Width;
 
@@ -217,84 +216,84 @@ namespace Telremex.Data.VSPEditor.Controls
 
         protected virtual void OnEntityLocationChanged(LocationChangedArgs e)
         {
-            InitPath();
-            InitText();
+            InitHeader();
+            InitAccordionGroup();
             InitRegion();
-            InitConnectors();
-            InitAdorners();
-            InitImages();
-            InitShadows();
-            InitGraphics();
-            InitMarkers();
-            InitLocations();
+            InitFooter();
+            InitClock();
+            UpdateLeftConnectorRectangle();
+            UpdateRightConnectorRectangle();
+            UpdateVerticalLayout();
+            UpdateSelectedMarkers();
+            UpdateRelations();
 
             // Subscribers are called only after every derived layout piece has been rebuilt, so
             // they see consistent geometry.
-            if (_entityLocationChanged != null)
+            if (EntityLocationChanged != null)
             {
-                _entityLocationChanged(this, e);
+                EntityLocationChanged(this, e);
             }
         }
 
         protected virtual void OnEntitySizeChanged(SizeChangedArgs e)
         {
-            InitPath();
-            InitText();
+            InitHeader();
+            InitAccordionGroup();
             InitRegion();
-            InitConnectors();
-            InitAdorners();
-            InitMarkers();
+            InitFooter();
+            InitClock();
+            UpdateSelectedMarkers();
 
             // Icons, anchors, header and footer are rebuilt only on width changes; a height change
             // rebuilds only the graphics. A change flagged as both takes the width branch alone.
             if (e.WidthChanged)
             {
-                InitIcons();
-                InitAnchors();
-                InitHeaderAndFooter();
+                UpdateHorizontalLayout();
+                UpdateLeftConnectorPoint();
+                UpdateRightConnectorPoint();
             }
             else if (e.HeightChanged)
             {
-                InitGraphics();
+                UpdateVerticalLayout();
             }
 
-            if (_entitySizeChanged != null)
+            if (EntitySizeChanged != null)
             {
-                _entitySizeChanged(this, e);
+                EntitySizeChanged(this, e);
             }
         }
 
         internal void InitDimensions()
         {
-            if (_bCollapsed)
+            if (isCollapsed)
             {
                 // Collapsed, the box is just header plus footer: a 20 high header and 10 high
                 // footer give 30.
-                CalculatedHeight = _header.Height + _footer.Height;
+                Height = header.Height + footer.Height;
             }
             else
             {
-                CalculatedHeight = _header.Height + entityGrid.Height + _footer.Height;
+                Height = header.Height + accordionGroup.Height + footer.Height;
             }
         }
 
         protected virtual void DrawBorder(System.Drawing.Graphics g)
         {
-            g.DrawPath(_borderPen, _borderPath);
+            g.DrawPath(borderPen, outlinePath);
         }
 
         protected virtual void DrawConnector(System.Drawing.Graphics g)
         {
             // The collapse icon is drawn for an ending relation and the expand icon for a starting
             // one; both may show.
-            if (EndRelation)
+            if (CanAddLeftConnPoints)
             {
-                g.DrawImage(_collapseIcon, _icon);
+                g.DrawImage(collapseImage, leftConnectorRectangle);
             }
 
-            if (StartRelation)
+            if (CanAddRightConnPoints)
             {
-                g.DrawImage(_expandIcon, _iconCollapse);
+                g.DrawImage(expandImage, rightConnectorRectangle);
             }
         }
 

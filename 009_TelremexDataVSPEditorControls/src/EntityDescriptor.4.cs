@@ -24,12 +24,12 @@ namespace Telremex.Data.VSPEditor.Controls
 		#region Shadow
 		protected virtual void DrawShadow(Graphics g)
 		{
-			if (_hasShadow)
+			if (UseShadowing)
 			{
 				Region shadowRegion = new Region(_rightBottomShadowBackGroundPath);
 				shadowRegion.Union(_headerShadowBackGroundPath);
 				shadowRegion.Union(_bottomShadowBackGroundPath);
-				g.FillRegion(_shadowBgBrush, shadowRegion);
+				g.FillRegion(_shadowSolidBrush, shadowRegion);
 				// These six lines trace the outline of the _psLeft box, leaving gaps on the right
 				// edge and along the bottom.
 				g.DrawLine(_shadowPen, _psLeft.X + 13, _psLeft.Bottom, _psLeft.X + 2, _psLeft.Bottom);
@@ -42,7 +42,7 @@ namespace Telremex.Data.VSPEditor.Controls
 			else
 			{
 				// With no shadow, only the bottom-right shadow path is still filled.
-				g.FillPath(_shadowBgBrush, _rightBottomShadowBackGroundPath);
+				g.FillPath(_shadowSolidBrush, _rightBottomShadowBackGroundPath);
 			}
 		}
 		#endregion
@@ -65,8 +65,8 @@ namespace Telremex.Data.VSPEditor.Controls
 			if (sender is EntityAccordionGroup &&
 				e.HeightChanged)
 			{
-				ResetAccordionPosition();
-				UpdateSize();
+				InitAccordionGroup();
+				InitDimensions();
 				Invalidate();
 			}
 		}
@@ -74,70 +74,70 @@ namespace Telremex.Data.VSPEditor.Controls
 		#region Corner rectangles
 		private Rectangle GetTopLeftCornerRect(int size)
 		{
-			return new Rectangle(BodyLeft, BodyTop, size, size);
+			return new Rectangle(Left, Top, size, size);
 		}
 
 		private Rectangle GetTopRightCornerRect(int size)
 		{
-			return new Rectangle(BodyRight - size - 1, BodyTop, size, size);
+			return new Rectangle(Right - size - 1, Top, size, size);
 		}
 
 		private Rectangle GetBottomRightCornerRect(int size)
 		{
 			// The -1 keeps the square inside the body's right and bottom edges. For example, with
-			// BodyRight 200, BodyBottom 100 and size 8, the square starts at (191, 91) and ends at
+			// Right 200, Bottom 100 and size 8, the square starts at (191, 91) and ends at
 			// (199, 99).
-			return new Rectangle(BodyRight - size - 1, BodyBottom - size - 1, size, size);
+			return new Rectangle(Right - size - 1, Bottom - size - 1, size, size);
 		}
 
 		private Rectangle GetBottomLeftCornerRect(int size)
 		{
-			return new Rectangle(BodyLeft, BodyBottom - size - 1, size, size);
+			return new Rectangle(Left, Bottom - size - 1, size, size);
 		}
 
 		private Rectangle GetTopLeftArcRect(int size)
 		{
-			return new Rectangle(BodyLeft, BodyTop, size, size);
+			return new Rectangle(Left, Top, size, size);
 		}
 
 		private Rectangle GetTopRightArcRect(int size)
 		{
 			// One pixel wider and one further left than the corner square, so the arc meets the
 			// straight right edge without a gap.
-			return new Rectangle(BodyRight - size - 2, BodyTop, size + 1, size);
+			return new Rectangle(Right - size - 2, Top, size + 1, size);
 		}
 
 		private Rectangle GetBottomRightArcRect(int size)
 		{
-			return new Rectangle(BodyRight - size - 2, BodyBottom - size - 1, size + 1, size);
+			return new Rectangle(Right - size - 2, Bottom - size - 1, size + 1, size);
 		}
 
 		private Rectangle GetBottomLeftArcRect(int size)
 		{
-			return new Rectangle(BodyLeft, BodyBottom - size - 1, size, size);
+			return new Rectangle(Left, Bottom - size - 1, size, size);
 		}
 
 		private Rectangle GetShadowTopLeftRect(int size)
 		{
 			// Shadow squares are the body corners moved right and down by _shadowRange, so the
 			// shadow shows past the bottom-right of the body.
-			return new Rectangle(BodyLeft + _shadowRange, BodyTop + _shadowRange, size, size);
+			return new Rectangle(Left + _shadowRange, Top + _shadowRange, size, size);
 		}
 
 		private Rectangle GetShadowTopRightRect(int size)
 		{
-			return new Rectangle(BodyRight + _shadowRange - size - 1, BodyTop + _shadowRange, size, size);
+			return new Rectangle(Right + _shadowRange - size - 1, Top + _shadowRange, size, size);
 		}
 
 		private Rectangle GetShadowBottomRightRect(int size)
 		{
-			return new Rectangle(BodyRight + _shadowRange - size - 1,
-				BodyBottom + _shadowRange - size - 1, size, size);
+			return new Rectangle(Right + _shadowRange - size - 1,
+				Bottom + _shadowRange - size - 1, size, size);
 		}
 
 		private Rectangle GetShadowBottomLeftRect(int size)
 		{
-			return new Rectangle(BodyLeft + _shadowRange, BodyBottom + _shadowRange - size - 1, size, size);
+			return new Rectangle(Left + _shadowRange, Bottom + _shadowRange - size - 1, size, size);
 		}
 		#endregion
 
@@ -147,18 +147,16 @@ namespace Telremex.Data.VSPEditor.Controls
 		/// </summary>
 		private void ResetLayout()
 		{
-			ResetFonts();
-			ResetBrushes();
-			ResetPens();
-			ResetTitleBounds();
-			ResetIconBounds();
-			ResetCollapseButtonBounds();
-			ResetSectionBounds();
-			ResetTextBounds();
-			ResetAccordionPosition();
-			ResetShadowPaths();
-			ResetBackgroundPaths();
-			UpdateSize();
+			InitMarkers();
+			InitHeader();
+			UpdateLeftConnectorRectangle();
+			UpdateRightConnectorRectangle();
+			InitFooter();
+			UpdateSelectedMarkers();
+			InitAccordionGroup();
+			InitClock();
+			InitRegion();
+			InitDimensions();
 		}
 	}
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Telremex.Data.VSPEditor.Utilities;
-using Telremex.Drawing;
 
 namespace Telremex.Data.VSPEditor.Controls
 {
@@ -30,7 +28,7 @@ namespace Telremex.Data.VSPEditor.Controls
         private Point rightPlugInConnPoint;
         private Rectangle leftConnectorRectangle;
         private Rectangle rightConnectorRectangle;
-        private Rectangle entityRectangle;
+        private Rectangle _clientRectangle;
         private Rectangle leftBorderRectangle;
         private Rectangle rightBorderRectangle;
         private Rectangle topBorderRectangle;
@@ -218,46 +216,46 @@ namespace Telremex.Data.VSPEditor.Controls
 
         internal int X
         {
-            get { return this.entityRectangle.X; }
+            get { return this._clientRectangle.X; }
             set { SetX(value); }
         }
 
         internal int Y
         {
-            get { return this.entityRectangle.Y; }
+            get { return this._clientRectangle.Y; }
             set { SetY(value); }
         }
 
         internal int Height
         {
-            get { return this.entityRectangle.Height; }
+            get { return this._clientRectangle.Height; }
             set { SetHeight(value); }
         }
 
         internal int Width
         {
-            get { return this.entityRectangle.Width; }
+            get { return this._clientRectangle.Width; }
             set { SetWidth(value); }
         }
 
         internal int Left
         {
-            get { return this.entityRectangle.Left; }
+            get { return this._clientRectangle.Left; }
         }
 
         internal int Right
         {
-            get { return this.entityRectangle.Right; }
+            get { return this._clientRectangle.Right; }
         }
 
         internal int Top
         {
-            get { return this.entityRectangle.Top; }
+            get { return this._clientRectangle.Top; }
         }
 
         internal int Bottom
         {
-            get { return this.entityRectangle.Bottom; }
+            get { return this._clientRectangle.Bottom; }
         }
 
         /// <summary>
@@ -285,11 +283,11 @@ namespace Telremex.Data.VSPEditor.Controls
         /// </summary>
         private int minHeight = 20;
         private int minWidth = 10;
-        private Color borderColor = ColorScheme.Default.BorderColor;
+        private Color borderColor = DrawingResources.Colors.HighlightBorder;
         private Color lineColor = Color.White;
         private Color entityDividerColor = Color.FromArgb(255, 102, 102, 102);
         private Color regionColor = Color.Black;
-        private Color innerColor = ColorScheme.Default.InnerColor;
+        private Color innerColor = DrawingResources.Colors.Window;
         private bool showConnectors = true;
 
         public EntityDescriptor(IControlPainter p)

@@ -16,7 +16,7 @@ namespace Telremex.Data.VSPEditor.Controls
 		/// <summary>
 		/// 类型实体集合
 		/// </summary>
-		public class EntityDescriptorList : NotifyList<EntityDescriptor>
+		public class EntityDescriptorList : NotifyCollection<EntityDescriptor>
 		{
 			/// <summary>
 			/// Defines the owner control instance of the Class Descriptor instances.
@@ -198,7 +198,7 @@ namespace Telremex.Data.VSPEditor.Controls
 					{
 						if (j.HasRelation)
 						{
-							foreach (RelationBase k in j.Relations)
+							foreach (RelationBase k in j._relationsList)
 							{
 								// A relation already in the index stops the scan for this item, so
 								// adding the same descriptor twice does not register its relation
@@ -231,7 +231,7 @@ namespace Telremex.Data.VSPEditor.Controls
 						{
 							// Unlike registration, every registered relation of the item is
 							// removed from the index, not only the first.
-							foreach (RelationBase k in j.Relations)
+							foreach (RelationBase k in j._relationsList)
 							{
 								if (k.Registered)
 								{
@@ -438,11 +438,11 @@ namespace Telremex.Data.VSPEditor.Controls
 						clone = r.Clone() as RelationBase;
 						// Each clone is attached to the same origin item and origin entity as the
 						// original, so removing by origin later finds clones too.
-						clone.Origin.Relations.Add(clone);
+						clone.Origin._relationsList.Add(clone);
 
 						if (clone.Origin.EntityDescriptor != null)
 						{
-							clone.Origin.EntityDescriptor.RelatedToSame.Add(clone);
+							clone.Origin.EntityDescriptor.RelationListAssociated.Add(clone);
 						}
 
 						references.Add(clone);
@@ -518,7 +518,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
 						if (i.EntityDescriptor != null)
 						{
-							i.EntityDescriptor.RelatedToSame.Remove(i);
+							i.EntityDescriptor.RelationListAssociated.Remove(i);
 							i.EntityDescriptor = null;
 						}
 
@@ -1441,11 +1441,11 @@ namespace Telremex.Data.VSPEditor.Controls
 					{
 						foreach (RelationBase i in difter)
 						{
-							i.Origin.Relations.Add(i);
+							i.Origin._relationsList.Add(i);
 
 							if (i.Origin.EntityDescriptor != null)
 							{
-								i.Origin.EntityDescriptor.RelatedToSame.Add(i);
+								i.Origin.EntityDescriptor.RelationListAssociated.Add(i);
 							}
 
 							Indexes[i.EntityDestinationName].Add(i);
@@ -1510,7 +1510,7 @@ namespace Telremex.Data.VSPEditor.Controls
 						if (r.EntityDescriptor == item)
 						{
 							r.EntityDescriptor = null;
-							int j = r.Origin.Relations.IndexOf(r);
+							int j = r.Origin._relationsList.IndexOf(r);
 							// The relation at index 0 of its origin is only unlinked and stays in
 							// the list; only the later ones, such as clones, are removed.
 							if (j > 0)

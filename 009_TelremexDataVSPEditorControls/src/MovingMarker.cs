@@ -29,7 +29,7 @@ namespace Telremex.Data.VSPEditor.Controls
 			set { this.ControlPainter = value; }
 		}
 
-		private Color _color = ColorSettings.Default.MovingMarkerColor;
+		private Color _color = DrawingResources.Colors.ShadowLight;
 
 		public MovingMarker(VirtualControlBase c)
 		{
@@ -60,7 +60,7 @@ namespace Telremex.Data.VSPEditor.Controls
 				{
 					// Hint the old spot before moving and the new spot after, so both areas get
 					// repainted.
-					this.EntityDiagram.HintComponents(this, true, false);
+					this.EntityDiagram.RepaintMovement(this, true, false);
 				}
 
 				Point p = new Point(e.X, e.Y);
@@ -70,7 +70,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
 				if (this.Visible && this.EntityDiagram != null)
 				{
-					this.EntityDiagram.HintComponents(this, false, true);
+					this.EntityDiagram.RepaintMovement(this, false, true);
 				}
 			}
 		}

@@ -29,8 +29,8 @@ namespace Telremex.Data.VSPEditor.Controls
 			get { return _entityDestinationName; }
 		}
 		
-		public Telremex.Presentation.Controls.EntityAccordion.ListBoxItem Origin {
-			get { return _parent as Telremex.Presentation.Controls.EntityAccordion.ListBoxItem; }
+		public EntityAccordion.ListBoxItem Origin {
+			get { return _parent as EntityAccordion.ListBoxItem; }
 		}
 		
 		bool _registered = false;
@@ -52,7 +52,7 @@ namespace Telremex.Data.VSPEditor.Controls
 			}
 		}
 		
-		public RelationBase(Telremex.Presentation.Controls.EntityAccordion.ListBoxItem origin, string entity)
+		public RelationBase(EntityAccordion.ListBoxItem origin, string entity)
 			: base(origin)
 		{
 			_entityDestinationName = entity;
@@ -174,19 +174,19 @@ namespace Telremex.Data.VSPEditor.Controls
 			// right, 1 is right to left, 2 is left to left, and 3 is left to right.
 			System.Collections.Generic.List<double> array = new System.Collections.Generic.List<double>();
 			
-			array.Add(Geometry.PointDistance(
+			array.Add(Renderers.Distance(
 				Origin.RightPlugInConnPoint,
 				_relationControlDestination.RightPlugInConnPoint
 				));
-			array.Add(Geometry.PointDistance(
+			array.Add(Renderers.Distance(
 				Origin.RightPlugInConnPoint,
 				_relationControlDestination.LeftPlugInConnPoint
 				));
-			array.Add(Geometry.PointDistance(
+			array.Add(Renderers.Distance(
 				Origin.LeftPlugInConnPoint,
 				_relationControlDestination.LeftPlugInConnPoint
 				));
-			array.Add(Geometry.PointDistance(
+			array.Add(Renderers.Distance(
 				Origin.LeftPlugInConnPoint,
 				_relationControlDestination.RightPlugInConnPoint
 				));
@@ -219,7 +219,7 @@ namespace Telremex.Data.VSPEditor.Controls
 			}
 		}
 		
-		protected virtual void OriginSizeChanged(object sender, Telremex.Presentation.Controls.EntityAccordion.ListBoxItem.SizeChangedArgs e)
+		protected virtual void OriginSizeChanged(object sender, SizeChangedArgs e)
 		{
 			CalculateLineLayout();
 			// The region is rebuilt after the layout, because it depends on the end points just
@@ -227,7 +227,7 @@ namespace Telremex.Data.VSPEditor.Controls
 			InitRegion();
 		}
 		
-		protected virtual void OriginLocationChanged(object sender, Telremex.Presentation.Controls.EntityAccordion.ListBoxItem.LocationChangedArgs e)
+		protected virtual void OriginLocationChanged(object sender, LocationChangedArgs e)
 		{
 			CalculateLineLayout();
 			InitRegion();

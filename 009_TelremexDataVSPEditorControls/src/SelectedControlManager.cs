@@ -3,7 +3,6 @@ using Telremex;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-using Telremex.UI.Controls;
 
 namespace Telremex.Data.VSPEditor.Controls
 {

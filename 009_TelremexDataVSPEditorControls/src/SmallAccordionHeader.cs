@@ -65,7 +65,7 @@ namespace Telremex.Data.VSPEditor.Controls
         {
         }
 
-        private Color _borderColor = AccordionColors.BorderColor;
+        private Color _borderColor = DrawingResources.Colors.HighlightBorder;
         private int _rndOffsetY = 2;
         private int _rndOffsetX = 2;
 
@@ -147,15 +147,15 @@ namespace Telremex.Data.VSPEditor.Controls
         private void Initialize()
         {
             BorderStyle = BorderStyle.None;
-            this.BackColor = AccordionColors.HeaderBackColor;
+            this.BackColor = DrawingResources.Colors.HighlightLight;
             this.ForeColor = Color.White;
             this.Height = 15;
             _innerRectangle = new Rectangle(0, 0, Width - 1, Height - 1);
             this.Font = new Font(Font.FontFamily, 12f, GraphicsUnit.Pixel);
 
             // arrow
-            this._collapseImage = Properties.Resources.CollapseImage;
-            this._expandedImage = Properties.Resources.ExpandedImage;
+            this._collapseImage = Resources.Collapse_Sign_Open;
+            this._expandedImage = Resources.Collapse_Sign_Close;
         }
 
         private bool IsOnIcon(int x, int y)

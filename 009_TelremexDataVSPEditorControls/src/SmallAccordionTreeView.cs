@@ -122,7 +122,7 @@ namespace Telremex.Data.VSPEditor.Controls {
 				if (_largestItemHeight != value) {
 					_largestItemHeight = value;
 					if (Parent != null)
-						Parent.largestItemHeightFrom_SmallAccordionTreeView = value + this.Location.X;
+						Parent.MaximumWidth = value + this.Location.X;
 				}
 			}
 		}
@@ -357,19 +357,19 @@ namespace Telremex.Data.VSPEditor.Controls {
 			this.ImageList = new ImageList();
 			this.ImageList.ColorDepth = ColorDepth.Depth32Bit;
 
-			this.ImageList.Images.Add(TreeNodeType.Column.ToString(), Properties.Resources.ColumnTrue16);
-			this.ImageList.Images.Add(TreeNodeType.Parameter.ToString(), Properties.Resources.ParameterTrue16);
-			this.ImageList.Images.Add(TreeNodeType.ParameterOut.ToString(), Properties.Resources.ParameterOutTrue16);
-			this.ImageList.Images.Add(TreeNodeType.Navigation.ToString(), Properties.Resources.NavigationTrue16);
-			this.ImageList.Images.Add(TreeNodeType.Relation.ToString(), Properties.Resources.RelationTrue16);
-			this.ImageList.Images.Add(TreeNodeType.Table.ToString(), Properties.Resources.TableTrue16);
-			this.ImageList.Images.Add(TreeNodeType.ScalarFunction.ToString(), Properties.Resources.ScalarFunctionTrue16);
-			this.ImageList.Images.Add(TreeNodeType.TableFunction.ToString(), Properties.Resources.TableFunctionTrue16);
-			this.ImageList.Images.Add(TreeNodeType.Procedure.ToString(), Properties.Resources.ProcedureTrue16);
-			this.ImageList.Images.Add(TreeNodeType.Database.ToString(), Properties.Resources.DatabaseTrue16);
-			this.ImageList.Images.Add(TreeNodeType.DataFolder.ToString(), Properties.Resources.DataFolderClose16);
-			this.ImageList.Images.Add(TreeNodeType.Databases.ToString(), Properties.Resources.DatabasesTrue16);
-			this.ImageList.Images.Add(DataFolderOpen, Properties.Resources.DataFolderOpen16);
+			this.ImageList.Images.Add(TreeNodeType.Column.ToString(), Resources.TNodeColumn);
+			this.ImageList.Images.Add(TreeNodeType.Parameter.ToString(), Resources.TNodeParameter);
+			this.ImageList.Images.Add(TreeNodeType.ParameterOut.ToString(), Resources.TNodeParameterOut);
+			this.ImageList.Images.Add(TreeNodeType.Navigation.ToString(), Resources.TNodeNavigation);
+			this.ImageList.Images.Add(TreeNodeType.Relation.ToString(), Resources.TNodeRelation);
+			this.ImageList.Images.Add(TreeNodeType.Table.ToString(), Resources.TNodeTable);
+			this.ImageList.Images.Add(TreeNodeType.ScalarFunction.ToString(), Resources.TNodeScalarFunction);
+			this.ImageList.Images.Add(TreeNodeType.TableFunction.ToString(), Resources.TNodeTableFunction);
+			this.ImageList.Images.Add(TreeNodeType.Procedure.ToString(), Resources.TNodeProcedure);
+			this.ImageList.Images.Add(TreeNodeType.Database.ToString(), Resources.TNodeDatabase);
+			this.ImageList.Images.Add(TreeNodeType.DataFolder.ToString(), Resources.TNodeDataFolder);
+			this.ImageList.Images.Add(TreeNodeType.Databases.ToString(), Resources.TNodeDatabases);
+			this.ImageList.Images.Add(DataFolderOpen, Resources.Data_Folder_Open);
 		}
 		internal const string DataFolderOpen = "DataFolderOpen";
 		/// <summary>
@@ -403,7 +403,7 @@ namespace Telremex.Data.VSPEditor.Controls {
 			if (this.Height != h) {
 				this.Height = h;
 				if (Parent != null)
-					Parent.RecalculateHeight();
+					Parent.FixHeaderTitle();
 			}
 		}
 		private int GetLargestNodeItemHeight() {

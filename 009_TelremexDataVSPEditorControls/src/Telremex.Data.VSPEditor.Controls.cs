@@ -15,7 +15,7 @@ namespace Telremex.Data.VSPEditor.Controls
         // 속성용 필드
         private bool _readOnly;
         private Header _headerBox;
-        private NotifyList<Row> _rows;
+        private NotifyCollection<Row> _rows;
         private Row _selectedRow;
         private RowCell _selectedRowCell;
 
@@ -69,7 +69,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
         // 선택 색상
         private Color SELECTED_ROW_FORECOLOR = Color.White;
-        private Color SELECTED_ROW_BACKCOLOR = ColorTable.SelectedRowBackColor;
+        private Color SELECTED_ROW_BACKCOLOR = DrawingResources.Colors.Selection;
         /// <summary>
         /// A selected cell uses a darker colour than the selected row, so it stands out inside the
         /// highlighted row.
@@ -337,7 +337,7 @@ namespace Telremex.Data.VSPEditor.Controls
         {
             // 초기화 전 처리
             _headerBox = new Header(this);
-            _rows = new NotifyList<Row>();
+            _rows = new NotifyCollection<Row>();
             _rows.CollectionChanged += new NotifyCollectionChangedEventHandler(Rows_CollectionChanged);
 
             // 폼 초기화 정보
@@ -837,7 +837,7 @@ namespace Telremex.Data.VSPEditor.Controls
                 base.OnPaint(e);
 
                 // The gradient is drawn after the base paint, so it covers the plain background.
-                Utility.DrawBackgroundGradient(this.ClientRectangle, e.Graphics, this.BackColor);
+                Renderers.SpecialRenderers.DrawRaisedBorder(this.ClientRectangle, e.Graphics, this.BackColor);
             }
 
             /// <summary>
@@ -1848,7 +1848,7 @@ namespace Telremex.Data.VSPEditor.Controls
                 base.OnPaint(e);
 
                 // The border is drawn after the base paint, so it sits on top of the background.
-                Utility.DrawBackgroundLine(this.ClientRectangle, e.Graphics, _borderColor);
+                Renderers.SpecialRenderers.DrawBorder(this.ClientRectangle, e.Graphics, _borderColor);
             }
 
             /// <summary>

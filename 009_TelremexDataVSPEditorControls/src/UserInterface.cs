@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Telremex.Data.Database.Structure;
 
 namespace Telremex.Data.VSPEditor.Controls
 {

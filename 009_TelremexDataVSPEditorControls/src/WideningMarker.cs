@@ -162,7 +162,7 @@ namespace Telremex.Data.VSPEditor.Controls
                     // remain on screen.
                     if (this.Visible && (this.EntityDiagram != null))
                     {
-                        this.EntityDiagram.ShadowTableWideningRepaint(this, true, false);
+                        this.EntityDiagram.RepaintMovement(this, true, false);
                     }
                     // Width is set before X; each setter fires its own change handler, which
                     // rebuilds the path from the current body rectangle.
@@ -170,7 +170,7 @@ namespace Telremex.Data.VSPEditor.Controls
                     this.BodyX = evp.X;
                     if (this.Visible && (this.EntityDiagram != null))
                     {
-                        this.EntityDiagram.ShadowTableWideningRepaint(this, false, true);
+                        this.EntityDiagram.RepaintMovement(this, false, true);
                     }
                 }
             }
@@ -191,12 +191,12 @@ namespace Telremex.Data.VSPEditor.Controls
                 {
                     if (this.Visible && (this.EntityDiagram != null))
                     {
-                        this.EntityDiagram.ShadowTableWideningRepaint(this, true, false);
+                        this.EntityDiagram.RepaintMovement(this, true, false);
                     }
                     this.BodyWidth = newWidth;
                     if (this.Visible && (this.EntityDiagram != null))
                     {
-                        this.EntityDiagram.ShadowTableWideningRepaint(this, false, true);
+                        this.EntityDiagram.RepaintMovement(this, false, true);
                     }
                 }
             }

@@ -30,7 +30,7 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
             }
         }
 
-        private Color hoverColor = SelectionStyles.HoverColor;
+        private Color hoverColor = DrawingResources.Colors.HighlightMedium;
         private Color hoverTextColor = SystemColors.HighlightText;
 
         private List<SelectionItem> childItems = new List<SelectionItem>();
@@ -208,7 +208,7 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
                 if (isHover) foreColorBrush.Color = Parent.hoverTextColor;
                 else foreColorBrush.Color = SystemColors.WindowText;
                 e.Graphics.DrawString(tDisplayText,
-                    Font, foreColorBrush, e.ClipRectangle, SelectionStyles.ItemText.Format);
+                    Font, foreColorBrush, e.ClipRectangle, DrawingResources.StringFormats.LeftAligned);
             }
 
             protected override void OnPaintBackground(PaintEventArgs e)
