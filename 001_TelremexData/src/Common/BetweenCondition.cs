@@ -244,6 +244,11 @@ namespace Telremex.Data.Common
                     // decides how the created component is added and positioned.
                     leftComponent = CreateLeftComponent(value);
                 }
+                // The left operand always goes first, in front of BETWEEN.
+                if (leftComponent != null)
+                {
+                    MoveFirst(leftComponent);
+                }
             }
         }
 
@@ -278,10 +283,13 @@ namespace Telremex.Data.Common
                 }
                 else
                 {
-                    // Creating a plain value component is left to the subclass.
-                    // ArrangeMinComponent is internal so subclasses in this assembly can place the
-                    // result after BETWEEN.
+                    // Creating a plain value component is left to the subclass;
+                    // ArrangeMinComponent below places the result after BETWEEN.
                     minComponent = CreateMinComponent(value);
+                }
+                if (minComponent != null)
+                {
+                    ArrangeMinComponent();
                 }
             }
         }
@@ -317,9 +325,13 @@ namespace Telremex.Data.Common
                 }
                 else
                 {
-                    // As with the minimum, placing the created component after AND is left to the
-                    // subclass through ArrangeMaxComponent.
+                    // As with the minimum, ArrangeMaxComponent below places the created component
+                    // after AND.
                     maxComponent = CreateMaxComponent(value);
+                }
+                if (maxComponent != null)
+                {
+                    ArrangeMaxComponent();
                 }
             }
         }
@@ -354,11 +366,11 @@ namespace Telremex.Data.Common
                         {
                             if (leftComponent == null)
                             {
-                                MoveFirst(betweenComponent);
+                                InsertFirst(betweenComponent);
                                 return;
                             }
 
-                            MoveAfter(leftComponent, betweenComponent);
+                            InsertAfter(leftComponent, betweenComponent);
                             return;
                         }
                     }
@@ -377,11 +389,11 @@ namespace Telremex.Data.Common
                         // later is expected to move in front of it.
                         if (leftComponent == null)
                         {
-                            MoveFirst(betweenComponent);
+                            InsertFirst(betweenComponent);
                             return;
                         }
 
-                        MoveAfter(leftComponent, betweenComponent);
+                        InsertAfter(leftComponent, betweenComponent);
                     }
 
                     return;
@@ -401,19 +413,19 @@ namespace Telremex.Data.Common
                                 {
                                     if (leftComponent == null)
                                     {
-                                        MoveFirst(andComponent);
+                                        InsertFirst(andComponent);
                                         return;
                                     }
 
-                                    MoveAfter(leftComponent, andComponent);
+                                    InsertAfter(leftComponent, andComponent);
                                     return;
                                 }
 
-                                MoveAfter(betweenComponent, andComponent);
+                                InsertAfter(betweenComponent, andComponent);
                                 return;
                             }
 
-                            MoveAfter(minComponent, andComponent);
+                            InsertAfter(minComponent, andComponent);
                             return;
                         }
                     }
@@ -434,19 +446,19 @@ namespace Telremex.Data.Common
                             {
                                 if (leftComponent == null)
                                 {
-                                    MoveFirst(andComponent);
+                                    InsertFirst(andComponent);
                                     return;
                                 }
 
-                                MoveAfter(leftComponent, andComponent);
+                                InsertAfter(leftComponent, andComponent);
                                 return;
                             }
 
-                            MoveAfter(betweenComponent, andComponent);
+                            InsertAfter(betweenComponent, andComponent);
                             return;
                         }
 
-                        MoveAfter(minComponent, andComponent);
+                        InsertAfter(minComponent, andComponent);
                     }
 
                     return;

@@ -154,6 +154,12 @@ namespace Telremex.Data.Common
                 {
                     this.leftOperandComponent = CreateLeftComponent(value);
                 }
+                // The left operand always goes first, in front of the operator created by the
+                // constructor.
+                if (this.leftOperandComponent != null)
+                {
+                    MoveFirst(this.leftOperandComponent);
+                }
             }
         }
 
@@ -186,6 +192,10 @@ namespace Telremex.Data.Common
                 else
                 {
                     this.rightOperandComponent = CreateRightComponent(value);
+                }
+                if (this.rightOperandComponent != null)
+                {
+                    Initialize();
                 }
             }
         }
@@ -352,7 +362,7 @@ namespace Telremex.Data.Common
         protected abstract ISqlComponent CreateRightComponent(object value);
 
 		/// <summary>
-		/// Places the right operand last. If there is an operator it goes after the operator,
+		/// Moves the right operand last. If there is an operator it goes after the operator,
 		/// otherwise after the left operand, otherwise first. This gives the order left operand,
 		/// operator, right operand.
 		/// </summary>
@@ -362,16 +372,16 @@ namespace Telremex.Data.Common
 			{
 				if (this.leftOperandComponent != null)
 				{
-					InsertAfter(this.leftOperandComponent, this.rightOperandComponent);
+					MoveAfter(this.leftOperandComponent, this.rightOperandComponent);
 				}
 				else
 				{
-					InsertFirst(this.rightOperandComponent);
+					MoveFirst(this.rightOperandComponent);
 				}
 			}
 			else
 			{
-				InsertAfter(this.operatorComponent, this.rightOperandComponent);
+				MoveAfter(this.operatorComponent, this.rightOperandComponent);
 			}
 		}
 	}

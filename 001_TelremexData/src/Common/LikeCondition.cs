@@ -152,6 +152,11 @@ namespace Telremex.Data.Common
                     // The wrapped component is not passed to AddComponent here.
                     leftComponent = CreateLeftComponent(value);
                 }
+                // The left operand always goes first, in front of the operator.
+                if (leftComponent != null)
+                {
+                    MoveFirst(leftComponent);
+                }
             }
         }
 
@@ -182,6 +187,10 @@ namespace Telremex.Data.Common
                 else
                 {
                     rightComponent = CreateRightComponent(value);
+                }
+                if (rightComponent != null)
+                {
+                    ArrangeRightComponent();
                 }
             }
         }
@@ -222,11 +231,11 @@ namespace Telremex.Data.Common
                         {
                             if (leftComponent == null)
                             {
-                                MoveFirst(operatorComponent);
+                                InsertFirst(operatorComponent);
                             }
                             else
                             {
-                                MoveAfter(leftComponent, operatorComponent);
+                                InsertAfter(leftComponent, operatorComponent);
                             }
                         }
                     }
@@ -244,11 +253,11 @@ namespace Telremex.Data.Common
                         // operand.
                         if (leftComponent == null)
                         {
-                            MoveFirst(operatorComponent);
+                            InsertFirst(operatorComponent);
                         }
                         else
                         {
-                            MoveAfter(leftComponent, operatorComponent);
+                            InsertAfter(leftComponent, operatorComponent);
                         }
                     }
                 }
