@@ -28,7 +28,6 @@ namespace Telremex.Data.VSPEditor.Controls
         private Point rightPlugInConnPoint;
         private Rectangle leftConnectorRectangle;
         private Rectangle rightConnectorRectangle;
-        private Rectangle _clientRectangle;
         private Rectangle leftBorderRectangle;
         private Rectangle rightBorderRectangle;
         private Rectangle topBorderRectangle;
