@@ -6,8 +6,6 @@ using Telremex.Data;
 
 using Telremex.Data.VSPEditor;
 using Telremex.Data.VSPEditor.Controls;
-using Telremex.Data.VSPEditor.ToolWindows;
-using Telremex.Data.VSPEditor.ToolWindows.Serach;
 
 namespace Telremex.Data.VSPEditor.SqlobjectXml {
 	/// <summary>
@@ -147,14 +145,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
         {
             // Returns null until the shape sits on a page of a document with content, and while
             // either name is empty.
-            if (this.OwnerPage != null && this.OwnerPage.OwnerDocument != null
-                && this.OwnerPage.OwnerDocument.Content != null
+            if (this.ParentDiagram != null && this.ParentDiagram.RootDatabase != null
+                && this.ParentDiagram.RootDatabase != null
                 && !string.IsNullOrEmpty(this.Namespace)
                 && !string.IsNullOrEmpty(this.TypeName))
             {
                 // The group is found by Namespace first, then the type by TypeName within that
                 // group.
-                DataObjectGroup dataobjgrp = this.OwnerPage.OwnerDocument.Content.SqlDataObjects.Find(this.Namespace);
+                DataObjectGroup dataobjgrp = this.ParentDiagram.RootDatabase.SqlDataObjects.Find(this.Namespace);
                 if (dataobjgrp != null)
                 {
                     return dataobjgrp.Tables.Find(this.TypeName);
@@ -202,12 +200,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
         /// </summary>
         private FunctionObject getFunctionObject()
         {
-            if (this.OwnerPage != null && this.OwnerPage.OwnerDocument != null
-                && this.OwnerPage.OwnerDocument.Content != null
+            if (this.ParentDiagram != null && this.ParentDiagram.RootDatabase != null
+                && this.ParentDiagram.RootDatabase != null
                 && !string.IsNullOrEmpty(this.Namespace)
                 && !string.IsNullOrEmpty(this.TypeName))
             {
-                DataObjectGroup dataobjgrp = this.OwnerPage.OwnerDocument.Content.SqlDataObjects.Find(this.Namespace);
+                DataObjectGroup dataobjgrp = this.ParentDiagram.RootDatabase.SqlDataObjects.Find(this.Namespace);
                 if (dataobjgrp != null)
                 {
                     return dataobjgrp.Functions.Find(this.TypeName);
@@ -255,12 +253,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
         /// </summary>
         private ProcedureObject getProcedureObject()
         {
-            if (this.OwnerPage != null && this.OwnerPage.OwnerDocument != null
-                && this.OwnerPage.OwnerDocument.Content != null
+            if (this.ParentDiagram != null && this.ParentDiagram.RootDatabase != null
+                && this.ParentDiagram.RootDatabase != null
                 && !string.IsNullOrEmpty(this.Namespace)
                 && !string.IsNullOrEmpty(this.TypeName))
             {
-                DataObjectGroup dataobjgrp = this.OwnerPage.OwnerDocument.Content.SqlDataObjects.Find(this.Namespace);
+                DataObjectGroup dataobjgrp = this.ParentDiagram.RootDatabase.SqlDataObjects.Find(this.Namespace);
                 if (dataobjgrp != null)
                 {
                     return dataobjgrp.Procedures.Find(this.TypeName);

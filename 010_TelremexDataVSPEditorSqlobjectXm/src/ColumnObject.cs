@@ -140,7 +140,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml{
         internal bool MergeOrDetach {
             get {
                 if (((this.OwnerTableObject == null) 
-                            || (this.OwnerTableObject.IsDetached == false))) {
+                            || (this.OwnerTableObject.IsNoMappingTable == false))) {
                     if ((string.IsNullOrEmpty(this.MapTo) == false)) {
                         return (this.NavigateColumnObject == null);
                     }
@@ -151,10 +151,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml{
         
         internal Telremex.Data.VSPEditor.SqlobjectXml.TableObject OwnerTableObject {
             get {
-                return (this._ownerTableObject as Telremex.Data.VSPEditor.SqlobjectXml.TableObject);
+                return (this.Parent as Telremex.Data.VSPEditor.SqlobjectXml.TableObject);
             }
             set {
-                this._ownerTableObject = value;
+                this.Parent = value;
             }
         }
         
@@ -218,27 +218,27 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml{
         /// </summary>
         private Telremex.Data.VSPEditor.SqlobjectXml.Column NavigateColumnObjectFromTableObject() {
             if (((this.OwnerTableObject != null) 
-                        && (this.OwnerTableObject.NavigateTable != null) 
+                        && (this.OwnerTableObject.SourceTable != null) 
                         && (string.IsNullOrEmpty(this.MapTo) == false))) {
-                return this.OwnerTableObject.NavigateTable.Columns.Find(this.MapTo);
+                return this.OwnerTableObject.SourceTable.Columns.Find(this.MapTo);
             }
             return null;
         }
         
         private Telremex.Data.VSPEditor.SqlobjectXml.Column NavigateColumnObjectFromTableFunctionObject() {
             if (((this.OwnerTableFunctionObject != null) 
-                        && (this.OwnerTableFunctionObject.OwnerTableFunction != null) 
+                        && (this.OwnerTableFunctionObject.TableFunction != null) 
                         && (string.IsNullOrEmpty(this.MapTo) == false))) {
-                return this.OwnerTableFunctionObject.OwnerTableFunction.Columns.Find(this.MapTo);
+                return this.OwnerTableFunctionObject.TableFunction.Columns.Find(this.MapTo);
             }
             return null;
         }
         
         private Telremex.Data.VSPEditor.SqlobjectXml.Column NavigateColumnObjectFromSingleResultObject() {
             if (((this.OwnerSingleResultObject != null) 
-                        && (this.OwnerSingleResultObject.OwnerSingleResult != null) 
+                        && (this.OwnerSingleResultObject.Table != null) 
                         && (string.IsNullOrEmpty(this.MapTo) == false))) {
-                return this.OwnerSingleResultObject.OwnerSingleResult.Columns.Find(this.MapTo);
+                return this.OwnerSingleResultObject.Table.Columns.Find(this.MapTo);
             }
             return null;
         }
@@ -247,15 +247,15 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml{
         /// Only the first non-null owner is told, in the same order used for lookup. With no owner
         /// the notice is dropped.
         /// </summary>
-        internal override void SetDataChanging(object sender, string propertyName) {
+        internal override void ForwardPropertyChanging(object sender, string propertyName) {
             if ((this.OwnerTableObject != null)) {
-                this.OwnerTableObject.NotifyDataChanging(sender, propertyName);
+                this.OwnerTableObject.NotifyGroupChanging(sender, propertyName);
             }
             else if ((this.OwnerTableFunctionObject != null)) {
                 this.OwnerTableFunctionObject.NotifyDataChanging(sender, propertyName);
             }
             else if ((this.OwnerSingleResultObject != null)) {
-                this.OwnerSingleResultObject.NotifyDataChanging(sender, propertyName);
+                this.OwnerSingleResultObject.ForwardPropertyChanging(sender, propertyName);
             }
         }
         
@@ -263,15 +263,15 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml{
         /// Uses the same owner order as SetDataChanging, so both halves of a change reach the same
         /// owner.
         /// </summary>
-        internal override void SetDataChanged(object sender, string propertyName) {
+        internal override void ForwardPropertyChanged(object sender, string propertyName) {
             if ((this.OwnerTableObject != null)) {
-                this.OwnerTableObject.NotifyDataChanged(sender, propertyName);
+                this.OwnerTableObject.NotifyGroupChanged(sender, propertyName);
             }
             else if ((this.OwnerTableFunctionObject != null)) {
                 this.OwnerTableFunctionObject.NotifyDataChanged(sender, propertyName);
             }
             else if ((this.OwnerSingleResultObject != null)) {
-                this.OwnerSingleResultObject.NotifyDataChanged(sender, propertyName);
+                this.OwnerSingleResultObject.ForwardPropertyChanged(sender, propertyName);
             }
         }
         

@@ -5,7 +5,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
   /// <summary>
   /// One to One, One to Many 类型使用的栏位配对
   /// </summary>
-  public class ColumnPairList : Telremex.Collections.Generic.NotifyList<ColumnPair> {
+  public class ColumnPairList : Telremex.Collections.Generic.NotifyCollection<ColumnPair> {
     /// <summary>
     /// 关联
     /// </summary>

@@ -3,7 +3,6 @@
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Telremex.ApplicationM.Core;
 using Telremex.Data.VSPEditor.Controls;
 
 #endregion
@@ -39,7 +38,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 		public DataClass() {
 			// Property keys use this comparer, so the TypeName clash check follows the same
 			// matching rules.
-			_properties = new Dictionary<string, IDataClassProperty>(VSDictionaryEnumComparer.CreateComparer());
+			_properties = new Dictionary<string, IDataClassProperty>(EditorOptions.GetStringComparer());
 		}
 
 		#endregion
@@ -66,7 +65,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					if (string.IsNullOrEmpty(value))
 						throw new System.NullReferenceException(ResourceSqlobjectXml.VSPEDITOR0041XML);
 
-					DataClassValidator.ValidateName(value, true);
+					ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.VerifyName(value, true);
 
 					// Key Exists in MasterReferenceList
 					if (_group != null && _group.GlobalObjectReferenceKeys.ContainsKey(value)) {
@@ -132,11 +131,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 			int keyCount = 0;
 			bool exists = false;
 			string uniqueName = typeName;
-			if (_typeName.Equals(typeName, VSDictionaryEnumComparer.Comparison) ) {
+			if (_typeName.Equals(typeName, EditorOptions.StringComparisonMode) ) {
 				exists = true;
 			}
 			foreach (string key in _properties.Keys) {
-				if (!exists && key.Equals(typeName, VSDictionaryEnumComparer.Comparison) ) {
+				if (!exists && key.Equals(typeName, EditorOptions.StringComparisonMode) ) {
 					exists = true;
 				}
 					// If the key starts with typeName, it's a candidate for check
@@ -152,11 +151,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 				keyCount++;
 				uniqueName = typeName + keyCount;
 				exists = false;
-				if (_typeName.Equals(uniqueName, VSDictionaryEnumComparer.Comparison) ) {
+				if (_typeName.Equals(uniqueName, EditorOptions.StringComparisonMode) ) {
 					exists = true;
 				} else {
 					foreach (string availableKey in availableKeys) {
-						if (availableKey.Equals(uniqueName, VSDictionaryEnumComparer.Comparison) ) {
+						if (availableKey.Equals(uniqueName, EditorOptions.StringComparisonMode) ) {
 							exists = true;
 							break;
 						}
@@ -167,7 +166,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 			return uniqueName;
 		}
 
-		internal virtual void NotifyPropertyChangingImpl(object sender, string propName) {
+		internal virtual void NotifyGroupChanging(object sender, string propName) {
 			if (ObjectGroup != null) {
 				ObjectGroup.NotifyPropertyChanging(sender, propName);
 			}
@@ -188,7 +187,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 		protected virtual void NotifyPropertyChanging(string propName) {
 			if (PropertyChanging != null)
 				PropertyChanging(this, new System.ComponentModel.PropertyChangingEventArgs(propName));
-			NotifyPropertyChangingImpl(this, propName);
+			NotifyGroupChanging(this, propName);
 		}
 
 		protected virtual void NotifyPropertyChanged(string propName) {

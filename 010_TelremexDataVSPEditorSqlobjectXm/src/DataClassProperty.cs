@@ -8,7 +8,7 @@ using Telremex.Data.VSPEditor.Controls;
 namespace Telremex.Data.VSPEditor.SqlobjectXml
 {
     /// <summary>
-    /// A named member of a DataClass, indexed by name in the parent's DataClassList.
+    /// A named member of a DataClass, indexed by name in the parent's _properties.
     /// </summary>
     public abstract class DataClassProperty : IDataClassProperty, INotifyPropertyChanging, INotifyPropertyChanged
     {
@@ -43,17 +43,17 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     {
                         throw new NullReferenceException(MyResources.PropertyNameNotEmpty);
                     }
-                    PropertyNameValidator.Validate(value, true);
+                    ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.VerifyName(value, true);
                     DataClass parentClass = this.Parent;
                     if (parentClass != null)
                     {
-                        if (!string.IsNullOrEmpty(parentClass.TypeName) && parentClass.TypeName.Equals(value, SqlNameRules.Comparison))
+                        if (!string.IsNullOrEmpty(parentClass.TypeName) && parentClass.TypeName.Equals(value, EditorOptions.StringComparisonMode))
                         {
                             throw new ApplicationException(string.Format(MyResources.PropertyNameIsSameAsTypeName, value));
                         }
                         // The new name differs from the current one, so a hit here is always
                         // another member.
-                        if (parentClass.DataClassList.ContainsKey(value))
+                        if (parentClass._properties.ContainsKey(value))
                         {
                             throw new ApplicationException(string.Format(MyResources.PropertyNameIsExists, value, parentClass.TypeName));
                         }
@@ -63,14 +63,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     NotifyPropertyChanging("PropertyName");
                     // The old key is removed only after every check has passed, so a rejected name
                     // leaves the parent's index and the current name untouched.
-                    if (this.Parent != null && !string.IsNullOrEmpty(_propertyName) && this.Parent.DataClassList.ContainsKey(_propertyName))
+                    if (this.Parent != null && !string.IsNullOrEmpty(_propertyName) && this.Parent._properties.ContainsKey(_propertyName))
                     {
-                        this.Parent.DataClassList.Remove(_propertyName);
+                        this.Parent._properties.Remove(_propertyName);
                     }
                     _propertyName = value;
                     if (this.Parent != null && !string.IsNullOrEmpty(_propertyName))
                     {
-                        this.Parent.DataClassList.Add(_propertyName, this);
+                        this.Parent._properties.Add(_propertyName, this);
                     }
                     NotifyPropertyChanged("PropertyName");
                 }
@@ -89,25 +89,25 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     // enters the index when it is first named.
                     if (value != null && !string.IsNullOrEmpty(_propertyName))
                     {
-                        if (!string.IsNullOrEmpty(value.TypeName) && value.TypeName.Equals(_propertyName, SqlNameRules.Comparison))
+                        if (!string.IsNullOrEmpty(value.TypeName) && value.TypeName.Equals(_propertyName, EditorOptions.StringComparisonMode))
                         {
                             throw new ApplicationException(string.Format(MyResources.PropertyNameIsSameAsTypeName, _propertyName));
                         }
                         // An entry that is this instance itself is no conflict. Only another
                         // member under the same name is rejected.
-                        if (value.DataClassList.ContainsKey(_propertyName) && value.DataClassList[_propertyName] != this)
+                        if (value._properties.ContainsKey(_propertyName) && value._properties[_propertyName] != this)
                         {
                             throw new ApplicationException(string.Format(MyResources.PropertyNameIsExists, _propertyName, value.TypeName));
                         }
                     }
-                    if (_parent != null && !string.IsNullOrEmpty(_propertyName) && _parent.DataClassList.ContainsKey(_propertyName))
+                    if (_parent != null && !string.IsNullOrEmpty(_propertyName) && _parent._properties.ContainsKey(_propertyName))
                     {
-                        _parent.DataClassList.Remove(_propertyName);
+                        _parent._properties.Remove(_propertyName);
                     }
                     _parent = value;
                     if (_parent != null && !string.IsNullOrEmpty(_propertyName))
                     {
-                        _parent.DataClassList.Add(_propertyName, this);
+                        _parent._properties.Add(_propertyName, this);
                     }
                 }
             }

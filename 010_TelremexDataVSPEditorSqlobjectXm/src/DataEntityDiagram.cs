@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Data.SqlClient;
 using System.Xml.Serialization;
 using Telremex.Data.VSPEditor.Controls;
-using Telremex.Data.VSPEditor.SqlObject;
 using Telremex.Collections;
 
 namespace Telremex.Data.VSPEditor.SqlobjectXml
@@ -21,7 +20,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// 获取或设置图中所有节点。
         /// </summary>
         /// <value>节点列表。</value>
-        [XmlElement("DataEntityShape",typeof(DataEntityShape),Namespace="http://www.vspeditor.example/2013/1/TelremexData")]
+        [XmlElement("DataEntityShape",typeof(DataEntityShape),Namespace="http://www.vendor.example/2013/1/TelremexData")]
         public DataEntityShapeList Shapes
         {
             get { return _Shapes; }
@@ -71,7 +70,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     if (_diagramGroup != null)
                     {
                         BindDiagramGroup(_diagramGroup);
-                        TelremexData rt = _diagramGroup.RootDatabase;
+                        TelremexData rt = _diagramGroup.Owner;
                         if (rt != null)
                         {
                             // The new group's root database is only taken when it is non-null, so
@@ -398,7 +397,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     {
                         t = item as Table;
                         // A non-Table item gives a null t here, and RemoveTableShapes then fails
-                        // on t.DatabaseID as soon as a table shape is present.
+                        // on t.Database.ID as soon as a table shape is present.
                         RemoveTableShapes(t);
                     }
                 }
@@ -502,7 +501,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     // Name all agree, ignoring case under the invariant culture. For example
                     // "dbo"/"GetTotal" matches "DBO"/"gettotal" in the same database. Every
                     // matching shape is removed, including duplicates.
-                    if (string.Equals(n.DatabaseID, f.DatabaseID, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Schema, f.Schema, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Name, f.Name, StringComparison.InvariantCultureIgnoreCase))
+                    if (string.Equals(n.DatabaseID, f.Database.ID, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Schema, f.Schema, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Name, f.Name, StringComparison.InvariantCultureIgnoreCase))
                     {
                         lst.Add(n);
                     }
@@ -533,7 +532,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 {
                     // Same rule as for functions: Procedure kind, with DatabaseID, Schema and Name
                     // equal ignoring case.
-                    if(string.Equals(n.DatabaseID, p.DatabaseID, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Schema, p.Schema, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Name, p.Name, StringComparison.InvariantCultureIgnoreCase))
+                    if(string.Equals(n.DatabaseID, p.Database.ID, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Schema, p.Schema, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Name, p.Name, StringComparison.InvariantCultureIgnoreCase))
                     {
                         lst.Add(n);
                     }
@@ -564,7 +563,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 {
                     // Same rule again for Table shapes. Table, procedure and function shapes with
                     // the same name do not remove each other because Model is checked first.
-                    if (string.Equals(n.DatabaseID, t.DatabaseID, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Schema, t.Schema, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Name, t.Name, StringComparison.InvariantCultureIgnoreCase))
+                    if (string.Equals(n.DatabaseID, t.Database.ID, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Schema, t.Schema, StringComparison.InvariantCultureIgnoreCase) && string.Equals(n.Name, t.Name, StringComparison.InvariantCultureIgnoreCase))
                     {
                         lst.Add(n);
                     }

@@ -175,8 +175,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     // so the next read can look it up again.
                     if (table != null)
                     {
-                        databaseID = table.ParentDatabase.ID;
-                        databaseName = table.ParentDatabase.Name;
+                        databaseID = table.Database.ID;
+                        databaseName = table.Database.Name;
                         schema = table.Schema;
                         name = table.Name;
                         model = DataEntityShapeModel.Table;
@@ -209,8 +209,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     function = value;
                     if (function != null)
                     {
-                        databaseID = function.ParentDatabase.ID;
-                        databaseName = function.ParentDatabase.Name;
+                        databaseID = function.Database.ID;
+                        databaseName = function.Database.Name;
                         schema = function.Schema;
                         name = function.Name;
                         model = DataEntityShapeModel.Function;
@@ -243,8 +243,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     procedure = value;
                     if (procedure != null)
                     {
-                        databaseID = procedure.ParentDatabase.ID;
-                        databaseName = procedure.ParentDatabase.Name;
+                        databaseID = procedure.Database.ID;
+                        databaseName = procedure.Database.Name;
                         schema = procedure.Schema;
                         name = procedure.Name;
                         model = DataEntityShapeModel.Procedure;
@@ -257,9 +257,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             // Without an editor server, an ID or a name this returns null. An empty Schema is
             // still passed on to the search.
-            if (Container != null && Container.Editor != null && Container.Editor.Server != null && !string.IsNullOrEmpty(DatabaseID) && !string.IsNullOrEmpty(Name))
+            if (ParentDiagram != null && ParentDiagram.RootDatabase != null && ParentDiagram.RootDatabase != null && !string.IsNullOrEmpty(DatabaseID) && !string.IsNullOrEmpty(Name))
             {
-                Database database = Container.Editor.Server.Databases.Find(DatabaseID);
+                Database database = ParentDiagram.RootDatabase.Databases.Find(DatabaseID);
                 if (database != null)
                 {
                     return database.Tables.Find(Schema, Name);
@@ -271,9 +271,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         private Function FindFunction()
         {
             // This uses the same preconditions as FindTable but searches the database's functions.
-            if (Container != null && Container.Editor != null && Container.Editor.Server != null && !string.IsNullOrEmpty(DatabaseID) && !string.IsNullOrEmpty(Name))
+            if (ParentDiagram != null && ParentDiagram.RootDatabase != null && ParentDiagram.RootDatabase != null && !string.IsNullOrEmpty(DatabaseID) && !string.IsNullOrEmpty(Name))
             {
-                Database database = Container.Editor.Server.Databases.Find(DatabaseID);
+                Database database = ParentDiagram.RootDatabase.Databases.Find(DatabaseID);
                 if (database != null)
                 {
                     return database.Functions.Find(Schema, Name);
@@ -286,9 +286,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             // This uses the same preconditions as FindTable but searches the database's
             // procedures.
-            if (Container != null && Container.Editor != null && Container.Editor.Server != null && !string.IsNullOrEmpty(DatabaseID) && !string.IsNullOrEmpty(Name))
+            if (ParentDiagram != null && ParentDiagram.RootDatabase != null && ParentDiagram.RootDatabase != null && !string.IsNullOrEmpty(DatabaseID) && !string.IsNullOrEmpty(Name))
             {
-                Database database = Container.Editor.Server.Databases.Find(DatabaseID);
+                Database database = ParentDiagram.RootDatabase.Databases.Find(DatabaseID);
                 if (database != null)
                 {
                     return database.Procedures.Find(Schema, Name);

@@ -158,7 +158,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
     }
     
     [DisplayName("\t\t\t\t\tTables")]
-    [XmlArrayAttribute("Tables"), XmlArrayItemAttribute(typeof(Table), Namespace = "http://www.telremex.com/2013/1/TelremexData")]
+    [XmlArrayAttribute("Tables"), XmlArrayItemAttribute(typeof(Table), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
     [CategoryAttribute("Entities"), ReadOnly(true)]
     public TableList Tables
     {
@@ -190,7 +190,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
     }
 
     [DisplayName("\t\t\t\tProcedures")]
-    [XmlArrayAttribute("Procedures"), XmlArrayItemAttribute(typeof(Procedure), Namespace = "http://www.telremex.com/2013/1/TelremexData")]
+    [XmlArrayAttribute("Procedures"), XmlArrayItemAttribute(typeof(Procedure), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
     [CategoryAttribute("Entities"), ReadOnly(true)]
     public ProcedureList Procedures
     {
@@ -218,7 +218,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
     }
 
     [DisplayName("\t\t\tFunctions")]
-    [XmlArrayAttribute("Functions"), XmlArrayItemAttribute(typeof(Function), Namespace = "http://www.telremex.com/2013/1/TelremexData")]
+    [XmlArrayAttribute("Functions"), XmlArrayItemAttribute(typeof(Function), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
     [CategoryAttribute("Entities"), ReadOnly(true)]
     public FunctionList Functions
     {

@@ -6,7 +6,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml;
 /// A list of Database items whose entries point back to Owner through OwnerData. Every change made
 /// through this class re-links or unlinks the item and reports "Items" to Owner.
 /// </summary>
-public class DatabaseList : Telremex.Collections.Generic.NotifyList<Database> {
+public class DatabaseList : Telremex.Collections.Generic.NotifyCollection<Database> {
     internal TelremexData Owner;
 
     public DatabaseList() {
@@ -17,28 +17,28 @@ public class DatabaseList : Telremex.Collections.Generic.NotifyList<Database> {
     public void Add(Database item) {
         if (item != null) {
             // The link is set before the item enters the list, so a null Owner leaves it unlinked.
-            item.OwnerData = Owner;
+            item.Parent = Owner;
             base.Add(item);
             if (Owner != null) {
-                Owner.NotifyChanged(this, "Items");
+                Owner.RaiseDataChanged(this, "Items");
             }
         }
     }
     public void Insert(int index, Database item) {
         if (item != null) {
-            item.OwnerData = Owner;
+            item.Parent = Owner;
             base.Insert(index, item);
             if (Owner != null) {
-                Owner.NotifyChanged(this, "Items");
+                Owner.RaiseDataChanged(this, "Items");
             }
         }
     }
     public bool Remove(Database item) {
         if (base.Remove(item)) {
             // Only an item that was actually removed is unlinked, so a foreign item is left alone.
-            item.OwnerData = null;
+            item.Parent = null;
             if (Owner != null) {
-                Owner.NotifyChanged(this, "Items");
+                Owner.RaiseDataChanged(this, "Items");
             }
             return true;
         }
@@ -49,9 +49,9 @@ public class DatabaseList : Telremex.Collections.Generic.NotifyList<Database> {
         Database c = base[index];
         if (c != null) {
             base.RemoveAt(index);
-            c.OwnerData = null;
+            c.Parent = null;
             if (Owner != null) {
-                Owner.NotifyChanged(this, "Items");
+                Owner.RaiseDataChanged(this, "Items");
             }
         }
     }
@@ -80,7 +80,7 @@ public class DatabaseList : Telremex.Collections.Generic.NotifyList<Database> {
     /// </summary>
     internal void AssignOwner() {
         foreach (var x in this) {
-            x.OwnerData = Owner;
+            x.Parent = Owner;
         }
     }
 }

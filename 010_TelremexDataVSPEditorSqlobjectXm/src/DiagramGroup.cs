@@ -48,8 +48,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// Each item is written as a DataEntityDiagram or ClassDiagram element in this namespace,
         /// chosen by its runtime type.
         /// </summary>
-        [XmlElement(typeof(DataEntityDiagram), Namespace = "http://schemas.vendor.example/2013/1/TelremexData")]
-        [XmlElement(typeof(ClassDiagram), Namespace = "http://schemas.vendor.example/2013/1/TelremexData")]
+        [XmlElement(typeof(DataEntityDiagram), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
+        [XmlElement(typeof(ClassDiagram), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
         [ReadOnly(true)]
         public DiagramList Diagrams
         {
@@ -63,16 +63,16 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     {
                         // Detach the old list first so it no longer points at this group once it
                         // is replaced.
-                        this.DiagramsField.Owner = null;
+                        this.DiagramsField.owner = null;
                     }
                     this.DiagramsField = value;
                     if ( this.DiagramsField != null )
                     {
-                        this.DiagramsField.Owner = this;
+                        this.DiagramsField.owner = this;
                         // An empty list skips RebuildCache.
                         if (this.DiagramsField.Count > 0)
                         {
-                            this.DiagramsField.RebuildCache();
+                            this.DiagramsField.UpdateOwners();
                         }
                     }
                     this.OnPropertyChanged(PropNames.DiagramsProperty);
@@ -99,7 +99,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     {
                         foreach (Diagram diagram in this.Diagrams)
                         {
-                            diagram.QueryTelremexData = value;
+                            diagram.RootDatabase = value;
                         }
                     }
                 }

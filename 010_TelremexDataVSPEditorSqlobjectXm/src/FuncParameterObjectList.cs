@@ -10,7 +10,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
     [DefaultProperty("Count")]
     [Editor(typeof(ParameterObjectCollectionEditor), typeof(System.Drawing.Design.UITypeEditor))]
     [TypeConverter(typeof(FuncParameterObjectListConverter))]
-    public class FuncParameterObjectList : Telremex.Collections.Generic.NotifyList<ParameterObject>, ICustomTypeDescriptor
+    public class FuncParameterObjectList : Telremex.Collections.Generic.NotifyCollection<ParameterObject>, IList<ParameterObject>, ICustomTypeDescriptor
     {
         // Fields
         internal const string DESC_FUNC_PARAM_COLLECTION
@@ -39,13 +39,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             {
                 // Links the parameter to the owning function before it is stored; when the list
                 // has no owner the link is set to null.
-                item._ParameterList = this._owner;
+                item.Function = this._owner;
                 base.Add(item);
 
                 // The owner is told after the item is in the list, so "Items" handlers see the new
                 // count. An ownerless list changes silently.
                 if (this._owner != null)
-                    this._owner.OnNotifyCollection(this, "Items");
+                    this._owner.NotifyGroupChanged(this, "Items");
             }   // end if
         }   // Add()
 
@@ -53,11 +53,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (item != null)
             {
-                item._ParameterList = this._owner;
+                item.Function = this._owner;
                 base.Insert(index, item);
 
                 if (this._owner != null)
-                    this._owner.OnNotifyCollection(this, "Items");
+                    this._owner.NotifyGroupChanged(this, "Items");
             }   // end if
         }   // Insert()
 
@@ -67,10 +67,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             // this list keeps its link.
             if (base.Remove(item))
             {
-                item._ParameterList = null;
+                item.Function = null;
 
                 if (this._owner != null)
-                    this._owner.OnNotifyCollection(this, "Items");
+                    this._owner.NotifyGroupChanged(this, "Items");
 
                 return true;
             }   // end if
@@ -87,10 +87,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             if (param != null)
             {
                 base.RemoveAt(index);
-                param._ParameterList = null;
+                param.Function = null;
 
                 if (this._owner != null)
-                    this._owner.OnNotifyCollection(this, "Items");
+                    this._owner.NotifyGroupChanged(this, "Items");
             }   // end if
         }   // RemoveAt()
 
@@ -102,7 +102,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             foreach (ParameterObject item in this)
             {
-                item._ParameterList = this._owner;
+                item.Function = this._owner;
             }   // loop
         }   // OnNotifyItem()
 
@@ -113,7 +113,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             foreach (ParameterObject item in this)
             {
-                item._ParameterList = null;
+                item.Function = null;
             }   // loop
         }   // ClearItem()
 

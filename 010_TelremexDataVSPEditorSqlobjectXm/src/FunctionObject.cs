@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Drawing.Design;
-using Telremex.Data.VSPEditor.Controls.Forms;
 using Telremex.Data.VSPEditor.SqlobjectXml.Converters;
 
 namespace Telremex.Data.VSPEditor.SqlobjectXml
@@ -178,7 +177,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     _na = value;
                     if (_na != null)
                     {
-                        _na.Parent = this;
+                        _na.Owner = this;
                         _na.PropertyChanged += _na_PropertyChanged;
                     }
                     NotifyPropertyChanged(PropertyNames.MapTo);
@@ -204,17 +203,17 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                         _parameters.CollectionChanged -= _parameters_CollectionChanged;
                         if (_parameters.Count > 0)
                         {
-                            _parameters.DetachItems();
+                            _parameters.ClearItem();
                         }
-                        _parameters.Parent = null;
+                        _parameters._owner = null;
                     }
                     _parameters = value;
                     if (_parameters != null)
                     {
-                        _parameters.Parent = this;
+                        _parameters._owner = this;
                         if (_parameters.Count > 0)
                         {
-                            _parameters.AttachItems();
+                            _parameters.OnNotifyItem();
                         }
                         _parameters.CollectionChanged += _parameters_CollectionChanged;
                     }
@@ -228,9 +227,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// types to serialize.
         /// </summary>
         [System.ComponentModel.Category("Properties")]
-        [XmlElement("ReturnScalar", typeof(ReturnScalarFunctionObject), Namespace = "http://www.vspeditor.example/2013/1/SqlobjectData")]
-        [XmlElement("ReturnTable", typeof(TableFunctionColumns), Namespace = "http://www.vspeditor.example/2013/1/SqlobjectData")]
-        [XmlElement("ReturnTableRef", typeof(TableFunctionReference), Namespace = "http://www.vspeditor.example/2013/1/SqlobjectData")]
+        [XmlElement("ReturnScalar", typeof(ReturnScalarFunctionObject), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
+        [XmlElement("ReturnTable", typeof(TableFunctionColumns), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
+        [XmlElement("ReturnTableRef", typeof(TableFunctionReference), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
         public ReturnFunctionObject Return
         {
             get
@@ -286,14 +285,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (Return is TableFunctionReference)
             {
-                ((TableFunctionReference)Return).LoadTable();
+                ((TableFunctionReference)Return).AttachTableObject();
             }
         }
         internal void ReleaseReturnTable()
         {
             if (Return is TableFunctionReference)
             {
-                ((TableFunctionReference)Return).ReleaseTable();
+                ((TableFunctionReference)Return).DetachTableObject();
             }
         }
 
@@ -306,7 +305,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             // With force the list goes through the Parameters setter, which raises change
             // notifications and subscribes _parameters_CollectionChanged. Without force the field
             // is set directly: no notification, and additions to that list are not recorded in
-            // m_properties.
+            // _properties.
             if (_parameters == null)
             {
                 if (force)
@@ -388,9 +387,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             // Needs a group with a server and a mapping. A missing database or function gives
             // null.
-            if (ObjectGroup != null && ObjectGroup.Server != null && MapTo != null)
+            if (ObjectGroup != null && ObjectGroup.Owner != null && MapTo != null)
             {
-                Database db = ObjectGroup.Server.Databases.Find(MapTo.DatabaseID);
+                Database db = ObjectGroup.Owner.Databases.Find(MapTo.DatabaseID);
                 if (db != null)
                 {
                     return db.Functions.Find(MapTo.Schema, MapTo.Name);
@@ -414,9 +413,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             if (e.Action == Telremex.Collections.NotifyCollectionChangedAction.Add)
             {
                 // Only the first added item is checked, and only when it is a ColumnObject. Its
-                // name must be non-empty and unique among m_properties. Re-adding the object
+                // name must be non-empty and unique among _properties. Re-adding the object
                 // already registered under that name is allowed.
-                if (e.NewItems != null && e.NewItems.Count > 0 && e.NewItems[0] is ColumnObject)
+                if (e.NewItems != null && e.NewItems.Count > 0 && e.NewItems[0] is ParameterObject)
                 {
                     ParameterObject p = e.NewItems[0] as ParameterObject;
                     if (string.IsNullOrEmpty(p.PropertyName))
@@ -425,30 +424,30 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     }
                     else
                     {
-                        if (m_properties.ContainsKey(p.PropertyName))
+                        if (_properties.ContainsKey(p.PropertyName))
                         {
-                            if (m_properties[p.PropertyName] != p)
+                            if (_properties[p.PropertyName] != p)
                             {
                                 throw new ApplicationException(string.Format("Invalid parameter : PropertyName '{0}' already exists in {1}.", p.PropertyName, TypeName));
                             }
                         }
                         else
                         {
-                            m_properties.Add(p.PropertyName, p as IDataClassProperty);
+                            _properties.Add(p.PropertyName, p as IDataClassProperty);
                         }
                     }
                 }
             }
             else if (e.Action == Telremex.Collections.NotifyCollectionChangedAction.Remove)
             {
-                // Every removed item's name is dropped from m_properties.
+                // Every removed item's name is dropped from _properties.
                 if (e.OldItems != null && e.OldItems.Count > 0)
                 {
                     ParameterObject p;
                     foreach (var obj in e.OldItems)
                     {
                         p = obj as ParameterObject;
-                        m_properties.Remove(p.PropertyName);
+                        _properties.Remove(p.PropertyName);
                     }
                 }
             }
@@ -456,10 +455,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             {
                 // Only the first replaced item is unregistered; the incoming item is not
                 // registered here.
-                if (e.OldItems != null && e.OldItems.Count > 0 && e.OldItems[0] is ColumnObject)
+                if (e.OldItems != null && e.OldItems.Count > 0 && e.OldItems[0] is ParameterObject)
                 {
                     ParameterObject p = e.OldItems[0] as ParameterObject;
-                    m_properties.Remove(p.PropertyName);
+                    _properties.Remove(p.PropertyName);
                 }
             }
         }

@@ -6,7 +6,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 /// </summary>
 internal static class ModelConstants
 {
-    public const string XmlNamespace = "http://www.telremex.example/2013/1/TelremexData";
+    public const string XmlNamespace = "http://www.vendor.example/2013/1/TelremexData";
     public const string ReturnName = "Return";
 }
 }

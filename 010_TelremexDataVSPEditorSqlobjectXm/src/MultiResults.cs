@@ -7,9 +7,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Xml.Serialization;
-using Telremex.CodeDom.Serialization;
 using Telremex.Collections;
-using Telremex.ComponentModel;
 using Telremex.Data;
 using Telremex.Data.VSPEditor.SqlobjectXml.Converters;
 
@@ -33,7 +31,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 		/// The tables.
 		/// </value>
 		[XmlElement(typeof(TableProcedureReference), ElementName = "TableRef",
-			Namespace = "http://www.vendor.example/2013/1/VendorData")]
+			Namespace = "http://www.vendor.example/2013/1/TelremexData")]
 		[Category("Table-Results")]
 		[ReadOnly(true)]
 		public MultiResultsTableList Tables
@@ -161,7 +159,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 		/// <returns>
 		/// The results.
 		/// </returns>
-		internal override ProcedureResults CopyResultado()
+		internal override ProcedureResults GetResults()
 		{
 			// The results are created once and cached. Tables are filled from them only on that
 			// first creation, and only when AutoInit is set.
@@ -322,13 +320,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 						throw new NullReferenceException(Resources.PropertyNameRefIsNull);
 					}
 
-					if (!Procedure.PropertiesByName.ContainsKey(newReferencia.PropertyName))
+					if (!Procedure._properties.ContainsKey(newReferencia.PropertyName))
 					{
-						Procedure.PropertiesByName.Add(newReferencia.PropertyName, newReferencia);
+						Procedure._properties.Add(newReferencia.PropertyName, newReferencia);
 					}
 					else
 					{
-						if (Procedure.PropertiesByName[newReferencia.PropertyName] != newReferencia)
+						if (Procedure._properties[newReferencia.PropertyName] != newReferencia)
 						{
 							throw new ApplicationException(
 								string.Format(Resources.PropertiesByNameDuplicateErrorText, newReferencia.PropertyName, Procedure.TypeName));
@@ -346,7 +344,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					{
 						oldReferencia = registro as TableProcedureReference;
 
-						Procedure.PropertiesByName.Remove(oldReferencia.PropertyName);
+						Procedure._properties.Remove(oldReferencia.PropertyName);
 					}
 				}
 			}
@@ -357,7 +355,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 				{
 					TableProcedureReference oldReferencia = e.OldItems[0] as TableProcedureReference;
 
-					Procedure.PropertiesByName.Remove(oldReferencia.PropertyName);
+					Procedure._properties.Remove(oldReferencia.PropertyName);
 				}
 			}
 		}

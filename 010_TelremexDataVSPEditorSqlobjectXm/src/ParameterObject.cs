@@ -93,14 +93,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             // Function and Procedure share the _Function field; setting one replaces the other,
             // and each getter returns null when the stored owner is of the other type.
-            get { return _Function as FunctionObject; }
-            set { _Function = value; }
+            get { return Parent as FunctionObject; }
+            set { Parent = value; }
         }
         /// <summary>存储过程关联对象。</summary>
         internal ProcedureObject Procedure
         {
-            get { return _Function as ProcedureObject; }
-            set { _Function = value; }
+            get { return Parent as ProcedureObject; }
+            set { Parent = value; }
         }
         /// <summary>初始化<see cref="ParameterObject" />类的新实例。</summary>
         public ParameterObject()
@@ -117,31 +117,31 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// <summary>从指定对象加载参数数据。</summary>
         /// <param name="value">数据来源对象。</param>
         /// <param name="name">相关的名称。</param>
-        internal override void LoadDataFrom(Object value, string name)
+        internal override void ForwardPropertyChanging(Object value, string name)
         {
             // With no owner set, loading does nothing and no error is raised.
             if (Function != null)
             {
-                Function.LoadParameterDataFrom(value, name);
+                Function.NotifyGroupChanging(value, name);
             }
             else if (Procedure != null)
             {
-                Procedure.LoadParameterDataFrom(value, name);
+                Procedure.NotifyGroupChanging(value, name);
             }
         }
 
         /// <summary>将参数数据加载到指定对象。</summary>
         /// <param name="value">数据目标对象。</param>
         /// <param name="name">相关的名称。</param>
-        internal override void LoadDataTo(Object value, string name)
+        internal override void ForwardPropertyChanged(Object value, string name)
         {
             if (Function != null)
             {
-                Function.LoadParameterDataTo(value, name);
+                Function.NotifyGroupChanged(value, name);
             }
             else if (Procedure != null)
             {
-                Procedure.LoadParameterDataTo(value, name);
+                Procedure.NotifyGroupChanged(value, name);
             }
         }
 
@@ -151,9 +151,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             get
             {
                 // An empty MapTo or a missing procedure gives null instead of a lookup.
-                if (Procedure != null && Procedure.Procedure != null && !string.IsNullOrEmpty(MapTo))
+                if (Procedure != null && Procedure.ProcedureRef != null && !string.IsNullOrEmpty(MapTo))
                 {
-                    return Procedure.Procedure.Parameters.Find(MapTo);
+                    return Procedure.ProcedureRef.Parameters.Find(MapTo);
                 }
                 return null;
             }
@@ -164,9 +164,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             get
             {
-                if (Function != null && Function.Function != null && !string.IsNullOrEmpty(MapTo))
+                if (Function != null && Function.SourceFunction != null && !string.IsNullOrEmpty(MapTo))
                 {
-                    return Function.Function.Parameters.Find(MapTo);
+                    return Function.SourceFunction.Parameters.Find(MapTo);
                 }
                 return null;
             }

@@ -4,16 +4,9 @@ using System.ComponentModel;
 using System.Xml;
 using System.Xml.Serialization;
 
-using Telremex.Common.Dml.SQL;
-using Telremex.Common.Dml.SQL.Base;
 
 using Telremex.Data.VSPEditor.SqlobjectXml.Converters;
-using Telremex.Data.VSPEditor.Controls.PropertyUI;
-using Telremex.Data.VSPEditor.Design;
 
-using Telremex.Common.Collections;
-using Telremex.Common.Dml.ComponentModel;
-using Telremex.Common.Extensions;
 
 namespace Telremex.Data.VSPEditor.SqlobjectXml
 {
@@ -172,12 +165,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					NotifyPropertyChanging(PropNames.Return);
 					if (m_Return != null)
 					{
-						m_Return.Owner = null;
+						m_Return.DataClass = null;
 					}
 					m_Return = value;
 					if (m_Return != null)
 					{
-						m_Return.Owner = this;
+						m_Return.DataClass = this;
 					}
 					NotifyPropertyChanged(PropNames.Return);
 				}
@@ -187,9 +180,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 		/// <summary>
 		/// 获取或设置存储过程的结果定义。
 		/// </summary>
-		[XmlElement(ElementName = "SingleResult", Type = typeof(SingleResultColumns), Namespace = "http://www.telremex.example/2013/1/TelremexData")]
-		[XmlElement(ElementName = "SingleResultTableRef", Type = typeof(TableProcedureReference), Namespace = "http://www.telremex.example/2013/1/TelremexData")]
-		[XmlElement(ElementName = "MultiResults", Type = typeof(MultiResults), Namespace = "http://www.telremex.example/2013/1/TelremexData")]
+		[XmlElement(ElementName = "SingleResult", Type = typeof(SingleResultColumns), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
+		[XmlElement(ElementName = "SingleResultTableRef", Type = typeof(TableProcedureReference), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
+		[XmlElement(ElementName = "MultiResults", Type = typeof(MultiResults), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
 		[Category("Properties")]
 		public ProcedureObjectResult Result
 		{
@@ -316,13 +309,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 		{
 			if (Result is TableProcedureReference)
 			{
-				((TableProcedureReference)Result).CheckMapToOnGroupChanged();
+				((TableProcedureReference)Result).NotifyParentPropertyMayChanaged();
 			}
 			else if (Result is MultiResults)
 			{
 				foreach (TableProcedureReference t in ((MultiResults)Result).Tables)
 				{
-					t.CheckMapToOnGroupChanged();
+					t.NotifyParentPropertyMayChanaged();
 				}
 			}
 		}
@@ -331,13 +324,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 		{
 			if (Result is TableProcedureReference)
 			{
-				((TableProcedureReference)Result).UncheckMapToOnGroupChanged();
+				((TableProcedureReference)Result).NotifyRealItemRemoved();
 			}
 			else if (Result is MultiResults)
 			{
 				foreach (TableProcedureReference t in ((MultiResults)Result).Tables)
 				{
-					t.UncheckMapToOnGroupChanged();
+					t.NotifyRealItemRemoved();
 				}
 			}
 		}
@@ -428,9 +421,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 
 		private Procedure GetProcedure()
 		{
-			if (ObjectGroup != null && ObjectGroup.SchemaObjectGroup != null && MapTo != null)
+			if (ObjectGroup != null && ObjectGroup.Owner != null && MapTo != null)
 			{
-				Database db = ObjectGroup.SchemaObjectGroup.Databases.Find(MapTo.DatabaseID);
+				Database db = ObjectGroup.Owner.Databases.Find(MapTo.DatabaseID);
 				if (db != null)
 				{
 					return db.Procedures.Find(MapTo.Schema, MapTo.Name);
@@ -454,23 +447,23 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 		{
 			if (e.Action == Telremex.Collections.NotifyCollectionChangedAction.Add)
 			{
-				if (e.NewItems != null && e.NewItems.Count > 0 && e.NewItems[0] is ColumnObject)
+				if (e.NewItems != null && e.NewItems.Count > 0 && e.NewItems[0] is ParameterObject)
 				{
 					ParameterObject co = e.NewItems[0] as ParameterObject;
 					// An empty name throws. A name already held by a different object throws a
 					// conflict, while re-adding the same object is allowed.
 					if (string.IsNullOrEmpty(co.PropertyName))
 					{
-						throw new NullReferenceException(SqlobjectXml.Resources2.ParameterObjectCollectionIndexerException);
+						throw new NullReferenceException(Resources2.ParameterObjectCollectionIndexerException);
 					}
-					else if (m_PropertyList.ContainsKey(co.PropertyName) == false)
+					else if (_properties.ContainsKey(co.PropertyName) == false)
 					{
-						m_PropertyList.Add(co.PropertyName, co);
+						_properties.Add(co.PropertyName, co);
 						return;
 					}
-					else if (m_PropertyList[co.PropertyName] != co)
+					else if (_properties[co.PropertyName] != co)
 					{
-						throw new ApplicationException(string.Format(SqlobjectXml.Resources2.ParameterObjectCollectionPropertyNameConflict, co.PropertyName, TypeName));
+						throw new ApplicationException(string.Format(Resources2.ParameterObjectCollectionPropertyNameConflict, co.PropertyName, TypeName));
 					}
 				}
 			}
@@ -483,16 +476,16 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					foreach (object o in e.OldItems)
 					{
 						co = o as ParameterObject;
-						m_PropertyList.Remove(co.PropertyName);
+						_properties.Remove(co.PropertyName);
 					}
 				}
 			}
 			else if (e.Action == Telremex.Collections.NotifyCollectionChangedAction.Replace)
 			{
-				if (e.OldItems != null && e.OldItems.Count > 0 && e.OldItems[0] is ColumnObject)
+				if (e.OldItems != null && e.OldItems.Count > 0 && e.OldItems[0] is ParameterObject)
 				{
 					ParameterObject co = e.OldItems[0] as ParameterObject;
-					m_PropertyList.Remove(co.PropertyName);
+					_properties.Remove(co.PropertyName);
 				}
 			}
 		}

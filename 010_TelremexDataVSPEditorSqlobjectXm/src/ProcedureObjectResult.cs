@@ -56,9 +56,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (Procedure != null)
             {
-                if (Procedure.Source != null)
+                if (Procedure.ProcedureRef != null)
                 {
-                    return Procedure.Source.Results;
+                    return Procedure.ProcedureRef.Results;
                 }
             }
 

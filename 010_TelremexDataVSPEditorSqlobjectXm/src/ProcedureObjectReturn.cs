@@ -68,11 +68,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             get
             {
-                return _owner as ProcedureObject;
+                return Parent as ProcedureObject;
             }
             set
             {
-                _owner = value;
+                Parent = value;
             }
         }
         public ProcedureObjectReturn()
@@ -87,19 +87,19 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             this.PropertyName = "Return";
         }
 
-        internal override void SetSingleProperty(object propvalue, string propname)
+        internal override void ForwardPropertyChanging(object propvalue, string propname)
         {
             // Property changes are forwarded to the owning procedure type. Without an owner they
             // are silently dropped.
             if (this.DataClass != null)
-                this.DataClass.SetSingleProperty(
+                this.DataClass.NotifyGroupChanging(
                     propvalue,
                     propname);
         }
-        internal override void SetValidProperty(object propvalue, string propname)
+        internal override void ForwardPropertyChanged(object propvalue, string propname)
         {
             if (this.DataClass != null)
-                this.DataClass.SetValidProperty(
+                this.DataClass.NotifyGroupChanged(
                     propvalue,
                     propname);
         }
@@ -107,8 +107,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         private ProcedureReturn GetMappedReturn()
         {
             // Both the owner and its mapped procedure may be missing. Either case yields null.
-            if (this.DataClass != null && this.DataClass.MappedProcedure != null)
-                return this.DataClass.MappedProcedure.Return;
+            if (this.DataClass != null && this.DataClass.ProcedureRef != null)
+                return this.DataClass.ProcedureRef.Return;
             return null;
         }
     }

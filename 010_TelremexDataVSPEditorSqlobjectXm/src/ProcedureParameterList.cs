@@ -14,8 +14,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
     [Editor(typeof(Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors.ParameterCollectionEditor), typeof(UITypeEditor)),
     TypeConverter(typeof(Telremex.Data.VSPEditor.SqlobjectXml.Converters.ProcedureParameterListConverter)),
     DefaultProperty("Count")]
-    public class ProcedureParameterList: NotifyList<Parameter>, ICustomTypeDescriptor {
-        internal Procedure owningProcedure = null;						// 拥有当前参数列表的存储过程。
+    public class ProcedureParameterList: NotifyCollection<Parameter>, ICustomTypeDescriptor {
+        internal SchemaObject owningProcedure = null;						// 拥有当前参数列表的存储过程。
 
         internal const string ParametersLabel = "Procedure's parameters";
 
@@ -49,7 +49,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
                 if ( owningProcedure != null ) {
                     // The designer is only told of the change when the list has an owning
                     // procedure.
-                    owningProcedure.OnComponentChanged( this, "Items" );
+                    owningProcedure.ForwardPropertyChanged( this, "Items" );
                 }
             }
         }
@@ -64,7 +64,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
                 item.Procedure = owningProcedure;
                 base.Insert( index, item );
                 if ( owningProcedure != null ) {
-                    owningProcedure.OnComponentChanged( this, "Items" );
+                    owningProcedure.ForwardPropertyChanged( this, "Items" );
                 }
             }
         }
@@ -80,7 +80,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
             if (base.Remove( item ) ) {
                 item.Procedure = null;
                 if ( owningProcedure != null ) {
-                    owningProcedure.OnComponentChanged( this, "Items" );
+                    owningProcedure.ForwardPropertyChanged( this, "Items" );
                 }
                 return true;
             }
@@ -98,7 +98,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
                 base.RemoveAt( index );
                 item.Procedure = null;
                 if ( owningProcedure != null ) {
-                    owningProcedure.OnComponentChanged( this, "Items" );
+                    owningProcedure.ForwardPropertyChanged( this, "Items" );
                 }
             }
         }

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 
 using Telremex.Data.VSPEditor.SqlobjectXml.Converters;
 using Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors;
-using Telremex.Data.Design;
 
 namespace Telremex.Data.VSPEditor.SqlobjectXml
 {
@@ -104,31 +103,31 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     // The old reference is unlinked before the new one is linked, so a reference
                     // never points back to a relation that no longer holds it.
                     if (_tableObjectReference != null)
-                        _tableObjectReference.ParentRelationObject = null;
+                        _tableObjectReference.ParentTableOrFunction = null;
 
                     _tableObjectReference = value;
 
                     if (_tableObjectReference != null)
-                        _tableObjectReference.ParentRelationObject = this;
+                        _tableObjectReference.ParentTableOrFunction = this;
 
                     NotifyPropertyChanged(_PropertyNames._TableObjectReference);
                 }
             }
         }
 
-        internal override DataClass ParentDataClass
+        internal override DataClass Parent
         {
             get
             {
-                return base.ParentDataClass;
+                return base.Parent;
             }
             set
             {
                 // The attach and detach hooks run only on a real change of parent, so assigning
                 // the same parent twice does not notify the table reference twice.
-                if (base.ParentDataClass != value)
+                if (base.Parent != value)
                 {
-                    base.ParentDataClass = value;
+                    base.Parent = value;
 
                     if (value != null)
                     {
@@ -148,11 +147,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             {
                 // This is null when the parent data class is not a TableObject, and also when
                 // there is no parent at all.
-                return this.ParentDataClass as TableObject;
+                return this.Parent as TableObject;
             }
             set
             {
-                this.ParentDataClass = value;
+                this.Parent = value;
             }
         }
 
@@ -164,7 +163,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (_tableObjectReference != null)
             {
-                _tableObjectReference.OnParentAttached();
+                _tableObjectReference.RefreshReferences();
             }
         }
 
@@ -172,7 +171,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (_tableObjectReference != null)
             {
-                _tableObjectReference.OnParentDetached();
+                _tableObjectReference.ReleaseReferences();
             }
         }
 
@@ -184,16 +183,16 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// Entity-level notifications pass up to the owning table object. If this relation has no
         /// table object as its parent, they are dropped.
         /// </summary>
-        internal override void NotifyEntityPropertyChanging(object sender, string propertyName)
+        internal override void ForwardPropertyChanging(object sender, string propertyName)
         {
             if (this.ParentTableObject != null)
-                this.ParentTableObject.NotifyEntityPropertyChanging(sender, propertyName);
+                this.ParentTableObject.NotifyGroupChanging(sender, propertyName);
         }
 
-        internal override void NotifyEntityPropertyChanged(object sender, string propertyName)
+        internal override void ForwardPropertyChanged(object sender, string propertyName)
         {
             if (this.ParentTableObject != null)
-                this.ParentTableObject.NotifyEntityPropertyChanged(sender, propertyName);
+                this.ParentTableObject.NotifyGroupChanged(sender, propertyName);
         }
 
         protected RelationObjectBase() { }
@@ -254,7 +253,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     {
                         // The new entity is linked back to this relation before the change is
                         // announced, so listeners already see a fully attached entity.
-                        _mapTo.ParentRelationObject = this;
+                        _mapTo.Owner = this;
                         _mapTo.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(_MapTo_PropertyChanged);
                     }
 
@@ -332,9 +331,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             // Resolution needs a parent table object, its database and a mapped entity. If any of
             // these is missing it yields null, and nothing is cached, so the next read tries
             // again.
-            if (this.ParentTableObject != null && this.ParentTableObject.Database != null && this.MapTo != null)
+            if (this.ParentTableObject != null && this.ParentTableObject.SourceTable != null && this.MapTo != null)
             {
-                return this.ParentTableObject.Database.Relations.Find(this.MapTo.Schema, this.MapTo.Name);
+                return this.ParentTableObject.SourceTable.Relations.Find(this.MapTo.Schema, this.MapTo.Name);
             }
 
             return null;
@@ -411,7 +410,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// <summary>
         /// A list of foreign key and referenced key columns/properties pair used to map and filter data from a RelationBinding.
         /// </summary>
-        [XmlElement(typeof(ColumnPair), ElementName = "ColumnPair", Namespace = "http://www.vendor.example/2013/1/VendorData")]
+        [XmlElement(typeof(ColumnPair), ElementName = "ColumnPair", Namespace = "http://www.vendor.example/2013/1/TelremexData")]
         [Category("	Relation")]
         public ColumnObjectPairList ColumnPairs
         {
@@ -473,7 +472,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     NotifyPropertyChanging(_PropertyNames._TableObjectReference);
 
                     if (_tableObjectReference != null)
-                        _tableObjectReference.ParentRelationObject = null;
+                        _tableObjectReference.ParentTableOrFunction = null;
 
                     _tableObjectReference = value;
 
@@ -484,9 +483,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                         // class; otherwise the type name is used unchanged.
                         if (string.IsNullOrEmpty(_propertyName))
                         {
-                            this.PropertyName = this.ParentDataClass == null ? _tableObjectReference.TypeName : this.ParentDataClass.GetUniquePropertyName(_tableObjectReference.TypeName);
+                            this.PropertyName = this.Parent == null ? _tableObjectReference.TypeName : this.Parent.GetUniqueName(_tableObjectReference.TypeName);
                         }
-                        _tableObjectReference.ParentRelationObject = this;
+                        _tableObjectReference.ParentTableOrFunction = this;
                     }
 
                     // Column pairs describe keys of the previously referenced table. They are
@@ -516,7 +515,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             // Any add, remove or reset of column pairs is reported to the parent table object as a
             // change of "Items".
-            NotifyEntityPropertyChanged(sender, "Items");
+            ForwardPropertyChanged(sender, "Items");
         }
 
         #endregion

@@ -7,9 +7,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
-using Telremex.Data.VSPEditor.Controls.Design;
 using Telremex.Data.VSPEditor.SqlobjectXml.Converters;
-using Telremex.Data.VSPEditor.SqlobjectXml.Design;
 
 namespace Telremex.Data.VSPEditor.SqlobjectXml {
     #region ReturnScalarFunctionObject
@@ -36,61 +34,61 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
                         // back to empty through this setter.
                         throw new System.NullReferenceException(Resources.PropertyNameRequired);
                     }
-                    if (ParentFunction != null) {
-                        if (!string.IsNullOrEmpty(ParentFunction.TypeName) && ParentFunction.TypeName.Equals(value, NameComparison.Mode)) {
+                    if (Function != null) {
+                        if (!string.IsNullOrEmpty(Function.TypeName) && Function.TypeName.Equals(value, EditorOptions.StringComparisonMode)) {
                             throw new System.ApplicationException(string.Format(Resources.PropertyNameEqualsTypeName, propertyName));
                         }
                         // No self-exemption is needed here since an unchanged value never reaches
                         // this check.
-                        if (ParentFunction.Properties.ContainsKey(value)) {
-                            throw new System.ApplicationException(string.Format(Resources.PropertyNameAlreadyExists, propertyName, ParentFunction.TypeName));
+                        if (Function._properties.ContainsKey(value)) {
+                            throw new System.ApplicationException(string.Format(Resources.PropertyNameAlreadyExists, propertyName, Function.TypeName));
                         }
                     }
                     NotifyPropertyChanging("PropertyName");
                     // The old name is removed from the registry before the field changes, because
                     // once it is overwritten the old key can no longer be located; skipping this
                     // would leave a stale entry pointing at this object.
-                    if  (ParentFunction != null && !string.IsNullOrEmpty(propertyName) && ParentFunction.Properties.ContainsKey(propertyName))
-                        ParentFunction.Properties.Remove(propertyName);
+                    if  (Function != null && !string.IsNullOrEmpty(propertyName) && Function._properties.ContainsKey(propertyName))
+                        Function._properties.Remove(propertyName);
                     propertyName = value;
-                    if  (ParentFunction != null && !string.IsNullOrEmpty(propertyName))
-                        ParentFunction.Properties.Add(propertyName, this);
+                    if  (Function != null && !string.IsNullOrEmpty(propertyName))
+                        Function._properties.Add(propertyName, this);
                     NotifyPropertyChanged("PropertyName");
                 }
             } 
         }
         #endregion PropertyName assignment
         
-        #region ParentFunction assignment
-        internal override FunctionObject ParentFunction { 
-            get { return base.ParentFunction; } 
+        #region Function assignment
+        internal override FunctionObject Function { 
+            get { return base.Function; } 
             set { 
-                FunctionObject oldFunction = base.ParentFunction;
+                FunctionObject oldFunction = base.Function;
                 // Compared as object references so that reassigning the same parent does no checks
                 // and leaves the registry untouched.
                 if (((object)oldFunction != (object)value)) {
                     if (value != null && !string.IsNullOrEmpty(propertyName)) {
-                        if (!string.IsNullOrEmpty(value.TypeName) && value.TypeName.Equals(propertyName, NameComparison.Mode)) {
+                        if (!string.IsNullOrEmpty(value.TypeName) && value.TypeName.Equals(propertyName, EditorOptions.StringComparisonMode)) {
                             throw new System.ApplicationException(string.Format(Resources.PropertyNameEqualsTypeName, propertyName));
                         }
                         // An entry for this name that is already this object is accepted, so
                         // re-attaching to a function that registered it does not throw; any other
                         // owner of the name does.
-                        if (value.Properties.ContainsKey(propertyName) && value.Properties[propertyName] != this) {
+                        if (value._properties.ContainsKey(propertyName) && value._properties[propertyName] != this) {
                             throw new System.ApplicationException(string.Format(Resources.PropertyNameAlreadyExists, propertyName, value.TypeName));
                         }
                     }
                     // Validation runs before anything is detached, so a rejected parent leaves
                     // both the old parent and its registry unchanged.
-                    if  (oldFunction != null && !string.IsNullOrEmpty(propertyName) && oldFunction.Properties.ContainsKey(propertyName))
-                        oldFunction.Properties.Remove(propertyName);
-                    base.ParentFunction = value;
+                    if  (oldFunction != null && !string.IsNullOrEmpty(propertyName) && oldFunction._properties.ContainsKey(propertyName))
+                        oldFunction._properties.Remove(propertyName);
+                    base.Function = value;
                     if  (value != null && !string.IsNullOrEmpty(propertyName))
-                        value.Properties.Add(propertyName, this);
+                        value._properties.Add(propertyName, this);
                 }
             }
         }
-        #endregion ParentFunction assignment
+        #endregion Function assignment
         
         internal ReturnScalarFunction ScalarFunction { 
             get { return GetScalarFunction(); } 
@@ -122,7 +120,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
         }
         #endregion ScalarFunction mark
         private ReturnScalarFunction FindScalarFunction() {
-            return (ParentFunction != null && ParentFunction.Definition != null) ? ParentFunction.Definition.Return as ReturnScalarFunction : null;
+            return (Function != null && Function.SourceFunction != null) ? Function.SourceFunction.Return as ReturnScalarFunction : null;
         }
     
         internal static class PropertyNames {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using Telremex.Data.VSPEditor.Controls.TypeEditor;
 using Telremex.Data.VSPEditor.SqlobjectXml.Converters;
 
 namespace Telremex.Data.VSPEditor.SqlobjectXml
@@ -28,7 +27,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// The columns of returned table.
         /// </summary>
         [Category("Data-schema")]
-        [XmlElement(typeof(Column), ElementName = "Column", Namespace = "http://www.telremex.com/2013/1/TelremexData")]
+        [XmlElement(typeof(Column), ElementName = "Column", Namespace = "http://www.vendor.example/2013/1/TelremexData")]
         [ReadOnly(true)]
         public TableFuncColumnList Columns
         {

@@ -47,10 +47,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         }
         protected ReturnTableFunction FindReturnTableFunction()
         {
-            if (Function != null && Function.Parent != null && Function.Parent.Return != null)
+            if (Function != null && Function.SourceFunction != null && Function.SourceFunction.Return != null)
             {
                 // Gives null when the parent's return is not a table return.
-                return Function.Parent.Return as ReturnTableFunction;
+                return Function.SourceFunction.Return as ReturnTableFunction;
             }
             return null;
         }

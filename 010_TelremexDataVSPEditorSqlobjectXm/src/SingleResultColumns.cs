@@ -36,7 +36,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// A collection of <see cref="ColumnObject"/> objects.
         /// </value>
         [ReadOnly(true)]
-        [XmlElement(ElementName = "ColumnObject", Type = typeof(ColumnObject), Namespace = "http://www.telremex.example/2013/1/TelremexData")]
+        [XmlElement(ElementName = "ColumnObject", Type = typeof(ColumnObject), Namespace = "http://www.vendor.example/2013/1/TelremexData")]
         [Category("Table-Result")]
         public SingleResultColumnObjectList Columns
         {
@@ -82,9 +82,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 {
                     // Source properties are cleared while base.Procedure still holds the old
                     // procedure, then matched once the new one is stored.
-                    if ((sourceObject != null) && (this.columns != null) && (this.columns.Count > 0)) { this.columns.ClearSourceProperties(); }
+                    if ((sourceObject != null) && (this.columns != null) && (this.columns.Count > 0)) { this.columns.DetachItems(); }
                     base.Procedure = value;
-                    if ((value != null) && (this.columns != null) && (this.columns.Count > 0)) { this.columns.MarchSourceProperties(); }
+                    if ((value != null) && (this.columns != null) && (this.columns.Count > 0)) { this.columns.AttachItems(); }
                 }
             }
         }
@@ -222,18 +222,18 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     ColumnObject c = e.NewItems[0] as ColumnObject;
                     // An empty property name is rejected before the register is touched.
                     if (String.IsNullOrEmpty(c.PropertyName)) { throw new NullReferenceException(SR.ColumnNameNullOrEmpty); }
-                    if (Procedure.DataClasses.ContainsKey(c.PropertyName))
+                    if (Procedure._properties.ContainsKey(c.PropertyName))
                     {
                         // Adding the same object again is allowed; a name held by a different
                         // object throws.
-                        if (Procedure.DataClasses[c.PropertyName] != c)
+                        if (Procedure._properties[c.PropertyName] != c)
                         {
                             throw new ApplicationException(String.Format(SR.NameUsedByOtherType, c.PropertyName, Procedure.TypeName));
                         }
                     }
                     else
                     {
-                        Procedure.DataClasses.Add(c.PropertyName, c);
+                        Procedure._properties.Add(c.PropertyName, c);
                     }
                 }
             }
@@ -246,7 +246,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     foreach (Object i in e.OldItems)
                     {
                         f = i as ColumnObject;
-                        Procedure.DataClasses.Remove(f.PropertyName);
+                        Procedure._properties.Remove(f.PropertyName);
                     }
                 }
             }
@@ -256,7 +256,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 if ((e.OldItems != null) && (e.OldItems.Count > 0) && (e.OldItems[0] is ColumnObject))
                 {
                     ColumnObject r = e.OldItems[0] as ColumnObject;
-                    Procedure.DataClasses.Remove(r.PropertyName);
+                    Procedure._properties.Remove(r.PropertyName);
                 }
             }
         }

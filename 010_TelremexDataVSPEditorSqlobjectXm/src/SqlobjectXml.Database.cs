@@ -39,7 +39,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 item.Initialized = true;
                 if (owner != null)
                 {
-                    owner.RaisePropertyChanged(this, "Items");
+                    owner.RaiseDataChanged(this, "Items");
                 }
             }
         }
@@ -53,7 +53,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 item.Owner = null;
                 if (owner != null)
                 {
-                    owner.RaisePropertyChanged(this, "Items");
+                    owner.RaiseDataChanged(this, "Items");
                 }
                 return true;
             }
@@ -190,7 +190,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 item.Initialized = true;
                 if (owner != null)
                 {
-                    owner.RaisePropertyChanged(this, "Items");
+                    owner.RaiseDataChanged(this, "Items");
                 }
             }
         }
@@ -206,7 +206,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 dataObjectGroup.Owner = null;
                 if (owner != null)
                 {
-                    owner.RaisePropertyChanged(this, "Items");
+                    owner.RaiseDataChanged(this, "Items");
                 }
             }
         }
@@ -237,14 +237,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 // This change is raised even when the same instance was assigned again.
                 if (owner != null)
                 {
-                    owner.RaisePropertyChanged(this, "Items");
+                    owner.RaiseDataChanged(this, "Items");
                 }
             }
         }
         #endregion
     }
 
-    public class DiagramList : NotifyList<Diagram>
+    public class DiagramList : NotifyCollection<Diagram>
     {
         internal DiagramGroup owner;
 
@@ -261,11 +261,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             {
                 // The group is set before the diagram enters the list, in the same order as
                 // DataObjectGroupList.Add.
-                item.Group = owner;
+                item.DiagramGroup = owner;
                 base.Add(item);
                 if (owner != null)
                 {
-                    owner.RaisePropertyChanged(this, "Items");
+                    owner.OnDataChanged(this, "Items");
                 }
             }
         }
@@ -274,11 +274,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (item != null)
             {
-                item.Group = owner;
+                item.DiagramGroup = owner;
                 base.Insert(index, item);
                 if (owner != null)
                 {
-                    owner.RaisePropertyChanged(this, "Items");
+                    owner.OnDataChanged(this, "Items");
                 }
             }
         }
@@ -287,10 +287,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (base.Remove(item))
             {
-                item.Group = null;
+                item.DiagramGroup = null;
                 if (owner != null)
                 {
-                    owner.RaisePropertyChanged(this, "Items");
+                    owner.OnDataChanged(this, "Items");
                 }
                 return true;
             }
@@ -305,10 +305,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             if (diagram != null)
             {
                 base.RemoveAt(index);
-                diagram.Group = null;
+                diagram.DiagramGroup = null;
                 if (owner != null)
                 {
-                    owner.RaisePropertyChanged(this, "Items");
+                    owner.OnDataChanged(this, "Items");
                 }
             }
         }
@@ -332,7 +332,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             foreach (Diagram diagram in this)
             {
-                diagram.Group = owner;
+                diagram.DiagramGroup = owner;
             }
         }
     }

@@ -6,7 +6,6 @@ using Telremex.Collections;
 using Telremex.Data;
 using Telremex.Data.VSPEditor.SqlobjectXml.Converters;
 using Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors;
-using Telremex.Data.VSPEditor.SqlobjectXml.TelremexDataTypes;
 
 namespace Telremex.Data.VSPEditor.SqlobjectXml
 {
@@ -72,12 +71,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					// rebuilt against the new one. This only happens when columns exist.
 					if (fo != null && this.columns != null && this.columns.Count > 0)
 					{
-						this.columns.ClearItemParents();
+						this.columns.ClearItemLinks();
 					}
 					base.Function = value;
 					if (value != null && this.columns != null && this.columns.Count > 0)
 					{
-						this.columns.LinkItemsToColumns();
+						this.columns.AssignParentToItems();
 					}
 				}
 			}
@@ -111,7 +110,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 			return this.CachedTableFunction;
 		}
 
-		internal override void SetTableFunction(ReturnTableFunction rt) {
+		internal override void AssignTableFunction(ReturnTableFunction rt) {
 			// Setting the same function again does not reload the columns.
 			if (this.CachedTableFunction != rt)
 			{
@@ -166,13 +165,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					}
 					// Re-adding the instance already registered under a name is allowed. A
 					// different column with the same name throws.
-					if (this.Function.Properties.ContainsKey(temp.PropertyName)) {
-						if (this.Function.Properties[temp.PropertyName] != temp) {
+					if (this.Function._properties.ContainsKey(temp.PropertyName)) {
+						if (this.Function._properties[temp.PropertyName] != temp) {
 							throw new ApplicationException(string.Format("A Column item with the PropertyName '{0}' already exists in the collection for this {1} instance!", temp.PropertyName, this.Function.TypeName));
 						}
 					}
 					else {
-						this.Function.Properties.Add(temp.PropertyName, temp);
+						this.Function._properties.Add(temp.PropertyName, temp);
 					}
 				}
 			}
@@ -181,14 +180,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					ColumnObject temp = null;
 					foreach (object item in e.OldItems) {
 						temp = item as ColumnObject;
-						this.Function.Properties.Remove(temp.PropertyName);
+						this.Function._properties.Remove(temp.PropertyName);
 					}
 				}
 			}
 			else if (e.Action == NotifyCollectionChangedAction.Reset) {
 				if (e.OldItems != null && e.OldItems.Count > 0 && e.OldItems[0] is ColumnObject) {
 					ColumnObject temp = e.OldItems[0] as ColumnObject;
-					this.Function.Properties.Remove(temp.PropertyName);
+					this.Function._properties.Remove(temp.PropertyName);
 				}
 			}
 		}

@@ -1,6 +1,5 @@
 namespace Telremex.Data.VSPEditor.SqlobjectXml
 {
-    using Telremex.Data.Design;
     using Telremex.Data.SqlClient;
     using Telremex.Data.VSPEditor.SqlobjectXml.Converters;
     using Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors;
@@ -37,13 +36,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     {
                         throw new NullReferenceException(ErrorMessages.PropertyNameRequired);
                     }
-                    if (this.Function != null && this.Function.PropertyReferences.ContainsKey(value))
+                    if (this.Function != null && this.Function._properties.ContainsKey(value))
                     {
-                        if (!string.IsNullOrEmpty(this.Function.TypeName) && this.Function.TypeName.Equals(value, ComparisonSettings.NameComparison))
+                        if (!string.IsNullOrEmpty(this.Function.TypeName) && this.Function.TypeName.Equals(value, EditorOptions.StringComparisonMode))
                         {
                             throw new ApplicationException(string.Format(ErrorMessages.PropertyNameMatchesTypeName, this.propertyName));
                         }
-                        if (this.Function.PropertyReferences.ContainsKey(value))
+                        if (this.Function._properties.ContainsKey(value))
                         {
                             throw new ApplicationException(string.Format(ErrorMessages.PropertyNameInUse, this.propertyName, this.Function.TypeName));
                         }
@@ -52,14 +51,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     // The old key is removed before the field changes and the new key is added
                     // after, so PropertyReferences stays keyed by the current name and never holds
                     // this object twice.
-                    if (((this.Function != null) && !string.IsNullOrEmpty(this.propertyName)) && this.Function.PropertyReferences.ContainsKey(this.propertyName))
+                    if (((this.Function != null) && !string.IsNullOrEmpty(this.propertyName)) && this.Function._properties.ContainsKey(this.propertyName))
                     {
-                        this.Function.PropertyReferences.Remove(this.propertyName);
+                        this.Function._properties.Remove(this.propertyName);
                     }
                     this.propertyName = value;
                     if ((this.Function != null) && !string.IsNullOrEmpty(this.propertyName))
                     {
-                        this.Function.PropertyReferences.Add(this.propertyName, this);
+                        this.Function._properties.Add(this.propertyName, this);
                     }
                     base.NotifyPropertyChanged("PropertyName");
                 }
@@ -94,22 +93,22 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 {
                     if (value != null)
                     {
-                        if (!string.IsNullOrEmpty(value.TypeName) && value.TypeName.Equals(this.propertyName, ComparisonSettings.NameComparison))
+                        if (!string.IsNullOrEmpty(value.TypeName) && value.TypeName.Equals(this.propertyName, EditorOptions.StringComparisonMode))
                         {
                             throw new ApplicationException(string.Format(ErrorMessages.PropertyNameMatchesTypeName, this.propertyName));
                         }
                         // An existing entry that is this object itself is allowed, so
                         // re-registering under the same name passes.
-                        if (value.PropertyReferences.ContainsKey(this.propertyName) && (value.PropertyReferences[this.propertyName] != this))
+                        if (value._properties.ContainsKey(this.propertyName) && (value._properties[this.propertyName] != this))
                         {
                             throw new ApplicationException(string.Format(ErrorMessages.PropertyNameInUse, this.propertyName, value.TypeName));
                         }
                     }
                     // The name is unregistered from the previous function before switching, so the
                     // old function no longer lists this property.
-                    if (((previous != null) && !string.IsNullOrEmpty(this.propertyName)) && previous.PropertyReferences.ContainsKey(this.propertyName))
+                    if (((previous != null) && !string.IsNullOrEmpty(this.propertyName)) && previous._properties.ContainsKey(this.propertyName))
                     {
-                        previous.PropertyReferences.Remove(this.propertyName);
+                        previous._properties.Remove(this.propertyName);
                     }
                     base.Function = value;
                     // Removing the function detaches the table object; a new function registers
@@ -122,7 +121,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     {
                         if (!string.IsNullOrEmpty(this.propertyName))
                         {
-                            value.PropertyReferences.Add(this.propertyName, this);
+                            value._properties.Add(this.propertyName, this);
                         }
                         this.AttachTableObject();
                     }
@@ -175,7 +174,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     {
                         // A reference with a type name renames this property, converted by the
                         // function when there is one.
-                        this.PropertyName = this.Function == null ? this.tableObjectReference.TypeName : this.Function.ToPropertyName(this.tableObjectReference.TypeName);
+                        this.PropertyName = this.Function == null ? this.tableObjectReference.TypeName : this.Function.GetUniqueName(this.tableObjectReference.TypeName);
                     }
                     this.tableObjectReference.FunctionParent = this;
                     this.tableObjectReference.PropertyChanged += new PropertyChangedEventHandler(this.TableObjectReference_PropertyChanged);
@@ -184,7 +183,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             }
         }
 
-        internal override void UpdateTableFunction(ReturnTableFunction tableFunction)
+        internal override void AssignTableFunction(ReturnTableFunction tableFunction)
         {
             if (this.CachedTableFunction != tableFunction)
             {
@@ -205,7 +204,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             {
                 // Renaming the referenced type renames this property in the same way as assigning
                 // a new reference.
-                this.PropertyName = this.Function == null ? reference.TypeName : this.Function.ToPropertyName(reference.TypeName);
+                this.PropertyName = this.Function == null ? reference.TypeName : this.Function.GetUniqueName(reference.TypeName);
             }
             base.NotifyDataChanged(source, propName);
         }
@@ -214,7 +213,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (this.tableObjectReference != null)
             {
-                this.tableObjectReference.Attach();
+                this.tableObjectReference.RefreshReferences();
             }
         }
 
@@ -222,7 +221,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (this.tableObjectReference != null)
             {
-                this.tableObjectReference.Detach();
+                this.tableObjectReference.ReleaseReferences();
             }
         }
 

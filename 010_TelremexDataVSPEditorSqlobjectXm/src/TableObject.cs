@@ -172,8 +172,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// The Relations collection.
         /// </summary>
         [Category("Properties")]
-        [XmlArrayItem(typeof(RelationObject), ElementName = "RelationObject", Namespace = "http://www.vendor.example/2013/1/VendorData")]
-        [XmlArrayItem(typeof(UserRelationObject), ElementName = "UserRelationObject", Namespace = "http://www.vendor.example/2013/1/VendorData")]
+        [XmlArrayItem(typeof(RelationObject), ElementName = "RelationObject", Namespace = "http://www.vendor.example/2013/1/TelremexData")]
+        [XmlArrayItem(typeof(UserRelationObject), ElementName = "UserRelationObject", Namespace = "http://www.vendor.example/2013/1/TelremexData")]
         public RelationObjectList Relations
         {
             get
@@ -343,7 +343,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             {
                 foreach (RelationObjectBase relationObjectBase in Relations)
                 {
-                    relationObjectBase.Link();
+                    relationObjectBase.OnParentDataClassAttached();
                 }
             }
         }
@@ -354,7 +354,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             {
                 foreach (RelationObjectBase relationObjectBase in Relations)
                 {
-                    relationObjectBase.Unlink();
+                    relationObjectBase.OnParentDataClassDetached();
                 }
             }
         }
@@ -523,9 +523,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             // A table is found only when a group, its database mapping and MapTo are all present;
             // otherwise null.
-            if (ObjectGroup != null && ObjectGroup.DatabaseMapping != null && MapTo != null)
+            if (ObjectGroup != null && ObjectGroup.Owner != null && MapTo != null)
             {
-                Database database = ObjectGroup.DatabaseMapping.Databases.Find(MapTo.DatabaseID);
+                Database database = ObjectGroup.Owner.Databases.Find(MapTo.DatabaseID);
 
                 if (database != null)
                 {
@@ -574,19 +574,19 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                         throw new NullReferenceException(SR.UndefinedPropertyNameExceptionMessage);
                     }
 
-                    // PropertyIndex is shared by columns and relations, so a column and a relation
+                    // _properties is shared by columns and relations, so a column and a relation
                     // cannot share a name. Re-adding the same object is allowed; a different
                     // object under an existing name throws.
-                    if (PropertyIndex.ContainsKey(columnObject.PropertyName))
+                    if (_properties.ContainsKey(columnObject.PropertyName))
                     {
-                        if (PropertyIndex[columnObject.PropertyName] != columnObject)
+                        if (_properties[columnObject.PropertyName] != columnObject)
                         {
                             throw new ApplicationException(string.Format(SR.DuplicatePropertyNameExceptionMessage, columnObject.PropertyName, TypeName));
                         }
                     }
                     else
                     {
-                        PropertyIndex.Add(columnObject.PropertyName, columnObject);
+                        _properties.Add(columnObject.PropertyName, columnObject);
                     }
                 }
             }
@@ -600,7 +600,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     foreach (object item in e.OldItems)
                     {
                         objRelation = item as ColumnObject;
-                        PropertyIndex.Remove(objRelation.PropertyName);
+                        _properties.Remove(objRelation.PropertyName);
                     }
                 }
             }
@@ -611,7 +611,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 {
                     ColumnObject objRelation = e.OldItems[0] as ColumnObject;
 
-                    PropertyIndex.Remove(objRelation.PropertyName);
+                    _properties.Remove(objRelation.PropertyName);
                 }
             }
 
@@ -633,16 +633,16 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     }
 
                     // Same naming rule as columns, checked against the same shared index.
-                    if (PropertyIndex.ContainsKey(relationObjectBase.PropertyName))
+                    if (_properties.ContainsKey(relationObjectBase.PropertyName))
                     {
-                        if (PropertyIndex[relationObjectBase.PropertyName] != relationObjectBase)
+                        if (_properties[relationObjectBase.PropertyName] != relationObjectBase)
                         {
                             throw new ApplicationException(string.Format(SR.DuplicatePropertyNameExceptionMessage, relationObjectBase.PropertyName, TypeName));
                         }
                     }
                     else
                     {
-                        PropertyIndex.Add(relationObjectBase.PropertyName, relationObjectBase);
+                        _properties.Add(relationObjectBase.PropertyName, relationObjectBase);
                     }
                 }
             }
@@ -655,7 +655,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     foreach (object item in e.OldItems)
                     {
                         objRelation = item as RelationObjectBase;
-                        PropertyIndex.Remove(objRelation.PropertyName);
+                        _properties.Remove(objRelation.PropertyName);
                     }
                 }
             }
@@ -665,7 +665,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 {
                     RelationObjectBase objRelation = e.OldItems[0] as RelationObjectBase;
 
-                    PropertyIndex.Remove(objRelation.PropertyName);
+                    _properties.Remove(objRelation.PropertyName);
                 }
             }
 

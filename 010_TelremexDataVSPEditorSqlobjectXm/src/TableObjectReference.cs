@@ -100,10 +100,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     else
                     {
                         // The guard above uses the != operator, which is ordinal, but the cached
-                        // group is matched under SqlNames.Comparison. A value that differs only in
+                        // group is matched under EditorOptions.StringComparisonMode. A value that differs only in
                         // a way that comparison ignores is stored and announced, but the current
                         // group is kept without a new lookup.
-                        if (this.referredDataGroup == null || string.IsNullOrEmpty(this.referredDataGroup.Namespace) || !this.referredDataGroup.Namespace.Equals(this.@namespace, SqlNames.Comparison))
+                        if (this.referredDataGroup == null || string.IsNullOrEmpty(this.referredDataGroup.Namespace) || !this.referredDataGroup.Namespace.Equals(this.@namespace, EditorOptions.StringComparisonMode))
                         {
                             DataObjectGroup newRefGrp = FindDataObjectGroup();
                             if (this.referredDataGroup != newRefGrp)
@@ -139,7 +139,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                             }
                             ReportPropertyChanged(PropertyNames.TypeNameProperty);
                         }
-                        else if (this.referredTable == null || string.IsNullOrEmpty(this.referredTable.TypeName) || !this.referredTable.TypeName.Equals(this.typeName, SqlNames.Comparison))
+                        else if (this.referredTable == null || string.IsNullOrEmpty(this.referredTable.TypeName) || !this.referredTable.TypeName.Equals(this.typeName, EditorOptions.StringComparisonMode))
                         {
                             TableObject newRefTble = FindTableObject();
                             // Table not found: the name is cleared, the cached table is dropped,
@@ -202,7 +202,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                             this.referredTable = null;
                         }
                     }
-                    else if (this.referredTable == null || string.IsNullOrEmpty(this.referredTable.TypeName) || !this.referredTable.TypeName.Equals(this.typeName, SqlNames.Comparison))
+                    else if (this.referredTable == null || string.IsNullOrEmpty(this.referredTable.TypeName) || !this.referredTable.TypeName.Equals(this.typeName, EditorOptions.StringComparisonMode))
                     {
                         // A name with no matching table is kept, and only the cached table becomes
                         // null. Of the setters, only Namespace and the group setter clear an
@@ -318,7 +318,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                             this.referredTable = null;
                         }
                     }
-                    else if (this.referredTable == null || string.IsNullOrEmpty(this.referredTable.TypeName) || !this.referredTable.TypeName.Equals(this.typeName, SqlNames.Comparison))
+                    else if (this.referredTable == null || string.IsNullOrEmpty(this.referredTable.TypeName) || !this.referredTable.TypeName.Equals(this.typeName, EditorOptions.StringComparisonMode))
                     {
                         TableObject newRefTble = FindTableObject();
                         if (newRefTble == null)
@@ -609,7 +609,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (!string.IsNullOrEmpty(this.@namespace))
             {
-                if (this.referredDataGroup == null || !this.@namespace.Equals(this.referredDataGroup.Namespace, SqlNames.Comparison))
+                if (this.referredDataGroup == null || !this.@namespace.Equals(this.referredDataGroup.Namespace, EditorOptions.StringComparisonMode))
                 {
                     DataObjectGroup newRefGrp = FindDataObjectGroup();
                     if (this.referredDataGroup != newRefGrp)
@@ -630,7 +630,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             {
                 // A null name on the cached table counts as a mismatch, because Equals with null
                 // returns false.
-                if (this.referredTable == null || !this.typeName.Equals(this.referredTable.TypeName, SqlNames.Comparison))
+                if (this.referredTable == null || !this.typeName.Equals(this.referredTable.TypeName, EditorOptions.StringComparisonMode))
                 {
                     TableObject newRefTble = FindTableObject();
                     if (this.referredTable != newRefTble)
@@ -673,7 +673,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (this.parentRelObj != null)
             {
-                this.parentRelObj.NotifyDataChanging(sender, propertyName);
+                this.parentRelObj.ForwardPropertyChanging(sender, propertyName);
             }
             else if (this.parentFunctionRef != null)
             {
@@ -681,14 +681,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             }
             else if (this.parentProcedureRef != null)
             {
-                this.parentProcedureRef.NotifyDataChanging(sender, propertyName);
+                this.parentProcedureRef.ForwardPropertyChanging(sender, propertyName);
             }
         }
         internal void ForwardDataChanged(object sender, string propertyName)
         {
             if (this.parentRelObj != null)
             {
-                this.parentRelObj.NotifyDataChanged(sender, propertyName);
+                this.parentRelObj.ForwardPropertyChanged(sender, propertyName);
             }
             else if (this.parentFunctionRef != null)
             {
@@ -696,7 +696,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             }
             else if (this.parentProcedureRef != null)
             {
-                this.parentProcedureRef.NotifyDataChanged(sender, propertyName);
+                this.parentProcedureRef.ForwardPropertyChanged(sender, propertyName);
             }
         }
         /// <summary>
@@ -710,21 +710,21 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             {
                 if (this.parentRelObj != null)
                 {
-                    if (this.parentRelObj.ParentClass != null && this.parentRelObj.ParentClass.ObjectGroup != null && this.parentRelObj.ParentClass.ObjectGroup.Document != null)
+                    if (this.parentRelObj.Parent != null && this.parentRelObj.Parent.ObjectGroup != null && this.parentRelObj.Parent.ObjectGroup.Owner != null)
                     {
-                        return this.parentRelObj.ParentClass.ObjectGroup.Document.SqlDataObjects.Find(this.Namespace);
+                        return this.parentRelObj.Parent.ObjectGroup.Owner.SqlDataObjects.Find(this.Namespace);
                     }
                 }
                 else if (this.parentFunctionRef != null)
                 {
-                    if (this.parentFunctionRef.Function != null && this.parentFunctionRef.Function.ObjectGroup != null && this.parentFunctionRef.Function.ObjectGroup.Document != null)
+                    if (this.parentFunctionRef.Function != null && this.parentFunctionRef.Function.ObjectGroup != null && this.parentFunctionRef.Function.ObjectGroup.Owner != null)
                     {
-                        return this.parentFunctionRef.Function.ObjectGroup.Document.SqlDataObjects.Find(this.Namespace);
+                        return this.parentFunctionRef.Function.ObjectGroup.Owner.SqlDataObjects.Find(this.Namespace);
                     }
                 }
-                else if (this.parentProcedureRef != null && this.parentProcedureRef.Procedure != null && this.parentProcedureRef.Procedure.ObjectGroup != null && this.parentProcedureRef.Procedure.ObjectGroup.Document != null)
+                else if (this.parentProcedureRef != null && this.parentProcedureRef.Procedure != null && this.parentProcedureRef.Procedure.ObjectGroup != null && this.parentProcedureRef.Procedure.ObjectGroup.Owner != null)
                 {
-                    return this.parentProcedureRef.Procedure.ObjectGroup.Document.SqlDataObjects.Find(this.Namespace);
+                    return this.parentProcedureRef.Procedure.ObjectGroup.Owner.SqlDataObjects.Find(this.Namespace);
                 }
             }
             return null;

@@ -3,9 +3,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
     using System;
     using System.ComponentModel;
     using System.Xml.Serialization;
-    using Telremex.Data.SchemaObjects;
     using Telremex.Data.VSPEditor.Controls;
-    using Telremex.Data.SchemaObjects.ObjectModel;
     using Telremex.Data.VSPEditor.SqlobjectXml.Converters;
 
     /// <summary>
@@ -45,12 +43,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                         throw new NullReferenceException(ExceptionMessages.PropertyNameCannotBeNull);
                     }
 
-                    if(this.RealItem != null)
+                    if(this.Procedure != null)
                     {
                         // A property cannot share the owner's type name. The comparison uses
-                        // ComparisonSettings.NameComparison, so matching follows that setting
+                        // EditorOptions.StringComparisonMode, so matching follows that setting
                         // rather than exact case.
-                        if (!string.IsNullOrEmpty(this.RealItem.TypeName) && this.RealItem.TypeName.Equals(value, ComparisonSettings.NameComparison))
+                        if (!string.IsNullOrEmpty(this.Procedure.TypeName) && this.Procedure.TypeName.Equals(value, EditorOptions.StringComparisonMode))
                         {
                             throw new ApplicationException(
                                 string.Format(ExceptionMessages.TypeCannotBeKey, this.fieldTableMember));
@@ -58,11 +56,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 
                         // Reached only when the name actually changes, so any existing key with
                         // this name belongs to another result.
-                        if (this.RealItem.SubResults.ContainsKey(value))
+                        if (this.Procedure._properties.ContainsKey(value))
                         {
                             throw new ApplicationException(
                                 string.Format(ExceptionMessages.SubResultPropertyConflictWithTypeObject,
-                                    this.fieldTableMember, this.RealItem.TypeName));
+                                    this.fieldTableMember, this.Procedure.TypeName));
                         }
                     }
                     
@@ -71,20 +69,20 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     this.NotifyPropertyChanging(PropertyNames.PropertyName);
                     // Remove the entry under the old name before the field changes. Otherwise the
                     // owner would keep this result under both names.
-                    if (this.RealItem != null && !string.IsNullOrEmpty(this.fieldTableMember))
+                    if (this.Procedure != null && !string.IsNullOrEmpty(this.fieldTableMember))
                     {
-                        if (this.RealItem.SubResults.ContainsKey(this.fieldTableMember))
+                        if (this.Procedure._properties.ContainsKey(this.fieldTableMember))
                         {
-                            this.RealItem.SubResults.Remove(this.fieldTableMember);
+                            this.Procedure._properties.Remove(this.fieldTableMember);
                         }
                     }
 
                     this.fieldTableMember = value;
                     // An owner is required for registration. Without one, the name is only stored
-                    // here and is registered when RealItem is set later.
-                    if (this.RealItem != null && !string.IsNullOrEmpty(this.fieldTableMember))
+                    // here and is registered when Procedure is set later.
+                    if (this.Procedure != null && !string.IsNullOrEmpty(this.fieldTableMember))
                     {
-                        this.RealItem.SubResults.Add(this.fieldTableMember, this);
+                        this.Procedure._properties.Add(this.fieldTableMember, this);
                     }
                     this.NotifyPropertyChanged(PropertyNames.PropertyName);
                 }
@@ -108,21 +106,21 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// Gets or sets the procedure object that owns this result.
         /// </summary>
         /// <value>The procedure object.</value>
-        internal override ProcedureObject RealItem
+        internal override ProcedureObject Procedure
         {
-            get { return base.RealItem; }
+            get { return base.Procedure; }
             set
             {
                 // Setting the same owner again does nothing, so the name is neither re-validated
                 // nor re-registered.
-                ProcedureObject beforeTable = base.RealItem;
+                ProcedureObject beforeTable = base.Procedure;
                 if (beforeTable != value)
                 {
                     // Validation happens before any state changes, so a conflict leaves both the
                     // old and new owner untouched.
                     if (value != null && !string.IsNullOrEmpty(this.PropertyName))
                     {
-                        if (!string.IsNullOrEmpty(value.TypeName) && value.TypeName.Equals(this.PropertyName, ComparisonSettings.NameComparison))
+                        if (!string.IsNullOrEmpty(value.TypeName) && value.TypeName.Equals(this.PropertyName, EditorOptions.StringComparisonMode))
                         {
                             throw new ApplicationException(
                                 string.Format(ExceptionMessages.TypeCannotBeKey, this.PropertyName));
@@ -131,7 +129,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                         // The result may already be registered under its own name in the new
                         // owner. Only a different result under that name is a conflict, so
                         // re-attaching the same result does not throw.
-                        if (value.SubResults.ContainsKey(this.PropertyName) && value.SubResults[this.PropertyName] != this)
+                        if (value._properties.ContainsKey(this.PropertyName) && value._properties[this.PropertyName] != this)
                         {
                             throw new ApplicationException(
                                 string.Format(ExceptionMessages.SubResultPropertyConflictWithTypeObject,
@@ -139,15 +137,15 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                         }
                     }
 
-                    // Unregister from the old owner before base.RealItem changes, while the old
+                    // Unregister from the old owner before base.Procedure changes, while the old
                     // owner can still be reached, so that no stale entry stays in its SubResults
                     // under this name.
-                    if (beforeTable != null && !string.IsNullOrEmpty(this.PropertyName) && beforeTable.SubResults.ContainsKey(this.PropertyName))
+                    if (beforeTable != null && !string.IsNullOrEmpty(this.PropertyName) && beforeTable._properties.ContainsKey(this.PropertyName))
                     {
-                        beforeTable.SubResults.Remove(this.PropertyName);
+                        beforeTable._properties.Remove(this.PropertyName);
                     }
 
-                    base.RealItem = value;
+                    base.Procedure = value;
                     // Removal and attachment notify the table reference differently, so it can
                     // react to losing or gaining an owner.
                     if (value == null)
@@ -158,10 +156,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     {
                         if (!string.IsNullOrEmpty(this.PropertyName))
                         {
-                            // Register under the current name only after base.RealItem holds the
+                            // Register under the current name only after base.Procedure holds the
                             // new owner. The checks above ensure this Add never meets a duplicate
                             // key held by another result.
-                            value.SubResults.Add(this.PropertyName, this);
+                            value._properties.Add(this.PropertyName, this);
                         }
 
                         this.NotifyParentPropertyMayChanaged();
@@ -194,7 +192,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 {
                     // A result with a direct owner is that owner's single table, so its number is
                     // 0.
-                    if (RealItem != null)
+                    if (Procedure != null)
                     {
                         fieldTableNumber = 0;
                     }
@@ -321,7 +319,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 if (this.fieldTableObjectReference != null)
                 {
                     this.fieldTableObjectReference.PropertyChanged -= new PropertyChangedEventHandler(this.Table_PropertyChanged);
-                    this.fieldTableObjectReference.PropertyReference = null;
+                    this.fieldTableObjectReference.ProcedureParent = null;
                 }
                 this.fieldTableObjectReference = stringToTable;
                 if (this.fieldTableObjectReference != null)
@@ -331,10 +329,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                         // A direct owner may already hold a property with this type name, so it is
                         // asked for a unique variant. Without an owner the type name is used
                         // unchanged.
-                        this.PropertyName = this.RealItem == null ? this.fieldTableObjectReference.TypeName : this.RealItem.GetUniquePropertyName(this.fieldTableObjectReference.TypeName);
+                        this.PropertyName = this.Procedure == null ? this.fieldTableObjectReference.TypeName : this.Procedure.GetUniqueName(this.fieldTableObjectReference.TypeName);
                     }
                     // The back-reference is set after the name is assigned.
-                    this.fieldTableObjectReference.PropertyReference = this;
+                    this.fieldTableObjectReference.ProcedureParent = this;
                     this.fieldTableObjectReference.PropertyChanged += new PropertyChangedEventHandler(this.Table_PropertyChanged);
                 }
                 this.NotifyPropertyChanged("TableObjectReference");
@@ -345,22 +343,22 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// Initializes the result from the specified procedure results.
         /// </summary>
         /// <param name="procedureObjectResults">The procedure object result.</param>
-        internal override void Initialize(ProcedureResults procedureObjectResults)
+        internal override void SetResults(ProcedureResults procedureObjectResults)
         {
             // Re-initializing with the same results does nothing, so the table procedure is not
             // reassigned.
-            if (this.procedureObjectResults != procedureObjectResults)
+            if (this.cachedResults != procedureObjectResults)
             {
-                this.procedureObjectResults = procedureObjectResults;
-                if (this.procedureObjectResults != null)
+                this.cachedResults = procedureObjectResults;
+                if (this.cachedResults != null)
                 {
                     // This result holds exactly one table, so results with zero or several tables
                     // are rejected before any state other than procedureObjectResults changes.
-                    if (this.procedureObjectResults.Tables.Count != 1)
+                    if (this.cachedResults.Tables.Count != 1)
                     {
                         throw new ApplicationException(ExceptionMessages.ResultTablesMustBeOnlyOne);
                     }
-                    this.TableProcedure = this.procedureObjectResults.Tables[0];
+                    this.TableProcedure = this.cachedResults.Tables[0];
                 }
             }
         }
@@ -390,7 +388,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (this.fieldTableObjectReference != null)
             {
-                this.fieldTableObjectReference.NotifyParentPropertyMayChanaged();
+                this.fieldTableObjectReference.RefreshReferences();
             }
         }
 
@@ -401,7 +399,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         {
             if (this.fieldTableObjectReference != null)
             {
-                this.fieldTableObjectReference.NotifyRealItemRemoved();
+                this.fieldTableObjectReference.ReleaseReferences();
             }
         }
 
@@ -410,17 +408,17 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="property">The property.</param>
-        internal override void NotifyPropertyChanging(object sender, string property)
+        internal override void ForwardPropertyChanging(object sender, string property)
         {
             // This uses the same routing as NotifyPropertyChanged: either the container or the
             // base class receives the notification, never both.
             if (this.multiResults != null)
             {
-                this.multiResults.NotifyPropertyChanging(sender, property);
+                this.multiResults.ForwardPropertyChanging(sender, property);
             }
             else
             {
-                base.NotifyPropertyChanging(sender, property);
+                base.ForwardPropertyChanging(sender, property);
             }
         }
 
@@ -429,7 +427,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="property">The property.</param>
-        internal override void NotifyPropertyChanged(object sender, string property)
+        internal override void ForwardPropertyChanged(object sender, string property)
         {
             // A type name change on the table reference is copied into PropertyName, made unique
             // within the owner. This may throw if the new name conflicts with the owner's type
@@ -437,17 +435,17 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             if (sender is TableObjectReference && property == "TypeName")
             {
                 TableObjectReference reference = sender as TableObjectReference;
-                this.PropertyName = this.RealItem == null ? reference.TypeName : this.RealItem.GetUniquePropertyName(reference.TypeName);
+                this.PropertyName = this.Procedure == null ? reference.TypeName : this.Procedure.GetUniqueName(reference.TypeName);
             }
             // With multiResults present, notifications go to the container instead of the base
             // class, so container listeners see every change in its tables.
             if (this.multiResults != null)
             {
-                this.multiResults.NotifyPropertyChanged(sender, property);
+                this.multiResults.ForwardPropertyChanged(sender, property);
             }
             else
             {
-                base.NotifyPropertyChanged(sender, property);
+                base.ForwardPropertyChanged(sender, property);
             }
         }
 
@@ -461,27 +459,27 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 TableObject key = null;
                 // The container's SqlObjectXml takes precedence over the direct owner's. The new
                 // table is added to exactly one of them.
-                if (this.multiResults != null && this.multiResults.RealItem != null && this.multiResults.RealItem.SqlObjectXml != null)
+                if (this.multiResults != null && this.multiResults.Procedure != null && this.multiResults.Procedure.ObjectGroup != null)
                 {
                     // A new TableObject is created and added on every call. Callers that call
                     // again get a second table rather than reuse of the first.
                     key = this.CreateTableObject(this.TableProcedure);
-                    this.multiResults.RealItem.SqlObjectXml.Tables.Add(key);
+                    this.multiResults.Procedure.ObjectGroup.Tables.Add(key);
                     // The reference is set before PropertyName, because its setter may already set
                     // the name from the reference's type name. The final assignment then applies
                     // key.TypeName.
                     this.TableObjectReference = new TableObjectReference(this);
-                    this.TableObjectReference.RealTable = key;
+                    this.TableObjectReference.Table = key;
                     // This runs the PropertyName setter, so it can throw on a conflict after the
                     // table has already been added to Tables.
                     this.PropertyName = key.TypeName;
                 }
-                else if (this.RealItem != null && this.RealItem.SqlObjectXml != null)
+                else if (this.Procedure != null && this.Procedure.ObjectGroup != null)
                 {
                     key = this.CreateTableObject(this.TableProcedure);
-                    this.RealItem.SqlObjectXml.Tables.Add(key);
+                    this.Procedure.ObjectGroup.Tables.Add(key);
                     this.TableObjectReference = new TableObjectReference(this);
-                    this.TableObjectReference.RealTable = key;
+                    this.TableObjectReference.Table = key;
                     this.PropertyName = key.TypeName;
                 }
             }
@@ -497,14 +495,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             {
                 // The check runs only when a procedure is known. Without one, any table is
                 // accepted.
-                if (this.TableProcedure != null && !TableProcedure.ColumnsMatch(this.TableProcedure, to.ColumnDefinitions))
+                if (this.TableProcedure != null && !TableProcedure.ColumnsMatch(this.TableProcedure, to.Columns))
                 {
                     throw new ArgumentException(ExceptionMessages.TableObjectNotMatchProcedure);
                 }
                 // A new reference is created each time, which detaches the previous reference's
                 // handler through the property setter.
                 this.TableObjectReference = new TableObjectReference(this);
-                this.TableObjectReference.RealTable = to;
+                this.TableObjectReference.Table = to;
                 this.PropertyName = to.TypeName;
             }
         }
@@ -538,15 +536,15 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// <returns>The type name.</returns>
         private string GetDefaultTypeName()
         {
-            if (this.multiResults != null && this.multiResults.RealItem != null)
+            if (this.multiResults != null && this.multiResults.Procedure != null)
             {
                 // For example, a container owner type "GetOrders" and table number 1 give
                 // "GetOrdersResult1".
-                return string.Format("{0}Result{1}", this.multiResults.RealItem.TypeName, this.TableNumber);
+                return string.Format("{0}Result{1}", this.multiResults.Procedure.TypeName, this.TableNumber);
             }
-            if (this.RealItem != null)
+            if (this.Procedure != null)
             {
-                return string.Format("{0}Result{1}", this.RealItem.TypeName, this.TableNumber);
+                return string.Format("{0}Result{1}", this.Procedure.TypeName, this.TableNumber);
             }
             // Without any owner, only the number distinguishes the names, for example "Result0".
             return string.Format("Result{0}", this.TableNumber);
@@ -558,13 +556,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         /// <returns>The table procedure, or null if none is found.</returns>
         private TableProcedure GetProcedure()
         {
-            if (this.ProcedureObjectResults != null)
+            if (this.cachedResults != null)
             {
                 // A direct result set uses its first table, matching the single-table rule
                 // enforced in Initialize.
-                if (this.ProcedureObjectResults.Tables != null && this.ProcedureObjectResults.Tables.Count > 0)
+                if (this.cachedResults.Tables != null && this.cachedResults.Tables.Count > 0)
                 {
-                    return this.ProcedureObjectResults.Tables[0];
+                    return this.cachedResults.Tables[0];
                 }
             }
             else if (this.multiResults != null && this.multiResults.Tables != null)
@@ -574,9 +572,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 int index = this.multiResults.Tables.IndexOf(this);
                 // The bounds check returns null instead of throwing when the container holds more
                 // results than the procedure's tables.
-                if (this.multiResults.ProcedureObjectResults != null && this.multiResults.ProcedureObjectResults.Tables != null && index > -1 && index < this.multiResults.ProcedureObjectResults.Tables.Count)
+                if (this.multiResults.cachedResults != null && this.multiResults.cachedResults.Tables != null && index > -1 && index < this.multiResults.cachedResults.Tables.Count)
                 {
-                    return this.multiResults.ProcedureObjectResults.Tables[index];
+                    return this.multiResults.cachedResults.Tables[index];
                 }
             }
             return null;

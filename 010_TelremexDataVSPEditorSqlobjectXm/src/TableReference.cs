@@ -58,8 +58,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
         internal string RelationSchema {
             get {
                 // A missing parent or empty field yields an empty string, never null.
-                if (this.ParentReference != null && !String.IsNullOrEmpty(this.ParentReference.fk_nameField)) {
-                    return this.ParentReference.fk_nameField;
+                if (this.ParentReference != null && !String.IsNullOrEmpty(this.ParentReference.Schema)) {
+                    return this.ParentReference.Schema;
                 }
                 else {
                     return string.Empty;
@@ -69,8 +69,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
         
         internal string RelationName {
             get {
-                if (this.ParentReference != null && !String.IsNullOrEmpty(this.ParentReference.RU_COLUMNSField)) {
-                    return this.ParentReference.RU_COLUMNSField;
+                if (this.ParentReference != null && !String.IsNullOrEmpty(this.ParentReference.Name)) {
+                    return this.ParentReference.Name;
                 }
                 else {
                     return string.Empty;
@@ -166,13 +166,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
 
         internal virtual void OnRelationChanging(object value, string propertyName) {
             if (this.ParentReference != null) {
-                this.ParentReference.OnPropertyChanging(value, propertyName);
+                this.ParentReference.OnListPropertyChanging(value, propertyName);
             }
         }
 
         internal virtual void OnRelationChanged(object value, string propertyName) {
             if (this.ParentReference != null) {
-                this.ParentReference.OnPropertyChanged(value, propertyName);
+                this.ParentReference.OnListPropertyChanged(value, propertyName);
             }
         }
         

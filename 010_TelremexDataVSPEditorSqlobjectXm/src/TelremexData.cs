@@ -7,7 +7,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
     /// <summary>
     ///  数据存储文件
     /// </summary>
-    [System.Xml.Serialization.XmlRootAttribute("TelremexData", Namespace="http://schemas.example/2013/1/TelremexData", IsNullable=false)]
+    [System.Xml.Serialization.XmlRootAttribute("TelremexData", Namespace="http://www.vendor.example/2013/1/TelremexData", IsNullable=false)]
     public sealed partial class TelremexData : System.ComponentModel.INotifyPropertyChanging, System.ComponentModel.INotifyPropertyChanged {
         
         /// <summary>
@@ -82,15 +82,15 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
                     if ((this._Databases != null)) {
                         // The outgoing list is detached so its later changes no longer report to
                         // this file.
-                        this._Databases.Changed = null;
+                        this._Databases.Owner = null;
                     }
                     this._Databases = value;
                     if ((this._Databases != null)) {
-                        this._Databases.Changed = this;
+                        this._Databases.Owner = this;
                         // A non-empty incoming list is announced through its own OnChanged; an
                         // empty one is not.
                         if ((this._Databases.Count > 0)) {
-                            this._Databases.OnChanged();
+                            this._Databases.AssignOwner();
                         }
                     }
                     // This ends in RaiseDataChanged, so any replacement, including one with null,
@@ -112,13 +112,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
                 if ((this._SqlDataObjects != value)) {
                     this.OnPropertyChanging(PropertyNames.SqlDataObjectsProperty);
                     if ((this._SqlDataObjects != null)) {
-                        this._SqlDataObjects.Changed = null;
+                        this._SqlDataObjects.owner = null;
                     }
                     this._SqlDataObjects = value;
                     if ((this._SqlDataObjects != null)) {
-                        this._SqlDataObjects.Changed = this;
+                        this._SqlDataObjects.owner = this;
                         if ((this._SqlDataObjects.Count > 0)) {
-                            this._SqlDataObjects.OnChanged();
+                            this._SqlDataObjects.UpdateOwners();
                         }
                     }
                     this.OnPropertyChanged(PropertyNames.SqlDataObjectsProperty);
@@ -138,13 +138,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
                 if ((this._Diagrams != value)) {
                     this.OnPropertyChanging(PropertyNames.DiagramsProperty);
                     if ((this._Diagrams != null)) {
-                        this._Diagrams.Changed = null;
+                        this._Diagrams.Owner = null;
                     }
                     this._Diagrams = value;
                     // Unlike the two lists, a new diagram group is not announced through its own
                     // OnChanged, even when it already holds items.
                     if ((this._Diagrams != null)) {
-                        this._Diagrams.Changed = this;
+                        this._Diagrams.Owner = this;
                     }
                     this.OnPropertyChanged(PropertyNames.DiagramsProperty);
                 }

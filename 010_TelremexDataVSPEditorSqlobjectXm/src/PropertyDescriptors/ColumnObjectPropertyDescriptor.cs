@@ -148,10 +148,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
 		// throws here.
 		ColumnObject c = erof[index];
 		
-		if (c.IsUserColumn) { return "(User-column)"; }
+		if (c.NavigateColumnObject == null) { return "(User-column)"; }
 		
 		// Non-user columns are assumed to carry a DbColumn, whose name is shown.
-		return string.Format("Mapped to {0} column.", c.DbColumn.Name);
+		return string.Format("Mapped to {0} column.", c.NavigateColumnObject.Name);
 		
 		}
 		

@@ -92,11 +92,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
 
                 // Entries with no source object get an empty description instead of a mapping
                 // text.
-                if (fObj._sourceObject != null)
+                if (fObj.SourceFunction != null)
                 {
                     // The kind is chosen by the source type: Scalar gives "scalar", any other
                     // value gives "table".
-                    return string.Format("Mapped to {0} " + (fObj._sourceObject.Type == FunctionType.Scalar ? "scalar" : "table") + "-function.", fObj._sourceObject.FullName);
+                    return string.Format("Mapped to {0} " + (fObj.SourceFunction.Return is ReturnScalarFunction ? "scalar" : "table") + "-function.", fObj.SourceFunction.FullName);
                 }
                 else
                 {

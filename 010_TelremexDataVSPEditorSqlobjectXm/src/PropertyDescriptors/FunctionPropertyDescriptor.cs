@@ -77,7 +77,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
             get
             {
                 // Throws if the index is past the end of the current list.
-                return this._collection[this._index].FunctionName;
+                return this._collection[this._index].Name;
             }
         }
         public override string Description

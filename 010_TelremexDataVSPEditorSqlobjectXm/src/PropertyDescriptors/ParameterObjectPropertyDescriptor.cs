@@ -87,7 +87,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
 
                 // The source object is read without a null check, so every parameter shown must
                 // carry one.
-                return string.Format("Mapped to {0} parameter.", param._sourceObject.Name);
+                return string.Format("Mapped to {0} parameter.", param.MappedParameter.Name);
             }
         }
 

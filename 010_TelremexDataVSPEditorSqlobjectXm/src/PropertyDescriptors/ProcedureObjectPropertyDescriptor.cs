@@ -100,8 +100,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
             {
                 ProcedureObject procObj = this._collection[this._index];
                 // Types without a mapped procedure get an empty description instead of null.
-                if (procObj.MappedProcedure != null)
-                    return string.Format("Mapped to {0} procedure.", procObj.MappedProcedure.ProcedureName);
+                if (procObj.ProcedureRef != null)
+                    return string.Format("Mapped to {0} procedure.", procObj.ProcedureRef.Name);
                 return string.Empty;
             }
         }

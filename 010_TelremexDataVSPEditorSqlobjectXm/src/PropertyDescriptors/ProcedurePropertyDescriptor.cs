@@ -80,7 +80,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
             get
             {
                 // Throws if the index no longer falls inside the list.
-                return this._collection[this._index].ProcedureName;
+                return this._collection[this._index].Name;
             }
         }
         public override string Description

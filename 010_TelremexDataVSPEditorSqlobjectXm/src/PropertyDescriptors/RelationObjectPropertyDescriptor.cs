@@ -114,7 +114,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
                 else
                 {
                     RelationObject rl = relObj as RelationObject;
-                    return string.Format("Mapped to {0} relation.", rl._sourceObject.FullName);
+                    return string.Format("Mapped to {0} relation.", rl.RelationMapTo.Name);
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
         /// The base name is computed before the null check runs, so a null or unnamed reference
         /// falls back to a fixed name rather than failing inside the base call.
         /// </summary>
-        public TableObjRefPropertyDescriptor(TableObjectReference tr) : base(((tr != null) && !string.IsNullOrEmpty(tr.Name)) ? tr.Name : "TableObjectReference", null)
+        public TableObjRefPropertyDescriptor(TableObjectReference tr) : base(((tr != null) && !string.IsNullOrEmpty(tr.ReferenceFullName)) ? tr.ReferenceFullName : "TableObjectReference", null)
         {
             if (tr == null)
             {
@@ -67,7 +67,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
         {
             get
             {
-                return this._tableReference.Name;
+                return this._tableReference.ReferenceFullName;
             }
         }
 
@@ -75,7 +75,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
         {
             get
             {
-                return this._tableReference.Name;
+                return this._tableReference.ReferenceFullName;
             }
         }
 
@@ -85,7 +85,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
         /// </summary>
         public override object GetValue(object component)
         {
-            return this._tableReference.TableObject;
+            return this._tableReference.Table;
         }
 
         public override bool IsReadOnly
@@ -100,7 +100,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
         {
             get
             {
-                return this._tableReference.Name;
+                return this._tableReference.ReferenceFullName;
             }
         }
 

@@ -147,13 +147,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
                 
                 // User tables have no mapping text; every other entry is expected to carry a
                 // source object, since its FullName is read without a null check.
-                if (tObj.IsUserVariable)
+                if (tObj.IsNoMappingTable)
                 {
                     return "(User-table)";
                 } 
                 else
                 {
-                    return string.Format("Mapped to {0} table.", tObj._sourceObject.FullName);
+                    return string.Format("Mapped to {0} table.", tObj.SourceTable.FullName);
                 }
             }
         }

@@ -77,7 +77,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
 		
 		{
 		
-		if (tpl is TableProcedureList) { return "Table Results"; }
+		if (tpl is List<TableProcedure>) { return "Table Results"; }
 		
 		return "TableProcedures";
 		

@@ -77,7 +77,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
             get
             {
                 // Throws when the index is out of range for the current list.
-                return this._collection[this._index].TableName;
+                return this._collection[this._index].Name;
             }
         }
         public override string Description

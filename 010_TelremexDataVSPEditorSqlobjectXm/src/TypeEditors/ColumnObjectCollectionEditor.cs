@@ -46,15 +46,15 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                 // fields were ever set on this editor.
                 if (this._tableObject != null)
                 {
-                    ((ColumnObject) obj2).Table = this._tableObject;
+                    ((ColumnObject) obj2).OwnerTableObject = this._tableObject;
                 }
                 else if (this._tableFunctionColumns != null)
                 {
-                    ((ColumnObject) obj2).TableFunctionColumns = this._tableFunctionColumns;
+                    ((ColumnObject) obj2).OwnerTableFunctionObject = this._tableFunctionColumns;
                 }
                 else if (this._singleResultColumns != null)
                 {
-                    ((ColumnObject) obj2).SingleResultColumns = this._singleResultColumns;
+                    ((ColumnObject) obj2).OwnerSingleResultObject = this._singleResultColumns;
                 }
             }
             return obj2;
@@ -98,7 +98,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                 this._columnList = value as ColumnObjectList;
                 if (this._tableObject == null)
                 {
-                    this._tableObject = this._columnList.Table;
+                    this._tableObject = this._columnList.OwnerTable;
                 }
             }
             else if (value is TableFunctionColumnObjectList)
@@ -106,7 +106,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                 this._tableFunctionColumnList = value as TableFunctionColumnObjectList;
                 if (this._tableFunctionColumns == null)
                 {
-                    this._tableFunctionColumns = this._tableFunctionColumnList.TableFunctionColumns;
+                    this._tableFunctionColumns = this._tableFunctionColumnList.parentColumns;
                 }
             }
             else if (value is SingleResultColumnObjectList)
@@ -114,7 +114,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                 this._singleResultColumnList = value as SingleResultColumnObjectList;
                 if (this._singleResultColumns == null)
                 {
-                    this._singleResultColumns = this._singleResultColumnList.SingleResultColumns;
+                    this._singleResultColumns = this._singleResultColumnList.AttachedTable;
                 }
             }
             // Result-set column lists, from table functions or single results, open locked; only
@@ -184,19 +184,19 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             // own generic call; any other type is returned unchanged.
             if (editValue is ColumnObjectList)
             {
-                EditorUtilities.CollectionEditorHelper.SetItems<ColumnObject, ColumnObjectList>(editValue as ColumnObjectList, value);
+                ReadOnlyPropertyHelpers.ListSynchronizer.Synchronize<ColumnObject>(editValue as ColumnObjectList, value);
             }
             else if (editValue is TableFunctionColumnObjectList)
             {
-                EditorUtilities.CollectionEditorHelper.SetItems<ColumnObject, TableFunctionColumnObjectList>(editValue as TableFunctionColumnObjectList, value);
+                ReadOnlyPropertyHelpers.ListSynchronizer.Synchronize<ColumnObject>(editValue as TableFunctionColumnObjectList, value);
             }
             else if (editValue is SingleResultColumnObjectList)
             {
-                EditorUtilities.CollectionEditorHelper.SetItems<ColumnObject, SingleResultColumnObjectList>(editValue as SingleResultColumnObjectList, value);
+                ReadOnlyPropertyHelpers.ListSynchronizer.Synchronize<ColumnObject>(editValue as SingleResultColumnObjectList, value);
             }
             else if (editValue is IList<ColumnObject>)
             {
-                EditorUtilities.CollectionEditorHelper.SetItems<ColumnObject, IList<ColumnObject>>(editValue as IList<ColumnObject>, value);
+                ReadOnlyPropertyHelpers.ListSynchronizer.Synchronize<ColumnObject>(editValue as IList<ColumnObject>, value);
             }
             return editValue;
         }

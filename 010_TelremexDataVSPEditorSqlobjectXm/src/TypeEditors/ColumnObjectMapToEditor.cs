@@ -60,17 +60,17 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                 if (context != null && context.Instance is ColumnObject)
                 {
                     ColumnObject columnObject = context.Instance as ColumnObject;
-                    if (columnObject.UniqueConstraint != null)
+                    if (columnObject.OwnerTableObject != null)
                     {
-                        if (columnObject.UniqueConstraint.Table != null
-                            && columnObject.UniqueConstraint.Table.Columns != null)
+                        if (columnObject.OwnerTableObject.SourceTable != null
+                            && columnObject.OwnerTableObject.SourceTable.Columns != null)
                         {
-                            control.Bind(columnObject.UniqueConstraint.Table.Columns);
+                            control.Bind(columnObject.OwnerTableObject.SourceTable.Columns);
                             // The current value is preselected only when it names an existing
                             // column, so a stale name shows no selection.
                             if (value is string)
                             {
-                                Column c = columnObject.UniqueConstraint.Table.Columns.Find(value.ToString());
+                                Column c = columnObject.OwnerTableObject.SourceTable.Columns.Find(value.ToString());
                                 if (c != null) { control.SelectedItem = value; }
                             }
                             // Adds a handler on every edit of the reused control, so the handler
@@ -78,26 +78,26 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                             control.SelectionItemChanged += new EventHandler<SelectionItemChangedArgs>(control_SelectionItemChanged);
                         }
                     }
-                    else if (columnObject.ExtraTable != null)
+                    else if (columnObject.OwnerTableFunctionObject != null)
                     {
-                        if (columnObject.ExtraTable.Table != null && columnObject.ExtraTable.Table.Columns != null)
+                        if (columnObject.OwnerTableFunctionObject.TableFunction != null && columnObject.OwnerTableFunctionObject.TableFunction.Columns != null)
                         {
-                            control.Bind(columnObject.ExtraTable.Table.Columns);
+                            control.Bind(columnObject.OwnerTableFunctionObject.TableFunction.Columns);
                             if (value is string)
                             {
-                                Column c = columnObject.ExtraTable.Table.Columns.Find(value.ToString());
+                                Column c = columnObject.OwnerTableFunctionObject.TableFunction.Columns.Find(value.ToString());
                                 if (c != null) { control.SelectedItem = value; }
                             }
                             control.SelectionItemChanged += new EventHandler<SelectionItemChangedArgs>(control_SelectionItemChanged);
                         }
                     }
-                    else if (columnObject.RelationObject != null && columnObject.RelationObject.ParentTable != null
-                        && columnObject.RelationObject.ParentTable.Columns != null)
+                    else if (columnObject.OwnerSingleResultObject != null && columnObject.OwnerSingleResultObject.Table != null
+                        && columnObject.OwnerSingleResultObject.Table.Columns != null)
                     {
-                        control.Bind(columnObject.RelationObject.ParentTable.Columns);
+                        control.Bind(columnObject.OwnerSingleResultObject.Table.Columns);
                         if (value is string)
                         {
-                            Column c = columnObject.RelationObject.ParentTable.Columns.Find(value.ToString());
+                            Column c = columnObject.OwnerSingleResultObject.Table.Columns.Find(value.ToString());
                             if (c != null) { control.SelectedItem = value; }
                         }
                         control.SelectionItemChanged += new EventHandler<SelectionItemChangedArgs>(control_SelectionItemChanged);

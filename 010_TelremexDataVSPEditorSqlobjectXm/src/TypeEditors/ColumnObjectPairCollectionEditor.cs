@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Telremex.Data.VSPEditor.Resources;
 
 namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
 {
@@ -113,7 +112,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                 editValue = value as ColumnObjectPairList;
                 if (relationObject == null)
                 {
-                    relationObject = editValue.RelationObject;
+                    relationObject = editValue.ParentRelation;
                 }
             }
             // Pairs of a UserRelationObject are shown read-only.
@@ -179,11 +178,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             // is bound to the concrete list type.
             if (editValue is ColumnObjectPairList)
             {
-                SetItems<ColumnPair, ColumnObjectPairList>(editValue as ColumnObjectPairList, value);
+                ReadOnlyPropertyHelpers.ListSynchronizer.Synchronize<ColumnPair>(editValue as ColumnObjectPairList, value);
             }
             else if (editValue is IList<ColumnPair>)
             {
-                SetItems<ColumnPair, IList<ColumnPair>>(editValue as IList<ColumnPair>, value);
+                ReadOnlyPropertyHelpers.ListSynchronizer.Synchronize<ColumnPair>(editValue as IList<ColumnPair>, value);
             }
             else if (editValue == null)
             {
@@ -197,7 +196,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                 {
                     editValue = this.editValue;
                 }
-                SetItems<ColumnPair, ColumnObjectPairList>(editValue as ColumnObjectPairList, value);
+                ReadOnlyPropertyHelpers.ListSynchronizer.Synchronize<ColumnPair>(editValue as ColumnObjectPairList, value);
             }
             // Any other non-null type is returned unchanged and the edited items are dropped.
             return editValue;

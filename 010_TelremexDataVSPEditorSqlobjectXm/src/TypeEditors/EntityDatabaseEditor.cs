@@ -60,14 +60,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                     // that is not null decides which server's databases are listed.
                     if (entity.Table != null)
                     {
-                        if (entity.Table.Site != null && entity.Table.Site.Server != null)
+                        if (entity.Table.ObjectGroup != null && entity.Table.ObjectGroup.Owner != null)
                         {
-                            selectionControl.Bind(entity.Table.Site.Server.Databases);//绑定至数据库列表
+                            selectionControl.Bind(entity.Table.ObjectGroup.Owner.Databases);//绑定至数据库列表
                             // The current name is preselected only if it matches a database on
                             // that server. Otherwise nothing is preselected here.
                             if (value is string)//如果当前值不为null，则使用前值值为选中值
                             {
-                                Database database = entity.Table.Site.Server.Databases.Find((string)value);//在数据库集合中找到数据库
+                                Database database = entity.Table.ObjectGroup.Owner.Databases.Find((string)value);//在数据库集合中找到数据库
                                 if (database != null)
                                 {
                                     selectionControl.SelectedItem = value;
@@ -80,12 +80,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                     }
                     else if (entity.Function != null)
                     {
-                        if (entity.Function.Site != null && entity.Function.Site.Server != null)
+                        if (entity.Function.ObjectGroup != null && entity.Function.ObjectGroup.Owner != null)
                         {
-                            selectionControl.Bind(entity.Function.Site.Server.Databases);//绑定至数据库列表
+                            selectionControl.Bind(entity.Function.ObjectGroup.Owner.Databases);//绑定至数据库列表
                             if (value is string)//如果当前值不为null，则使用前值值为选中值
                             {
-                                Database database = entity.Function.Site.Server.Databases.Find((string)value);//在数据库集合中找到数据库
+                                Database database = entity.Function.ObjectGroup.Owner.Databases.Find((string)value);//在数据库集合中找到数据库
                                 if (database != null)
                                 {
                                     selectionControl.SelectedItem = value;
@@ -96,12 +96,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                     }
                     else if (entity.Procedure != null)
                     {
-                        if (entity.Procedure.Site != null && entity.Procedure.Site.Server != null)
+                        if (entity.Procedure.ObjectGroup != null && entity.Procedure.ObjectGroup.Owner != null)
                         {
-                            selectionControl.Bind(entity.Procedure.Site.Server.Databases);//绑定至数据库列表
+                            selectionControl.Bind(entity.Procedure.ObjectGroup.Owner.Databases);//绑定至数据库列表
                             if (value is string)//如果当前值不为null，则使用前值值为选中值
                             {
-                                Database database = entity.Procedure.Site.Server.Databases.Find((string)value);//在数据库集合中找到数据库
+                                Database database = entity.Procedure.ObjectGroup.Owner.Databases.Find((string)value);//在数据库集合中找到数据库
                                 if (database != null)
                                 {
                                     selectionControl.SelectedItem = value;

@@ -51,12 +51,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                     Entity entity = (Entity)context.Instance;/*12-8：如果是Entity类型的，则从Entity中提出数据库名称*/
                     if (entity.Table != null)
                     {
-                        if (entity.Table.Site != null && entity.Table.Site.Server != null)
+                        if (entity.Table.ObjectGroup != null && entity.Table.ObjectGroup.Owner != null)
                         {
                             // The database is found by the entity's DatabaseID, so the list
                             // depends on the database being set first. An unknown ID leaves the
                             // list empty.
-                            Database database = entity.Table.Site.Server.Databases.Find(entity.DatabaseID);/*12-8：从其父类中找到数据库对象*/
+                            Database database = entity.Table.ObjectGroup.Owner.Databases.Find(entity.DatabaseID);/*12-8：从其父类中找到数据库对象*/
                             if(database!=null)
                             {
                                 // Schema names are collected from the database's tables.
@@ -72,9 +72,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                             }
                         }
                     }
-                    else if (entity.Function != null && entity.Function.Site != null && entity.Function.Site.Server != null)
+                    else if (entity.Function != null && entity.Function.ObjectGroup != null && entity.Function.ObjectGroup.Owner != null)
                     {
-                        Database database = entity.Function.Site.Server.Databases.Find(entity.DatabaseID);/*12-8：从其父类中找到数据库对象*/
+                        Database database = entity.Function.ObjectGroup.Owner.Databases.Find(entity.DatabaseID);/*12-8：从其父类中找到数据库对象*/
                         if(database!=null)
                         {
                             List<string> functions = database.Functions.GetAllFunctionName();

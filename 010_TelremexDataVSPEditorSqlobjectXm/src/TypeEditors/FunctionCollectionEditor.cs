@@ -41,7 +41,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             {
                 // Shows the function's Content as the list text, so empty content shows a blank
                 // entry.
-                return ((Function)value).Content;
+                return ((Function)value).Name;
             }
             // Throws on a null item because ToString is called directly.
             return value.ToString();

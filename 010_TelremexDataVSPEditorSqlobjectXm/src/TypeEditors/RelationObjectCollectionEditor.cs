@@ -50,7 +50,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                 object res = base.CreateInstance(itemType);
                 if (res is RelationObjectBase)
                 {
-                    (res as RelationObjectBase).OwnerTableObject = currentTableObject;
+                    (res as RelationObjectBase).ParentTableObject = currentTableObject;
                 }
                 return res;
             }
@@ -104,15 +104,15 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
 
                 // The context takes priority, so a table found there is not replaced by the list's
                 // owner.
-                if (currentTableObject == null && relList.OwnerTableObject != null)
+                if (currentTableObject == null && relList.OwnerTable != null)
                 {
-                    currentTableObject = relList.OwnerTableObject;
+                    currentTableObject = relList.OwnerTable;
                 }
             }
 
             if (currentTableObject != null)
             {
-                _readOnly = currentTableObject.IsReadOnlyTableObject;
+                _readOnly = !currentTableObject.IsNoMappingTable;
             }
             
             return base.EditValue(context, provider, value);
@@ -157,11 +157,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
         {
             if (editValue is RelationObjectList)
             {
-                setItems<RelationObjectBase, RelationObjectList>(editValue as RelationObjectList, value);
+                ReadOnlyPropertyHelpers.ListSynchronizer.Synchronize<RelationObjectBase>(editValue as RelationObjectList, value);
             }
             else if (editValue is IList<RelationObjectBase>)
             {
-                setItems<RelationObjectBase, IList<RelationObjectBase>>(editValue as IList<RelationObjectBase>, value);
+                ReadOnlyPropertyHelpers.ListSynchronizer.Synchronize<RelationObjectBase>(editValue as IList<RelationObjectBase>, value);
             }
             else if (editValue == null)
             {
@@ -174,7 +174,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                     editValue = relList;
                 }
 
-                setItems<RelationObjectBase, RelationObjectList>(editValue as RelationObjectList, value);
+                ReadOnlyPropertyHelpers.ListSynchronizer.Synchronize<RelationObjectBase>(editValue as RelationObjectList, value);
             }
 
             return editValue;
