@@ -206,8 +206,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             Relations = new RelationList();
         }
 
-        public Table(string schema, string name) : this()
+        public Table(Database database, string schema, string name) : this()
         {
+            Database = database;
             Schema = schema;
             Name = name;
         }
@@ -293,6 +294,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         private string _name = string.Empty;
         private System.Data.DbType _dbType = System.Data.DbType.Object;
         private int _size;
+        private bool _primaryKey;
+        private bool _uniqueKey;
+        private bool _foreignKey;
+        private bool _readOnly;
 
         public Column() { }
 
@@ -494,6 +499,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             ColumnPairs = new ColumnPairList(this);
         }
 
+        public Relation(Table table, string schema, string name) : this()
+        {
+            Table = table;
+            _schema = schema;
+            _name = name;
+        }
+
         [XmlAttribute, ReadOnly(true)]
         public string Name
         {
@@ -674,8 +686,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         public event PropertyChangingEventHandler PropertyChanging;
         public event PropertyChangedEventHandler PropertyChanged;
 
-        private string _foreignKey = string.Empty;
-        private string _primaryKey = string.Empty;
+        private string _principalColumn = string.Empty;
+        private string _dependantColumn = string.Empty;
 
         /// <summary>
         /// The database relation holding this pair.
@@ -689,24 +701,40 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 
         public ColumnPair() { }
 
-        public ColumnPair(string foreignKey, string primaryKey)
+        /// <param name="principalColumn">The primary or unique key column referred to.</param>
+        /// <param name="dependantColumn">The foreign key column.</param>
+        public ColumnPair(Relation owner, string principalColumn, string dependantColumn)
         {
-            _foreignKey = foreignKey;
-            _primaryKey = primaryKey;
+            Owner = owner;
+            _principalColumn = principalColumn;
+            _dependantColumn = dependantColumn;
         }
 
-        [XmlAttribute]
-        public string ForeignKey
+        public ColumnPair(RelationObjectBase relationObject, string principalColumn, string dependantColumn)
         {
-            get { return _foreignKey; }
-            set { if (_foreignKey != value) { OnPropertyChanging("ForeignKey"); _foreignKey = value; OnPropertyChanged("ForeignKey"); } }
+            RelationObject = relationObject;
+            _principalColumn = principalColumn;
+            _dependantColumn = dependantColumn;
         }
 
+        /// <summary>
+        /// The primary or unique key column referred to.
+        /// </summary>
         [XmlAttribute]
-        public string PrimaryKey
+        public string PrincipalColumn
         {
-            get { return _primaryKey; }
-            set { if (_primaryKey != value) { OnPropertyChanging("PrimaryKey"); _primaryKey = value; OnPropertyChanged("PrimaryKey"); } }
+            get { return _principalColumn; }
+            set { if (_principalColumn != value) { OnPropertyChanging("PrincipalColumn"); _principalColumn = value; OnPropertyChanged("PrincipalColumn"); } }
+        }
+
+        /// <summary>
+        /// The foreign key column.
+        /// </summary>
+        [XmlAttribute]
+        public string DependantColumn
+        {
+            get { return _dependantColumn; }
+            set { if (_dependantColumn != value) { OnPropertyChanging("DependantColumn"); _dependantColumn = value; OnPropertyChanged("DependantColumn"); } }
         }
 
         private void OnPropertyChanging(string propName)
@@ -743,7 +771,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 
         public override string ToString()
         {
-            return ForeignKey + " -> " + PrimaryKey;
+            return DependantColumn + " -> " + PrincipalColumn;
         }
     }
 
@@ -761,6 +789,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         private string _description = string.Empty;
         private System.Data.DbType _dbType = System.Data.DbType.Object;
         private int _size;
+        private System.Data.ParameterDirection _direction = System.Data.ParameterDirection.Input;
 
         internal SchemaObject Procedure;
 
@@ -931,6 +960,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 
         internal Procedure Procedure;
 
+        public ProcedureResults() { }
+
+        public ProcedureResults(Procedure procedure)
+        {
+            Procedure = procedure;
+        }
+
         [XmlElement("Table")]
         public List<TableProcedure> Tables
         {
@@ -959,11 +995,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 
         public Procedure()
         {
-            Parameters = new ProcedureParameterList();
+            Parameters = new ProcedureParameterList(this);
         }
 
-        public Procedure(string schema, string name) : this()
+        public Procedure(Database database, string schema, string name) : this()
         {
+            Database = database;
             Schema = schema;
             Name = name;
         }
@@ -1066,25 +1103,61 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         }
     }
 
+    public enum FunctionType
+    {
+        Scalar,
+        Table
+    }
+
+    /// <summary>
+    /// Parameters of a database function.
+    /// </summary>
+    public class FunctionParameterList : ProcedureParameterList
+    {
+        public FunctionParameterList() { }
+
+        public FunctionParameterList(Function owner)
+        {
+            owningProcedure = owner;
+        }
+    }
+
     [DefaultProperty("Name")]
     public class Function : SchemaObject
     {
-        private ProcedureParameterList _parameters;
+        private FunctionParameterList _parameters;
         private ReturnFunction _return;
+        private FunctionType _type;
 
         public Function()
         {
-            Parameters = new ProcedureParameterList();
+            Parameters = new FunctionParameterList(this);
         }
 
-        public Function(string schema, string name) : this()
+        public Function(Database database, string schema, string name) : this()
         {
+            Database = database;
             Schema = schema;
             Name = name;
         }
 
+        [XmlAttribute, ReadOnly(true)]
+        public FunctionType Type
+        {
+            get { return _type; }
+            set
+            {
+                if (_type != value)
+                {
+                    NotifyPropertyChanging("Type");
+                    _type = value;
+                    NotifyPropertyChanged("Type");
+                }
+            }
+        }
+
         [ReadOnly(true)]
-        public ProcedureParameterList Parameters
+        public FunctionParameterList Parameters
         {
             get { return _parameters; }
             set

@@ -64,24 +64,24 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.Tests
             db.BuildFunctionCollection();
             data.Databases.Add(db);
 
-            Table customers = new Table("dbo", "Customers");
+            Table customers = new Table(db, "dbo", "Customers");
             customers.Columns.Add(new Column("Id", DbType.Int32));
             customers.Columns.Add(new Column("Name", DbType.String, 50));
-            Table orders = new Table("dbo", "Orders");
+            Table orders = new Table(db, "dbo", "Orders");
             orders.Columns.Add(new Column("Id", DbType.Int32));
             orders.Columns.Add(new Column("CustomerId", DbType.Int32));
-            Relation fk = new Relation { Name = "FK_Orders_Customers", Schema = "dbo", OwnerType = "db1", TableStatus = TableStatus.ForeignTable };
+            Relation fk = new Relation(orders, "dbo", "FK_Orders_Customers") { OwnerType = "db1", TableStatus = TableStatus.ForeignTable };
             fk.To = new TableReference(fk, "dbo", "Customers");
-            fk.ColumnPairs.Add(new ColumnPair("CustomerId", "Id"));
+            fk.ColumnPairs.Add(new ColumnPair(fk, "Id", "CustomerId"));
             orders.Relations.Add(fk);
             db.Tables.Add(customers);
             db.Tables.Add(orders);
 
-            Procedure proc = new Procedure("dbo", "GetOrders");
+            Procedure proc = new Procedure(db, "dbo", "GetOrders");
             proc.Parameters.Add(new Parameter("CustomerId", DbType.Int32));
             db.Procedures.Add(proc);
 
-            Function func = new Function("dbo", "OrderTotal");
+            Function func = new Function(db, "dbo", "OrderTotal");
             func.Parameters.Add(new Parameter("OrderId", DbType.Int32));
             func.Return = new ReturnScalarFunction(func) { DbType = DbType.Decimal };
             db.Functions.Add(func);
@@ -121,7 +121,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.Tests
             Assert.Equal("FK_Orders_Customers", fk.Name);
             Assert.Equal(TableStatus.ForeignTable, fk.TableStatus);
             Assert.Equal("Customers", fk.To.Name);
-            Assert.Equal("Id", Assert.Single(fk.ColumnPairs).PrimaryKey);
+            Assert.Equal("Id", Assert.Single(fk.ColumnPairs).PrincipalColumn);
             Procedure proc = Assert.Single(db.Procedures);
             Assert.Equal("CustomerId", Assert.Single(proc.Parameters).Name);
             Function func = Assert.Single(db.Functions);

@@ -96,7 +96,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
                 {
                     // The kind is chosen by the source type: Scalar gives "scalar", any other
                     // value gives "table".
-                    return string.Format("Mapped to {0} " + (fObj.SourceFunction.Return is ReturnScalarFunction ? "scalar" : "table") + "-function.", fObj.SourceFunction.FullName);
+                    return string.Format("Mapped to {0} " + (fObj.SourceFunction.Type == FunctionType.Scalar ? "scalar" : "table") + "-function.", fObj.SourceFunction.FullName);
                 }
                 else
                 {

@@ -78,7 +78,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.PropertyDescriptors
 		
 		// Function parameter lists get their own category so they group apart from ordinary
 		// parameters.
-		if (pl is ProcedureParameterList && ((ProcedureParameterList)pl).owningProcedure is Function) { return "Function's parameters"; }
+		if (pl is FunctionParameterList) { return "Function's parameters"; }
 		
 		return "Parameters";
 		
