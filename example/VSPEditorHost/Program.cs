@@ -1,0 +1,187 @@
+// Stand-in for Visual Studio (no part of the add-in): it does what Visual Studio does to open a
+// .sqlobj file in the add-in's editor and no more. It creates the package, gives it the services
+// it asks for, asks the editor factory for an editor on the file, loads the file into the editor's
+// document data, shows the pane in a window and saves the document on close when it is dirty.
+// Start: MONO_IOMAP=all mono VSPEditorHost.exe FILE.sqlobj (under a display or xvfb-run).
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Windows.Forms;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
+using Telremex.Data.VSPEditor;
+
+namespace VSPEditorHost
+{
+	internal static class Program
+	{
+		[STAThread]
+		private static int Main(string[] args)
+		{
+			if (args.Length != 1)
+			{
+				Console.Error.WriteLine("usage: VSPEditorHost.exe FILE.sqlobj");
+				return 2;
+			}
+
+			string path = Path.GetFullPath(args[0]);
+			HostServices services = new HostServices();
+			IVsEditorFactory factory;
+
+			// Visual Studio sites the package, whose Initialize registers the editor factory.
+			try
+			{
+				((IVsPackage)new TelremexDataEditorVSPackage()).SetSite(services);
+				factory = services.EditorFactory;
+			}
+			catch (FileNotFoundException e)
+			{
+				// The Shell's Package base needs WPF (PresentationFramework) to be sited, which
+				// Mono lacks: create the factory as the package's Initialize does.
+				Console.Error.WriteLine("The package can't be sited outside Visual Studio (" + e.Message + "); creating its editor factory.");
+				factory = new TelremexDataEditorFactory();
+			}
+
+			ErrorHandler.ThrowOnFailure(factory.SetSite(services));
+
+			IntPtr docView, docData;
+			string caption;
+			Guid commandUI;
+			int flags;
+			ErrorHandler.ThrowOnFailure(factory.CreateEditorInstance(VSConstants.CEF_OPENFILE, path, null, null, 0, IntPtr.Zero,
+				out docView, out docData, out caption, out commandUI, out flags));
+			WindowPane pane = (WindowPane)Marshal.GetObjectForIUnknown(docView);
+			IVsPersistDocData document = (IVsPersistDocData)Marshal.GetObjectForIUnknown(docData);
+			Marshal.Release(docView);
+			Marshal.Release(docData);
+
+			// A file the editor refuses has been reported through the message box service.
+			if (ErrorHandler.Failed(document.LoadDocData(path)))
+			{
+				return 1;
+			}
+
+			Form window = new Form();
+			window.Text = Path.GetFileName(path) + caption;
+			window.Size = new System.Drawing.Size(1000, 700);
+			Control view = (Control)pane.Window;
+			view.Dock = DockStyle.Fill;
+			window.Controls.Add(view);
+			window.FormClosing += delegate
+			{
+				int dirty;
+				ErrorHandler.ThrowOnFailure(document.IsDocDataDirty(out dirty));
+
+				if (dirty != 0)
+				{
+					string savedAs;
+					int canceled;
+					ErrorHandler.ThrowOnFailure(document.SaveDocData(VSSAVEFLAGS.VSSAVE_Save, out savedAs, out canceled));
+				}
+			};
+
+			Application.Run(window);
+			document.Close();
+			return 0;
+		}
+	}
+
+	/// <summary>
+	/// The host's service provider: the message box service (IVsUIShell) and the editor
+	/// registration service (IVsRegisterEditors) the package uses.
+	/// </summary>
+	internal sealed class HostServices : Microsoft.VisualStudio.OLE.Interop.IServiceProvider, IVsRegisterEditors
+	{
+		private readonly object uiShell = new UIShell().GetTransparentProxy();
+
+		internal IVsEditorFactory EditorFactory;
+
+		public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
+		{
+			ppvObject = IntPtr.Zero;
+
+			if (guidService == typeof(SVsUIShell).GUID)
+			{
+				ppvObject = Marshal.GetIUnknownForObject(uiShell);
+			}
+			else if (guidService == typeof(SVsRegisterEditors).GUID)
+			{
+				ppvObject = Marshal.GetIUnknownForObject(this);
+			}
+			else
+			{
+				return VSConstants.E_NOINTERFACE;
+			}
+
+			return VSConstants.S_OK;
+		}
+
+		public int RegisterEditor(ref Guid rguidEditor, IVsEditorFactory pVsPF, out uint pdwCookie)
+		{
+			EditorFactory = pVsPF;
+			pdwCookie = 1;
+			return VSConstants.S_OK;
+		}
+
+		public int UnregisterEditor(uint dwCookie)
+		{
+			EditorFactory = null;
+			return VSConstants.S_OK;
+		}
+	}
+
+	/// <summary>
+	/// IVsUIShell as far as the add-in calls it: ShowMessageBox, shown as a WinForms MessageBox.
+	/// Any other IVsUIShell call is no part of the stand-in and fails with E_NOTIMPL.
+	/// </summary>
+	internal sealed class UIShell : RealProxy
+	{
+		internal UIShell() : base(typeof(IVsUIShell))
+		{
+		}
+
+		public override IMessage Invoke(IMessage msg)
+		{
+			IMethodCallMessage call = (IMethodCallMessage)msg;
+			object[] args = call.Args;
+
+			if (call.MethodName != "ShowMessageBox")
+			{
+				return new ReturnMessage(VSConstants.E_NOTIMPL, args, args.Length, call.LogicalCallContext, call);
+			}
+
+			// (dwCompRole, rclsidComp, pszTitle, pszText, pszHelpFile, dwHelpContextID, msgbtn,
+			//  msgdefbtn, msgicon, fSysAlert, out pnResult)
+			args[10] = (int)MessageBox.Show((string)args[3], (string)args[2], ToButtons((OLEMSGBUTTON)args[6]), ToIcon((OLEMSGICON)args[8]));
+			return new ReturnMessage(VSConstants.S_OK, args, args.Length, call.LogicalCallContext, call);
+		}
+
+		private static MessageBoxButtons ToButtons(OLEMSGBUTTON button)
+		{
+			switch (button)
+			{
+				case OLEMSGBUTTON.OLEMSGBUTTON_OKCANCEL: return MessageBoxButtons.OKCancel;
+				case OLEMSGBUTTON.OLEMSGBUTTON_ABORTRETRYIGNORE: return MessageBoxButtons.AbortRetryIgnore;
+				case OLEMSGBUTTON.OLEMSGBUTTON_YESNOCANCEL: return MessageBoxButtons.YesNoCancel;
+				case OLEMSGBUTTON.OLEMSGBUTTON_YESNO: return MessageBoxButtons.YesNo;
+				case OLEMSGBUTTON.OLEMSGBUTTON_RETRYCANCEL: return MessageBoxButtons.RetryCancel;
+				default: return MessageBoxButtons.OK;
+			}
+		}
+
+		private static MessageBoxIcon ToIcon(OLEMSGICON icon)
+		{
+			switch (icon)
+			{
+				case OLEMSGICON.OLEMSGICON_CRITICAL: return MessageBoxIcon.Error;
+				case OLEMSGICON.OLEMSGICON_QUERY: return MessageBoxIcon.Question;
+				case OLEMSGICON.OLEMSGICON_WARNING: return MessageBoxIcon.Warning;
+				case OLEMSGICON.OLEMSGICON_INFO: return MessageBoxIcon.Information;
+				default: return MessageBoxIcon.None;
+			}
+		}
+	}
+}
