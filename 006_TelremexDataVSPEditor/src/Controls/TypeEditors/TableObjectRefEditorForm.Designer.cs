@@ -23,6 +23,7 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
             this.smallAccordion1.HeadTitle = "Types";
             this.smallAccordion1.AttachToSelectedCtrlMngr = false;
             ((System.Windows.Forms.TreeView)this.smallAccordion1.TreeView).ShowNodeToolTips = true;
+            ((System.Windows.Forms.TreeView)this.smallAccordion1.TreeView).AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView_AfterSelect);
 
             this.accGroup1.Controls.Add(this.smallAccordion1);
             this.panel1.ResumeLayout(false);

@@ -203,7 +203,7 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
                 // A relation without a target namespace has nothing to group by, and it leaves the
                 // tree empty.
                 if (Telremex.Data.VSPEditor.EditorHelper.DataObjects.CanLoadTables(_relationObject) &&
-                  rel.Target != null && !string.IsNullOrEmpty(rel.Target.Namespace))
+                  rel.MapTo != null && !string.IsNullOrEmpty(rel.ParentTableObject.Namespace))
                 {
                     LoadTableObjects(rel);
                 }
@@ -221,11 +221,11 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
             else if (_tableFunctionReference != null)
             {
                 if (Telremex.Data.VSPEditor.EditorHelper.DataObjects.CanLoadTables(_tableFunctionReference) &&
-                  _tableFunctionReference.Table != null)
+                  _tableFunctionReference.TableFunction != null)
                 {
                     // A function with no result columns gives GroupTables nothing to match on, so
                     // the tree stays empty.
-                    if (_tableFunctionReference.Table.Columns != null && _tableFunctionReference.Table.Columns.Count > 0)
+                    if (_tableFunctionReference.TableFunction.Columns != null && _tableFunctionReference.TableFunction.Columns.Count > 0)
                     {
                         LoadTableObjects(_tableFunctionReference);
                     }
@@ -234,9 +234,9 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
             else if (_tableProcedureReference != null)
             {
                 if (Telremex.Data.VSPEditor.EditorHelper.DataObjects.CanLoadTables(_tableProcedureReference) &&
-                  _tableProcedureReference.Table != null)
+                  _tableProcedureReference.TableProcedure != null)
                 {
-                    if (_tableProcedureReference.Table.Columns != null && _tableProcedureReference.Table.Columns.Count > 0)
+                    if (_tableProcedureReference.TableProcedure.Columns != null && _tableProcedureReference.TableProcedure.Columns.Count > 0)
                     {
                         LoadTableObjects(_tableProcedureReference);
                     }
@@ -270,15 +270,15 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
             // namespace group. Each key becomes one namespace node.
             Dictionary<SqlobjectXml.DataObjectGroup, List<SqlobjectXml.TableObject>> dictTables =
               Telremex.Data.VSPEditor.EditorHelper.DataObjects.GroupTables(
-                relationObject.OwnerTable.OwnerGroup.Database.SqlDataObjects, relationObject.Target.Namespace,
-                relationObject.Target.To.Schema, relationObject.Target.To.Name);
+                relationObject.ParentTableObject.ObjectGroup.Owner.SqlDataObjects, relationObject.ParentTableObject.Namespace,
+                relationObject.MapTo.Schema, relationObject.MapTo.Name);
             SmallAccordionTreeView.TreeNodeExt tableNode = null;
 
             foreach (KeyValuePair<SqlobjectXml.DataObjectGroup, List<SqlobjectXml.TableObject>>
               group in dictTables)
             {
                 tableNode = smallAccordion1.TreeView.AddTreeNode(group.Key.Namespace, group.Key.Namespace,
-                  TreeNodeType.NameSpace);
+                  TreeNodeType.DataFolder);
                 tableNode.DataItem = group.Key;
                 tableNode.CanSelect = false;
                 tableNode.ToolTipText = group.Key.Namespace;
@@ -303,28 +303,28 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
             // preselect the matching node.
             _tableObjectReference = relationObject.TableObjectReference;
 
-            foreach (SqlobjectXml.DataObjectGroup group in relationObject.OwnerTable.OwnerGroup.Database.SqlDataObjects)
+            foreach (SqlobjectXml.DataObjectGroup group in relationObject.ParentTableObject.ObjectGroup.Owner.SqlDataObjects)
             {
                 namespaceNode = smallAccordion1.TreeView.AddTreeNode(group.Namespace, group.Namespace,
-                  TreeNodeType.NameSpace);
+                  TreeNodeType.DataFolder);
                 namespaceNode.DataItem = group;
                 namespaceNode.CanSelect = false;
                 namespaceNode.ToolTipText = group.Namespace;
 
                 // The owner table is passed so that it is left out; a user relation is not offered
                 // its own table as a target.
-                LoadTableObjects(group.Tables, relationObject.OwnerTable, nodeExtras, namespaceNode);
+                LoadTableObjects(group.Tables, relationObject.ParentTableObject, nodeExtras, namespaceNode);
 
                 // Only the owner's namespace is expanded. When the owner or its group is unknown,
                 // every namespace is expanded.
-                if (relationObject.OwnerTable == null || relationObject.OwnerTable.OwnerGroup == null ||
-                  relationObject.OwnerTable.OwnerGroup == group)
+                if (relationObject.ParentTableObject == null || relationObject.ParentTableObject.ObjectGroup == null ||
+                  relationObject.ParentTableObject.ObjectGroup == group)
                 {
                     namespaceNode.Expand();
                 }
 
-                if (relationObject.OwnerTable != null && relationObject.OwnerTable.OwnerGroup != null &&
-                  relationObject.OwnerTable.OwnerGroup == group)
+                if (relationObject.ParentTableObject != null && relationObject.ParentTableObject.ObjectGroup != null &&
+                  relationObject.ParentTableObject.ObjectGroup == group)
                 {
                     selNodeExtre = namespaceNode;
                 }
@@ -350,15 +350,15 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
         {
             Dictionary<SqlobjectXml.DataObjectGroup, List<SqlobjectXml.TableObject>> dictTables =
               Telremex.Data.VSPEditor.EditorHelper.DataObjects.GroupTables(
-                ((SqlobjectXml.ReturnFunctionObject)tableFunctionReference).OwnerClass.OwnerGroup.Database.SqlDataObjects,
-                tableFunctionReference.Table.Columns);
+                ((SqlobjectXml.ReturnFunctionObject)tableFunctionReference).Function.ObjectGroup.Owner.SqlDataObjects,
+                tableFunctionReference.TableFunction.Columns);
             SmallAccordionTreeView.TreeNodeExt tableNode = null;
 
             foreach (KeyValuePair<SqlobjectXml.DataObjectGroup, List<SqlobjectXml.TableObject>>
               group in dictTables)
             {
                 tableNode = smallAccordion1.TreeView.AddTreeNode(group.Key.Namespace, group.Key.Namespace,
-                  TreeNodeType.NameSpace);
+                  TreeNodeType.DataFolder);
                 tableNode.DataItem = group.Key;
                 tableNode.CanSelect = false;
                 tableNode.ToolTipText = group.Key.Namespace;
@@ -373,19 +373,19 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
         {
             Dictionary<SqlobjectXml.DataObjectGroup, List<SqlobjectXml.TableObject>> dictTables = null;
 
-            // A procedure reference reaches the database either through its own OwnerClass or
-            // through its Owner's OwnerClass. If it has neither, dictTables stays null.
-            if (((SqlobjectXml.ProcedureObjectResult)tableProcedureReference).OwnerClass != null)
+            // A procedure reference reaches the database either through its own Procedure or
+            // through the Procedure of its multiResults. If it has neither, dictTables stays null.
+            if (((SqlobjectXml.ProcedureObjectResult)tableProcedureReference).Procedure != null)
             {
                 dictTables = Telremex.Data.VSPEditor.EditorHelper.DataObjects.GroupTables(
-                  ((SqlobjectXml.ProcedureObjectResult)tableProcedureReference).OwnerClass.OwnerGroup.Database.SqlDataObjects,
-                  tableProcedureReference.Table.Columns);
+                  ((SqlobjectXml.ProcedureObjectResult)tableProcedureReference).Procedure.ObjectGroup.Owner.SqlDataObjects,
+                  tableProcedureReference.TableProcedure.Columns);
             }
-            else if (tableProcedureReference.Owner != null)
+            else if (tableProcedureReference.multiResults != null)
             {
                 dictTables = Telremex.Data.VSPEditor.EditorHelper.DataObjects.GroupTables(
-                  ((SqlobjectXml.ProcedureObjectResult)tableProcedureReference.Owner).OwnerClass.OwnerGroup.Database.SqlDataObjects,
-                  tableProcedureReference.Table.Columns);
+                  ((SqlobjectXml.ProcedureObjectResult)tableProcedureReference.multiResults).Procedure.ObjectGroup.Owner.SqlDataObjects,
+                  tableProcedureReference.TableProcedure.Columns);
             }
 
             SmallAccordionTreeView.TreeNodeExt tableNode = null;
@@ -394,7 +394,7 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
               group in dictTables)
             {
                 tableNode = smallAccordion1.TreeView.AddTreeNode(group.Key.Namespace, group.Key.Namespace,
-                  TreeNodeType.NameSpace);
+                  TreeNodeType.DataFolder);
                 tableNode.DataItem = group.Key;
                 tableNode.CanSelect = false;
                 tableNode.ToolTipText = group.Key.Namespace;
@@ -447,16 +447,16 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
                 if (table != ownerTable)
                 {
                     tableNode = namespaceNode.AddTreeNode(table.TypeName, table.TypeName,
-                      TreeNodeType.TableObject);
+                      TreeNodeType.Table);
                     tableNode.DataItem = table;
 
-                    tableNode.ToolTipText = table.Description;
+                    tableNode.ToolTipText = table.FullName;
 
                     // Names are compared with XmlNameHelper.Comparer rather than string equality,
                     // so matching follows that comparer's rules.
                     if (!sel && _tableObjectReference != null &&
-                      SqlobjectXml.XmlNameHelper.Comparer.CheckEquals(_tableObjectReference.Namespace, table.Namespace)
-                      && SqlobjectXml.XmlNameHelper.Comparer.CheckEquals(_tableObjectReference.TypeName, table.TypeName))
+                      SqlobjectXml.EditorOptions.GetStringComparer().Equals(_tableObjectReference.Namespace, table.Namespace)
+                      && SqlobjectXml.EditorOptions.GetStringComparer().Equals(_tableObjectReference.TypeName, table.TypeName))
                     {
                         smallAccordion1.TreeView.SelectedNode = tableNode;
                         sel = true;
@@ -525,7 +525,7 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
             foreach (SqlobjectXml.RelationObjectBase relation in relations)
             {
                 relationNode = tableNode.AddTreeNode(relation.PropertyName, relation.PropertyName,
-                  TreeNodeType.Relationship);
+                  TreeNodeType.Relation);
                 relationNode.DataItem = relation;
 
                 relationNode.CanSelect = false;
@@ -537,7 +537,7 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
                     // The tooltip reads the relation target, so a RelationObject shown here is
                     // expected to have a Target.
                     relationNode.ToolTipText = string.Format("{0} is mapped to {1}.", relationObject.PropertyName,
-                      relationObject.Target.Full);
+                      relationObject.MapTo);
                 }
                 else if (relation is SqlobjectXml.UserRelationObject)
                 {
@@ -566,6 +566,16 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
         {
             // Keeps the accordion group as wide as the panel's client area when the panel resizes.
             accGroup1.Width = panel1.ClientRectangle.Width;
+        }
+
+        // Event handler of the tree view that is AfterSelect event handler: OK is enabled only
+        // while a table is selected.
+
+        private void treeView_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
+        {
+            SmallAccordionTreeView.TreeNodeExt sNode = e.Node as SmallAccordionTreeView.TreeNodeExt;
+
+            ControlEnabled(sNode != null && sNode.DataItem is SqlobjectXml.TableObject);
         }
 
         // Event handler of Ok button that is Click event handler.
@@ -639,17 +649,17 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
                     // When the table status is TableInapplicable, the owner table goes first and
                     // the selected table second. Otherwise the order is reversed, so which side is
                     // foreign and which is master depends on this status.
-                    if (RelationObject.TableStatus == Data.TableStatus.TableInapplicable)
+                    if (RelationObject.TableStatus == Data.TableStatus.ForeignTable)
                     {
                         columnPairEditor = new ColumnsPairEditorForm(
-                          RelationObject as SqlobjectXml.UserRelationObject, RelationObject.OwnerTable,
+                          RelationObject as SqlobjectXml.UserRelationObject, RelationObject.ParentTableObject,
                           selTableNode.DataItem as SqlobjectXml.TableObject);
                     }
                     else
                     {
                         columnPairEditor = new ColumnsPairEditorForm(
                           RelationObject as SqlobjectXml.UserRelationObject, selTableNode.DataItem as SqlobjectXml.TableObject,
-                          RelationObject.OwnerTable);
+                          RelationObject.ParentTableObject);
                     }
 
                     // The pair editor is modal. Its result is kept only on OK, and each confirmed
