@@ -124,6 +124,23 @@ namespace Telremex.Data.VSPEditor.Tests
 			Assert.False(IsDirty(pane));
 		}
 
+		[Fact]
+		public void FactoryRefusesADocumentAnotherEditorHolds()
+		{
+			TelremexDataEditorFactory factory = new TelremexDataEditorFactory();
+			factory.SetSite(services);
+			IntPtr existing = Marshal.GetIUnknownForObject(new object());
+			IntPtr docView, docData;
+			string caption;
+			Guid commandUI;
+			int flags;
+
+			Assert.Equal(VSConstants.VS_E_INCOMPATIBLEDOCDATA, factory.CreateEditorInstance(VSConstants.CEF_OPENFILE, path, null, null, 0, existing,
+				out docView, out docData, out caption, out commandUI, out flags));
+			Assert.Equal(IntPtr.Zero, docView);
+			Marshal.Release(existing);
+		}
+
 		[Theory]
 		[InlineData("<Other xmlns=\"http://www.vendor.example/2013/1/TelremexData\" />")]
 		[InlineData("<TelremexData xmlns=\"http://schemas.example/other\" />")]
