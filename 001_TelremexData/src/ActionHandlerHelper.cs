@@ -14,7 +14,7 @@ namespace Telremex.Data
         /// <summary>
         /// Internal error actions handler
         /// </summary>
-        internal partial class ErrorActionHandler : FormattingHelper.MessageFormatter
+        internal partial class ErrorActionHandler : Telremex.Diagnostics.MessageProvider
         {
             /// <summary>
             /// Builds the messages of argument and component errors
@@ -33,7 +33,7 @@ namespace Telremex.Data
                     // Unlike GetExpectedArgumentMessage(string, Type), this uses the
                     // ArgumentTypeExpected text, which states that a type was required.
                     return string.Format(ErrorResources.ArgumentTypeExpected, argument,
-                        FormattingHelper.MessageFormatter.GetTypeName(type));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(type));
                 }
 
                 /// <summary>
@@ -53,7 +53,7 @@ namespace Telremex.Data
                     // The runtime type of the value is reported here, not the declared type of the
                     // argument.
                     return string.Format(ErrorResources.ArgumentTypeUnsupported, argument,
-                        FormattingHelper.MessageFormatter.GetTypeName(value.GetType()));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(value.GetType()));
                 }
 
                 /// <summary>
@@ -67,7 +67,7 @@ namespace Telremex.Data
                     // This reports a type directly, without a value, so there is no null branch
                     // and the type is passed to GetTypeName as given.
                     return string.Format(ErrorResources.ArgumentTypeUnsupported, argument,
-                        FormattingHelper.MessageFormatter.GetTypeName(type));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(type));
                 }
 
                 /// <summary>
@@ -91,7 +91,7 @@ namespace Telremex.Data
                     // Unlike the Type and Enum[] overloads, the single expected value goes through
                     // FormatValue, so it is rendered as a value rather than as a type name.
                     return string.Format(ErrorResources.ArgumentValueExpected, argument,
-                        FormattingHelper.MessageFormatter.FormatValue(value));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(value));
                 }
 
                 /// <summary>
@@ -106,7 +106,7 @@ namespace Telremex.Data
                     // the values are joined with "or" into one alternative list inside the same
                     // ArgumentValueExpected text.
                     return string.Format(ErrorResources.ArgumentValueExpected, argument,
-                        FormattingHelper.MessageFormatter.JoinValues(values, "or"));
+                        Telremex.Diagnostics.MessageProvider.FormatValues(values, "or"));
                 }
 
                 /// <summary>
@@ -118,7 +118,7 @@ namespace Telremex.Data
                 protected virtual string GetExpectedArgumentMessage(string argument, System.Type type)
                 {
                     return string.Format(ErrorResources.ArgumentValueExpected, argument,
-                        FormattingHelper.MessageFormatter.GetTypeName(type));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(type));
                 }
 
                 /// <summary>
@@ -133,7 +133,7 @@ namespace Telremex.Data
                     // from plain objects; they share the "or" wording and the
                     // ArgumentValueExpected text with the other overloads.
                     return string.Format(ErrorResources.ArgumentValueExpected, argument,
-                        FormattingHelper.MessageFormatter.JoinEnums(values, "or"));
+                        Telremex.Diagnostics.MessageProvider.FormatValues(values, "or"));
                 }
 
                 /// <summary>
@@ -163,7 +163,7 @@ namespace Telremex.Data
                 protected virtual string GetUnsupportedComponentMessage(System.Type type)
                 {
                     return string.Format(ErrorResources.ComponentUnsupported,
-                        FormattingHelper.MessageFormatter.GetTypeName(type));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(type));
                 }
 
                 /// <summary>
@@ -182,7 +182,7 @@ namespace Telremex.Data
                     // Only a non-null component reaches here, and its runtime type is named in the
                     // ComponentInvalid text.
                     return string.Format(ErrorResources.ComponentInvalid,
-                        FormattingHelper.MessageFormatter.GetTypeName(component.GetType()));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(component.GetType()));
                 }
 
                 /// <summary>
@@ -202,7 +202,7 @@ namespace Telremex.Data
                     // The index is the second format argument, after the type name, so the
                     // SelectUnsupported text is expected to use both placeholders.
                     return string.Format(ErrorResources.SelectUnsupported,
-                        FormattingHelper.MessageFormatter.GetTypeName(select.GetType()), index);
+                        Telremex.Diagnostics.MessageProvider.FormatValue(select.GetType()), index);
                 }
 
                 /// <summary>
@@ -221,7 +221,7 @@ namespace Telremex.Data
                     // This repeats the Type overload's formatting inline instead of calling it, so
                     // an override of the Type overload does not change this message.
                     return string.Format(ErrorResources.MapperUnsupported,
-                        FormattingHelper.MessageFormatter.GetTypeName(mapper.GetType()));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(mapper.GetType()));
                 }
 
                 /// <summary>
@@ -232,7 +232,7 @@ namespace Telremex.Data
                 protected virtual string GetUnsupportedMapperMessage(System.Type type)
                 {
                     return string.Format(ErrorResources.MapperUnsupported,
-                        FormattingHelper.MessageFormatter.GetTypeName(type));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(type));
                 }
 
                 /// <summary>
@@ -249,7 +249,7 @@ namespace Telremex.Data
                         return ErrorResources.MapperMissing;
                     }
                     return string.Format(ErrorResources.MapperInvalid,
-                        FormattingHelper.MessageFormatter.GetTypeName(mapper.GetType()));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(mapper.GetType()));
                 }
 
                 /// <summary>
@@ -266,7 +266,7 @@ namespace Telremex.Data
                         return ErrorResources.AnalyticFunctionNull;
                     }
                     return string.Format(ErrorResources.AnalyticFunctionUnsupported,
-                        FormattingHelper.MessageFormatter.GetTypeName(function.GetType()));
+                        Telremex.Diagnostics.MessageProvider.FormatValue(function.GetType()));
                 }
                 #endregion
             }

@@ -8,7 +8,7 @@ namespace Telremex.Data
 {
 	internal sealed partial class DataProviderFactory
 	{
-		internal partial class SqlProvider : ProviderBase.SqlProviderBase
+		internal partial class SqlProvider : Telremex.Diagnostics.MessageProvider
 		{
 			internal partial class ErrorMessages
 			{
@@ -19,11 +19,11 @@ namespace Telremex.Data
 				/// </summary>
 				protected virtual string CannotConvert( Type sourceType , string name , Type targetType )
 				{
-					return string.Format( Messages.CannotConvert , ProviderBase.SqlProviderBase.GetTypeName( sourceType ) , name , ProviderBase.SqlProviderBase.GetTypeName( targetType ) );
+					return string.Format( Messages.CannotConvert , Telremex.Diagnostics.MessageProvider.FormatValue( sourceType ) , name , Telremex.Diagnostics.MessageProvider.FormatValue( targetType ) );
 				}
 				protected virtual string InvalidCast( Type sourceType , string name , Type targetType )
 				{
-					return string.Format( Messages.InvalidCast , ProviderBase.SqlProviderBase.GetTypeName( sourceType ) , name , ProviderBase.SqlProviderBase.GetTypeName( targetType ) );
+					return string.Format( Messages.InvalidCast , Telremex.Diagnostics.MessageProvider.FormatValue( sourceType ) , name , Telremex.Diagnostics.MessageProvider.FormatValue( targetType ) );
 				}
 				/// <summary>
 				/// A null selectFrom gets its own message, since there is no runtime type to name.
@@ -34,11 +34,11 @@ namespace Telremex.Data
 					{
 						return string.Format( Messages.SelectFromNull , name ) ;
 					}
-					return string.Format( Messages.InvalidSelectFrom , name , ProviderBase.SqlProviderBase.GetTypeName( selectFrom.GetType() ) ) ;
+					return string.Format( Messages.InvalidSelectFrom , name , Telremex.Diagnostics.MessageProvider.FormatValue( selectFrom.GetType() ) ) ;
 				}
 				protected virtual string InvalidSelectFrom( string name , Type selectFromType )
 				{
-					return string.Format( Messages.InvalidSelectFrom , name , ProviderBase.SqlProviderBase.GetTypeName( selectFromType ) ) ;
+					return string.Format( Messages.InvalidSelectFrom , name , Telremex.Diagnostics.MessageProvider.FormatValue( selectFromType ) ) ;
 				}
 				/// <summary>
 				/// A null field is reported as the base FieldBase type, so callers always get an
@@ -54,14 +54,14 @@ namespace Telremex.Data
 				}
 				protected virtual string UnsupportedField( Type fieldType )
 				{
-					return string.Format( Messages.UnsupportedField , ProviderBase.SqlProviderBase.GetTypeName( fieldType ) ) ;
+					return string.Format( Messages.UnsupportedField , Telremex.Diagnostics.MessageProvider.FormatValue( fieldType ) ) ;
 				}
 				/// <summary>
 				/// function must not be null; its runtime type is read with no check.
 				/// </summary>
 				protected virtual string UnsupportedFunction( Telremex.Data.Common.TableUserDefinedFunction function )
 				{
-					return string.Format( Messages.UnsupportedFunction , ProviderBase.SqlProviderBase.GetTypeName( function.GetType() ) ) ;
+					return string.Format( Messages.UnsupportedFunction , Telremex.Diagnostics.MessageProvider.FormatValue( function.GetType() ) ) ;
 				}
 				/// <summary>
 				/// Unlike fields, a null component gets the dedicated NullComponent text, which
@@ -77,7 +77,7 @@ namespace Telremex.Data
 				}
 				protected virtual string UnsupportedComponent( Type componentType )
 				{
-					return string.Format( Messages.UnsupportedComponent , ProviderBase.SqlProviderBase.GetTypeName( componentType ) ) ;
+					return string.Format( Messages.UnsupportedComponent , Telremex.Diagnostics.MessageProvider.FormatValue( componentType ) ) ;
 				}
 				/// <summary>
 				/// value must not be null, because its runtime type is read directly; use the Type
@@ -85,11 +85,11 @@ namespace Telremex.Data
 				/// </summary>
 				protected virtual string TypeMismatch( object value , Type expectedType )
 				{
-					return string.Format( Messages.TypeMismatch , ProviderBase.SqlProviderBase.GetTypeName( value.GetType() ) , ProviderBase.SqlProviderBase.GetTypeName( expectedType ) ) ;
+					return string.Format( Messages.TypeMismatch , Telremex.Diagnostics.MessageProvider.FormatValue( value.GetType() ) , Telremex.Diagnostics.MessageProvider.FormatValue( expectedType ) ) ;
 				}
 				protected virtual string TypeMismatch( Type actualType , Type expectedType )
 				{
-					return string.Format( Messages.TypeMismatch , ProviderBase.SqlProviderBase.GetTypeName( actualType ) , ProviderBase.SqlProviderBase.GetTypeName( expectedType ) ) ;
+					return string.Format( Messages.TypeMismatch , Telremex.Diagnostics.MessageProvider.FormatValue( actualType ) , Telremex.Diagnostics.MessageProvider.FormatValue( expectedType ) ) ;
 				}
 				/// <summary>
 				/// A null value gets the ParameterNull message, and any other value is reported
@@ -101,11 +101,11 @@ namespace Telremex.Data
 					{
 						return string.Format( Messages.ParameterNull , parameterName ) ;
 					}
-					return string.Format( Messages.InvalidParameterType , parameterName , ProviderBase.SqlProviderBase.GetTypeName( value.GetType() ) ) ;
+					return string.Format( Messages.InvalidParameterType , parameterName , Telremex.Diagnostics.MessageProvider.FormatValue( value.GetType() ) ) ;
 				}
 				protected virtual string InvalidParameter( string parameterName , Type valueType )
 				{
-					return string.Format( Messages.InvalidParameterType , parameterName , ProviderBase.SqlProviderBase.GetTypeName( valueType ) ) ;
+					return string.Format( Messages.InvalidParameterType , parameterName , Telremex.Diagnostics.MessageProvider.FormatValue( valueType ) ) ;
 				}
 				/// <summary>
 				/// Same split as InvalidParameter: null and wrongly typed column values get
@@ -117,7 +117,7 @@ namespace Telremex.Data
 					{
 						return string.Format( Messages.ColumnValueNull , columnName ) ;
 					}
-					return string.Format( Messages.InvalidColumnValue , columnName , ProviderBase.SqlProviderBase.GetTypeName( value.GetType() ) ) ;
+					return string.Format( Messages.InvalidColumnValue , columnName , Telremex.Diagnostics.MessageProvider.FormatValue( value.GetType() ) ) ;
 				}
 			} 
 		}

@@ -5,7 +5,7 @@ namespace Telremex.Data
 {
 	internal sealed partial class ErrorMessages
 	{
-		internal partial class SqlMessages : MessageSource.MessageBuilder
+		internal partial class SqlMessages : Telremex.Diagnostics.MessageProvider
 		{
 			internal partial class Statements
 			{
@@ -19,7 +19,7 @@ namespace Telremex.Data
 					{
 						return SR.NullStoredFunction;
 					}
-					return string.Format(SR.UnsupportedStoredFunction, MessageSource.MessageBuilder.GetTypeName(function.GetType()));
+					return string.Format(SR.UnsupportedStoredFunction, Telremex.Diagnostics.MessageProvider.FormatValue(function.GetType()));
 				}
 
 				#endregion
@@ -32,9 +32,9 @@ namespace Telremex.Data
 					// the declaring type, because a null value has no runtime type to report.
 					if (string.IsNullOrEmpty(name) || value == null)
 					{
-						return string.Format(SR.InvalidMember, MessageSource.MessageBuilder.GetTypeName(type));
+						return string.Format(SR.InvalidMember, Telremex.Diagnostics.MessageProvider.FormatValue(type));
 					}
-					return string.Format(SR.MemberTypeMismatch, MessageSource.MessageBuilder.GetTypeName(type), name, MessageSource.MessageBuilder.GetTypeName(value.GetType()));
+					return string.Format(SR.MemberTypeMismatch, Telremex.Diagnostics.MessageProvider.FormatValue(type), name, Telremex.Diagnostics.MessageProvider.FormatValue(value.GetType()));
 				}
 
 				/// <summary>
@@ -43,7 +43,7 @@ namespace Telremex.Data
 				/// </summary>
 				protected virtual string GetMemberMessage(Type type, string name, Type valueType)
 				{
-					return string.Format(SR.MemberTypeMismatch, MessageSource.MessageBuilder.GetTypeName(type), name, MessageSource.MessageBuilder.GetTypeName(valueType));
+					return string.Format(SR.MemberTypeMismatch, Telremex.Diagnostics.MessageProvider.FormatValue(type), name, Telremex.Diagnostics.MessageProvider.FormatValue(valueType));
 				}
 
 				#endregion
@@ -74,12 +74,12 @@ namespace Telremex.Data
 					{
 						return SR.ParameterNameOrValueMissing;
 					}
-					return string.Format(SR.ParameterTypeNotSupported, name, MessageSource.MessageBuilder.GetTypeName(value.GetType()));
+					return string.Format(SR.ParameterTypeNotSupported, name, Telremex.Diagnostics.MessageProvider.FormatValue(value.GetType()));
 				}
 
 				protected virtual string GetParameterMessage(string name, Type valueType)
 				{
-					return string.Format(SR.ParameterTypeNotSupported, name, MessageSource.MessageBuilder.GetTypeName(valueType));
+					return string.Format(SR.ParameterTypeNotSupported, name, Telremex.Diagnostics.MessageProvider.FormatValue(valueType));
 				}
 
 				#endregion
@@ -94,12 +94,12 @@ namespace Telremex.Data
 					{
 						return SR.ColumnNameOrValueMissing;
 					}
-					return string.Format(SR.ColumnTypeNotSupported, name, MessageSource.MessageBuilder.GetTypeName(value.GetType()));
+					return string.Format(SR.ColumnTypeNotSupported, name, Telremex.Diagnostics.MessageProvider.FormatValue(value.GetType()));
 				}
 
 				protected virtual string GetColumnMessage(string name, Type valueType)
 				{
-					return string.Format(SR.ColumnTypeNotSupported, name, MessageSource.MessageBuilder.GetTypeName(valueType));
+					return string.Format(SR.ColumnTypeNotSupported, name, Telremex.Diagnostics.MessageProvider.FormatValue(valueType));
 				}
 
 				#endregion
@@ -121,7 +121,7 @@ namespace Telremex.Data
 				{
 					// The relations collection is formatted with its own ToString, so the text
 					// shown depends on that override.
-					return string.Format(SR.RelationNotFound, MessageSource.MessageBuilder.GetTypeName(entityType), relations);
+					return string.Format(SR.RelationNotFound, Telremex.Diagnostics.MessageProvider.FormatValue(entityType), relations);
 				}
 
 				#endregion
@@ -141,14 +141,14 @@ namespace Telremex.Data
 
 				protected virtual string GetTypeMessage(Type type)
 				{
-					return string.Format(SR.TypeNotSupported, MessageSource.MessageBuilder.GetTypeName(type));
+					return string.Format(SR.TypeNotSupported, Telremex.Diagnostics.MessageProvider.FormatValue(type));
 				}
 
 				protected virtual string GetContainerMessage(ISqlContainer container)
 				{
 					// GetContainerMessage has no null check, unlike the other builders, so a null
 					// container throws NullReferenceException here instead of yielding a message.
-					return string.Format(SR.ContainerNotSupported, MessageSource.MessageBuilder.GetTypeName(container.GetType()));
+					return string.Format(SR.ContainerNotSupported, Telremex.Diagnostics.MessageProvider.FormatValue(container.GetType()));
 				}
 
 				#endregion

@@ -5,12 +5,12 @@ namespace Telremex.Data
 {
 	internal sealed partial class ExceptionMessages
 	{
-		internal partial class SqlMessages : MessageFormatter
+		internal partial class SqlMessages : Telremex.Diagnostics.MessageProvider
 		{
 			/// <summary>
 			/// 提供參數不正確時的例外訊息。
 			/// </summary>
-			internal partial class ArgumentMessages : MessageFormatter.MessageSet
+			internal partial class ArgumentMessages
 			{
 				/// <summary>
 				/// 取得資料表元件未對應至指定對應器的訊息。
@@ -27,7 +27,7 @@ namespace Telremex.Data
 						return Resource.TableOrMapperNull;
 					}
 
-					return string.Format(Resource.TableNotMapped, tpTable.Name, MessageFormatter.GetName(tpMapper.GetType()));
+					return string.Format(Resource.TableNotMapped, tpTable.Name, Telremex.Diagnostics.MessageProvider.FormatValue(tpMapper.GetType()));
 				}
 
 				/// <summary>
@@ -45,7 +45,7 @@ namespace Telremex.Data
 						return Resource.SelectNull;
 					}
 
-					return string.Format(Resource.SelectNotSupported, MessageFormatter.GetName(tpSelect.GetType()), intRevision);
+					return string.Format(Resource.SelectNotSupported, Telremex.Diagnostics.MessageProvider.FormatValue(tpSelect.GetType()), intRevision);
 				}
 
 				/// <summary>
@@ -84,7 +84,7 @@ namespace Telremex.Data
 				/// <returns>訊息。</returns>
 				protected virtual string TypeNotSupported(Type tpType)
 				{
-					return string.Format(Resource.TypeNotSupported, MessageFormatter.GetName(tpType));
+					return string.Format(Resource.TypeNotSupported, Telremex.Diagnostics.MessageProvider.FormatValue(tpType));
 				}
 
 				/// <summary>
@@ -99,10 +99,10 @@ namespace Telremex.Data
 					// separate message.
 					if (tpValue == null)
 					{
-						return string.Format(Resource.NullConversion, MessageFormatter.GetName(tpType));
+						return string.Format(Resource.NullConversion, Telremex.Diagnostics.MessageProvider.FormatValue(tpType));
 					}
 
-					return string.Format(Resource.ConversionNotSupported, MessageFormatter.GetName(tpValue.GetType()), MessageFormatter.GetName(tpType));
+					return string.Format(Resource.ConversionNotSupported, Telremex.Diagnostics.MessageProvider.FormatValue(tpValue.GetType()), Telremex.Diagnostics.MessageProvider.FormatValue(tpType));
 				}
 
 				/// <summary>
@@ -117,10 +117,10 @@ namespace Telremex.Data
 					// GetNames.
 					if (tpValue == null)
 					{
-						return string.Format(Resource.NullConversion, MessageFormatter.GetNames(tpTypes));
+						return string.Format(Resource.NullConversion, Telremex.Diagnostics.MessageProvider.FormatValues(tpTypes));
 					}
 
-					return string.Format(Resource.ConversionNotSupported, MessageFormatter.GetName(tpValue.GetType()), MessageFormatter.GetNames(tpTypes));
+					return string.Format(Resource.ConversionNotSupported, Telremex.Diagnostics.MessageProvider.FormatValue(tpValue.GetType()), Telremex.Diagnostics.MessageProvider.FormatValues(tpTypes));
 				}
 
 				/// <summary>
@@ -133,7 +133,7 @@ namespace Telremex.Data
 				{
 					// The direction is boxed to Enum so the Enum overload of GetName formats it;
 					// tpOwner is not checked, so a null owner throws here.
-					return string.Format(Resource.OptionNotSupported, MessageFormatter.GetName(tpOwner.GetType()), MessageFormatter.GetName((Enum)tpDirection));
+					return string.Format(Resource.OptionNotSupported, Telremex.Diagnostics.MessageProvider.FormatValue(tpOwner.GetType()), Telremex.Diagnostics.MessageProvider.FormatValue((Enum)tpDirection));
 				}
 
 				/// <summary>
@@ -146,7 +146,7 @@ namespace Telremex.Data
 				{
 					// tpOwner is not null-checked here either, unlike the value-based overloads
 					// above.
-					return string.Format(Resource.OptionNotSupported, MessageFormatter.GetName(tpOwner.GetType()), MessageFormatter.GetNames(tpValues));
+					return string.Format(Resource.OptionNotSupported, Telremex.Diagnostics.MessageProvider.FormatValue(tpOwner.GetType()), Telremex.Diagnostics.MessageProvider.FormatValues(tpValues));
 				}
 
 				/// <summary>
@@ -166,7 +166,7 @@ namespace Telremex.Data
 						tpComponentTypes[i] = tpComponents[i].GetType();
 					}
 
-					return string.Format(Resource.ComponentsNotSupported, MessageFormatter.GetName(tpContainer.GetType()), MessageFormatter.GetNames(tpComponentTypes));
+					return string.Format(Resource.ComponentsNotSupported, Telremex.Diagnostics.MessageProvider.FormatValue(tpContainer.GetType()), Telremex.Diagnostics.MessageProvider.FormatValues(tpComponentTypes));
 				}
 
 				/// <summary>
@@ -178,7 +178,7 @@ namespace Telremex.Data
 				protected virtual string ComponentsNotSupported(ISqlContainer tpContainer, Type[] tpTypes)
 				{
 					// The types are passed in directly, so no instances are inspected here.
-					return string.Format(Resource.ComponentsNotSupported, MessageFormatter.GetName(tpContainer.GetType()), MessageFormatter.GetNames(tpTypes));
+					return string.Format(Resource.ComponentsNotSupported, Telremex.Diagnostics.MessageProvider.FormatValue(tpContainer.GetType()), Telremex.Diagnostics.MessageProvider.FormatValues(tpTypes));
 				}
 
 				/// <summary>
@@ -188,7 +188,7 @@ namespace Telremex.Data
 				/// <returns>訊息。</returns>
 				protected virtual string TypeInstanceInvalid(Type tpType)
 				{
-					return string.Format(Resource.TypeInstanceInvalid, MessageFormatter.GetName(tpType));
+					return string.Format(Resource.TypeInstanceInvalid, Telremex.Diagnostics.MessageProvider.FormatValue(tpType));
 				}
 			}
 		}
