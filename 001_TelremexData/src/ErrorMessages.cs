@@ -7,7 +7,7 @@ namespace Telremex.Data
 	{
 		internal partial class SqlMessages : Telremex.Diagnostics.MessageProvider
 		{
-			internal partial class Statements
+			internal partial class Statements : ActionHandlerHelper.ErrorActionHandler.ErrorMessageProvider
 			{
 				#region Stored Functions
 

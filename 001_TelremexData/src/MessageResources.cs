@@ -87,6 +87,11 @@ namespace Telremex.Data
         internal const string ArgumentInvalidValueFormat = "The argument '{0}' has a value of type {1} that is not valid.";
         internal const string ArgumentExpectedFormat = "The argument '{0}' must be {1}.";
         internal const string ArgumentExpectedButFormat = "The argument '{0}' is of type {1} but must be {2}.";
+        internal const string NullReference = "The object is null.";
+        internal const string NotSupported = "The operation is not supported.";
+        internal const string InvalidArgument = "The argument is not valid.";
+        internal const string InvalidTypeFormat = "A value of type {0} is not valid here.";
+        internal const string InvalidConversionFormat = "A value of type {0} cannot be converted to {1}.";
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace Telremex.Data
     {
         internal partial class DataMessages : Telremex.Diagnostics.MessageProvider
         {
-            internal partial class DataTypeMessages : Telremex.Diagnostics.MessageProvider.TypeMessages
+            internal partial class DataTypeMessages : ExceptionMessages.SqlMessages.ArgumentMessages
             {
                 /// <summary>
                 /// Formats a set of types as the single item of InvalidTypeFormat, for a value that
@@ -14,12 +14,12 @@ namespace Telremex.Data
                 /// </summary>
                 protected virtual string GetMessage(Type[] sourceTypes)
                 {
-                    return string.Format(Strings.InvalidTypeFormat, (object)Telremex.Diagnostics.MessageProvider.FormatTypes(sourceTypes));
+                    return string.Format(Strings.InvalidTypeFormat, (object)Telremex.Diagnostics.MessageProvider.FormatValues(sourceTypes));
                 }
 
                 protected virtual string GetMessage(Telremex.Errors.TypeReference type)
                 {
-                    return string.Format(Strings.InvalidTypeFormat, (object)Telremex.Diagnostics.MessageProvider.FormatType(type));
+                    return string.Format(Strings.InvalidTypeFormat, (object)Telremex.Diagnostics.MessageProvider.FormatValue(type));
                 }
 
                 /// <summary>
@@ -29,32 +29,32 @@ namespace Telremex.Data
                 /// </summary>
                 protected virtual string GetMessage(Type type, Type targetType)
                 {
-                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatType(type), (object)Telremex.Diagnostics.MessageProvider.FormatType(targetType));
+                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatValue(type), (object)Telremex.Diagnostics.MessageProvider.FormatValue(targetType));
                 }
 
                 protected virtual string GetMessage(Type type, Type[] targetTypes)
                 {
-                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatType(type), (object)Telremex.Diagnostics.MessageProvider.FormatTypes(targetTypes));
+                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatValue(type), (object)Telremex.Diagnostics.MessageProvider.FormatValues(targetTypes));
                 }
 
                 protected virtual string GetMessage(Type[] sourceTypes, Type targetType)
                 {
-                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatTypes(sourceTypes), (object)Telremex.Diagnostics.MessageProvider.FormatType(targetType));
+                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatValues(sourceTypes), (object)Telremex.Diagnostics.MessageProvider.FormatValue(targetType));
                 }
 
                 protected virtual string GetMessage(Type[] sourceTypes, Type[] targetTypes)
                 {
-                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatTypes(sourceTypes), (object)Telremex.Diagnostics.MessageProvider.FormatTypes(targetTypes));
+                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatValues(sourceTypes), (object)Telremex.Diagnostics.MessageProvider.FormatValues(targetTypes));
                 }
 
                 protected virtual string GetMessage(Telremex.Errors.TypeReference type, Type targetType)
                 {
-                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatType(type), (object)Telremex.Diagnostics.MessageProvider.FormatType(targetType));
+                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatValue(type), (object)Telremex.Diagnostics.MessageProvider.FormatValue(targetType));
                 }
 
                 protected virtual string GetMessage(Telremex.Errors.TypeReference type, Type[] targetTypes)
                 {
-                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatType(type), (object)Telremex.Diagnostics.MessageProvider.FormatTypes(targetTypes));
+                    return string.Format(Strings.InvalidConversionFormat, (object)Telremex.Diagnostics.MessageProvider.FormatValue(type), (object)Telremex.Diagnostics.MessageProvider.FormatValues(targetTypes));
                 }
             }
 
@@ -62,7 +62,7 @@ namespace Telremex.Data
             /// Raises NullReferenceException directly rather than an argument exception, so callers
             /// see the same type the runtime would throw.
             /// </summary>
-            internal class DataNullMessages : Telremex.Diagnostics.MessageProvider.NullMessages
+            internal class DataNullMessages
             {
                 /// <summary>
                 /// Never returns normally. Because the return type is void, the compiler still
@@ -75,26 +75,26 @@ namespace Telremex.Data
                 }
             }
 
-            internal partial class SqlErrors
+            internal partial class SqlErrors : ErrorMessages.SqlMessages.Statements
             {
                 internal virtual void AnalyticFunctionNotSupported(Telremex.Data.Common.AnalyticFunction function)
                 {
-                    throw new SqlObjectException(AnalyticFunctionMessage(function));
+                    throw new SqlObjectException(GetUnsupportedAnalyticFunctionMessage(function));
                 }
 
                 internal virtual void StoredFunctionNotSupported(IStoredFunction function)
                 {
-                    throw new SqlObjectException(StoredFunctionMessage(function));
+                    throw new SqlObjectException(GetStoredFunctionMessage(function));
                 }
 
                 internal virtual void InvalidMember(Type type, string memberName, object value)
                 {
-                    throw new SqlObjectException(InvalidMemberMessage(type, memberName, value));
+                    throw new SqlObjectException(GetMemberMessage(type, memberName, value));
                 }
 
                 internal virtual void InvalidMember(Type type, string memberName, Type memberType)
                 {
-                    throw new SqlObjectException(InvalidMemberMessage(type, memberName, memberType));
+                    throw new SqlObjectException(GetMemberMessage(type, memberName, memberType));
                 }
 
                 /// <summary>
@@ -108,12 +108,12 @@ namespace Telremex.Data
 
                 internal virtual void InvalidComponentValue(ISqlComponent component, object value)
                 {
-                    throw new SqlObjectException(InvalidComponentValueMessage(component, value));
+                    throw new SqlObjectException(GetComponentMessage(component, value));
                 }
 
                 internal virtual void InvalidName(string name)
                 {
-                    throw new SqlObjectException(InvalidNameMessage(name));
+                    throw new SqlObjectException(GetNameMessage(name));
                 }
 
                 /// <summary>
@@ -127,7 +127,7 @@ namespace Telremex.Data
 
                 internal virtual void InvalidArgument(string argumentName, object value)
                 {
-                    throw new SqlObjectException(InvalidArgumentMessage(argumentName, value));
+                    throw new SqlObjectException(GetUnsupportedArgumentMessage(argumentName, value));
                 }
             }
         }

@@ -5,18 +5,16 @@ using System.Configuration.Provider;
 using System.Management;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Telremex.Configuration;
 using Telremex.Errors;
-using Telremex.Text.RegularExpressions;
 namespace Telremex.Data
 {
     internal sealed partial class IDMSSqlUpdate
     {
         #region Instance class: PreUpdate
 
-        internal partial class PreUpdate : SqlUpdateHandler
+        internal partial class PreUpdate : Telremex.Diagnostics.MessageProvider
         {
-            internal partial class Element : SqlUpdateHandler.ElementHandler
+            internal partial class Element : Metadatas.DataMessages.DataTypeMessages
             {
                 #region Generated Instance method: GetTable
 
@@ -29,7 +27,7 @@ namespace Telremex.Data
                     // The id argument becomes ArgumentException.ParamName, so it names the
                     // offending table while the formatted text carries the detail; swapping the
                     // two arguments would put the message where the parameter name belongs.
-                    throw new System.ArgumentException(FormatTableMessage(tableComponent, mapper), tableID);
+                    throw new System.ArgumentException(TableNotMapped(tableComponent, mapper), tableID);
                 }
 
                 #endregion // Generated Instance method: GetTable
@@ -43,7 +41,7 @@ namespace Telremex.Data
                 /// </summary>
                 internal virtual void GetColumn(string columnID, ISelect select, int index)
                 {
-                    throw new System.ArgumentException(FormatColumnMessage(select, index), columnID);
+                    throw new System.ArgumentException(SelectNotSupported(select, index), columnID);
                 }
 
                 #endregion // Generated Instance method: GetColumn
@@ -56,7 +54,7 @@ namespace Telremex.Data
                 /// </summary>
                 internal virtual void GetParameter(string parameterID, ProviderName providerName)
                 {
-                    throw new System.ArgumentException(FormatParameterMessage(providerName), parameterID);
+                    throw new System.ArgumentException(ProviderNotSupported(providerName), parameterID);
                 }
 
                 #endregion // Generated Instance method: GetParameter
@@ -70,7 +68,7 @@ namespace Telremex.Data
                 /// </summary>
                 internal virtual void GetParameterValue(string parameterValueID, object value)
                 {
-                    throw new System.ArgumentException(FormatValueMessage(value), parameterValueID);
+                    throw new System.ArgumentException(TypeNotSupported(value), parameterValueID);
                 }
 
                 #endregion // Generated Instance method: GetParameterValue
@@ -79,7 +77,7 @@ namespace Telremex.Data
 
                 internal virtual void GetParameterValue(string parameterValueID, System.Type type)
                 {
-                    throw new System.ArgumentException(FormatValueMessage(type), parameterValueID);
+                    throw new System.ArgumentException(TypeNotSupported(type), parameterValueID);
                 }
 
                 #endregion // Generated Instance method: GetParameterValue
@@ -92,7 +90,7 @@ namespace Telremex.Data
                 /// </summary>
                 internal virtual void GetProcedureParameter(string parameterValueID, object value, System.Type type)
                 {
-                    throw new System.ArgumentException(FormatProcedureParameterMessage(value, type), parameterValueID);
+                    throw new System.ArgumentException(ConversionNotSupported(value, type), parameterValueID);
                 }
 
                 #endregion // Generated Instance method: GetProcedureParameter
@@ -101,7 +99,7 @@ namespace Telremex.Data
 
                 internal virtual void GetProcedureParameter(string parameterValueID, object value, System.Type[] types)
                 {
-                    throw new System.ArgumentException(FormatProcedureParameterMessage(value, types), parameterValueID);
+                    throw new System.ArgumentException(ConversionNotSupported(value, types), parameterValueID);
                 }
 
                 #endregion // Generated Instance method: GetProcedureParameter
@@ -114,7 +112,7 @@ namespace Telremex.Data
                 /// </summary>
                 internal virtual void GetResult(string id, object value, System.Data.ParameterDirection direction)
                 {
-                    throw new System.ArgumentException(FormatResultMessage(value, direction), id);
+                    throw new System.ArgumentException(OptionNotSupported(value, direction), id);
                 }
 
                 #endregion // Generated Instance method: GetResult
@@ -127,7 +125,7 @@ namespace Telremex.Data
                 /// </summary>
                 internal virtual void GetResult(string id, object value, System.Enum[] values)
                 {
-                    throw new System.ArgumentException(FormatResultMessage(value, values), id);
+                    throw new System.ArgumentException(OptionNotSupported(value, values), id);
                 }
 
                 #endregion // Generated Instance method: GetResult
@@ -140,21 +138,21 @@ namespace Telremex.Data
                 /// </summary>
                 internal virtual void GetValueType(string id, System.Type type)
                 {
-                    throw new System.ArgumentException(FormatTypeMessage(type), id);
+                    throw new System.ArgumentException(TypeInstanceInvalid(type), id);
                 }
 
                 internal virtual void GetValueType(string id, System.Type[] types)
                 {
-                    throw new System.ArgumentException(FormatTypeMessage(types), id);
+                    throw new System.ArgumentException(GetMessage(types), id);
                 }
 
                 /// <summary>
                 /// The ErrorType overloads describe the failure by category instead of by the
                 /// offending type.
                 /// </summary>
-                internal virtual void GetValueType(string id, Telremex.Errors.ErrorType errorType)
+                internal virtual void GetValueType(string id, Telremex.Errors.TypeReference errorType)
                 {
-                    throw new System.ArgumentException(FormatTypeMessage(errorType), id);
+                    throw new System.ArgumentException(GetMessage(errorType), id);
                 }
 
                 /// <summary>
@@ -163,32 +161,32 @@ namespace Telremex.Data
                 /// </summary>
                 internal virtual void GetValueType(string id, System.Type type, System.Type expectedType)
                 {
-                    throw new System.ArgumentException(FormatTypeMessage(type, expectedType), id);
+                    throw new System.ArgumentException(GetMessage(type, expectedType), id);
                 }
 
                 internal virtual void GetValueType(string id, System.Type type, System.Type[] expectedTypes)
                 {
-                    throw new System.ArgumentException(FormatTypeMessage(type, expectedTypes), id);
+                    throw new System.ArgumentException(GetMessage(type, expectedTypes), id);
                 }
 
                 internal virtual void GetValueType(string id, System.Type[] types, System.Type expectedType)
                 {
-                    throw new System.ArgumentException(FormatTypeMessage(types, expectedType), id);
+                    throw new System.ArgumentException(GetMessage(types, expectedType), id);
                 }
 
                 internal virtual void GetValueType(string id, System.Type[] types, System.Type[] expectedTypes)
                 {
-                    throw new System.ArgumentException(FormatTypeMessage(types, expectedTypes), id);
+                    throw new System.ArgumentException(GetMessage(types, expectedTypes), id);
                 }
 
-                internal virtual void GetValueType(string id, Telremex.Errors.ErrorType errorType, System.Type expectedType)
+                internal virtual void GetValueType(string id, Telremex.Errors.TypeReference errorType, System.Type expectedType)
                 {
-                    throw new System.ArgumentException(FormatTypeMessage(errorType, expectedType), id);
+                    throw new System.ArgumentException(GetMessage(errorType, expectedType), id);
                 }
 
-                internal virtual void GetValueType(string id, Telremex.Errors.ErrorType errorType, System.Type[] expectedTypes)
+                internal virtual void GetValueType(string id, Telremex.Errors.TypeReference errorType, System.Type[] expectedTypes)
                 {
-                    throw new System.ArgumentException(FormatTypeMessage(errorType, expectedTypes), id);
+                    throw new System.ArgumentException(GetMessage(errorType, expectedTypes), id);
                 }
 
                 #endregion // Generated Instance method: GetValueType
@@ -201,7 +199,7 @@ namespace Telremex.Data
                 /// </summary>
                 internal virtual void GetListOfValues(string id, ISqlContainer container, ISqlComponent[] elements)
                 {
-                    throw new System.ArgumentException(FormatListMessage(container, elements), id);
+                    throw new System.ArgumentException(ComponentsNotSupported(container, elements), id);
                 }
 
                 #endregion // Generated Instance method: GetListOfValues
@@ -210,7 +208,7 @@ namespace Telremex.Data
 
                 internal virtual void GetListOfValues(string id, ISqlContainer container, System.Type[] elementTypes)
                 {
-                    throw new System.ArgumentException(FormatListMessage(container, elementTypes), id);
+                    throw new System.ArgumentException(ComponentsNotSupported(container, elementTypes), id);
                 }
 
                 #endregion // Generated Instance method: GetListOfValues
