@@ -90,6 +90,7 @@ namespace Telremex.Data
         internal const string NullReference = "The object is null.";
         internal const string NotSupported = "The operation is not supported.";
         internal const string InvalidArgument = "The argument is not valid.";
+        internal const string EmptyArgument = "The argument is empty.";
         internal const string InvalidTypeFormat = "A value of type {0} is not valid here.";
         internal const string InvalidConversionFormat = "A value of type {0} cannot be converted to {1}.";
     }

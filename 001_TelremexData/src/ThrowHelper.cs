@@ -7,9 +7,9 @@ namespace Telremex.Data
     {
         #region Classes.
 
-        internal partial class SqlExceptionThrower : Diagnostics.ExceptionThrower
+        internal partial class SqlExceptionThrower : Telremex.Diagnostics.MessageProvider
         {
-            internal partial class ArgumentExceptionThrower : Diagnostics.ExceptionThrower.ArgumentExceptionThrower
+            internal partial class ArgumentExceptionThrower : ErrorMessages.Sql.Arguments
             {
                 #region Methods.
 
@@ -19,7 +19,7 @@ namespace Telremex.Data
                 /// ParamName, so it should name the caller's parameter, not the offending value.
                 /// </summary>
                 internal virtual void ThrowInvalidType(string paramName, Type type) {
-                    throw new ArgumentException(GetInvalidTypeMessage(type), paramName);
+                    throw new ArgumentException(InvalidArgumentType(paramName, type), paramName);
                 }
 
                 /// <summary>
@@ -28,23 +28,23 @@ namespace Telremex.Data
                 /// between the two.
                 /// </summary>
                 internal virtual void ThrowInvalidValue(string paramName, object value, object expected) {
-                    throw new ArgumentException(GetInvalidValueMessage(value, expected), paramName);
+                    throw new ArgumentException(ArgumentOutOfRange(paramName, value, expected), paramName);
                 }
 
                 internal virtual void ThrowInvalidValue(string paramName, Type type, object value) {
-                    throw new ArgumentException(GetInvalidValueMessage(type, value), paramName);
+                    throw new ArgumentException(ArgumentOutOfRange(paramName, value, type), paramName);
                 }
 
                 internal virtual void ThrowInvalidArgument(string paramName, object value) {
-                    throw new ArgumentException(GetInvalidArgumentMessage(value), paramName);
+                    throw new ArgumentException(InvalidArgument(paramName, value), paramName);
                 }
 
                 internal virtual void ThrowEmptyArgument(string paramName) {
-                    throw new ArgumentException(ExceptionMessages.EmptyArgument, paramName);
+                    throw new ArgumentException(Strings.EmptyArgument, paramName);
                 }
 
                 internal virtual void ThrowInvalidArgument(string paramName) {
-                    throw new ArgumentException(ExceptionMessages.InvalidArgument, paramName);
+                    throw new ArgumentException(Strings.InvalidArgument, paramName);
                 }
 
                 /// <summary>
@@ -52,11 +52,11 @@ namespace Telremex.Data
                 /// of any enum type can appear in the message.
                 /// </summary>
                 internal virtual void ThrowUnsupportedIsolationLevel(string paramName, IsolationLevel isolationLevel, Enum[] supportedLevels) {
-                    throw new ArgumentException(GetUnsupportedIsolationLevelMessage(isolationLevel, supportedLevels), paramName);
+                    throw new ArgumentException(UnsupportedIsolationLevel(isolationLevel, supportedLevels), paramName);
                 }
 
                 internal virtual void ThrowInvalidName(string paramName, string name) {
-                    throw new ArgumentException(GetInvalidNameMessage(name), paramName);
+                    throw new ArgumentException(InvalidName(name), paramName);
                 }
 
                 /// <summary>
@@ -64,11 +64,11 @@ namespace Telremex.Data
                 /// component type when no instance exists.
                 /// </summary>
                 internal virtual void ThrowInvalidComponent(string paramName, ISqlComponent component) {
-                    throw new ArgumentException(GetInvalidComponentMessage(component), paramName);
+                    throw new ArgumentException(UnsupportedComponent(component), paramName);
                 }
 
                 internal virtual void ThrowInvalidComponent(string paramName, Type componentType) {
-                    throw new ArgumentException(GetInvalidComponentMessage(componentType), paramName);
+                    throw new ArgumentException(UnsupportedComponent(componentType), paramName);
                 }
 
                 /// <summary>
@@ -76,19 +76,19 @@ namespace Telremex.Data
                 /// member inside it that failed.
                 /// </summary>
                 internal virtual void ThrowInvalidMember(string paramName, string memberName, object value) {
-                    throw new ArgumentException(GetInvalidMemberMessage(memberName, value), paramName);
+                    throw new ArgumentException(InvalidArgumentType(memberName, value), paramName);
                 }
 
                 internal virtual void ThrowInvalidMember(string paramName, string memberName, Type type) {
-                    throw new ArgumentException(GetInvalidMemberMessage(memberName, type), paramName);
+                    throw new ArgumentException(InvalidArgumentType(memberName, type), paramName);
                 }
 
                 internal virtual void ThrowUnknownMember(string paramName, string memberName) {
-                    throw new ArgumentException(GetUnknownMemberMessage(memberName), paramName);
+                    throw new ArgumentException(InvalidArgument(memberName), paramName);
                 }
 
                 internal virtual void ThrowUnknownMember(string paramName, string memberName, object value) {
-                    throw new ArgumentException(GetUnknownMemberMessage(memberName, value), paramName);
+                    throw new ArgumentException(InvalidArgument(memberName, value), paramName);
                 }
 
                 /// <summary>
@@ -97,7 +97,7 @@ namespace Telremex.Data
                 /// whether an expected value, several values or a type go into the message.
                 /// </summary>
                 internal virtual void ThrowInvalidParameterValue(string paramName, string parameterName, object value) {
-                    throw new ArgumentException(GetInvalidParameterValueMessage(parameterName, value), paramName);
+                    throw new ArgumentException(ArgumentOutOfRange(parameterName, value), paramName);
                 }
 
                 /// <summary>
@@ -105,23 +105,23 @@ namespace Telremex.Data
                 /// values, which is the reverse of ThrowInvalidValue(paramName, value, expected).
                 /// </summary>
                 internal virtual void ThrowInvalidParameterValue(string paramName, string parameterName, object expected, object value) {
-                    throw new ArgumentException(GetInvalidParameterValueMessage(parameterName, expected, value), paramName);
+                    throw new ArgumentException(ArgumentOutOfRange(parameterName, value, expected), paramName);
                 }
 
                 internal virtual void ThrowInvalidParameterValue(string paramName, string parameterName, object[] values) {
-                    throw new ArgumentException(GetInvalidParameterValueMessage(parameterName, values), paramName);
+                    throw new ArgumentException(ArgumentOutOfRange(parameterName, values), paramName);
                 }
 
                 internal virtual void ThrowInvalidParameterValue(string paramName, string parameterName, object expected, object[] values) {
-                    throw new ArgumentException(GetInvalidParameterValueMessage(parameterName, expected, values), paramName);
+                    throw new ArgumentException(ArgumentOutOfRange(parameterName, expected, values), paramName);
                 }
 
                 internal virtual void ThrowInvalidParameterValue(string paramName, string parameterName, Type type) {
-                    throw new ArgumentException(GetInvalidParameterValueMessage(parameterName, type), paramName);
+                    throw new ArgumentException(ArgumentOutOfRange(parameterName, type), paramName);
                 }
 
                 internal virtual void ThrowInvalidParameterValue(string paramName, string parameterName, object expected, Type type) {
-                    throw new ArgumentException(GetInvalidParameterValueMessage(parameterName, expected, type), paramName);
+                    throw new ArgumentException(ArgumentOutOfRange(parameterName, expected, type), paramName);
                 }
 
                 #endregion Methods.
