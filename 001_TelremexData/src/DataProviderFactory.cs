@@ -10,7 +10,7 @@ namespace Telremex.Data
 	{
 		internal partial class SqlProvider : Telremex.Diagnostics.MessageProvider
 		{
-			internal partial class ErrorMessages
+			internal partial class ErrorMessages : Telremex.Data.ErrorMessages.SqlMessages.Statements
 			{
 				/// <summary>
 				/// Builds the message for a value that could not be converted; both types go

@@ -120,6 +120,31 @@ namespace Telremex.Data
     }
 }
 
+namespace Telremex.Data
+{
+    /// <summary>
+    /// Message resources of the core.
+    /// </summary>
+    internal static class SqlErrorText
+    {
+        internal const string MemberNotFound = "The member is not found.";
+        internal const string InvalidState = "The statement is not in a valid state.";
+        internal const string TableNotFound = "The table is not found.";
+        internal const string NoConnection = "No connection is set.";
+        internal const string NoTransaction = "No transaction is started.";
+        internal const string NoPrimaryKey = "The table has no primary key.";
+        internal const string ReadOnly = "The value is read-only.";
+        internal const string EmptyQuery = "The query is empty.";
+        internal const string ExecutionFailed = "The SQL statement failed.";
+        internal const string LoadFailed = "The data could not be loaded.";
+        internal const string NotSupported = "The operation is not supported.";
+        internal const string NoParameters = "The statement has no parameters.";
+        internal const string NoColumns = "The statement has no columns.";
+        internal const string NoRows = "The statement returned no rows.";
+        internal const string NoOwner = "The component has no owner.";
+    }
+}
+
 namespace Telremex.Data.Properties
 {
     /// <summary>

@@ -5,9 +5,9 @@ namespace Telremex.Data
 {
 	internal sealed partial class SqlErrors
 	{
-		internal partial class SqlObjectErrors : ErrorHandling.ErrorReporterBase
+		internal partial class SqlObjectErrors : Telremex.Diagnostics.MessageProvider
 		{
-			internal partial class ErrorRaiser
+			internal partial class ErrorRaiser : DataProviderFactory.SqlProvider.ErrorMessages
 			{
 				/// <summary>
 				/// Every method here ends by throwing SqlObjectException and never returns
@@ -16,7 +16,7 @@ namespace Telremex.Data
 				/// </summary>
 				internal virtual void ThrowInvalidMemberType(string memberName, Type type)
 				{
-					throw new SqlObjectException(FormatInvalidMemberType(memberName, type));
+					throw new SqlObjectException(GetColumnMessage(memberName, type));
 				}
 				/// <summary>
 				/// The parameterless overloads use fixed text from SqlErrorText; the overloads with
@@ -33,11 +33,11 @@ namespace Telremex.Data
 				/// </summary>
 				internal virtual void ThrowMemberNotFound(string memberName, object source)
 				{
-					throw new SqlObjectException(FormatMemberNotFound(memberName, source));
+					throw new SqlObjectException(GetNameMessage(memberName));
 				}
 				internal virtual void ThrowMemberNotFound(string memberName, Type type)
 				{
-					throw new SqlObjectException(FormatMemberNotFound(memberName, type));
+					throw new SqlObjectException(GetNameMessage(memberName));
 				}
 				internal virtual void ThrowInvalidState()
 				{
@@ -49,11 +49,11 @@ namespace Telremex.Data
 				/// </summary>
 				internal virtual void ThrowRelationNotFound(object source, Telremex.Data.Common.RelationTableCollection relations)
 				{
-					throw new SqlObjectException(FormatRelationNotFound(source, relations));
+					throw new SqlObjectException(GetRelationMessage(source, relations));
 				}
 				internal virtual void ThrowRelationNotFound(Type type, Telremex.Data.Common.RelationTableCollection relations)
 				{
-					throw new SqlObjectException(FormatRelationNotFound(type, relations));
+					throw new SqlObjectException(GetRelationMessage(type, relations));
 				}
 				internal virtual void ThrowTableNotFound()
 				{
@@ -61,11 +61,11 @@ namespace Telremex.Data
 				}
 				internal virtual void ThrowTableNotFound(string tableName)
 				{
-					throw new SqlObjectException(FormatTableNotFound(tableName));
+					throw new SqlObjectException(GetTableMessage(tableName));
 				}
 				internal virtual void ThrowTypeNotMapped(Type type)
 				{
-					throw new SqlObjectException(FormatTypeNotMapped(type));
+					throw new SqlObjectException(GetTypeMessage(type));
 				}
 				internal virtual void ThrowNoConnection()
 				{
@@ -77,7 +77,7 @@ namespace Telremex.Data
 				}
 				internal virtual void ThrowInvalidContainer(ISqlContainer container)
 				{
-					throw new SqlObjectException(FormatInvalidContainer(container));
+					throw new SqlObjectException(GetContainerMessage(container));
 				}
 				internal virtual void ThrowNoPrimaryKey()
 				{
@@ -93,19 +93,19 @@ namespace Telremex.Data
 				/// </summary>
 				internal virtual void ThrowInvalidMapping(Type sourceType, string memberName, Type targetType)
 				{
-					throw new SqlObjectException(FormatInvalidMapping(sourceType, memberName, targetType));
+					throw new SqlObjectException(InvalidCast(sourceType, memberName, targetType));
 				}
 				internal virtual void ThrowInvalidConversion(Type sourceType, string memberName, Type targetType)
 				{
-					throw new SqlObjectException(FormatInvalidConversion(sourceType, memberName, targetType));
+					throw new SqlObjectException(CannotConvert(sourceType, memberName, targetType));
 				}
 				internal virtual void ThrowInvalidSelect(string name, ISelectFrom select)
 				{
-					throw new SqlObjectException(FormatInvalidSelect(name, select));
+					throw new SqlObjectException(InvalidSelectFrom(name, select));
 				}
 				internal virtual void ThrowInvalidSelect(string name, Type type)
 				{
-					throw new SqlObjectException(FormatInvalidSelect(name, type));
+					throw new SqlObjectException(InvalidSelectFrom(name, type));
 				}
 				internal virtual void ThrowEmptyQuery()
 				{
@@ -113,11 +113,11 @@ namespace Telremex.Data
 				}
 				internal virtual void ThrowInvalidField(FieldBase field)
 				{
-					throw new SqlObjectException(FormatInvalidField(field));
+					throw new SqlObjectException(UnsupportedField(field));
 				}
 				internal virtual void ThrowInvalidField(Type type)
 				{
-					throw new SqlObjectException(FormatInvalidField(type));
+					throw new SqlObjectException(UnsupportedField(type));
 				}
 				/// <summary>
 				/// The inner exception is kept as InnerException, so the original failure and its
@@ -153,15 +153,15 @@ namespace Telremex.Data
 				}
 				internal virtual void ThrowInvalidFunction(TableUserDefinedFunction function)
 				{
-					throw new SqlObjectException(FormatInvalidFunction(function));
+					throw new SqlObjectException(UnsupportedFunction(function));
 				}
 				internal virtual void ThrowInvalidComponent(ISqlComponent component)
 				{
-					throw new SqlObjectException(FormatInvalidComponent(component));
+					throw new SqlObjectException(UnsupportedComponent(component));
 				}
 				internal virtual void ThrowInvalidComponent(Type type)
 				{
-					throw new SqlObjectException(FormatInvalidComponent(type));
+					throw new SqlObjectException(UnsupportedComponent(type));
 				}
 				internal virtual void ThrowNoOwner()
 				{
@@ -173,11 +173,11 @@ namespace Telremex.Data
 				/// </summary>
 				internal virtual void ThrowIncompatibleType(object value, Type expectedType)
 				{
-					throw new SqlObjectException(FormatIncompatibleType(value, expectedType));
+					throw new SqlObjectException(TypeMismatch(value, expectedType));
 				}
 				internal virtual void ThrowIncompatibleType(Type actualType, Type expectedType)
 				{
-					throw new SqlObjectException(FormatIncompatibleType(actualType, expectedType));
+					throw new SqlObjectException(TypeMismatch(actualType, expectedType));
 				}
 			}
 		}
