@@ -1,5 +1,4 @@
 using System;
-using Telremex.Diagnostics;
 using System.ComponentModel;
 
 namespace Telremex.Data.Common
@@ -218,7 +217,7 @@ namespace Telremex.Data.Common
                     // Null is rejected only when it differs from the current value. Because a new
                     // condition starts with null fields, assigning null to an unset operand is
                     // silently ignored.
-                    ExceptionHelper.ArgumentNull.Throw("value");
+                    ExceptionHelper.ThrowArgumentNull("value");
                 }
 
                 // The field is assigned before the old component is removed, so the getter already
@@ -245,6 +244,11 @@ namespace Telremex.Data.Common
                     // decides how the created component is added and positioned.
                     leftComponent = CreateLeftComponent(value);
                 }
+                // The left operand always goes first, in front of BETWEEN.
+                if (leftComponent != null)
+                {
+                    MoveFirst(leftComponent);
+                }
             }
         }
 
@@ -262,7 +266,7 @@ namespace Telremex.Data.Common
             {
                 if (value == null)
                 {
-                    ExceptionHelper.ArgumentNull.Throw("value");
+                    ExceptionHelper.ThrowArgumentNull("value");
                 }
 
                 minValue = value;
@@ -279,10 +283,13 @@ namespace Telremex.Data.Common
                 }
                 else
                 {
-                    // Creating a plain value component is left to the subclass.
-                    // ArrangeMinComponent is internal so subclasses in this assembly can place the
-                    // result after BETWEEN.
+                    // Creating a plain value component is left to the subclass;
+                    // ArrangeMinComponent below places the result after BETWEEN.
                     minComponent = CreateMinComponent(value);
+                }
+                if (minComponent != null)
+                {
+                    ArrangeMinComponent();
                 }
             }
         }
@@ -301,7 +308,7 @@ namespace Telremex.Data.Common
             {
                 if (value == null)
                 {
-                    ExceptionHelper.ArgumentNull.Throw("value");
+                    ExceptionHelper.ThrowArgumentNull("value");
                 }
 
                 maxValue = value;
@@ -318,9 +325,13 @@ namespace Telremex.Data.Common
                 }
                 else
                 {
-                    // As with the minimum, placing the created component after AND is left to the
-                    // subclass through ArrangeMaxComponent.
+                    // As with the minimum, ArrangeMaxComponent below places the created component
+                    // after AND.
                     maxComponent = CreateMaxComponent(value);
+                }
+                if (maxComponent != null)
+                {
+                    ArrangeMaxComponent();
                 }
             }
         }
@@ -355,11 +366,11 @@ namespace Telremex.Data.Common
                         {
                             if (leftComponent == null)
                             {
-                                MoveComponentToFirst(betweenComponent);
+                                InsertFirst(betweenComponent);
                                 return;
                             }
 
-                            MoveComponentAfter(leftComponent, betweenComponent);
+                            InsertAfter(leftComponent, betweenComponent);
                             return;
                         }
                     }
@@ -369,7 +380,7 @@ namespace Telremex.Data.Common
                         {
                             // Only one BETWEEN keyword is allowed per condition. A second distinct
                             // one throws.
-                            ExceptionHelper.Argument.ThrowComponentExists("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
 
                         betweenComponent = component;
@@ -378,11 +389,11 @@ namespace Telremex.Data.Common
                         // later is expected to move in front of it.
                         if (leftComponent == null)
                         {
-                            MoveComponentToFirst(betweenComponent);
+                            InsertFirst(betweenComponent);
                             return;
                         }
 
-                        MoveComponentAfter(leftComponent, betweenComponent);
+                        InsertAfter(leftComponent, betweenComponent);
                     }
 
                     return;
@@ -402,19 +413,19 @@ namespace Telremex.Data.Common
                                 {
                                     if (leftComponent == null)
                                     {
-                                        MoveComponentToFirst(andComponent);
+                                        InsertFirst(andComponent);
                                         return;
                                     }
 
-                                    MoveComponentAfter(leftComponent, andComponent);
+                                    InsertAfter(leftComponent, andComponent);
                                     return;
                                 }
 
-                                MoveComponentAfter(betweenComponent, andComponent);
+                                InsertAfter(betweenComponent, andComponent);
                                 return;
                             }
 
-                            MoveComponentAfter(minComponent, andComponent);
+                            InsertAfter(minComponent, andComponent);
                             return;
                         }
                     }
@@ -424,7 +435,7 @@ namespace Telremex.Data.Common
                         {
                             // Only one AND keyword is allowed. Since the constructor always
                             // creates one, adding another distinct AND always throws.
-                            ExceptionHelper.Argument.ThrowComponentExists("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
 
                         andComponent = component;
@@ -435,19 +446,19 @@ namespace Telremex.Data.Common
                             {
                                 if (leftComponent == null)
                                 {
-                                    MoveComponentToFirst(andComponent);
+                                    InsertFirst(andComponent);
                                     return;
                                 }
 
-                                MoveComponentAfter(leftComponent, andComponent);
+                                InsertAfter(leftComponent, andComponent);
                                 return;
                             }
 
-                            MoveComponentAfter(betweenComponent, andComponent);
+                            InsertAfter(betweenComponent, andComponent);
                             return;
                         }
 
-                        MoveComponentAfter(minComponent, andComponent);
+                        InsertAfter(minComponent, andComponent);
                     }
 
                     return;
@@ -456,7 +467,7 @@ namespace Telremex.Data.Common
                 {
                     // A plain SqlComponent must carry exactly "BETWEEN" or "AND". Any other text
                     // is rejected because operands must come in through the operand setters.
-                    ExceptionHelper.Argument.ThrowInvalidPropertyValue("component", "SqlText", component, new object[] { "BETWEEN", "AND" });
+                    ExceptionHelper.ThrowInvalidPropertyValue("component", "SqlText", component, new object[] { "BETWEEN", "AND" });
                     return;
                 }
             }
@@ -480,7 +491,7 @@ namespace Telremex.Data.Common
                 if (component == betweenComponent ||
                     component == andComponent)
                 {
-                    ExceptionHelper.Argument.ThrowComponentNotRemovable("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
             }
 
@@ -570,15 +581,15 @@ namespace Telremex.Data.Common
             {
                 if (leftComponent == null)
                 {
-                    MoveComponentToFirst(minComponent);
+                    MoveFirst(minComponent);
                     return;
                 }
 
-                MoveComponentAfter(leftComponent, minComponent);
+                MoveAfter(leftComponent, minComponent);
                 return;
             }
 
-            MoveComponentAfter(betweenComponent, minComponent);
+            MoveAfter(betweenComponent, minComponent);
         }
 
         /// <summary>
@@ -597,23 +608,23 @@ namespace Telremex.Data.Common
                     {
                         if (leftComponent == null)
                         {
-                            MoveComponentToFirst(maxComponent);
+                            MoveFirst(maxComponent);
                             return;
                         }
 
-                        MoveComponentAfter(leftComponent, maxComponent);
+                        MoveAfter(leftComponent, maxComponent);
                         return;
                     }
 
-                    MoveComponentAfter(betweenComponent, maxComponent);
+                    MoveAfter(betweenComponent, maxComponent);
                     return;
                 }
 
-                MoveComponentAfter(minComponent, maxComponent);
+                MoveAfter(minComponent, maxComponent);
                 return;
             }
 
-            MoveComponentAfter(andComponent, maxComponent);
+            MoveAfter(andComponent, maxComponent);
         }
 
         #endregion

@@ -154,6 +154,12 @@ namespace Telremex.Data.Common
                 {
                     this.leftOperandComponent = CreateLeftComponent(value);
                 }
+                // The left operand always goes first, in front of the operator created by the
+                // constructor.
+                if (this.leftOperandComponent != null)
+                {
+                    MoveFirst(this.leftOperandComponent);
+                }
             }
         }
 
@@ -187,6 +193,10 @@ namespace Telremex.Data.Common
                 {
                     this.rightOperandComponent = CreateRightComponent(value);
                 }
+                if (this.rightOperandComponent != null)
+                {
+                    Initialize();
+                }
             }
         }
 
@@ -208,11 +218,11 @@ namespace Telremex.Data.Common
 					{
 						if(this.leftOperandComponent != null)
 						{
-							InsertComponentAfter(this.leftOperandComponent, this.operatorComponent);
+							InsertAfter(this.leftOperandComponent, this.operatorComponent);
 						}
 						else
 						{
-							InsertFirstComponent(this.operatorComponent);
+							InsertFirst(this.operatorComponent);
 						}
 					}				
 				}
@@ -231,11 +241,11 @@ namespace Telremex.Data.Common
 
 					if(this.leftOperandComponent != null)
 					{
-						InsertComponentAfter(this.leftOperandComponent, this.operatorComponent);
+						InsertAfter(this.leftOperandComponent, this.operatorComponent);
 					}
 					else
 					{
-						InsertFirstComponent(this.operatorComponent);
+						InsertFirst(this.operatorComponent);
 					}
 				}
 			}
@@ -352,7 +362,7 @@ namespace Telremex.Data.Common
         protected abstract ISqlComponent CreateRightComponent(object value);
 
 		/// <summary>
-		/// Places the right operand last. If there is an operator it goes after the operator,
+		/// Moves the right operand last. If there is an operator it goes after the operator,
 		/// otherwise after the left operand, otherwise first. This gives the order left operand,
 		/// operator, right operand.
 		/// </summary>
@@ -362,16 +372,16 @@ namespace Telremex.Data.Common
 			{
 				if (this.leftOperandComponent != null)
 				{
-					InsertComponentAfter(this.leftOperandComponent, this.rightOperandComponent);
+					MoveAfter(this.leftOperandComponent, this.rightOperandComponent);
 				}
 				else
 				{
-					InsertFirstComponent(this.rightOperandComponent);
+					MoveFirst(this.rightOperandComponent);
 				}
 			}
 			else
 			{
-				InsertComponentAfter(this.operatorComponent, this.rightOperandComponent);
+				MoveAfter(this.operatorComponent, this.rightOperandComponent);
 			}
 		}
 	}
