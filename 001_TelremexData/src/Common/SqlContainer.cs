@@ -195,7 +195,8 @@ namespace Telremex.Data.Common
                             {
                                 // The separator goes only between non-empty texts, so a child with
                                 // empty text leaves no doubled separator. With the default "," and
-                                // texts "a", "", "b" the result is "a,b".
+                                // texts "a", "", "b" the result is "a , b" (SqlTextBuilder joins its
+                                // parts with spaces).
                                 sqlTexts.Add(Settings.Separator);
                             }
                             sqlTexts.Add(node.Value.SqlText);
@@ -211,7 +212,7 @@ namespace Telremex.Data.Common
                     if (Settings.CurveBracket == true)
                     {
                         // The brackets are added after joining, so they wrap the whole list and
-                        // not each part: "a,b" becomes "(a,b)".
+                        // not each part: "a , b" becomes "( a , b )".
                         sqlTexts.Insert(0, "(");
                         sqlTexts.Add(")");
                     }
