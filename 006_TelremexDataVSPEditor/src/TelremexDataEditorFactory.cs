@@ -8,9 +8,10 @@ namespace Telremex.Data.VSPEditor
 	/// <summary>
 	/// Editor factory for .sqlobj files (registered under Editors with this GUID): each editor it
 	/// creates is one <see cref="TelremexDataVsEditorPane"/>, both the view and the document data.
+	/// The add-in builds for older Visual Studio versions derive from it under their own GUID.
 	/// </summary>
 	[Guid(EditorGuids.EditorFactoryIdString)]
-	public sealed class TelremexDataEditorFactory : IVsEditorFactory
+	public class TelremexDataEditorFactory : IVsEditorFactory
 	{
 		private Microsoft.VisualStudio.OLE.Interop.IServiceProvider site;
 
@@ -40,7 +41,7 @@ namespace Telremex.Data.VSPEditor
 			ppunkDocView = IntPtr.Zero;
 			ppunkDocData = IntPtr.Zero;
 			pbstrEditorCaption = string.Empty;
-			pguidCmdUI = EditorGuids.EditorFactoryId;
+			pguidCmdUI = GetType().GUID;
 			pgrfCDW = 0;
 
 			// The pane is its own document data, so a document another editor already holds open
@@ -50,7 +51,7 @@ namespace Telremex.Data.VSPEditor
 				return VSConstants.VS_E_INCOMPATIBLEDOCDATA;
 			}
 
-			TelremexDataVsEditorPane pane = new TelremexDataVsEditorPane(site);
+			TelremexDataVsEditorPane pane = new TelremexDataVsEditorPane(site, pguidCmdUI);
 			ppunkDocView = Marshal.GetIUnknownForObject(pane);
 			ppunkDocData = Marshal.GetIUnknownForObject(pane);
 			return VSConstants.S_OK;

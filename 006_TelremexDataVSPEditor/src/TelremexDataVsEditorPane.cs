@@ -17,12 +17,16 @@ namespace Telremex.Data.VSPEditor
 	public sealed class TelremexDataVsEditorPane : WindowPane, IVsPersistDocData
 	{
 		private readonly Microsoft.VisualStudio.OLE.Interop.IServiceProvider site;
+		private readonly Guid editorFactoryId;
 		private readonly TelremexDataEditorControl editorControl;
 		private string fileName;
 
-		public TelremexDataVsEditorPane(Microsoft.VisualStudio.OLE.Interop.IServiceProvider site)
+		/// <param name="site">The services the editor factory was given.</param>
+		/// <param name="editorFactoryId">The GUID of the editor factory creating the pane.</param>
+		public TelremexDataVsEditorPane(Microsoft.VisualStudio.OLE.Interop.IServiceProvider site, Guid editorFactoryId)
 		{
 			this.site = site;
+			this.editorFactoryId = editorFactoryId;
 			editorControl = new TelremexDataEditorControl();
 		}
 
@@ -72,7 +76,7 @@ namespace Telremex.Data.VSPEditor
 
 		int IVsPersistDocData.GetGuidEditorType(out Guid pClassID)
 		{
-			pClassID = EditorGuids.EditorFactoryId;
+			pClassID = editorFactoryId;
 			return VSConstants.S_OK;
 		}
 

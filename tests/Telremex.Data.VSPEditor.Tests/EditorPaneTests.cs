@@ -43,6 +43,10 @@ namespace Telremex.Data.VSPEditor.Tests
 				out docView, out docData, out caption, out commandUI, out flags));
 			TelremexDataVsEditorPane pane = (TelremexDataVsEditorPane)Marshal.GetObjectForIUnknown(docView);
 			Assert.Same(pane, Marshal.GetObjectForIUnknown(docData));
+			Guid editorType;
+			Assert.Equal(VSConstants.S_OK, ((IVsPersistDocData)pane).GetGuidEditorType(out editorType));
+			Assert.Equal(EditorGuids.EditorFactoryId, editorType);
+			Assert.Equal(EditorGuids.EditorFactoryId, commandUI);
 			Marshal.Release(docView);
 			Marshal.Release(docData);
 			return pane;
