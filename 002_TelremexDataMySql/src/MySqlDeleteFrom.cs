@@ -5,7 +5,7 @@ namespace Telremex.Data.MySql
 	using System.Data;
 	using System.Data.Common;
 
-	using MySql.Data.MySqlClient;
+	using global::MySql.Data.MySqlClient;
 
 	using Telremex.Collections.Generic;
 	using Telremex.Errors;
@@ -17,7 +17,6 @@ namespace Telremex.Data.MySql
 	using Telremex.Data.MySql.Orders;
 	using Telremex.Data.MySql.Tables;
 
-	using ThrowHelpers.Data;
 
 	/// <summary>
 	/// 表示一个实现了 MySql 的 DELETE FROM 语句。
@@ -42,7 +41,7 @@ namespace Telremex.Data.MySql
 
 		private MySqlVersion _ProviderVersion = MySqlVersion.MySql5_6;
 		private ParameterCollection _sqlParameters = null;
-		private SqlTokenList _tokensBuilder = null;
+		private SqlTextBuilder _tokensBuilder = null;
 		private KeyedLinkedList<ISqlComponent, CommandData> _sqlComponent = null;
 
 		#endregion
@@ -868,7 +867,7 @@ namespace Telremex.Data.MySql
 		void InitializeField()
 		{
 			this._sqlComponent = new KeyedLinkedList<ISqlComponent, CommandData>();
-			this._tokensBuilder = new SqlTokenList();
+			this._tokensBuilder = new SqlTextBuilder();
 			this._sqlParameters = new ParameterCollection();
 		}
 

@@ -90,7 +90,7 @@ namespace Telremex.Data.MySql
 
         private ParameterCollection _parameter;
 
-        private SqlStatement _sqlStatement;
+        private SqlTextBuilder _sqlStatement;
 
         private MySqlVersion _MySqlVersion = MySqlVersion.MySql5_6;
         #endregion
@@ -788,7 +788,7 @@ namespace Telremex.Data.MySql
         {
             // Declare Data entity components
             this._components = new KeyedLinkedList<ISqlComponent, CommandData>();
-            this._sqlStatement = new SqlStatement();
+            this._sqlStatement = new SqlTextBuilder();
             this._parameter = new ParameterCollection();
         }
 

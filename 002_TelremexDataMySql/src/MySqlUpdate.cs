@@ -13,8 +13,8 @@ using Telremex.Data.MySql.Options;
 using Telremex.Data.MySql.Orders;
 using Telremex.Data.MySql.Tables;
 
-using ItemKeyLinkedList = Telremex.Collections.Generic.KeyedLinkedList<Telremex.Data.Common.ISqlComponent, Telremex.Data.Common.CommandData>;
-using ItemKeyLinkedListNode = Telremex.Collections.Generic.KeyedLinkedListNode<Telremex.Data.Common.ISqlComponent, Telremex.Data.Common.CommandData>;
+using ItemKeyLinkedList = Telremex.Collections.Generic.KeyedLinkedList<Telremex.Data.ISqlComponent, Telremex.Data.CommandData>;
+using ItemKeyLinkedListNode = Telremex.Collections.Generic.KeyedLinkedListNode<Telremex.Data.ISqlComponent, Telremex.Data.CommandData>;
 
 namespace Telremex.Data.MySql
 {
@@ -36,7 +36,7 @@ namespace Telremex.Data.MySql
 		private MySqlLimit _limits;
 		private CommandData _sqlData;
 		private ParameterCollection _parameters;
-		private SqlTextList _sqlText;
+		private SqlTextBuilder _sqlText;
 		private MySqlVersion _version = MySqlVersion.MySql5_6;
 
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
@@ -718,7 +718,7 @@ namespace Telremex.Data.MySql
 		private void InitializeFields()
 		{
 			_components = new ItemKeyLinkedList();
-			_sqlText = new SqlTextList();
+			_sqlText = new SqlTextBuilder();
 			_parameters = new ParameterCollection();
 			_sqlData = new CommandData();
 		}

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 
 using Telremex.Data.Common;
-using Telremex.Data.Parse;
 using Telremex.Data.MySql.Common;
 using Telremex.Data.MySql.Tables;
 

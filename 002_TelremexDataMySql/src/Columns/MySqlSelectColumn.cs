@@ -137,7 +137,7 @@ namespace Telremex.Data.MySql.Columns
 
 		protected virtual void InitInstance()
 		{
-			this.selectStatement = new SqlStatementList();
+			this.selectStatement = new SqlTextBuilder();
 		}
 
 		#endregion
@@ -206,7 +206,7 @@ namespace Telremex.Data.MySql.Columns
 
 		#region Field members
 
-		internal SqlStatementList selectStatement;
+		internal SqlTextBuilder selectStatement;
 
 		#endregion
 	}

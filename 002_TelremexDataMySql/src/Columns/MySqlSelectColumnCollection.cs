@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Data;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
-using Telremex.Data.Columns;
 
 namespace Telremex.Data.MySql.Columns
 {
@@ -15,7 +14,7 @@ namespace Telremex.Data.MySql.Columns
     public class MySqlSelectColumnCollection : SelectColumnCollection
     {
         internal MultiKeyValuePairCollection<Column, SelectColumnItem> columnCollection;
-        private SeparatedNotifyList sqlCollection;
+        private SqlTextBuilder sqlCollection;
         private ParameterCollection parameterCollection;
 
         /// <summary>
@@ -30,6 +29,76 @@ namespace Telremex.Data.MySql.Columns
 
             this.SetSqlContainer(sqlContainer);
         }
+
+        /// <summary>
+        /// 构造并初始化一个新的 <see cref="MySqlSelectColumnCollection"/> 类的实例，其列取自指定的数据表集合。
+        /// </summary>
+        /// <param name="tables">查询语句的数据表集合。</param>
+        /// <param name="sqlContainer">包含该实例的 <see cref="ISqlContainer"/> 容器。</param>
+        protected internal MySqlSelectColumnCollection(Tables.MySqlSelectTableCollection tables, ISqlContainer sqlContainer)
+        {
+            this.InitializeCollection();
+            this.tables = tables;
+
+            this.SetSqlContainer(sqlContainer);
+        }
+
+        private Tables.MySqlSelectTableCollection tables;
+
+        /// <summary>
+        /// 查询语句的数据表集合。
+        /// </summary>
+        internal Tables.MySqlSelectTableCollection Tables
+        {
+            get { return this.tables; }
+        }
+
+        /// <summary>
+        /// 添加查询语句中所有数据表的全部列（SELECT *）。
+        /// </summary>
+        public void All()
+        {
+            foreach (TableComponent table in this.tables)
+            {
+                foreach (Column column in table.ColumnSchema.Schema)
+                {
+                    if (!this.columnCollection.Contains(column))
+                    {
+                        this.Add(column);
+                    }
+                }
+            }
+        }
+
+        public Functions.Aggregate.MySqlAvg Avg(Column column)
+        {
+            return new Functions.Aggregate.MySqlAvg(column, this.tables, this);
+        }
+
+        public Functions.Aggregate.MySqlCount Count(Column column)
+        {
+            return new Functions.Aggregate.MySqlCount(column, this.tables, this);
+        }
+
+        public Functions.Aggregate.MySqlMax Max(Column column)
+        {
+            return new Functions.Aggregate.MySqlMax(column, this.tables, this);
+        }
+
+        public Functions.Aggregate.MySqlMin Min(Column column)
+        {
+            return new Functions.Aggregate.MySqlMin(column, this.tables, this);
+        }
+
+        public Functions.Aggregate.MySqlSum Sum(Column column)
+        {
+            return new Functions.Aggregate.MySqlSum(column, this.tables, this);
+        }
+
+
+
+
+
 
         /// <summary>
         /// 获取指定列的数据库列值。
@@ -81,9 +150,14 @@ namespace Telremex.Data.MySql.Columns
                 ErrorHandling.ThrowHelper.Argument.DuplicateKey("column");
             }
 
-            // Only a DataSchema that the MySQL function factory accepts becomes a user scalar
-            // function column. Any other value is rejected as invalid.
-            if (Common.MySqlDataFactory.Instance.FunctionFactory.IsValidType(column.DataSchema))
+            // A column of a queried table becomes a select column of that table; a DataSchema
+            // that the MySQL function factory accepts becomes a user scalar function column. Any
+            // other value is rejected as invalid.
+            if (this.tables != null && Common.MySqlDataFactory.Instance.TableFactory.IsValidType(column.DataSchema))
+            {
+                new MySqlSelectColumn(this.tables[column.DataSchema].Columns[column], this);
+            }
+            else if (Common.MySqlDataFactory.Instance.FunctionFactory.IsValidType(column.DataSchema))
             {
                 this.AddUserScalarFunction(column.DataSchema);
             }
@@ -195,7 +269,13 @@ namespace Telremex.Data.MySql.Columns
             // The key column comes from the component itself: the return column schema for an
             // aggregate, and the select column schema for a user scalar function. No other
             // component types are accepted.
-            if (component is Functions.Aggregate.MySqlAggregateFunction)
+            if (component is MySqlSelectColumn)
+            {
+                c = (component as MySqlSelectColumn).ColumnSchema;
+                containerItem = new SelectColumnItem();
+                containerItem.SqlComponent = component;
+            }
+            else if (component is Functions.Aggregate.MySqlAggregateFunction)
             {
                 IAggregateFunction f = component as IAggregateFunction;
                 c = f.ReturnComponent.ColumnSchema;
@@ -393,7 +473,7 @@ namespace Telremex.Data.MySql.Columns
             this.columnCollection = new MultiKeyValuePairCollection<Column, SelectColumnItem>();
             // Column SQL fragments are joined with commas, as in a select list, for example
             // "a,b,c".
-            this.sqlCollection = new SeparatedNotifyList(",");
+            this.sqlCollection = new SqlTextBuilder(",");
             this.parameterCollection = new ParameterCollection();
         }
 
@@ -419,9 +499,13 @@ namespace Telremex.Data.MySql.Columns
             {
                 MySqlSelectColumn value = null;
 
-                // The value comes from the component type: the aggregate's return component or the
-                // function's select column. Any other type gives null.
-                if (this.SqlComponent is Functions.Aggregate.MySqlAggregateFunction)
+                // The value comes from the component type: the column itself, the aggregate's
+                // return component or the function's select column. Any other type gives null.
+                if (this.SqlComponent is MySqlSelectColumn)
+                {
+                    value = this.SqlComponent as MySqlSelectColumn;
+                }
+                else if (this.SqlComponent is Functions.Aggregate.MySqlAggregateFunction)
                 {
                     IAggregateFunction f = this.SqlComponent as IAggregateFunction;
                     value = f.ReturnComponent as MySqlSelectColumn;

@@ -17,7 +17,7 @@ namespace Telremex.Data.MySql.Columns
 		/// <summary>
 		/// SQL語法字串。
 		/// </summary>
-		private NotifyList<string> sqlSyntaxText;
+		private SqlTextBuilder sqlSyntaxText;
 
 		/// <summary>
 		/// 參數名稱。
@@ -236,7 +236,7 @@ namespace Telremex.Data.MySql.Columns
 		/// </summary>
 		protected virtual void InitInstance()
 		{
-			sqlSyntaxText = new NotifyList<string>();
+			sqlSyntaxText = new SqlTextBuilder();
 			// A new parameter name per instance keeps placeholders distinct when several columns
 			// share one command.
 			parameterName = DataFactories.NewParameterName();

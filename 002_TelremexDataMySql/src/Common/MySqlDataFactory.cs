@@ -113,7 +113,7 @@ namespace Telremex.Data.MySql.Common
       /// </summary>
       public override ISqlSite CreateSqlSite(ISqlComponent component, ISqlContainer container, ISqlMapper mapper)
       {
-         return new MySqlClientSite(component, container, mapper);
+         return new SqlSite(component, container, mapper);
       }
 
       /// <summary>
@@ -170,7 +170,7 @@ namespace Telremex.Data.MySql.Common
       /// <summary>
       /// Normalizes the name of the parameter.
       /// </summary>
-      internal override String NormalizeParameterName(String name)
+      internal override String GetParameterName(String name)
       {
          // MySQL parameters take an "@" prefix; for example "id" becomes "@id". The name must be
          // passed without the prefix, or it doubles.
@@ -180,7 +180,7 @@ namespace Telremex.Data.MySql.Common
       /// <summary>
       /// Normalizes the name of the variable.
       /// </summary>
-      internal override String NormalizeVariableName(String name)
+      internal override String GetParameterMarker(String name)
       {
          // User variables share the "@" prefix with parameters, so "total" becomes "@total".
          return '@' + name;
@@ -189,7 +189,7 @@ namespace Telremex.Data.MySql.Common
       /// <summary>
       /// Gets the client factory.
       /// </summary>
-      internal override DbProviderFactory GetClientFactory()
+      internal override DbProviderFactory GetDbProviderFactory()
       {
          // Connections, commands and parameters are built through the Connector/NET provider
          // factory.

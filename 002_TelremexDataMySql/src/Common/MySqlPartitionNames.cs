@@ -346,7 +346,7 @@ namespace Telremex.Data.MySql.Common
         /// Created in the constructor, so it is non-null for every instance after construction.
         /// </summary>
         private MySqlPartitionNameComponentCollection valueComponents = null;
-        private SqlStringBuilder sqlStringBuilder = new SqlStringBuilder();
+        private SqlTextBuilder sqlStringBuilder = new SqlTextBuilder();
         private List<IDataParameter> parameters = new List<IDataParameter>();
 
         /// <summary>

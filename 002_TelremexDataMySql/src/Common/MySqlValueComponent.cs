@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using Telremex.Data.Common;
-using Telremex.Data.MySql.Mappers;
 using MySql.Data.MySqlClient;
 
 namespace Telremex.Data.MySql.Common

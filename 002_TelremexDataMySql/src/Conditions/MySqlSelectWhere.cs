@@ -84,7 +84,7 @@ namespace Telremex.Data.MySql.Conditions
         /// <summary>
         /// Representa a condição complexa das cláusulas 'where' para a instrução 'select'.
         /// </summary>
-        private sealed class ComplexCondition : MySqlWhere.ComplexCondition
+        internal sealed class ComplexCondition : MySqlWhere.ComplexCondition
         {
             private MySqlSelectTableCollection tables;
             /// <summary>

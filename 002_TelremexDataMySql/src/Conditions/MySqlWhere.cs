@@ -473,7 +473,7 @@ namespace Telremex.Data.MySql.Conditions
         /// Redeclares every condition builder with a MySqlDbType parameter and hides the base
         /// versions, so MySqlWhere can reach them through ComplexConditionComponent.
         /// </summary>
-        protected abstract class ComplexCondition : Telremex.Data.Common.ComplexCondition
+        protected internal abstract class ComplexCondition : Telremex.Data.Common.ComplexCondition
         {
             public abstract new MySqlWhere.ComplexCondition Between(
                 MySqlDbType mySqlDbType,

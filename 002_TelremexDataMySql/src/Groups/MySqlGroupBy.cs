@@ -31,7 +31,7 @@ namespace Telremex.Data.MySql.Groups
 
         private ParameterCollection parameters;
 
-        private NotifyList<string> sqlList;
+        private SqlTextBuilder sqlList;
 
         /// <summary>
         /// GROUP BY 语句组件中包含的列组件集合
@@ -76,7 +76,7 @@ namespace Telremex.Data.MySql.Groups
         {
             this.commandGroupBy = new CommandData();
             this.commandHaving = new CommandData();
-            this.sqlList = new NotifyList<string>();
+            this.sqlList = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
 
             // currentTables must be set before the column collection is created, since that
@@ -493,11 +493,22 @@ namespace Telremex.Data.MySql.Groups
             /// <summary>
             /// 表示列名组合成的字符串。
             /// </summary>
-            private NotifyList<string> columnList;
+            private SqlTextBuilder columnList;
 
             private MySqlSelectTableCollection currentTables;
 
             private ParameterCollection parameters;
+
+            /// <summary>
+            /// GROUP BY 语句使用的数据表集合（HAVING 条件据此查找列）
+            /// </summary>
+            internal MySqlSelectTableCollection Tables
+            {
+                get
+                {
+                    return this.currentTables;
+                }
+            }
 
             [EditorBrowsable(EditorBrowsableState.Advanced)]
             public ColumnComponent this[Column column]
@@ -518,7 +529,7 @@ namespace Telremex.Data.MySql.Groups
             public ColumnCollection(MySqlSelectTableCollection tables, ISqlContainer container)
             {
                 this.columnCollection = new MultiKeyValuePairCollection<Column, ContainerItem>();
-                this.columnList = new NotifyList<string>(",");
+                this.columnList = new SqlTextBuilder(",");
                 this.parameters = new ParameterCollection();
 
                 InitCurrentTables(tables);

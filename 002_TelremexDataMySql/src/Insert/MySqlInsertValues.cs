@@ -15,7 +15,7 @@ namespace Telremex.Data.MySql.Insert
 		private Dictionary<ISqlComponent, CommandData> textMap = null;
 		private Columns.MySqlInsertColumnCollection columns = null;
 		private Tables.MySqlInsertTable table = null;
-		private SqlTextList valueList = null;
+		private SqlTextBuilder valueList = null;
 		private ParameterCollection valuePars = null;
 
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
@@ -86,7 +86,7 @@ namespace Telremex.Data.MySql.Insert
 				if (this.columns.Count > 0)
 				{
 					ISqlContainer container = this.GetSqlContainer();
-					SqlTextList valueBuilder = new SqlTextList(",");
+					SqlTextBuilder valueBuilder = new SqlTextBuilder(",");
 					CommandData cmdData = null;
 					foreach (Columns.MySqlInsertColumn column in this.columns.Items)
 					{
@@ -134,7 +134,7 @@ namespace Telremex.Data.MySql.Insert
 
 		protected virtual void InitInstance()
 		{
-			this.valueList = new SqlTextList();
+			this.valueList = new SqlTextBuilder();
 			this.valuePars = new ParameterCollection();
 			this.textMap = new Dictionary<ISqlComponent, CommandData>();
 		}

@@ -35,7 +35,7 @@ namespace Telremex.Data.MySql.Insert
 		#region "Variants"
 
 		private Dictionary<ISqlComponent, CommandData> commands = new Dictionary<ISqlComponent, CommandData>();
-		private SqlStringCollection sqlStrings = new SqlStringCollection();
+		private SqlTextBuilder sqlStrings = new SqlTextBuilder();
 		private ParameterCollection parameters = new ParameterCollection();
 		private MySqlInsertTable table;
 
@@ -204,7 +204,7 @@ namespace Telremex.Data.MySql.Insert
 
 			internal MySqlOnDuplicateKeyContainer(MySqlInsertTable table, Column column, object value, ISqlContainer container)
 			{
-				this.sqlStrings = new SqlStringCollection();
+				this.sqlStrings = new SqlTextBuilder();
 				this.parameters = new ParameterCollection();
 				this.columnCommand = new CommandData();
 				this.valueCommand = new CommandData();
@@ -220,7 +220,7 @@ namespace Telremex.Data.MySql.Insert
 
 			#region "Variants"
 
-			private SqlStringCollection sqlStrings;
+			private SqlTextBuilder sqlStrings;
 			private ParameterCollection parameters;
 			private MySqlInsertTable table;
 			private Column column;

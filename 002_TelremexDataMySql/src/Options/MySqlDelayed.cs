@@ -3,7 +3,7 @@ namespace Telremex.Data.MySql.Options
     /// <summary>
     /// MySql语句选项类（注册配置DELAYED）
     /// </summary>
-    public sealed class MySqlDelayed : Common.SqlComponentBase
+    public sealed class MySqlDelayed : Telremex.Data.Common.SqlComponentBase
     {
         /// <summary>
         /// 初始化SQL子句控件

@@ -3,7 +3,7 @@ namespace Telremex.Data.MySql.Options
     /// <summary>
     /// MySql语句选项类（注册配置HIGH_PRIORITY）
     /// </summary>
-    public sealed class MySqlHighPriority : Common.SqlComponentBase
+    public sealed class MySqlHighPriority : Telremex.Data.Common.SqlComponentBase
     {
         /// <summary>
         /// 初始化SQL子句控件

@@ -8,7 +8,6 @@ namespace Telremex.Data.MySql.Orders
 {
     using Telremex.Data.Common;
     using Telremex.Data.MySql.Tables;
-    using Telremex.Data.SqlGenerator;
     
     
     /// <summary>

@@ -26,7 +26,7 @@ namespace Telremex.Data.MySql.Orders {
             /// <summary>
             /// A collector of each individual sql statement from every child components.
             /// </summary>
-            internal SqlTextList childComponentsSqlBuilder;
+            internal SqlTextBuilder childComponentsSqlBuilder;
             /// <summary>
             /// A collector of parameters from every child components.
             /// </summary>
@@ -59,7 +59,7 @@ namespace Telremex.Data.MySql.Orders {
 
                 // The separator is a comma, so column entries are joined as the comma-separated
                 // list that follows ORDER BY.
-                this.childComponentsSqlBuilder = new SqlTextList(",");
+                this.childComponentsSqlBuilder = new SqlTextBuilder(",");
                 this.metaParams = new ParameterCollection();
 
                 this.SetSqlContainer(container);
@@ -323,7 +323,7 @@ namespace Telremex.Data.MySql.Orders {
         protected virtual void InitInstance(object[] values) {
             // This list holds the ORDER BY keyword followed by the column text and uses its
             // default separator. The column collection keeps its own comma-separated list.
-            this.childComponentsSqlBuilder = new SqlTextList();
+            this.childComponentsSqlBuilder = new SqlTextBuilder();
             this.metaParams = new ParameterCollection();
 
             this.cmd = new CommandData();
@@ -338,7 +338,7 @@ namespace Telremex.Data.MySql.Orders {
         /// <summary>
         /// A collector of each individual sql statement from every child components.
         /// </summary>
-        internal SqlTextList childComponentsSqlBuilder;
+        internal SqlTextBuilder childComponentsSqlBuilder;
         /// <summary>
         /// A collector of parameters from every child components.
         /// </summary>

@@ -16,7 +16,7 @@ namespace Telremex.Data.MySql.Orders
     /// </summary>
     public sealed class MySqlSelectFromOrderBy : MySqlOrderBy
     {
-        private MySqlSelectFromColumnCollection columns;
+        private MySqlSelectColumnCollection columns;
         private MySqlSelectTableCollection tables;
 
         /// <summary>Очередь столбцов сортировки данных</summary>
@@ -31,7 +31,7 @@ namespace Telremex.Data.MySql.Orders
         /// <param name="columns">Столбцы SQL-выражения SELECT ... FROM</param>
         /// <param name="tables">Таблицы SQL-выражения SELECT ... FROM</param>
         /// <param name="container">Контейнер SQL-выражений</param>
-        public MySqlSelectFromOrderBy(MySqlSelectFromColumnCollection columns, MySqlSelectTableCollection tables, ISqlContainer container)
+        public MySqlSelectFromOrderBy(MySqlSelectColumnCollection columns, MySqlSelectTableCollection tables, ISqlContainer container)
             : base(container, new object[] { columns, tables })
         {
         }
@@ -58,7 +58,7 @@ namespace Telremex.Data.MySql.Orders
 
         /// <summary>Инициализация столбцов SQL-выражения SELECT ... FROM переданными значениями.</summary>
         /// <param name="columns">Столбцы SQL-выражения SELECT ... FROM</param>
-        private void AssignColumns(MySqlSelectFromColumnCollection columns)
+        private void AssignColumns(MySqlSelectColumnCollection columns)
         {
             // Reassigning the same instance is a no-op, which keeps the queue from being cleared
             // needlessly.
@@ -124,9 +124,9 @@ namespace Telremex.Data.MySql.Orders
 
             if (values != null)
             {
-                if (values.Length > 0 && values[0] is MySqlSelectFromColumnCollection)
+                if (values.Length > 0 && values[0] is MySqlSelectColumnCollection)
                 {
-                    this.AssignColumns(values[0] as MySqlSelectFromColumnCollection);
+                    this.AssignColumns(values[0] as MySqlSelectColumnCollection);
                 }
                 if (values.Length > 1 && values[1] is MySqlSelectTableCollection)
                 {
@@ -264,7 +264,7 @@ namespace Telremex.Data.MySql.Orders
                 if (this.Changed)
                 {
                     // Инициализация базовой сложностной структуры данных SQL-выражения и получение SQL-выражения
-                    NotifyList<string> sqlBuilder = this.SqlBuilder as NotifyList<string>;
+                    SqlTextBuilder sqlBuilder = this.SqlBuilder as SqlTextBuilder;
                     // The builder is reset so repeated builds do not append duplicate parts; the
                     // result is the column text followed by its direction, for example a column
                     // and "DESC".
@@ -300,7 +300,7 @@ namespace Telremex.Data.MySql.Orders
         /// <remarks>Добавление, удаление и замена столбцов сортировки данных SQL-выражения SELECT ... FROM</remarks>
         public sealed class ColumnCollection : MySqlOrderBy.ColumnCollection
         {
-            private MySqlSelectFromColumnCollection columns;
+            private MySqlSelectColumnCollection columns;
             private MySqlSelectTableCollection tables;
 
             /// <summary>Схемы столбца сортировки данных</summary>
@@ -312,7 +312,7 @@ namespace Telremex.Data.MySql.Orders
                 get { return this.GetColumnComponent(column) as MySqlSelectFromOrderBy.ColumnComponent; }
             }
 
-            internal MySqlSelectFromColumnCollection Columns
+            internal MySqlSelectColumnCollection Columns
             {
                 get
                 {
@@ -369,7 +369,7 @@ namespace Telremex.Data.MySql.Orders
                 }
             }
 
-            internal ColumnCollection(MySqlSelectFromColumnCollection columns, MySqlSelectTableCollection tables, ISqlContainer container) : base(container)
+            internal ColumnCollection(MySqlSelectColumnCollection columns, MySqlSelectTableCollection tables, ISqlContainer container) : base(container)
             {
                 // Columns is assigned before Tables; both setters mark the queue as changed, and
                 // Tables attaches the removal handler.

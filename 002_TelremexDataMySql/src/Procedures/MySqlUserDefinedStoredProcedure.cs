@@ -21,7 +21,7 @@ namespace Telremex.Data.MySql.Procedures
 
         private ISqlComponent returnValue;
 
-        private SqlTextList translateResult;
+        private SqlTextBuilder translateResult;
 
         private ParameterCollection parameterList;
 
@@ -329,7 +329,7 @@ namespace Telremex.Data.MySql.Procedures
             base.InitInstance();
             innerCommandData = new CommandData();
             tableResults = new MySqlSpTableResultCollection();
-            translateResult = new SqlTextList();
+            translateResult = new SqlTextBuilder();
             parameterList = new ParameterCollection();
         }
 

@@ -282,7 +282,7 @@ namespace Telremex.Data.MySql.Relations
 
 		protected virtual void InitInstance(Object[] values)
 		{
-			this.selectStatement = new SqlStatementList();
+			this.selectStatement = new SqlTextBuilder();
 			this.parameters = new ParameterCollection();
 			this.tableCommand = new CommandData();
 			this.onCommand = new CommandData();
@@ -295,7 +295,7 @@ namespace Telremex.Data.MySql.Relations
 		internal Telremex.Data.Common.TableComponent joinTable;
 		internal MySqlJoinOn onComponent;
 
-		internal SqlStatementList selectStatement;
+		internal SqlTextBuilder selectStatement;
 		internal ParameterCollection parameters;
 		private CommandData tableCommand;
 		private CommandData onCommand;

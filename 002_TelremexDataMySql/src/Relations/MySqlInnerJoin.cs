@@ -12,7 +12,7 @@ namespace Telremex.Data.MySql.Relations {
     public abstract class MySqlInnerJoin : InnerJoin {
 
         internal ParameterCollection mParameters;
-        internal AdvancedStringBuilder mSql;
+        internal SqlTextBuilder mSql;
         internal object mDataSchema;
         internal ISqlComponent mTable;
         internal TableComponent mTableNode;
@@ -309,7 +309,7 @@ namespace Telremex.Data.MySql.Relations {
         /// </summary>
         /// <param name="values">初始化资源所需要的参数。</param>
         protected virtual void InitInstance(object[] values) {
-            mSql = new AdvancedStringBuilder();
+            mSql = new SqlTextBuilder();
             mParameters = new ParameterCollection();
             mTableDataSet = new CommandData();
             mOnDataSet = new CommandData();

@@ -45,7 +45,7 @@ namespace Telremex.Data.MySql.Relations
 
         #region 内部成员
 
-        internal NotifyList<string> sqlTexts;
+        internal SqlTextBuilder sqlTexts;
         internal ParameterCollection sqlParameters;
 
         private string joinKeyword = string.Empty;
@@ -352,7 +352,7 @@ namespace Telremex.Data.MySql.Relations
 
         protected virtual void InitInstance(object[] values)
         {
-            this.sqlTexts = new SqlTextList();
+            this.sqlTexts = new SqlTextBuilder();
             this.sqlParameters = new ParameterCollection();
 
             this.tableCommand = new CommandData();

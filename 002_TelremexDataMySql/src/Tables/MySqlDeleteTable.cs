@@ -31,7 +31,7 @@ namespace Telremex.Data.MySql.Tables
 		/// 获取数据工厂实例。
 		/// </summary>
 		/// <returns>返回的实例应设置为已初始化过的。</returns>
-		protected override Common.DataFactory GetDataFactory()
+		protected override Telremex.Data.Common.DataFactory GetDataFactory()
 		{
 			return MySqlDataFactory.Instance;
 		}
@@ -60,7 +60,7 @@ namespace Telremex.Data.MySql.Tables
 			return hasChanges;
 		}
 
-		protected override Common.ColumnSchema CreateColumnSchema(Column[] schema, Common.TableComponent table)
+		protected override Telremex.Data.Common.ColumnSchema CreateColumnSchema(Column[] schema, Telremex.Data.Common.TableComponent table)
 		{
 			return new MySqlDeleteColumnSchema(schema, table as MySqlDeleteTable);
 		}

@@ -9,7 +9,7 @@ namespace Telremex.Data.MySql.Tables
 {
     public class MySqlSelectTable : TableComponent
     {
-        internal QuerySqlSyntaxBuilder componentSqlBuilder;
+        internal SqlTextBuilder componentSqlBuilder;
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public MySqlSelectColumnSchema Columns
@@ -104,7 +104,7 @@ namespace Telremex.Data.MySql.Tables
             // Each instance draws its own alias, so the same table used twice in one query gets
             // distinct aliases.
             this.alias = AliasGenerator.Table.NextAlias();
-            this.componentSqlBuilder = new QuerySqlSyntaxBuilder();
+            this.componentSqlBuilder = new SqlTextBuilder();
         }
 
         protected override void InitColumnSchema()

@@ -34,7 +34,7 @@ namespace Telremex.Data.MySql.Tables
 		/// firstCommandData.
 		/// </summary>
 		private Dictionary<ISqlComponent, CommandData> componentData;
-		private SqlTextList tableSqlList;
+		private SqlTextBuilder tableSqlList;
 		private ParameterCollection tableParameters;
 
 		/// <summary>
@@ -578,7 +578,7 @@ namespace Telremex.Data.MySql.Tables
 		{
 			dataSchemaTableDictionary = new AliasDictionary<object, SelectTableData>();
 			componentData = new Dictionary<ISqlComponent, CommandData>();
-			tableSqlList = new SqlTextList();
+			tableSqlList = new SqlTextBuilder();
 			tableParameters = new ParameterCollection();
 		}
 		#endregion

@@ -55,7 +55,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
 
             /* internal override methods */
 
-            internal override string AliasName()
+            internal override string GetAliasName()
             {
                 string tableName = this.GetTableName();
 
@@ -104,7 +104,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
 
         private string m_name = String.Empty;
 
-        private SqlTextList m_sqlTexts = null;
+        private SqlTextBuilder m_sqlTexts = null;
         private ParameterCollection m_parameters = null;
 
         internal bool HasParameter
@@ -555,7 +555,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
             m_paramData = new CommandData();
             m_returnData = new CommandData();
 
-            m_sqlTexts = new SqlTextList();
+            m_sqlTexts = new SqlTextBuilder();
             m_parameters = new ParameterCollection();
         }
 

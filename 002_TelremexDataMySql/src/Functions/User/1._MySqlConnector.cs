@@ -20,7 +20,7 @@ namespace Telremex.Data.MySql.Functions.User
 
         private MySqlScalarUserDefinedFunctionColumn.ReturnColumnComponent returnComponent;
 
-        private SqlPartList sqlParts;
+        private SqlTextBuilder sqlParts;
 
         private Telremex.Data.MySql.Tables.MySqlSelectTableCollection tables;
 
@@ -223,7 +223,7 @@ namespace Telremex.Data.MySql.Functions.User
         {
             base.InitInstance();
             commandData = new CommandData();
-            sqlParts = new SqlPartList();
+            sqlParts = new SqlTextBuilder();
         }
 
         protected override void InitParameters()
@@ -374,7 +374,7 @@ namespace Telremex.Data.MySql.Functions.User
                 return true;
             }
 
-            internal override string GetAlias()
+            internal override string GetAliasName()
             {
                 if (ColumnSchema != null && !string.IsNullOrEmpty(ColumnSchema.AliasName))
                 {
