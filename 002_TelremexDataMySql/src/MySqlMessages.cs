@@ -25,6 +25,12 @@ namespace Telremex.Data.MySql
 
         internal const string ColumnNotFound = "The column {0} is not a column of the table.";
 
+        internal const string ColumnValueIncorrect = "The value of the column {0} is not valid here.";
+
+        internal const string ArgumentIncorrect = "The argument is not valid here.";
+
+        internal const string ExecutionFailed = "The MySQL statement failed: {0}";
+
         internal const string InvalidColumnType = "The component is not a column of this collection.";
     }
 }

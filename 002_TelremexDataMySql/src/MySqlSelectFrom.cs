@@ -156,7 +156,7 @@ namespace Telremex.Data.MySql
             }
 
             // With no columns chosen, every column of the queried tables is selected.
-            if (this._columns.Count < 1)
+            if (this._columns.Schema.Length < 1)
             {
                 this._columns.All();
             }
@@ -191,14 +191,14 @@ namespace Telremex.Data.MySql
                                     view.Rows.Add(row);
                                     for (int i = 0; i < reader.FieldCount; i++)
                                     {
-                                        row.Items.Add(reader.GetValue(i));
+                                        row[i] = reader.GetValue(i);
                                     }
                                 }
                             }
                         }
                         catch (Exception ex)
                         {
-                            MySqlExceptions.Factory.ObjectErrors.ThrowExecutionFailed(ex);
+                            throw MySqlDataFactory.Instance.CreateSqlObjectException(string.Format(MySqlMessages.ExecutionFailed, ex.Message), ex);
                         }
                         finally
                         {
@@ -326,7 +326,7 @@ namespace Telremex.Data.MySql
             }
             else
             {
-                MySqlExceptions.Factory.ObjectErrors.ThrowUnsupportedComponent(component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -460,7 +460,7 @@ namespace Telremex.Data.MySql
             }
             if (current != null)
             {
-                MySqlExceptions.Factory.ObjectErrors.ThrowUnsupportedComponent(component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
             this.Insert(component, after);
         }

@@ -102,7 +102,7 @@ namespace Telremex.Data.MySql.Columns
 		protected virtual void InitInstance()
 		{
 			
-			identifier = DataFactories.CreateIdentifier();
+			identifier = DataFactories.CreateGuid();
 		}
 	}
 }

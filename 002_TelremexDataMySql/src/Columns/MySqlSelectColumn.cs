@@ -153,7 +153,7 @@ namespace Telremex.Data.MySql.Columns
 			if (this.Table != null)
 			{
 				return String.Format("`{0}`.`{1}`",
-					this.Table.HostName,
+					this.Table.Alias,
 					base.Name);
 			}
 			else
@@ -181,7 +181,7 @@ namespace Telremex.Data.MySql.Columns
 					// This fallback reads ColumnSchema.UniqueID, so ColumnSchema must be non-null
 					// here.
 					return String.Format("{0}.{1}.{2}",
-						this.Table.HostName,
+						this.Table.Alias,
 						base.Name,
 						base.ColumnSchema.UniqueID);
 				}

@@ -60,7 +60,7 @@ namespace Telremex.Data.MySql.Columns
         {
             foreach (TableComponent table in this.tables)
             {
-                foreach (Column column in table.ColumnSchema.Schema)
+                foreach (Column column in table.Columns.Schema)
                 {
                     if (!this.columnCollection.Contains(column))
                     {
@@ -70,27 +70,52 @@ namespace Telremex.Data.MySql.Columns
             }
         }
 
-        public Functions.Aggregate.MySqlAvg Avg(Column column)
+        public new Functions.Aggregate.MySqlAvg Avg(Column column)
+        {
+            return this.CreateAvg(column) as Functions.Aggregate.MySqlAvg;
+        }
+
+        protected override AggregateFunction CreateAvg(Column column)
         {
             return new Functions.Aggregate.MySqlAvg(column, this.tables, this);
         }
 
-        public Functions.Aggregate.MySqlCount Count(Column column)
+        public new Functions.Aggregate.MySqlCount Count(Column column)
+        {
+            return this.CreateCount(column) as Functions.Aggregate.MySqlCount;
+        }
+
+        protected override AggregateFunction CreateCount(Column column)
         {
             return new Functions.Aggregate.MySqlCount(column, this.tables, this);
         }
 
-        public Functions.Aggregate.MySqlMax Max(Column column)
+        public new Functions.Aggregate.MySqlMax Max(Column column)
+        {
+            return this.CreateMax(column) as Functions.Aggregate.MySqlMax;
+        }
+
+        protected override AggregateFunction CreateMax(Column column)
         {
             return new Functions.Aggregate.MySqlMax(column, this.tables, this);
         }
 
-        public Functions.Aggregate.MySqlMin Min(Column column)
+        public new Functions.Aggregate.MySqlMin Min(Column column)
+        {
+            return this.CreateMin(column) as Functions.Aggregate.MySqlMin;
+        }
+
+        protected override AggregateFunction CreateMin(Column column)
         {
             return new Functions.Aggregate.MySqlMin(column, this.tables, this);
         }
 
-        public Functions.Aggregate.MySqlSum Sum(Column column)
+        public new Functions.Aggregate.MySqlSum Sum(Column column)
+        {
+            return this.CreateSum(column) as Functions.Aggregate.MySqlSum;
+        }
+
+        protected override AggregateFunction CreateSum(Column column)
         {
             return new Functions.Aggregate.MySqlSum(column, this.tables, this);
         }
@@ -147,7 +172,7 @@ namespace Telremex.Data.MySql.Columns
             // A column that is already a key is rejected before any component is created.
             if (this.columnCollection.Contains(column))
             {
-                ErrorHandling.ThrowHelper.Argument.DuplicateKey("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             // A column of a queried table becomes a select column of that table; a DataSchema
@@ -163,7 +188,7 @@ namespace Telremex.Data.MySql.Columns
             }
             else
             {
-                ErrorHandling.ThrowHelper.Argument.InvalidValue("column", "DataSchema", column.DataSchema);
+                ExceptionHelper.ThrowInvalidPropertyValue("column", "DataSchema", column.DataSchema, new Type[] { typeof(TableAttribute), typeof(FunctionAttribute) });
             }
         }
 
@@ -286,13 +311,13 @@ namespace Telremex.Data.MySql.Columns
             {
                 Functions.User.MySqlScalarUserDefinedFunctionColumn f =
                     component as Functions.User.MySqlScalarUserDefinedFunctionColumn;
-                c = f.SelectColumn.ColumnSchema;
+                c = f.ReturnColumn.ColumnSchema;
                 containerItem = new SelectColumnItem();
                 containerItem.SqlComponent = component;
             }
             else
             {
-                ErrorHandling.ThrowHelper.Argument.InvalidComponentType(
+                ExceptionHelper.ThrowInvalidComponentType(
                     "component",
                     this,
                     new Type[] { 
@@ -319,12 +344,12 @@ namespace Telremex.Data.MySql.Columns
                 }
                 else
                 {
-                    ErrorHandling.ThrowHelper.Operation.DuplicateKey();
+                    ExceptionHelper.ThrowColumnExists("component");
                 }
             }
             else
             {
-                ((Telremex.Diagnostics.Internal.InternalErrorThrower)ErrorHandling.ThrowHelper.Internal).NullKey(typeof(Column), component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -445,29 +470,6 @@ namespace Telremex.Data.MySql.Columns
             return b;
         }
 
-        /// <summary>
-        /// Returns the first non-empty value found among the user scalar function columns, in
-        /// collection order. Returns an empty string when there is none.
-        /// </summary>
-        internal string GetMySqlHexString()
-        {
-            string value = string.Empty;
-
-            foreach (KeyValuePair<Column, SelectColumnItem> i in this.columnCollection)
-            {
-                if (i.Value.SqlComponent is Functions.User.MySqlScalarUserDefinedFunctionColumn)
-                {
-                    value = ((Functions.User.MySqlScalarUserDefinedFunctionColumn)i.Value.SqlComponent).MySqlHexString;
-                    if (!String.IsNullOrEmpty(value))
-                    {
-                        break;
-                    }
-                }
-            }
-
-            return value;
-        }
-
         private void InitializeCollection()
         {
             this.columnCollection = new MultiKeyValuePairCollection<Column, SelectColumnItem>();
@@ -514,7 +516,7 @@ namespace Telremex.Data.MySql.Columns
                 {
                     Functions.User.MySqlScalarUserDefinedFunctionColumn f =
                         this.SqlComponent as Functions.User.MySqlScalarUserDefinedFunctionColumn;
-                    value = f.SelectColumn;
+                    value = f.ReturnColumn;
                 }
 
                 return value;

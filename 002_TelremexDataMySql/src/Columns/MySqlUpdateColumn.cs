@@ -189,7 +189,7 @@ namespace Telremex.Data.MySql.Columns
 				{
 					// The collection supplies the placeholder text and parameter values for this
 					// column, keyed by the name drawn in InitInstance.
-					commandData = ColumnCollections.GetCommandData(this, parameterName);
+					commandData = ColumnCollections.GetChildSqlData(this, parameterName);
 					sqlSyntaxText.Add("=");
 					sqlSyntaxText.Add(commandData.SqlText);
 				}
@@ -239,7 +239,7 @@ namespace Telremex.Data.MySql.Columns
 			sqlSyntaxText = new SqlTextBuilder();
 			// A new parameter name per instance keeps placeholders distinct when several columns
 			// share one command.
-			parameterName = DataFactories.NewParameterName();
+			parameterName = DataFactories.CreateGuid();
 		}
 
 		#endregion

@@ -94,7 +94,7 @@ namespace Telremex.Data.MySql.Common
          {
             // Only schemas the table factory accepts as valid become a table form; anything else
             // throws for a missing TableAttribute, so the null result is never returned.
-            ThrowHelper.ThrowMissingAttribute("dataSchema", typeof(TableAttribute));
+            ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
          }
 
          return result;

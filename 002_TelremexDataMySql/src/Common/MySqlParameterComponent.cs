@@ -131,10 +131,10 @@ namespace Telremex.Data.MySql.Common
 			{
 				// The name is fixed once at construction; setting fixedName later does not rename
 				// the parameter.
-				this.paramName = ParameterNameGenerator.Instance.NextName();
+				this.paramName = DataFactories.CreateGuid();
 			}
-			this.myParamName = this.MyDataFactory.ToParameterString(this.paramName);
-			this.paraNameTest = GetDataFactory().ToConditionString(this.paramName);
+			this.myParamName = this.MyDataFactory.GetParameterName(this.paramName);
+			this.paraNameTest = GetDataFactory().GetParameterMarker(this.paramName);
 		}
 	}
 }

@@ -113,7 +113,7 @@ namespace Telremex.Data.MySql.Common
                 throw new ArgumentNullException("partitionName");
             }
             // Lookup is by the name's text, the key the collection derives from each item's value.
-            return valueComponents.ContainsKey(partitionName) &&
+            return valueComponents.Contains(partitionName) &&
                 RemoveComponent(valueComponents[partitionName].SqlComponent);
         }
 
@@ -179,8 +179,7 @@ namespace Telremex.Data.MySql.Common
             }
             else
             {
-                throw new ArgumentException(StringResource.GetString(
-                    "ArgumentException_InvalidComponent", "component"));
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -336,7 +335,7 @@ namespace Telremex.Data.MySql.Common
                 // Partition selection needs MySQL 5.6 or newer.
                 if (isSuccess && version < MySqlVersion.MySql5_6)
                 {
-                    SqlComponentVersionCheckException.ThrowException(this,
+                    ExceptionHelper.ThrowVersionNotSupported(this,
                         MySqlVersion.MySql5_6);
                 }
             }

@@ -172,14 +172,14 @@ namespace Telremex.Data.MySql.Common
             // assumes a parameter was already built by ComponentSqlBuilder.
             if (value is IParameterDataSchema)
             {
-                base.dataSchema = (value as IParameterDataSchema).Data;
+                base._value = (value as IParameterDataSchema).Data;
                 // A null value is written as DBNull, because ADO.NET parameters take DBNull, not
                 // null, for SQL NULL.
                 instance.Value = (base.Value != null ? base.Value : DBNull.Value);
             }
-            else if (base.dataSchema != value)
+            else if (base._value != value)
             {
-                base.dataSchema = value;
+                base._value = value;
                 Changed = true;
             }
         }
@@ -286,9 +286,9 @@ namespace Telremex.Data.MySql.Common
             // Each instance gets its own unique base name, so that parameters from several value
             // components in one statement do not collide. The parameter name and its SQL text both
             // come from the same base name.
-            baseName = DataFactories.CreateUniqueName();
+            baseName = DataFactories.CreateGuid();
             parameterName = DataFactory.GetParameterName(baseName);
-            parameterText = DataFactory.GetParameterText(baseName);
+            parameterText = DataFactory.GetParameterMarker(baseName);
         }
     }
 }

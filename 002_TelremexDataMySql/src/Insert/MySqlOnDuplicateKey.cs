@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Telremex.Common;
 using Telremex.Data;
 using Telremex.Data.Common;
 using Telremex.Data.MySql;
@@ -81,7 +80,7 @@ namespace Telremex.Data.MySql.Insert
 			}
 			else
 			{
-				throw new ArgumentException(ResourceMessage.ArgumentIncorrect, "component");
+				throw new ArgumentException(MySqlMessages.ArgumentIncorrect, "component");
 			}
 		}
 
@@ -262,7 +261,7 @@ namespace Telremex.Data.MySql.Insert
 					// Read-only columns cannot be the target of an update assignment.
 					if (value.ReadOnly)
 					{
-						throw new InvalidOperationException(ResourceMessage.ColumnIsReadOnly.Format(value.Name));
+						throw new InvalidOperationException(string.Format(MySqlMessages.ColumnReadOnly, value.Name));
 					}
 
 					MySqlInsertColumn column;
@@ -275,7 +274,7 @@ namespace Telremex.Data.MySql.Insert
 					}
 					catch
 					{
-						throw new InvalidOperationException(ResourceMessage.TableDoNotContainsColumn.Format(value.Name));
+						throw new InvalidOperationException(string.Format(MySqlMessages.ColumnNotFound, value.Name));
 					}
 
 					// Passing this as the container makes the new insert column register itself
@@ -462,7 +461,7 @@ namespace Telremex.Data.MySql.Insert
 					}
 					else
 					{
-						throw new InvalidOperationException(ResourceMessage.ColumnValueIsIncorrect.Format(column.Name));
+						throw new InvalidOperationException(string.Format(MySqlMessages.ColumnValueIncorrect, column.Name));
 					}
 				}
 				else

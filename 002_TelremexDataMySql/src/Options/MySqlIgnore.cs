@@ -84,7 +84,7 @@ namespace Telremex.Data.MySql.Options
                 // IGNORE needs MySQL 4.1 or newer.
                 if (isSuccess && version < MySqlVersion.MySql4_1)
                 {
-                    SqlComponentVersionCheckException.ThrowException(this,
+                    ExceptionHelper.ThrowVersionNotSupported(this,
                         MySqlVersion.MySql4_1);
                 }
             }

@@ -212,19 +212,19 @@ namespace Telremex.Data.MySql.Orders
                 // to the column by its AS name.
                 if (obj is Telremex.Data.MySql.Columns.MySqlSelectColumn)
                 {
-                    this.CopyAsKeyword((obj as MySqlSelectColumn).AsKeyword);
+                    this.CopyAsKeyword((obj as MySqlSelectColumn).CommandText);
                 }
             }
 
             /// <summary>Создает строку, содержащую компонент столбца для SQL-выражения сортировки данных SQL-выражения SELECT ... FROM.</summary>
             /// <returns>Строка, содержащая компонент столбца SQL-выражения сортировки данных SQL-выражения SELECT ... FROM</returns>
-            internal override string CreateSqlColumn()
+            internal string CreateSqlColumn()
             {
                 // An aliased column is sorted by its alias; otherwise the base column expression
                 // is used.
                 if (string.IsNullOrEmpty(this.asKeyword))
                 {
-                    return base.CreateSqlColumn();
+                    return this.HostName;
                 }
 
                 return this.asKeyword;
@@ -264,12 +264,12 @@ namespace Telremex.Data.MySql.Orders
                 if (this.Changed)
                 {
                     // Инициализация базовой сложностной структуры данных SQL-выражения и получение SQL-выражения
-                    SqlTextBuilder sqlBuilder = this.SqlBuilder as SqlTextBuilder;
+                    SqlTextBuilder sqlBuilder = this.selectStatement;
                     // The builder is reset so repeated builds do not append duplicate parts; the
                     // result is the column text followed by its direction, for example a column
                     // and "DESC".
                     sqlBuilder.Clear();
-                    sqlBuilder.Add(this.SqlColumn);
+                    sqlBuilder.Add(this.CreateSqlColumn());
                     sqlBuilder.Add(this.CreateSqlSort());
                     
 

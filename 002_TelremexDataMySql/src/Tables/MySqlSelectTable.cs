@@ -103,7 +103,7 @@ namespace Telremex.Data.MySql.Tables
         {
             // Each instance draws its own alias, so the same table used twice in one query gets
             // distinct aliases.
-            this.alias = AliasGenerator.Table.NextAlias();
+            this.alias = DataFactories.CreateGuid();
             this.componentSqlBuilder = new SqlTextBuilder();
         }
 
@@ -118,7 +118,7 @@ namespace Telremex.Data.MySql.Tables
             do
             {
                 again = false;
-                selectColumns = this.GetDataFactory().TableFactory.GetFieldColumns(this.DataSchema);
+                selectColumns = this.GetDataFactory().TableFactory.GetColumnFieldInfos(this.DataSchema);
                 foreach (ColumnFieldInfo column_info in selectColumns.Values)
                 {
                     column = column_info.FieldInfo.GetValue(this.DataSchema) as Column;
@@ -142,7 +142,7 @@ namespace Telremex.Data.MySql.Tables
                         }
                         else
                         {
-                            DataExceptionHelper.Table.InvalidTableColumn(column_info.FieldInfo.Name);
+                            ExceptionHelper.ThrowInvalidColumn("DataSchema", column_info.FieldInfo.Name);
                         }
                     }
                 }

@@ -275,7 +275,7 @@ namespace Telremex.Data.MySql.Tables
 						if (this.GetSqlSite() != null)
 						{
 							ISqlMapper mapper = this.GetSqlSite().Mapper;
-							GetDataFactory().TableFactory.CreateMapInfoTable(table.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+							GetDataFactory().TableFactory.UpdateRelatedTablesStatus(table.DataSchema, mapper.ProviderName, mapper.ConnectionString);
 						}
 					}
 
@@ -296,7 +296,7 @@ namespace Telremex.Data.MySql.Tables
 					// A schema may appear only once across the first table and all joins.
 					if (dataSchemaTableDictionary.ContainsKey(join.TableComponent.DataSchema))
 					{
-						ErrorHelper.Tables.DuplicateDataSchema(join.TableComponent.DataSchema, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					else
 					{
@@ -312,7 +312,7 @@ namespace Telremex.Data.MySql.Tables
 			}
 			else
 			{
-				ErrorHelper.Tables.WrongComponentType.Throw("component", this, new Type[] {
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] {
 					typeof(MySqlSelectTable), typeof(MySqlSelectCrossJoin),
 					typeof(MySqlSelectInnerJoin), typeof(MySqlSelectOuterJoin) });
 			}
@@ -453,9 +453,8 @@ namespace Telremex.Data.MySql.Tables
 					}
 					else
 					{
-						// Any other change to a join is reported with null arguments instead of
-						// going up to the base class.
-						NotifyComponentChanged(component, null);
+						// Any other change to a join is reported with null arguments.
+						base.BroadcastComponentChanged(component, null);
 					}
 
 					return;
@@ -477,7 +476,7 @@ namespace Telremex.Data.MySql.Tables
 				ISqlContainer container = this.GetSqlContainer();
 				if (FirstDataSchema == null || firstComponent == null)
 				{
-					ErrorHelper.Tables.NullFirstDataSchema.Throw("FirstDataSchema", this);
+					ExceptionHelper.ThrowArgumentNull("FirstDataSchema");
 				}
 				// Buffers are emptied before the build so output from an earlier build is never
 				// mixed in.
@@ -553,17 +552,17 @@ namespace Telremex.Data.MySql.Tables
 
 		protected override OuterJoin CreateLeftOuterJoin(object dataSchema)
 		{
-			return CreateOuterJoin(OuterJoinType.LeftOuterJoin, dataSchema);
+			return CreateOuterJoin(OuterJoinType.Left, dataSchema);
 		}
 
 		protected override OuterJoin CreateRightOuterJoin(object dataSchema)
 		{
-			return CreateOuterJoin(OuterJoinType.RightOuterJoin, dataSchema);
+			return CreateOuterJoin(OuterJoinType.Right, dataSchema);
 		}
 
 		protected override OuterJoin CreateFullOuterJoin(object dataSchema)
 		{
-			return CreateOuterJoin(OuterJoinType.FullOuterJoin, dataSchema);
+			return CreateOuterJoin(OuterJoinType.Full, dataSchema);
 		}
 
 		protected virtual MySqlSelectOuterJoin CreateOuterJoin(OuterJoinType joinType, object dataSchema)
@@ -595,7 +594,7 @@ namespace Telremex.Data.MySql.Tables
 			{
 				if (pair.Value.Component is MySqlSelectTable)
 				{
-					tableName = (pair.Value.Component as MySqlSelectTable).TableName;
+					tableName = ((TableComponent)pair.Value.Component).Name;
 
 					if (!string.IsNullOrEmpty(tableName))
 					{
@@ -608,7 +607,7 @@ namespace Telremex.Data.MySql.Tables
 
 					if (join.TableComponent is MySqlSelectTable)
 					{
-						tableName = (join.TableComponent as MySqlSelectTable).TableName;
+						tableName = ((TableComponent)join.TableComponent).Name;
 
 						if (!string.IsNullOrEmpty(tableName))
 						{

@@ -1,0 +1,84 @@
+using System;
+using System.Data;
+using MySql.Data.MySqlClient;
+using Telremex.Data;
+
+namespace Telremex.Data.MySql.Tests
+{
+    /// <summary>
+    /// Each test gets its own database on the MariaDB named by TELREMEX_MYSQL, dropped afterwards.
+    /// </summary>
+    public sealed class MariaDb : IDisposable
+    {
+        public readonly string Name;
+        public readonly string ConnectionString;
+        private readonly string server;
+
+        public MariaDb(params string[] setup)
+        {
+            server = Environment.GetEnvironmentVariable("TELREMEX_MYSQL");
+            if (string.IsNullOrEmpty(server))
+            {
+                server = "Server=127.0.0.1;Port=3306;Uid=telremex;Pwd=telremex;";
+            }
+            Name = "tx_" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            Run(server, "CREATE DATABASE `" + Name + "`");
+            ConnectionString = server.TrimEnd(';') + ";Database=" + Name + ";";
+            foreach (string sql in setup)
+            {
+                Run(ConnectionString, sql);
+            }
+        }
+
+        public object Scalar(string sql)
+        {
+            using (MySqlConnection c = new MySqlConnection(ConnectionString))
+            {
+                c.Open();
+                return new MySqlCommand(sql, c).ExecuteScalar();
+            }
+        }
+
+        private static void Run(string cs, string sql)
+        {
+            using (MySqlConnection c = new MySqlConnection(cs))
+            {
+                c.Open();
+                new MySqlCommand(sql, c).ExecuteNonQuery();
+            }
+        }
+
+        public void Dispose()
+        {
+            Run(server, "DROP DATABASE IF EXISTS `" + Name + "`");
+        }
+    }
+
+    [Table("emp")]
+    public class Emp
+    {
+        [Column("id", DbType.Int32, PrimaryKey = true)] public Column Id;
+        [Column("name", DbType.String)] public Column Name;
+        [Column("dept", DbType.String)] public Column Dept;
+        [Column("salary", DbType.Int32)] public Column Salary;
+
+        public Emp() { DataFactories.InitTableSchema(this); }
+    }
+
+    [Table("dept")]
+    public class Dept
+    {
+        [Column("code", DbType.String, PrimaryKey = true)] public Column Code;
+        [Column("title", DbType.String)] public Column Title;
+
+        public Dept() { DataFactories.InitTableSchema(this); }
+    }
+
+    [Table("nosuchtable")]
+    public class Missing
+    {
+        [Column("id", DbType.Int32)] public Column Id;
+
+        public Missing() { DataFactories.InitTableSchema(this); }
+    }
+}

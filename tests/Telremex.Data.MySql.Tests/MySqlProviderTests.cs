@@ -1,0 +1,133 @@
+using System;
+using Telremex.Data;
+using Telremex.Data.Common;
+using Telremex.Data.MySql;
+using Telremex.Data.MySql.Common;
+using Xunit;
+
+namespace Telremex.Data.MySql.Tests
+{
+    public class MySqlProviderTests
+    {
+        private const string EmpTable = "CREATE TABLE emp (id INT PRIMARY KEY, name VARCHAR(40), dept VARCHAR(10), salary INT)";
+        private const string DeptTable = "CREATE TABLE dept (code VARCHAR(10) PRIMARY KEY, title VARCHAR(40))";
+        private const string Rows = "INSERT INTO emp VALUES (1,'Ann','IT',300),(2,'Bob','IT',200),(3,'Cid','HR',100),(4,'Dee','HR',100),(5,'Eve','OPS',500)";
+        private const string Depts = "INSERT INTO dept VALUES ('IT','Computing'),('HR','People'),('OPS','Operations')";
+
+        [Fact]
+        public void FactoryIsLoadedByProviderName()
+        {
+            Assert.Same(MySqlDataFactory.Instance, DataFactories.GetDataFactory(ProviderName.MySql));
+        }
+
+        [Fact]
+        public void SelectWithWhereJoinGroupHavingOrderLimitDistinct()
+        {
+            using (MariaDb db = new MariaDb(EmpTable, DeptTable, Rows, Depts))
+            {
+                Emp e = new Emp();
+                Dept d = new Dept();
+
+                // WHERE, inner join, ORDER BY, LIMIT start,count
+                MySqlSelectFrom select = new MySqlSelectFrom(e, MySqlVersion.MySql5_6, db.ConnectionString);
+                select.Tables.InnerJoin(d).On.Compare(e.Dept, ComparisonOperator.Equal, d.Code);
+                select.Column(e.Name, d.Title);
+                select.Where.Compare(e.Salary, ComparisonOperator.GreaterOrEqual, 100);
+                select.Order.Columns.Add(e.Name, SortOrder.Desc);
+                select.Limit(1, 2);
+                DataView view = select.Execute();
+                Assert.Equal(2, view.Rows.Count);
+                Assert.Equal("Dee", view.Rows[0][0]);
+                Assert.Equal("People", view.Rows[0][1]);
+                Assert.Equal("Cid", view.Rows[1][0]);
+
+                // DISTINCT, GROUP BY with HAVING
+                MySqlSelectFrom groups = new MySqlSelectFrom(new Emp(), MySqlVersion.MySql5_6, db.ConnectionString);
+                Emp g = (Emp)groups.Tables.FirstDataSchema;
+                groups.Distinct().Column(g.Dept);
+                groups.Group.By(g.Dept);
+                groups.Group.Having.Compare(g.Dept, ComparisonOperator.NotEqual, "OPS");
+                groups.Order.Columns.Add(g.Dept, SortOrder.Asc);
+                view = groups.Execute();
+                Assert.Equal(2, view.Rows.Count);
+                Assert.Equal("HR", view.Rows[0][0]);
+                Assert.Equal("IT", view.Rows[1][0]);
+            }
+        }
+
+        [Fact]
+        public void InsertWithOptionsUpdateAndDeleteWithWhereAndOrder()
+        {
+            using (MariaDb db = new MariaDb(EmpTable, Rows))
+            {
+                Emp e = new Emp();
+                e.Id.Value = 6; e.Name.Value = "Fay"; e.Dept.Value = "IT"; e.Salary.Value = 50;
+                Assert.Equal(1, new MySqlInsertInto(e, MySqlVersion.MySql5_6, db.ConnectionString).HighPriority().Execute());
+
+                // IGNORE: the duplicate key is skipped, no row affected.
+                Assert.Equal(0, new MySqlInsertInto(e, MySqlVersion.MySql5_6, db.ConnectionString).Ignore().Execute());
+
+                // ON DUPLICATE KEY UPDATE: MariaDB counts an updated row as 2.
+                e.Salary.Value = 60;
+                MySqlInsertInto upsert = new MySqlInsertInto(e, MySqlVersion.MySql5_6, db.ConnectionString);
+                upsert.OnDuplicateKey.Columns.Add(e.Salary);
+                Assert.Equal(2, upsert.Execute());
+                Assert.Equal(60, Convert.ToInt32(db.Scalar("SELECT salary FROM emp WHERE id=6")));
+
+                // UPDATE ... WHERE ... ORDER BY ... LIMIT 1: only the lowest-paid IT row changes.
+                Emp u = new Emp();
+                u.Salary.Value = 999;
+                MySqlUpdate update = new MySqlUpdate(u, MySqlVersion.MySql5_6, db.ConnectionString);
+                update.Column(u.Salary);
+                update.Where.Compare(u.Dept, ComparisonOperator.Equal, "IT");
+                update.Order.Columns.Add(u.Salary, SortOrder.Asc);
+                update.Limit(1);
+                Assert.Equal(1, update.Execute());
+                Assert.Equal(999, Convert.ToInt32(db.Scalar("SELECT salary FROM emp WHERE id=6")));
+
+                // DELETE ... WHERE ... ORDER BY ... LIMIT 1
+                Emp r = new Emp();
+                MySqlDeleteFrom delete = new MySqlDeleteFrom(r, MySqlVersion.MySql5_6, db.ConnectionString);
+                delete.Where.Compare(r.Dept, ComparisonOperator.Equal, "HR");
+                delete.Order.Columns.Add(r.Id, SortOrder.Desc);
+                delete.Limit(1);
+                Assert.Equal(1, delete.Execute());
+                Assert.Equal(0L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM emp WHERE id=4")));
+                Assert.Equal(5L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM emp")));
+            }
+        }
+
+        [Fact]
+        public void Aggregates()
+        {
+            using (MariaDb db = new MariaDb(EmpTable, Rows))
+            {
+                Emp e = new Emp();
+                MySqlSelectFrom select = new MySqlSelectFrom(e, MySqlVersion.MySql5_6, db.ConnectionString);
+                select.Columns.Avg(e.Salary);
+                select.Columns.Count(e.Id);
+                select.Columns.Max(e.Salary);
+                select.Columns.Min(e.Salary);
+                select.Columns.Sum(e.Salary);
+                DataView view = select.Execute();
+                Assert.Equal(1, view.Rows.Count);
+                Assert.Equal(240m, Convert.ToDecimal(view.Rows[0][0]));
+                Assert.Equal(5L, Convert.ToInt64(view.Rows[0][1]));
+                Assert.Equal(500, Convert.ToInt32(view.Rows[0][2]));
+                Assert.Equal(100, Convert.ToInt32(view.Rows[0][3]));
+                Assert.Equal(1200m, Convert.ToDecimal(view.Rows[0][4]));
+            }
+        }
+
+        [Fact]
+        public void StatementOnMissingTableFailsWithProviderException()
+        {
+            using (MariaDb db = new MariaDb())
+            {
+                MySqlSelectFrom select = new MySqlSelectFrom(new Missing(), MySqlVersion.MySql5_6, db.ConnectionString);
+                MySqlObjectException error = Assert.Throws<MySqlObjectException>(() => select.Execute());
+                Assert.IsType<global::MySql.Data.MySqlClient.MySqlException>(error.InnerException);
+            }
+        }
+    }
+}
