@@ -215,7 +215,7 @@ namespace Telremex.Data.MySql
 			// generated.
 			if(String.IsNullOrEmpty(this.ConnectionString))
 			{
-				StateThrowHelper.ThrowRequiredValue("ConnectionString");
+				ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
 			}
 
 			// Stays -1 only when a throw helper returns instead of throwing.
@@ -252,7 +252,7 @@ namespace Telremex.Data.MySql
 						{
 							// Any failure while adding parameters, opening or executing is wrapped
 							// by the helper, so callers see one execution error type.
-							OperationThrowHelper.ThrowExecutionFailed(ex);
+							ExceptionHelper.ThrowExecuteFailed(ex);
 						}
 						finally
 						{
@@ -264,7 +264,7 @@ namespace Telremex.Data.MySql
 			}
 			else
 			{
-				OperationThrowHelper.ThrowSqlGenerationFailed();
+				ExceptionHelper.ThrowSqlBuildFailed();
 			}
 
 			return result;
@@ -382,7 +382,7 @@ namespace Telremex.Data.MySql
 				{
 					if(this._deleteComponent != null)
 					{
-						ComponentThrowHelper.ThrowComponentAlreadyExists("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this._deleteComponent = component as DeleteComponent;
@@ -466,7 +466,7 @@ namespace Telremex.Data.MySql
 				{
 					if(this._fromComponent != null)
 					{
-						ComponentThrowHelper.ThrowComponentAlreadyExists("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this._fromComponent = component as FromComponent;
@@ -499,7 +499,7 @@ namespace Telremex.Data.MySql
 				{
 					if(this._deleteTable != null)
 					{
-						ComponentThrowHelper.ThrowComponentAlreadyExists("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this._deleteTable = component as MySqlDeleteTable;
@@ -530,7 +530,7 @@ namespace Telremex.Data.MySql
 				{
 					if(this._deleteFromWhere != null)
 					{
-						ComponentThrowHelper.ThrowComponentAlreadyExists("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this._deleteFromWhere = component as MySqlDeleteFromWhere;
@@ -551,7 +551,7 @@ namespace Telremex.Data.MySql
 				{
 					if(this._deleteFromOrderBy != null)
 					{
-						ComponentThrowHelper.ThrowComponentAlreadyExists("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this._deleteFromOrderBy = component as MySqlDeleteFromOrderBy;
@@ -609,7 +609,7 @@ namespace Telremex.Data.MySql
 			// be.
 			if(component != null && (component == this._deleteComponent || component == this._fromComponent || component == this._deleteTable || component == this._deleteFromWhere || component == this._deleteFromOrderBy))
 			{
-				ComponentThrowHelper.ThrowComponentNotRemovable("component", component, this);
+				ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 			}
 			else
 			{
@@ -886,7 +886,7 @@ namespace Telremex.Data.MySql
 			// Checks the LIMIT parameters.
 			if(this._limitComponent != null && this._limitComponent.StartingRow != 0 && this._limitComponent.RowCount < 1)
 			{
-				OperationThrowHelper.ThrowInvalidLimitParameters(this);
+				ExceptionHelper.ThrowArgumentOutOfRange("RowCount", this._limitComponent.RowCount);
 			}
 
 			this._isValid = true;
@@ -1029,7 +1029,7 @@ namespace Telremex.Data.MySql
 
 			if(node == null)
 			{
-				OperationThrowHelper.ThrowAnchorNotFound(anchor);
+				ExceptionHelper.ThrowComponentNotFound(anchor);
 			}
 
 			KeyedLinkedListNode<ISqlComponent, CommandData> result = this._sqlComponent.AddAfter(node, component, new CommandData());
@@ -1049,7 +1049,7 @@ namespace Telremex.Data.MySql
 
 			if(node == null)
 			{
-				OperationThrowHelper.ThrowAnchorNotFound(anchor);
+				ExceptionHelper.ThrowComponentNotFound(anchor);
 			}
 
 			KeyedLinkedListNode<ISqlComponent, CommandData> result = this._sqlComponent.AddBefore(node, component, new CommandData());

@@ -256,7 +256,7 @@ namespace Telremex.Data.MySql
                             // Any provider error, including a failed Open, is wrapped with the
                             // operation and provider name. The original exception is kept as the
                             // inner exception.
-                            throw new SQLOperationException("Execute", "MySQL", ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -271,7 +271,7 @@ namespace Telremex.Data.MySql
             {
                 // Reached when a component could not build its SQL. The partial statement text
                 // goes into the exception.
-                throw new SqlBuilderException("Declaration", "Execute", this._sqlStatement.ToString());
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
 
             // The value is the affected-row count from ExecuteNonQuery. Any failure surfaces as an
@@ -369,7 +369,7 @@ namespace Telremex.Data.MySql
                     // of these throws instead of replacing the first.
                     if (this._insert != null)
                     {
-                        throw new SqlException("InvalidSqlComponent", "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._insert = component as InsertComponent;
                     this.AddSqlComponent(component);
@@ -476,7 +476,7 @@ namespace Telremex.Data.MySql
                 {
                     if (this._into != null)
                     {
-                        throw new SqlException("InvalidSqlComponent", "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._into = component as IntoComponent;
                     this.AddAfterIgnore(component);
@@ -497,7 +497,7 @@ namespace Telremex.Data.MySql
                 {
                     if (this._table != null)
                     {
-                        throw new SqlException("InvalidSqlComponent", "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._table = component as MySqlInsertTable;
                     this.AddAfterInto(component);
@@ -518,7 +518,7 @@ namespace Telremex.Data.MySql
                 {
                     if (this._columns != null)
                     {
-                        throw new SqlException("InvalidSqlComponent", "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._columns = component as MySqlInsertColumnCollection;
                     this.AddAfterTable(component);
@@ -539,7 +539,7 @@ namespace Telremex.Data.MySql
                 {
                     if (this._values != null)
                     {
-                        throw new SqlException("InvalidSqlComponent", "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._values = component as MySqlInsertValues;
                     this.AddAfterColumns(component);
@@ -591,7 +591,7 @@ namespace Telremex.Data.MySql
                     component == this._columns ||
                     component == this._values)
                 {
-                    throw new SqlException("ClauseCompomentCannotBeRemoved", "component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
             }
 
@@ -839,8 +839,7 @@ namespace Telremex.Data.MySql
             // even if it has the same columns.
             if (!this._table.DataSchema.GetType().Equals(dataSchema.GetType()))
             {
-                throw new ArgumentException(
-                    ResourceMessageManager.GetMessage("DataSchemaTypeNotMatch", "dataSchema", dataSchema));
+                ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
             }
         }
 

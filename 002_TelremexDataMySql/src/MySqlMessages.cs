@@ -29,8 +29,6 @@ namespace Telremex.Data.MySql
 
         internal const string ArgumentIncorrect = "The argument is not valid here.";
 
-        internal const string ExecutionFailed = "The MySQL statement failed: {0}";
-
         internal const string InvalidColumnType = "The component is not a column of this collection.";
     }
 }

@@ -198,7 +198,7 @@ namespace Telremex.Data.MySql
                         }
                         catch (Exception ex)
                         {
-                            throw MySqlDataFactory.Instance.CreateSqlObjectException(string.Format(MySqlMessages.ExecutionFailed, ex.Message), ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {

@@ -137,7 +137,7 @@ namespace Telremex.Data.MySql
 			// The connection string is checked before anything is built, so a missing one fails
 			// without touching the components.
 			if (string.IsNullOrEmpty(ConnectionString))
-				ExceptionBuilder.Instance.Connection.NotSpecified("ConnectionString");
+				ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
 			
 			int retVal = -1;
 			
@@ -170,7 +170,7 @@ namespace Telremex.Data.MySql
 						}
 						catch (Exception ex)
 						{
-							ExceptionBuilder.Instance.Operation.ExecuteFailed(ex);
+							ExceptionHelper.ThrowExecuteFailed(ex);
 						}
 						finally
 						{
@@ -183,7 +183,7 @@ namespace Telremex.Data.MySql
 				}
 			}
 			else
-				ExceptionBuilder.Instance.Operation.BuildFailed();
+				ExceptionHelper.ThrowSqlBuildFailed();
 
 			// This is -1 only when the update did not run and the exception builder did not throw.
 			return retVal;
@@ -266,7 +266,7 @@ namespace Telremex.Data.MySql
 				else
 				{
 					if (null != _updateComp)
-						ExceptionBuilder.Instance.Component.LimitExceeded("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 
 					_updateComp = component as UpdateComponent;
 					AddFirstComponent(component);
@@ -314,7 +314,7 @@ namespace Telremex.Data.MySql
 				else
 				{
 					if (null != _table)
-						ExceptionBuilder.Instance.Component.LimitExceeded("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 
 					_table = component as MySqlUpdateTable;
 					AddTableComponent(component);
@@ -330,7 +330,7 @@ namespace Telremex.Data.MySql
 				else
 				{
 					if (null != _setComp)
-						ExceptionBuilder.Instance.Component.LimitExceeded("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 
 					_setComp = component as SetComponent;
 					AddSetComponent(component);
@@ -346,7 +346,7 @@ namespace Telremex.Data.MySql
 				else
 				{
 					if (null != _columns)
-						ExceptionBuilder.Instance.Component.LimitExceeded("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 
 					_columns = component as MySqlUpdateColumnCollection;
 					AddColumnsComponent(component);
@@ -362,7 +362,7 @@ namespace Telremex.Data.MySql
 				else
 				{
 					if (null != _where)
-						ExceptionBuilder.Instance.Component.LimitExceeded("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 
 					_where = component as MySqlUpdateWhere;
 					AddWhereComponent(component);
@@ -378,7 +378,7 @@ namespace Telremex.Data.MySql
 				else
 				{
 					if (null != _orderBy)
-						ExceptionBuilder.Instance.Component.LimitExceeded("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 
 					_orderBy = component as MySqlUpdateOrderBy;
 					AddOrderByComponent(component);
@@ -420,7 +420,7 @@ namespace Telremex.Data.MySql
 				if (component == _updateComp || component == _table ||
 					component == _setComp || component == _columns ||
 					component == _where || component == _orderBy)
-					ExceptionBuilder.Instance.Component.NotRemovable("component", component, this);
+					ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 				else
 					retVal = _components.Remove(component);
 			}
@@ -671,7 +671,7 @@ namespace Telremex.Data.MySql
 			// The predecessor must already be in the list. The fallback chain ensures this for the
 			// slots it checks.
 			if (node == null)
-				ExceptionBuilder.Instance.Operation.KeyNotFound(existing);
+				ExceptionHelper.ThrowComponentNotFound(existing);
 
 			ItemKeyLinkedListNode retVal = _components.AddAfter(node, component, new CommandData());
 			if (retVal != null)
@@ -757,11 +757,11 @@ namespace Telremex.Data.MySql
 		private void ValidateRow(object row)
 		{
 			if (row == null)
-				ExceptionBuilder.Instance.Argument.Null("dataSchema");
+				ExceptionHelper.ThrowArgumentNull("dataSchema");
 
 			// The types must match exactly, so a subclass of the schema type is rejected.
 			if (!_table.DataSchema.GetType().Equals(row.GetType()))
-				ExceptionBuilder.Instance.Component.TypeMismatch("dataSchema", row);
+				ExceptionHelper.ThrowTypeMismatch("dataSchema", row);
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace Telremex.Data.MySql.Columns
 			}
 		}
 
-		internal MySqlInsertAll(MySqlInsertTable table, ISqlContainer container) : base(Column.CreateEmpty(), table, container)
+		internal MySqlInsertAll(MySqlInsertTable table, ISqlContainer container) : base(new Column(), table, container)
 		{
 			
 			InitName();

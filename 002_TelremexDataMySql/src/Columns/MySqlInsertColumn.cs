@@ -102,7 +102,7 @@ namespace Telremex.Data.MySql.Columns
 		protected virtual void InitInstance()
 		{
 			
-			identifier = DataFactories.CreateGuid();
+			identifier = UniqueNames.Parameter.Next();
 		}
 	}
 }

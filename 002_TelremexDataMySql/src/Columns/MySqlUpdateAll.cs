@@ -57,7 +57,7 @@ namespace Telremex.Data.MySql.Columns
 		/// <param name="table"><see cref="MySqlUpdateTable"/>資料表資料結構描述。</param>
 		/// <param name="container">SQL語法容器與外部資料接合界面。</param>
 		internal MySqlUpdateAll(MySqlUpdateTable table, ISqlContainer container)
-			: base(Column.CreateEmpty(), table, container)
+			: base(new Column(), table, container)
 		{
 			// Runs after SetSqlContainer has cached the collection, otherwise the property would
 			// be null and no columns would be added.

@@ -239,7 +239,7 @@ namespace Telremex.Data.MySql.Columns
 			sqlSyntaxText = new SqlTextBuilder();
 			// A new parameter name per instance keeps placeholders distinct when several columns
 			// share one command.
-			parameterName = DataFactories.CreateGuid();
+			parameterName = UniqueNames.Parameter.Next();
 		}
 
 		#endregion

@@ -131,7 +131,7 @@ namespace Telremex.Data.MySql.Common
 			{
 				// The name is fixed once at construction; setting fixedName later does not rename
 				// the parameter.
-				this.paramName = DataFactories.CreateGuid();
+				this.paramName = UniqueNames.Parameter.Next();
 			}
 			this.myParamName = this.MyDataFactory.GetParameterName(this.paramName);
 			this.paraNameTest = GetDataFactory().GetParameterMarker(this.paramName);

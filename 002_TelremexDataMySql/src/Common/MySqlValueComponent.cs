@@ -286,7 +286,7 @@ namespace Telremex.Data.MySql.Common
             // Each instance gets its own unique base name, so that parameters from several value
             // components in one statement do not collide. The parameter name and its SQL text both
             // come from the same base name.
-            baseName = DataFactories.CreateGuid();
+            baseName = UniqueNames.Parameter.Next();
             parameterName = DataFactory.GetParameterName(baseName);
             parameterText = DataFactory.GetParameterMarker(baseName);
         }

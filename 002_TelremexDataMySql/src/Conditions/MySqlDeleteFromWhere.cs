@@ -96,7 +96,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ErrorHelper.Instances.Component.ThrowUnrecognized("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -106,7 +106,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ErrorHelper.Instances.Component.ThrowInvalidType("component", this,
+                    ExceptionHelper.ThrowInvalidComponentType("component", this,
                         new Type[] { typeof(MySqlDeleteColumn), typeof(MySqlValueComponent), typeof(SqlComponent) });
                 }
             }
@@ -137,7 +137,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ErrorHelper.Instances.Column.ThrowNotFound(((FieldBase)value).Name);
+                        ExceptionHelper.ThrowColumnNotFound(((FieldBase)value).Name);
                     }
                     // The resolved table column is wrapped in a ConditionColumn whose container is
                     // this condition. The table's own column object is therefore never attached
@@ -239,7 +239,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ErrorHelper.Instances.Component.ThrowUnrecognized("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -249,7 +249,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ErrorHelper.Instances.Component.ThrowInvalidType("component", this,
+                    ExceptionHelper.ThrowInvalidComponentType("component", this,
                         new Type[] { typeof(MySqlDeleteColumn), typeof(MySqlValueComponent), typeof(ComparisonOperatorComponent) });
                 }
             }
@@ -277,7 +277,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ErrorHelper.Instances.Column.ThrowNotFound(((FieldBase)value).Name);
+                        ExceptionHelper.ThrowColumnNotFound(((FieldBase)value).Name);
                     }
                     result = new ConditionColumn(column, this);
                     MySqlDbType = MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(((FieldBase)value).DbType);
@@ -349,7 +349,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ErrorHelper.Instances.Component.ThrowUnrecognized("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -363,7 +363,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ErrorHelper.Instances.Component.ThrowInvalidType("component", this,
+                    ExceptionHelper.ThrowInvalidComponentType("component", this,
                         new Type[] { typeof(MySqlDeleteColumn), typeof(MySqlValueComponent), typeof(SqlComponent),
                             typeof(Telremex.Data.Common.InCondition.OperandCollection) });
                 }
@@ -395,7 +395,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ErrorHelper.Instances.Column.ThrowNotFound(((FieldBase)value).Name);
+                        ExceptionHelper.ThrowColumnNotFound(((FieldBase)value).Name);
                     }
                     result = new ConditionColumn(column, container);
                     MySqlDbType = MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(((FieldBase)value).DbType);
@@ -478,7 +478,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ErrorHelper.Instances.Component.ThrowUnrecognized("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -488,7 +488,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ErrorHelper.Instances.Component.ThrowInvalidType("component", this,
+                    ExceptionHelper.ThrowInvalidComponentType("component", this,
                         new Type[] { typeof(MySqlDeleteColumn), typeof(MySqlValueComponent), typeof(SqlComponent) });
                 }
             }
@@ -515,7 +515,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ErrorHelper.Instances.Column.ThrowNotFound(((FieldBase)value).Name);
+                        ExceptionHelper.ThrowColumnNotFound(((FieldBase)value).Name);
                     }
                     result = new ConditionColumn(column, this);
                     MySqlDbType = MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(((FieldBase)value).DbType);

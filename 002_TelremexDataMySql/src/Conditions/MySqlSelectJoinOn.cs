@@ -463,7 +463,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ExceptionHelper.Instance.Component.ThrowOperandOverflow("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -473,7 +473,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Instance.Component.ThrowInvalidComponentType("component", this,
+                    ExceptionHelper.ThrowInvalidComponentType("component", this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent) });
                 }
             }
@@ -505,7 +505,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Instance.Column.ThrowInvalidColumnType(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     r = new SelectColumnInTable(mySqlSelCol, this);
@@ -596,7 +596,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ExceptionHelper.Instance.Component.ThrowOperandOverflow("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -606,7 +606,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Instance.Component.ThrowInvalidComponentType("component", this,
+                    ExceptionHelper.ThrowInvalidComponentType("component", this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(ComparisonOperatorComponent) });
                 }
             }
@@ -630,7 +630,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Instance.Column.ThrowInvalidColumnType(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     r = new SelectColumnInTable(mySqlSelCol, this);
@@ -694,7 +694,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ExceptionHelper.Instance.Component.ThrowOperandOverflow("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -704,7 +704,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Instance.Component.ThrowInvalidComponentType("component", this,
+                    ExceptionHelper.ThrowInvalidComponentType("component", this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent), typeof(OperandCollection) });
                 }
             }
@@ -733,7 +733,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Instance.Column.ThrowInvalidColumnType(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     r = new SelectColumnInTable(mySqlSelCol, container);
@@ -809,7 +809,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ExceptionHelper.Instance.Component.ThrowOperandOverflow("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -819,7 +819,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Instance.Component.ThrowInvalidComponentType("component", this,
+                    ExceptionHelper.ThrowInvalidComponentType("component", this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent) });
                 }
             }
@@ -847,7 +847,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Instance.Column.ThrowInvalidColumnType(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     r = new SelectColumnInTable(mySqlSelCol, this);

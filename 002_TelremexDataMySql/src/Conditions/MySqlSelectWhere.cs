@@ -529,23 +529,23 @@ namespace Telremex.Data.MySql.Conditions
                     // Reassigning an operand calls AddComponent again with the same component. It
                     // is only re-attached when its site is missing or belongs to another
                     // container, so it is never registered twice.
-                    if (component == this.leftOperandComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
-                    else if (component == this.minValueComponent)
+                    else if (component == this.minComponent)
                     {
-                        if (this.minValueComponent.Site == null || this.minValueComponent.Site.Container != this)
+                        if (this.minComponent.Site == null || this.minComponent.Site.Container != this)
                         {
                             base.AddMinValueComponent();
                         }
                     }
-                    else if (component == this.maxValueComponent)
+                    else if (component == this.maxComponent)
                     {
-                        if (this.maxValueComponent.Site == null || this.maxValueComponent.Site.Container != this)
+                        if (this.maxComponent.Site == null || this.maxComponent.Site.Container != this)
                         {
                             base.AddMaxValueComponent();
                         }
@@ -556,24 +556,24 @@ namespace Telremex.Data.MySql.Conditions
                         // order left operand, minimum, then maximum. For example, three value
                         // components added one after another become the left operand, the minimum
                         // and the maximum. A fourth one throws.
-                        if (this.leftOperandComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this.leftOperandComponent = component;
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
-                        else if (this.minValueComponent == null)
+                        else if (this.minComponent == null)
                         {
-                            this.minValueComponent = component;
+                            this.minComponent = component;
                             base.AddMinValueComponent();
                         }
-                        else if (this.maxValueComponent == null)
+                        else if (this.maxComponent == null)
                         {
-                            this.maxValueComponent = component;
+                            this.maxComponent = component;
                             base.AddMaxValueComponent();
                         }
                         else
                         {
-                            ExceptionHelper.Default.Arguments.ThrowComponentOutOfRange("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -583,7 +583,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Default.Arguments.ThrowInvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent) });
@@ -617,7 +617,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Default.Columns.ThrowNotInDataSchema(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     // A ConditionColumn wraps the query's column under this condition's container,
@@ -773,7 +773,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ExceptionHelper.Default.Arguments.ThrowComponentOutOfRange("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -783,7 +783,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Default.Arguments.ThrowInvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(ComparisonOperatorComponent) });
@@ -814,7 +814,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Default.Columns.ThrowNotInDataSchema(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new ConditionColumn(
@@ -875,11 +875,11 @@ namespace Telremex.Data.MySql.Conditions
             {
                 if (component is MySqlSelectColumn || component is MySqlValueComponent)
                 {
-                    if (component == this.leftOperandComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
                     else
@@ -887,14 +887,14 @@ namespace Telremex.Data.MySql.Conditions
                         // Only the left operand goes through this path. The list values are added
                         // to the operand collection, which is handed on to the base class by the
                         // branch below.
-                        if (this.leftOperandComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this.leftOperandComponent = component;
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                         else
                         {
-                            ExceptionHelper.Default.Arguments.ThrowComponentOutOfRange("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -904,7 +904,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Default.Arguments.ThrowInvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent), typeof(InCondition.OperandCollection) });
@@ -936,7 +936,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Default.Columns.ThrowNotInDataSchema(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new ConditionColumn(
@@ -999,16 +999,16 @@ namespace Telremex.Data.MySql.Conditions
             {
                 if (component is MySqlSelectColumn || component is MySqlValueComponent)
                 {
-                    if (component == this.leftOperandComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
-                    else if (component == this.rightOperandComponent)
+                    else if (component == this.rightComponent)
                     {
-                        if (this.rightOperandComponent.Site == null || this.rightOperandComponent.Site.Container != this)
+                        if (this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
                         {
                             base.AddRightOperandComponent();
                         }
@@ -1017,19 +1017,19 @@ namespace Telremex.Data.MySql.Conditions
                     {
                         // Unknown components fill the tested value first and then the pattern; a
                         // third one throws.
-                        if (this.leftOperandComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this.leftOperandComponent = component;
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
-                        else if (this.rightOperandComponent == null)
+                        else if (this.rightComponent == null)
                         {
-                            this.rightOperandComponent = component;
+                            this.rightComponent = component;
                             base.AddRightOperandComponent();
                         }
                         else
                         {
-                            ExceptionHelper.Default.Arguments.ThrowComponentOutOfRange("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -1039,7 +1039,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Default.Arguments.ThrowInvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent) });
@@ -1070,7 +1070,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Default.Columns.ThrowNotInDataSchema(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new ConditionColumn(

@@ -411,7 +411,7 @@ namespace Telremex.Data.MySql.Conditions
                         else
                         {
                             // A fourth operand is rejected because all three slots are full.
-                            ExceptionThrower.Instances.Condition.TooManyOperands("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -423,7 +423,7 @@ namespace Telremex.Data.MySql.Conditions
                 {
                     // This is reached for any component that is not an operand and not a
                     // SqlComponent.
-                    ExceptionThrower.Instances.Condition.InvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component"
                         , this
                         , new Type[]
@@ -461,7 +461,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionThrower.Instances.Column.NotInUpdateTable(((FieldBase)column).Name);
+                        ExceptionHelper.ThrowColumnNotFound(((FieldBase)column).Name);
                     }
 
                     // The column component is created with the column as seen by the update table,
@@ -577,7 +577,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ExceptionThrower.Instances.Condition.TooManyOperands("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -587,7 +587,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionThrower.Instances.Condition.InvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component"
                         , this
                         , new Type[]
@@ -624,7 +624,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionThrower.Instances.Column.NotInUpdateTable(((FieldBase)column).Name);
+                        ExceptionHelper.ThrowColumnNotFound(((FieldBase)column).Name);
                     }
 
                     sqlComponent = new GColumnComponent(mySqlColumn, this);
@@ -711,7 +711,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ExceptionThrower.Instances.Condition.TooManyOperands("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -722,7 +722,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionThrower.Instances.Condition.InvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component"
                         , this
                         , new Type[]
@@ -760,7 +760,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionThrower.Instances.Column.NotInUpdateTable(((FieldBase)column).Name);
+                        ExceptionHelper.ThrowColumnNotFound(((FieldBase)column).Name);
                     }
 
                     sqlComponent = new GColumnComponent(mySqlColumn, container);
@@ -859,7 +859,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ExceptionThrower.Instances.Condition.TooManyOperands("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -869,7 +869,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionThrower.Instances.Condition.InvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component"
                         , this
                         , new Type[]
@@ -906,7 +906,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionThrower.Instances.Column.NotInUpdateTable(((FieldBase)column).Name);
+                        ExceptionHelper.ThrowColumnNotFound(((FieldBase)column).Name);
                     }
 
                     sqlComponent = new GColumnComponent(mySqlColumn, this);

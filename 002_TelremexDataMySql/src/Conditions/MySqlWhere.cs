@@ -399,6 +399,27 @@ namespace Telremex.Data.MySql.Conditions
             /// Settable only within the assembly or by subclasses, so the type is fixed by whoever
             /// creates the condition.
             /// </summary>
+            /// <summary>
+            /// Places the left operand first; the minimum and maximum are placed after BETWEEN and
+            /// AND.
+            /// </summary>
+            protected void AddLeftOperandComponent(ISqlComponent component)
+            {
+                this.InsertFirst(component);
+            }
+
+            protected void AddMinValueComponent()
+            {
+                this.InsertLast(this.minComponent);
+                this.ArrangeMinComponent();
+            }
+
+            protected void AddMaxValueComponent()
+            {
+                this.InsertLast(this.maxComponent);
+                this.ArrangeMaxComponent();
+            }
+
             [EditorBrowsable(EditorBrowsableState.Never)]
             public MySqlDbType MySqlDbType { get; protected internal set; }
         }
@@ -429,11 +450,11 @@ namespace Telremex.Data.MySql.Conditions
                         throw new ArgumentNullException("value");
 
                     this.leftOperand = value;
-                    if (this.leftComponent != null)
+                    if (this.leftOperandComponent != null)
                     {
-                        this.RemoveComponent(this.leftComponent);
+                        this.RemoveComponent(this.leftOperandComponent);
                     }
-                    this.leftComponent = CreateLeftComponent(value);
+                    this.leftOperandComponent = CreateLeftComponent(value);
                 }
             }
 
@@ -447,11 +468,11 @@ namespace Telremex.Data.MySql.Conditions
                         throw new ArgumentNullException("value");
 
                     this.rightOperand = value;
-                    if (this.rightComponent != null)
+                    if (this.rightOperandComponent != null)
                     {
-                        this.RemoveComponent(this.rightComponent);
+                        this.RemoveComponent(this.rightOperandComponent);
                     }
-                    this.rightComponent = CreateRightComponent(value);
+                    this.rightOperandComponent = CreateRightComponent(value);
                 }
             }
 
@@ -463,6 +484,19 @@ namespace Telremex.Data.MySql.Conditions
             protected override ISqlComponent CreateRightComponent(object value) 
             {
                 return CreateExpressionComponent(value);
+            }
+
+            /// <summary>
+            /// Places the left operand first and the right operand last, after the operator.
+            /// </summary>
+            protected void AddLeftOperandComponent(ISqlComponent component)
+            {
+                this.InsertFirst(component);
+            }
+
+            protected void AddRightOperandComponent()
+            {
+                this.InsertLast(this.rightOperandComponent);
             }
 
             [EditorBrowsable(EditorBrowsableState.Never)]
@@ -536,12 +570,12 @@ namespace Telremex.Data.MySql.Conditions
             {
                 // Only the left operand is handled here; right-hand values are built through
                 // CreateRightComponent with a container the caller supplies.
-                if (this.leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                         throw new ArgumentNullException("value");
 
-                    this.leftOperand = value;
+                    this.leftValue = value;
                     if (this.leftComponent != null)
                     {
                         this.RemoveComponent(this.leftComponent);
@@ -560,6 +594,14 @@ namespace Telremex.Data.MySql.Conditions
             protected override ISqlComponent CreateRightComponent(ISqlContainer container, object value)
             {
                 return CreateExpressionComponent(container, value);
+            }
+
+            /// <summary>
+            /// Places the left operand first, before IN and the value list.
+            /// </summary>
+            protected void AddLeftOperandComponent(ISqlComponent component)
+            {
+                this.InsertFirst(component);
             }
 
             [EditorBrowsable(EditorBrowsableState.Never)]
@@ -581,12 +623,12 @@ namespace Telremex.Data.MySql.Conditions
             {
                 // Reference comparison means a different string instance with the same text still
                 // replaces the component.
-                if (this.leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                         throw new ArgumentNullException("value");
 
-                    this.leftOperand = value;
+                    this.leftValue = value;
                     if (this.leftComponent != null)
                     {
                         this.RemoveComponent(this.leftComponent);
@@ -599,12 +641,12 @@ namespace Telremex.Data.MySql.Conditions
             {
                 // The pattern operand follows the same remove-then-create sequence, so only one
                 // right component remains.
-                if (this.rightOperand != value)
+                if (this.rightValue != value)
                 {
                     if (value == null)
                         throw new ArgumentNullException("value");
 
-                    this.rightOperand = value;
+                    this.rightValue = value;
                     if (this.rightComponent != null)
                     {
                         this.RemoveComponent(this.rightComponent);
@@ -621,6 +663,20 @@ namespace Telremex.Data.MySql.Conditions
             protected override ISqlComponent CreateRightComponent(object value)
             {
                 return CreateExpressionComponent(value);
+            }
+
+            /// <summary>
+            /// Places the left operand first and the pattern after LIKE.
+            /// </summary>
+            protected void AddLeftOperandComponent(ISqlComponent component)
+            {
+                this.InsertFirst(component);
+            }
+
+            protected void AddRightOperandComponent()
+            {
+                this.InsertLast(this.rightComponent);
+                this.ArrangeRightComponent();
             }
 
             [EditorBrowsable(EditorBrowsableState.Never)]

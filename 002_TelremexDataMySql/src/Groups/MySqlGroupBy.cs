@@ -188,7 +188,7 @@ namespace Telremex.Data.MySql.Groups
                     if (this.Columns != null)
                     {
                         //不能有两个MySqlGroupBy.ColumnCollection实例。
-                        throw new SqlSyntaxErrorException("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.groupByColumns = component as ColumnCollection;
                     component.Site = this.CreateSqlSite(component);
@@ -210,7 +210,7 @@ namespace Telremex.Data.MySql.Groups
                     if (this.Having != null)
                     {
                         //不能有两个MySqlHaving实例。
-                        throw new SqlSyntaxErrorException("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.currentHaving = component as MySqlHaving;
                     component.Site = this.CreateSqlSite(component);
@@ -220,7 +220,7 @@ namespace Telremex.Data.MySql.Groups
             else
             {
                 //该种类型的语句组件不能添加。
-                throw new SqlSyntaxErrorException("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     new Type[] { typeof(MySqlGroupBy.ColumnCollection), typeof(MySqlHaving) });
             }
         }
@@ -690,7 +690,7 @@ namespace Telremex.Data.MySql.Groups
                 else
                 {
                     //该种类型的语句组件不能添加。
-                    throw new SqlSyntaxErrorException("component", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
 
                 // Every grouping column needs a ColumnSchema, which is the key in
@@ -718,7 +718,7 @@ namespace Telremex.Data.MySql.Groups
                 else
                 {
                     //初始化错误。
-                    throw new SqlCreateException("ColumnSchema", component);
+                    ExceptionHelper.ThrowInvalidComponent("ColumnSchema", component);
                 }
             }
 

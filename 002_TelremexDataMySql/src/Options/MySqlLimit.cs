@@ -53,7 +53,7 @@ namespace Telremex.Data.MySql.Options
             this.startingRow = startingRow;
             this.rowCount = rowCount;
             this.withStartingRow = withStartingRow;
-            string baseName = DataFactories.CreateGuid();
+            string baseName = UniqueNames.Parameter.Next();
             startingRowName = MySqlDataFactory.Instance.GetParameterName(baseName + "s");
             rowCountName = MySqlDataFactory.Instance.GetParameterName(baseName + "c");
             Changed = true;

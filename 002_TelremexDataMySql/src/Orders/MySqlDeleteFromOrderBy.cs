@@ -93,7 +93,7 @@ namespace Telremex.Data.MySql.Orders
                     {
                         // Only one column collection may belong to an order clause; adding the
                         // same instance again is ignored, a second instance is refused.
-                        throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, Resources.DuplicateComponentTypeWithContainer, "component", component, this));
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._Columns = (component as MySqlDeleteFromOrderBy.ColumnCollection);
                     // The site is created only after _Columns is set, so any callback from the
@@ -105,7 +105,7 @@ namespace Telremex.Data.MySql.Orders
             else
             {
                 // Any component other than this class's own column collection is refused.
-                throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, Resources.SqlComponentContainerItemUnSupported, "component", component));
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
         
@@ -159,7 +159,7 @@ namespace Telremex.Data.MySql.Orders
                 if (((isMySql == true) 
                             && (version < MySqlVersion.MySql4_0)))
                 {
-                    throw new NotSupportedException(string.Format(System.Globalization.CultureInfo.InvariantCulture, Resources.ComponentNotSupportSpecifiedDbVersion, this.GetType().FullName, MySqlVersion.MySql4_0));
+                    ExceptionHelper.ThrowVersionNotSupported(this, MySqlVersion.MySql4_0);
                 }
             }
         }
@@ -318,13 +318,13 @@ namespace Telremex.Data.MySql.Orders
                 // Add refuses a column already present, while AddRange skips it silently.
                 if (this._Components.Contains(column))
                 {
-                    throw new ResourceInvalidException(Resources.AcceptableResourceInvalid, "column");
+                    ExceptionHelper.ThrowArgumentNull("column");
                 }
                 // The column must be in the delete table's schema; this also means _Table must not
                 // be null here.
                 if ((this._Table.Columns.ContainsSchema(column) == false))
                 {
-                    throw new ResourceInvalidException(Resources.AcceptableResourceInvalid, "column", column.Name);
+                    ExceptionHelper.ThrowInvalidColumn("column", column.Name);
                 }
                 // The component registers itself through this collection's AddComponent during
                 // construction.
@@ -345,7 +345,7 @@ namespace Telremex.Data.MySql.Orders
                     {
                         if ((this._Table.Columns.ContainsSchema(column) == false))
                         {
-                            throw new ResourceInvalidException(Resources.AcceptableResourceInvalid, "column", column.Name);
+                            ExceptionHelper.ThrowInvalidColumn("column", column.Name);
                         }
                         // Columns added by AddRange always sort ascending.
                         new MySqlDeleteFromOrderBy.ColumnComponent(column, this._Table, this);
@@ -366,7 +366,7 @@ namespace Telremex.Data.MySql.Orders
                 }
                 else
                 {
-                    throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, Resources.SqlComponentContainerItemUnSupported, "component", component));
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
                 if ((columnSchema != null))
                 {
@@ -384,12 +384,12 @@ namespace Telremex.Data.MySql.Orders
                     }
                     else
                     {
-                        throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, Resources.DuplicateResourcesIdentify, "ColumnSchema", component));
+                        ExceptionHelper.ThrowColumnExists("ColumnSchema");
                     }
                 }
                 else
                 {
-                    throw new ResourceInvalidException(Resources.AcceptableResourceInvalid, "ColumnSchema", component);
+                    ExceptionHelper.ThrowInvalidComponent("ColumnSchema", component);
                 }
             }
         }

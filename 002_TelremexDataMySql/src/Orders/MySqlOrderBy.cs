@@ -448,7 +448,7 @@ namespace Telremex.Data.MySql.Orders {
         protected virtual void SetComplexOrders(params object[] values) {
             // Null is rejected, while an empty array adds nothing.
             if (values == null) {
-                throw Error.ArgumentNull("values");
+                ExceptionHelper.ThrowArgumentNull("values");
             }
 
             // Go through each column to get their sort order.
@@ -496,7 +496,7 @@ namespace Telremex.Data.MySql.Orders {
             if (component is ColumnCollection) {
                 if (this.cols != component) {
                     if (this.cols != null) {
-                        throw Error.ArgumentRange("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.cols = component as ColumnCollection;
 
@@ -507,7 +507,7 @@ namespace Telremex.Data.MySql.Orders {
                 }
             }
             else {
-                throw Error.ArgumentValue("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -534,7 +534,7 @@ namespace Telremex.Data.MySql.Orders {
             // The column collection cannot be detached, so asking to remove it throws. Any other
             // component is reported as not removed.
             if (component == this.cols) {
-                throw Error.ArgumentRequired("component", component, this);
+                ExceptionHelper.ThrowComponentExists("component", component, this);
             }
             if (removed) {
                 if (component.Site != null) {

@@ -474,7 +474,7 @@ namespace Telremex.Data.MySql.Orders
                 MySqlScalarUserDefinedFunctionColumn softColumn = this.Columns.CreateUserScalarFunctionColumn(scalarFunction);
                 if (object.ReferenceEquals(softColumn, null))
                 {
-                    throw new ArgumentEqualNullException("scalarFunction");
+                    ExceptionHelper.ThrowArgumentNull("scalarFunction");
                 }
 
                 // Добавление компонента SQL-выражения для пользовательской скалярной функции

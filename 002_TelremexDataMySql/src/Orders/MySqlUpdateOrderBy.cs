@@ -73,7 +73,7 @@ namespace Telremex.Data.MySql.Orders
                 {
                     if (this.columnCollection != null)
                     {
-                        ExceptionHelper.ThrowSqlComponentCmpException("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this.columnCollection = component as ColumnCollection;
@@ -87,7 +87,7 @@ namespace Telremex.Data.MySql.Orders
             {
                 // Only a ColumnCollection may be a direct child of this ORDER BY. Any other
                 // component type throws.
-                ExceptionHelper.ThrowSqlComponentTypeCastException("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -145,7 +145,7 @@ namespace Telremex.Data.MySql.Orders
                 // earlier values throw.
                 if (checkFlag && mySqlVersion < MySqlVersion.MySql4_0)
                 {
-                    SqlExceptionHelper.ThrowSqlComponentProviderVersionException(this, MySqlVersion.MySql4_0);
+                    ExceptionHelper.ThrowVersionNotSupported(this, MySqlVersion.MySql4_0);
                 }
             }
         }
@@ -333,14 +333,14 @@ namespace Telremex.Data.MySql.Orders
                 // Add throws on a duplicate column, whereas AddRange silently skips duplicates.
                 if (this.columnCollection.Contains(column))
                 {
-                    ExceptionHelper.ThrowColumnExistsException("column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
 
                 // The column must belong to the update table's schema. Because of this, a
                 // collection built without an update table cannot accept columns here.
                 if (!this.updateTable.Columns.ContainsSchema(column))
                 {
-                    ExceptionHelper.ThrowColumnInvalidException("column", column.Name);
+                    ExceptionHelper.ThrowInvalidColumn("column", column.Name);
                 }
 
                 // The component is not stored here. It joins this collection through the container
@@ -364,7 +364,7 @@ namespace Telremex.Data.MySql.Orders
                     {
                         if (!this.updateTable.Columns.ContainsSchema(item))
                         {
-                            ExceptionHelper.ThrowColumnInvalidException("column", item.Name);
+                            ExceptionHelper.ThrowInvalidColumn("column", item.Name);
                         }
 
                         new ColumnComponent(item, this.updateTable,
@@ -395,7 +395,7 @@ namespace Telremex.Data.MySql.Orders
                 }
                 else
                 {
-                    ExceptionHelper.ThrowSqlComponentTypeCastException(
+                    ExceptionHelper.ThrowInvalidComponent(
                         "component", component);
                 }
 
@@ -419,14 +419,14 @@ namespace Telremex.Data.MySql.Orders
                     }
                     else
                     {
-                        SqlExceptionHelper.ThrowColumnAlreadyAddedException();
+                        ExceptionHelper.ThrowColumnExists("column");
                     }
                 }
                 else
                 {
                     // A ColumnComponent without a ColumnSchema cannot be keyed in the collection,
                     // so it is rejected.
-                    ColumnExceptionHelper.ThrowSqlComponentColumnException(
+                    ExceptionHelper.ThrowInvalidComponent(
                         "ColumnSchema", component);
                 }
             }

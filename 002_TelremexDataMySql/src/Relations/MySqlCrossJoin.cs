@@ -150,7 +150,7 @@ namespace Telremex.Data.MySql.Relations
 				// The ON component cannot be removed; only the table can.
 				if (component == this.onComponent)
 				{
-					ExceptionHelper.ThrowRemoveError("component", component, this);
+					ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 				}
 				else if (component == this.tableComponent)
 				{

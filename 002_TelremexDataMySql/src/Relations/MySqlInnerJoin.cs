@@ -179,7 +179,7 @@ namespace Telremex.Data.MySql.Relations {
                 // The On condition can never be removed; asking to remove it goes to
                 // Error.CounterproductiveOperation and the result stays false.
                 if (component == mOn) {
-                    Error.CounterproductiveOperation("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 } else if (component == mTable) {
                     // Both the table reference and its TableComponent view are cleared together so
                     // GetTableComponent never returns a detached table.

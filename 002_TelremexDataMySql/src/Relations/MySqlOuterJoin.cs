@@ -130,16 +130,16 @@ namespace Telremex.Data.MySql.Relations
             {
                 switch (joinType)
                 {
-                    case OuterJoinType.LeftJoin:
+                    case OuterJoinType.Left:
                         this.joinKeyword = "LEFT OUTER JOIN";
                         break;
-                    case OuterJoinType.RightJoin:
+                    case OuterJoinType.Right:
                         this.joinKeyword = "RIGHT OUTER JOIN";
                         break;
-                    case OuterJoinType.FullJoin:
+                    case OuterJoinType.Full:
                         // Full outer join is rejected; only LeftJoin and RightJoin map to a
                         // keyword here.
-                        ExceptionHelper.Throws.ArgumentRange.Throw("joinType", "JoinType", this, new Enum[] { OuterJoinType.LeftJoin, OuterJoinType.RightJoin });
+                        ExceptionHelper.ThrowArgumentOutOfRange("joinType", joinType);
                         break;
                 }
             }
@@ -215,7 +215,7 @@ namespace Telremex.Data.MySql.Relations
                 // The ON condition can never be removed; only the table part can, which returns
                 // true and marks the join changed.
                 if (component == this.onComponent)
-                    ExceptionHelper.Throws.ComponentNotRemovable("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 else if (component == this.tableSqlComponent)
                 {
                     this.tableSqlComponent.Site = null;
@@ -366,7 +366,7 @@ namespace Telremex.Data.MySql.Relations
             // Building throws here when the join condition is inactive, so a join always has an ON
             // part by the time the text is assembled.
             if (!this.onComponent.IsActive)
-                ExceptionHelper.Throws.OuterJoinCombination.Throw();
+                ExceptionHelper.ThrowInvalidCondition();
         }
 
         #endregion

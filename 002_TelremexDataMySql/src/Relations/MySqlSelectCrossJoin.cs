@@ -99,7 +99,7 @@ namespace Telremex.Data.MySql.Relations
             else
             {
                 // Any type other than a select table or a select join condition is rejected.
-                ExceptionHelper.Component.Instance.InvalidComponentType("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     new Type[] { typeof(MySqlSelectTable), typeof(MySqlSelectJoinOn) });
             }
         }
@@ -138,7 +138,7 @@ namespace Telremex.Data.MySql.Relations
                 {
                     // The join condition cannot be removed, only replaced through AddComponent.
                     // For it, and for unknown components, the method returns false.
-                    ExceptionHelper.Component.Instance.ComponentNotRemovable("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
             }
             return b;

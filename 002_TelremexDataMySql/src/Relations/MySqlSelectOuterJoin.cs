@@ -125,7 +125,7 @@ namespace Telremex.Data.MySql.Relations
                     success = true;
                     SetChanged(true, e);
                 } else if (joinOn == component) {
-                    ClassErrors.Library.ThrowInvalidOperation("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
             }
             return success;

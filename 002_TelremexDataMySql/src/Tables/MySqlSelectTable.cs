@@ -103,7 +103,7 @@ namespace Telremex.Data.MySql.Tables
         {
             // Each instance draws its own alias, so the same table used twice in one query gets
             // distinct aliases.
-            this.alias = DataFactories.CreateGuid();
+            this.alias = UniqueNames.Table.Next();
             this.componentSqlBuilder = new SqlTextBuilder();
         }
 

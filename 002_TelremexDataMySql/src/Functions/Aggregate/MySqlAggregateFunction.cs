@@ -292,7 +292,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                 {
                     if (m_paramComponent != null)
                     {
-                        throw new MySqlSqlParseException("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     m_paramComponent = component;
@@ -314,7 +314,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                 {
                     if (m_returnComponent != null)
                     {
-                        throw new MySqlSqlParseException("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     m_returnComponent = component as ReturnColumnComponent;
@@ -326,7 +326,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
             else
             {
                 // Any other component type cannot belong to an aggregate function.
-                throw new MySqlSqlParseException("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     typeof(MySqlColumnExpressionComponent), typeof(MySqlValueComponent),
                     typeof(ReturnColumnComponent));
             }
@@ -357,7 +357,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                 // produce its text.
                 if (m_paramComponent == component || m_returnComponent == component)
                 {
-                    throw new MySqlSqlParseException("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
 
                 if (result)
@@ -546,7 +546,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
             {
                 // The result must be a Column; InitReturn always supplies one, so this throws only
                 // when a subclass overrides InitReturn differently.
-                throw new MySqlSqlParseException("Return", typeof(Column));
+                ExceptionHelper.ThrowInvalidReturn();
             }
         }
 

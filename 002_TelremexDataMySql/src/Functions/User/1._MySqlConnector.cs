@@ -152,7 +152,7 @@ namespace Telremex.Data.MySql.Functions.User
             }
             else
             {
-                ExceptionHelper.Sql.Components.ThrowUnsupportedComponent(component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -278,7 +278,7 @@ namespace Telremex.Data.MySql.Functions.User
                 // direction throws.
                 if (item.ParameterDirection != System.Data.ParameterDirection.Input)
                 {
-                    ExceptionHelper.Sql.Parameters.ThrowInvalidDirection("item", this.GetSqlContainer(), System.Data.ParameterDirection.Input);
+                    ExceptionHelper.ThrowInvalidPropertyValue("item", "ParameterDirection", item, System.Data.ParameterDirection.Input);
                 }
                 base.Add(item);
             }
@@ -308,7 +308,7 @@ namespace Telremex.Data.MySql.Functions.User
                         {
                             return new Telremex.Data.MySql.Expressions.MySqlColumnExpressionComponent(tableComponent as Telremex.Data.Common.TableComponent, column, this);
                         }
-                        ExceptionHelper.Sql.Components.ThrowColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     else
                     {
