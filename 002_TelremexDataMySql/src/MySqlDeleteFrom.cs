@@ -484,9 +484,9 @@ namespace Telremex.Data.MySql
 					{
 						this.InitializeDeleteTable(component);
 
-						if(this._deleteFromWhere != null && this._deleteFromWhere.Table != this._deleteTable)
+						if(this._deleteFromWhere != null && this._deleteFromWhere.MySqlDeleteTable != this._deleteTable)
 						{
-							this._deleteFromWhere.Table = this._deleteTable;
+							this._deleteFromWhere.MySqlDeleteTable = this._deleteTable;
 						}
 
 						if(this._deleteFromOrderBy != null && this._deleteFromOrderBy.Table != this._deleteTable)
@@ -508,7 +508,7 @@ namespace Telremex.Data.MySql
 
 					if(this._deleteFromWhere != null)
 					{
-						this._deleteFromWhere.Table = this._deleteTable;
+						this._deleteFromWhere.MySqlDeleteTable = this._deleteTable;
 					}
 
 					if(this._deleteFromOrderBy != null)
@@ -1100,7 +1100,7 @@ namespace Telremex.Data.MySql
 			{
 				ISqlMapper mapper = this.GetSqlSite().Mapper;
 
-				this.GetDataFactory().TableFactory.NamingTable(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+				this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus(dataSchema, mapper.ProviderName, mapper.ConnectionString);
 			}
 		}
 

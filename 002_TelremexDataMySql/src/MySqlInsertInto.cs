@@ -821,7 +821,7 @@ namespace Telremex.Data.MySql
                 // table factory can record it for this source.
                 ISqlMapper mapper = this.GetSqlSite().Mapper;
 
-                this.GetDataFactory().TableFactory.Publish(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus(dataSchema, mapper.ProviderName, mapper.ConnectionString);
             }
         }
         #endregion
@@ -847,7 +847,7 @@ namespace Telremex.Data.MySql
         {
             this.CheckDataSchemaType(dataSchema);
 
-            Dictionary<string, ColumnFieldInfo> tableDictionary = ((DataEntityFactoryBase)this.GetDataFactory().TableFactory).FindColumn(dataSchema);
+            Dictionary<string, ColumnFieldInfo> tableDictionary = this.GetDataFactory().TableFactory.GetColumnFieldInfos(dataSchema);
 
             Column scriptColumn, tableColumn;
 

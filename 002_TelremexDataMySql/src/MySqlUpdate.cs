@@ -711,7 +711,7 @@ namespace Telremex.Data.MySql
 			if (GetSqlSite() != null)
 			{
 				ISqlMapper site = GetSqlSite().Mapper;
-				GetDataFactory().TableFactory.BuildMapper(dataSchema, site.ProviderName, site.ConnectionString);
+				GetDataFactory().TableFactory.UpdateRelatedTablesStatus(dataSchema, site.ProviderName, site.ConnectionString);
 			}
 		}
 
@@ -736,7 +736,7 @@ namespace Telremex.Data.MySql
 			// Fields are looked up by column name, so every selected column must have a matching
 			// field on the row type. A missing name throws KeyNotFoundException from the
 			// dictionary indexer.
-			Dictionary<string, ColumnFieldInfo> fields = ((DataEntityFactoryBase)GetDataFactory().TableFactory).GetColumnFields(row);
+			Dictionary<string, ColumnFieldInfo> fields = GetDataFactory().TableFactory.GetColumnFieldInfos(row);
 			ColumnFieldInfo fieldInfo = null;
 			Column rowValue = null;
 			Column schemaValue = null;

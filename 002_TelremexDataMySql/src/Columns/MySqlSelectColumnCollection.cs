@@ -470,6 +470,24 @@ namespace Telremex.Data.MySql.Columns
             return b;
         }
 
+        /// <summary>
+        /// 返回选择列中数据架构为指定对象的用户定义标量函数列；没有时返回 null。
+        /// </summary>
+        internal Functions.User.MySqlScalarUserDefinedFunctionColumn CreateUserScalarFunctionColumn(object scalarForm)
+        {
+            foreach (KeyValuePair<Column, SelectColumnItem> i in this.columnCollection)
+            {
+                Functions.User.MySqlScalarUserDefinedFunctionColumn f =
+                    i.Value.SqlComponent as Functions.User.MySqlScalarUserDefinedFunctionColumn;
+                if (f != null && f.DataSchema.Equals(scalarForm))
+                {
+                    return f;
+                }
+            }
+
+            return null;
+        }
+
         private void InitializeCollection()
         {
             this.columnCollection = new MultiKeyValuePairCollection<Column, SelectColumnItem>();

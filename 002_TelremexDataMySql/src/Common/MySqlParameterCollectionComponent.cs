@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Telremex.Data.Common;
 using Telremex.Data;
 
@@ -53,6 +54,20 @@ namespace Telremex.Data.MySql.Common
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// The components of the parameters that return a value (Output, InputOutput, ReturnValue).
+        /// </summary>
+        internal IEnumerable<ISqlComponent> GetOutputParameterComponents()
+        {
+            foreach (ParameterComponent component in this.ParameterComponents)
+            {
+                if (component.Parameter.ParameterDirection != System.Data.ParameterDirection.Input)
+                {
+                    yield return component;
+                }
+            }
         }
     }
 }

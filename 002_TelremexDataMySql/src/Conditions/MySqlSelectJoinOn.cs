@@ -329,7 +329,7 @@ namespace Telremex.Data.MySql.Conditions
                     List<ISqlComponent> removedComs = new List<ISqlComponent>();
                     // Each old item is expected to be a KeyValuePair of key and TableItem; any
                     // other item type makes this cast throw.
-                    foreach (KeyValuePair<object, MySqlSelectTableCollection.TableItem> removedTbl in e.OldItems)
+                    foreach (KeyValuePair<object, MySqlSelectTableCollection.SelectTableData> removedTbl in e.OldItems)
                     {
                         // Every schema column of every removed table is collected, so one pass
                         // over the components can test all of them at once.

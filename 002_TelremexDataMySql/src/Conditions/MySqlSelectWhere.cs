@@ -107,13 +107,13 @@ namespace Telremex.Data.MySql.Conditions
                         if (this.tables != null)
                         {
                             this.Clear();
-                            this.tables.CollectionChanged -= new NotifyCollectionChangedEventHandler(Tables_CollectionChanged);
+                            this.tables.FirstDataSchemaChanged -= new NotifyCollectionChangedEventHandler(Tables_CollectionChanged);
                         }
                         this.tables = value;
                         // A null value would throw here, so a condition always needs a table
                         // collection; the constructor passes its argument straight through to this
                         // setter.
-                        this.tables.CollectionChanged += new NotifyCollectionChangedEventHandler(Tables_CollectionChanged);
+                        this.tables.FirstDataSchemaChanged += new NotifyCollectionChangedEventHandler(Tables_CollectionChanged);
                         // Marking the condition as changed makes the SQL builder regenerate the
                         // clause after a swap of tables, even if the cleared list was already
                         // empty.
@@ -438,9 +438,9 @@ namespace Telremex.Data.MySql.Conditions
                     List<ISqlComponent> removeComponents = new List<ISqlComponent>();
 
                     // Recolhe as colunas que deixaram de fazer parte dos resultados da consulta
-                    foreach (KeyValuePair<object, MySqlSelectTableCollection.MySqlSelectTableDictionary> pair in e.OldItems)
+                    foreach (KeyValuePair<object, MySqlSelectTableCollection.SelectTableData> pair in e.OldItems)
                     {
-                        foreach (Column column in pair.Value.Table.Columns.Schema)
+                        foreach (Column column in pair.Value.TableComponent.Columns.Schema)
                         {
                             removeColumns.Add(column);
                         }
@@ -467,7 +467,7 @@ namespace Telremex.Data.MySql.Conditions
 
                                         // Se a coluna que deixou de estar nos resultados fazer parte de uma condição existente
                                         // regista essa condição num array que será utilizado em seguida para a eliminar da collection.
-                                        if (removeColumns.Contains(column.SchemaColumn))
+                                        if (removeColumns.Contains(column))
                                         {
                                             removeComponents.Add(component);
                                             // One removed column is enough to drop the whole
@@ -490,7 +490,7 @@ namespace Telremex.Data.MySql.Conditions
                         if (removeComponents.Count > 0)
                         {
                             // Notificações para o SqlBuilder de que deve regenerar os componentes SQL das condições
-                            this.NotifyComponentsChanged();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -695,7 +695,7 @@ namespace Telremex.Data.MySql.Conditions
 
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.SqlText);
+                        container.RegisterSql(this, this.HostName);
                     }
 
                     this.Changed = false;
@@ -898,7 +898,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                     }
                 }
-                else if (component is SqlComponent || component is InCondition.OperandCollection)
+                else if (component is SqlComponent || component is SqlContainer)
                 {
                     base.AddComponent(component);
                 }
@@ -907,7 +907,7 @@ namespace Telremex.Data.MySql.Conditions
                     ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
-                        new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent), typeof(InCondition.OperandCollection) });
+                        new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent), typeof(SqlContainer) });
                 }
             }
 

@@ -47,11 +47,11 @@ namespace Telremex.Data.MySql.Expressions {
             protected override void SetSqlContainer(ISqlContainer container) {
                 base.SetSqlContainer(container);
                 if (ExpressionContainer != null) {
-                    SetColumnSchema(ExpressionContainer.ColumnObject as Column);
+                    SetColumnSchema(ExpressionContainer._column as Column);
                     // MySqlSelectTable is tested before ITableComponent so that a subquery source
                     // keeps its alias in the column reference.
-                    if (ExpressionContainer.TableSource is MySqlSelectTable) {
-                        MySqlSelectTable sourceSelect = ExpressionContainer.TableSource as MySqlSelectTable;
+                    if (ExpressionContainer._tableSource is MySqlSelectTable) {
+                        MySqlSelectTable sourceSelect = ExpressionContainer._tableSource as MySqlSelectTable;
                         // The name is taken from the source's own column component, not from the
                         // schema, so the written SQL uses the name that source exposes.
                         IColumnComponent column = sourceSelect.Columns[base.ColumnSchema];
@@ -60,10 +60,10 @@ namespace Telremex.Data.MySql.Expressions {
                             // carries the schema column's name.
                             throw new ArgumentOutOfRangeException("column", ((FieldBase)ColumnSchema).Name);
                         }
-                        tableAliasCache = sourceSelect.TableAlias;
+                        tableAliasCache = sourceSelect.Alias;
                         SetName(column.Name);
-                    } else if (ExpressionContainer.TableSource is ITableComponent) {
-                        ITableComponent tableSource = ExpressionContainer.TableSource as ITableComponent;
+                    } else if (ExpressionContainer._tableSource is ITableComponent) {
+                        ITableComponent tableSource = ExpressionContainer._tableSource as ITableComponent;
                         IColumnComponent column = tableSource.Columns[base.ColumnSchema];
                         if (column == null) {
                             throw new ArgumentOutOfRangeException("column", ((FieldBase)ColumnSchema).Name);
@@ -100,7 +100,7 @@ namespace Telremex.Data.MySql.Expressions {
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
         public Column Column {
             get {
-                return this.ColumnObject as Column;
+                return this._column as Column;
             }
         }
 
@@ -145,8 +145,8 @@ namespace Telremex.Data.MySql.Expressions {
         protected override void SetColumn(object column) {
             // A reference comparison: assigning the same column object again does nothing and does
             // not mark the component as changed.
-            if (this.ColumnObject != column) {
-                this.ColumnObject = column;
+            if (this._column != column) {
+                this._column = column;
                 if (column == null) {
                     if (this.column != null) {
                         // Clearing the column detaches the current child component, and
@@ -167,8 +167,8 @@ namespace Telremex.Data.MySql.Expressions {
         /// </summary>
         /// <param name="source">A <see cref="TableComponent"/> object or a <see cref="SelectExpression"/> object.</param>
         protected override void SetTableSource(object source) {
-            if (this.TableSource != source) {
-                this.TableSource = source;
+            if (this._tableSource != source) {
+                this._tableSource = source;
                 this.Changed = true;
             }
         }
@@ -204,7 +204,7 @@ namespace Telremex.Data.MySql.Expressions {
         protected override bool RemoveComponent(ISqlComponent component) {
             // The cached item is cleared whenever a removal succeeds, even when the removed
             // component is not the cached child.
-            bool result = Components.Remove(component);
+            bool result = this.components.Remove(component);
             if (result) {
                 // Clearing Site detaches the removed component from this parent.
                 component.Site = null;

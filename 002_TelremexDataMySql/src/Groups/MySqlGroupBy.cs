@@ -133,7 +133,7 @@ namespace Telremex.Data.MySql.Groups
 
         protected override SqlComponentCollection GetSqlComponentCollection()
         {
-            return new SqlComponentCollection(this.Columns, this.Having);
+            return new SqlComponentCollection(new ISqlComponent[] { this.Columns, this.Having });
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace Telremex.Data.MySql.Groups
                 if (component == this.Columns || component == this.Having)
                 {
                     //无法移除指定的语句项，没有包含在该语句组件中。
-                    throw new KeyNotFoundException(string.Format("无法移除指定的语句项，没有包含在该语句组件中。component：[{0}] {1}", component.GetType(), component.SqlComponentID));
+                    throw new KeyNotFoundException(string.Format("无法移除指定的语句项，没有包含在该语句组件中。component：[{0}]", component.GetType()));
                 }
             }
 
@@ -459,13 +459,13 @@ namespace Telremex.Data.MySql.Groups
                     {
                         if (this.SortOrder == SortOrder.Ascending)
                         {
-                            container.RegisterSql(this, base.SelectColumnName);
+                            container.RegisterSql(this, base.HostName);
                         }
                         else
                         {
                             // A descending column is written as its select name, a space and DESC,
                             // for example "name DESC".
-                            container.RegisterSql(this, string.Format("{0} {1}", base.SelectColumnName, this.GetOrder()));
+                            container.RegisterSql(this, string.Format("{0} {1}", base.HostName, this.GetOrder()));
                         }
                     }
                     result = true;
@@ -665,11 +665,11 @@ namespace Telremex.Data.MySql.Groups
                     if (this.currentTables != null)
                     {
                         this.Clear();
-                        this.currentTables.CollectionChanged -=
+                        this.currentTables.FirstDataSchemaChanged -=
                             new NotifyCollectionChangedEventHandler(MySqlSelectTableCollection_CollectionChanged);
                     }
                     this.currentTables = tables;
-                    this.currentTables.CollectionChanged +=
+                    this.currentTables.FirstDataSchemaChanged +=
                         new NotifyCollectionChangedEventHandler(MySqlSelectTableCollection_CollectionChanged);
                     base.Changed = true;
                 }
@@ -747,7 +747,7 @@ namespace Telremex.Data.MySql.Groups
                         int index = 0;
                         NotifyCollectionChangedEventArgs newArgs =
                             new NotifyCollectionChangedEventArgs(action, null, index,
-                            new Column[] { (component as MySqlSelectColumn).ColumnSchema.Schema }, 0);
+                            new Column[] { (component as MySqlSelectColumn).ColumnSchema }, 0);
                         this.CollectionChanged(this, newArgs);
                     }
                     base.Changed = true;
@@ -897,9 +897,9 @@ namespace Telremex.Data.MySql.Groups
                     // Only Remove actions are handled. Every column schema of every removed table
                     // is gathered first, so each grouped column can be matched against them in one
                     // pass.
-                    foreach (KeyValuePair<object, MySqlSelectTableCollection.TableItem> oldItem in e.OldItems)
+                    foreach (KeyValuePair<object, MySqlSelectTableCollection.SelectTableData> oldItem in e.OldItems)
                     {
-                        foreach (Column item in oldItem.Value.Table.Columns.Schema)
+                        foreach (Column item in oldItem.Value.TableComponent.Columns.Schema)
                         {
                             removedColumns.Add(item);
                         }
@@ -914,7 +914,7 @@ namespace Telremex.Data.MySql.Groups
                         // while its Keys are being enumerated.
                         foreach (Column key in this.columnCollection.Keys)
                         {
-                            if (removedColumns.Contains(key.Schema))
+                            if (removedColumns.Contains(key))
                             {
                                 removeKeys.Add(key);
                             }

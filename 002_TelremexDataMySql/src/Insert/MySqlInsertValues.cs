@@ -4,8 +4,6 @@ using Telremex.Data.Common;
 
 namespace Telremex.Data.MySql.Insert
 {
-	using ParameterCollection = Telremex.Collections.Generic.NotifyCollection<System.Data.IDataParameter>;
-
 	/// <summary>
 	/// Builds the "VALUES ( ... )" clause of an INSERT from the selected columns and registers its
 	/// text and parameters with the container.
@@ -90,7 +88,7 @@ namespace Telremex.Data.MySql.Insert
 					CommandData cmdData = null;
 					foreach (Columns.MySqlInsertColumn column in this.columns.Items)
 					{
-						cmdData = this.table.GetTableValue(column, column.InsertValue);
+						cmdData = this.BuildValues(column);
 						// Each column may appear only once; Add throws on a duplicate column.
 						this.textMap.Add(column, cmdData);
 					}

@@ -46,9 +46,9 @@ namespace Telremex.Data.MySql.Orders
                     this._Table = value;
                     // The collection is told of the new table only when it exists; its Table
                     // setter clears columns picked for the old table.
-                    if ((this._Columns != null))
+                    if ((this.cols != null))
                     {
-                        // Columns is read through GetColumns, not _Columns, so it returns null if
+                        // Columns is read through GetColumns, not cols, so it returns null if
                         // that collection is not a ColumnCollection.
                         Columns.Table = value;
                     }
@@ -87,16 +87,16 @@ namespace Telremex.Data.MySql.Orders
         {
             if ((component is MySqlDeleteFromOrderBy.ColumnCollection))
             {
-                if ((this._Columns != component))
+                if ((this.cols != component))
                 {
-                    if ((this._Columns != null))
+                    if ((this.cols != null))
                     {
                         // Only one column collection may belong to an order clause; adding the
                         // same instance again is ignored, a second instance is refused.
                         ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
-                    this._Columns = (component as MySqlDeleteFromOrderBy.ColumnCollection);
-                    // The site is created only after _Columns is set, so any callback from the
+                    this.cols = (component as MySqlDeleteFromOrderBy.ColumnCollection);
+                    // The site is created only after cols is set, so any callback from the
                     // site sees the collection already in place.
                     component.Site = CreateSqlSite(component);
                     this.Changed = true;
@@ -131,7 +131,7 @@ namespace Telremex.Data.MySql.Orders
         protected override void CreateColumnCollection()
         {
             // The constructor is not kept: the new collection is expected to register itself with
-            // this container through AddComponent, which stores it in _Columns. Uses _Table, so
+            // this container through AddComponent, which stores it in cols. Uses _Table, so
             // InitInstance must have run first.
             new MySqlDeleteFromOrderBy.ColumnCollection(this._Table, this);
         }
@@ -241,7 +241,7 @@ namespace Telremex.Data.MySql.Orders
                     {
                         // Produces text like "name DESC". If there is no container the text is not
                         // registered, but the component still counts as built.
-                        sqlContainer.RegisterSql(this, string.Format("{0} {1}", this.ActualName, GetSortOrderKeyword()));
+                        sqlContainer.RegisterSql(this, string.Format("{0} {1}", this.TableSql, GetSortOrderKeyword()));
                     }
                     result = true;
                     // Changed is cleared so unchanged components are not registered again on the
@@ -316,7 +316,7 @@ namespace Telremex.Data.MySql.Orders
             public override void Add(Telremex.Data.Column column, SortOrder order)
             {
                 // Add refuses a column already present, while AddRange skips it silently.
-                if (this._Components.Contains(column))
+                if (this.items.Contains(column))
                 {
                     ExceptionHelper.ThrowArgumentNull("column");
                 }
@@ -341,7 +341,7 @@ namespace Telremex.Data.MySql.Orders
                 // part way through the loop.
                 foreach (Telremex.Data.Column column in columns)
                 {
-                    if ((this._Components.Contains(column) == false))
+                    if ((this.items.Contains(column) == false))
                     {
                         if ((this._Table.Columns.ContainsSchema(column) == false))
                         {
@@ -370,15 +370,15 @@ namespace Telremex.Data.MySql.Orders
                 }
                 if ((columnSchema != null))
                 {
-                    if ((this._Components.Contains(columnSchema) == false))
+                    if ((this.items.Contains(columnSchema) == false))
                     {
                         // The column schema is the key, so each column appears only once in the
                         // clause.
-                        this._Components.Add(columnSchema, containerItem);
+                        this.items.Add(columnSchema, containerItem);
                         component.Site = CreateSqlSite(component);
                         // The site and reference key are set only after the entry is stored, so a
                         // duplicate throws before anything changes.
-                        this._Components.AddRefKey(columnSchema, component);
+                        this.items.AddRefKey(columnSchema, component);
                         // 修改状态
                         this.Changed = true;
                     }

@@ -72,11 +72,11 @@ namespace Telremex.Data.MySql.Orders {
             /// </summary>
             /// <param name="column">The column to be added.</param>
             /// <remarks>
-            /// A SortOrder.None will be used for the column.
+            /// A SortOrder.Ascending will be used for the column.
             /// </remarks>
             public override void Add(Column column) {
-                // A column added without an order uses SortOrder.None.
-                Add(column, SortOrder.None);
+                // A column added without an order uses SortOrder.Ascending.
+                Add(column, SortOrder.Ascending);
             }
 
             /// <summary>
@@ -391,7 +391,7 @@ namespace Telremex.Data.MySql.Orders {
         /// </summary>
         /// <param name="column">The column to be added in the order by.</param>
         public override void By(Column column) {
-            this.By(column, SortOrder.None);
+            this.By(column, SortOrder.Ascending);
         }
 
         /// <summary>
@@ -455,7 +455,7 @@ namespace Telremex.Data.MySql.Orders {
             Column col = null;
             // Values are read as a sequence in which each column may be followed by its sort
             // order. For example, (A, SortOrder.Descending, B, C, SortOrder.Ascending) adds A
-            // descending, B with SortOrder.None, and C ascending. A value that is neither a Column
+            // descending, B with SortOrder.Ascending, and C ascending. A value that is neither a Column
             // nor a SortOrder is ignored. So is a SortOrder with no pending column, including one
             // that repeats after a column already has its order.
             foreach (object value in values) {
@@ -466,8 +466,8 @@ namespace Telremex.Data.MySql.Orders {
                 }
                 else if (value is Column) {
                     // A second column arrives before any order for the pending one, so the pending
-                    // column gets SortOrder.None.
-                    this.By(col, SortOrder.None);
+                    // column gets SortOrder.Ascending.
+                    this.By(col, SortOrder.Ascending);
                     col = value as Column;
                 }
                 else if (value is SortOrder) {
@@ -480,8 +480,8 @@ namespace Telremex.Data.MySql.Orders {
 
             // Set the column even though there is no order specified.
             if (col != null) {
-                // A trailing column with no order after it is still added, with SortOrder.None.
-                this.By(col, SortOrder.None);
+                // A trailing column with no order after it is still added, with SortOrder.Ascending.
+                this.By(col, SortOrder.Ascending);
             }
         }
 

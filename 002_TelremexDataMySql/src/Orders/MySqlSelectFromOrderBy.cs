@@ -41,7 +41,7 @@ namespace Telremex.Data.MySql.Orders
         /// <returns>Добавленный элемент сортировки данных</returns>
         public MySqlSelectFromOrderBy ByUserScalarFunction(object scalarFunction)
         {
-            return this.ByUserScalarFunction(scalarFunction, SortOrder.Asc);
+            return this.ByUserScalarFunction(scalarFunction, SortOrder.Ascending);
         }
         /// <summary>Добавляет скалярную функцию сортировки данных.</summary>
         /// <param name="scalarFunction">Объект, определяющий скалярную функцию</param>
@@ -94,14 +94,14 @@ namespace Telremex.Data.MySql.Orders
             // does nothing, while a second, different instance throws.
             if (component is ColumnCollection)
             {
-                if (!object.ReferenceEquals(this.columnCollection, component))
+                if (!object.ReferenceEquals(this.cols, component))
                 {
-                    if (!object.ReferenceEquals(this.columnCollection, null))
+                    if (!object.ReferenceEquals(this.cols, null))
                     {
                         throw new ArgumentException("Компонент уже был добавлен в коллекцию", "component");
                     }
 
-                    this.columnCollection = component as ColumnCollection;
+                    this.cols = component as ColumnCollection;
                     // Инициализация ссылки на контейнер SQL-выражений
                     component.Site = this.CreateSqlSite(component);
                     // Изменение состояния объекта
@@ -171,7 +171,7 @@ namespace Telremex.Data.MySql.Orders
             /// <param name="tableSchema">Схема таблицы SQL-выражения SELECT ... FROM</param>
             /// <param name="container">Контейнер SQL-выражений столбца</param>
             internal ColumnComponent(Column columnSchema, MySqlSelectTable tableSchema, ISqlContainer container)
-                : this(columnSchema, tableSchema, SortOrder.Asc, container)
+                : this(columnSchema, tableSchema, SortOrder.Ascending, container)
             {
             }
             /// <summary>Создает объект, определяющий SQL-выражение столбца для сортировки данных SQL-выражения SELECT ... FROM.</summary>
@@ -188,7 +188,7 @@ namespace Telremex.Data.MySql.Orders
             /// <param name="column">Компонент столбца SQL-выражения SELECT ... FROM</param>
             /// <param name="container">Контейнер SQL-выражений столбца</param>
             internal ColumnComponent(MySqlSelectColumn column, ISqlContainer container)
-                : this(column, SortOrder.Asc, container)
+                : this(column, SortOrder.Ascending, container)
             {
             }
             /// <summary>Создает объект, определяющий SQL-выражение столбца для сортировки данных SQL-выражения SELECT ... FROM.</summary>
@@ -234,7 +234,7 @@ namespace Telremex.Data.MySql.Orders
             /// </summary>
             private string CreateSqlSort()
             {
-                if (this.sortOrder == SortOrder.Asc)
+                if (this.sortOrder == SortOrder.Ascending)
                 {
                     return "ASC";
                 }
@@ -355,14 +355,14 @@ namespace Telremex.Data.MySql.Orders
                             // The handler is detached from the old table collection before the new
                             // one is attached, so a replaced collection no longer removes sort
                             // columns from this queue.
-                            this.tables.CollectionChanged -= new NotifyCollectionChangedEventHandler(this.Tables_CollectionChanged);
+                            this.tables.FirstDataSchemaChanged -= new NotifyCollectionChangedEventHandler(this.Tables_CollectionChanged);
                         }
                         this.tables = value;
 
                         // The new value is dereferenced here, so assigning null throws a
                         // NullReferenceException after the old handler has already been detached
                         // and the field overwritten.
-                        this.tables.CollectionChanged += new NotifyCollectionChangedEventHandler(this.Tables_CollectionChanged);
+                        this.tables.FirstDataSchemaChanged += new NotifyCollectionChangedEventHandler(this.Tables_CollectionChanged);
                         // Изменение состояния объекта
                         this.Changed = true;
                     }
@@ -442,11 +442,11 @@ namespace Telremex.Data.MySql.Orders
                 if (!base.Contains(columnSchema))
                 {
                     // Добавление элемента SQL-выражения
-                    this.Source.Add(columnSchema, item);
+                    this.items.Add(columnSchema, item);
                     // Инициализация ссылки на контейнер SQL-выражений
                     component.Site = this.CreateSqlSite(component);
                     // Обновление глобальной структуры данных
-                    this.Source.AddRefKey(columnSchema, component);
+                    this.items.AddRefKey(columnSchema, component);
                     // Изменение состояния объекта
                     this.Changed = true;
                 }
@@ -461,7 +461,7 @@ namespace Telremex.Data.MySql.Orders
             /// <exception cref="T:Telremex.ArgumentEqualNullException"></exception>
             public void AddUserScalarFunction(object scalarFunction)
             {
-                this.AddUserScalarFunction(scalarFunction, SortOrder.Asc);
+                this.AddUserScalarFunction(scalarFunction, SortOrder.Ascending);
             }
             /// <summary>Добавляет скалярную функцию для сортировки данных.</summary>
             /// <param name="scalarFunction">Объект, определяющая скалярную функцию</param>
@@ -478,7 +478,7 @@ namespace Telremex.Data.MySql.Orders
                 }
 
                 // Добавление компонента SQL-выражения для пользовательской скалярной функции
-                new ColumnComponent(softColumn.SelectColumn, order, this);
+                new ColumnComponent(softColumn.ReturnColumn, order, this);
             }
             #endregion
 
@@ -515,9 +515,9 @@ namespace Telremex.Data.MySql.Orders
                     // Only removals trigger cleanup; additions and other actions leave the sort
                     // columns untouched. Each removed entry carries its table, whose column
                     // schemas are collected so that sort columns built on them can be found.
-                    foreach (KeyValuePair<object, MySqlSelectTableCollection.TableItem> item in e.OldItems)
+                    foreach (KeyValuePair<object, MySqlSelectTableCollection.SelectTableData> item in e.OldItems)
                     {
-                        foreach (Column column in item.Value.Table.Columns.Schema)
+                        foreach (Column column in item.Value.TableComponent.Columns.Schema)
                         {
                             oldColumns.Add(column);
                         }
@@ -526,7 +526,7 @@ namespace Telremex.Data.MySql.Orders
                     if (oldColumns.Count > 0)
                     {
                         // Выборка ссылок на схемы столбцов очереди столбцов запроса
-                        foreach (Column column in this.Source.Keys)
+                        foreach (Column column in this.items.Keys)
                         {
                             // Sort keys are compared by SourceColumn, so a sort column is dropped
                             // when the column it was built from belongs to a removed table.

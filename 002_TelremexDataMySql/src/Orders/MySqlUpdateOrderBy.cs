@@ -69,14 +69,14 @@ namespace Telremex.Data.MySql.Orders
             {
                 // Adding the same collection again does nothing. A second, different collection
                 // throws, so this ORDER BY holds at most one column collection.
-                if (!object.ReferenceEquals(this.columnCollection, component))
+                if (!object.ReferenceEquals(this.cols, component))
                 {
-                    if (this.columnCollection != null)
+                    if (this.cols != null)
                     {
                         ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
-                    this.columnCollection = component as ColumnCollection;
+                    this.cols = component as ColumnCollection;
 
                     // 设置为非 SqlWizard 的组件
                     component.Site = this.CreateSqlSite(component);
@@ -331,7 +331,7 @@ namespace Telremex.Data.MySql.Orders
             public override void Add(Column column, SortOrder order)
             {
                 // Add throws on a duplicate column, whereas AddRange silently skips duplicates.
-                if (this.columnCollection.Contains(column))
+                if (this.items.Contains(column))
                 {
                     ExceptionHelper.ThrowColumnExists("column");
                 }
@@ -360,7 +360,7 @@ namespace Telremex.Data.MySql.Orders
                 // in the collection, because the exception stops the loop partway.
                 foreach (Column item in columns)
                 {
-                    if (!this.columnCollection.Contains(item))
+                    if (!this.items.Contains(item))
                     {
                         if (!this.updateTable.Columns.ContainsSchema(item))
                         {
@@ -403,16 +403,16 @@ namespace Telremex.Data.MySql.Orders
                 {
                     // This guards components that reach the collection through their constructor,
                     // which bypasses the duplicate check in Add.
-                    if (!this.columnCollection.Contains(columnSchema))
+                    if (!this.items.Contains(columnSchema))
                     {
                         // 将元素添加到集合
-                        this.columnCollection.Add(columnSchema, containerItem);
+                        this.items.Add(columnSchema, containerItem);
 
                         // 设置为非 SqlWizard 的组件
                         component.Site = this.CreateSqlSite(component);
 
                         // 添加关联
-                        this.columnCollection.AddRefKey(columnSchema, component);
+                        this.items.AddRefKey(columnSchema, component);
 
                         // 设置改变标记
                         base.Changed = true;

@@ -161,7 +161,7 @@ namespace Telremex.Data.MySql.Procedures
             }
             else
             {
-                ExceptionHelper.ThrowInvalidComponent(component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -344,7 +344,7 @@ namespace Telremex.Data.MySql.Procedures
             // parameterCollection.
             new ParameterCollectionComponent(true, this);
             hasOutputParameter = false;
-            foreach (Parameter param in Parameters)
+            foreach (Parameter param in GetParameters())
             {
                 parameterCollection.Add(param);
                 if (!hasOutputParameter)

@@ -62,7 +62,7 @@ namespace Telremex.Data.MySql.Relations
 
 		protected override SqlComponentCollection GetSqlComponentCollection()
 		{
-			return new SqlComponentCollection(this.tableComponent, this.onComponent);
+			return new SqlComponentCollection(new ISqlComponent[] { this.tableComponent, this.onComponent });
 		}
 
 		protected override Telremex.Data.Common.TableComponent GetTableComponent()

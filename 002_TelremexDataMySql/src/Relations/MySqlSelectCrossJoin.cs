@@ -53,29 +53,29 @@ namespace Telremex.Data.MySql.Relations
             {
                 // Replacing the table with the same component is a no-op, and then no change event
                 // is raised.
-                if (component != this.dataSchema)
+                if (component != this.tableComponent)
                 {
                     SqlComponentChangedEventArgs e = new SqlComponentChangedEventArgs(this);
                     e.PropertyName = "DataSchema";
                     // The old values are filled in only when a table was already set, so on first
                     // assignment the event's old values stay unset.
-                    if (this.dataSchema != null)
+                    if (this.tableComponent != null)
                     {
-                        e.OldChildComponent = this.dataSchema;
-                        e.OldValue = this.tableComponent.DataSchema;
+                        e.OldChildComponent = this.tableComponent;
+                        e.OldValue = this.joinTable.DataSchema;
                     }
-                    this.dataSchema = component;
+                    this.tableComponent = component;
                     component.Site = this.CreateSqlSite(component);
-                    this.tableComponent = component as MySqlSelectTable;
+                    this.joinTable = component as MySqlSelectTable;
                     // The table schema is loaded only when this join is sited. It uses the
                     // mapper's provider name and connection string.
                     if (this.GetSqlSite() != null)
                     {
                         ISqlMapper provider = this.GetSqlSite().Mapper;
-                        this.GetDataFactory().TableFactory.LoadTableSchema(this.tableComponent.DataSchema, provider.ProviderName, provider.ConnectionString);
+                        this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus(this.joinTable.DataSchema, provider.ProviderName, provider.ConnectionString);
                     }
-                    e.NewChildComponent = this.dataSchema;
-                    e.NewValue = this.tableComponent.DataSchema;
+                    e.NewChildComponent = this.tableComponent;
+                    e.NewValue = this.joinTable.DataSchema;
                     // SetChanged is given the event args so that listeners receive the old and new
                     // table and schema.
                     SetChanged(true, e);
@@ -119,14 +119,14 @@ namespace Telremex.Data.MySql.Relations
             {
                 // Removing the table raises a DataSchema change that has old values only. Its old
                 // value is read before tableComponent is cleared.
-                if (this.dataSchema == component)
+                if (this.tableComponent == component)
                 {
                     SqlComponentChangedEventArgs e = new SqlComponentChangedEventArgs(this);
                     e.PropertyName = "DataSchema";
-                    e.OldChildComponent = this.dataSchema;
-                    e.OldValue = this.tableComponent.DataSchema;
-                    this.dataSchema = null;
+                    e.OldChildComponent = this.tableComponent;
+                    e.OldValue = this.joinTable.DataSchema;
                     this.tableComponent = null;
+                    this.joinTable = null;
                     if (component.Site != null)
                     {
                         component.Site = null;

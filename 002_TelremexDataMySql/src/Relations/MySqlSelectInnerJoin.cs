@@ -49,43 +49,42 @@ namespace Telremex.Data.MySql.Relations
             // Same rules as the outer join: only a select table or a select ON condition is
             // accepted, and re-adding the current one does nothing.
             if (component is MySqlSelectTable) {
-                if (component != dataSchema) {
+                if (component != mTable) {
                     SqlComponentChangedEventArgs e =
                         new SqlComponentChangedEventArgs(this);
                     e.PropertyName = "DataSchema";
                     // On the first table there is no old value to report.
-                    if (dataSchema != null) {
-                        e.OldChildComponent = dataSchema;
-                        e.OldValue = d_dataSchema.DataSchema;
+                    if (mTable != null) {
+                        e.OldChildComponent = mTable;
+                        e.OldValue = mTableNode.DataSchema;
                     }
-                    dataSchema = component;
+                    mTable = component;
                     component.Site = CreateSqlSite(component);
-                    d_dataSchema = component as MySqlSelectTable;
+                    mTableNode = component as MySqlSelectTable;
                     // The schema is synced to the mapper's provider and connection string only
                     // when the join has a site.
                     if (GetSqlSite() != null) {
                         ISqlMapper mapper = GetSqlSite().Mapper;
-                        GetDataFactory().TableFactory.SetDataSchema(d_dataSchema.DataSchema,
+                        GetDataFactory().TableFactory.UpdateRelatedTablesStatus(mTableNode.DataSchema,
                                                                     mapper.ProviderName,
                                                                     mapper.ConnectionString);
                     }
-                    e.NewChildComponent = dataSchema;
-                    e.NewValue = d_dataSchema.DataSchema;
+                    e.NewChildComponent = mTable;
+                    e.NewValue = mTableNode.DataSchema;
                     SetChanged(true, e);
                 }
             } else if (component is MySqlSelectJoinOn) {
-                if (component != joinOn) {
+                if (component != mOn) {
                     // The condition being replaced loses its site before the new one is sited.
-                    if (joinOn != null) {
-                        ((ISqlComponent) joinOn).Site = null;
+                    if (mOn != null) {
+                        ((ISqlComponent) mOn).Site = null;
                     }
-                    joinOn = component as MySqlSelectJoinOn;
-                    ((ISqlComponent) joinOn).Site = CreateSqlSite((ISqlComponent) joinOn);
+                    mOn = component as MySqlSelectJoinOn;
+                    ((ISqlComponent) mOn).Site = CreateSqlSite((ISqlComponent) mOn);
                     Changed = true;
                 }
             } else {
-                ClassErrorThrower thrower = ClassErrors.Library;
-                thrower.ThrowComponentTypeUnsupported("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                                                       new Type[] {
                     typeof(MySqlSelectTable),
                     typeof(MySqlSelectJoinOn)
@@ -101,21 +100,21 @@ namespace Telremex.Data.MySql.Relations
         {
             bool success = false;
             if (component != null) {
-                if (dataSchema == component) {
+                if (mTable == component) {
                     SqlComponentChangedEventArgs e =
                         new SqlComponentChangedEventArgs(this);
                     e.PropertyName = "DataSchema";
-                    e.OldChildComponent = dataSchema;
-                    // Captured before d_dataSchema is set to null.
-                    e.OldValue = d_dataSchema.DataSchema;
-                    dataSchema = null;
-                    d_dataSchema = null;
+                    e.OldChildComponent = mTable;
+                    // Captured before mTableNode is set to null.
+                    e.OldValue = mTableNode.DataSchema;
+                    mTable = null;
+                    mTableNode = null;
                     if (component.Site != null) {
                         component.Site = null;
                     }
                     success = true;
                     SetChanged(true, e);
-                } else if (joinOn == component) {
+                } else if (mOn == component) {
                     ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
             }

@@ -50,51 +50,50 @@ namespace Telremex.Data.MySql.Relations
             // rejected by the final branch.
             if (component is MySqlSelectTable) {
                 // Re-adding the current table is a no-op, so no change notice fires for it.
-                if (component != dataSchema) {
+                if (component != tableSqlComponent) {
                     SqlComponentChangedEventArgs e =
                         new SqlComponentChangedEventArgs(this);
                     e.PropertyName = "DataSchema";
                     // On the first table there is no old child or old value, so the notice carries
                     // only the new side.
-                    if (dataSchema != null) {
-                        e.OldChildComponent = dataSchema;
-                        e.OldValue = d_dataSchema.DataSchema;
+                    if (tableSqlComponent != null) {
+                        e.OldChildComponent = tableSqlComponent;
+                        e.OldValue = tableComponent.DataSchema;
                     }
                     // The table becomes the join's child before the schema is synced, since the
                     // site created here ties it to this join.
-                    dataSchema = component;
+                    tableSqlComponent = component;
                     component.Site = CreateSqlSite(component);
-                    d_dataSchema = component as MySqlSelectTable;
+                    tableComponent = component as MySqlSelectTable;
                     // Without a site there is no mapper and so no connection to sync the schema
                     // against; the sync is skipped, not deferred.
                     if (GetSqlSite() != null) {
                         ISqlMapper mapper = GetSqlSite().Mapper;
-                        GetDataFactory().TableFactory.SetDataSchema(d_dataSchema.DataSchema,
+                        GetDataFactory().TableFactory.UpdateRelatedTablesStatus(tableComponent.DataSchema,
                                                                     mapper.ProviderName,
                                                                     mapper.ConnectionString);
                     }
-                    e.NewChildComponent = dataSchema;
-                    e.NewValue = d_dataSchema.DataSchema;
+                    e.NewChildComponent = tableSqlComponent;
+                    e.NewValue = tableComponent.DataSchema;
                     // The notice is raised only after the new table and schema are recorded, so
                     // listeners see the final state.
                     SetChanged(true, e);
                 }
             } else if (component is MySqlSelectJoinOn) {
-                if (component != joinOn) {
+                if (component != onComponent) {
                     // Detach the old condition from its site before replacing it, so only one
                     // condition stays sited to this join.
-                    if (joinOn != null) {
-                        ((ISqlComponent) joinOn).Site = null;
+                    if (onComponent != null) {
+                        ((ISqlComponent) onComponent).Site = null;
                     }
-                    joinOn = component as MySqlSelectJoinOn;
-                    ((ISqlComponent) joinOn).Site = CreateSqlSite((ISqlComponent) joinOn);
+                    onComponent = component as MySqlSelectJoinOn;
+                    ((ISqlComponent) onComponent).Site = CreateSqlSite((ISqlComponent) onComponent);
                     // Swapping the condition sets Changed without a detailed notice, unlike a
                     // table swap.
                     Changed = true;
                 }
             } else {
-                ClassErrorThrower thrower = ClassErrors.Library;
-                thrower.ThrowComponentTypeUnsupported("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                                                       new Type[] {
                     typeof(MySqlSelectTable),
                     typeof(MySqlSelectJoinOn)
@@ -110,21 +109,21 @@ namespace Telremex.Data.MySql.Relations
         {
             bool success = false;
             if (component != null) {
-                if (dataSchema == component) {
+                if (tableSqlComponent == component) {
                     SqlComponentChangedEventArgs e =
                         new SqlComponentChangedEventArgs(this);
                     e.PropertyName = "DataSchema";
-                    e.OldChildComponent = dataSchema;
-                    // Read the old schema before d_dataSchema is cleared below.
-                    e.OldValue = d_dataSchema.DataSchema;
-                    dataSchema = null;
-                    d_dataSchema = null;
+                    e.OldChildComponent = tableSqlComponent;
+                    // Read the old schema before tableComponent is cleared below.
+                    e.OldValue = tableComponent.DataSchema;
+                    tableSqlComponent = null;
+                    tableComponent = null;
                     if (component.Site != null) {
                         component.Site = null;
                     }
                     success = true;
                     SetChanged(true, e);
-                } else if (joinOn == component) {
+                } else if (onComponent == component) {
                     ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
             }

@@ -28,7 +28,7 @@ namespace Telremex.Data.MySql.Tables {
 
     #region 构造方法 Constructor
 
-    protected internal MySqlInsertTable(Column[] columns, ISqlContainer container): base(columns, container) {
+    protected internal MySqlInsertTable(object dataSchema, ISqlContainer container): base(dataSchema, container) {
     }
     #endregion
 

@@ -39,7 +39,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
 
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.SqlName);
+                        container.RegisterSql(this, this.CommandText);
                     }
 
                     result = true;
@@ -457,7 +457,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                 /* return create */
                 if (result)
                 {
-                    result = m_returnComponent.SqlBuilder();
+                    result = ((ISqlComponent)m_returnComponent).SqlBuilder();
                 }
 
                 if (result)
@@ -503,7 +503,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                 // A Column argument is looked up by its DataSchema in the selected tables, so the
                 // column must belong to one of them; a null Tables set skips creation and leaves
                 // the argument component unset.
-                ISqlComponent component = m_tables.ColumnsBySchema[column.DataSchema].Component;
+                ISqlComponent component = m_tables.dataSchemaTableDictionary[column.DataSchema].Component;
 
                 if (component is SelectExpression)
                 {
@@ -573,7 +573,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
 
             // A literal argument has no column to copy, so the result is a fresh column named
             // RETURN with a numeric type.
-            Column ret = new Column(DataFactories.CreateDataSchema());
+            Column ret = new Column();
             ret.SetName("RETURN");
             ret.SetDbType(DbType.VarNumeric);
             

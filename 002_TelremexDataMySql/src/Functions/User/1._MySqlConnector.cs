@@ -109,7 +109,7 @@ namespace Telremex.Data.MySql.Functions.User
                     sqlParts.Add(GetName());
                     sqlParts.Add(commandData.SqlText);
                     sqlParts.Add("AS");
-                    sqlParts.Add(ReturnColumn.Alias);
+                    sqlParts.Add(ReturnColumn.CommandText);
                     // With no container the SQL is still built but goes nowhere.
                     if (container != null)
                     {
@@ -297,7 +297,7 @@ namespace Telremex.Data.MySql.Functions.User
                             return null;
                         }
                         Column column = param.Value as Column;
-                        ISqlComponent tableComponent = container2.tables.SchemaMap[column.DataSchema].Component;
+                        ISqlComponent tableComponent = container2.tables.dataSchemaTableDictionary[column.DataSchema].Component;
                         // A column may come from a derived select or from a plain table. Anything
                         // else throws below.
                         if (tableComponent is Telremex.Data.Common.SelectExpression)
