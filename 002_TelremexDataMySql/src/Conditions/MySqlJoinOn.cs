@@ -18,12 +18,12 @@ namespace Telremex.Data.MySql.Conditions
         {
             get
             {
-                // The as cast yields null when ComponentData is not a
+                // The as cast yields null when complexCondition is not a
                 // MySqlJoinOn.ComplexCondition, for example one from another dialect. Every fluent
                 // condition method in this class then fails with a NullReferenceException instead
-                // of adding a condition. A derived class must therefore set ComponentData to a
+                // of adding a condition. A derived class must therefore set complexCondition to a
                 // MySQL ComplexCondition before any condition is added.
-                return ComponentData as MySqlJoinOn.ComplexCondition;
+                return complexCondition as MySqlJoinOn.ComplexCondition;
             }
         }
 
@@ -509,6 +509,27 @@ namespace Telremex.Data.MySql.Conditions
         /// </summary>
         public abstract class BetweenCondition: Telremex.Data.Common.BetweenCondition
         {
+            /// <summary>
+            /// Places the left operand first; the minimum and maximum are placed after BETWEEN and
+            /// AND.
+            /// </summary>
+            protected void AddLeftOperandComponent(ISqlComponent component)
+            {
+                this.InsertFirst(component);
+            }
+
+            protected void AddMinValueComponent()
+            {
+                this.InsertLast(this.minComponent);
+                this.ArrangeMinComponent();
+            }
+
+            protected void AddMaxValueComponent()
+            {
+                this.InsertLast(this.maxComponent);
+                this.ArrangeMaxComponent();
+            }
+
             private MySqlDbType mySqlDbType;
 
             /// <summary>
@@ -567,16 +588,16 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     // The operand is stored before the old component is removed and the new one
                     // created. If CreateLeftComponent throws, LeftOperand already holds the new
-                    // value while LeftComponent has been removed.
+                    // value while leftComponent has been removed.
                     LeftOperand = value;
-                    if (LeftComponent != null)
+                    if (leftComponent != null)
                     {
                         // The old component is detached from this container before its replacement
                         // is created. Without this step, repeated changes would leave stale
                         // expressions in the component list.
-                        RemoveComponent(LeftComponent);
+                        RemoveComponent(leftComponent);
                     }
-                    LeftComponent = CreateLeftComponent(value);
+                    leftComponent = CreateLeftComponent(value);
                 }
             }
 
@@ -598,11 +619,11 @@ namespace Telremex.Data.MySql.Conditions
                     // As with the left operand, the value is stored before the component is
                     // replaced.
                     MinValue = value;
-                    if (MinComponent != null)
+                    if (minComponent != null)
                     {
-                        RemoveComponent(MinComponent);
+                        RemoveComponent(minComponent);
                     }
-                    MinComponent = CreateMinComponent(value);
+                    minComponent = CreateMinComponent(value);
                 }
             }
 
@@ -624,11 +645,11 @@ namespace Telremex.Data.MySql.Conditions
                     // As with the left operand, the value is stored before the component is
                     // replaced.
                     MaxValue = value;
-                    if (MaxComponent != null)
+                    if (maxComponent != null)
                     {
-                        RemoveComponent(MaxComponent);
+                        RemoveComponent(maxComponent);
                     }
-                    MaxComponent = CreateMaxComponent(value);
+                    maxComponent = CreateMaxComponent(value);
                 }
             }
 
@@ -678,6 +699,19 @@ namespace Telremex.Data.MySql.Conditions
         /// </summary>
         public abstract class ComparisonCondition: Telremex.Data.Common.ComparisonCondition
         {
+            /// <summary>
+            /// Places the left operand first and the right operand last, after the operator.
+            /// </summary>
+            protected void AddLeftOperandComponent(ISqlComponent component)
+            {
+                this.InsertFirst(component);
+            }
+
+            protected void AddRightOperandComponent()
+            {
+                this.InsertLast(this.rightOperandComponent);
+            }
+
             private MySqlDbType mySqlDbType;
 
             /// <summary>
@@ -740,11 +774,11 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     // The operand is stored before the old component is removed.
                     LeftOperand = value;
-                    if (LeftComponent != null)
+                    if (leftOperandComponent != null)
                     {
-                        RemoveComponent(LeftComponent);
+                        RemoveComponent(leftOperandComponent);
                     }
-                    LeftComponent = CreateLeftComponent(value);
+                    leftOperandComponent = CreateLeftComponent(value);
                 }
             }
 
@@ -765,11 +799,11 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     // The operand is stored before the old component is removed.
                     RightOperand = value;
-                    if (RightComponent != null)
+                    if (rightOperandComponent != null)
                     {
-                        RemoveComponent(RightComponent);
+                        RemoveComponent(rightOperandComponent);
                     }
-                    RightComponent = CreateRightComponent(value);
+                    rightOperandComponent = CreateRightComponent(value);
                 }
             }
 
@@ -806,7 +840,7 @@ namespace Telremex.Data.MySql.Conditions
         /// <summary>
         /// Provides basic behaviors on internal conditions which uses MySQL dialect.
         /// </summary>
-        protected abstract class ComplexCondition: Telremex.Data.Common.ComplexCondition
+        protected internal abstract class ComplexCondition: Telremex.Data.Common.ComplexCondition
         {
             /// <summary>
             /// Initializes a new instance of the <see cref="ComplexCondition"/> class.
@@ -845,6 +879,14 @@ namespace Telremex.Data.MySql.Conditions
         /// </summary>
         public abstract class InCondition: Telremex.Data.Common.InCondition
         {
+            /// <summary>
+            /// Places the left operand first, before IN and the value list.
+            /// </summary>
+            protected void AddLeftOperandComponent(ISqlComponent component)
+            {
+                this.InsertFirst(component);
+            }
+
             private MySqlDbType mySqlDbType;
 
             /// <summary>
@@ -899,11 +941,11 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     // The operand is stored before the old component is removed.
                     LeftOperand = value;
-                    if (LeftComponent != null)
+                    if (leftComponent != null)
                     {
-                        RemoveComponent(LeftComponent);
+                        RemoveComponent(leftComponent);
                     }
-                    LeftComponent = CreateLeftComponent(value);
+                    leftComponent = CreateLeftComponent(value);
                 }
             }
 
@@ -948,6 +990,20 @@ namespace Telremex.Data.MySql.Conditions
         /// </summary>
         public abstract class LikeCondition: Telremex.Data.Common.LikeCondition
         {
+            /// <summary>
+            /// Places the left operand first and the pattern after LIKE.
+            /// </summary>
+            protected void AddLeftOperandComponent(ISqlComponent component)
+            {
+                this.InsertFirst(component);
+            }
+
+            protected void AddRightOperandComponent()
+            {
+                this.InsertLast(this.rightComponent);
+                this.ArrangeRightComponent();
+            }
+
             private MySqlDbType mySqlDbType;
 
             /// <summary>
@@ -1000,11 +1056,11 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     // The operand is stored before the old component is removed.
                     LeftOperand = value;
-                    if (LeftComponent != null)
+                    if (leftComponent != null)
                     {
-                        RemoveComponent(LeftComponent);
+                        RemoveComponent(leftComponent);
                     }
-                    LeftComponent = CreateLeftComponent(value);
+                    leftComponent = CreateLeftComponent(value);
                 }
             }
 
@@ -1025,11 +1081,11 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     // The operand is stored before the old component is removed.
                     RightOperand = value;
-                    if (RightComponent != null)
+                    if (rightComponent != null)
                     {
-                        RemoveComponent(RightComponent);
+                        RemoveComponent(rightComponent);
                     }
-                    RightComponent = CreateRightComponent(value);
+                    rightComponent = CreateRightComponent(value);
                 }
             }
 

@@ -47,7 +47,7 @@ namespace Telremex.Data.MySql.Conditions
         {
             get
             {
-                return this.MySqlCompCond as MySqlSelectJoinOn.ComplexCondition;
+                return this.complexCondition as MySqlSelectJoinOn.ComplexCondition;
             }
         }
 
@@ -116,7 +116,7 @@ namespace Telremex.Data.MySql.Conditions
 
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.FullColumnName);
+                        container.RegisterSql(this, this.HostName);
                     }
 
                     r = true;
@@ -159,11 +159,11 @@ namespace Telremex.Data.MySql.Conditions
                             // Clearing before detaching drops conditions that name columns of
                             // tables that may not exist in the new collection.
                             this.Clear();
-                            this.m_selTbls.OnCollectionChanged -= new NotifyCollectionChangedEventHandler(SelectTables_OnCollectionChanged);
+                            this.m_selTbls.FirstDataSchemaChanged -= new NotifyCollectionChangedEventHandler(SelectTables_OnCollectionChanged);
                         }
 
                         this.m_selTbls = value;
-                        this.m_selTbls.OnCollectionChanged += new NotifyCollectionChangedEventHandler(SelectTables_OnCollectionChanged);
+                        this.m_selTbls.FirstDataSchemaChanged += new NotifyCollectionChangedEventHandler(SelectTables_OnCollectionChanged);
                         // Marked as changed so the SQL text is built again from the new tables.
                         this.Changed = true;
                     }
@@ -333,7 +333,7 @@ namespace Telremex.Data.MySql.Conditions
                     {
                         // Every schema column of every removed table is collected, so one pass
                         // over the components can test all of them at once.
-                        foreach (Column removedCol in removedTbl.Value.Table.Columns.Schema)
+                        foreach (Column removedCol in removedTbl.Value.TableComponent.Columns.Schema)
                         {
                             removedCols.Add(removedCol);
                         }
@@ -349,7 +349,7 @@ namespace Telremex.Data.MySql.Conditions
                         // Matching components are only collected here and removed in the next
                         // loop, so the component keys are not changed while they are being
                         // enumerated.
-                        foreach (ISqlComponent com in this.SqlComponents.Keys)
+                        foreach (ISqlComponent com in this.components.Keys)
                         {
                             if (com is ICondition)
                             {
@@ -365,7 +365,7 @@ namespace Telremex.Data.MySql.Conditions
                                         // Columns are matched by their schema column, so a
                                         // condition is dropped whenever any operand, left or
                                         // right, comes from a removed table.
-                                        if (removedCols.Contains(column.SchemaColumn))
+                                        if (removedCols.Contains(column))
                                         {
                                             removedComs.Add(com);
                                             // One matching column is enough, and the break keeps
@@ -388,7 +388,7 @@ namespace Telremex.Data.MySql.Conditions
                         // removed.
                         if (removedComs.Count > 0)
                         {
-                            this.OnComplexRemovingExpression();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -422,23 +422,23 @@ namespace Telremex.Data.MySql.Conditions
             {
                 if (component is MySqlSelectColumn || component is MySqlValueComponent)
                 {
-                    if (component == this.m_leftOp)
+                    if (component == this.leftComponent)
                     {
-                        if (this.m_leftOp.Site == null || this.m_leftOp.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperandComponent(this.m_leftOp);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
-                    else if (component == this.m_minValue)
+                    else if (component == this.minComponent)
                     {
-                        if (this.m_minValue.Site == null || this.m_minValue.Site.Container != this)
+                        if (this.minComponent.Site == null || this.minComponent.Site.Container != this)
                         {
                             base.AddMinValueComponent();
                         }
                     }
-                    else if (component == this.m_maxValue)
+                    else if (component == this.maxComponent)
                     {
-                        if (this.m_maxValue.Site == null || this.m_maxValue.Site.Container != this)
+                        if (this.maxComponent.Site == null || this.maxComponent.Site.Container != this)
                         {
                             base.AddMaxValueComponent();
                         }
@@ -446,19 +446,19 @@ namespace Telremex.Data.MySql.Conditions
                     else
                     {
                         // A fourth operand has no slot and raises an operand overflow error.
-                        if (this.m_leftOp == null)
+                        if (this.leftComponent == null)
                         {
-                            this.m_leftOp = component;
-                            base.AddLeftOperandComponent(this.m_leftOp);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
-                        else if (this.m_minValue == null)
+                        else if (this.minComponent == null)
                         {
-                            this.m_minValue = component;
+                            this.minComponent = component;
                             base.AddMinValueComponent();
                         }
-                        else if (this.m_maxValue == null)
+                        else if (this.maxComponent == null)
                         {
-                            this.m_maxValue = component;
+                            this.maxComponent = component;
                             base.AddMaxValueComponent();
                         }
                         else
@@ -568,30 +568,30 @@ namespace Telremex.Data.MySql.Conditions
             {
                 if (component is MySqlSelectColumn || component is MySqlValueComponent)
                 {
-                    if (component == this.m_leftOp)
+                    if (component == this.leftOperandComponent)
                     {
-                        if (this.m_leftOp.Site == null || this.m_leftOp.Site.Container != this)
+                        if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this)
                         {
-                            base.AddLeftOperandComponent(this.m_leftOp);
+                            base.AddLeftOperandComponent(this.leftOperandComponent);
                         }
                     }
-                    else if (component == this.m_rightOp)
+                    else if (component == this.rightOperandComponent)
                     {
-                        if (this.m_rightOp.Site == null || this.m_rightOp.Site.Container != this)
+                        if (this.rightOperandComponent.Site == null || this.rightOperandComponent.Site.Container != this)
                         {
                             base.AddRightOperandComponent();
                         }
                     }
                     else
                     {
-                        if (this.m_leftOp == null)
+                        if (this.leftOperandComponent == null)
                         {
-                            this.m_leftOp = component;
-                            base.AddLeftOperandComponent(this.m_leftOp);
+                            this.leftOperandComponent = component;
+                            base.AddLeftOperandComponent(this.leftOperandComponent);
                         }
-                        else if (this.m_rightOp == null)
+                        else if (this.rightOperandComponent == null)
                         {
-                            this.m_rightOp = component;
+                            this.rightOperandComponent = component;
                             base.AddRightOperandComponent();
                         }
                         else
@@ -672,25 +672,25 @@ namespace Telremex.Data.MySql.Conditions
             /// <summary>
             /// Only the left operand has its own slot here. A second column or value component
             /// raises an operand overflow error, because list values must arrive through an
-            /// OperandCollection.
+            /// SqlContainer.
             /// </summary>
             protected override void AddComponent(ISqlComponent component)
             {
                 if (component is MySqlSelectColumn || component is MySqlValueComponent)
                 {
-                    if (component == this.m_leftOp)
+                    if (component == this.leftComponent)
                     {
-                        if (this.m_leftOp.Site == null || this.m_leftOp.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperandComponent(this.m_leftOp);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
                     else
                     {
-                        if (this.m_leftOp == null)
+                        if (this.leftComponent == null)
                         {
-                            this.m_leftOp = component;
-                            base.AddLeftOperandComponent(this.m_leftOp);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                         else
                         {
@@ -698,14 +698,14 @@ namespace Telremex.Data.MySql.Conditions
                         }
                     }
                 }
-                else if (component is SqlComponent || component is OperandCollection)
+                else if (component is SqlComponent || component is SqlContainer)
                 {
                     base.AddComponent(component);
                 }
                 else
                 {
                     ExceptionHelper.ThrowInvalidComponentType("component", this,
-                        new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent), typeof(OperandCollection) });
+                        new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent), typeof(SqlContainer) });
                 }
             }
 
@@ -781,30 +781,30 @@ namespace Telremex.Data.MySql.Conditions
             {
                 if (component is MySqlSelectColumn || component is MySqlValueComponent)
                 {
-                    if (component == this.m_leftOp)
+                    if (component == this.leftComponent)
                     {
-                        if (this.m_leftOp.Site == null || this.m_leftOp.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperandComponent(this.m_leftOp);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
-                    else if (component == this.m_rightOp)
+                    else if (component == this.rightComponent)
                     {
-                        if (this.m_rightOp.Site == null || this.m_rightOp.Site.Container != this)
+                        if (this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
                         {
                             base.AddRightOperandComponent();
                         }
                     }
                     else
                     {
-                        if (this.m_leftOp == null)
+                        if (this.leftComponent == null)
                         {
-                            this.m_leftOp = component;
-                            base.AddLeftOperandComponent(this.m_leftOp);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
-                        else if (this.m_rightOp == null)
+                        else if (this.rightComponent == null)
                         {
-                            this.m_rightOp = component;
+                            this.rightComponent = component;
                             base.AddRightOperandComponent();
                         }
                         else
