@@ -50,28 +50,28 @@ namespace Telremex.Data.MySql.Conditions
                     // If the component is already one of the three operands, it is re-added only
                     // when its Site is missing or points at another container. This keeps the same
                     // operand from being registered twice under this condition.
-                    if (component == oBetween)
+                    if (component == leftComponent)
                     {
-                        if (oBetween.Site == null ||
-                            oBetween.Site.Container != this)
+                        if (leftComponent.Site == null ||
+                            leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperand(oBetween);
+                            base.AddLeftOperandComponent(leftComponent);
                         }
                     }
-                    else if (component == oMin)
+                    else if (component == minComponent)
                     {
-                        if (oMin.Site == null ||
-                            oMin.Site.Container != this)
+                        if (minComponent.Site == null ||
+                            minComponent.Site.Container != this)
                         {
-                            base.AddMinOperand();
+                            base.AddMinValueComponent();
                         }
                     }
-                    else if (component == oMax)
+                    else if (component == maxComponent)
                     {
-                        if (oMax.Site == null ||
-                            oMax.Site.Container != this)
+                        if (maxComponent.Site == null ||
+                            maxComponent.Site.Container != this)
                         {
-                            base.AddMaxOperand();
+                            base.AddMaxValueComponent();
                         }
                     }
                     else
@@ -79,20 +79,20 @@ namespace Telremex.Data.MySql.Conditions
                         // Untracked operands fill the slots in a fixed order: the tested value
                         // first, then the lower bound, then the upper bound. A fourth operand is
                         // rejected because all three slots are taken.
-                        if (oBetween == null)
+                        if (leftComponent == null)
                         {
-                            oBetween = component;
-                            base.AddLeftOperand(oBetween);
+                            leftComponent = component;
+                            base.AddLeftOperandComponent(leftComponent);
                         }
-                        else if (oMin == null)
+                        else if (minComponent == null)
                         {
-                            oMin = component;
-                            base.AddMinOperand();
+                            minComponent = component;
+                            base.AddMinValueComponent();
                         }
-                        else if (oMax == null)
+                        else if (maxComponent == null)
                         {
-                            oMax = component;
-                            base.AddMaxOperand();
+                            maxComponent = component;
+                            base.AddMaxValueComponent();
                         }
                         else
                         {
@@ -207,35 +207,35 @@ namespace Telremex.Data.MySql.Conditions
                 if (component is MySqlDeleteColumn ||
                     component is MySqlValueComponent)
                 {
-                    if (component == oLeftValue)
+                    if (component == leftOperandComponent)
                     {
-                        if (oLeftValue.Site == null ||
-                            oLeftValue.Site.Container != this)
+                        if (leftOperandComponent.Site == null ||
+                            leftOperandComponent.Site.Container != this)
                         {
-                            base.AddLeftOperand(oLeftValue);
+                            base.AddLeftOperandComponent(leftOperandComponent);
                         }
                     }
-                    else if (component == oRightValue)
+                    else if (component == rightOperandComponent)
                     {
-                        if (oRightValue.Site == null ||
-                            oRightValue.Site.Container != this)
+                        if (rightOperandComponent.Site == null ||
+                            rightOperandComponent.Site.Container != this)
                         {
-                            base.AddRightOperand();
+                            base.AddRightOperandComponent();
                         }
                     }
                     else
                     {
                         // The first untracked operand becomes the left side and the second becomes
                         // the right side. A third operand is rejected.
-                        if (oLeftValue == null)
+                        if (leftOperandComponent == null)
                         {
-                            oLeftValue = component;
-                            base.AddLeftOperand(oLeftValue);
+                            leftOperandComponent = component;
+                            base.AddLeftOperandComponent(leftOperandComponent);
                         }
-                        else if (oRightValue == null)
+                        else if (rightOperandComponent == null)
                         {
-                            oRightValue = component;
-                            base.AddRightOperand();
+                            rightOperandComponent = component;
+                            base.AddRightOperandComponent();
                         }
                         else
                         {
@@ -330,22 +330,22 @@ namespace Telremex.Data.MySql.Conditions
                 if (component is MySqlDeleteColumn ||
                     component is MySqlValueComponent)
                 {
-                    if (component == oLeftValue)
+                    if (component == leftComponent)
                     {
-                        if (oLeftValue.Site == null ||
-                            oLeftValue.Site.Container != this)
+                        if (leftComponent.Site == null ||
+                            leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperand(oLeftValue);
+                            base.AddLeftOperandComponent(leftComponent);
                         }
                     }
                     else
                     {
                         // A second untracked column or value is rejected, because this condition
                         // has no slot for it.
-                        if (oLeftValue == null)
+                        if (leftComponent == null)
                         {
-                            oLeftValue = component;
-                            base.AddLeftOperand(oLeftValue);
+                            leftComponent = component;
+                            base.AddLeftOperandComponent(leftComponent);
                         }
                         else
                         {
@@ -357,7 +357,7 @@ namespace Telremex.Data.MySql.Conditions
                 {
                     base.AddComponent(component);
                 }
-                else if (component is Telremex.Data.Common.InCondition.OperandCollection)
+                else if (component is Telremex.Data.Common.SqlContainer)
                 {
                     base.AddComponent(component);
                 }
@@ -365,7 +365,7 @@ namespace Telremex.Data.MySql.Conditions
                 {
                     ExceptionHelper.ThrowInvalidComponentType("component", this,
                         new Type[] { typeof(MySqlDeleteColumn), typeof(MySqlValueComponent), typeof(SqlComponent),
-                            typeof(Telremex.Data.Common.InCondition.OperandCollection) });
+                            typeof(Telremex.Data.Common.SqlContainer) });
                 }
             }
 
@@ -448,33 +448,33 @@ namespace Telremex.Data.MySql.Conditions
                 if (component is MySqlDeleteColumn ||
                     component is MySqlValueComponent)
                 {
-                    if (component == oLeftValue)
+                    if (component == leftComponent)
                     {
-                        if (oLeftValue.Site == null ||
-                            oLeftValue.Site.Container != this)
+                        if (leftComponent.Site == null ||
+                            leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperand(oLeftValue);
+                            base.AddLeftOperandComponent(leftComponent);
                         }
                     }
-                    else if (component == oRightValue)
+                    else if (component == rightComponent)
                     {
-                        if (oRightValue.Site == null ||
-                            oRightValue.Site.Container != this)
+                        if (rightComponent.Site == null ||
+                            rightComponent.Site.Container != this)
                         {
-                            base.AddRightOperand();
+                            base.AddRightOperandComponent();
                         }
                     }
                     else
                     {
-                        if (oLeftValue == null)
+                        if (leftComponent == null)
                         {
-                            oLeftValue = component;
-                            base.AddLeftOperand(oLeftValue);
+                            leftComponent = component;
+                            base.AddLeftOperandComponent(leftComponent);
                         }
-                        else if (oRightValue == null)
+                        else if (rightComponent == null)
                         {
-                            oRightValue = component;
-                            base.AddRightOperand();
+                            rightComponent = component;
+                            base.AddRightOperandComponent();
                         }
                         else
                         {
@@ -599,7 +599,7 @@ namespace Telremex.Data.MySql.Conditions
         {
             // This is null when the base class holds no complex condition or holds one of another
             // type.
-            get { return oComplexCondition as WhereClause; }
+            get { return complexCondition as WhereClause; }
         }
 
         /// <summary>
@@ -621,7 +621,7 @@ namespace Telremex.Data.MySql.Conditions
         protected override void CreateComplexCondition()
         {
             // The new instance is not stored here. WhereCondition later reads it back through
-            // oComplexCondition.
+            // complexCondition.
             new WhereClause(oMySqlDeleteTable, this);
         }
 

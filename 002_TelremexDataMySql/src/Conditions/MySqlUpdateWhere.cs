@@ -75,7 +75,7 @@ namespace Telremex.Data.MySql.Conditions
             {
                 // This yields null when the base root is not an InternalSql, and the setter above
                 // then skips propagation.
-                return base.RootSql as InternalSql;
+                return this.complexCondition as InternalSql;
             }
         }
 
@@ -368,45 +368,45 @@ namespace Telremex.Data.MySql.Conditions
                     // A component already held in a slot is attached again only when its site is
                     // missing or belongs to another container. This prevents it from being
                     // attached twice.
-                    if (component == this.LeftComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this.LeftComponent.Site == null || this.LeftComponent.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AttachComponent(this.LeftComponent);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
-                    else if (component == this.MinComponent)
+                    else if (component == this.minComponent)
                     {
-                        if (this.MinComponent.Site == null || this.MinComponent.Site.Container != this)
+                        if (this.minComponent.Site == null || this.minComponent.Site.Container != this)
                         {
-                            base.AttachMinComponent();
+                            base.AddMinValueComponent();
                         }
                     }
-                    else if (component == this.MaxComponent)
+                    else if (component == this.maxComponent)
                     {
-                        if (this.MaxComponent.Site == null || this.MaxComponent.Site.Container != this)
+                        if (this.maxComponent.Site == null || this.maxComponent.Site.Container != this)
                         {
-                            base.AttachMaxComponent();
+                            base.AddMaxValueComponent();
                         }
                     }
                     else
                     {
                         // A new operand fills the first empty slot. For example, adding a column,
                         // then 1, then 10 gives left = column, min = 1 and max = 10.
-                        if (this.LeftComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this.LeftComponent = component;
-                            base.AttachComponent(this.LeftComponent);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
-                        else if (this.MinComponent == null)
+                        else if (this.minComponent == null)
                         {
-                            this.MinComponent = component;
-                            base.AttachMinComponent();
+                            this.minComponent = component;
+                            base.AddMinValueComponent();
                         }
-                        else if (this.MaxComponent == null)
+                        else if (this.maxComponent == null)
                         {
-                            this.MaxComponent = component;
-                            base.AttachMaxComponent();
+                            this.maxComponent = component;
+                            base.AddMaxValueComponent();
                         }
                         else
                         {
@@ -545,35 +545,35 @@ namespace Telremex.Data.MySql.Conditions
                 // operands.
                 if (component is GColumnComponent || component is MySqlValueComponent)
                 {
-                    if (component == this.LeftComponent)
+                    if (component == this.leftOperandComponent)
                     {
-                        if (this.LeftComponent.Site == null || this.LeftComponent.Site.Container != this)
+                        if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this)
                         {
-                            base.AttachComponent(this.LeftComponent);
+                            base.AddLeftOperandComponent(this.leftOperandComponent);
                         }
                     }
-                    else if (component == this.RightComponent)
+                    else if (component == this.rightOperandComponent)
                     {
                         // The component is attached again only when its site is missing or belongs
                         // to another container.
-                        if (this.RightComponent.Site == null || this.RightComponent.Site.Container != this)
+                        if (this.rightOperandComponent.Site == null || this.rightOperandComponent.Site.Container != this)
                         {
-                            base.AttachRightComponent();
+                            base.AddRightOperandComponent();
                         }
                     }
                     else
                     {
                         // The first operand becomes left and the second becomes right. A third one
                         // is rejected.
-                        if (this.LeftComponent == null)
+                        if (this.leftOperandComponent == null)
                         {
-                            this.LeftComponent = component;
-                            base.AttachComponent(this.LeftComponent);
+                            this.leftOperandComponent = component;
+                            base.AddLeftOperandComponent(this.leftOperandComponent);
                         }
-                        else if (this.RightComponent == null)
+                        else if (this.rightOperandComponent == null)
                         {
-                            this.RightComponent = component;
-                            base.AttachRightComponent();
+                            this.rightOperandComponent = component;
+                            base.AddRightOperandComponent();
                         }
                         else
                         {
@@ -693,21 +693,21 @@ namespace Telremex.Data.MySql.Conditions
                 // in the operand collection.
                 if (component is GColumnComponent || component is MySqlValueComponent)
                 {
-                    if (component == this.LeftComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this.LeftComponent.Site == null || this.LeftComponent.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AttachComponent(this.LeftComponent);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
                     else
                     {
                         // Once left is filled, any other column or value component added here is
                         // rejected. Right values must come through the operand collection instead.
-                        if (this.LeftComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this.LeftComponent = component;
-                            base.AttachComponent(this.LeftComponent);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                         else
                         {
@@ -716,7 +716,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                 }
                 else if (component is SqlComponent 
-                    || component is Telremex.Data.Common.InCondition.OperandCollection)
+                    || component is Telremex.Data.Common.SqlContainer)
                 {
                     base.AddComponent(component);
                 }
@@ -730,7 +730,7 @@ namespace Telremex.Data.MySql.Conditions
                             typeof(GColumnComponent)
                             , typeof(MySqlValueComponent)
                             , typeof(SqlComponent)
-                            , typeof(Telremex.Data.Common.InCondition.OperandCollection)
+                            , typeof(Telremex.Data.Common.SqlContainer)
                         });
                 }
             }
@@ -829,33 +829,33 @@ namespace Telremex.Data.MySql.Conditions
                 {
                     // Slot handling is the same as for comparison, with left filled first, then
                     // right.
-                    if (component == this.LeftComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this.LeftComponent.Site == null || this.LeftComponent.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AttachComponent(this.LeftComponent);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
-                    else if (component == this.RightComponent)
+                    else if (component == this.rightComponent)
                     {
-                        if (this.RightComponent.Site == null || this.RightComponent.Site.Container != this)
+                        if (this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
                         {
                             // The component is attached again only when its site is missing or
                             // belongs to another container.
-                            base.AttachRightComponent();
+                            base.AddRightOperandComponent();
                         }
                     }
                     else
                     {
-                        if (this.LeftComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this.LeftComponent = component;
-                            base.AttachComponent(this.LeftComponent);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
-                        else if (this.RightComponent == null)
+                        else if (this.rightComponent == null)
                         {
-                            this.RightComponent = component;
-                            base.AttachRightComponent();
+                            this.rightComponent = component;
+                            base.AddRightOperandComponent();
                         }
                         else
                         {
