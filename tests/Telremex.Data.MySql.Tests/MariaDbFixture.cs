@@ -57,10 +57,10 @@ namespace Telremex.Data.MySql.Tests
     [Table("emp")]
     public class Emp
     {
-        [Column("id", DbType.Int32, PrimaryKey = true)] public Column Id;
-        [Column("name", DbType.String)] public Column Name;
-        [Column("dept", DbType.String)] public Column Dept;
-        [Column("salary", DbType.Int32)] public Column Salary;
+        [Column("id", DbType.Int32, PrimaryKey = true)] internal Column Id;
+        [Column("name", DbType.String)] internal Column Name;
+        [Column("dept", DbType.String)] internal Column Dept;
+        [Column("salary", DbType.Int32)] internal Column Salary;
 
         public Emp() { DataFactories.InitTableSchema(this); }
     }
@@ -68,8 +68,8 @@ namespace Telremex.Data.MySql.Tests
     [Table("dept")]
     public class Dept
     {
-        [Column("code", DbType.String, PrimaryKey = true)] public Column Code;
-        [Column("title", DbType.String)] public Column Title;
+        [Column("code", DbType.String, PrimaryKey = true)] internal Column Code;
+        [Column("title", DbType.String)] internal Column Title;
 
         public Dept() { DataFactories.InitTableSchema(this); }
     }
@@ -77,7 +77,7 @@ namespace Telremex.Data.MySql.Tests
     [Table("nosuchtable")]
     public class Missing
     {
-        [Column("id", DbType.Int32)] public Column Id;
+        [Column("id", DbType.Int32)] internal Column Id;
 
         public Missing() { DataFactories.InitTableSchema(this); }
     }

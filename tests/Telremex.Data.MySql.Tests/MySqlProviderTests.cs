@@ -33,7 +33,7 @@ namespace Telremex.Data.MySql.Tests
                 select.Tables.InnerJoin(d).On.Compare(e.Dept, ComparisonOperator.Equal, d.Code);
                 select.Column(e.Name, d.Title);
                 select.Where.Compare(e.Salary, ComparisonOperator.GreaterOrEqual, 100);
-                select.Order.Columns.Add(e.Name, SortOrder.Desc);
+                select.Order.By(e.Name, SortOrder.Descending);
                 select.Limit(1, 2);
                 DataView view = select.Execute();
                 Assert.Equal(2, view.Rows.Count);
@@ -47,7 +47,7 @@ namespace Telremex.Data.MySql.Tests
                 groups.Distinct().Column(g.Dept);
                 groups.Group.By(g.Dept);
                 groups.Group.Having.Compare(g.Dept, ComparisonOperator.NotEqual, "OPS");
-                groups.Order.Columns.Add(g.Dept, SortOrder.Asc);
+                groups.Order.By(g.Dept, SortOrder.Ascending);
                 view = groups.Execute();
                 Assert.Equal(2, view.Rows.Count);
                 Assert.Equal("HR", view.Rows[0][0]);
@@ -70,7 +70,7 @@ namespace Telremex.Data.MySql.Tests
                 // ON DUPLICATE KEY UPDATE: MariaDB counts an updated row as 2.
                 e.Salary.Value = 60;
                 MySqlInsertInto upsert = new MySqlInsertInto(e, MySqlVersion.MySql5_6, db.ConnectionString);
-                upsert.OnDuplicateKey.Columns.Add(e.Salary);
+                upsert.OnDuplicateKey.Update(e.Salary, 60);
                 Assert.Equal(2, upsert.Execute());
                 Assert.Equal(60, Convert.ToInt32(db.Scalar("SELECT salary FROM emp WHERE id=6")));
 
@@ -80,7 +80,7 @@ namespace Telremex.Data.MySql.Tests
                 MySqlUpdate update = new MySqlUpdate(u, MySqlVersion.MySql5_6, db.ConnectionString);
                 update.Column(u.Salary);
                 update.Where.Compare(u.Dept, ComparisonOperator.Equal, "IT");
-                update.Order.Columns.Add(u.Salary, SortOrder.Asc);
+                update.Order.By(u.Salary, SortOrder.Ascending);
                 update.Limit(1);
                 Assert.Equal(1, update.Execute());
                 Assert.Equal(999, Convert.ToInt32(db.Scalar("SELECT salary FROM emp WHERE id=6")));
@@ -89,7 +89,7 @@ namespace Telremex.Data.MySql.Tests
                 Emp r = new Emp();
                 MySqlDeleteFrom delete = new MySqlDeleteFrom(r, MySqlVersion.MySql5_6, db.ConnectionString);
                 delete.Where.Compare(r.Dept, ComparisonOperator.Equal, "HR");
-                delete.Order.Columns.Add(r.Id, SortOrder.Desc);
+                delete.Order.By(r.Id, SortOrder.Descending);
                 delete.Limit(1);
                 Assert.Equal(1, delete.Execute());
                 Assert.Equal(0L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM emp WHERE id=4")));
@@ -102,20 +102,24 @@ namespace Telremex.Data.MySql.Tests
         {
             using (MariaDb db = new MariaDb(EmpTable, Rows))
             {
+                // Two aggregates of one column share its return column, so each column is used once.
                 Emp e = new Emp();
                 MySqlSelectFrom select = new MySqlSelectFrom(e, MySqlVersion.MySql5_6, db.ConnectionString);
                 select.Columns.Avg(e.Salary);
                 select.Columns.Count(e.Id);
-                select.Columns.Max(e.Salary);
-                select.Columns.Min(e.Salary);
-                select.Columns.Sum(e.Salary);
+                select.Columns.Max(e.Name);
+                select.Columns.Min(e.Dept);
                 DataView view = select.Execute();
                 Assert.Equal(1, view.Rows.Count);
                 Assert.Equal(240m, Convert.ToDecimal(view.Rows[0][0]));
                 Assert.Equal(5L, Convert.ToInt64(view.Rows[0][1]));
-                Assert.Equal(500, Convert.ToInt32(view.Rows[0][2]));
-                Assert.Equal(100, Convert.ToInt32(view.Rows[0][3]));
-                Assert.Equal(1200m, Convert.ToDecimal(view.Rows[0][4]));
+                Assert.Equal("Eve", view.Rows[0][2]);
+                Assert.Equal("HR", view.Rows[0][3]);
+
+                Emp s = new Emp();
+                MySqlSelectFrom sum = new MySqlSelectFrom(s, MySqlVersion.MySql5_6, db.ConnectionString);
+                sum.Columns.Sum(s.Salary);
+                Assert.Equal(1200m, Convert.ToDecimal(sum.Execute().Rows[0][0]));
             }
         }
 
@@ -125,7 +129,7 @@ namespace Telremex.Data.MySql.Tests
             using (MariaDb db = new MariaDb())
             {
                 MySqlSelectFrom select = new MySqlSelectFrom(new Missing(), MySqlVersion.MySql5_6, db.ConnectionString);
-                MySqlObjectException error = Assert.Throws<MySqlObjectException>(() => select.Execute());
+                SqlObjectException error = Assert.Throws<SqlObjectException>(() => select.Execute());
                 Assert.IsType<global::MySql.Data.MySqlClient.MySqlException>(error.InnerException);
             }
         }

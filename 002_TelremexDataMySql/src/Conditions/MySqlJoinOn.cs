@@ -577,7 +577,7 @@ namespace Telremex.Data.MySql.Conditions
                 // The != test on object compares references, not values. Two separately boxed
                 // equal values, such as two boxed 5s, count as different, so the old component is
                 // removed and rebuilt. Passing the same instance again changes nothing.
-                if (LeftOperand != value)
+                if (this.leftOperand != value)
                 {
                     // The null check comes after the inequality test. When the current operand is
                     // already null, passing null skips the whole block and does not throw. Any
@@ -589,7 +589,7 @@ namespace Telremex.Data.MySql.Conditions
                     // The operand is stored before the old component is removed and the new one
                     // created. If CreateLeftComponent throws, LeftOperand already holds the new
                     // value while leftComponent has been removed.
-                    LeftOperand = value;
+                    this.leftOperand = value;
                     if (leftComponent != null)
                     {
                         // The old component is detached from this container before its replacement
@@ -610,7 +610,7 @@ namespace Telremex.Data.MySql.Conditions
             {
                 // Same reference-inequality rule as the left operand. Resetting to the same
                 // instance keeps the existing min component.
-                if (MinValue != value)
+                if (this.minValue != value)
                 {
                     if (value == null)
                     {
@@ -618,7 +618,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     // As with the left operand, the value is stored before the component is
                     // replaced.
-                    MinValue = value;
+                    this.minValue = value;
                     if (minComponent != null)
                     {
                         RemoveComponent(minComponent);
@@ -636,7 +636,7 @@ namespace Telremex.Data.MySql.Conditions
             {
                 // Same reference-inequality rule as the left operand. Resetting to the same
                 // instance keeps the existing max component.
-                if (MaxValue != value)
+                if (this.maxValue != value)
                 {
                     if (value == null)
                     {
@@ -644,7 +644,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     // As with the left operand, the value is stored before the component is
                     // replaced.
-                    MaxValue = value;
+                    this.maxValue = value;
                     if (maxComponent != null)
                     {
                         RemoveComponent(maxComponent);
@@ -766,14 +766,14 @@ namespace Telremex.Data.MySql.Conditions
             {
                 // Reference comparison, as in BetweenCondition. An equal but separately boxed
                 // value still replaces the component.
-                if (LeftOperand != value)
+                if (this.leftOperand != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
                     // The operand is stored before the old component is removed.
-                    LeftOperand = value;
+                    this.leftOperand = value;
                     if (leftOperandComponent != null)
                     {
                         RemoveComponent(leftOperandComponent);
@@ -791,14 +791,14 @@ namespace Telremex.Data.MySql.Conditions
             {
                 // Reference comparison. Null is rejected only when it differs from the current
                 // right operand.
-                if (RightOperand != value)
+                if (this.rightOperand != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
                     // The operand is stored before the old component is removed.
-                    RightOperand = value;
+                    this.rightOperand = value;
                     if (rightOperandComponent != null)
                     {
                         RemoveComponent(rightOperandComponent);
@@ -933,14 +933,14 @@ namespace Telremex.Data.MySql.Conditions
                 // Reference comparison, as in the other condition classes. Only the left operand
                 // of IN is guarded here; the right-hand values go through CreateRightComponent
                 // with a caller-supplied container.
-                if (LeftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
                     // The operand is stored before the old component is removed.
-                    LeftOperand = value;
+                    this.leftValue = value;
                     if (leftComponent != null)
                     {
                         RemoveComponent(leftComponent);
@@ -1048,14 +1048,14 @@ namespace Telremex.Data.MySql.Conditions
             protected override void SetLeftOperand(object value)
             {
                 // Reference comparison, as in the other condition classes.
-                if (LeftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
                     // The operand is stored before the old component is removed.
-                    LeftOperand = value;
+                    this.leftValue = value;
                     if (leftComponent != null)
                     {
                         RemoveComponent(leftComponent);
@@ -1073,14 +1073,14 @@ namespace Telremex.Data.MySql.Conditions
             {
                 // Reference comparison. Null is rejected only when it differs from the current
                 // right operand.
-                if (RightOperand != value)
+                if (this.rightValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
                     // The operand is stored before the old component is removed.
-                    RightOperand = value;
+                    this.rightValue = value;
                     if (rightComponent != null)
                     {
                         RemoveComponent(rightComponent);
