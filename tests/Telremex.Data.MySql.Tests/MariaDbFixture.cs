@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using MySql.Data.MySqlClient;
 using Telremex.Data;
+using Telremex.Data.MySql.Common;
 
 namespace Telremex.Data.MySql.Tests
 {
@@ -80,5 +82,48 @@ namespace Telremex.Data.MySql.Tests
         [Column("id", DbType.Int32)] internal Column Id;
 
         public Missing() { DataFactories.InitTableSchema(this); }
+    }
+
+    [Function("fn_bonus", FunctionType.Scalar)]
+    public class Bonus
+    {
+        [Parameter("amount", DbType.Int32)] internal Parameter Amount;
+        [ReturnScalar("bonus", DbType.Int32)] internal Return Result;
+
+        public Bonus() { DataFactories.InitFunctionSchema(this); }
+    }
+
+    [Procedure("raise_salary")]
+    public class Raise
+    {
+        [Parameter("pid", DbType.Int32)] internal Parameter Pid;
+        [Parameter("amount", DbType.Int32)] internal Parameter Amount;
+
+        public Raise() { DataFactories.InitProcedureSchema(this); }
+    }
+
+    /// <summary>
+    /// The part has no statement that runs a stored procedure, so the test holds the procedure
+    /// component and keeps the text and parameters it registers.
+    /// </summary>
+    public sealed class CallHolder : ISqlContainer
+    {
+        private readonly List<ISqlComponent> components = new List<ISqlComponent>();
+        public string Sql;
+        public IDataParameter[] Parameters;
+
+        public SqlComponentCollection Components { get { return new SqlComponentCollection(components.ToArray()); } }
+
+        public void Add(ISqlComponent component)
+        {
+            if (!components.Contains(component)) components.Add(component);
+            component.Site = MySqlDataFactory.Instance.CreateSqlSite(component, this, null);
+        }
+
+        public bool Contains(ISqlComponent component) { return components.Contains(component); }
+        public bool Remove(ISqlComponent component) { return components.Remove(component); }
+        public bool RegisterSql(ISqlComponent component, string sql) { Sql = sql; return true; }
+        public bool RegisterParameter(ISqlComponent component, IDataParameter[] parameters) { Parameters = parameters; return true; }
+        public void Dispose() { }
     }
 }

@@ -3,6 +3,7 @@ using Telremex.Data;
 using Telremex.Data.Common;
 using Telremex.Data.MySql;
 using Telremex.Data.MySql.Common;
+using MySql.Data.MySqlClient;
 using Xunit;
 
 namespace Telremex.Data.MySql.Tests
@@ -94,6 +95,43 @@ namespace Telremex.Data.MySql.Tests
                 Assert.Equal(1, delete.Execute());
                 Assert.Equal(0L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM emp WHERE id=4")));
                 Assert.Equal(5L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM emp")));
+            }
+        }
+
+        [Fact]
+        public void StoredProcedureAndScalarFunction()
+        {
+            using (MariaDb db = new MariaDb(EmpTable, Rows,
+                "CREATE FUNCTION fn_bonus(amount INT) RETURNS INT DETERMINISTIC RETURN amount * 2",
+                "CREATE PROCEDURE raise_salary(IN pid INT, IN amount INT) UPDATE emp SET salary = salary + amount WHERE id = pid"))
+            {
+                // Scalar function in the select list, its argument a column of the query.
+                Emp e = new Emp();
+                Bonus bonus = new Bonus();
+                bonus.Amount.Value = e.Salary;
+                MySqlSelectFrom select = new MySqlSelectFrom(e, MySqlVersion.MySql5_6, db.ConnectionString);
+                select.Column(e.Name);
+                select.Columns.AddUserScalarFunction(bonus);
+                select.Where.Compare(e.Id, ComparisonOperator.Equal, 3);
+                DataView view = select.Execute();
+                Assert.Equal("Cid", view.Rows[0][0]);
+                Assert.Equal(200, Convert.ToInt32(view.Rows[0][1]));
+
+                // Stored procedure: its text and parameters, run as a CALL.
+                Raise raise = new Raise();
+                raise.Pid.Value = 3;
+                raise.Amount.Value = 50;
+                CallHolder holder = new CallHolder();
+                ISqlComponent procedure = new Telremex.Data.MySql.Procedures.MySqlUserDefinedStoredProcedure(raise, holder);
+                Assert.True(procedure.SqlBuilder());
+                using (MySqlConnection c = new MySqlConnection(db.ConnectionString))
+                {
+                    c.Open();
+                    MySqlCommand call = new MySqlCommand("CALL " + holder.Sql, c);
+                    call.Parameters.AddRange(holder.Parameters);
+                    Assert.Equal(1, call.ExecuteNonQuery());
+                }
+                Assert.Equal(150, Convert.ToInt32(db.Scalar("SELECT salary FROM emp WHERE id=3")));
             }
         }
 

@@ -159,7 +159,7 @@ namespace Telremex.Data.MySql.Columns
 
             // The new column object is not kept here. Only the reference to this collection,
             // handed to its constructor, can link it into the set through AddComponent.
-            new Functions.User.MySqlScalarUserDefinedFunctionColumn(scalarForm, this);
+            new Functions.User.MySqlScalarUserDefinedFunctionColumn(scalarForm, this.tables, this);
         }
 
         /// <summary>
