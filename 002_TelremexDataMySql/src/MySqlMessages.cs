@@ -1,24 +1,10 @@
 namespace Telremex.Data.MySql
 {
     /// <summary>
-    /// The MySQL provider's error messages, under the names MySqlExceptions reads them by.
+    /// The MySQL provider's error messages, under the names its column collections and ON DUPLICATE KEY read them by.
     /// </summary>
     internal static class MySqlMessages
     {
-        internal const string UnsupportedNullValue = "A null value is not supported by the MySQL provider.";
-
-        internal const string UnsupportedValueType = "A value of type {0} is not supported by the MySQL provider.";
-
-        internal const string StoredProcedureNotSupported = "The stored procedure {0} is not supported by the MySQL provider.";
-
-        internal const string LimitNull = "The limit is null; a {0} is expected.";
-
-        internal const string LimitTypeMismatch = "The limit is a {0}; a {1} is expected.";
-
-        internal const string UnsupportedNullOption = "A null option is not supported by the MySQL provider.";
-
-        internal const string UnsupportedOptionType = "An option of type {0} is not supported by the MySQL provider.";
-
         internal const string ColumnReadOnly = "The column {0} is read-only.";
 
         internal const string ColumnAlreadyExists = "The column {0} is already in the collection.";
