@@ -161,6 +161,17 @@ namespace Telremex.Data.MySql.Tests
             }
         }
 
+        [Theory]
+        [InlineData(MySqlVersion.MySql4_0, true)]
+        [InlineData(MySqlVersion.MySql4_1, false)]
+        public void IgnoreNeedsMySql41(MySqlVersion version, bool refused)
+        {
+            MySqlInsertInto insert = new MySqlInsertInto(new Emp(), version);
+            Exception error = Record.Exception(() => insert.Ignore());
+            Assert.Equal(refused, error is NotSupportedException);
+            Assert.Equal(refused, error != null);
+        }
+
         [Fact]
         public void StatementOnMissingTableFailsWithProviderException()
         {

@@ -149,7 +149,7 @@ namespace Telremex.Data.MySql.Common
                 {
                     // The check runs before the base call, so if it throws the previous site stays
                     // in place.
-                    CheckVersion5_6();
+                    CheckVersion5_6(site);
                 }
                 base.SetSqlSite(site);
             }
@@ -314,11 +314,10 @@ namespace Telremex.Data.MySql.Common
             Changed = true;
         }
 
-        private void CheckVersion5_6()
+        private void CheckVersion5_6(ISqlSite site)
         {
             // Without a site, mapper or known provider version, no check is made and the site is
             // accepted.
-            ISqlSite site = GetSqlSite();
             if (site != null && site.Mapper != null &&
                 site.Mapper.ProviderVersion != null)
             {

@@ -31,7 +31,7 @@ namespace Telremex.Data.MySql.Options
                 {
                     // The check runs before the base call, so a failure leaves the previous site
                     // in place.
-                    CheckVersion4_1();
+                    CheckVersion4_1(site);
                 }
                 base.SetSqlSite(site);
             }
@@ -66,9 +66,8 @@ namespace Telremex.Data.MySql.Options
             return isSuccess;
         }
 
-        private void CheckVersion4_1()
+        private void CheckVersion4_1(ISqlSite site)
         {
-            ISqlSite site = GetSqlSite();
             // An unknown version or an uncastable value skips the check and accepts the site.
             if (site != null && site.Mapper != null &&
                 site.Mapper.ProviderVersion != null)
