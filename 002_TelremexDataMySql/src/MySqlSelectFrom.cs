@@ -22,7 +22,7 @@ namespace Telremex.Data.MySql
     {
         private KeyedLinkedList<ISqlComponent, CommandData> _components;
         private SelectComponent _select;
-        private DistinctComponent _distinct;
+        private ISqlComponent _distinct;
         private MySqlSelectColumnCollection _columns;
         private FromComponent _from;
         private MySqlSelectTableCollection _tables;
@@ -120,6 +120,15 @@ namespace Telremex.Data.MySql
         public new MySqlSelectFrom Distinct()
         {
             this.SetDistinctComponent();
+            return this;
+        }
+
+        /// <summary>
+        /// SELECT DISTINCTROW, MySQL's synonym of DISTINCT; it takes DISTINCT's place.
+        /// </summary>
+        public MySqlSelectFrom DistinctRow()
+        {
+            new MySqlDistinctRowComponent(this);
             return this;
         }
 
@@ -284,14 +293,14 @@ namespace Telremex.Data.MySql
                 this.AddSingle(component, this._select, null);
                 this._select = component as SelectComponent;
             }
-            else if (component is DistinctComponent)
+            else if (component is DistinctComponent || component is MySqlDistinctRowComponent)
             {
                 this.AddReplaceable(component, this._distinct, this._select);
-                this._distinct = component as DistinctComponent;
+                this._distinct = component;
             }
             else if (component is MySqlSelectColumnCollection)
             {
-                this.AddSingle(component, this._columns, (ISqlComponent)this._distinct ?? this._select);
+                this.AddSingle(component, this._columns, this._distinct ?? this._select);
                 this._columns = component as MySqlSelectColumnCollection;
             }
             else if (component is FromComponent)
