@@ -90,7 +90,7 @@ namespace Telremex.Data.MySql
 
         private ParameterCollection _parameter;
 
-        private SqlStatement _sqlStatement;
+        private SqlTextBuilder _sqlStatement;
 
         private MySqlVersion _MySqlVersion = MySqlVersion.MySql5_6;
         #endregion
@@ -256,7 +256,7 @@ namespace Telremex.Data.MySql
                             // Any provider error, including a failed Open, is wrapped with the
                             // operation and provider name. The original exception is kept as the
                             // inner exception.
-                            throw new SQLOperationException("Execute", "MySQL", ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -271,7 +271,7 @@ namespace Telremex.Data.MySql
             {
                 // Reached when a component could not build its SQL. The partial statement text
                 // goes into the exception.
-                throw new SqlBuilderException("Declaration", "Execute", this._sqlStatement.ToString());
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
 
             // The value is the affected-row count from ExecuteNonQuery. Any failure surfaces as an
@@ -369,7 +369,7 @@ namespace Telremex.Data.MySql
                     // of these throws instead of replacing the first.
                     if (this._insert != null)
                     {
-                        throw new SqlException("InvalidSqlComponent", "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._insert = component as InsertComponent;
                     this.AddSqlComponent(component);
@@ -476,7 +476,7 @@ namespace Telremex.Data.MySql
                 {
                     if (this._into != null)
                     {
-                        throw new SqlException("InvalidSqlComponent", "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._into = component as IntoComponent;
                     this.AddAfterIgnore(component);
@@ -497,7 +497,7 @@ namespace Telremex.Data.MySql
                 {
                     if (this._table != null)
                     {
-                        throw new SqlException("InvalidSqlComponent", "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._table = component as MySqlInsertTable;
                     this.AddAfterInto(component);
@@ -518,7 +518,7 @@ namespace Telremex.Data.MySql
                 {
                     if (this._columns != null)
                     {
-                        throw new SqlException("InvalidSqlComponent", "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._columns = component as MySqlInsertColumnCollection;
                     this.AddAfterTable(component);
@@ -539,7 +539,7 @@ namespace Telremex.Data.MySql
                 {
                     if (this._values != null)
                     {
-                        throw new SqlException("InvalidSqlComponent", "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this._values = component as MySqlInsertValues;
                     this.AddAfterColumns(component);
@@ -591,7 +591,7 @@ namespace Telremex.Data.MySql
                     component == this._columns ||
                     component == this._values)
                 {
-                    throw new SqlException("ClauseCompomentCannotBeRemoved", "component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
             }
 
@@ -788,7 +788,7 @@ namespace Telremex.Data.MySql
         {
             // Declare Data entity components
             this._components = new KeyedLinkedList<ISqlComponent, CommandData>();
-            this._sqlStatement = new SqlStatement();
+            this._sqlStatement = new SqlTextBuilder();
             this._parameter = new ParameterCollection();
         }
 
@@ -821,7 +821,7 @@ namespace Telremex.Data.MySql
                 // table factory can record it for this source.
                 ISqlMapper mapper = this.GetSqlSite().Mapper;
 
-                this.GetDataFactory().TableFactory.Publish(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus(dataSchema, mapper.ProviderName, mapper.ConnectionString);
             }
         }
         #endregion
@@ -839,8 +839,7 @@ namespace Telremex.Data.MySql
             // even if it has the same columns.
             if (!this._table.DataSchema.GetType().Equals(dataSchema.GetType()))
             {
-                throw new ArgumentException(
-                    ResourceMessageManager.GetMessage("DataSchemaTypeNotMatch", "dataSchema", dataSchema));
+                ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
             }
         }
 
@@ -848,7 +847,7 @@ namespace Telremex.Data.MySql
         {
             this.CheckDataSchemaType(dataSchema);
 
-            Dictionary<string, ColumnFieldInfo> tableDictionary = ((DataEntityFactoryBase)this.GetDataFactory().TableFactory).FindColumn(dataSchema);
+            Dictionary<string, ColumnFieldInfo> tableDictionary = this.GetDataFactory().TableFactory.GetColumnFieldInfos(dataSchema);
 
             Column scriptColumn, tableColumn;
 

@@ -26,7 +26,7 @@ namespace Telremex.Data.MySql.Orders {
             /// <summary>
             /// A collector of each individual sql statement from every child components.
             /// </summary>
-            internal SqlTextList childComponentsSqlBuilder;
+            internal SqlTextBuilder childComponentsSqlBuilder;
             /// <summary>
             /// A collector of parameters from every child components.
             /// </summary>
@@ -59,7 +59,7 @@ namespace Telremex.Data.MySql.Orders {
 
                 // The separator is a comma, so column entries are joined as the comma-separated
                 // list that follows ORDER BY.
-                this.childComponentsSqlBuilder = new SqlTextList(",");
+                this.childComponentsSqlBuilder = new SqlTextBuilder(",");
                 this.metaParams = new ParameterCollection();
 
                 this.SetSqlContainer(container);
@@ -72,11 +72,11 @@ namespace Telremex.Data.MySql.Orders {
             /// </summary>
             /// <param name="column">The column to be added.</param>
             /// <remarks>
-            /// A SortOrder.None will be used for the column.
+            /// A SortOrder.Ascending will be used for the column.
             /// </remarks>
             public override void Add(Column column) {
-                // A column added without an order uses SortOrder.None.
-                Add(column, SortOrder.None);
+                // A column added without an order uses SortOrder.Ascending.
+                Add(column, SortOrder.Ascending);
             }
 
             /// <summary>
@@ -323,7 +323,7 @@ namespace Telremex.Data.MySql.Orders {
         protected virtual void InitInstance(object[] values) {
             // This list holds the ORDER BY keyword followed by the column text and uses its
             // default separator. The column collection keeps its own comma-separated list.
-            this.childComponentsSqlBuilder = new SqlTextList();
+            this.childComponentsSqlBuilder = new SqlTextBuilder();
             this.metaParams = new ParameterCollection();
 
             this.cmd = new CommandData();
@@ -338,7 +338,7 @@ namespace Telremex.Data.MySql.Orders {
         /// <summary>
         /// A collector of each individual sql statement from every child components.
         /// </summary>
-        internal SqlTextList childComponentsSqlBuilder;
+        internal SqlTextBuilder childComponentsSqlBuilder;
         /// <summary>
         /// A collector of parameters from every child components.
         /// </summary>
@@ -391,7 +391,7 @@ namespace Telremex.Data.MySql.Orders {
         /// </summary>
         /// <param name="column">The column to be added in the order by.</param>
         public override void By(Column column) {
-            this.By(column, SortOrder.None);
+            this.By(column, SortOrder.Ascending);
         }
 
         /// <summary>
@@ -448,14 +448,14 @@ namespace Telremex.Data.MySql.Orders {
         protected virtual void SetComplexOrders(params object[] values) {
             // Null is rejected, while an empty array adds nothing.
             if (values == null) {
-                throw Error.ArgumentNull("values");
+                ExceptionHelper.ThrowArgumentNull("values");
             }
 
             // Go through each column to get their sort order.
             Column col = null;
             // Values are read as a sequence in which each column may be followed by its sort
             // order. For example, (A, SortOrder.Descending, B, C, SortOrder.Ascending) adds A
-            // descending, B with SortOrder.None, and C ascending. A value that is neither a Column
+            // descending, B with SortOrder.Ascending, and C ascending. A value that is neither a Column
             // nor a SortOrder is ignored. So is a SortOrder with no pending column, including one
             // that repeats after a column already has its order.
             foreach (object value in values) {
@@ -466,8 +466,8 @@ namespace Telremex.Data.MySql.Orders {
                 }
                 else if (value is Column) {
                     // A second column arrives before any order for the pending one, so the pending
-                    // column gets SortOrder.None.
-                    this.By(col, SortOrder.None);
+                    // column gets SortOrder.Ascending.
+                    this.By(col, SortOrder.Ascending);
                     col = value as Column;
                 }
                 else if (value is SortOrder) {
@@ -480,8 +480,8 @@ namespace Telremex.Data.MySql.Orders {
 
             // Set the column even though there is no order specified.
             if (col != null) {
-                // A trailing column with no order after it is still added, with SortOrder.None.
-                this.By(col, SortOrder.None);
+                // A trailing column with no order after it is still added, with SortOrder.Ascending.
+                this.By(col, SortOrder.Ascending);
             }
         }
 
@@ -496,7 +496,7 @@ namespace Telremex.Data.MySql.Orders {
             if (component is ColumnCollection) {
                 if (this.cols != component) {
                     if (this.cols != null) {
-                        throw Error.ArgumentRange("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.cols = component as ColumnCollection;
 
@@ -507,7 +507,7 @@ namespace Telremex.Data.MySql.Orders {
                 }
             }
             else {
-                throw Error.ArgumentValue("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -534,7 +534,7 @@ namespace Telremex.Data.MySql.Orders {
             // The column collection cannot be detached, so asking to remove it throws. Any other
             // component is reported as not removed.
             if (component == this.cols) {
-                throw Error.ArgumentRequired("component", component, this);
+                ExceptionHelper.ThrowComponentExists("component", component, this);
             }
             if (removed) {
                 if (component.Site != null) {

@@ -69,14 +69,14 @@ namespace Telremex.Data.MySql.Orders
             {
                 // Adding the same collection again does nothing. A second, different collection
                 // throws, so this ORDER BY holds at most one column collection.
-                if (!object.ReferenceEquals(this.columnCollection, component))
+                if (!object.ReferenceEquals(this.cols, component))
                 {
-                    if (this.columnCollection != null)
+                    if (this.cols != null)
                     {
-                        ExceptionHelper.ThrowSqlComponentCmpException("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
-                    this.columnCollection = component as ColumnCollection;
+                    this.cols = component as ColumnCollection;
 
                     // 设置为非 SqlWizard 的组件
                     component.Site = this.CreateSqlSite(component);
@@ -87,7 +87,7 @@ namespace Telremex.Data.MySql.Orders
             {
                 // Only a ColumnCollection may be a direct child of this ORDER BY. Any other
                 // component type throws.
-                ExceptionHelper.ThrowSqlComponentTypeCastException("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -145,7 +145,7 @@ namespace Telremex.Data.MySql.Orders
                 // earlier values throw.
                 if (checkFlag && mySqlVersion < MySqlVersion.MySql4_0)
                 {
-                    SqlExceptionHelper.ThrowSqlComponentProviderVersionException(this, MySqlVersion.MySql4_0);
+                    ExceptionHelper.ThrowVersionNotSupported(this, MySqlVersion.MySql4_0);
                 }
             }
         }
@@ -331,16 +331,16 @@ namespace Telremex.Data.MySql.Orders
             public override void Add(Column column, SortOrder order)
             {
                 // Add throws on a duplicate column, whereas AddRange silently skips duplicates.
-                if (this.columnCollection.Contains(column))
+                if (this.items.Contains(column))
                 {
-                    ExceptionHelper.ThrowColumnExistsException("column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
 
                 // The column must belong to the update table's schema. Because of this, a
                 // collection built without an update table cannot accept columns here.
                 if (!this.updateTable.Columns.ContainsSchema(column))
                 {
-                    ExceptionHelper.ThrowColumnInvalidException("column", column.Name);
+                    ExceptionHelper.ThrowInvalidColumn("column", column.Name);
                 }
 
                 // The component is not stored here. It joins this collection through the container
@@ -360,11 +360,11 @@ namespace Telremex.Data.MySql.Orders
                 // in the collection, because the exception stops the loop partway.
                 foreach (Column item in columns)
                 {
-                    if (!this.columnCollection.Contains(item))
+                    if (!this.items.Contains(item))
                     {
                         if (!this.updateTable.Columns.ContainsSchema(item))
                         {
-                            ExceptionHelper.ThrowColumnInvalidException("column", item.Name);
+                            ExceptionHelper.ThrowInvalidColumn("column", item.Name);
                         }
 
                         new ColumnComponent(item, this.updateTable,
@@ -395,7 +395,7 @@ namespace Telremex.Data.MySql.Orders
                 }
                 else
                 {
-                    ExceptionHelper.ThrowSqlComponentTypeCastException(
+                    ExceptionHelper.ThrowInvalidComponent(
                         "component", component);
                 }
 
@@ -403,30 +403,30 @@ namespace Telremex.Data.MySql.Orders
                 {
                     // This guards components that reach the collection through their constructor,
                     // which bypasses the duplicate check in Add.
-                    if (!this.columnCollection.Contains(columnSchema))
+                    if (!this.items.Contains(columnSchema))
                     {
                         // 将元素添加到集合
-                        this.columnCollection.Add(columnSchema, containerItem);
+                        this.items.Add(columnSchema, containerItem);
 
                         // 设置为非 SqlWizard 的组件
                         component.Site = this.CreateSqlSite(component);
 
                         // 添加关联
-                        this.columnCollection.AddRefKey(columnSchema, component);
+                        this.items.AddRefKey(columnSchema, component);
 
                         // 设置改变标记
                         base.Changed = true;
                     }
                     else
                     {
-                        SqlExceptionHelper.ThrowColumnAlreadyAddedException();
+                        ExceptionHelper.ThrowColumnExists("column");
                     }
                 }
                 else
                 {
                     // A ColumnComponent without a ColumnSchema cannot be keyed in the collection,
                     // so it is rejected.
-                    ColumnExceptionHelper.ThrowSqlComponentColumnException(
+                    ExceptionHelper.ThrowInvalidComponent(
                         "ColumnSchema", component);
                 }
             }

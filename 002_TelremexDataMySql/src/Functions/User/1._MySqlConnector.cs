@@ -20,7 +20,7 @@ namespace Telremex.Data.MySql.Functions.User
 
         private MySqlScalarUserDefinedFunctionColumn.ReturnColumnComponent returnComponent;
 
-        private SqlPartList sqlParts;
+        private SqlTextBuilder sqlParts;
 
         private Telremex.Data.MySql.Tables.MySqlSelectTableCollection tables;
 
@@ -109,7 +109,7 @@ namespace Telremex.Data.MySql.Functions.User
                     sqlParts.Add(GetName());
                     sqlParts.Add(commandData.SqlText);
                     sqlParts.Add("AS");
-                    sqlParts.Add(ReturnColumn.Alias);
+                    sqlParts.Add(ReturnColumn.CommandText);
                     // With no container the SQL is still built but goes nowhere.
                     if (container != null)
                     {
@@ -152,7 +152,7 @@ namespace Telremex.Data.MySql.Functions.User
             }
             else
             {
-                ExceptionHelper.Sql.Components.ThrowUnsupportedComponent(component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -223,7 +223,7 @@ namespace Telremex.Data.MySql.Functions.User
         {
             base.InitInstance();
             commandData = new CommandData();
-            sqlParts = new SqlPartList();
+            sqlParts = new SqlTextBuilder();
         }
 
         protected override void InitParameters()
@@ -278,7 +278,7 @@ namespace Telremex.Data.MySql.Functions.User
                 // direction throws.
                 if (item.ParameterDirection != System.Data.ParameterDirection.Input)
                 {
-                    ExceptionHelper.Sql.Parameters.ThrowInvalidDirection("item", this.GetSqlContainer(), System.Data.ParameterDirection.Input);
+                    ExceptionHelper.ThrowInvalidPropertyValue("item", "ParameterDirection", item, System.Data.ParameterDirection.Input);
                 }
                 base.Add(item);
             }
@@ -297,7 +297,7 @@ namespace Telremex.Data.MySql.Functions.User
                             return null;
                         }
                         Column column = param.Value as Column;
-                        ISqlComponent tableComponent = container2.tables.SchemaMap[column.DataSchema].Component;
+                        ISqlComponent tableComponent = container2.tables.dataSchemaTableDictionary[column.DataSchema].Component;
                         // A column may come from a derived select or from a plain table. Anything
                         // else throws below.
                         if (tableComponent is Telremex.Data.Common.SelectExpression)
@@ -308,7 +308,7 @@ namespace Telremex.Data.MySql.Functions.User
                         {
                             return new Telremex.Data.MySql.Expressions.MySqlColumnExpressionComponent(tableComponent as Telremex.Data.Common.TableComponent, column, this);
                         }
-                        ExceptionHelper.Sql.Components.ThrowColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     else
                     {
@@ -374,7 +374,7 @@ namespace Telremex.Data.MySql.Functions.User
                 return true;
             }
 
-            internal override string GetAlias()
+            internal override string GetAliasName()
             {
                 if (ColumnSchema != null && !string.IsNullOrEmpty(ColumnSchema.AliasName))
                 {
