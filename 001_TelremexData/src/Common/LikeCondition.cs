@@ -2,8 +2,6 @@ namespace Telremex.Data.Common
 {
     using System;
     using System.ComponentModel;
-    using Telremex.Data.Design;
-    using Telremex.Diagnostics;
 
     /// <summary>
     /// 表示一个LIKE条件。
@@ -154,6 +152,11 @@ namespace Telremex.Data.Common
                     // The wrapped component is not passed to AddComponent here.
                     leftComponent = CreateLeftComponent(value);
                 }
+                // The left operand always goes first, in front of the operator.
+                if (leftComponent != null)
+                {
+                    MoveFirst(leftComponent);
+                }
             }
         }
 
@@ -184,6 +187,10 @@ namespace Telremex.Data.Common
                 else
                 {
                     rightComponent = CreateRightComponent(value);
+                }
+                if (rightComponent != null)
+                {
+                    ArrangeRightComponent();
                 }
             }
         }
@@ -224,11 +231,11 @@ namespace Telremex.Data.Common
                         {
                             if (leftComponent == null)
                             {
-                                MoveToFirst(operatorComponent);
+                                InsertFirst(operatorComponent);
                             }
                             else
                             {
-                                MoveAfter(leftComponent, operatorComponent);
+                                InsertAfter(leftComponent, operatorComponent);
                             }
                         }
                     }
@@ -238,7 +245,7 @@ namespace Telremex.Data.Common
                         // distinct one is rejected as a duplicate.
                         if (operatorComponent != null)
                         {
-                            ExceptionHelper.Component.ThrowDuplicate("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                         operatorComponent = component;
                         // Keeps the order left operand, operator, right operand: with no left
@@ -246,17 +253,17 @@ namespace Telremex.Data.Common
                         // operand.
                         if (leftComponent == null)
                         {
-                            MoveToFirst(operatorComponent);
+                            InsertFirst(operatorComponent);
                         }
                         else
                         {
-                            MoveAfter(leftComponent, operatorComponent);
+                            InsertAfter(leftComponent, operatorComponent);
                         }
                     }
                 }
                 else
                 {
-                    ExceptionHelper.Component.ThrowInvalidPropertyValue("component", "SqlText", component, "LIKE");
+                    ExceptionHelper.ThrowInvalidPropertyValue("component", "SqlText", component, "LIKE");
                 }
             }
             else
@@ -276,7 +283,7 @@ namespace Telremex.Data.Common
             // SetRightOperand throws if its old component is the operator.
             if (component is SqlComponent && component == operatorComponent)
             {
-                ExceptionHelper.Component.ThrowCannotRemove("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             }
             if (base.RemoveComponent(component))
             {
@@ -329,7 +336,7 @@ namespace Telremex.Data.Common
             {
                 if (leftComponent == null)
                 {
-                    MoveToFirst(rightComponent);
+                    MoveFirst(rightComponent);
                 }
                 else
                 {
