@@ -103,7 +103,7 @@ namespace Telremex.Data.SqlServerCe
         {
             if (string.IsNullOrEmpty(ConnectionString))
             {
-                ((Telremex.Diagnostics.IErrorReporter)Internal.Error.Reporter).ArgumentNull("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
             }
             // Stays -1 when the build fails or execution raises an error and the error handler
             // returns.
@@ -129,7 +129,7 @@ namespace Telremex.Data.SqlServerCe
                         }
                         catch (Exception ex)
                         {
-                            Internal.Error.Command.ExecuteFailed(ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -142,7 +142,7 @@ namespace Telremex.Data.SqlServerCe
             }
             else
             {
-                Internal.Error.Command.BuildFailed();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
             return rows;
         }
@@ -174,7 +174,7 @@ namespace Telremex.Data.SqlServerCe
 
         protected override ProviderName GetProviderName()
         {
-            return ProviderName.SqlServerCeClient;
+            return ProviderName.SqlServerCe;
         }
 
         protected override object GetProviderVersion()
@@ -226,7 +226,7 @@ namespace Telremex.Data.SqlServerCe
                 {
                     if (delete != null)
                     {
-                        Internal.Error.Component.Duplicate("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     delete = (DeleteComponent)component;
                     AddFirstNode(component);
@@ -245,7 +245,7 @@ namespace Telremex.Data.SqlServerCe
                 {
                     if (from != null)
                     {
-                        Internal.Error.Component.Duplicate("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     from = (FromComponent)component;
                     InsertAfterDelete(component);
@@ -260,9 +260,9 @@ namespace Telremex.Data.SqlServerCe
                         InsertAfterFrom(component);
                         // Keeps the WHERE clause pointing at the table clause held by this
                         // statement.
-                        if (where != null && where.Table != table)
+                        if (where != null && where.DeleteTable != table)
                         {
-                            where.Table = table;
+                            where.DeleteTable = table;
                             return;
                         }
                     }
@@ -271,13 +271,13 @@ namespace Telremex.Data.SqlServerCe
                 {
                     if (table != null)
                     {
-                        Internal.Error.Component.Duplicate("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     table = (SqlCeDeleteTable)component;
                     InsertAfterFrom(component);
                     if (where != null)
                     {
-                        where.Table = table;
+                        where.DeleteTable = table;
                         return;
                     }
                 }
@@ -295,7 +295,7 @@ namespace Telremex.Data.SqlServerCe
                 {
                     if (where != null)
                     {
-                        Internal.Error.Component.Duplicate("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     where = (SqlCeDeleteWhere)component;
                     InsertAfterTable(component);
@@ -322,7 +322,7 @@ namespace Telremex.Data.SqlServerCe
             if ((component != null) && ((component == delete) || 
                 (component == from) || (component == table) || (component == where)))
             {
-                Internal.Error.Component.Required("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             }
             else
             {
@@ -483,7 +483,7 @@ namespace Telremex.Data.SqlServerCe
         private void InitializeAttribute()
         {
             mComponents = new KeyedLinkedList<ISqlComponent, CommandData>();
-            mSqlText = new SqlString();
+            mSqlText = new SqlTextBuilder();
             mParameters = new ParameterCollection();
         }
 
@@ -504,7 +504,7 @@ namespace Telremex.Data.SqlServerCe
             if (GetSqlSite() != null)
             {
                 ISqlMapper mapper = GetSqlSite().Mapper;
-                GetDataFactory().TableFactory.InitializeSchema(dataSchema,
+                GetDataFactory().TableFactory.InitDataSchema(dataSchema,
                     mapper.ProviderName, mapper.ConnectionString);
             }
         }
@@ -565,7 +565,7 @@ namespace Telremex.Data.SqlServerCe
             // A reference that is not in the list is reported before the insert is tried.
             KeyedLinkedListNode<ISqlComponent, CommandData> node = mComponents.FindKey(reference);
             if (node == null) {
-                Internal.Error.Command.ReferenceNotFound(reference);
+                ExceptionHelper.ThrowComponentNotFound(reference);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node1 = mComponents.AddAfter(node, component, new CommandData());
             if (node1 != null)
@@ -579,7 +579,7 @@ namespace Telremex.Data.SqlServerCe
         private KeyedLinkedListNode<ISqlComponent, CommandData> AddBeforeNode(ISqlComponent reference, ISqlComponent component) {
             KeyedLinkedListNode<ISqlComponent, CommandData> node = mComponents.FindKey(reference);
             if (node == null) {
-                Internal.Error.Command.ReferenceNotFound(reference);
+                ExceptionHelper.ThrowComponentNotFound(reference);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node1 = mComponents.AddBefore(node, component, new CommandData());
             if (node1 != null)
@@ -611,7 +611,7 @@ namespace Telremex.Data.SqlServerCe
         private SqlCeDeleteTable table;
         private SqlCeDeleteWhere where;
         private ParameterCollection mParameters;
-        private SqlString mSqlText;
+        private SqlTextBuilder mSqlText;
         #endregion
 
     }

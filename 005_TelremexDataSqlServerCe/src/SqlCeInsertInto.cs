@@ -8,7 +8,7 @@ using Telremex.Data.Common;
 using Telremex.Data.SqlServerCe.Common;
 using Telremex.Data.SqlServerCe.Columns;
 using Telremex.Data.SqlServerCe.Insert;
-using Telremex.Data.SqlServerCe.Table;
+using Telremex.Data.SqlServerCe.Tables;
 
 namespace Telremex.Data.SqlServerCe
 {
@@ -22,7 +22,7 @@ namespace Telremex.Data.SqlServerCe
 		private SqlCeInsertColumnCollection mColumns;
 		private SqlCeInsertValues mValues;
 		private ParameterCollection mParameters;
-		private SqlStatementList mSqlBuilder;
+		private SqlTextBuilder mSqlBuilder;
 
 		/// <summary>
 		/// Defaults to SQL Server Compact 3.5.
@@ -89,8 +89,8 @@ namespace Telremex.Data.SqlServerCe
 
 			int result = -1;
 			// An empty column list is read as "all columns".
-			if ( 1 > Columns.Count )
-				Columns.AddAll();
+			if ( 1 > ((IColumnCollection)Columns).Count )
+				Columns.LoadAll();
 
 			if ( MapperSqlBuilder() )
 			{
@@ -530,7 +530,7 @@ namespace Telremex.Data.SqlServerCe
 		private void InitializeFields()
 		{
 			mSqlComponents = new KeyedLinkedList<ISqlComponent, CommandData>();
-			mSqlBuilder = new SqlStatementList();
+			mSqlBuilder = new SqlTextBuilder();
 			mParameters = new ParameterCollection();
 		}
 
@@ -552,7 +552,7 @@ namespace Telremex.Data.SqlServerCe
 			if ( null != GetSqlSite() )
 			{
 				var mapper = GetSqlSite().Mapper;
-				GetDataFactory().TableFactory.CreateMetadataCatalog( this.mTable, mapper.ProviderName, mapper.ConnectionString );
+				GetDataFactory().TableFactory.InitDataSchema( this.mTable.DataSchema, mapper.ProviderName, mapper.ConnectionString );
 			}
 		}
 
@@ -574,15 +574,11 @@ namespace Telremex.Data.SqlServerCe
 
 			object obj = mTable.DataSchema;
 
-			var members = GetDataFactory().TableFactory.GetMembers(
-				dataSchema,
-				MetadataType.All,
-				MetadataValueType.Value
-			);
+			var members = GetDataFactory().TableFactory.GetColumnFieldInfos( dataSchema );
 
 			// Only the selected columns are copied, matched to members by column name. A pair is
 			// skipped when either field does not hold a Column.
-			foreach ( var column in mColumns )
+			foreach ( Column column in mColumns )
 			{
 				var field = members[column.Name];
 				var colSource = field.FieldInfo.GetValue( dataSchema ) as Column;

@@ -20,7 +20,7 @@ namespace Telremex.Data.SqlServerCe
 	{
 		private ParameterCollection sqlParameters;
 
-		private SqlCeSqlBuilder sqlText;
+		private SqlTextBuilder sqlText;
 
 		// 存放 SQL 语句内容组件的（有序）字典。
 		private KeyedLinkedList<ISqlComponent, CommandData> sqlComponents;
@@ -150,16 +150,16 @@ namespace Telremex.Data.SqlServerCe
 		{
 			if (String.IsNullOrEmpty(this.ConnectionString))
 			{
-				ExceptionHelper.Instance.Connection.ThrowInvalidConnectionString("ConnectionString");
+				ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
 			}
 
 			int result = -1;
 
 			// With no columns chosen, every schema column is added, so a bare Execute updates all
 			// columns.
-			if (this.columnsComponent.Count < 1)
+			if (((IColumnCollection)this.columnsComponent).Count < 1)
 			{
-				this.columnsComponent.AddSchemaColumns();
+				this.columnsComponent.LoadAllColumns();
 			}
 
 			// The build runs only when Changed is set. Otherwise the SQL and parameters from the
@@ -186,7 +186,7 @@ namespace Telremex.Data.SqlServerCe
 						}
 						catch (Exception ex)
 						{
-							ExceptionHelper.Instance.Operation.Rethrow(ex);
+							ExceptionHelper.ThrowExecuteFailed(ex);
 						}
 						finally
 						{
@@ -199,7 +199,7 @@ namespace Telremex.Data.SqlServerCe
 			}
 			else
 			{
-				ExceptionHelper.Instance.Operation.ThrowSqlBuilderFailed();
+				ExceptionHelper.ThrowSqlBuildFailed();
 			}
 
 			return result;
@@ -284,7 +284,7 @@ namespace Telremex.Data.SqlServerCe
 			if (component != null && (component == this.updateComponent || component == this.tableComponent
 				|| component == this.setComponent || component == this.columnsComponent || component == this.whereComponent))
 			{
-				ExceptionHelper.Instance.Argument.ThrowInvalidSubComponentOperation("component", component, this);
+				ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 			}
 			else
 			{
@@ -385,7 +385,7 @@ namespace Telremex.Data.SqlServerCe
 				{
 					if (this.updateComponent != null)
 					{
-						ExceptionHelper.Instance.Argument.ThrowComponentOnlyBeContained("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this.updateComponent = component as UpdateComponent;
@@ -407,7 +407,7 @@ namespace Telremex.Data.SqlServerCe
 				{
 					if (this.tableComponent != null)
 					{
-						ExceptionHelper.Instance.Argument.ThrowComponentOnlyBeContained("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this.tableComponent = component as SqlCeUpdateTable;
@@ -429,7 +429,7 @@ namespace Telremex.Data.SqlServerCe
 				{
 					if (this.setComponent != null)
 					{
-						ExceptionHelper.Instance.Argument.ThrowComponentOnlyBeContained("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this.setComponent = component as SetComponent;
@@ -450,7 +450,7 @@ namespace Telremex.Data.SqlServerCe
 				{
 					if (this.columnsComponent != null)
 					{
-						ExceptionHelper.Instance.Argument.ThrowComponentOnlyBeContained("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this.columnsComponent = component as SqlCeUpdateColumnCollection;
@@ -471,7 +471,7 @@ namespace Telremex.Data.SqlServerCe
 				{
 					if (this.whereComponent != null)
 					{
-						ExceptionHelper.Instance.Argument.ThrowComponentOnlyBeContained("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this.whereComponent = component as SqlCeUpdateWhere;
@@ -565,7 +565,7 @@ namespace Telremex.Data.SqlServerCe
 			KeyedLinkedListNode<ISqlComponent, CommandData> keyNode = this.sqlComponents.FindKey(key);
 			if (keyNode == null)
 			{
-				ExceptionHelper.Instance.Operation.ThrowIdentifierNotFound(key);
+				ExceptionHelper.ThrowComponentNotFound(key);
 			}
 
 			KeyedLinkedListNode<ISqlComponent, CommandData> node = this.sqlComponents.AddAfter(keyNode, component, new CommandData());
@@ -584,7 +584,7 @@ namespace Telremex.Data.SqlServerCe
 			KeyedLinkedListNode<ISqlComponent, CommandData> keyNode = this.sqlComponents.FindKey(key);
 			if (keyNode == null)
 			{
-				ExceptionHelper.Instance.Operation.ThrowIdentifierNotFound(key);
+				ExceptionHelper.ThrowComponentNotFound(key);
 			}
 
 			KeyedLinkedListNode<ISqlComponent, CommandData> node = this.sqlComponents.AddBefore(keyNode, component, new CommandData());
@@ -681,14 +681,14 @@ namespace Telremex.Data.SqlServerCe
 			if (this.GetSqlSite() != null)
 			{
 				ISqlMapper mapper = this.GetSqlSite().Mapper;
-				this.GetDataFactory().TableFactory.CreateTableInfo(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+				this.GetDataFactory().TableFactory.InitDataSchema(dataSchema, mapper.ProviderName, mapper.ConnectionString);
 			}
 		}
 
 		private void InitializeComponent()
 		{
 			this.sqlComponents = new KeyedLinkedList<ISqlComponent, CommandData>();
-			this.sqlText = new SqlCeSqlBuilder();
+			this.sqlText = new SqlTextBuilder();
 			this.sqlParameters = new ParameterCollection();
 		}
 
@@ -732,13 +732,13 @@ namespace Telremex.Data.SqlServerCe
 		{
 			if (data == null)
 			{
-				ExceptionHelper.Instance.Null.ThrowArgumentNull("data");
+				ExceptionHelper.ThrowArgumentNull("data");
 			}
 
 			// The runtime types must match exactly, so an instance of a derived type is rejected.
 			if (!this.tableComponent.DataSchema.GetType().Equals(data.GetType()))
 			{
-				ExceptionHelper.Instance.Argument.ThrowTypeMismatch("data", data);
+				ExceptionHelper.ThrowTypeMismatch("data", data);
 			}
 		}
 

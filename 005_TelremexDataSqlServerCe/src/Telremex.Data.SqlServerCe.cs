@@ -27,7 +27,7 @@ namespace Telremex.Data.SqlServerCe
             }
         }
 
-        protected internal SqlCeInsertTable(Column[] schema, ISqlContainer container)
+        protected internal SqlCeInsertTable(object schema, ISqlContainer container)
             : base(schema, container)
         {
         }

@@ -19,7 +19,7 @@ namespace Telremex.Data.SqlServerCe.Columns
 			}
 		}
 
-		internal SqlCeInsertAll(SqlCeInsertTable table, ISqlContainer container) : base(Column.CreateNullColumn(), table, container)
+		internal SqlCeInsertAll(SqlCeInsertTable table, ISqlContainer container) : base(new Column("*", System.Data.DbType.Object), table, container)
 		{
 			SetName();
 			SelectAllColumns();

@@ -103,7 +103,7 @@ namespace Telremex.Data.SqlServerCe.Columns
                 /// </summary>
                 protected virtual void InitInstance()
                 {
-                        m_ConstantString = DataFactories.GetConstantString();
+                        m_ConstantString = UniqueNames.Parameter.Next();
                 }
         }
 }

@@ -19,7 +19,7 @@ namespace Telremex.Data.SqlServerCe.Columns
     {
         private MultiKeyValuePairCollection<Column, ContainerItem> _items;
         private SqlCeInsertTable _table;
-        private FormatBuilder _cache;
+        private SqlTextBuilder _cache;
         private ParameterCollection _parameters;
 
         /// <superdoc>
@@ -109,13 +109,13 @@ namespace Telremex.Data.SqlServerCe.Columns
         public override void Add(Column column)
         {
             if (column == null)
-                throw new DataSetException(Properties.Resources.ChildColumnNull, "column");
+                ExceptionHelper.ThrowArgumentNull("column");
 
             if (column.ReadOnly)
-                throw new DataSetException(Properties.Resources.ReadOnlyColumnInserted, "column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
 
             if (_items.Contains(column))
-                throw new DataSetException(Properties.Resources.ChildColumnExists, "column");
+                ExceptionHelper.ThrowColumnExists("column");
 
             SqlCeInsertColumn _child = null;
 
@@ -125,7 +125,7 @@ namespace Telremex.Data.SqlServerCe.Columns
             }
             catch
             {
-                throw new DataSetException(Properties.Resources.ChildColumnNotInvalid, "column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
 
             // The new instance is not stored here; _items is filled only through AddComponent.
@@ -157,8 +157,7 @@ namespace Telremex.Data.SqlServerCe.Columns
                     }
                     catch
                     {
-                        throw new DataSetException(
-                            Properties.Resources.ChildColumnNotInvalid, "columns", _column.Name);
+                        ExceptionHelper.ThrowInvalidColumn("columns", _column.Name);
                     }
 
                     new SqlCeInsertColumn(_child, this, true);
@@ -297,8 +296,7 @@ namespace Telremex.Data.SqlServerCe.Columns
                 _item.SqlComponent = component;
             }
             else {
-                throw new DataSetException(
-                    Properties.Resources.ChildComponentNotInvalid, "component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
 
             if (_column != null) {
@@ -312,11 +310,11 @@ namespace Telremex.Data.SqlServerCe.Columns
                     this.Changed = true;
                 }
                 else {
-                    throw new DataSetException(Properties.Resources.ChildComponentExists);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
             }
             else {
-                throw new DataSetException(Properties.Resources.ChildColumnInvalid, "ColumnSchema", component);
+                ExceptionHelper.ThrowInvalidComponent("ColumnSchema", component);
             }
         }
 
@@ -395,7 +393,7 @@ namespace Telremex.Data.SqlServerCe.Columns
                 _cache.Clear();
                 _parameters.Clear();
                 ISqlContainer _container = this.GetSqlContainer();
-                FormatBuilder _builder = new FormatBuilder(",");
+                SqlTextBuilder _builder = new SqlTextBuilder(",");
 
                 // Every child builds first, and the loop stops at the first failure. Merging only
                 // starts once all children succeed, so the merged text never mixes fresh and stale
@@ -445,7 +443,7 @@ namespace Telremex.Data.SqlServerCe.Columns
         protected virtual void InitInstance()
         {
             _items = new MultiKeyValuePairCollection<Column, ContainerItem>();
-            _cache = new FormatBuilder();
+            _cache = new SqlTextBuilder();
             _parameters = new ParameterCollection();
         }
 

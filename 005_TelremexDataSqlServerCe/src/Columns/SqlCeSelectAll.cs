@@ -6,18 +6,18 @@ namespace Telremex.Data.SqlServerCe.Columns {
 	/// Represents an All (*) select column for a SqlServerCe select statement.
 	/// </summary>
 	public sealed class SqlCeSelectAll : SqlCeSelectColumn {
-		private SqlCeSelectFromColumnCollection columnCollections;
+		private SqlCeSelectColumnCollection columnCollections;
 		
 		/// <summary>
-		/// An instance of SqlCeSelectFromColumnCollection representing a collection of child columns
+		/// An instance of SqlCeSelectColumnCollection representing a collection of child columns
 		/// </summary>
-		protected SqlCeSelectFromColumnCollection ColumnCollections { get { return this.columnCollections; } }
+		protected SqlCeSelectColumnCollection ColumnCollections { get { return this.columnCollections; } }
 
 		/// <summary>
 		/// Only the constructor calls OnTableChanged, so the column list reflects the table given
 		/// at construction and is not refreshed if the table changes later.
 		/// </summary>
-		internal SqlCeSelectAll(SqlCeSelectTable table, ISqlContainer container) : base(Column.All(), table, container) {
+		internal SqlCeSelectAll(SqlCeSelectTable table, ISqlContainer container) : base(new Column("*", System.Data.DbType.Object), table, container) {
 			this.OnTableChanged();
 		}
 		
@@ -28,8 +28,8 @@ namespace Telremex.Data.SqlServerCe.Columns {
 		protected override void SetSqlContainer(ISqlContainer container) {
 			base.SetSqlContainer(container);
 			// The column list is read from the container, so it stays null unless the container is
-			// a SqlCeSelectFromColumnCollection.
-			this.columnCollections = this.GetSqlContainer() as SqlCeSelectFromColumnCollection;
+			// a SqlCeSelectColumnCollection.
+			this.columnCollections = this.GetSqlContainer() as SqlCeSelectColumnCollection;
 		}
 		
 		/// <summary>
@@ -42,7 +42,7 @@ namespace Telremex.Data.SqlServerCe.Columns {
 			// reports success, whether or not anything changed.
 			if (this.Changed) {
 				ISqlContainer container = this.GetSqlContainer();
-				if (container != null) container.RegisterSql(this, this.BaseName);
+				if (container != null) container.RegisterSql(this, this.Name);
 				flag = true;
 				this.Changed = false;
 			} else {

@@ -16,7 +16,7 @@ namespace Telremex.Data.SqlServerCe.Columns
     {
         #region Internal Fields
 
-        internal SqlStringList SqlBuilder;
+        internal SqlTextBuilder SqlBuilder;
 
         #endregion
 
@@ -106,7 +106,7 @@ namespace Telremex.Data.SqlServerCe.Columns
         {
             if (Table != null)
                 return string.Format("[{0}].[{1}]", 
-                    Table.SqlTableName, 
+                    Table.ReferenceSql, 
                     Name);
             else
                 return string.Format("[{0}]", Name);
@@ -122,7 +122,7 @@ namespace Telremex.Data.SqlServerCe.Columns
             if (ColumnSchema != null && !string.IsNullOrEmpty(ColumnSchema.AliasName))
                 return ColumnSchema.AliasName;
             else if (Table != null)
-                return string.Format("{0}.{1}.{2}", Table.SqlTableName,
+                return string.Format("{0}.{1}.{2}", Table.ReferenceSql,
                     Name, ColumnSchema.UniqueID);
             else
                 return string.Format("{0}.{1}", Name,
@@ -133,6 +133,29 @@ namespace Telremex.Data.SqlServerCe.Columns
         /// Wraps SqlName in brackets so the dotted default name stays one identifier, e.g.
         /// "[Orders.Total.7]".
         /// </summary>
+        /// <summary>
+        /// The alias given to the column schema, or empty.
+        /// </summary>
+        internal string Alias
+        {
+            get { return GetAlias(); }
+        }
+
+        internal virtual string GetAlias()
+        {
+            return ColumnSchema != null ? ColumnSchema.AliasName : string.Empty;
+        }
+
+        /// <summary>
+        /// The name other clauses (ORDER BY) use for the column: its alias when it has one,
+        /// otherwise [table].[column].
+        /// </summary>
+        internal string GetNewName()
+        {
+            string alias = GetAlias();
+            return string.IsNullOrEmpty(alias) ? SqlOrderName : string.Format("[{0}]", alias);
+        }
+
         internal virtual string ConvertToSqlParameter()
         {
             return string.Format("[{0}]", SqlName);
@@ -182,7 +205,7 @@ namespace Telremex.Data.SqlServerCe.Columns
         /// </summary>
         protected virtual void InitInstance()
         {
-            SqlBuilder = new SqlStringList();
+            SqlBuilder = new SqlTextBuilder();
         }
 
         #endregion

@@ -8,14 +8,15 @@ using Telremex.Data.Common;
 using Telremex.Data.SqlServerCe.Common;
 using Telremex.Collections.Generic;
 using Telremex.Data.SqlServerCe.Functions.Aggregate;
-using Telremex.Utilities;
+using Telremex.Data.SqlServerCe.Tables;
 using System.ComponentModel;
 
 namespace Telremex.Data.SqlServerCe.Columns
 {
     /// <summary>
-    /// Holds only aggregate-function result columns, keyed by each function's return column schema,
-    /// so one column can appear at most once per SELECT.
+    /// The SELECT list: table columns and aggregate-function result columns, keyed by each column
+    /// schema (a function's by its return column schema), so one column can appear at most once per
+    /// SELECT.
     /// </summary>
     public class SqlCeSelectColumnCollection : SelectColumnCollection
     {
@@ -24,8 +25,9 @@ namespace Telremex.Data.SqlServerCe.Columns
         /// key, which is how RegisterSql, RegisterParameter and RemoveComponent find it.
         /// </summary>
         internal MultiKeyValuePairCollection<Column, SqlCeSelectColumnCollection.Container> items;
-        private CollectionSqlBuilder sqlBuilder;
+        private SqlTextBuilder sqlBuilder;
         private ParameterCollection parameterCollection;
+        private SqlCeSelectTableCollection tables;
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public new SqlCeSelectColumn this[Column column]
@@ -37,6 +39,14 @@ namespace Telremex.Data.SqlServerCe.Columns
                 return GetColumnComponent(column) as SqlCeSelectColumn;
             }
         }
+        /// <summary>
+        /// The tables the columns are taken from.
+        /// </summary>
+        internal SqlCeSelectTableCollection Tables
+        {
+            get { return this.tables; }
+        }
+
         internal IEnumerable<SqlCeSelectColumn> SelectColumns
         {
             get
@@ -50,6 +60,106 @@ namespace Telremex.Data.SqlServerCe.Columns
             Initialize();
             base.SetSqlContainer(container);
         }
+        protected internal SqlCeSelectColumnCollection(SqlCeSelectTableCollection tables, ISqlContainer container)
+        {
+            Initialize();
+            this.tables = tables;
+            base.SetSqlContainer(container);
+        }
+
+        /// <summary>
+        /// Adds a column of one of the tables; a column already in the list is refused.
+        /// </summary>
+        public override void Add(Column column)
+        {
+            if (this.items.Contains(column))
+            {
+                ExceptionHelper.ThrowColumnExists("column");
+            }
+            SqlCeSelectTable table = this.tables != null ? this.tables[column.DataSchema] : null;
+            if (table == null || table.Columns[column] == null)
+            {
+                ExceptionHelper.ThrowColumnNotFound(column.Name);
+            }
+            new SqlCeSelectColumn(table.Columns[column], this);
+        }
+
+        /// <summary>
+        /// Adds the columns that are not in the list yet.
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        public void AddRange(Column[] columns)
+        {
+            foreach (Column column in columns)
+            {
+                if (!this.items.Contains(column))
+                {
+                    this.Add(column);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds every column of every table.
+        /// </summary>
+        internal void AddAll()
+        {
+            foreach (SqlCeSelectTable table in this.tables)
+            {
+                this.AddRange(table.Columns.Schema);
+            }
+        }
+
+        public new SqlCeAvg Avg(Column column)
+        {
+            return CreateAvg(column) as SqlCeAvg;
+        }
+
+        public new SqlCeCount Count(Column column)
+        {
+            return CreateCount(column) as SqlCeCount;
+        }
+
+        public new SqlCeMax Max(Column column)
+        {
+            return CreateMax(column) as SqlCeMax;
+        }
+
+        public new SqlCeMin Min(Column column)
+        {
+            return CreateMin(column) as SqlCeMin;
+        }
+
+        public new SqlCeSum Sum(Column column)
+        {
+            return CreateSum(column) as SqlCeSum;
+        }
+
+        protected override AggregateFunction CreateAvg(Column column)
+        {
+            return new SqlCeAvg(column, this.tables, this);
+        }
+
+        protected override AggregateFunction CreateCount(Column column)
+        {
+            return new SqlCeCount(column, this.tables, this);
+        }
+
+        protected override AggregateFunction CreateMax(Column column)
+        {
+            return new SqlCeMax(column, this.tables, this);
+        }
+
+        protected override AggregateFunction CreateMin(Column column)
+        {
+            return new SqlCeMin(column, this.tables, this);
+        }
+
+        protected override AggregateFunction CreateSum(Column column)
+        {
+            return new SqlCeSum(column, this.tables, this);
+        }
+
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override void Clear()
         {
@@ -107,8 +217,8 @@ namespace Telremex.Data.SqlServerCe.Columns
         {
             Column b = null;
             SqlCeSelectColumnCollection.Container c = null;
-            // Any component that is not a SqlCeAggregateFunction is rejected here; the key is
-            // taken from the function's return column, not from the component itself.
+            // An aggregate is keyed by its return column, a select column by its own schema;
+            // anything else is rejected.
             if (component is SqlCeAggregateFunction)
             {
                 IAggregateFunction d = component as IAggregateFunction;
@@ -116,14 +226,15 @@ namespace Telremex.Data.SqlServerCe.Columns
                 c = new SqlCeSelectColumnCollection.Container();
                 c.SqlComponent = component;
             }
+            else if (component is SqlCeSelectColumn)
+            {
+                b = (component as SqlCeSelectColumn).ColumnSchema;
+                c = new SqlCeSelectColumnCollection.Container();
+                c.SqlComponent = component;
+            }
             else
             {
-                Guard.ErrorTypes.ArgumentTypeError f = Guard.Errors.ArgumentType;
-                string g = "component";
-                SqlCeSelectColumnCollection h = this;
-                Type[] e = new Type[1];
-                e[0] = typeof(SqlCeAggregateFunction);
-                f.Throw(g, h, e);
+                ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectColumn), typeof(SqlCeAggregateFunction));
             }
             // A null key means the aggregate has no return column schema, which is reported as an
             // unsupported item rather than a duplicate.
@@ -144,10 +255,10 @@ namespace Telremex.Data.SqlServerCe.Columns
                 }
                 // A second aggregate returning the same column is refused instead of replacing the
                 // first.
-                Guard.Errors.DuplicateItem.Throw();
+                ExceptionHelper.ThrowComponentExists("component", component, this);
                 return;
             }
-            Guard.Errors.UnsupportedItem.Throw(typeof(Column), component);
+            ExceptionHelper.ThrowInvalidComponent("component", component);
         }
 
         protected override bool ContainsComponent(ISqlComponent component)
@@ -262,7 +373,7 @@ namespace Telremex.Data.SqlServerCe.Columns
             this.items = new MultiKeyValuePairCollection<Column, SqlCeSelectColumnCollection.Container>();
             // The separator joins entries into one list, e.g. "MAX(a)" and "MIN(b)" become
             // "MAX(a),MIN(b)".
-            this.sqlBuilder = new CollectionSqlBuilder(",");
+            this.sqlBuilder = new SqlTextBuilder(",");
             this.parameterCollection = new ParameterCollection();
         }
         protected internal class Container : ContainerItem
@@ -281,7 +392,7 @@ namespace Telremex.Data.SqlServerCe.Columns
             /// </summary>
             protected virtual SqlCeSelectColumn GetSelectColumn()
             {
-                SqlCeSelectColumn b = null;
+                SqlCeSelectColumn b = base.SqlComponent as SqlCeSelectColumn;
                 if (base.SqlComponent is SqlCeAggregateFunction)
                 {
                     IAggregateFunction c = base.SqlComponent as IAggregateFunction;

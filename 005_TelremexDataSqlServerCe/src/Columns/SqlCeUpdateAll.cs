@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
 using Telremex.Data.Common;
-using Telremex.Data.Sql;
-using Telremex.Data.Sql.Columns;
 using Telremex.Data.SqlServerCe.Tables;
 
 namespace Telremex.Data.SqlServerCe.Columns
@@ -26,8 +24,8 @@ namespace Telremex.Data.SqlServerCe.Columns
         /// </summary>
         /// <param name="table">包含列对象的 Telremex.Data.SqlServerCe.Tables.SqlCeUpdateTable 对象。</param>
         /// <param name="container">包含列对象的 Telremex.Data.SqlServerCe.SqlCeUpdateColumnCollection 对象。</param>
-        internal SqlCeUpdateAll(SqlCeUpdateTable table, Telremex.Data.Sql.ISqlContainer container)
-            : base(Column.CreateAllColumn(), table, container)
+        internal SqlCeUpdateAll(SqlCeUpdateTable table, ISqlContainer container)
+            : base(new Column("*", System.Data.DbType.Object), table, container)
         {
             this.UpdateColumns();
         }
@@ -35,7 +33,7 @@ namespace Telremex.Data.SqlServerCe.Columns
 
         #region Methods
         #region SetSqlContainer
-        protected override void SetSqlContainer(Telremex.Data.Sql.ISqlContainer container)
+        protected override void SetSqlContainer(ISqlContainer container)
         {
             base.SetSqlContainer(container);
 

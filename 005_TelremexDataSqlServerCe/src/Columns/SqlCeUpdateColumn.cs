@@ -1,6 +1,4 @@
 using Telremex.Data.Common;
-using Telremex.Data.Sql;
-using Telremex.Data.Sql.Columns;
 using Telremex.Data.SqlServerCe.Tables;
 
 namespace Telremex.Data.SqlServerCe.Columns
@@ -8,7 +6,7 @@ namespace Telremex.Data.SqlServerCe.Columns
     public class SqlCeUpdateColumn : ColumnComponent
     {
         #region Properties
-        private SqlStringList columns;
+        private SqlTextBuilder columns;
 
         #region Table
         /// <summary>
@@ -123,7 +121,7 @@ namespace Telremex.Data.SqlServerCe.Columns
                 // then just the bracketed name, with no "=" part.
                 if (this.ColumnCollection != null)
                 {
-                    value = this.ColumnCollection.GetSqlContains(this, this.columnValue);
+                    value = this.ColumnCollection.GetChildSqlData(this, this.columnValue);
                     this.columns.Add("=");
                     this.columns.Add(value.SqlText);
                 }
@@ -162,10 +160,10 @@ namespace Telremex.Data.SqlServerCe.Columns
         /// </summary>
         protected virtual void InitInstance()
         {
-            this.columns = new SqlStringList();
+            this.columns = new SqlTextBuilder();
             // Each instance gets a fresh unique name, so two columns in one statement never share
             // a parameter name. BaseColumnName and GetSqlContains both use this value.
-            this.columnValue = DataFactories.CreateUniqueName();
+            this.columnValue = UniqueNames.Parameter.Next();
         }
         #endregion Methods
     }

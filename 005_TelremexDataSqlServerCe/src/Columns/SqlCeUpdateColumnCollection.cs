@@ -16,7 +16,7 @@ namespace Telremex.Data.SqlServerCe.Columns
 	{
 		private MultiKeyValuePairCollection<Column, ContainerItem> componentDictionary;
 		private SqlCeUpdateTable table = null;
-		private SeparatedStringList temp;
+		private SqlTextBuilder temp;
 		private ParameterCollection sqlParameters;
 
 		/// <summary>
@@ -80,13 +80,13 @@ namespace Telremex.Data.SqlServerCe.Columns
 			//判断是否时可设置的列
 			if (column.ReadOnly)
 			{
-				throw new ArgumentException(string.Format(Language.Resource.IndividualColumnException, ((FieldBase)column).Name), "column");
+				ExceptionHelper.ThrowInvalidColumn("column", ((FieldBase)column).Name);
 			}
 
 			//判断是否有已经存在
 			if (this.componentDictionary.Contains(column))
 			{
-				throw new ArgumentException(string.Format(Language.Resource.SingleColumnException, ((FieldBase)column).Name), "column");
+				ExceptionHelper.ThrowInvalidColumn("column", ((FieldBase)column).Name);
 			}
 
 			SqlCeUpdateColumn sqlColumn = null;
@@ -99,7 +99,7 @@ namespace Telremex.Data.SqlServerCe.Columns
 			}
 			catch
 			{
-				throw new ArgumentOutOfRangeException("column", string.Format(Language.Resource.CeUpdateTableColumnNoFindException, ((FieldBase)column).Name));
+				ExceptionHelper.ThrowColumnNotFound(((FieldBase)column).Name);
 			}
 
 			//创建新的数据列
@@ -129,7 +129,7 @@ namespace Telremex.Data.SqlServerCe.Columns
 						}
 						catch
 						{
-							throw new ArgumentOutOfRangeException("columns", string.Format(Language.Resource.CeUpdateTableColumnNoFindException, ((FieldBase)column).Name));
+							ExceptionHelper.ThrowColumnNotFound(((FieldBase)column).Name);
 						}
 						//创建新的数据列
 						new SqlCeUpdateColumn(sqlColumn, this, true);
@@ -305,12 +305,12 @@ namespace Telremex.Data.SqlServerCe.Columns
 				{
 					// One component per column; a second component for the same schema column is
 					// rejected.
-					throw new ArgumentException(string.Format(Language.Resource.ColumnBeLongsException, key.ToString()), "ColumnSchema");
+					ExceptionHelper.ThrowColumnExists("ColumnSchema");
 				}
 			}
 			else
 			{
-				throw new ArgumentOutOfRangeException("ColumnSchema", Language.Resource.ColumnSchemaNullException);
+				ExceptionHelper.ThrowArgumentNull("ColumnSchema");
 			}
 		}
 
@@ -454,7 +454,7 @@ namespace Telremex.Data.SqlServerCe.Columns
 		protected virtual void InitInstance()
 		{
 			this.componentDictionary = new MultiKeyValuePairCollection<Column, ContainerItem>();
-			this.temp = new SeparatedStringList(",");
+			this.temp = new SqlTextBuilder(",");
 			this.sqlParameters = new ParameterCollection();
 		}
 

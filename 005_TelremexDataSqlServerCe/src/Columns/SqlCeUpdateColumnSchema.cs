@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Column = Telremex.Data.Common.Column;
+using Column = Telremex.Data.Column;
 
 namespace Telremex.Data.SqlServerCe.Columns
 {

@@ -6,7 +6,6 @@ using System.Data.Common;
 using System.Data.SqlServerCe;
 using Telremex.Data.Common;
 using Telremex.Data.SqlServerCe.Tables;
-using Telremex.Data.SqlServerCe.Procedures;
 using Telremex.Data.SqlServerCe.Columns;
 using Telremex.Data.SqlServerCe.Functions;
 using Telremex.Data.SqlServerCe.Functions.Aggregate;
@@ -151,7 +150,7 @@ namespace Telremex.Data.SqlServerCe.Common
 
         #region Internal Methods
 
-        internal override string CreateParameterName(string name)
+        internal override string GetParameterName(string name)
         {
             return "@" + name;
         }
@@ -159,7 +158,7 @@ namespace Telremex.Data.SqlServerCe.Common
         /// <summary>
         /// Reserved names get the same "@" prefix as parameters.
         /// </summary>
-        internal override string CreateReservedName(string name)
+        internal override string GetParameterMarker(string name)
         {
             return "@" + name;
         }

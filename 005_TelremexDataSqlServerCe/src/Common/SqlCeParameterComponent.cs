@@ -159,7 +159,7 @@ namespace Telremex.Data.SqlServerCe.Common
                         container.RegisterSql(this, sql);
                     }
 
-                    container.RegisterParameter(this, innerParameter);
+                    container.RegisterParameter(this, new IDataParameter[] { innerParameter });
                 }
                 built = true;
 
@@ -182,12 +182,12 @@ namespace Telremex.Data.SqlServerCe.Common
             if (fixedName) {
                 parameterName = Parameter.Name;
             } else {
-                parameterName = UniqueNameProvider.Instance.NewName();
+                parameterName = UniqueNames.Parameter.Next();
             }
             // Two forms are kept. The formatted parameter name goes to the provider parameter
             // collection, and the name formatted by the factory is written into the SQL text.
-            innerParameterName = SqlCeDataFactory.FormatParameterName(parameterName);
-            sql = GetDataFactory().FormatName(parameterName);
+            innerParameterName = SqlCeDataFactory.Instance.GetParameterName(parameterName);
+            sql = GetDataFactory().GetParameterMarker(parameterName);
         }
     }
 }

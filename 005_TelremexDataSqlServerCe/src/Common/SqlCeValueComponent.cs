@@ -117,12 +117,12 @@ namespace Telremex.Data.SqlServerCe.Common
 			// null sent as DBNull.
 			if( value is SqlValue )
 			{
-				this.value = (( SqlValue )value).Value;
+				this._value = (( SqlValue )value).Value;
 				this.sqlParameter.Value = ( this.Value == null ) ? DBNull.Value : ( Object )this.Value;
 			}
-			else if( this.value != value )
+			else if( this._value != value )
 			{
-				this.value = value;
+				this._value = value;
 				this.Changed = true;
 			}
 		}
@@ -198,9 +198,9 @@ namespace Telremex.Data.SqlServerCe.Common
 		protected override void InitInstance()
 		{
 			base.InitInstance();
-			this.instanceName = DataFactories.GetNewInstanceName();
+			this.instanceName = UniqueNames.Parameter.Next();
 			this.parameterName = this.DataFactory.GetParameterName( this.instanceName );
-			this.sqlParameterName = this.DataFactory.GetSqlParameterName( this.instanceName );
+			this.sqlParameterName = this.DataFactory.GetParameterMarker( this.instanceName );
 		}
 
 		#endregion

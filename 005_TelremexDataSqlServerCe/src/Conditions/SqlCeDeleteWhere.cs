@@ -227,40 +227,40 @@ namespace Telremex.Data.SqlServerCe.Conditions
 			{
 				if(component is SqlCeDeleteColumn || component is SqlCeValueComponent)
 				{
-					if (component == leftOperandComponent)
+					if (component == this.leftComponent)
 					{
-						if (leftOperandComponent.Site == null || leftOperandComponent.Site.Container != this)
-							base.AttachComponent(leftOperandComponent);
+						if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
+							base.AddComponent(component);
 					}
-					else if (component == minValueComponent)
+					else if (component == this.minComponent)
 					{
-						if (minValueComponent.Site == null || minValueComponent.Site.Container != this)
-							base.AttachMinValue();
+						if (this.minComponent.Site == null || this.minComponent.Site.Container != this)
+							base.AddComponent(component);
 					}
-					else if (component == maxValueComponent)
+					else if (component == this.maxComponent)
 					{
-						if (maxValueComponent.Site == null || maxValueComponent.Site.Container != this)
-							base.AttachMaxValue();
+						if (this.maxComponent.Site == null || this.maxComponent.Site.Container != this)
+							base.AddComponent(component);
 					}
 					else
 					{
-						if (leftOperandComponent == null)
+						if (this.leftComponent == null)
 						{
-							leftOperandComponent = component;
-							base.AttachComponent(leftOperandComponent);
+							this.leftComponent = component;
+							base.AddComponent(component);
 						}
-						else if (minValueComponent == null)
+						else if (this.minComponent == null)
 						{
-							minValueComponent = component;
-							base.AttachMinValue();
+							this.minComponent = component;
+							base.AddComponent(component);
 						}
-						else if (maxValueComponent == null)
+						else if (this.maxComponent == null)
 						{
-							maxValueComponent = component;
-							base.AttachMaxValue();
+							this.maxComponent = component;
+							base.AddComponent(component);
 						}
 						else
-							ExceptionBuilder.Sql.Expression.ThrowInvalidComponent("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 				}
 				else if(component is SqlComponent)
@@ -269,7 +269,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					base.AddComponent (component);
 				}
 				else
-					ExceptionBuilder.Sql.Expression.ThrowInvalidComponentType("component", this, new Type[]
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[]
 					{
 						typeof(SqlCeDeleteColumn),
 						typeof(SqlCeValueComponent),
@@ -297,7 +297,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					}
 					catch
 					{
-						ExceptionBuilder.Sql.Column.ThrowInvalidColumn(((FieldBase)column).Name);
+						ExceptionHelper.ThrowColumnNotFound(((FieldBase)column).Name);
 					}
 					// The found column is wrapped so that this condition owns the copy as its
 					// container.
@@ -308,7 +308,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				}
 				else if(value is ISelect)
 				{
-					ExceptionBuilder.Sql.Expression.ThrowSubqueryNotSupported("value");
+					ExceptionHelper.ThrowInvalidComponent("value", value);
 				}
 				else if(value != null)
 				{
@@ -347,30 +347,30 @@ namespace Telremex.Data.SqlServerCe.Conditions
 			{
 				if(component is SqlCeDeleteColumn || component is SqlCeValueComponent)
 				{
-					if (component == leftOperandComponent)
+					if (component == this.leftOperandComponent)
 					{
-						if (leftOperandComponent.Site == null || leftOperandComponent.Site.Container != this)
-							base.AttachComponent(leftOperandComponent);
+						if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this)
+							base.AddComponent(component);
 					}
-					else if (component == rightOperandComponent)
+					else if (component == this.rightOperandComponent)
 					{
-						if (rightOperandComponent.Site == null || rightOperandComponent.Site.Container != this)
-							base.AttachRightOperand();
+						if (this.rightOperandComponent.Site == null || this.rightOperandComponent.Site.Container != this)
+							base.AddComponent(component);
 					}
 					else
 					{
-						if (leftOperandComponent == null)
+						if (this.leftOperandComponent == null)
 						{
-							leftOperandComponent = component;
-							base.AttachComponent(leftOperandComponent);
+							this.leftOperandComponent = component;
+							base.AddComponent(component);
 						}
-						else if (rightOperandComponent == null)
+						else if (this.rightOperandComponent == null)
 						{
-							rightOperandComponent = component;
-							base.AttachRightOperand();
+							this.rightOperandComponent = component;
+							base.AddComponent(component);
 						}
 						else
-							ExceptionBuilder.Sql.Expression.ThrowInvalidComponent("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 				}
 				else if(component is ComparisonOperatorComponent)
@@ -378,7 +378,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					base.AddComponent (component);
 				}
 				else
-					ExceptionBuilder.Sql.Expression.ThrowInvalidComponentType("component", this, new Type[]
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[]
 					{
 						typeof(SqlCeDeleteColumn),
 						typeof(SqlCeValueComponent),
@@ -400,14 +400,14 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					}
 					catch
 					{
-						ExceptionBuilder.Sql.Column.ThrowInvalidColumn(((FieldBase)column).Name);
+						ExceptionHelper.ThrowColumnNotFound(((FieldBase)column).Name);
 					}
 					component = new ConditionColumn(deleteColumn, this);
 					base.SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(((FieldBase)column).DbType);
 				}
 				else if(value is ISelect)
 				{
-					ExceptionBuilder.Sql.Expression.ThrowSubqueryNotSupported("value");
+					ExceptionHelper.ThrowInvalidComponent("value", value);
 				}
 				else if(value != null)
 				{
@@ -440,33 +440,33 @@ namespace Telremex.Data.SqlServerCe.Conditions
 			{
 				if(component is SqlCeDeleteColumn || component is SqlCeValueComponent)
 				{
-					if (component == leftOperandComponent)
+					if (component == this.leftComponent)
 					{
-						if (leftOperandComponent.Site == null || leftOperandComponent.Site.Container != this)
-							base.AttachComponent(leftOperandComponent);
+						if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
+							base.AddComponent(component);
 					}
 					else
 					{
-						if (leftOperandComponent == null)
+						if (this.leftComponent == null)
 						{
-							leftOperandComponent = component;
-							base.AttachComponent(leftOperandComponent);
+							this.leftComponent = component;
+							base.AddComponent(component);
 						}
 						else
-							ExceptionBuilder.Sql.Expression.ThrowInvalidComponent("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 				}
-				else if(component is SqlComponent || component is Telremex.Data.Common.InCondition.OperandCollection)
+				else if(component is SqlComponent || component is SqlContainer)
 				{
 					base.AddComponent (component);
 				}
 				else
-					ExceptionBuilder.Sql.Expression.ThrowInvalidComponentType("component", this, new Type[]
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[]
 					{
 						typeof(SqlCeDeleteColumn),
 						typeof(SqlCeValueComponent),
 						typeof(SqlComponent),
-						typeof(Telremex.Data.Common.InCondition.OperandCollection)
+						typeof(SqlContainer)
 					});
 			}
 			/// <summary>
@@ -488,14 +488,14 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					}
 					catch
 					{
-						ExceptionBuilder.Sql.Column.ThrowInvalidColumn(((FieldBase)column).Name);
+						ExceptionHelper.ThrowColumnNotFound(((FieldBase)column).Name);
 					}
 					component = new ConditionColumn(deleteColumn, container);
 					base.SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(((FieldBase)column).DbType);
 				}
 				else if(value is ISelect)
 				{
-					ExceptionBuilder.Sql.Expression.ThrowSubqueryNotSupported("value");
+					ExceptionHelper.ThrowInvalidComponent("value", value);
 				}
 				else if(value != null)
 				{
@@ -525,30 +525,30 @@ namespace Telremex.Data.SqlServerCe.Conditions
 			{
 				if(component is SqlCeDeleteColumn || component is SqlCeValueComponent)
 				{
-					if (component == leftOperandComponent)
+					if (component == this.leftComponent)
 					{
-						if (leftOperandComponent.Site == null || leftOperandComponent.Site.Container != this)
-							base.AttachComponent(leftOperandComponent);
+						if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
+							base.AddComponent(component);
 					}
-					else if (component == rightOperandComponent)
+					else if (component == this.rightComponent)
 					{
-						if (rightOperandComponent.Site == null || rightOperandComponent.Site.Container != this)
-							base.AttachRightOperand();
+						if (this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
+							base.AddComponent(component);
 					}
 					else
 					{
-						if (leftOperandComponent == null)
+						if (this.leftComponent == null)
 						{
-							leftOperandComponent = component;
-							base.AttachComponent(leftOperandComponent);
+							this.leftComponent = component;
+							base.AddComponent(component);
 						}
-						else if (rightOperandComponent == null)
+						else if (this.rightComponent == null)
 						{
-							rightOperandComponent = component;
-							base.AttachRightOperand();
+							this.rightComponent = component;
+							base.AddComponent(component);
 						}
 						else
-							ExceptionBuilder.Sql.Expression.ThrowInvalidComponent("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 				}
 				else if(component is SqlComponent)
@@ -556,7 +556,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					base.AddComponent (component);
 				}
 				else
-					ExceptionBuilder.Sql.Expression.ThrowInvalidComponentType("component", this, new Type[]
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[]
 					{
 						typeof(SqlCeDeleteColumn),
 						typeof(SqlCeValueComponent),
@@ -582,14 +582,14 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					}
 					catch
 					{
-						ExceptionBuilder.Sql.Column.ThrowInvalidColumn(((FieldBase)column).Name);
+						ExceptionHelper.ThrowColumnNotFound(((FieldBase)column).Name);
 					}
 					component = new ConditionColumn(deleteColumn, this);
 					base.SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(((FieldBase)column).DbType);
 				}
 				else if(value is ISelect)
 				{
-					ExceptionBuilder.Sql.Expression.ThrowSubqueryNotSupported("value");
+					ExceptionHelper.ThrowInvalidComponent("value", value);
 				}
 				else if(value != null)
 				{

@@ -97,12 +97,12 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         if(this.tables != null)
                         {
                             this.Clear();
-                            this.tables.TablesChanged -= new NotifyCollectionChangedEventHandler(Schema_CollectionChanged);
+                            this.tables.CollectionChanged -= new NotifyCollectionChangedEventHandler(Schema_CollectionChanged);
                         }
                         this.tables = value;
                         // The handler is attached to the new collection so that clearing it
                         // removes the conditions that depend on its tables.
-                        this.tables.TablesChanged += new NotifyCollectionChangedEventHandler(Schema_CollectionChanged);
+                        this.tables.CollectionChanged += new NotifyCollectionChangedEventHandler(Schema_CollectionChanged);
                         
                         // Marking the condition changed forces its SQL to be generated again after
                         // the collection is swapped.
@@ -240,10 +240,10 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     if(this.tables != null)
                     {
                         this.Clear();
-                        this.tables.TablesChanged -= new NotifyCollectionChangedEventHandler(Schema_CollectionChanged);
+                        this.tables.CollectionChanged -= new NotifyCollectionChangedEventHandler(Schema_CollectionChanged);
                     }
                     this.tables = value;
-                    this.tables.TablesChanged += new NotifyCollectionChangedEventHandler(Schema_CollectionChanged);
+                    this.tables.CollectionChanged += new NotifyCollectionChangedEventHandler(Schema_CollectionChanged);
 
                     base.Changed = true;
                 }
@@ -315,7 +315,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     List<ISqlComponent> removedComponents = new List<ISqlComponent>();
                     // OldItems holds the entries that were in the collection before the clear,
                     // keyed by object; each entry's table gives the schema columns to look for.
-                    foreach(KeyValuePair<object, SqlCeSelectTableCollection.TableEntry> table in e.OldItems)
+                    foreach(KeyValuePair<object, SqlCeSelectTableCollection.SqlCeSelectTableItem> table in e.OldItems)
                     {
                         foreach(Column column in table.Value.Table.Columns.Schema)
                         {
@@ -347,7 +347,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                                         // column A of table T is removed when T is cleared, even
                                         // if the operand object differs from the one in T's schema
                                         // list.
-                                        if(removedSchemaColumn.Contains(column.SchemaColumn))
+                                        if(removedSchemaColumn.Contains(column.SourceColumn))
                                         {
                                             removedComponents.Add(component);
                                             // One matching operand is enough to drop the
@@ -369,7 +369,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         // touches no condition costs no rebuild.
                         if(removedComponents.Count > 0)
                         {
-                            this.RebuildSql();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -429,7 +429,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 // The check compares references, so assigning the object already held does
                 // nothing, while an equal value in a different boxed object rebuilds the
                 // component.
-                if(this.leftValue != value)
+                if(this.leftOperand != value)
                 {
                     // Null is rejected only when it differs from the current value; a BETWEEN
                     // operand must be a column or a value.
@@ -437,7 +437,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     {
                         throw new ArgumentNullException("value");
                     }
-                    this.leftValue = value;
+                    this.leftOperand = value;
                     if(this.leftComponent != null)
                     {
                         // The old component is detached from this container before the new one is
@@ -446,6 +446,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     }
                     // Creating the component also resets sqlDbType from this value.
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -469,6 +470,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         this.RemoveComponent(this.minComponent);
                     }
                     this.minComponent = this.CreateMinComponent(value);
+                    this.ArrangeMinComponent();
                 }
             }
 
@@ -491,6 +493,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         this.RemoveComponent(this.maxComponent);
                     }
                     this.maxComponent = this.CreateMaxComponent(value);
+                    this.ArrangeMaxComponent();
                 }
             }
 
@@ -509,21 +512,21 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     {
                         if(this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftComponent(this.leftComponent);
+                            base.AddComponent(component);
                         }
                     }
                     else if(component == this.minComponent)
                     {
                         if(this.minComponent.Site == null || this.minComponent.Site.Container != this)
                         {
-                            base.AddMinComponent();
+                            base.AddComponent(component);
                         }
                     }
                     else if(component == this.maxComponent)
                     {
                         if(this.maxComponent.Site == null || this.maxComponent.Site.Container != this)
                         {
-                            base.AddMaxComponent();
+                            base.AddComponent(component);
                         }
                     }
                     else
@@ -533,21 +536,21 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         if(this.leftComponent == null)
                         {
                             this.leftComponent = component;
-                            base.AddLeftComponent(this.leftComponent);
+                            base.AddComponent(component);
                         }
                         else if(this.minComponent == null)
                         {
                             this.minComponent = component;
-                            base.AddMinComponent();
+                            base.AddComponent(component);
                         }
                         else if(this.maxComponent == null)
                         {
                             this.maxComponent = component;
-                            base.AddMaxComponent();
+                            base.AddComponent(component);
                         }
                         else
                         {
-                            Errors.Current.Validation.InvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -561,7 +564,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 {
                     // Anything else is reported as a wrong type, listing the three types this
                     // condition accepts.
-                    Errors.Current.Validation.InvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[3] { typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(SqlComponent) });
@@ -627,7 +630,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     }
                     catch
                     {
-                        Errors.Current.Schema.ColumnNotExists(targetColumn.Name);
+                        ExceptionHelper.ThrowColumnNotFound(targetColumn.Name);
                     }
                     component = new JoinSelectColumn(column, (ISqlContainer)this);
                     // For a column operand the condition type comes from the column's DbType, not
@@ -637,7 +640,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 else if(value is ISelect)
                 {
                     // Subqueries cannot be used as operands in a join condition.
-                    Errors.Current.Validation.ComplexParameterNotSupported("value");
+                    ExceptionHelper.ThrowInvalidComponent("value", value);
                 }
                 else
                 {
@@ -691,7 +694,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     {
                         // Registers this.sql exactly as it stands, so the text must already be set
                         // before this is called.
-                        container.RegisterSql((ISqlComponent)this, this.sql);
+                        container.RegisterSql((ISqlComponent)this, this.SqlOrderName);
                     }
                     result = true;
                     base.Changed = false;
@@ -734,7 +737,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
             /// <param name="tables">查询表集合。</param>
             /// <param name="container">一个 ISqlContainer 对象，即该表达式的容器。</param>
             public ComparisonCondition(SqlCeSelectTableCollection tables, ISqlContainer container)
-                : base(ComparisonOperator.EqualTo, container)
+                : base(ComparisonOperator.Equal, container)
             {
                 this.tables = tables;
             }
@@ -768,18 +771,19 @@ namespace Telremex.Data.SqlServerCe.Conditions
             {
                 // Same rules as BETWEEN: reference check, null rejected, old component detached
                 // before the new one is created.
-                if(this.leftValue != value)
+                if(this.leftOperand != value)
                 {
                     if(value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    this.leftValue = value;
-                    if(this.leftComponent != null)
+                    this.leftOperand = value;
+                    if(this.leftOperandComponent != null)
                     {
-                        this.RemoveComponent(this.leftComponent);
+                        this.RemoveComponent(this.leftOperandComponent);
                     }
-                    this.leftComponent = this.CreateLeftComponent(value);
+                    this.leftOperandComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftOperandComponent);
                 }
             }
 
@@ -790,18 +794,19 @@ namespace Telremex.Data.SqlServerCe.Conditions
             protected override void SetRightOperand(object value)
             {
                 // Same rules as SetLeftOperand, applied to the right operand.
-                if(this.rightValue != value)
+                if(this.rightOperand != value)
                 {
                     if(value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    this.rightValue = value;
-                    if(this.rightComponent != null)
+                    this.rightOperand = value;
+                    if(this.rightOperandComponent != null)
                     {
-                        this.RemoveComponent(this.rightComponent);
+                        this.RemoveComponent(this.rightOperandComponent);
                     }
-                    this.rightComponent = this.CreateRightComponent(value);
+                    this.rightOperandComponent = this.CreateRightComponent(value);
+                    this.Initialize();
                 }
             }
 
@@ -816,35 +821,35 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 // sited in this container.
                 if((component is SqlCeSelectColumn) || (component is SqlCeValueComponent))
                 {
-                    if(component == this.leftComponent)
+                    if(component == this.leftOperandComponent)
                     {
-                        if(this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
+                        if(this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this)
                         {
-                            base.AddLeftComponent(this.leftComponent);
+                            base.AddComponent(component);
                         }
                     }
-                    else if(component == this.rightComponent)
+                    else if(component == this.rightOperandComponent)
                     {
-                        if(this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
+                        if(this.rightOperandComponent.Site == null || this.rightOperandComponent.Site.Container != this)
                         {
-                            base.AddRightComponent();
+                            base.AddComponent(component);
                         }
                     }
                     else
                     {
-                        if(this.leftComponent == null)
+                        if(this.leftOperandComponent == null)
                         {
-                            this.leftComponent = component;
-                            base.AddLeftComponent(this.leftComponent);
+                            this.leftOperandComponent = component;
+                            base.AddComponent(component);
                         }
-                        else if(this.rightComponent == null)
+                        else if(this.rightOperandComponent == null)
                         {
-                            this.rightComponent = component;
-                            base.AddRightComponent();
+                            this.rightOperandComponent = component;
+                            base.AddComponent(component);
                         }
                         else
                         {
-                            Errors.Current.Validation.InvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -854,7 +859,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 }
                 else
                 {
-                    Errors.Current.Validation.InvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[3] { typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(ComparisonOperatorComponent) });
@@ -906,7 +911,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     }
                     catch
                     {
-                        Errors.Current.Schema.ColumnNotExists(targetColumn.Name);
+                        ExceptionHelper.ThrowColumnNotFound(targetColumn.Name);
                     }
                     component = new JoinSelectColumn(column, (ISqlContainer)this);
                     // The last operand built decides sqlDbType; for example, with a column on the
@@ -915,7 +920,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 }
                 else if(value is ISelect)
                 {
-                    Errors.Current.Validation.ComplexParameterNotSupported("value");
+                    ExceptionHelper.ThrowInvalidComponent("value", value);
                 }
                 else
                 {
@@ -1017,7 +1022,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     {
                         if(this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftComponent(this.leftComponent);
+                            base.AddComponent(component);
                         }
                     }
                     else
@@ -1027,24 +1032,24 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         if(this.leftComponent == null)
                         {
                             this.leftComponent = component;
-                            base.AddLeftComponent(this.leftComponent);
+                            base.AddComponent(component);
                         }
                         else
                         {
-                            Errors.Current.Validation.InvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
-                else if((component is SqlComponent) || (component is OperandCollection))
+                else if((component is SqlComponent) || (component is SqlContainer))
                 {
                     base.AddComponent(component);
                 }
                 else
                 {
-                    Errors.Current.Validation.InvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
-                        new Type[4] { typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(SqlComponent), typeof(OperandCollection) });
+                        new Type[4] { typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(SqlComponent), typeof(SqlContainer) });
                 }
             }
 
@@ -1097,7 +1102,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     }
                     catch
                     {
-                        Errors.Current.Schema.ColumnNotExists(targetColumn.Name);
+                        ExceptionHelper.ThrowColumnNotFound(targetColumn.Name);
                     }
                     component = new JoinSelectColumn(column, container);
                     // Each IN value overwrites sqlDbType, so after building (col, 1, 2L) the type
@@ -1106,7 +1111,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 }
                 else if(value is ISelect)
                 {
-                    Errors.Current.Validation.ComplexParameterNotSupported("value");
+                    ExceptionHelper.ThrowInvalidComponent("value", value);
                 }
                 else
                 {
@@ -1191,6 +1196,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         this.RemoveComponent(this.leftComponent);
                     }
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
             
@@ -1213,6 +1219,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         this.RemoveComponent(this.rightComponent);
                     }
                     this.rightComponent = this.CreateRightComponent(value);
+                    this.ArrangeRightComponent();
                 }
             }
 
@@ -1230,14 +1237,14 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     {
                         if(this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftComponent(this.leftComponent);
+                            base.AddComponent(component);
                         }
                     }
                     else if(component == this.rightComponent)
                     {
                         if(this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
                         {
-                            base.AddRightComponent();
+                            base.AddComponent(component);
                         }
                     }
                     else
@@ -1245,16 +1252,16 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         if(this.leftComponent == null)
                         {
                             this.leftComponent = component;
-                            base.AddLeftComponent(this.leftComponent);
+                            base.AddComponent(component);
                         }
                         else if(this.rightComponent == null)
                         {
                             this.rightComponent = component;
-                            base.AddRightComponent();
+                            base.AddComponent(component);
                         }
                         else
                         {
-                            Errors.Current.Validation.InvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -1264,7 +1271,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 }
                 else
                 {
-                    Errors.Current.Validation.InvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[3] { typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(SqlComponent) });
@@ -1315,14 +1322,14 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     }
                     catch
                     {
-                        Errors.Current.Schema.ColumnNotExists(targetColumn.Name);
+                        ExceptionHelper.ThrowColumnNotFound(targetColumn.Name);
                     }
                     component = new JoinSelectColumn(column, (ISqlContainer)this);
                     this.sqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(targetColumn.DbType);
                 }
                 else if(value is ISelect)
                 {
-                    Errors.Current.Validation.ComplexParameterNotSupported("value");
+                    ExceptionHelper.ThrowInvalidComponent("value", value);
                 }
                 else
                 {

@@ -54,7 +54,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 		/// </summary>
 		private new SelectComplexCondition ComplexCondition
 		{
-			get { return this._complexCondition as SelectComplexCondition; }
+			get { return this.complexCondition as SelectComplexCondition; }
 		}
 		#endregion
 		#region Конструктор
@@ -91,7 +91,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
         /// <summary>
 		/// Представляет словесное условие фильтрации для запроса выборки.
 		/// </summary>
-		private sealed class SelectComplexCondition : SqlCeWhere.ComplexCondition
+		internal sealed class SelectComplexCondition : SqlCeWhere.ComplexCondition
 		{
 			#region Закрытые поля
 
@@ -324,11 +324,11 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     }
                     if (columns.Count > 0)
                     {
-                        if (this._components.Count > 0)
+                        if (this.components.Count > 0)
                         {
                             ICondition cond = null;
                             Column column = null;
-                            foreach (ISqlComponent component in this._components.Keys)
+                            foreach (ISqlComponent component in this.components.Keys)
                             {
                                 if (component is ICondition)
                                 {
@@ -341,7 +341,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                                         if (operand is Column)
                                         {
                                             column = operand as Column;
-                                            if (columns.Contains(column.SchemaColumn))
+                                            if (columns.Contains(column.SourceColumn))
                                             {
                                                 components.Add(component);
                                                 break;
@@ -359,7 +359,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                             // unchanged and raises nothing.
                             if (components.Count > 0)
                             {
-                                this.NotifySqlChanged();
+                                this.Changed = true;
                             }
                         }
                     }
@@ -415,51 +415,51 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     // An operand already assigned to a slot is attached again only when it has no
                     // site or sits in another container, so adding it twice does not register it
                     // twice.
-                    if (component == this.LeftComponent)
+                    if (component == this.leftComponent)
                     {
-                        if ((this.LeftComponent.Site == null) || (this.LeftComponent.Site.Container != this))
+                        if ((this.leftComponent.Site == null) || (this.leftComponent.Site.Container != this))
                         {
-                            base.AddOperandComponent(component);
+                            base.AddComponent(component);
                         }
                         return;
                     }
-                    else if (component == this.MinComponent)
+                    else if (component == this.minComponent)
                     {
-                        if ((this.MinComponent.Site == null) || (this.MinComponent.Site.Container != this))
+                        if ((this.minComponent.Site == null) || (this.minComponent.Site.Container != this))
                         {
-                            base.AddMinComponent();
+                            base.AddComponent(component);
                         }
                         return;
                     }
-                    else if (component == this.MaxComponent)
+                    else if (component == this.maxComponent)
                     {
-                        if ((this.MaxComponent.Site == null) || (this.MaxComponent.Site.Container != this))
+                        if ((this.maxComponent.Site == null) || (this.maxComponent.Site.Container != this))
                         {
-                            base.AddMaxComponent();
+                            base.AddComponent(component);
                         }
                         return;
                     }
                     else
                     {
-                        if (this.LeftComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this.LeftComponent = component;
-                            base.AddOperandComponent(component);
+                            this.leftComponent = component;
+                            base.AddComponent(component);
                             return;
                         }
-                        else if (this.MinComponent == null)
+                        else if (this.minComponent == null)
                         {
-                            this.MinComponent = component;
-                            base.AddMinComponent();
+                            this.minComponent = component;
+                            base.AddComponent(component);
                             return;
                         }
-                        else if (this.MaxComponent == null)
+                        else if (this.maxComponent == null)
                         {
-                            this.MaxComponent = component;
-                            base.AddMaxComponent();
+                            this.maxComponent = component;
+                            base.AddComponent(component);
                             return;
                         }
-                        Errors.Current.Components.ThrowTooManyOperands("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                         return;
                     }
                 }
@@ -470,7 +470,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 }
                 // Anything that is neither an operand nor a plain SqlComponent is rejected, and
                 // the error lists the three accepted types.
-                Errors.Current.Components.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(SqlComponent));
+                ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(SqlComponent));
             }
 
             /// <summary>
@@ -497,7 +497,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     }
                     catch
                     {
-                        Errors.Current.Columns.ThrowColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     // The operand wraps the query column in LocalSqlCeSelectColumn, so it
                     // registers its SQL in this condition's container rather than the select
@@ -510,7 +510,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 }
                 else if (value is ISelect)
                 {
-                    Errors.Current.Components.ThrowSelectNotSupported("value");
+                    ExceptionHelper.ThrowInvalidComponent("value", value);
                 }
                 else
                 {
@@ -583,7 +583,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     {
                         // With no container the column is still marked built, so a later container
                         // will not receive this column until it changes again.
-                        container.RegisterSql(this, SqlPartKey);
+                        container.RegisterSql(this, SqlOrderName);
                     }
                     flag = true;
                     this.Changed = false;
@@ -622,7 +622,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
             /// <param name="tables">Объект коллекции таблиц запроса выборки.</param>
             /// <param name="container">Объект контейнера SQL.</param>
             public ComparisonCondition(SqlCeSelectTableCollection tables, ISqlContainer container)
-                : base(ComparisonOperator.Equals, container)
+                : base(ComparisonOperator.Equal, container)
             {
                 this._tables = tables;
             }
@@ -653,37 +653,37 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 // column or value operand throws ThrowTooManyOperands.
                 if (component is SqlCeSelectColumn || component is SqlCeValueComponent)
                 {
-                    if (component == this.LeftComponent)
+                    if (component == this.leftOperandComponent)
                     {
-                        if ((this.LeftComponent.Site == null) || (this.LeftComponent.Site.Container != this))
+                        if ((this.leftOperandComponent.Site == null) || (this.leftOperandComponent.Site.Container != this))
                         {
-                            base.AddOperandComponent(component);
+                            base.AddComponent(component);
                         }
                         return;
                     }
-                    else if (component == this.RightComponent)
+                    else if (component == this.rightOperandComponent)
                     {
-                        if ((this.RightComponent.Site == null) || (this.RightComponent.Site.Container != this))
+                        if ((this.rightOperandComponent.Site == null) || (this.rightOperandComponent.Site.Container != this))
                         {
-                            base.AddRightComponent();
+                            base.AddComponent(component);
                         }
                         return;
                     }
                     else
                     {
-                        if (this.LeftComponent == null)
+                        if (this.leftOperandComponent == null)
                         {
-                            this.LeftComponent = component;
-                            base.AddOperandComponent(component);
+                            this.leftOperandComponent = component;
+                            base.AddComponent(component);
                             return;
                         }
-                        else if (this.RightComponent == null)
+                        else if (this.rightOperandComponent == null)
                         {
-                            this.RightComponent = component;
-                            base.AddRightComponent();
+                            this.rightOperandComponent = component;
+                            base.AddComponent(component);
                             return;
                         }
-                        Errors.Current.Components.ThrowTooManyOperands("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                         return;
                     }
                 }
@@ -694,7 +694,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     base.AddComponent(component);
                     return;
                 }
-                Errors.Current.Components.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(ComparisonOperatorComponent));
+                ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(ComparisonOperatorComponent));
             }
 
             /// <summary>
@@ -718,14 +718,14 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     }
                     catch
                     {
-                        Errors.Current.Columns.ThrowColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new LocalSqlCeSelectColumn(sqlColumn, this);
                     this.SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);
                 }
                 else if (value is ISelect)
                 {
-                    Errors.Current.Components.ThrowSelectNotSupported("value");
+                    ExceptionHelper.ThrowInvalidComponent("value", value);
                 }
                 else
                 {
@@ -786,34 +786,34 @@ namespace Telremex.Data.SqlServerCe.Conditions
 			{
 				if (component is SqlCeSelectColumn || component is SqlCeValueComponent)
 				{
-					if (component == this.LeftComponent)
+					if (component == this.leftComponent)
 					{
-						if ((this.LeftComponent.Site == null) || (this.LeftComponent.Site.Container != this))
+						if ((this.leftComponent.Site == null) || (this.leftComponent.Site.Container != this))
 						{
-							base.AddOperandComponent(component);
+							base.AddComponent(component);
 						}
 						return;
 					}
 					else
 					{
 						// Only the left operand goes through this path; the set members arrive
-						// inside an OperandCollection handled by the base class.
-						if (this.LeftComponent == null)
+						// inside an SqlContainer handled by the base class.
+						if (this.leftComponent == null)
 						{
-							this.LeftComponent = component;
-							base.AddOperandComponent(component);
+							this.leftComponent = component;
+							base.AddComponent(component);
 							return;
 						}
-						Errors.Current.Components.ThrowTooManyOperands("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 						return;
 					}
 				}
-				else if (component is SqlComponent || component is OperandCollection)
+				else if (component is SqlComponent || component is SqlContainer)
 				{
 					base.AddComponent(component);
 					return;
 				}
-				Errors.Current.Components.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(SqlComponent), typeof(OperandCollection));
+				ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(SqlComponent), typeof(SqlContainer));
 			}
 
 			/// <summary>
@@ -840,14 +840,14 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					}
 					catch
 					{
-						Errors.Current.Columns.ThrowColumnNotFound(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					component = new LocalSqlCeSelectColumn(sqlColumn, container);
 					this.SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);
 				}
 				else if (value is ISelect)
 				{
-					Errors.Current.Components.ThrowSelectNotSupported("value");
+					ExceptionHelper.ThrowInvalidComponent("value", value);
 				}
 				else
 				{
@@ -910,37 +910,37 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				// value operand throws ThrowTooManyOperands.
 				if (component is SqlCeSelectColumn || component is SqlCeValueComponent)
 				{
-					if (component == this.LeftComponent)
+					if (component == this.leftComponent)
 					{
-						if ((this.LeftComponent.Site == null) || (this.LeftComponent.Site.Container != this))
+						if ((this.leftComponent.Site == null) || (this.leftComponent.Site.Container != this))
 						{
-							base.AddOperandComponent(component);
+							base.AddComponent(component);
 						}
 						return;
 					}
-					else if (component == this.RightComponent)
+					else if (component == this.rightComponent)
 					{
-						if ((this.RightComponent.Site == null) || (this.RightComponent.Site.Container != this))
+						if ((this.rightComponent.Site == null) || (this.rightComponent.Site.Container != this))
 						{
-							base.AddRightComponent();
+							base.AddComponent(component);
 						}
 						return;
 					}
 					else
 					{
-						if (this.LeftComponent == null)
+						if (this.leftComponent == null)
 						{
-							this.LeftComponent = component;
-							base.AddOperandComponent(component);
+							this.leftComponent = component;
+							base.AddComponent(component);
 							return;
 						}
-						else if (this.RightComponent == null)
+						else if (this.rightComponent == null)
 						{
-							this.RightComponent = component;
-							base.AddRightComponent();
+							this.rightComponent = component;
+							base.AddComponent(component);
 							return;
 						}
-						Errors.Current.Components.ThrowTooManyOperands("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 						return;
 					}
 				}
@@ -949,7 +949,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					base.AddComponent(component);
 					return;
 				}
-				Errors.Current.Components.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(SqlComponent));
+				ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectColumn), typeof(SqlCeValueComponent), typeof(SqlComponent));
 			}
 
 			/// <summary>
@@ -973,14 +973,14 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					}
 					catch
 					{
-						Errors.Current.Columns.ThrowColumnNotFound(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					component = new LocalSqlCeSelectColumn(sqlColumn, this);
 					this.SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);
 				}
 				else if (value is ISelect)
 				{
-					Errors.Current.Components.ThrowSelectNotSupported("value");
+					ExceptionHelper.ThrowInvalidComponent("value", value);
 				}
 				else
 				{

@@ -43,7 +43,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 		/// </summary>
 		private UpdateComplexCondition UpdateCondition
 		{
-			get { return CurrentCondition as UpdateComplexCondition; }
+			get { return complexCondition as UpdateComplexCondition; }
 		}
 
 		#endregion
@@ -401,55 +401,55 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					// The component is already recognised as one of the operands. It is only
 					// appended again when it is not yet sited in this condition, so a repeated add
 					// never duplicates it in the output.
-					if(component == LeftOperandComponent)
+					if(component == this.leftComponent)
 					{
-						if (LeftOperandComponent.Site == null ||
-							LeftOperandComponent.Site.Container != this)
+						if (this.leftComponent.Site == null ||
+							this.leftComponent.Site.Container != this)
 						{
-							base.AppendLeftOperand(LeftOperandComponent);
+							base.AddComponent(component);
 						}
 					}
-					else if(component == MinOperandComponent)
+					else if(component == this.minComponent)
 					{
-						if (MinOperandComponent.Site == null ||
-							MinOperandComponent.Site.Container != this)
+						if (this.minComponent.Site == null ||
+							this.minComponent.Site.Container != this)
 						{
-							base.AppendMinOperand();
+							base.AddComponent(component);
 						}
 					}
-					else if(component == MaxOperandComponent)
+					else if(component == this.maxComponent)
 					{
-						if (MaxOperandComponent.Site == null ||
-							MaxOperandComponent.Site.Container != this)
+						if (this.maxComponent.Site == null ||
+							this.maxComponent.Site.Container != this)
 						{
-							base.AppendMaxOperand();
+							base.AddComponent(component);
 						}
 					}
 					else
 					{
 						// A new operand fills the first empty slot, in the order left, minimum,
 						// maximum. A fourth operand is reported as exceeding the maximum.
-						if (LeftOperandComponent == null)
+						if (this.leftComponent == null)
 						{
-							LeftOperandComponent = component;
+							this.leftComponent = component;
 
-							base.AppendLeftOperand(LeftOperandComponent);
+							base.AddComponent(component);
 						}
-						else if (MinOperandComponent == null)
+						else if (this.minComponent == null)
 						{
-							MinOperandComponent = component;
+							this.minComponent = component;
 
-							base.AppendMinOperand();
+							base.AddComponent(component);
 						}
-						else if (MaxOperandComponent == null)
+						else if (this.maxComponent == null)
 						{
-							MaxOperandComponent = component;
+							this.maxComponent = component;
 
-							base.AppendMaxOperand();
+							base.AddComponent(component);
 						}
 						else
 						{
-							Errors.Expression.Component.MaximumOperandsReached(
+							ExceptionHelper.ThrowComponentExists(
 								"component", component, this);
 						}
 					}
@@ -462,7 +462,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				}
 				else
 				{
-					Errors.Expression.Component.InvalidComponentType("component", this, new Type[] { typeof(SqlCeUpdateWhere.UpdateColumnOperand), typeof(SqlCeValueComponent), typeof(SqlComponent) });
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlCeUpdateWhere.UpdateColumnOperand), typeof(SqlCeValueComponent), typeof(SqlComponent) });
 				}
 			}
 
@@ -489,7 +489,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					}
 					catch
 					{
-						Errors.Expression.Column.NotInitialized(col.Name);
+						ExceptionHelper.ThrowColumnNotFound(col.Name);
 					}
 
 					component = new SqlCeUpdateWhere.UpdateColumnOperand(colComp, this);
@@ -502,7 +502,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				else if (value is ISelect)
 				{
 					// A subquery is not accepted as an operand in an UPDATE filter.
-					Errors.Expression.Component.SelectNotSupported("value");
+					ExceptionHelper.ThrowInvalidComponent("value", value);
 				}
 				else if (value != null)
 				{
@@ -540,7 +540,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 
 			public ComparisonCondition(SqlCeUpdateTable table, 
 				ISqlContainer container) : 
-				base(ComparisonOperator.Equals, container)
+				base(ComparisonOperator.Equal, container)
 			{
 				_table = table;
 			}
@@ -561,41 +561,41 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				if (component is SqlCeUpdateWhere.UpdateColumnOperand || component is
 					Telremex.Data.SqlServerCe.Common.SqlCeValueComponent)
 				{
-					if(component == LeftOperandComponent)
+					if(component == this.leftOperandComponent)
 					{
-						if (LeftOperandComponent.Site == null ||
-							LeftOperandComponent.Site.Container != this)
+						if (this.leftOperandComponent.Site == null ||
+							this.leftOperandComponent.Site.Container != this)
 						{
-							base.AppendLeftOperand(LeftOperandComponent);
+							base.AddComponent(component);
 						}
 					}
-					else if(component == RightOperandComponent)
+					else if(component == this.rightOperandComponent)
 					{
-						if (RightOperandComponent.Site == null ||
-							RightOperandComponent.Site.Container != this)
+						if (this.rightOperandComponent.Site == null ||
+							this.rightOperandComponent.Site.Container != this)
 						{
-							base.AppendRightOperand();
+							base.AddComponent(component);
 						}
 					}
 					else
 					{
 						// A new operand fills the left slot first and then the right slot. A third
 						// operand is reported as exceeding the maximum.
-						if (LeftOperandComponent == null)
+						if (this.leftOperandComponent == null)
 						{
-							LeftOperandComponent = component;
+							this.leftOperandComponent = component;
 
-							base.AppendLeftOperand(LeftOperandComponent);
+							base.AddComponent(component);
 						}
-						else if (RightOperandComponent == null)
+						else if (this.rightOperandComponent == null)
 						{
-							RightOperandComponent = component;
+							this.rightOperandComponent = component;
 
-							base.AppendRightOperand();
+							base.AddComponent(component);
 						}
 						else
 						{
-							Errors.Expression.Component.MaximumOperandsReached(
+							ExceptionHelper.ThrowComponentExists(
 								"component", component, this);
 						}
 					}
@@ -609,7 +609,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				}
 				else
 				{
-					Errors.Expression.Component.InvalidComponentType("component", this, new Type[] { typeof(SqlCeUpdateWhere.UpdateColumnOperand), typeof(SqlCeValueComponent), typeof(ComparisonOperatorComponent) });
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlCeUpdateWhere.UpdateColumnOperand), typeof(SqlCeValueComponent), typeof(ComparisonOperatorComponent) });
 				}
 			}
 
@@ -637,7 +637,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					}
 					catch
 					{
-						Errors.Expression.Column.NotInitialized(col.Name);
+						ExceptionHelper.ThrowColumnNotFound(col.Name);
 					}
 
 					component = new SqlCeUpdateWhere.UpdateColumnOperand(colComp, this);
@@ -647,7 +647,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				}
 				else if (value is ISelect)
 				{
-					Errors.Expression.Component.SelectNotSupported("value");
+					ExceptionHelper.ThrowInvalidComponent("value", value);
 				}
 				else if (value != null)
 				{
@@ -696,39 +696,39 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				if (component is SqlCeUpdateWhere.UpdateColumnOperand || component is
 					Telremex.Data.SqlServerCe.Common.SqlCeValueComponent)
 				{
-					if(component == LeftOperandComponent)
+					if(component == this.leftComponent)
 					{
-						if (LeftOperandComponent.Site == null ||
-							LeftOperandComponent.Site.Container != this)
+						if (this.leftComponent.Site == null ||
+							this.leftComponent.Site.Container != this)
 						{
-							base.AppendLeftOperand(LeftOperandComponent);
+							base.AddComponent(component);
 						}
 					}
 					else
 					{
 						// Only the left operand is placed here. The right-hand list values pass
 						// through the OperandCollection branch and reach the base class instead.
-						if (LeftOperandComponent == null)
+						if (this.leftComponent == null)
 						{
-							LeftOperandComponent = component;
+							this.leftComponent = component;
 
-							base.AppendLeftOperand(LeftOperandComponent);
+							base.AddComponent(component);
 						}
 						else
 						{
-							Errors.Expression.Component.MaximumOperandsReached(
+							ExceptionHelper.ThrowComponentExists(
 								"component", component, this);
 						}
 					}
 				}
 				else if(component is SqlComponent || 
-					component is InCondition.OperandCollection)
+					component is SqlContainer)
 				{
 					base.AddComponent(component);
 				}
 				else
 				{
-					Errors.Expression.Component.InvalidComponentType("component", this, new Type[] { typeof(SqlCeUpdateWhere.UpdateColumnOperand), typeof(SqlCeValueComponent), typeof(SqlComponent), typeof(InCondition.OperandCollection) });
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlCeUpdateWhere.UpdateColumnOperand), typeof(SqlCeValueComponent), typeof(SqlComponent), typeof(SqlContainer) });
 				}
 			}
 
@@ -756,7 +756,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					}
 					catch
 					{
-						Errors.Expression.Column.NotInitialized(col.Name);
+						ExceptionHelper.ThrowColumnNotFound(col.Name);
 					}
 
 					// Unlike the other conditions, operands here are placed in the container the
@@ -769,7 +769,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				}
 				else if (value is ISelect)
 				{
-					Errors.Expression.Component.SelectNotSupported("value");
+					ExceptionHelper.ThrowInvalidComponent("value", value);
 				}
 				else if (value != null)
 				{
@@ -818,39 +818,39 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				if (component is SqlCeUpdateWhere.UpdateColumnOperand || component is
 					Telremex.Data.SqlServerCe.Common.SqlCeValueComponent)
 				{
-					if(component == LeftOperandComponent)
+					if(component == this.leftComponent)
 					{
-						if (LeftOperandComponent.Site == null ||
-							LeftOperandComponent.Site.Container != this)
+						if (this.leftComponent.Site == null ||
+							this.leftComponent.Site.Container != this)
 						{
-							base.AppendLeftOperand(LeftOperandComponent);
+							base.AddComponent(component);
 						}
 					}
-					else if(component == RightOperandComponent)
+					else if(component == this.rightComponent)
 					{
-						if (RightOperandComponent.Site == null ||
-							RightOperandComponent.Site.Container != this)
+						if (this.rightComponent.Site == null ||
+							this.rightComponent.Site.Container != this)
 						{
-							base.AppendRightOperand();
+							base.AddComponent(component);
 						}
 					}
 					else
 					{
-						if (LeftOperandComponent == null)
+						if (this.leftComponent == null)
 						{
-							LeftOperandComponent = component;
+							this.leftComponent = component;
 
-							base.AppendLeftOperand(LeftOperandComponent);
+							base.AddComponent(component);
 						}
-						else if (RightOperandComponent == null)
+						else if (this.rightComponent == null)
 						{
-							RightOperandComponent = component;
+							this.rightComponent = component;
 
-							base.AppendRightOperand();
+							base.AddComponent(component);
 						}
 						else
 						{
-							Errors.Expression.Component.MaximumOperandsReached(
+							ExceptionHelper.ThrowComponentExists(
 								"component", component, this);
 						}
 					}
@@ -861,7 +861,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				}
 				else
 				{
-					Errors.Expression.Component.InvalidComponentType("component", this, new Type[] { typeof(SqlCeUpdateWhere.UpdateColumnOperand), typeof(SqlCeValueComponent), typeof(SqlComponent) });
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlCeUpdateWhere.UpdateColumnOperand), typeof(SqlCeValueComponent), typeof(SqlComponent) });
 				}
 			}
 
@@ -889,7 +889,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 					}
 					catch
 					{
-						Errors.Expression.Column.NotInitialized(col.Name);
+						ExceptionHelper.ThrowColumnNotFound(col.Name);
 					}
 
 					component = new SqlCeUpdateWhere.UpdateColumnOperand(colComp, this);
@@ -899,7 +899,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
 				}
 				else if (value is ISelect)
 				{
-					Errors.Expression.Component.SelectNotSupported("value");
+					ExceptionHelper.ThrowInvalidComponent("value", value);
 				}
 				else if (value != null)
 				{

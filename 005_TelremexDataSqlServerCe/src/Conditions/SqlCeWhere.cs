@@ -23,7 +23,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
             // SqlCeWhere.ComplexCondition. Every Between, Compare, In and Like overload here goes
             // through this property. In that case each of them fails with a NullReferenceException
             // at the call, not at construction.
-            get { return this.RootComponent as SqlCeWhere.ComplexCondition; }
+            get { return this.complexCondition as SqlCeWhere.ComplexCondition; }
         }
 
         /// <summary>
@@ -558,7 +558,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                 // The test uses reference comparison on object. Passing the same instance does
                 // nothing. A different boxed copy of an equal value counts as a change, and the
                 // component is rebuilt.
-                if (this.LeftValue != value)
+                if (this.leftOperand != value)
                 {
                     // Null is rejected only after the inequality test. So when LeftValue is still
                     // null, passing null skips the whole block and throws nothing.
@@ -569,19 +569,20 @@ namespace Telremex.Data.SqlServerCe.Conditions
 
                     // The value is stored before the old component is removed. If the exception
                     // above is thrown, the value and the component are both left as they were.
-                    this.LeftValue = value;
+                    this.leftOperand = value;
 
-                    if (this.LeftComponent != null)
+                    if (this.leftComponent != null)
                     {
                         // The old component is handed to RemoveComponent before the new one
                         // replaces it. This way the condition is not left holding both the old and
                         // the new component for one operand.
-                        this.RemoveComponent(this.LeftComponent);
+                        this.RemoveComponent(this.leftComponent);
                     }
 
                     // The new component is built from the value just stored, through
                     // CreateLeftComponent, which a derived class may override.
-                    this.LeftComponent = this.CreateLeftComponent(value);
+                    this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -593,7 +594,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
             {
                 // This is a reference comparison, as for the left operand. Only a different
                 // instance, not a different value, starts the rebuild.
-                if (this.MinValue != value)
+                if (this.minValue != value)
                 {
                     // Null throws only when the current MinValue is a different reference. If
                     // MinValue is still null, passing null does nothing.
@@ -602,16 +603,17 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         throw new ArgumentNullException("value");
                     }
 
-                    this.MinValue = value;
+                    this.minValue = value;
 
-                    if (this.MinComponent != null)
+                    if (this.minComponent != null)
                     {
                         // The previous minimum component is removed before the new one is created,
                         // so only the latest minimum is kept in the condition.
-                        this.RemoveComponent(this.MinComponent);
+                        this.RemoveComponent(this.minComponent);
                     }
 
-                    this.MinComponent = this.CreateMinComponent(value);
+                    this.minComponent = this.CreateMinComponent(value);
+                    this.ArrangeMinComponent();
                 }
             }
 
@@ -623,7 +625,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
             {
                 // This is a reference comparison, so the same instance is a no-op. The rules are
                 // the same as for the left and minimum operands.
-                if (this.MaxValue != value)
+                if (this.maxValue != value)
                 {
                     // As with the other operands, null is rejected only when it differs from the
                     // current MaxValue reference.
@@ -632,16 +634,17 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         throw new ArgumentNullException("value");
                     }
 
-                    this.MaxValue = value;
+                    this.maxValue = value;
 
-                    if (this.MaxComponent != null)
+                    if (this.maxComponent != null)
                     {
                         // The previous maximum component is removed before the new one is created,
                         // so only the latest maximum is kept in the condition.
-                        this.RemoveComponent(this.MaxComponent);
+                        this.RemoveComponent(this.maxComponent);
                     }
 
-                    this.MaxComponent = this.CreateMaxComponent(value);
+                    this.maxComponent = this.CreateMaxComponent(value);
+                    this.ArrangeMaxComponent();
                 }
             }
 
@@ -690,7 +693,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
             /// </summary>
             /// <param name="container">The SQL container.</param>
             protected ComparisonCondition(ISqlContainer container)
-                : this(ComparisonOperator.EqualTo, container)
+                : this(ComparisonOperator.Equal, container)
             {
             }
 
@@ -749,7 +752,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
             {
                 // This is a reference comparison. A new boxed value equal to the old one still
                 // counts as a change and replaces the component.
-                if (this.LeftValue != value)
+                if (this.leftOperand != value)
                 {
                     // Null is checked only inside the change test, so it passes without error
                     // while LeftValue is also null.
@@ -758,16 +761,17 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         throw new ArgumentNullException("value");
                     }
 
-                    this.LeftValue = value;
+                    this.leftOperand = value;
 
-                    if (this.LeftComponent != null)
+                    if (this.leftOperandComponent != null)
                     {
                         // The old left component is removed before the new one is stored in
                         // LeftComponent.
-                        this.RemoveComponent(this.LeftComponent);
+                        this.RemoveComponent(this.leftOperandComponent);
                     }
 
-                    this.LeftComponent = this.CreateLeftComponent(value);
+                    this.leftOperandComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftOperandComponent);
                 }
             }
 
@@ -779,23 +783,24 @@ namespace Telremex.Data.SqlServerCe.Conditions
             {
                 // The right operand follows the same rules as the left: a reference test first,
                 // then a null check, then the value is stored and the component replaced.
-                if (this.RightValue != value)
+                if (this.rightOperand != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.RightValue = value;
+                    this.rightOperand = value;
 
-                    if (this.RightComponent != null)
+                    if (this.rightOperandComponent != null)
                     {
                         // The old right component is removed before it is replaced, so the
                         // comparison keeps one component per side.
-                        this.RemoveComponent(this.RightComponent);
+                        this.RemoveComponent(this.rightOperandComponent);
                     }
 
-                    this.RightComponent = this.CreateRightComponent(value);
+                    this.rightOperandComponent = this.CreateRightComponent(value);
+                    this.Initialize();
                 }
             }
 
@@ -827,7 +832,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
         /// <summary>
         /// Represents ComplexCondition helper class for SQL Server Compact Edition.
         /// </summary>
-        protected abstract class ComplexCondition : Telremex.Data.Common.ComplexCondition
+        protected internal abstract class ComplexCondition : Telremex.Data.Common.ComplexCondition
         {
             /// <summary>
             /// Initializes a new instance of the ComplexCondition class.
@@ -1007,7 +1012,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
             {
                 // This is a reference comparison. Only a different instance rebuilds the left
                 // component.
-                if (this.LeftValue != value)
+                if (this.leftValue != value)
                 {
                     // Null is rejected only when it differs from the current LeftValue. While
                     // LeftValue is null, passing null does nothing.
@@ -1016,15 +1021,15 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         throw new ArgumentNullException("value");
                     }
 
-                    this.LeftValue = value;
+                    this.leftValue = value;
 
-                    if (this.LeftComponent != null)
+                    if (this.leftComponent != null)
                     {
                         // The old left component is removed before the new one is stored.
-                        this.RemoveComponent(this.LeftComponent);
+                        this.RemoveComponent(this.leftComponent);
                     }
 
-                    this.LeftComponent = this.CreateLeftComponent(value);
+                    this.leftComponent = this.CreateLeftComponent(value);
                 }
             }
 
@@ -1117,7 +1122,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
             {
                 // This is a reference comparison. The same instance does nothing, while an equal
                 // value in a new box replaces the component.
-                if (this.LeftValue != value)
+                if (this.leftValue != value)
                 {
                     // Null throws only when it differs from the current LeftValue reference.
                     if (value == null)
@@ -1125,15 +1130,16 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         throw new ArgumentNullException("value");
                     }
 
-                    this.LeftValue = value;
+                    this.leftValue = value;
 
-                    if (this.LeftComponent != null)
+                    if (this.leftComponent != null)
                     {
                         // The old left component is removed before the new one is stored.
-                        this.RemoveComponent(this.LeftComponent);
+                        this.RemoveComponent(this.leftComponent);
                     }
 
-                    this.LeftComponent = this.CreateLeftComponent(value);
+                    this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -1145,7 +1151,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
             {
                 // The pattern follows the same reference test, null check and component swap as
                 // the left operand.
-                if (this.RightValue != value)
+                if (this.rightValue != value)
                 {
                     // A null pattern is rejected only when RightValue is not already null.
                     if (value == null)
@@ -1153,16 +1159,17 @@ namespace Telremex.Data.SqlServerCe.Conditions
                         throw new ArgumentNullException("value");
                     }
 
-                    this.RightValue = value;
+                    this.rightValue = value;
 
-                    if (this.RightComponent != null)
+                    if (this.rightComponent != null)
                     {
                         // The old pattern component is removed before it is replaced, so only the
                         // latest pattern is kept.
-                        this.RemoveComponent(this.RightComponent);
+                        this.RemoveComponent(this.rightComponent);
                     }
 
-                    this.RightComponent = this.CreateRightComponent(value);
+                    this.rightComponent = this.CreateRightComponent(value);
+                    this.ArrangeRightComponent();
                 }
             }
 

@@ -19,7 +19,7 @@ namespace Telremex.Data.SqlServerCe.Expressions
 			}
 		}
 
-		public SqlCeBinaryExpressionComponent(object firstValue, ArithmeticOperator op, object secondValue, Telremex.Data.Common.ISqlContainer container)
+		public SqlCeBinaryExpressionComponent(object firstValue, ArithmeticOperator op, object secondValue, ISqlContainer container)
 			: base(firstValue, op, secondValue, container)
 		{
 		}
@@ -28,7 +28,7 @@ namespace Telremex.Data.SqlServerCe.Expressions
 		/// The base gets Object first; SetSqlDbType then sets both types. If sqlDbType is Variant,
 		/// the Equals check skips the update and the base stays at DbType.Object.
 		/// </summary>
-		public SqlCeBinaryExpressionComponent(SqlDbType sqlDbType, object firstValue, ArithmeticOperator op, object secondValue, Telremex.Data.Common.ISqlContainer container)
+		public SqlCeBinaryExpressionComponent(SqlDbType sqlDbType, object firstValue, ArithmeticOperator op, object secondValue, ISqlContainer container)
 			: base(DbType.Object, firstValue, op, secondValue, container)
 		{
 			SetSqlDbType(sqlDbType);

@@ -60,10 +60,10 @@ namespace Telremex.Data.SqlServerCe.Expressions
                         IColumnComponent cColumn = subquery.Columns[ColumnSchema];
                         if (cColumn == null)
                         {
-                            ExceptionHelper.ThrowColumnDoesNotExist(ColumnSchema.Name);
+                            ExceptionHelper.ThrowColumnNotFound(ColumnSchema.Name);
                         }
                         // Columns from a subquery are qualified with its alias, e.g. "[q].[Id]".
-                        _tableName = subquery.Alias;
+                        _tableName = subquery.ReferenceSql;
                         SetName(cColumn.Name);
                     }
                     else if (ColumnExpression._tableSource is ITableComponent)
@@ -73,7 +73,7 @@ namespace Telremex.Data.SqlServerCe.Expressions
                         IColumnComponent cColumn = cTable.Columns[ColumnSchema];
                         if (cColumn == null)
                         {
-                            ExceptionHelper.ThrowColumnDoesNotExist(ColumnSchema.Name);
+                            ExceptionHelper.ThrowColumnNotFound(ColumnSchema.Name);
                         }
                         // Plain table columns stay unqualified, e.g. "[Id]".
                         _tableName = string.Empty;
@@ -189,12 +189,12 @@ namespace Telremex.Data.SqlServerCe.Expressions
                         RemoveComponent(_expression);
                     }
                     _expression = (component as IColumnComponent);
-                    base.AddComponentCore(component);
+                    base.AddComponent(component);
                 }
             }
             else
             {
-                ExceptionHelper.ThrowComponentArgument("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
         /// <summary>
@@ -203,7 +203,7 @@ namespace Telremex.Data.SqlServerCe.Expressions
         /// </summary>
         protected override bool RemoveComponent(ISqlComponent component)
         {
-            bool result = Components.Remove(component);
+            bool result = base.RemoveComponent(component);
             if (result)
             {
                 component.Site = null;

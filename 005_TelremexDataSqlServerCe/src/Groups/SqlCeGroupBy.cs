@@ -32,7 +32,7 @@ namespace Telremex.Data.SqlServerCe.Groups
         private Having having;
         private bool hasComponent = false;
         private ParameterCollection parameters;
-        private StatementBuilder builder;
+        private SqlTextBuilder builder;
 
         /// <summary>
         /// Gets the columns that participate in the group.
@@ -58,7 +58,7 @@ namespace Telremex.Data.SqlServerCe.Groups
 
         internal bool HasColumns
         {
-            get { return this.columns.Count > 0; }
+            get { return ((IColumnCollection)this.columns).Count > 0; }
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Telremex.Data.SqlServerCe.Groups
         {
             this.commandData = new CommandData();
             this.havingData = new CommandData();
-            this.builder = new StatementBuilder();
+            this.builder = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
             // The tables must be set before InitializeComponent runs, because the column
             // collection is built from this.tables and then subscribes to its changes.
@@ -177,7 +177,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                 {
                     if (this.columns != null)
                     {
-                        throw new DataException(SR.GetNotImplementErrorMessage(SR.CE_SqlCeGroupByColumnExisted));
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.columns = component as SqlCeGroupBy.ColumnCollection;
                     component.Site = this.CreateSqlSite(component);
@@ -198,7 +198,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                 {
                     if (this.having != null)
                     {
-                        throw new DataException(SR.GetNotImplementErrorMessage(SR.CE_SqlCeHavingExisted));
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.having = component as SqlCeHaving;
                     component.Site = this.CreateSqlSite(component);
@@ -207,10 +207,7 @@ namespace Telremex.Data.SqlServerCe.Groups
             }
             else
             {
-                throw new NotSupportedException(
-                    SR.GetParameterErrorMessage(SR.Param_CompositetComponentType,
-                    "component", StringConvert.GetString(this, this.GetType()),
-                    StringConvert.GetString(typeof(SqlCeGroupBy.ColumnCollection), typeof(SqlCeHaving))));
+                ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlCeGroupBy.ColumnCollection), typeof(SqlCeHaving));
             }
         }
 
@@ -253,8 +250,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                     // The column collection and the Having are fixed parts of the group and cannot
                     // be removed. Any other component leaves result false, so the code below does
                     // nothing.
-                    throw new NotSupportedException(SR.GetParameterErrorMessage(
-                        SR.Param_CannotRemoveComponent, "component", StringConvert.GetString(this, this.GetType()), StringConvert.GetString(component.GetType())));
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
             }
 
@@ -438,7 +434,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                     {
                         // A group column contributes only its ColumnName, with no alias and no
                         // parameters, which suits the GROUP BY list.
-                        container.RegisterSql(this, ColumnName);
+                        container.RegisterSql(this, SqlOrderName);
                     }
                     result = true;
                     base.Changed = false;
@@ -486,7 +482,7 @@ namespace Telremex.Data.SqlServerCe.Groups
         {
             private MultiKeyValuePairCollection<Column, ContainerItem> collection;
             private SqlCeSelectTableCollection tables;
-            private StatementBuilder builder;
+            private SqlTextBuilder builder;
             private ParameterCollection parameters;
 
             /// <summary>
@@ -497,6 +493,14 @@ namespace Telremex.Data.SqlServerCe.Groups
             public new SqlCeSelectColumn this[Column column]
             {
                 get { return this.GetColumnComponent(column) as SqlCeSelectColumn; }
+            }
+
+            /// <summary>
+            /// Gets the source tables of the group columns.
+            /// </summary>
+            internal SqlCeSelectTableCollection Tables
+            {
+                get { return this.tables; }
             }
 
             #region Event
@@ -513,7 +517,7 @@ namespace Telremex.Data.SqlServerCe.Groups
             public ColumnCollection(SqlCeSelectTableCollection tables, ISqlContainer container)
             {
                 this.collection = new MultiKeyValuePairCollection<Column, ContainerItem>();
-                this.builder = new StatementBuilder(",");
+                this.builder = new SqlTextBuilder(",");
                 this.parameters = new ParameterCollection();
                 this.BuildComponent(tables);
                 this.SetSqlContainer(container);
@@ -529,8 +533,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                 // silently skips columns that already exist.
                 if (this.collection.Contains(column))
                 {
-                    throw new ArgumentException(SR.GetParameterErrorMessage(SR.Param_DuplicateColumn,
-                        "column"));
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
 
                 // GetSelectTable throws a DataException when the column's table is not one of the
@@ -595,7 +598,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                 // The indexer is read without a Contains check, so this relies on the column being
                 // present. Removal goes through RemoveComponent so the site is cleared,
                 // CollectionChanged is raised and Changed is set.
-                return (this as ISqlContainer).RemoveComponent(this.collection[column].Value.SqlComponent);
+                return (this as ISqlContainer).Remove(this.collection[column].Value.SqlComponent);
             }
 
             /// <summary>
@@ -739,9 +742,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                 }
                 else
                 {
-                    throw new NotSupportedException(SR.GetParameterErrorMessage(SR.Param_CompositetComponentType,
-                        "component", StringConvert.GetString(this, this.GetType()),
-                        StringConvert.GetString(typeof(SqlCeSelectColumn))));
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectColumn));
                 }
 
                 // A select column whose ColumnSchema is null cannot be keyed and is rejected with
@@ -761,8 +762,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                     }
                     else
                     {
-                        throw new ArgumentException(SR.GetParameterErrorMessage(SR.Param_DuplicateItem, "ColumnSchema", key),
-                            SR.GetParameterErrorMessage(SR.Param_DuplicateItem, "ColumnSchema", key));
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                 }
                 else
@@ -813,7 +813,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                         NotifyCollectionChangedEventArgs args = new NotifyCollectionChangedEventArgs(
                             NotifyCollectionChangedAction.Remove, null, 0, new Column[]
                                 {
-                                    (component as SqlCeSelectColumn).ColumnSchema.ColumnSchema
+                                    (component as SqlCeSelectColumn).ColumnSchema.SourceColumn
                                 }, 0);
                         this.CollectionChanged(this, args);
                     }
@@ -963,7 +963,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                     // OldItems is read as key/value pairs whose values are
                     // SqlCeSelectTableCollection.Items, so each entry gives access to the table
                     // that left the collection.
-                    foreach (KeyValuePair<object, SqlCeSelectTableCollection.Items> keyValue in args.OldItems)
+                    foreach (KeyValuePair<object, SqlCeSelectTableCollection.SqlCeSelectTableItem> keyValue in args.OldItems)
                     {
                         foreach (Column column in keyValue.Value.Table.Columns.Schema)
                         {
@@ -979,7 +979,7 @@ namespace Telremex.Data.SqlServerCe.Groups
                             // A grouped column stays in the group only while its table is still a
                             // source. Each key here is compared through its ColumnSchema against
                             // the schema columns of every table that was just removed.
-                            if (columns.Contains(column.ColumnSchema))
+                            if (columns.Contains(column.SourceColumn))
                             {
                                 removeColumns.Add(column);
                             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
-using Telremex.Data.Common.Values;
 using Telremex.Data.SqlServerCe.Columns;
 using Telremex.Data.SqlServerCe.Common;
 using System.ComponentModel;
@@ -18,7 +17,7 @@ namespace Telremex.Data.SqlServerCe.Insert
         private Dictionary<ISqlComponent,CommandData> columnsCommand;
         private SqlCeInsertColumnCollection columns;
         private ParameterCollection param;
-        private SqlTextList sqlText;
+        private SqlTextBuilder sqlText;
 
         /// <summary>
         /// 데이터베이스 정보를 초기화합니다.
@@ -104,14 +103,14 @@ namespace Telremex.Data.SqlServerCe.Insert
                 // With no columns nothing is registered and the method returns false, yet Changed
                 // is still reset below, so a later call with nothing changed returns true without
                 // building.
-                if( columns.Count > 0 )
+                if( ((IColumnCollection)columns).Count > 0 )
                 {
-                    SqlTextList values = new SqlTextList( "," );
+                    SqlTextBuilder values = new SqlTextBuilder( "," );
                     CommandData data = null;
 
-                    foreach( SqlCeInsertColumn item in columns.Items )
+                    foreach( SqlCeInsertColumn item in columns.Children )
                     {
-                        data = GetValueCommand( item, item.Value );
+                        data = BuildValues( item, item.Value );
 
                         // Dictionary.Add throws if the same column instance appears twice in the
                         // collection.
@@ -165,7 +164,7 @@ namespace Telremex.Data.SqlServerCe.Insert
         protected virtual void InitInstance( )
         {
             columnsCommand = new Dictionary<ISqlComponent,CommandData>( );
-            sqlText = new SqlTextList( );
+            sqlText = new SqlTextBuilder( );
             param = new ParameterCollection( );
         }
 

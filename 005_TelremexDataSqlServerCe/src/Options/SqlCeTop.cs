@@ -12,7 +12,7 @@ namespace Telremex.Data.SqlServerCe.Options
 		#region 字段
 
 		private uint _top;
-		private SqlTextList _sqlText;
+		private SqlTextBuilder _sqlText;
 
 		#endregion
 
@@ -106,7 +106,7 @@ namespace Telremex.Data.SqlServerCe.Options
 		/// </summary>
 		protected virtual void InitInstance()
 		{
-			_sqlText = new SqlTextList();
+			_sqlText = new SqlTextBuilder();
 		}
 
 		#endregion

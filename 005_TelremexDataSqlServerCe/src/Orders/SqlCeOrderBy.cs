@@ -25,13 +25,13 @@ namespace Telremex.Data.SqlServerCe.Orders
 
 		private SqlCeOrderBy.ColumnCollection m_Columns = null;
 
-		private SqlCeSelectFromColumnCollection m_SelectFromColumns = null;
+		private SqlCeSelectColumnCollection m_SelectFromColumns = null;
 
 		private SqlCeSelectTableCollection m_SelectTables = null;
 
 		private ParameterCollection m_Parameters = new ParameterCollection();
 
-		private NotifyList<string> m_SqlBuilder = new NotifyList<string>();
+		private SqlTextBuilder m_SqlBuilder = new SqlTextBuilder();
 
 		#endregion
 
@@ -56,10 +56,10 @@ namespace Telremex.Data.SqlServerCe.Orders
 		/// <summary>
 		/// Initializes a new instance of the <see cref="SqlCeOrderBy"/> class as an instance of the <see cref="ISqlComponent"/> interface.
 		/// </summary>
-		/// <param name="columns">A <see cref="SqlCeSelectFromColumnCollection"/> instance that contains the <see cref="SqlCeSelectFromColumn"/> collection from which the <see cref="SqlCeOrderBy.ColumnCollection"/> is to be obtained.</param>
+		/// <param name="columns">A <see cref="SqlCeSelectColumnCollection"/> instance that contains the <see cref="SqlCeSelectFromColumn"/> collection from which the <see cref="SqlCeOrderBy.ColumnCollection"/> is to be obtained.</param>
 		/// <param name="tables">A <see cref="SqlCeSelectTableCollection"/> instance that contains the <see cref="SqlCeSelectTable"/> collection from which the <see cref="SqlCeOrderBy.ColumnCollection"/> is to be obtained.</param>
 		/// <param name="container">A <see cref="ISqlContainer"/> instance that represents the parent of the <see cref="SqlCeOrderBy"/>.</param>
-		public SqlCeOrderBy(SqlCeSelectFromColumnCollection columns, SqlCeSelectTableCollection tables, ISqlContainer container)
+		public SqlCeOrderBy(SqlCeSelectColumnCollection columns, SqlCeSelectTableCollection tables, ISqlContainer container)
 		{
 			// The two source collections have to be stored before CreateColumnCollection reads
 			// them. The Columns property is still null at this point, so no collection is given
@@ -191,7 +191,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 			}
 		}
 
-		private void CreateSelectFromColumnCollection(SqlCeSelectFromColumnCollection columns)
+		private void CreateSelectFromColumnCollection(SqlCeSelectColumnCollection columns)
 		{
 			if(m_SelectFromColumns != columns)
 			{
@@ -345,7 +345,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 					// This build is what calls RegisterSql/RegisterParameter back on this instance
 					// and fills m_CommandData, so m_CommandData can only be read after it returns
 					// true.
-					success = m_Columns.SqlBuilder();
+					success = ((ISqlComponent)m_Columns).SqlBuilder();
 					if(success)
 					{
 						m_SqlBuilder.Add("ORDER BY");
@@ -513,16 +513,16 @@ namespace Telremex.Data.SqlServerCe.Orders
 				if(this.Changed)
 				{
 					ISqlContainer container = this.GetSqlContainer();
-					m_BuildSql.Clear();
+					SqlBuilder.Clear();
 					// Construct the schema SQL definition.
-					m_BuildSql.Add(this.GetNewName());
+					SqlBuilder.Add(this.GetNewName());
 					// The sort keyword is added right after the column name, giving text such as
 					// "name DESC".
-					m_BuildSql.Add(this.GetSortOrder());
+					SqlBuilder.Add(this.GetSortOrder());
 					// Register the SQL script into the container.
 					if(container != null)
 					{
-						container.RegisterSql(this, m_BuildSql.ToString());
+						container.RegisterSql(this, SqlBuilder.ToString());
 					}
 					success = true;
 					base.Changed = false;
@@ -550,11 +550,11 @@ namespace Telremex.Data.SqlServerCe.Orders
 
 			private MultiKeyValuePairCollection<Column, ContainerItem> m_Columns = null;
 
-			private SqlCeSelectFromColumnCollection m_SelectFromColumns = null;
+			private SqlCeSelectColumnCollection m_SelectFromColumns = null;
 
 			private SqlCeSelectTableCollection m_SelectedTables = null;
 
-			private NotifyList<string> m_SqlBuilder = null;
+			private SqlTextBuilder m_SqlBuilder = null;
 
 			private ParameterCollection m_Parameters = null;
 
@@ -578,7 +578,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 
 			#region "Internal Methods"
 
-			internal SqlCeSelectFromColumnCollection SelectFromColumns
+			internal SqlCeSelectColumnCollection SelectFromColumns
 			{
 				get
 				{
@@ -593,7 +593,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 					{
 						if(m_SelectFromColumns != null)
 						{
-							base.Clear();
+							this.Clear();
 						}
 						m_SelectFromColumns = value;
 						base.Changed = true;
@@ -613,7 +613,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 					{
 						if(m_SelectedTables != null)
 						{
-							base.Clear();
+							this.Clear();
 							// The handler is detached from the old table collection so that
 							// removals there no longer touch this ordering.
 							m_SelectedTables.CollectionChanged -= 
@@ -635,11 +635,11 @@ namespace Telremex.Data.SqlServerCe.Orders
 
 			#region "Constructors"
 
-			internal ColumnCollection(SqlCeSelectFromColumnCollection columns, SqlCeSelectTableCollection tables, ISqlContainer container)
+			internal ColumnCollection(SqlCeSelectColumnCollection columns, SqlCeSelectTableCollection tables, ISqlContainer container)
 				: base()
 			{
 				m_Columns = new MultiKeyValuePairCollection<Column, ContainerItem>();
-				m_SqlBuilder = new NotifyList<string>(",");
+				m_SqlBuilder = new SqlTextBuilder(",");
 				m_Parameters = new ParameterCollection();
 				this.SelectFromColumns = columns;
 				this.SelectedTables = tables;
@@ -828,8 +828,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 				}
 				else
 				{
-					throw new ArgumentException(
-						Resources.GetString("ExceptionComponentColumnSchema", component));
+					ExceptionHelper.ThrowInvalidComponent("component", component);
 				}
 			}
 
@@ -946,7 +945,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 
 			#region "Private Methods"
 
-			private SqlCeSelectTable GetSelectTable(Telremex.Data.Common.Column column)
+			private SqlCeSelectTable GetSelectTable(Telremex.Data.Column column)
 			{
 				SqlCeSelectTable table = null;
 				try
@@ -957,8 +956,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 				}
 				catch
 				{
-					throw new ArgumentException(
-					Resources.GetString("ExceptionColumnSelectTableOrder", column.Name));
+					ExceptionHelper.ThrowColumnNotFound(column.Name);
 				}
 				return table;
 			}
@@ -974,7 +972,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 					// OldItems holds key/value pairs whose values are table components, so every
 					// schema column of each removed table is gathered first and then compared
 					// against the ordered keys.
-					foreach(KeyValuePair<object, SqlCeSelectTableCollection.SqlCeFromTableComponent> element in e.OldItems)
+					foreach(KeyValuePair<object, SqlCeSelectTableCollection.SqlCeSelectTableItem> element in e.OldItems)
 					{
 						foreach(Column column in element.Value.Table.Columns.Schema)
 						{

@@ -20,7 +20,7 @@ namespace Telremex.Data.SqlServerCe.Relations
 		private TableComponent _tableComponent;
 		private CommandData _commandData;
 		private ParameterCollection _parameters;
-		private SqlTextList _sqlTexts;
+		private SqlTextBuilder _sqlTexts;
 
 		/// <summary>
 		/// Gets the data schema of join source.
@@ -165,7 +165,7 @@ namespace Telremex.Data.SqlServerCe.Relations
 					if (GetSqlSite() != null)
 					{
 						ISqlMapper mapper = GetSqlSite().Mapper;
-						GetDataFactory().TableFactory.InitializeSchema(_tableComponent.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+						GetDataFactory().TableFactory.InitDataSchema(_tableComponent.DataSchema, mapper.ProviderName, mapper.ConnectionString);
 					}
 					args.NewChildComponent = _tableForm;
 					args.NewValue = _tableComponent.DataSchema;
@@ -176,7 +176,7 @@ namespace Telremex.Data.SqlServerCe.Relations
 			{
 				// Only SqlCeSelectTable children are accepted; any other type raises an error and
 				// leaves the current child unchanged.
-				ExceptionBuilder.Instance.Argument.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlCeSelectTable) });
+				ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlCeSelectTable));
 			}
 		}
 
@@ -404,7 +404,7 @@ namespace Telremex.Data.SqlServerCe.Relations
 		protected virtual void InitInstance()
 		{
 			_commandData = new CommandData();
-			_sqlTexts = new SqlTextList();
+			_sqlTexts = new SqlTextBuilder();
 			_parameters = new ParameterCollection();
 		}
 	}

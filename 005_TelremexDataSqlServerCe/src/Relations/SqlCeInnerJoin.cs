@@ -9,7 +9,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
 		private Telremex.Data.SqlServerCe.Conditions.SqlCeJoinOn onCondition;
 		private CommandData onCommand;
 		private ParameterCollection sqlParameters;
-		private SqlPartList sqlParts;
+		private SqlTextBuilder sqlParts;
 		private Telremex.Data.SqlServerCe.Tables.SqlCeSelectTableCollection selectTables;
 
 		/// <summary>
@@ -164,7 +164,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
 					// supplies the provider name and connection string.
 					if (GetSqlSite() != null) {
 						ISqlMapper mapper = GetSqlSite().Mapper;
-						GetDataFactory().TableFactory.LoadSchema(tableComponent.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+						GetDataFactory().TableFactory.InitDataSchema(tableComponent.DataSchema, mapper.ProviderName, mapper.ConnectionString);
 					}
 					arg.NewChildComponent = tableForm;
 					arg.NewValue = tableComponent.DataSchema;
@@ -180,7 +180,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
 			}
 			else {
 				// Any other component type is rejected, with the two accepted types listed.
-				Errors.Throw.InvalidType.Raise("component", this, new System.Type[]{typeof(Telremex.Data.SqlServerCe.Tables.SqlCeSelectTable), typeof(Telremex.Data.SqlServerCe.Conditions.SqlCeJoinOn)});
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new System.Type[]{typeof(Telremex.Data.SqlServerCe.Tables.SqlCeSelectTable), typeof(Telremex.Data.SqlServerCe.Conditions.SqlCeJoinOn)});
 			}
 		}
 
@@ -297,7 +297,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
 						result = ((ISqlComponent)onCondition).SqlBuilder();
 					}
 					if (result) {
-						SqlPartList parts = sqlParts;
+						SqlTextBuilder parts = sqlParts;
 						// The text reads "INNER JOIN", then the table SQL, then the condition SQL.
 						// The parameters are added in the same order so they line up with the
 						// text.
@@ -354,13 +354,13 @@ namespace Telremex.Data.SqlServerCe.Relations {
 			// children may register SQL or parameters straight away.
 			tableCommand = new CommandData();
 			onCommand = new CommandData();
-			sqlParts = new SqlPartList();
+			sqlParts = new SqlTextBuilder();
 			sqlParameters = new ParameterCollection();
 		}
 
 		private void ValidateOnCondition() {
 			if (!onCondition.IsActive) {
-				Errors.Throw.Operation.InactiveCondition();
+				ExceptionHelper.ThrowInvalidCondition();
 			}
 		}
 

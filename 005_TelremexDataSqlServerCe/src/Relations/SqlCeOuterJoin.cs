@@ -4,7 +4,6 @@ namespace Telremex.Data.SqlServerCe.Relations {
     using System.ComponentModel;
     using System.Collections.Generic;
     using Telremex.Collections.Generic;
-    using Telremex.Collections.ObjectModel;
     using Telremex.Data.Common;
     using Telremex.Data.SqlServerCe.Common;
     using Telremex.Data.SqlServerCe.Conditions;
@@ -53,7 +52,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
         /// <summary>
         /// Represents the <see cref='sql'/> field.
         /// </summary>
-        private SqlStringList sql = null;
+        private SqlTextBuilder sql = null;
 
         /// <summary>
         /// Represents the <see cref='connectorText'/> field.
@@ -157,10 +156,10 @@ namespace Telremex.Data.SqlServerCe.Relations {
         /// </summary>
         /// <returns>A <see cref='SqlComponentCollection'/> instance.</returns>
         protected override SqlComponentCollection GetSqlComponentCollection() {
-            return new SqlComponentCollection(
+            return new SqlComponentCollection(new ISqlComponent[] {
                 this.tableComponent,
                 this.onComponent
-            );
+            });
         }
 
         /// <summary>
@@ -198,13 +197,13 @@ namespace Telremex.Data.SqlServerCe.Relations {
             // first call.
             if (Changed || string.IsNullOrEmpty(this.connectorText)) {
                 switch (joinType) {
-                    case OuterJoinType.LeftOuter:
+                    case OuterJoinType.Left:
                         this.connectorText = "LEFT OUTER JOIN";
                         break;
-                    case OuterJoinType.RightOuter:
+                    case OuterJoinType.Right:
                         this.connectorText = "RIGHT OUTER JOIN";
                         break;
-                    case OuterJoinType.FullOuter:
+                    case OuterJoinType.Full:
                         this.connectorText = "FULL OUTER JOIN";
                         break;
                 }
@@ -258,7 +257,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
                     this.tableForm = component as SqlCeSelectTable;
                     if (GetSqlSite() != null) {
                         ISqlMapper mapper = GetSqlSite().Mapper;
-                        GetDataFactory().TableFactory.Fill(tableForm.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+                        GetDataFactory().TableFactory.InitDataSchema(tableForm.DataSchema, mapper.ProviderName, mapper.ConnectionString);
                     }
                     arg.NewChildComponent = this.tableComponent;
                     arg.NewValue = this.tableForm.DataSchema;
@@ -271,13 +270,13 @@ namespace Telremex.Data.SqlServerCe.Relations {
                 if (on != null) {
                     if (on != this.onComponent) {
                         this.onComponent = component as SqlCeJoinOn;
-                        this.onComponent.Site = CreateSqlSite(this.onComponent);
+                        ((ISqlComponent)this.onComponent).Site = CreateSqlSite(this.onComponent);
                         Changed = true;
                     }
                 } else {
                     // Any component that is neither a select table nor a join condition is
                     // rejected with an exception.
-                    ErrorHelper.Argument.ThrowContainerMismatch("component", this, new Type[] { typeof(SqlCeSelectTable), typeof(SqlCeJoinOn) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlCeSelectTable), typeof(SqlCeJoinOn) });
                 }
             }
         }
@@ -404,7 +403,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
                     // table fails.
                     success = this.tableComponent.SqlBuilder();
                     if (success) {
-                        success = this.onComponent.SqlBuilder();
+                        success = ((ISqlComponent)this.onComponent).SqlBuilder();
                     }
                     if (success) {
                         // The order keyword, table, ON text produces, for example, "LEFT OUTER
@@ -453,7 +452,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
         protected virtual void InitInstance() {
             this.tableData = new CommandData();
             this.onData = new CommandData();
-            this.sql = new SqlStringList();
+            this.sql = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
         }
 
@@ -462,7 +461,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
         /// </summary>
         private void CheckOnComponentActive() {
             if ((this.onComponent != null) && !this.onComponent.IsActive) {
-                ErrorHelper.Operation.ThrowNotActive();
+                ExceptionHelper.ThrowInvalidCondition();
             }
         }
     }

@@ -64,7 +64,7 @@ namespace Telremex.Data.SqlServerCe.Tables
             return rvalue;
         }
 
-        protected override ColumnSchema CreateColumnSchema(global::Telremex.Data.Common.Column[] schema, TableComponent table)
+        protected override ColumnSchema CreateColumnSchema(global::Telremex.Data.Column[] schema, TableComponent table)
         {
             return new SqlCeDeleteColumnSchema(schema, table as SqlCeDeleteTable);
         }

@@ -13,7 +13,7 @@ namespace Telremex.Data.SqlServerCe.Tables
 	/// </summary>
 	public class SqlCeSelectTable: TableComponent
 	{
-		internal SqlStatementList sqlStatements;
+		internal SqlTextBuilder sqlStatements;
 
 		/// <summary>
 		/// 获取当前 SELECT 的固定输出列
@@ -132,7 +132,7 @@ namespace Telremex.Data.SqlServerCe.Tables
             do
             {
                 isRetrying = false;
-                fields = GetDataFactory().TableFactory.GetColumnList(DataSchema);
+                fields = GetDataFactory().TableFactory.GetColumnFieldInfos(DataSchema);
 
                 foreach (ColumnFieldInfo field in fields.Values)
                 {
@@ -156,7 +156,7 @@ namespace Telremex.Data.SqlServerCe.Tables
                     else
                     {
                         // A field still null after the single retry is a hard failure.
-                        ExceptionHelper.ThrowColumnInitFailed(field.FieldInfo.Name);
+                        ExceptionHelper.ThrowColumnNotFound(field.FieldInfo.Name);
                     }
                 }
             } while (isRetrying);
@@ -170,8 +170,8 @@ namespace Telremex.Data.SqlServerCe.Tables
 
             // Each instance gets its own generated alias, keeping two subqueries in one query from
             // sharing a name.
-            referenceSql = SqlNameGenerator.NewName();
-            sqlStatements = new SqlStatementList();
+            referenceSql = UniqueNames.Table.Next();
+            sqlStatements = new SqlTextBuilder();
         }
 	}
 }

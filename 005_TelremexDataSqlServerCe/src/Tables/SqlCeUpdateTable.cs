@@ -68,7 +68,7 @@ namespace Telremex.Data.SqlServerCe.Tables
 
       /// <inheritdoc />
       protected override Telremex.Data.Common.ColumnSchema CreateColumnSchema(
-         Telremex.Data.Common.Column[] schema,
+         Telremex.Data.Column[] schema,
          Telremex.Data.Common.TableComponent table)
       {
          return new Columns.SqlCeUpdateColumnSchema(schema, table as SqlCeUpdateTable);
