@@ -85,7 +85,7 @@ namespace Telremex.Data.SqlServerCe.Common
 
 			TypeMap typeMap = FindDefaultMap(type);
 
-			if (typeMap != null)
+			if (typeMap != null && typeMap.ContainsKey(Instance))
 			{
 				sqlDbType = (SqlDbType)typeMap[Instance.MapperID];
 			}
@@ -99,7 +99,7 @@ namespace Telremex.Data.SqlServerCe.Common
 
 			TypeMap typeMap = FindDefaultMap(dbType);
 
-			if (typeMap != null)
+			if (typeMap != null && typeMap.ContainsKey(Instance))
 			{
 				sqlDbType = (SqlDbType)typeMap[Instance.MapperID];
 			}

@@ -16,13 +16,15 @@ namespace Telremex.Data.SqlServerCe.Tables
 	/// </summary>
 	public class SqlCeSelectTableCollection : RelationTableCollection
 	{
+		// Filled here rather than in the constructor body: the base constructor already places
+		// this collection in its statement, which reads the components.
 		private object firstDataSchema;
 		private ISqlComponent firstComponent;
-		private CommandData selectCommand;
-		private NotifyDictionary<object, SqlCeSelectTableItem> dataSchemaLookup;
-		private Dictionary<ISqlComponent, CommandData> sqlCommandSet;
-		private SqlTextBuilder sqlText;
-		private ParameterCollection parameters;
+		private CommandData selectCommand = new CommandData();
+		private NotifyDictionary<object, SqlCeSelectTableItem> dataSchemaLookup = new NotifyDictionary<object, SqlCeSelectTableItem>();
+		private Dictionary<ISqlComponent, CommandData> sqlCommandSet = new Dictionary<ISqlComponent, CommandData>();
+		private SqlTextBuilder sqlText = new SqlTextBuilder();
+		private ParameterCollection parameters = new ParameterCollection();
 
 		/// <summary>
 		/// Raised when a table enters or leaves the collection; removed entries come as
@@ -45,7 +47,6 @@ namespace Telremex.Data.SqlServerCe.Tables
 		public SqlCeSelectTableCollection(ISqlContainer container)
 			: base(container)
 		{
-			InitInstance();
 		}
 
 		/// <summary>
@@ -393,15 +394,6 @@ namespace Telremex.Data.SqlServerCe.Tables
 		protected override OuterJoin CreateFullOuterJoin(object dataSchema)
 		{
 			return CreateOuterJoin(OuterJoinType.Full, dataSchema);
-		}
-
-		protected virtual void InitInstance()
-		{
-			dataSchemaLookup = new NotifyDictionary<object, SqlCeSelectTableItem>();
-			sqlCommandSet = new Dictionary<ISqlComponent, CommandData>();
-			selectCommand = new CommandData();
-			sqlText = new SqlTextBuilder();
-			parameters = new ParameterCollection();
 		}
 
 		/// <summary>
