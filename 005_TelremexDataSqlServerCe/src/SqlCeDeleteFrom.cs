@@ -504,8 +504,8 @@ namespace Telremex.Data.SqlServerCe
             if (GetSqlSite() != null)
             {
                 ISqlMapper mapper = GetSqlSite().Mapper;
-                GetDataFactory().TableFactory.InitDataSchema(dataSchema,
-                    mapper.ProviderName, mapper.ConnectionString);
+                GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
         }
 

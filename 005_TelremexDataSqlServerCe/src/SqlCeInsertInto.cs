@@ -552,7 +552,8 @@ namespace Telremex.Data.SqlServerCe
 			if ( null != GetSqlSite() )
 			{
 				var mapper = GetSqlSite().Mapper;
-				GetDataFactory().TableFactory.InitDataSchema( this.mTable.DataSchema, mapper.ProviderName, mapper.ConnectionString );
+				GetDataFactory().TableFactory.SetDatabaseProvider(this.mTable.DataSchema, mapper.ProviderName);
+				GetDataFactory().TableFactory.SetUpDataProvider(this.mTable.DataSchema, mapper.ConnectionString);
 			}
 		}
 

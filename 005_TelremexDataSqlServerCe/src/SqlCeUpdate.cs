@@ -681,7 +681,8 @@ namespace Telremex.Data.SqlServerCe
 			if (this.GetSqlSite() != null)
 			{
 				ISqlMapper mapper = this.GetSqlSite().Mapper;
-				this.GetDataFactory().TableFactory.InitDataSchema(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+				this.GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+				this.GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
 			}
 		}
 

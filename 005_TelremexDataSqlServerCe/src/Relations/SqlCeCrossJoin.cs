@@ -165,7 +165,8 @@ namespace Telremex.Data.SqlServerCe.Relations
 					if (GetSqlSite() != null)
 					{
 						ISqlMapper mapper = GetSqlSite().Mapper;
-						GetDataFactory().TableFactory.InitDataSchema(_tableComponent.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+						GetDataFactory().TableFactory.SetDatabaseProvider(_tableComponent.DataSchema, mapper.ProviderName);
+						GetDataFactory().TableFactory.SetUpDataProvider(_tableComponent.DataSchema, mapper.ConnectionString);
 					}
 					args.NewChildComponent = _tableForm;
 					args.NewValue = _tableComponent.DataSchema;

@@ -164,7 +164,8 @@ namespace Telremex.Data.SqlServerCe.Relations {
 					// supplies the provider name and connection string.
 					if (GetSqlSite() != null) {
 						ISqlMapper mapper = GetSqlSite().Mapper;
-						GetDataFactory().TableFactory.InitDataSchema(tableComponent.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+						GetDataFactory().TableFactory.SetDatabaseProvider(tableComponent.DataSchema, mapper.ProviderName);
+						GetDataFactory().TableFactory.SetUpDataProvider(tableComponent.DataSchema, mapper.ConnectionString);
 					}
 					arg.NewChildComponent = tableForm;
 					arg.NewValue = tableComponent.DataSchema;

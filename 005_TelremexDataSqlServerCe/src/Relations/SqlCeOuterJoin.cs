@@ -257,7 +257,8 @@ namespace Telremex.Data.SqlServerCe.Relations {
                     this.tableForm = component as SqlCeSelectTable;
                     if (GetSqlSite() != null) {
                         ISqlMapper mapper = GetSqlSite().Mapper;
-                        GetDataFactory().TableFactory.InitDataSchema(tableForm.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+                        GetDataFactory().TableFactory.SetDatabaseProvider(tableForm.DataSchema, mapper.ProviderName);
+                        GetDataFactory().TableFactory.SetUpDataProvider(tableForm.DataSchema, mapper.ConnectionString);
                     }
                     arg.NewChildComponent = this.tableComponent;
                     arg.NewValue = this.tableForm.DataSchema;
