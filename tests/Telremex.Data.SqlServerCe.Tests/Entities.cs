@@ -105,3 +105,16 @@ namespace Telremex.Data.SqlServerCe.Tests
 		}
 	}
 }
+
+namespace Telremex.Data.SqlServerCe.Tests
+{
+	[Procedure("GetOrders")]
+	public class GetOrdersProcedure
+	{
+	}
+
+	[Function("OrderTotal", FunctionType.Table)]
+	public class OrderTotalFunction
+	{
+	}
+}
