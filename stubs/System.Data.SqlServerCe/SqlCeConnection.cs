@@ -1,11 +1,16 @@
 // Stand-in for System.Data.SqlServerCe.SqlCeConnection (SQL Server Compact is served by no registry).
 // It opens the database file named by "Data Source" in the connection string with SQLite
-// (Mono.Data.Sqlite over libsqlite3). What SQLite lacks beside SQL Server Compact:
+// (Mono.Data.Sqlite from Debian's mono-complete, over libsqlite3-0). The provider's SQL text runs
+// unchanged: [bracket] names, @name parameters, INNER/LEFT/RIGHT/FULL OUTER and CROSS JOIN,
+// WHERE with =, <>, LIKE, BETWEEN, IN, GROUP BY/HAVING, ORDER BY, AVG/COUNT/MAX/MIN/SUM,
+// INSERT/UPDATE/DELETE. What SQLite lacks beside SQL Server Compact:
+//  - SELECT TOP(n) (SqlCeSelectFrom.Top): SQLite has no TOP, so such a SELECT fails to prepare;
+//  - OUT parameters ("@name OUT", SqlCeParameterComponent with ParameterDirection.Output) and stored
+//    procedures: SQLite has neither (the provider refuses procedures and functions itself);
 //  - the connection keys Password, Encrypt, Max Database Size, Mode etc. are dropped (no encryption);
 //  - a missing file is created on Open (SQL Server Compact needs SqlCeEngine.CreateDatabase first);
-//  - SQL text runs as SQLite reads it: [bracket] names, @name parameters, INNER/LEFT JOIN, GROUP BY,
-//    HAVING, ORDER BY and AVG/COUNT/MAX/MIN/SUM run as they are; TOP n, RIGHT/FULL OUTER JOIN
-//    (before SQLite 3.39), stored procedures, OUT parameters and T-SQL functions do not.
+//  - column types are SQLite affinities: sizes are not enforced and values come back as SQLite
+//    stores them (an aggregate of integers comes back as Int64, AVG as Double).
 using System.Data;
 using System.Data.Common;
 using Mono.Data.Sqlite;
