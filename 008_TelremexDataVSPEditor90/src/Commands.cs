@@ -175,13 +175,13 @@ namespace Telremex.Data.VSPEditor90
 											}
 											else
 											{
-												userRelationObj = item.Relations.FindUserRelation(tableObject.Namespace, tableObject.TypeName, TableStatus.None);
+												userRelationObj = item.Relations.FindUserRelation(tableObject.Namespace, tableObject.TypeName, TableStatus.PrimaryOrUniqueTable);
 											}
 
 											if (userRelationObj == null)
 											{
 												userRelationObj = new UserRelationObject();
-												userRelationObj.TableStatus = TableStatus.None;
+												userRelationObj.TableStatus = TableStatus.PrimaryOrUniqueTable;
 												userRelationObj.ColumnPairs = new ColumnObjectPairList(userRelationObj);
 												foreach (ColumnPair pair in relation.ColumnPairs)
 												{

@@ -11,7 +11,7 @@ namespace Telremex.Data.VSPEditor90
 	{
 		internal static partial class CustomProvider
 		{
-			internal static void PopulateTables(ref Database database, List<TableInfo> selectedTables, DataObjectGroup group, bool includeViews, bool includeForeignTables, bool includeCalculatedColumns, bool includeHiddenColumns)
+			internal static void PopulateTables(ref Database database, List<DbProviders.DbObject> selectedTables, DataObjectGroup group, bool includeViews, bool includeForeignTables, bool includeCalculatedColumns, bool includeHiddenColumns)
 			{
 				// With nothing selected, no schema is queried and views are not loaded either.
 				if (selectedTables == null || selectedTables.Count < 1)
@@ -41,8 +41,8 @@ namespace Telremex.Data.VSPEditor90
 					// Tables already in the document are dropped from the selection so they are
 					// not built a second time; they still seed the tables list below, which stops
 					// link-following from adding them again.
-					List<TableInfo> list = new List<TableInfo>();
-					foreach (TableInfo tableReference in selectedTables)
+					List<DbProviders.DbObject> list = new List<DbProviders.DbObject>();
+					foreach (DbProviders.DbObject tableReference in selectedTables)
 					{
 						if (database.Tables.Find(tableReference.Schema, tableReference.Name) == null)
 						{
@@ -51,23 +51,23 @@ namespace Telremex.Data.VSPEditor90
 					}
 					selectedTables = list;
 				}
-				List<TableInfo> currentTables = new List<TableInfo>(selectedTables);
-				List<TableInfo> childTables = new List<TableInfo>();
-				List<TableInfo> tables = new List<TableInfo>();
-				List<TableInfo> addedTables;
-				TableInfo currentTable;
+				List<DbProviders.DbObject> currentTables = new List<DbProviders.DbObject>(selectedTables);
+				List<DbProviders.DbObject> childTables = new List<DbProviders.DbObject>();
+				List<DbProviders.DbObject> tables = new List<DbProviders.DbObject>();
+				List<DbProviders.DbObject> addedTables;
+				DbProviders.DbObject currentTable;
 				foreach (Table existingTable in database.Tables)
 				{
-					currentTable = new TableInfo(existingTable.DatabaseName, existingTable.Schema, existingTable.Name);
+					currentTable = new DbProviders.DbObject(existingTable.DatabaseName, existingTable.Schema, existingTable.Name);
 					tables.Add(currentTable);
 				}
-				foreach (TableInfo tableReference in selectedTables)
+				foreach (DbProviders.DbObject tableReference in selectedTables)
 				{
 					tables.Add(tableReference);
 				}
 				while (currentTables != null && currentTables.Count > 0)
 				{
-					foreach (TableInfo currentReference in currentTables)
+					foreach (DbProviders.DbObject currentReference in currentTables)
 					{
 						columnSchema = SqlProvider.GetColumns(database.ConnectionString, currentReference.QualifiedName);
 						// Quotes in schema or table names are doubled so the DataTable.Select
@@ -95,7 +95,7 @@ namespace Telremex.Data.VSPEditor90
 					if (childTables != null && childTables.Count > 0)
 					{
 						currentTables = childTables;
-						childTables = new List<TableInfo>();
+						childTables = new List<DbProviders.DbObject>();
 					}
 					else
 					{
@@ -103,7 +103,7 @@ namespace Telremex.Data.VSPEditor90
 						childTables = null;
 					}
 				}
-				foreach (TableInfo tableReference in selectedTables)
+				foreach (DbProviders.DbObject tableReference in selectedTables)
 				{
 					table = new Table(database, tableReference.Schema, tableReference.Name);
 					database.Tables.Add(table);

@@ -13,14 +13,14 @@ namespace Telremex.Data.VSPEditor90
             /// foreign keys. A null or empty list means all tables from the provider. Tables found
             /// by following keys are appended to providerTables, so a caller's list grows.
             /// </summary>
-            internal static void CreateObjectModel(ref Telremex.Data.VSPEditor.SqlobjectXml.Database database, System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbTable> providerTables)
+            internal static void CreateObjectModel(ref Telremex.Data.VSPEditor.SqlobjectXml.Database database, System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> providerTables)
             {
-                System.Collections.Generic.Dictionary<string, Telremex.Data.VSPEditor90.DbProviders.DbTable> providers;
+                System.Collections.Generic.Dictionary<string, Telremex.Data.VSPEditor90.DbProviders.DbObject> providers;
                 // Only an empty or missing list triggers a full load; a non-empty list is taken as
                 // the complete starting set.
                 if (providerTables == null || providerTables.Count < 1) {
                     providers = Telremex.Data.VSPEditor90.DbProviders.DbProviderFactory.Instance.GetTables(database.ConnectionString, false);
-                    providerTables = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbTable>(providers.Values);
+                    providerTables = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject>(providers.Values);
                 }
                 // Unique constraints and foreign keys are fetched once for the whole database and
                 // filtered per table with DataTable.Select, which avoids a round trip for each
@@ -42,11 +42,11 @@ namespace Telremex.Data.VSPEditor90
                 // tables first seen at this level. The walk ends when a level adds nothing, so
                 // GetReferencedTables must skip tables already in providerTables or a cycle of
                 // keys would never finish.
-                System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbTable> tablesToScan = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbTable>(providerTables);
-                System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbTable> nextTables = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbTable>();
-                System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbTable> relatedTables = null;
+                System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> tablesToScan = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject>(providerTables);
+                System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> nextTables = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject>();
+                System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> relatedTables = null;
                 while (tablesToScan != null && tablesToScan.Count > 0) {
-                    foreach (Telremex.Data.VSPEditor90.DbProviders.DbTable scanTable in tablesToScan) {
+                    foreach (Telremex.Data.VSPEditor90.DbProviders.DbObject scanTable in tablesToScan) {
                         tables = Telremex.Data.VSPEditor90.DbProviders.DbProviderFactory.Instance.GetColumns(database.ConnectionString, scanTable.FullName);
                         // A table without a schema has to be matched with "is NULL", because
                         // comparing to an empty string in a DataTable filter does not match a null
@@ -78,7 +78,7 @@ namespace Telremex.Data.VSPEditor90
                         // A fresh list is needed because tablesToScan is being iterated by the
                         // next pass while new finds are added.
                         tablesToScan = nextTables;
-                        nextTables = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbTable>();
+                        nextTables = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject>();
                     } else {
                         tablesToScan = null;
                         nextTables = null;
@@ -87,7 +87,7 @@ namespace Telremex.Data.VSPEditor90
                 // The model's table list is always replaced, never merged, so any earlier tables
                 // on database are discarded.
                 database.Tables = new Telremex.Data.VSPEditor.SqlobjectXml.TableList(database);
-                foreach (Telremex.Data.VSPEditor90.DbProviders.DbTable providerTable in providerTables) {
+                foreach (Telremex.Data.VSPEditor90.DbProviders.DbObject providerTable in providerTables) {
                     table2 = new Telremex.Data.VSPEditor.SqlobjectXml.Table(database, providerTable.Schema, providerTable.Name);
                     database.Tables.Add(table2);
                     tables = Telremex.Data.VSPEditor90.DbProviders.DbProviderFactory.Instance.GetColumns(database.ConnectionString, providerTable.FullName);

@@ -13,7 +13,7 @@ namespace Telremex.Data.VSPEditor90
             /// match the table, ignoring case. The first matching row returns true, so duplicate
             /// rows change nothing.
             /// </summary>
-            private static bool IsKeyColumn(SchemaTableDefinition table, DataRow column, DataRow[] rows)
+            private static bool IsKeyColumn(DbProviders.DbObject table, DataRow column, DataRow[] rows)
             {
                 // A null table, column or row array gives false instead of throwing. An empty
                 // array also ends in false.
@@ -60,7 +60,7 @@ namespace Telremex.Data.VSPEditor90
             /// Forwards to the shared table check, so a key column matches by table and column name
             /// only.
             /// </summary>
-            private static bool IsTableKeyColumn(TableDefinition table, DataRow column, DataRow[] rows)
+            private static bool IsTableKeyColumn(DbProviders.DbObject table, DataRow column, DataRow[] rows)
             {
                 return MatchesTableColumn(table, column, rows);
             }
@@ -68,7 +68,7 @@ namespace Telremex.Data.VSPEditor90
             /// <summary>
             /// Same check as IsKeyColumn, applied to a ColumnLinkIndex's schema and table names.
             /// </summary>
-            private static bool IsIndexColumn(ColumnLinkIndex table, DataRow column, DataRow[] rows)
+            private static bool IsIndexColumn(DbProviders.ColumnLinkIndex table, DataRow column, DataRow[] rows)
             {
                 if (table == null || column == null || rows == null)
                 {
@@ -104,17 +104,17 @@ namespace Telremex.Data.VSPEditor90
                 return false;
             }
 
-            private static bool IsIndexColumn(TableDefinition table, DataRow column, DataRow[] rows)
+            private static bool IsIndexColumn(DbProviders.DbObject table, DataRow column, DataRow[] rows)
             {
                 return MatchesTableColumn(table, column, rows);
             }
 
-            private static bool IsForeignKeyColumn(TableDefinition table, DataRow column, DataRow[] rows)
+            private static bool IsForeignKeyColumn(DbProviders.DbObject table, DataRow column, DataRow[] rows)
             {
                 return MatchesTableColumn(table, column, rows);
             }
 
-            private static bool IsConstraintColumn(TableDefinition table, DataRow column, DataRow[] rows)
+            private static bool IsConstraintColumn(DbProviders.DbObject table, DataRow column, DataRow[] rows)
             {
                 return MatchesTableColumn(table, column, rows);
             }
@@ -124,7 +124,7 @@ namespace Telremex.Data.VSPEditor90
             /// and constraints. It returns true at the first row whose table and column both match,
             /// ignoring case.
             /// </summary>
-            private static bool MatchesTableColumn(TableDefinition table, DataRow column, DataRow[] rows)
+            private static bool MatchesTableColumn(DbProviders.DbObject table, DataRow column, DataRow[] rows)
             {
                 if (table == null || column == null || rows == null)
                 {

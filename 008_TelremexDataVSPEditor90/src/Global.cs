@@ -13,7 +13,7 @@ namespace Telremex.Data.VSPEditor90
             /// for each. Tables already in the list are skipped. Only new tables are built;
             /// existing ones keep their columns and relations untouched.
             /// </summary>
-            internal static void SetSchema(ref Telremex.Data.VSPEditor.SqlobjectXml.Database database, List<DbProviders.DbProvider> providers, Telremex.Data.VSPEditor.SqlobjectXml.DataObjectGroup group, bool includeSystemTables, bool forVsDataSet, bool rollback, bool refresh)
+            internal static void SetSchema(ref Telremex.Data.VSPEditor.SqlobjectXml.Database database, List<DbProviders.DbObject> providers, Telremex.Data.VSPEditor.SqlobjectXml.DataObjectGroup group, bool includeSystemTables, bool forVsDataSet, bool rollback, bool refresh)
             {
                 // With no providers there is nothing to add, so the method leaves the table list
                 // and the group as they are, even when system tables were requested.
@@ -50,8 +50,8 @@ database);
                 {
                     // Drops providers whose table is already in the model, so a second call for
                     // the same table adds no duplicate Table object.
-                    List<DbProviders.DbProvider> missing = new List<DbProviders.DbProvider>();
-                    foreach (DbProviders.DbProvider p in
+                    List<DbProviders.DbObject> missing = new List<DbProviders.DbObject>();
+                    foreach (DbProviders.DbObject p in
  providers)
                     {
                         if (database.Tables.Find(p.Schema, p.Name) == null)
@@ -73,33 +73,33 @@ database);
                     // schemaReadNext gathers the next one. For example, if A refers to B and B
                     // refers to C, the first pass reads A and finds B, the second reads B and
                     // finds C, and the third finds nothing and stops.
-                    List<DbProviders.DbProvider> schemaQuery = new List<DbProviders.DbProvider>(providers);
+                    List<DbProviders.DbObject> schemaQuery = new List<DbProviders.DbObject>(providers);
                     {
                         // Every table already in the model or already queued. GetSchema is given
                         // this list so that a table reached twice, or through a cycle of links, is
                         // not queued again, which lets the loop end.
-                        List<DbProviders.DbProvider> knownProviders = new List<DbProviders.DbProvider>();
+                        List<DbProviders.DbObject> knownProviders = new List<DbProviders.DbObject>();
                         {
-                            List<DbProviders.DbProvider> schemaReadNext = new List<DbProviders.DbProvider>();
+                            List<DbProviders.DbObject> schemaReadNext = new List<DbProviders.DbObject>();
                             {
-                                List<DbProviders.DbProvider>
+                                List<DbProviders.DbObject>
  schemaToReadNext = null;
                                 {
-                                    DbProviders.DbProvider p = null;
+                                    DbProviders.DbObject p = null;
                                     foreach (Telremex.Data.VSPEditor.SqlobjectXml.Table t in
  database.Tables)
                                     {
-                                        p = new DbProviders.DbProvider(t.DatabaseName, t.Schema, t.Name);
+                                        p = new DbProviders.DbObject(t.DatabaseName, t.Schema, t.Name);
                                         knownProviders.Add(p);
                                     }
-                                    foreach (DbProviders.DbProvider p1 in
+                                    foreach (DbProviders.DbObject p1 in
  providers)
                                     {
                                         knownProviders.Add(p1);
                                     }
                                     while (schemaQuery != null && schemaQuery.Count > 0)
                                     {
-                                        foreach (DbProviders.DbProvider p2 in
+                                        foreach (DbProviders.DbObject p2 in
  schemaQuery)
                                         {
                                             columns =
@@ -144,7 +144,7 @@ database);
                                         if (schemaReadNext != null && schemaReadNext.Count > 0)
                                         {
                                             schemaQuery = schemaReadNext;
-                                            schemaReadNext = new List<DbProviders.DbProvider>();
+                                            schemaReadNext = new List<DbProviders.DbObject>();
                                         }
                                         else
                                         {
@@ -154,7 +154,7 @@ database);
                                     }
                                     // Runs after the walk so that providers also holds every table
                                     // found through links, and each gets built exactly once.
-                                    foreach (DbProviders.DbProvider p3 in
+                                    foreach (DbProviders.DbObject p3 in
  providers)
                                     {
                                         table = new Telremex.Data.VSPEditor.SqlobjectXml.Table(

@@ -17,14 +17,14 @@ namespace Telremex.Data.VSPEditor90 {
             /// discarded. When links is null or empty, every procedure in the database is listed
             /// and imported instead.
             /// </summary>
-            internal static void LoadProcedures(ref Telremex.Data.VSPEditor.SqlobjectXml.Database db, System.Collections.Generic.List<ColumnLinkIndex> links) {
-                System.Collections.Generic.Dictionary<string, ColumnLinkIndex> found;
+            internal static void LoadProcedures(ref Telremex.Data.VSPEditor.SqlobjectXml.Database db, System.Collections.Generic.List<DbProviders.DbObject> links) {
+                System.Collections.Generic.Dictionary<string, DbProviders.DbObject> found;
                 if (((links == null) 
                             || (links.Count < 1))) {
                     // Only the values of the returned dictionary are used; its keys are ignored
                     // here.
                     found = Telremex.Data.VSPEditor90.DbProviders.SqlSchema.Procedures.GetProcedures(db.ConnectionString, false);
-                    links = new System.Collections.Generic.List<ColumnLinkIndex>(found.Values);
+                    links = new System.Collections.Generic.List<DbProviders.DbObject>(found.Values);
                 }
                 SqlParameter[] parameters = null;
                 System.Collections.Generic.List<DataTable> reader = null;
@@ -36,7 +36,7 @@ namespace Telremex.Data.VSPEditor90 {
                 // The list is replaced before the loop, so a failure partway through leaves db
                 // holding only the procedures added up to that point.
                 db.Procedures = new Telremex.Data.VSPEditor.SqlobjectXml.ProcedureList(db);
-                foreach (ColumnLinkIndex x in links) {
+                foreach (DbProviders.DbObject x in links) {
                     // Each procedure is added to the model before its parameters and results are
                     // read, so it stays in the list even if it ends up with neither.
                     procedure = new Telremex.Data.VSPEditor.SqlobjectXml.Procedure(db, x.Name, x.Type);

@@ -22,7 +22,7 @@ namespace Telremex.Data.VSPEditor90
             /// <param name="fg">加入分组时使用的标记</param>
             internal static void LoadProcedures(
                 ref Database Database,
-                List<DbProviders.DbObjectInfo> ProcedureList,
+                List<DbProviders.DbObject> ProcedureList,
                 DataObjectGroup fName,
                 bool addToGroup,
                 bool fg)
@@ -43,7 +43,7 @@ namespace Telremex.Data.VSPEditor90
                 object o = null;
                 if (Database.Procedures == null)
                     Database.Procedures = new ProcedureList(Database);
-                foreach (DbProviders.DbObjectInfo pi in ProcedureList)
+                foreach (DbProviders.DbObject pi in ProcedureList)
                 {
                     // 构造Procedure对象
                     oProc = new Procedure(Database, pi.Name, pi.Owner);
@@ -126,7 +126,7 @@ namespace Telremex.Data.VSPEditor90
             /// <param name="fg">加入分组时使用的标记</param>
             internal static void LoadFunctions(
                 ref Database Database,
-                List<DbProviders.DbObjectInfo> FunctionList, 
+                List<DbProviders.DbObject> FunctionList, 
                 DataObjectGroup fName,
                 bool addToGroup,
                 bool fg)
@@ -142,7 +142,7 @@ namespace Telremex.Data.VSPEditor90
 
                 if (Database.Functions == null)
                     Database.Functions = new FunctionList(Database);
-                foreach (DbProviders.DbObjectInfo fi in FunctionList)
+                foreach (DbProviders.DbObject fi in FunctionList)
                 {
                     // Reset per function so a return value found for an earlier function is not
                     // carried over to one that has none.

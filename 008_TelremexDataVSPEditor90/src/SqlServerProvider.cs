@@ -21,13 +21,13 @@ namespace Telremex.Data.VSPEditor90
 /// Builds the model's table list from the schema and replaces database.Tables. A null or empty list
 /// loads every table. The list passed in grows in place with the referenced tables that are found.
 /// </summary>
-internal static void LoadTables(ref Database database, List<Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo> tables)
+internal static void LoadTables(ref Database database, List<Telremex.Data.VSPEditor90.DbProviders.DbObject> tables)
 {
-	Dictionary<string, Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo> allTables;
+	Dictionary<string, Telremex.Data.VSPEditor90.DbProviders.DbObject> allTables;
 	if (tables == null || tables.Count < 1)
 	{
 		allTables = SqlSchemaProvider.TableSchema.GetTables(database.ConnectionString, false);
-		tables = new List<Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo> (allTables.Values);
+		tables = new List<Telremex.Data.VSPEditor90.DbProviders.DbObject> (allTables.Values);
 	}
 	DataTable uniqueIndexes = SqlSchemaProvider.TableSchema.GetIndexes(database.ConnectionString, "U");
 	DataTable otherIndexes = SqlSchemaProvider.TableSchema.GetIndexes(database.ConnectionString, "O");
@@ -52,15 +52,15 @@ internal static void LoadTables(ref Database database, List<Telremex.Data.VSPEdi
 	// Work list for a breadth-first walk over foreign keys. Each round checks only the tables
 	// found in the round before. The loop stops when a round finds nothing new, so
 	// GetReferencedTables is given the growing list to tell which tables are already known.
-	List<Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo> pending = new List<Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo> (tables);
-	List<Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo> discovered = new List<Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo>();
-	List<Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo> referenced = null;
+	List<Telremex.Data.VSPEditor90.DbProviders.DbObject> pending = new List<Telremex.Data.VSPEditor90.DbProviders.DbObject> (tables);
+	List<Telremex.Data.VSPEditor90.DbProviders.DbObject> discovered = new List<Telremex.Data.VSPEditor90.DbProviders.DbObject>();
+	List<Telremex.Data.VSPEditor90.DbProviders.DbObject> referenced = null;
 	while (pending != null && pending.Count > 0)
 	{
 		// pending is never the list being appended to: it starts as a copy of tables, and new
 		// finds go to discovered. That keeps this enumeration valid while tables and discovered
 		// grow.
-		foreach (Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo item in pending)
+		foreach (Telremex.Data.VSPEditor90.DbProviders.DbObject item in pending)
 		{
 			columnSchema = SqlSchemaProvider.TableSchema.GetColumnSchema(database.ConnectionString, item.FullName);
 			DataTable fkTable = foreignKeys;
@@ -81,7 +81,7 @@ internal static void LoadTables(ref Database database, List<Telremex.Data.VSPEdi
 		if (discovered != null && discovered.Count > 0)
 		{
 			pending = discovered;
-			discovered = new List<Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo>();
+			discovered = new List<Telremex.Data.VSPEditor90.DbProviders.DbObject>();
 		}
 		else
 		{
@@ -92,7 +92,7 @@ internal static void LoadTables(ref Database database, List<Telremex.Data.VSPEdi
 	// Every table, the requested ones and those reached through keys, gets its columns and
 	// relations here. A second schema read is made per table.
 	database.Tables = new TableList(database);
-	foreach (Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo tableInfo in tables)
+	foreach (Telremex.Data.VSPEditor90.DbProviders.DbObject tableInfo in tables)
 	{
 		table = new Table(database, tableInfo.Owner, tableInfo.Name);
 		database.Tables.Add(table);
@@ -181,13 +181,13 @@ internal static void LoadTables(ref Database database, List<Telremex.Data.VSPEdi
 /// Builds the model's function list and replaces database.Functions. A null or empty list loads
 /// every function.
 /// </summary>
-internal static void LoadFunctions(ref Database database, List<Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo> functions)
+internal static void LoadFunctions(ref Database database, List<Telremex.Data.VSPEditor90.DbProviders.DbObject> functions)
 {
-	Dictionary<string, Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo> allFunctions;
+	Dictionary<string, Telremex.Data.VSPEditor90.DbProviders.DbObject> allFunctions;
 	if (functions == null || functions.Count < 1)
 	{
 		allFunctions = SqlSchemaProvider.FunctionSchema.GetFunctions(database.ConnectionString, false);
-		functions = new List<Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo> (allFunctions.Values);
+		functions = new List<Telremex.Data.VSPEditor90.DbProviders.DbObject> (allFunctions.Values);
 	}
 	DbParameter[] parameters = null;
 	Function function = null;
@@ -200,7 +200,7 @@ internal static void LoadFunctions(ref Database database, List<Telremex.Data.VSP
 	object value = null;
 	database.Functions = new FunctionList(database);
 	
-	foreach (Telremex.Data.VSPEditor90.DbProviders.DbObjectInfo functionInfo in functions)
+	foreach (Telremex.Data.VSPEditor90.DbProviders.DbObject functionInfo in functions)
 	{
 		returnsTable = false;
 		function = new Function(database, functionInfo.Owner, functionInfo.Name);

@@ -11,7 +11,7 @@ namespace Telremex.Data.VSPEditor90
             /// caller's tableNames list may be replaced or grown.
             /// </summary>
             internal static void ImportTables(
-            ref Telremex.Data.VSPEditor.SqlobjectXml.Database database, System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName> tableNames, Telremex.Data.VSPEditor.SqlobjectXml.DataObjectGroup group, bool createDataObjects, bool createSelect, bool createSave, bool createDelete
+            ref Telremex.Data.VSPEditor.SqlobjectXml.Database database, System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> tableNames, Telremex.Data.VSPEditor.SqlobjectXml.DataObjectGroup group, bool createDataObjects, bool createSelect, bool createSave, bool createDelete
             )
             {
                 // A null or empty request returns before any schema query runs, so database.Tables
@@ -48,8 +48,8 @@ namespace Telremex.Data.VSPEditor90
                 }
                 else
                 {
-                    System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName> missingTables = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName>();
-                    foreach (Telremex.Data.VSPEditor90.DbProviders.TableName tableName in tableNames)
+                    System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> missingTables = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject>();
+                    foreach (Telremex.Data.VSPEditor90.DbProviders.DbObject tableName in tableNames)
                     {
                         // Tables already in the model are dropped from the request, so adding the
                         // same table twice does not create a duplicate. When Tables was null,
@@ -65,14 +65,14 @@ namespace Telremex.Data.VSPEditor90
                     tableNames = missingTables;
                 }
 
-                System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName> pending =
-                    new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName>(tableNames);
+                System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> pending =
+                    new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject>(tableNames);
                 {
-                    System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName> knownTables = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName>();
+                    System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> knownTables = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject>();
                     {
-                        System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName> nextPending = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName>();
+                        System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> nextPending = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject>();
                         {
-                            System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName> referenced = null;
+                            System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> referenced = null;
                             {
                                 // knownTables holds every table that must not be queued again: the
                                 // ones already in the model plus the ones requested.
@@ -80,11 +80,11 @@ namespace Telremex.Data.VSPEditor90
                                 // cycles between tables from looping forever.
                                 foreach (Telremex.Data.VSPEditor.SqlobjectXml.Table existingTable in database.Tables)
                                 {
-                                    Telremex.Data.VSPEditor90.DbProviders.TableName known = new Telremex.Data.VSPEditor90.DbProviders.TableName(existingTable.DatabaseName, existingTable.Schema, existingTable.Name);
+                                    Telremex.Data.VSPEditor90.DbProviders.DbObject known = new Telremex.Data.VSPEditor90.DbProviders.DbObject(existingTable.DatabaseName, existingTable.Schema, existingTable.Name);
                                     knownTables.Add(known);
                                 }
 
-                                foreach (Telremex.Data.VSPEditor90.DbProviders.TableName requested in tableNames)
+                                foreach (Telremex.Data.VSPEditor90.DbProviders.DbObject requested in tableNames)
                                 {
                                     knownTables.Add(requested);
                                 }
@@ -96,7 +96,7 @@ namespace Telremex.Data.VSPEditor90
                                 while (pending != null &&
                                     pending.Count > 0)
                                 {
-                                    foreach (Telremex.Data.VSPEditor90.DbProviders.TableName current in pending)
+                                    foreach (Telremex.Data.VSPEditor90.DbProviders.DbObject current in pending)
                                     {
                                         columnSchema = Telremex.Data.VSPEditor90.DbProviders.SqlServerProvider.SchemaReader.GetColumns(database.ConnectionString, current.QualifiedName);
                                         // The filter is built from schema and name by string
@@ -131,7 +131,7 @@ namespace Telremex.Data.VSPEditor90
                                         // in pending is not added to while the next pass
                                         // enumerates it.
                                         pending = nextPending;
-                                        nextPending = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableName>();
+                                        nextPending = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject>();
                                     }
                                     else
                                     {
@@ -142,7 +142,7 @@ namespace Telremex.Data.VSPEditor90
                                     }
                                 }
 
-                                foreach (Telremex.Data.VSPEditor90.DbProviders.TableName tableName in tableNames)
+                                foreach (Telremex.Data.VSPEditor90.DbProviders.DbObject tableName in tableNames)
                                 {
                                     // The table is added even when its column query returns
                                     // nothing, so a table with no columns still appears, with

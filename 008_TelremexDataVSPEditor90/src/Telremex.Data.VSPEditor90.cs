@@ -159,10 +159,10 @@ namespace Telremex.Data.VSPEditor90 {
             /// <param name="table">The link of the table which refers to other tables.</param>
             /// <param name="column">The column collected by connected database.</param>
             /// <param name="foreignKeys">The foreign keys collected by connected database.</param>
-            /// <returns>The list of <see cref="Telremex.Data.VSPEditor90.DbProviders.TableLinkIndex"/> instance.</returns>
-            private static System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableLinkIndex> GetForeignKeys(
-                System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableLinkIndex> existing,
-                Telremex.Data.VSPEditor90.DbProviders.TableLinkIndex table,
+            /// <returns>The list of <see cref="Telremex.Data.VSPEditor90.DbProviders.DbObject"/> instance.</returns>
+            private static System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> GetForeignKeys(
+                System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> existing,
+                Telremex.Data.VSPEditor90.DbProviders.DbObject table,
                 System.Data.DataRow column,
                 System.Data.DataRow[] foreignKeys) {
 
@@ -174,11 +174,11 @@ namespace Telremex.Data.VSPEditor90 {
                         return null;
                     }
 
-                    System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableLinkIndex> b
-                        = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.TableLinkIndex>();
+                    System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject> b
+                        = new System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.DbObject>();
 
                     object c = null;
-                    Telremex.Data.VSPEditor90.DbProviders.TableLinkIndex d = null;
+                    Telremex.Data.VSPEditor90.DbProviders.DbObject d = null;
 
                     foreach (System.Data.DataRow row in foreignKeys) {
                         // Schema columns that hold DBNull or any non-string value become an empty
@@ -211,7 +211,7 @@ namespace Telremex.Data.VSPEditor90 {
                                 // The referenced table is taken from the same database as the
                                 // source table, because the schema rows carry only schema and
                                 // table names.
-                                d = new Telremex.Data.VSPEditor90.DbProviders.TableLinkIndex(table.DatabaseName, i, j);
+                                d = new Telremex.Data.VSPEditor90.DbProviders.DbObject(table.DatabaseName, i, j);
                                 // Entries already in the existing list are skipped, and the test
                                 // relies on how TableLinkIndex defines equality; duplicates within
                                 // foreignKeys itself are not removed.
@@ -235,7 +235,7 @@ namespace Telremex.Data.VSPEditor90 {
             /// <param name="index">The link of the table which refers to other tables.</param>
             /// <param name="column">The column collected by connected database.</param>
             /// <param name="foreignKeys">The foreign keys collected by connected database.</param>
-            /// <returns>The list of <see cref="Telremex.Data.VSPEditor90.DbProviders.ColumnLinkIndex"/> instance.</returns>
+            /// <returns>The list of <see cref="Telremex.Data.VSPEditor90.DbProviders.DbObject"/> instance.</returns>
             private static System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.ColumnLinkIndex> GetForeignKeys(
                 System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.ColumnLinkIndex> existing,
                 Telremex.Data.VSPEditor90.DbProviders.ColumnLinkIndex index,

@@ -101,7 +101,7 @@ namespace Telremex.Data.VSPEditor90 {
 									foreach (Telremex.Data.VSPEditor.SqlobjectXml.TableObject m in h) {
 										// Initialize a UserRelationObject instance.
 										f = new Telremex.Data.VSPEditor.SqlobjectXml.UserRelationObject();
-										f.TableStatus = Telremex.Data.VSPEditor.SqlobjectXml.TableStatus.Plain;
+										f.TableStatus = Telremex.Data.TableStatus.PrimaryOrUniqueTable;
 										f.ColumnPairs = new Telremex.Data.VSPEditor.SqlobjectXml.ColumnObjectPairList(f);
 										// Add column pairs.
 										foreach (Telremex.Data.VSPEditor.SqlobjectXml.ColumnPair n in l.ColumnPairs) {
@@ -145,7 +145,7 @@ namespace Telremex.Data.VSPEditor90 {
 			/// <para>true, the table object will estabish relationship with the specified namespace and specified type name.</para>
 			/// <para>false.</para>
 			/// </returns>
-			internal static bool HasUserRelation(Telremex.Data.VSPEditor.SqlobjectXml.TableObject primary, string dependentNamespace, string dependentTypeName, Telremex.Data.VSPEditor.SqlobjectXml.TableStatus status) {
+			internal static bool HasUserRelation(Telremex.Data.VSPEditor.SqlobjectXml.TableObject primary, string dependentNamespace, string dependentTypeName, Telremex.Data.TableStatus status) {
 				// Parameter check
 				if (primary == null || primary.Relations == null
 					|| primary.Relations.Count < 1 || string.IsNullOrEmpty(dependentTypeName)) {
@@ -184,7 +184,7 @@ namespace Telremex.Data.VSPEditor90 {
 			/// <para>UserRelationObject instance, provide the specified namespace and specified type name.</para>
 			/// <para>null.</para>
 			/// </returns>
-			internal static Telremex.Data.VSPEditor.SqlobjectXml.UserRelationObject FindUserRelation(Telremex.Data.VSPEditor.SqlobjectXml.TableObject primary, string dependentNamespace, string dependentTypeName, Telremex.Data.VSPEditor.SqlobjectXml.TableStatus status) {
+			internal static Telremex.Data.VSPEditor.SqlobjectXml.UserRelationObject FindUserRelation(Telremex.Data.VSPEditor.SqlobjectXml.TableObject primary, string dependentNamespace, string dependentTypeName, Telremex.Data.TableStatus status) {
 				// Parameter check
 				if (primary == null ||
 					primary.Relations == null || primary.Relations.Count < 1 ||

@@ -6,7 +6,7 @@ namespace Telremex.Data.VSPEditor90
     /// <summary>
     /// VSP实用工具的常数。
     /// </summary>
-    internal static class Utilities
+    internal static partial class Utilities
     {
         /// <summary>
         /// SQL开发工具套件 Professional Trial Edition

@@ -15,9 +15,9 @@ namespace Telremex.Data.VSPEditor90
     {
         internal static partial class SchemaReader
         {
-            internal static void SearchRelations(ref Database schema, List<DbProviderBase> providers)
+            internal static void SearchRelations(ref Database schema, List<DbProviders.DbObject> providers)
             {
-                Dictionary<string, DbProviderBase> dict;
+                Dictionary<string, DbProviders.DbObject> dict;
 
                 // With no tables selected, every provider available on the connection is used as
                 // the starting set.
@@ -25,7 +25,7 @@ namespace Telremex.Data.VSPEditor90
                 {
                     dict = DbProviderFactoryManager.GetAvailableDbProviders(schema.ConnectionString, false);
 
-                    providers = new List<DbProviderBase>(dict.Values);
+                    providers = new List<DbProviders.DbObject>(dict.Values);
                 }
 
                 // retrieve the parent -> child relations of selected tables
@@ -63,16 +63,16 @@ namespace Telremex.Data.VSPEditor90
 
                 // The search walks a copy, because the provider list itself is appended to while
                 // the walk runs.
-                List<DbProviderBase> lstProviders = new List<DbProviderBase>(providers);
-                List<DbProviderBase> lstTarProviders = new List<DbProviderBase>();
-                List<DbProviderBase> lstPT = null;
+                List<DbProviders.DbObject> lstProviders = new List<DbProviders.DbObject>(providers);
+                List<DbProviders.DbObject> lstTarProviders = new List<DbProviders.DbObject>();
+                List<DbProviders.DbObject> lstPT = null;
 
                 // Breadth-first walk over foreign keys: each pass searches only the tables that
                 // were added in the previous pass, and the loop ends on the first pass that adds
                 // nothing.
                 while (lstProviders != null && lstProviders.Count > 0)
                 {
-                    foreach (DbProviderBase provider in lstProviders)
+                    foreach (DbProviders.DbObject provider in lstProviders)
                     {
                         dtColumn = DbProviderFactoryManager.GetColumnSchema(schema.ConnectionString, provider.ConnectiontStringID);
 
@@ -103,7 +103,7 @@ namespace Telremex.Data.VSPEditor90
                         // The tables found in this pass become the next pass's input, and a fresh
                         // list collects whatever that pass finds.
                         lstProviders = lstTarProviders;
-                        lstTarProviders = new List<DbProviderBase>();
+                        lstTarProviders = new List<DbProviders.DbObject>();
                     }
                     else
                     {
@@ -114,7 +114,7 @@ namespace Telremex.Data.VSPEditor90
 
                 schema.Tables = new TableList(schema);
 
-                foreach (DbProviderBase provider in providers)
+                foreach (DbProviders.DbObject provider in providers)
                 {
                     table = new Table(schema, provider.TableOwner, provider.TableName);
 

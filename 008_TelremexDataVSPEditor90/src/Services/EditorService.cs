@@ -11,7 +11,7 @@ namespace Telremex.Data.VSPEditor90.Services
     /// Static, so one pane is shared by every EditorService instance, and internal, so any code in
     /// this assembly can read or replace it. Nothing in this class reads or assigns it.
     /// </summary>
-    internal static TelremexDataVsEditorPane editorPane;
+    internal static Telremex.Data.VSPEditor.TelremexDataVsEditorPane editorPane;
 
     /// <summary>
     /// 指定された <see cref="Entity"/> オブジェクトのエディタフォームを返します。
