@@ -185,7 +185,9 @@ namespace Telremex.Data.VSPEditor90
         private static System.String GetProcessorId()
         {
             System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("Select * From Win32_processor");
-            System.Management.ManagementObjectCollection processors = searcher.Get();
+            System.Management.ManagementObjectCollection processors;
+            // Without WMI (Mono) the query gives no value and the name falls through to the next source.
+            try { processors = searcher.Get(); } catch (System.NotImplementedException) { return System.String.Empty; }
             System.String processorId = System.String.Empty;
             foreach (System.Management.ManagementObject processor in processors)
             {
@@ -200,7 +202,8 @@ namespace Telremex.Data.VSPEditor90
         private static System.String GetBaseBoardSerial()
         {
             System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("SELECT * FROM Win32_BaseBoard");
-            System.Management.ManagementObjectCollection boards = searcher.Get();
+            System.Management.ManagementObjectCollection boards;
+            try { boards = searcher.Get(); } catch (System.NotImplementedException) { return System.String.Empty; }
             System.String serial = System.String.Empty;
             foreach (System.Management.ManagementObject board in boards)
             {
@@ -219,7 +222,7 @@ namespace Telremex.Data.VSPEditor90
         private static System.String GetSystemDiskSerial()
         {
             System.Management.ManagementObject disk = new System.Management.ManagementObject("win32_logicaldisk.deviceid=\"c:\"");
-            disk.Get();
+            try { disk.Get(); } catch (System.NotImplementedException) { return System.String.Empty; }
             return disk["VolumeSerialNumber"] as System.String;
         }
 

@@ -20,7 +20,7 @@ namespace Telremex.Data.VSPEditor90.Controls.Wizards
         private class ConnectionStep : IWizardStep
         {
 
-            private ConnectionStep()
+            internal ConnectionStep()
             {
             }
 
