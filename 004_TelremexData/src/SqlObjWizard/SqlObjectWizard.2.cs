@@ -3,7 +3,7 @@ namespace Telremex.Data.SqlObjWizard
     /// <summary>
     /// This class implements the IWizard interface
     /// </summary>
-    internal partial class SqlObjectWizard : Telremex.Data.VSPEditor.Controls.BaseWizard
+    internal partial class SqlObjectWizard : Telremex.Data.VSPEditor.Controls.WizardBase
     {
         #region Step 1.
         /// <summary>
@@ -45,17 +45,6 @@ namespace Telremex.Data.SqlObjWizard
             }
 
             /// <summary>
-            /// Gets whether the wizard can be finished on this step
-            /// </summary>
-            /// <returns>Boolean value</returns>
-            internal bool CanFinish()
-            {
-                // This step never finishes the wizard. Finishing is only possible from a later
-                // step.
-                return false;
-            }
-
-            /// <summary>
             /// Perform additional actions when moving to the next step
             /// </summary>
             /// <returns>Boolean value. Always true</returns>
@@ -78,17 +67,17 @@ namespace Telremex.Data.SqlObjWizard
             {
                 // The list is built once and reused, so the order of the data source types stays
                 // fixed between loads.
-                if (m_dataSources == null)
+                if (dataSourceList == null)
                 {
-                    m_dataSources = new System.Collections.Generic.List<Microsoft.Data.ConnectionUI.DataSource>();
+                    dataSourceList = new System.Collections.Generic.List<Microsoft.Data.ConnectionUI.DataSource>();
 
-                    m_dataSources.Add(Microsoft.Data.ConnectionUI.DataSource.SqlDataSource);
-                    m_dataSources.Add(Microsoft.Data.ConnectionUI.DataSource.SqlFileDataSource);
-                    m_dataSources.Add(AdditionalDataSources.SqlCeDataSource);
-                    m_dataSources.Add(AdditionalDataSources.SecondDataSource);
-                    m_dataSources.Add(AdditionalDataSources.ThirdDataSource);
+                    dataSourceList.Add(Microsoft.Data.ConnectionUI.DataSource.SqlDataSource);
+                    dataSourceList.Add(Microsoft.Data.ConnectionUI.DataSource.SqlFileDataSource);
+                    dataSourceList.Add(AdditionalDataSources.SqlCeDataSource);
+                    dataSourceList.Add(AdditionalDataSources.SecondDataSource);
+                    dataSourceList.Add(AdditionalDataSources.ThirdDataSource);
                 }
-                DataSourceBox.DataSource = m_dataSources;
+                DataSourceBox.DataSource = dataSourceList;
                 DataSourceBox.DisplayMember = "DisplayName";
             }
 
@@ -104,13 +93,13 @@ namespace Telremex.Data.SqlObjWizard
                     if (ds != null)
                     {
                         // Fill the array with the list of the DataProvider objects
-                        m_dataProviders = new Microsoft.Data.ConnectionUI.DataProvider[ds.Providers.Count];
+                        dataProviders = new Microsoft.Data.ConnectionUI.DataProvider[ds.Providers.Count];
                         // The providers are copied into an array before binding them to the
                         // combobox.
-                        ds.Providers.CopyTo(m_dataProviders, 0);
+                        ds.Providers.CopyTo(dataProviders, 0);
 
                         // Fill the combobox
-                        ProviderBox.DataSource = m_dataProviders;
+                        ProviderBox.DataSource = dataProviders;
                         ProviderBox.DisplayMember = "DisplayName";
                         return;
                     }
@@ -132,11 +121,11 @@ namespace Telremex.Data.SqlObjWizard
 
                     if (CanConnect(arguments.DataSource, arguments.DataProvider, arguments.ConnectionString))
                     {
-                        e.Result = CONNECTION_TESTED_SUCCESSFULLY;
+                        e.Result = boundTestSucceeded;
                     }
                     else
                     {
-                        e.Result = CONNECTION_TEST_FAILED;
+                        e.Result = boundTestFailed;
                     }
                 }
             }
@@ -162,16 +151,16 @@ namespace Telremex.Data.SqlObjWizard
                 EndConnectionTest();
                 if (e.Result is string)
                 {
-                    if (CONNECTION_TESTED_SUCCESSFULLY.Equals(e.Result))
+                    if (boundTestSucceeded.Equals(e.Result))
                     {
                         // This is set only here, from a successful test.
-                        ConnectionTested = true;
+                        SelectConnection = true;
                         BrowseButton.Enabled = ProviderBox.Enabled = DataSourceBox.Enabled = true;
                     }
-                    else if (CONNECTION_TEST_FAILED.Equals(e.Result))
+                    else if (boundTestFailed.Equals(e.Result))
                     {
-                        Common.Dialogs.MessageDialog.ShowError(string.Empty, Resources.ConnectionTestFailed);
-                        ConnectionTested = false;
+                        WizardServices.Session.Dialogs.ShowError(string.Empty, WizardResources.ConnectionTestFailed);
+                        SelectConnection = false;
 
                         // Enable the input controls again
                         BrowseButton.Enabled = ProviderBox.Enabled = DataSourceBox.Enabled = true;
@@ -185,7 +174,7 @@ namespace Telremex.Data.SqlObjWizard
             /// </summary>
             private void OnBrowseButtonClick(object sender, System.EventArgs e)
             {
-                string connectionString = GetConnectionString();
+                string connectionString = ShowConnectionDialog();
                 // A click whose built string differs from the box only shows the new string. The
                 // test starts only on a click where both are equal, so the string tested is the
                 // one the user sees.

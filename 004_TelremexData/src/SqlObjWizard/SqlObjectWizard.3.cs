@@ -4,7 +4,6 @@ namespace Telremex.Data.SqlObjWizard {
     using System.Drawing;
     using System.Windows.Forms;
     using Microsoft.VisualStudio.TemplateWizard;
-    using Microsoft.VisualStudio.TemplateWizardInterface;
     using Telremex.Data;
     using Telremex.Data.VSPEditor.Controls;
     using Telremex.Data.VSPEditor;
@@ -75,7 +74,7 @@ namespace Telremex.Data.SqlObjWizard {
                             // Setting SelectedItem raises this handler again with the suggested
                             // provider, which then runs the connection string conversion; the
                             // return keeps the rest of this run from acting on OLE DB.
-                            if ((WizardHelpers.Dialogs.MessageBoxes.Confirm(WizardResources.Caption, string.Format(WizardResources.ChangeProviderQuestion, DataProvider.OracleDataProvider.DisplayName)) == System.Windows.Forms.DialogResult.OK)) {
+                            if ((WizardServices.Session.Dialogs.Confirm(WizardResources.Caption, string.Format(WizardResources.ChangeProviderQuestion, DataProvider.OracleDataProvider.DisplayName)) == System.Windows.Forms.DialogResult.OK)) {
                                 ProviderBox.SelectedItem = DataProvider.OracleDataProvider;
                                 return;
                             }
@@ -85,7 +84,7 @@ namespace Telremex.Data.SqlObjWizard {
                             // because && stops at the first false test. If the user declines, OLE
                             // DB stays selected and the code below runs.
                             if ((DataSourceBox.SelectedItem.Equals(DataSource.SqlDataSource)
-                                        && WizardHelpers.Dialogs.MessageBoxes.Confirm(WizardResources.Caption, string.Format(WizardResources.ChangeProviderQuestion, DataProvider.SqlDataProvider.DisplayName)) == System.Windows.Forms.DialogResult.OK)) {
+                                        && WizardServices.Session.Dialogs.Confirm(WizardResources.Caption, string.Format(WizardResources.ChangeProviderQuestion, DataProvider.SqlDataProvider.DisplayName)) == System.Windows.Forms.DialogResult.OK)) {
                                 ProviderBox.SelectedItem = DataProvider.SqlDataProvider;
                                 return;
                             }
@@ -190,7 +189,7 @@ namespace Telremex.Data.SqlObjWizard {
                                 = DataSourceBox.Enabled = false;
                     // The current values are copied into the arguments so the worker does not read
                     // the controls from its background thread.
-                    LoadWorker.RunWorkerAsync(new LoadArguments(
+                    LoadWorker.RunWorkerAsync(new ConnectionTestArguments(
 
                                 DataSourceBox.SelectedItem as DataSource, ProviderBox.SelectedItem as DataProvider, ConnectionStringBox.Text));
                 }
@@ -199,7 +198,7 @@ namespace Telremex.Data.SqlObjWizard {
             private string ShowConnectionDialog() {
                 if ((((DataSourceBox.SelectedItem is DataSource) 
                             && (ProviderBox.SelectedItem is DataProvider)))) {
-                    ConnectionDialog Dialog = new ConnectionDialog();
+                    DataConnectionDialog Dialog = new DataConnectionDialog();
                     // The dialog offers only the source already chosen on this page.
                     Dialog.DataSources.Add((DataSourceBox.SelectedItem as DataSource));
                     Dialog.SelectedDataSource = (DataSourceBox.SelectedItem as DataSource);

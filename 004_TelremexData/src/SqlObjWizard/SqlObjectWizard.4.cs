@@ -38,7 +38,7 @@ namespace Telremex.Data.SqlObjWizard
 				panel.SuspendLayout();
 				this._wizard.SuspendLayout();
 
-				this._wizard.spl1.Text = "Choose Your Database Objects";
+				this._wizard.lblHeader.Text = "Choose Your Database Objects";
 
 				int lheight,
 					lwidth;

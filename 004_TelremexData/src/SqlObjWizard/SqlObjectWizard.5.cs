@@ -33,11 +33,11 @@ namespace Telremex.Data.SqlObjWizard
             {
                 // OwnerWizard must be a WizardPage. The as-cast gives null for anything else, and
                 // the IsReady test would then throw before the try is entered.
-                WizardPage page = OwnerWizard as WizardPage;
+                WizardPage page = m_parent as WizardPage;
 
                 // When the page is not ready, nothing is generated, IsGenerating is never touched,
                 // and the method returns false.
-                if (page.IsReady)
+                if (page.SelectConnection)
                 {
                     // This is set before any work starts; the finally block below is the only
                     // place that clears it.
@@ -52,9 +52,9 @@ namespace Telremex.Data.SqlObjWizard
                         // provider.
                         int codeObjCount = 0;
 
-                        if (treeviewCodeObj.Nodes.ContainsKey(ProcedureNodeKey))
+                        if (tvDbObjects.Nodes.ContainsKey(ProcedureNodeKey))
                         {
-                            mainNode = treeviewCodeObj.Nodes[ProcedureNodeKey];
+                            mainNode = tvDbObjects.Nodes[ProcedureNodeKey];
 
                             // Only direct children of each root are counted, and deeper nodes are
                             // never visited.
@@ -71,9 +71,9 @@ namespace Telremex.Data.SqlObjWizard
                             }
                         }
 
-                        if (treeviewCodeObj.Nodes.ContainsKey(FunctionNodeKey))
+                        if (tvDbObjects.Nodes.ContainsKey(FunctionNodeKey))
                         {
-                            mainNode = treeviewCodeObj.Nodes[FunctionNodeKey];
+                            mainNode = tvDbObjects.Nodes[FunctionNodeKey];
 
                             foreach (TreeNode node in mainNode.Nodes)
                             {
@@ -88,9 +88,9 @@ namespace Telremex.Data.SqlObjWizard
                             }
                         }
 
-                        if (treeviewCodeObj.Nodes.ContainsKey(PackageNodeKey))
+                        if (tvDbObjects.Nodes.ContainsKey(PackageNodeKey))
                         {
-                            mainNode = treeviewCodeObj.Nodes[PackageNodeKey];
+                            mainNode = tvDbObjects.Nodes[PackageNodeKey];
 
                             foreach (TreeNode node in mainNode.Nodes)
                             {
@@ -120,14 +120,14 @@ namespace Telremex.Data.SqlObjWizard
                         // report progress, and the catch below would turn that into a message box.
                         backgroundWorker.ReportProgress(0, "Generating database objects, please wait...");
 
-                        Telremex.Data.VSPEditor.SqlobjectXml.Database sqlDb = new Telremex.Data.VSPEditor.SqlobjectXml.Database(page.txtConnectionName.Text, page.txtConnectionString.Text);
+                        Telremex.Data.VSPEditor.SqlobjectXml.Database sqlDb = new Telremex.Data.VSPEditor.SqlobjectXml.Database(page.NameTextBox.Text, page.ConnectionStringBox.Text);
 
                         sqlDb.Name = page.DatabaseName;
-                        sqlDb.Provider = WizardServices.CodeGenerator.GetProviderName(page.SelectedProvider.TargetConnectionType);
-                        sqlDb.UseDefaultConnection = page.chkUseDefaultConnection.Checked;
+                        sqlDb.Provider = WizardServices.CodeGenerator.GetProviderName(page.CurrentDataProvider.TargetConnectionType);
+                        sqlDb.UseDefaultConnection = page.UseDefaultNameCheckBox.Checked;
                         // ConnectionName is the name handed to SaveConnectionString at the end.
-                        sqlDb.ConnectionName = page.txtConnectionName.Text;
-                        sqlDb.SaveConnectionToConfigFile = page.chkSaveDefaultConnection.Checked;
+                        sqlDb.ConnectionName = page.NameTextBox.Text;
+                        sqlDb.SaveConnectionToConfigFile = page.NameOptionCheckBox.Checked;
 
                         // Each provider family reads its tree items under its own Tag type. Oracle
                         // and the fallback use DbProviderSession, SQL Server and SqlDataSource use
@@ -144,13 +144,13 @@ namespace Telremex.Data.SqlObjWizard
                         // is compared against SelectedDataSource only after every SelectedProvider
                         // test fails. This chain must stay in step with the identical chains used
                         // for the data classes and the references.
-                        if ((ExtendedDataProviders.OracleDataProvider != null) && ExtendedDataProviders.OracleDataProvider.Equals(page.SelectedProvider))
+                        if ((ExtendedDataProviders.OracleDataProvider != null) && ExtendedDataProviders.OracleDataProvider.Equals(page.CurrentDataProvider))
                         {
                             oraProcList = new List<Telremex.Data.VSPEditor.DbProviders.DbProviderSession>();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(ProcedureNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(ProcedureNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[ProcedureNodeKey];
+                                mainNode = tvDbObjects.Nodes[ProcedureNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -169,9 +169,9 @@ namespace Telremex.Data.SqlObjWizard
                             // Create call gets only that category's checked nodes.
                             oraProcList.Clear();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(FunctionNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(FunctionNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[FunctionNodeKey];
+                                mainNode = tvDbObjects.Nodes[FunctionNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -185,9 +185,9 @@ namespace Telremex.Data.SqlObjWizard
 
                             oraProcList.Clear();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(PackageNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(PackageNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[PackageNodeKey];
+                                mainNode = tvDbObjects.Nodes[PackageNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -199,13 +199,13 @@ namespace Telremex.Data.SqlObjWizard
                                     WizardServices.CodeGenerator.CreateOraclePackages(ref sqlDb, oraProcList);
                             }
                         }
-                        else if (Microsoft.Data.ConnectionUI.DataProvider.SqlDataProvider.Equals(page.SelectedProvider))
+                        else if (Microsoft.Data.ConnectionUI.DataProvider.SqlDataProvider.Equals(page.CurrentDataProvider))
                         {
                             msSqlProcList = new List<Telremex.Data.VSPEditor.DbProviders.DbProviderCatalog>();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(ProcedureNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(ProcedureNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[ProcedureNodeKey];
+                                mainNode = tvDbObjects.Nodes[ProcedureNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -219,9 +219,9 @@ namespace Telremex.Data.SqlObjWizard
 
                             msSqlProcList.Clear();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(FunctionNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(FunctionNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[FunctionNodeKey];
+                                mainNode = tvDbObjects.Nodes[FunctionNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -235,9 +235,9 @@ namespace Telremex.Data.SqlObjWizard
 
                             msSqlProcList.Clear();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(PackageNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(PackageNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[PackageNodeKey];
+                                mainNode = tvDbObjects.Nodes[PackageNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -249,15 +249,15 @@ namespace Telremex.Data.SqlObjWizard
                                     WizardServices.CodeGenerator.CreateSqlServerPackages(ref sqlDb, msSqlProcList);
                             }
                         }
-                        else if ((ExtendedDataProviders.SqlServerCeDataProvider != null) && ExtendedDataProviders.SqlServerCeDataProvider.Equals(page.SelectedProvider))
+                        else if ((ExtendedDataProviders.SqlServerCeDataProvider != null) && ExtendedDataProviders.SqlServerCeDataProvider.Equals(page.CurrentDataProvider))
                         {
                             // Only the procedures root is read for SQL Server CE. Checked
                             // functions or packages are not generated for this provider.
                             sqlCeProcList = new List<Telremex.Data.VSPEditor.DbProviders.ViewItem>();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(ProcedureNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(ProcedureNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[ProcedureNodeKey];
+                                mainNode = tvDbObjects.Nodes[ProcedureNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -269,13 +269,13 @@ namespace Telremex.Data.SqlObjWizard
                                     WizardServices.CodeGenerator.CreateSqlServerCeProcedures(ref sqlDb, sqlCeProcList);
                             }
                         }
-                        else if ((ExtendedDataProviders.MySqlDataProvider != null) && ExtendedDataProviders.MySqlDataProvider.Equals(page.SelectedProvider))
+                        else if ((ExtendedDataProviders.MySqlDataProvider != null) && ExtendedDataProviders.MySqlDataProvider.Equals(page.CurrentDataProvider))
                         {
                             mySqlProcList = new List<Telremex.Data.VSPEditor.DbProviders.MySqlObjectItem>();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(ProcedureNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(ProcedureNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[ProcedureNodeKey];
+                                mainNode = tvDbObjects.Nodes[ProcedureNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -289,9 +289,9 @@ namespace Telremex.Data.SqlObjWizard
 
                             mySqlProcList.Clear();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(FunctionNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(FunctionNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[FunctionNodeKey];
+                                mainNode = tvDbObjects.Nodes[FunctionNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -305,9 +305,9 @@ namespace Telremex.Data.SqlObjWizard
 
                             mySqlProcList.Clear();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(PackageNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(PackageNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[PackageNodeKey];
+                                mainNode = tvDbObjects.Nodes[PackageNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -319,15 +319,15 @@ namespace Telremex.Data.SqlObjWizard
                                     WizardServices.CodeGenerator.CreateMySqlPackages(ref sqlDb, mySqlProcList);
                             }
                         }
-                        else if (Microsoft.Data.ConnectionUI.DataSource.SqlDataSource.Equals(page.SelectedDataSource))
+                        else if (Microsoft.Data.ConnectionUI.DataSource.SqlDataSource.Equals(page.CurrentDataSource))
                         {
                             // For SqlDataSource only procedures are generated, from
                             // DbProviderCatalog tags.
                             msSqlProcList = new List<Telremex.Data.VSPEditor.DbProviders.DbProviderCatalog>();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(ProcedureNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(ProcedureNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[ProcedureNodeKey];
+                                mainNode = tvDbObjects.Nodes[ProcedureNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -346,9 +346,9 @@ namespace Telremex.Data.SqlObjWizard
                             // other tag types are dropped.
                             oraProcList = new List<Telremex.Data.VSPEditor.DbProviders.DbProviderSession>();
 
-                            if (treeviewCodeObj.Nodes.ContainsKey(ProcedureNodeKey))
+                            if (tvDbObjects.Nodes.ContainsKey(ProcedureNodeKey))
                             {
-                                mainNode = treeviewCodeObj.Nodes[ProcedureNodeKey];
+                                mainNode = tvDbObjects.Nodes[ProcedureNodeKey];
 
                                 foreach (TreeNode node in mainNode.Nodes)
                                 {
@@ -369,18 +369,18 @@ namespace Telremex.Data.SqlObjWizard
                         // Otherwise dataObjGroup stays null, and that null is what the wizard
                         // receives. The sqlDb test is needed because the Create calls above take
                         // sqlDb by ref.
-                        if (rdoDataObjAdoDotNET40.Checked && (sqlDb != null))
+                        if (cbGenDalaClasses.Checked && (sqlDb != null))
                         {
                             // An empty namespace box falls back to the project's default
                             // namespace.
                             dataObjGroup = new Telremex.Data.VSPEditor.SqlobjectXml.DataObjectGroup(
-                                string.IsNullOrEmpty(textDataObjNamespace.Text) ? WizardServices.Session.ProjectInfo.DefaultNamespace : textDataObjNamespace.Text);
+                                string.IsNullOrEmpty(tbNamespace.Text) ? WizardServices.Session.ProjectInfo.DefaultNamespace : tbNamespace.Text);
 
                             // For each provider the order is data access, then result classes,
                             // then parameter classes, all added to the same group.
                             // chkDataObjResult drives both the result-class call and the
                             // parameter-class call.
-                            if ((ExtendedDataProviders.OracleDataProvider != null) && ExtendedDataProviders.OracleDataProvider.Equals(page.SelectedProvider))
+                            if ((ExtendedDataProviders.OracleDataProvider != null) && ExtendedDataProviders.OracleDataProvider.Equals(page.CurrentDataProvider))
                             {
                                 WizardServices.CodeGenerator.CreateOracleDataAccess(
                                     ref dataObjGroup,
@@ -399,7 +399,7 @@ namespace Telremex.Data.SqlObjWizard
                                     sqlDb,
                                     chkDataObjResult.Checked);
                             }
-                            else if (Microsoft.Data.ConnectionUI.DataProvider.SqlDataProvider.Equals(page.SelectedProvider))
+                            else if (Microsoft.Data.ConnectionUI.DataProvider.SqlDataProvider.Equals(page.CurrentDataProvider))
                             {
                                 WizardServices.CodeGenerator.CreateSqlServerDataAccess(
                                     ref dataObjGroup,
@@ -418,7 +418,7 @@ namespace Telremex.Data.SqlObjWizard
                                     sqlDb,
                                     chkDataObjResult.Checked);
                             }
-                            else if ((ExtendedDataProviders.SqlServerCeDataProvider != null) && ExtendedDataProviders.SqlServerCeDataProvider.Equals(page.SelectedProvider))
+                            else if ((ExtendedDataProviders.SqlServerCeDataProvider != null) && ExtendedDataProviders.SqlServerCeDataProvider.Equals(page.CurrentDataProvider))
                             {
                                 // SQL Server CE gets data access only, with no result or parameter
                                 // classes.
@@ -429,7 +429,7 @@ namespace Telremex.Data.SqlObjWizard
                                     chkDataObjSPOverloading.Checked,
                                     chkDataObjSPParameter.Checked);
                             }
-                            else if ((ExtendedDataProviders.MySqlDataProvider != null) && ExtendedDataProviders.MySqlDataProvider.Equals(page.SelectedProvider))
+                            else if ((ExtendedDataProviders.MySqlDataProvider != null) && ExtendedDataProviders.MySqlDataProvider.Equals(page.CurrentDataProvider))
                             {
                                 WizardServices.CodeGenerator.CreateMySqlDataAccess(
                                     ref dataObjGroup,
@@ -448,7 +448,7 @@ namespace Telremex.Data.SqlObjWizard
                                     sqlDb,
                                     chkDataObjResult.Checked);
                             }
-                            else if (Microsoft.Data.ConnectionUI.DataSource.SqlDataSource.Equals(page.SelectedDataSource))
+                            else if (Microsoft.Data.ConnectionUI.DataSource.SqlDataSource.Equals(page.CurrentDataSource))
                             {
                                 // SqlDataSource and the final fallback both use default data
                                 // access generation, with no result or parameter classes.
@@ -496,7 +496,7 @@ namespace Telremex.Data.SqlObjWizard
                                     WizardServices.Session.ProjectInfo.References.Add(assemblyPath);
                             }
 
-                            if ((ExtendedDataProviders.OracleDataProvider != null) && ExtendedDataProviders.OracleDataProvider.Equals(page.SelectedProvider))
+                            if ((ExtendedDataProviders.OracleDataProvider != null) && ExtendedDataProviders.OracleDataProvider.Equals(page.CurrentDataProvider))
                             {
                                 EnvDTE.Configuration activeConfig = null;
 
@@ -654,7 +654,7 @@ namespace Telremex.Data.SqlObjWizard
                                     }
                                 }
                             }
-                            else if (Microsoft.Data.ConnectionUI.DataProvider.SqlDataProvider.Equals(page.SelectedProvider))
+                            else if (Microsoft.Data.ConnectionUI.DataProvider.SqlDataProvider.Equals(page.CurrentDataProvider))
                             {
                                 // System.Data is resolved through the project's
                                 // TargetFrameworkMoniker, so the reference matches the project's
@@ -667,7 +667,7 @@ namespace Telremex.Data.SqlObjWizard
                                         WizardServices.Session.ProjectInfo.References.Add(assemblyPath);
                                 }
                             }
-                            else if ((ExtendedDataProviders.SqlServerCeDataProvider != null) && ExtendedDataProviders.SqlServerCeDataProvider.Equals(page.SelectedProvider))
+                            else if ((ExtendedDataProviders.SqlServerCeDataProvider != null) && ExtendedDataProviders.SqlServerCeDataProvider.Equals(page.CurrentDataProvider))
                             {
                                 // SQL Server CE needs both the Telremex wrapper and
                                 // System.Data.SqlServerCe, and each is checked and added on its
@@ -688,7 +688,7 @@ namespace Telremex.Data.SqlObjWizard
                                         WizardServices.Session.ProjectInfo.References.Add(assemblyPath);
                                 }
                             }
-                            else if ((ExtendedDataProviders.MySqlDataProvider != null) && ExtendedDataProviders.MySqlDataProvider.Equals(page.SelectedProvider))
+                            else if ((ExtendedDataProviders.MySqlDataProvider != null) && ExtendedDataProviders.MySqlDataProvider.Equals(page.CurrentDataProvider))
                             {
                                 // MySQL needs both the Telremex wrapper and MySql.Data, and each
                                 // is checked and added on its own.
@@ -721,10 +721,10 @@ namespace Telremex.Data.SqlObjWizard
 
                         // Without a wizard the results are not handed over and the connection is
                         // not saved, yet the method still reports completion and returns true.
-                        if (wizard != null)
+                        if (_wizard != null)
                         {
-                            wizard.database = sqlDb;
-                            wizard.dataObjectGroup = dataObjGroup;
+                            _wizard.database = sqlDb;
+                            _wizard.dataObjectGroup = dataObjGroup;
 
                             // The connection is written to the config file only when both the
                             // default-connection option and the save option are ticked.

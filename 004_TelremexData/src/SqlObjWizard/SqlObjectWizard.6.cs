@@ -8,37 +8,34 @@ using Telremex.Data.VSPEditor.Controls;
 
 namespace Telremex.Data.SqlObjWizard
 {
-    internal partial class SqlObjectWizard : Telremex.Data.VSPEditor.Controls.WizardBaseForm
+    internal partial class SqlObjectWizard : Telremex.Data.VSPEditor.Controls.WizardBase
     {
         private partial class FinalizeStep : IWizardStep
         {
             #region Internal Fields
 
             internal System.Windows.Forms.TextBox m_textbox6;
-            internal System.Windows.Forms.Label label3;
-            internal System.Windows.Forms.Panel m_panel2;
 
             #endregion
 
             #region Private Fields
 
-            private System.Windows.Forms.Panel m_panelContainer;
 
             #endregion
 
             #region Internal Properties
 
-            internal bool CanDoPrevious { get; }
+            internal bool CanDoPrevious { get { return !IsGenerating; } }
 
-            internal bool CanDoNext { get; }
+            internal bool CanDoNext { get { return false; } }
 
-            internal bool CanDoFinish { get; }
+            internal bool CanDoFinish { get { return !IsGenerating && Initialized; } }
 
-            internal bool CanDoCancel { get; }
+            internal bool CanDoCancel { get { return !IsGenerating; } }
 
-            internal SqlObjectWizard WizardForm { get; }
+            internal SqlObjectWizard WizardForm { get { return _wizard; } }
 
-            internal Panel Container { get; }
+            internal Panel Container { get { return _panel; } }
 
             #endregion
 
@@ -84,7 +81,7 @@ namespace Telremex.Data.SqlObjWizard
             /// </summary>
             void IWizardStep.InitializeComponent(Panel content, Form form)
             {
-                this.InitializeComponents(content, form as SqlObjectWizard);
+                this.DataWizard_LoadDatabaseInfo(content, form as SqlObjectWizard);
             }
 
             IWizardStep IWizardStep.PreviousStep()
@@ -224,44 +221,44 @@ namespace Telremex.Data.SqlObjWizard
                 // down.
                 if (DataProvider.SqlDataProvider.Equals(dataProvider))
                 {
-                    this.m_textbox6.Text = DbProviders.SqlServerProvider.DescribeConnection(
+                    this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
 
                     return;
                 }
                 // The additional providers may be null, so each is tested before Equals is called
                 // on it.
-                if (AdditionalDataProviders.OracleClientDataProvider != null && AdditionalDataProviders.OracleClientDataProvider.Equals(dataProvider))
+                if (ExtendedDataProviders.OracleDataProvider != null && ExtendedDataProviders.OracleDataProvider.Equals(dataProvider))
                 {
-                    this.m_textbox6.Text = DbProviders.OracleClientProvider.DescribeConnection(
+                    this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
 
                     return;
                 }
-                if (AdditionalDataProviders.MicrosoftDataProvider != null && AdditionalDataProviders.MicrosoftDataProvider.Equals(dataProvider))
+                if (ExtendedDataProviders.MicrosoftDataProvider != null && ExtendedDataProviders.MicrosoftDataProvider.Equals(dataProvider))
                 {
-                    this.m_textbox6.Text = DbProviders.GenericProvider.DescribeConnection(
+                    this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
 
                     return;
                 }
-                if (AdditionalDataProviders.DataDirectProvider != null && AdditionalDataProviders.DataDirectProvider.Equals(dataProvider))
+                if (ExtendedDataProviders.DataDirectProvider != null && ExtendedDataProviders.DataDirectProvider.Equals(dataProvider))
                 {
-                    this.m_textbox6.Text = DbProviders.DataDirectProvider.DescribeConnection(
+                    this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
 
                     return;
                 }
                 if (dataSource != null && dataSource.Equals(DataSource.SqlDataSource))
                 {
-                    this.m_textbox6.Text = DbProviders.SqlServerProvider.DescribeConnection(
+                    this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
 
                     return;
                 }
 
                 // Any connection that matched nothing above gets the generic description.
-                this.m_textbox6.Text = DbProviders.GenericProvider.DescribeConnection(
+                this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
             }
 
@@ -275,9 +272,9 @@ namespace Telremex.Data.SqlObjWizard
             /// <param name="text">Text</param>
             private void ShowTextContainer(string text)
             {
-                this.label3.Text = text;
-                this.m_panel2.Visible = true;
-                this.m_panelContainer.Invalidate();
+                this.lblLoadingInfo.Text = text;
+                this.pnlMessage.Visible = true;
+                this._panel.Invalidate();
             }
 
             /// <summary>
@@ -287,7 +284,7 @@ namespace Telremex.Data.SqlObjWizard
             {
                 // Shows the panel again only if a message was already set, and keeps it hidden
                 // when the label is empty.
-                this.m_panel2.Visible = !string.IsNullOrEmpty(this.label3.Text);
+                this.pnlMessage.Visible = !string.IsNullOrEmpty(this.lblLoadingInfo.Text);
             }
 
             /// <summary>
@@ -295,7 +292,7 @@ namespace Telremex.Data.SqlObjWizard
             /// </summary>
             private void HideTextContainer()
             {
-                this.m_panel2.Visible = false;
+                this.pnlMessage.Visible = false;
             }
 
             #endregion

@@ -22,47 +22,47 @@ namespace Telremex.Data.SqlObjWizard {
                 // A different wizard resets both flags, so the controls are built again for it.
                 if (wizard != pWizard) {
                     wizard = pWizard;
-                    isLoaded = controlsCreated = false;
+                    IsLoaded = controlsCreated = false;
                 }
 
-                if (hostPanel != pPanel) {
-                    hostPanel = pPanel;
+                if (panel != pPanel) {
+                    panel = pPanel;
                 }
 
                 // Clear only detaches the previous controls without disposing them. This page's
                 // cached controls are added back below.
-                hostPanel.Controls.Clear();
+                panel.Controls.Clear();
                 // Layout stays suspended while the controls are added and is resumed once at the
                 // end.
-                hostPanel.SuspendLayout();
+                panel.SuspendLayout();
                 wizard.SuspendLayout();
-                wizard.HeaderLabel.Text = "Choose Your Data Connection";
+                wizard.lblHeader.Text = "Choose Your Data Connection";
                 Int32 lWidth, lHeight;
 
                 if (!controlsCreated) {
                     LoadWorker = new BackgroundWorker();
-                    LoadWorker.DoWork += new DoWorkEventHandler(LoadWorker_DoWork);
-                    LoadWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(LoadWorker_RunWorkerCompleted);
-                    LoadWorker.ProgressChanged += new ProgressChangedEventHandler(LoadWorker_ProgressChanged);
+                    LoadWorker.DoWork += new DoWorkEventHandler(TestConnection);
+                    LoadWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(TestConnectionCompleted);
+                    LoadWorker.ProgressChanged += new ProgressChangedEventHandler(ProgressChanged);
                     LoadWorker.WorkerReportsProgress = true;
                     LoadWorker.WorkerSupportsCancellation = true;
                     // lWidth and lHeight are the extra space beyond a 516 x 352 base layout. For
                     // example, a 600 x 400 panel gives 84 and 48, so the data source box is 514 +
                     // 84 = 598 wide. They are read only at creation; later resizing relies on the
                     // anchors.
-                    lWidth = hostPanel.Width - 516;
-                    lHeight = hostPanel.Height - 352;
+                    lWidth = panel.Width - 516;
+                    lHeight = panel.Height - 352;
                     dtaLblInfo = new Label();
-                    lblDataSource = new Label();
+                    DataSourceLabel = new Label();
                     DataSourceBox = new ComboBox();
                     ProviderBox = new ComboBox();
-                    lblDataProvider = new Label();
-                    lblConnStr = new Label();
+                    ProviderLabel = new Label();
+                    ConnectionStringLabel = new Label();
                     ConnectionStringBox = new TextBox();
                     BrowseButton = new Button();
                     UseDefaultNameCheckBox = new CheckBox();
-                    tbConnName = new TextBox();
-                    chkSave = new CheckBox();
+                    NameTextBox = new TextBox();
+                    NameOptionCheckBox = new CheckBox();
                     ProviderToolTip = new ToolTip();
                     // Starts hidden and empty, sized like the connection string box.
                     dtaLblInfo.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right));
@@ -80,12 +80,12 @@ namespace Telremex.Data.SqlObjWizard {
                     dtaLblInfo.Text = String.Empty;
                     dtaLblInfo.TextAlign = ContentAlignment.MiddleCenter;
                     dtaLblInfo.Visible = false;
-                    lblDataSource.AutoSize = true;
-                    lblDataSource.Font = new System.Drawing.Font("Verdana", 11, FontStyle.Bold, GraphicsUnit.Pixel, ((byte)(0)));
-                    lblDataSource.Location = new System.Drawing.Point(0, 10);
-                    lblDataSource.Name = "lblDataSource";
-                    lblDataSource.Size = new System.Drawing.Size(90, 13);
-                    lblDataSource.Text = "DataSource :";
+                    DataSourceLabel.AutoSize = true;
+                    DataSourceLabel.Font = new System.Drawing.Font("Verdana", 11, FontStyle.Bold, GraphicsUnit.Pixel, ((byte)(0)));
+                    DataSourceLabel.Location = new System.Drawing.Point(0, 10);
+                    DataSourceLabel.Name = "DataSourceLabel";
+                    DataSourceLabel.Size = new System.Drawing.Size(90, 13);
+                    DataSourceLabel.Text = "DataSource :";
                     DataSourceBox.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left
                                 | AnchorStyles.Right)));
                     // DropDownList allows only listed items, with no free text.
@@ -95,7 +95,7 @@ namespace Telremex.Data.SqlObjWizard {
                     DataSourceBox.Name = "cbDataSource";
                     DataSourceBox.Size = new System.Drawing.Size(514 + lWidth, 21);
                     DataSourceBox.TabIndex = 0;
-                    DataSourceBox.SelectedIndexChanged += new EventHandler(DataSourceBox_SelectedIndexChanged);
+                    DataSourceBox.SelectedIndexChanged += new EventHandler(OnDataSourceChanged);
                     ProviderBox.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left
                                 | AnchorStyles.Right)));
                     ProviderBox.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -110,13 +110,13 @@ namespace Telremex.Data.SqlObjWizard {
                     ProviderBox.DrawMode = DrawMode.OwnerDrawFixed;
                     ProviderBox.DrawItem += new DrawItemEventHandler(ProviderBox_DrawItem);
                     ProviderBox.DropDownClosed += new EventHandler(ProviderBox_DropDownClosed);
-                    ProviderBox.SelectedIndexChanged += new EventHandler(ProviderSelectionChanged);
-                    lblDataProvider.AutoSize = true;
-                    lblDataProvider.Font = new System.Drawing.Font("Verdana", 11, FontStyle.Bold, GraphicsUnit.Pixel, ((byte)(0)));
-                    lblDataProvider.Location = new System.Drawing.Point(0, 65);
-                    lblDataProvider.Name = "lblDataProvider";
-                    lblDataProvider.Size = new System.Drawing.Size(101, 13);
-                    lblDataProvider.Text = "DataProvider :";
+                    ProviderBox.SelectedIndexChanged += new EventHandler(ProviderBox_SelectedIndexChanged);
+                    ProviderLabel.AutoSize = true;
+                    ProviderLabel.Font = new System.Drawing.Font("Verdana", 11, FontStyle.Bold, GraphicsUnit.Pixel, ((byte)(0)));
+                    ProviderLabel.Location = new System.Drawing.Point(0, 65);
+                    ProviderLabel.Name = "ProviderLabel";
+                    ProviderLabel.Size = new System.Drawing.Size(101, 13);
+                    ProviderLabel.Text = "DataProvider :";
                     BrowseButton.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
                     BrowseButton.Location = new System.Drawing.Point(389, 84);
                     BrowseButton.Name = "btnCreateConnStr";
@@ -124,13 +124,13 @@ namespace Telremex.Data.SqlObjWizard {
                     BrowseButton.TabIndex = 2;
                     BrowseButton.Text = "Create Connection";
                     BrowseButton.UseVisualStyleBackColor = true;
-                    BrowseButton.Click += new EventHandler(BrowseButton_Click);
-                    lblConnStr.AutoSize = true;
-                    lblConnStr.Font = new System.Drawing.Font("Verdana", 11, FontStyle.Bold, GraphicsUnit.Pixel, ((byte)(0)));
-                    lblConnStr.Location = new System.Drawing.Point(0, 120);
-                    lblConnStr.Name = "lblConnStr";
-                    lblConnStr.Size = new System.Drawing.Size(193, 13);
-                    lblConnStr.Text = "Database connection string :";
+                    BrowseButton.Click += new EventHandler(OnBrowseButtonClick);
+                    ConnectionStringLabel.AutoSize = true;
+                    ConnectionStringLabel.Font = new System.Drawing.Font("Verdana", 11, FontStyle.Bold, GraphicsUnit.Pixel, ((byte)(0)));
+                    ConnectionStringLabel.Location = new System.Drawing.Point(0, 120);
+                    ConnectionStringLabel.Name = "ConnectionStringLabel";
+                    ConnectionStringLabel.Size = new System.Drawing.Size(193, 13);
+                    ConnectionStringLabel.Text = "Database connection string :";
                     ConnectionStringBox.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom)
                                 | AnchorStyles.Left)
                                 | AnchorStyles.Right)));
@@ -161,46 +161,46 @@ namespace Telremex.Data.SqlObjWizard {
                     //
                     //tbConnectionName
                     //
-                    tbConnName.Anchor = ((AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Left)
+                    NameTextBox.Anchor = ((AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Left)
                                | AnchorStyles.Right)));
                     // The connection name box and the save option start disabled.
-                    tbConnName.Enabled = false;
-                    tbConnName.Location = new System.Drawing.Point(19, 305 + lHeight);
-                    tbConnName.Name = "tbConnectionName";
-                    tbConnName.Size = new System.Drawing.Size(495 + lWidth, 160 + lHeight);
-                    tbConnName.TabIndex = 4;
+                    NameTextBox.Enabled = false;
+                    NameTextBox.Location = new System.Drawing.Point(19, 305 + lHeight);
+                    NameTextBox.Name = "tbConnectionName";
+                    NameTextBox.Size = new System.Drawing.Size(495 + lWidth, 160 + lHeight);
+                    NameTextBox.TabIndex = 4;
                     //
                     //ckSave
                     //
-                    chkSave.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
-                    chkSave.AutoSize = true;
-                    chkSave.Enabled = false;
-                    chkSave.Location = new System.Drawing.Point(19, 330 + lHeight);
-                    chkSave.Name = "ckSaveAppConfig";
-                    chkSave.Size = new System.Drawing.Size(220, 17);
-                    chkSave.TabIndex = 5;
-                    chkSave.Text = "Save connection settings in configuration file";
-                    chkSave.UseVisualStyleBackColor = true;
-                    ProviderToolTip.SetToolTip(chkSave, "It is recommended to save connection string in configuration file rather in data class attribute.");
+                    NameOptionCheckBox.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+                    NameOptionCheckBox.AutoSize = true;
+                    NameOptionCheckBox.Enabled = false;
+                    NameOptionCheckBox.Location = new System.Drawing.Point(19, 330 + lHeight);
+                    NameOptionCheckBox.Name = "ckSaveAppConfig";
+                    NameOptionCheckBox.Size = new System.Drawing.Size(220, 17);
+                    NameOptionCheckBox.TabIndex = 5;
+                    NameOptionCheckBox.Text = "Save connection settings in configuration file";
+                    NameOptionCheckBox.UseVisualStyleBackColor = true;
+                    ProviderToolTip.SetToolTip(NameOptionCheckBox, "It is recommended to save connection string in configuration file rather in data class attribute.");
                 }
 
                 // These are re-added on every call because the panel was cleared above. Add order
                 // sets z-order: dtaLblInfo, added first, is drawn above the rest.
-                hostPanel.Controls.Add(dtaLblInfo);
-                hostPanel.Controls.Add(lblDataSource);
-                hostPanel.Controls.Add(DataSourceBox);
-                hostPanel.Controls.Add(lblDataProvider);
-                hostPanel.Controls.Add(ProviderBox);
-                hostPanel.Controls.Add(BrowseButton);
-                hostPanel.Controls.Add(lblConnStr);
-                hostPanel.Controls.Add(ConnectionStringBox);
-                hostPanel.Controls.Add(UseDefaultNameCheckBox);
-                hostPanel.Controls.Add(tbConnName);
-                hostPanel.Controls.Add(chkSave);
+                panel.Controls.Add(dtaLblInfo);
+                panel.Controls.Add(DataSourceLabel);
+                panel.Controls.Add(DataSourceBox);
+                panel.Controls.Add(ProviderLabel);
+                panel.Controls.Add(ProviderBox);
+                panel.Controls.Add(BrowseButton);
+                panel.Controls.Add(ConnectionStringLabel);
+                panel.Controls.Add(ConnectionStringBox);
+                panel.Controls.Add(UseDefaultNameCheckBox);
+                panel.Controls.Add(NameTextBox);
+                panel.Controls.Add(NameOptionCheckBox);
                 // Passing false skips an immediate layout. PerformLayout then applies it once for
                 // all added controls.
-                hostPanel.ResumeLayout(false);
-                hostPanel.PerformLayout();
+                panel.ResumeLayout(false);
+                panel.PerformLayout();
                 wizard.ResumeLayout(false);
                 wizard.PerformLayout();
                 // Set only after everything is in place, so the next call for this wizard skips

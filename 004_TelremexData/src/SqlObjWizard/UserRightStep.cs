@@ -5,6 +5,7 @@ namespace Telremex.Data.SqlObjWizard
     using System.ComponentModel;
     using System.Drawing;
     using Telremex.Data.VSPEditor.Controls;
+    using Telremex.Data.VSPEditor;
 
     partial class SqlObjectWizard
     {
@@ -45,14 +46,14 @@ namespace Telremex.Data.SqlObjWizard
                 {
                     // mValid is cached here; CanDoNext and GetNextStep read it, so both report
                     // false until LoadData runs.
-                    this.mValid = TrialLicense.IsValid;
+                    this.mValid = TrialLimit.CheckTrial(false);
                     if (this.mValid)
                     {
                         lblUserRight.Location = new Point(0, 20);
                         lblUserRight.Text = "You have right to use this software maximum ten (10) executions.";
                         lblUserRight.Visible = true;
                         lblExecutionNo.Location = new Point(0, 50);
-                        lblExecutionNo.Text = String.Format("Execution Number {0}", TrialLicense.ExecutionNumber);
+                        lblExecutionNo.Text = String.Format("Execution Number {0}", TrialLimit.UsageCount);
                         lblInfo.Location = new Point(0, 100);
                     }
                     else
@@ -68,7 +69,7 @@ namespace Telremex.Data.SqlObjWizard
                     if (this._form != null)
                     {
                         // btnRetry follows the same validity flag as CanDoNext.
-                        this._form.btnRetry.Enabled = this.mValid;
+                        this._form.btnNext.Enabled = this.mValid;
                     }
                 }
             }
@@ -92,7 +93,7 @@ namespace Telremex.Data.SqlObjWizard
                 this.Form_Container.Controls.Clear();
                 this.Form_Container.SuspendLayout();
                 this._form.SuspendLayout();
-                this._form.lblTitle.Text = "Trial Edition Limitation";
+                this._form.lblHeader.Text = "Trial Edition Limitation";
                 if (!this.mIsLoad)
                 {
                     lblUserRight = new Label();

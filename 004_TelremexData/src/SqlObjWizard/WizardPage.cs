@@ -7,7 +7,7 @@ using Microsoft.Data.ConnectionUI;
 
 namespace Telremex.Data.SqlObjWizard
 {
-    internal partial class SqlObjectWizard : WizardForm
+    internal partial class SqlObjectWizard : WizardBase
     {
         /// <summary>
         /// The wizard step for choosing how the database model is created
@@ -184,18 +184,9 @@ namespace Telremex.Data.SqlObjWizard
             private static WizardPage instance;
 
             internal Label DataSourceLabel;
-            internal ComboBox DataSourceBox;
-            internal ComboBox ProviderBox;
             internal Label ProviderLabel;
             internal Label ConnectionStringLabel;
-            internal TextBox ConnectionStringBox;
-            internal Button BrowseButton;
-            internal CheckBox UseDefaultNameCheckBox;
-            internal TextBox NameBox;
-            internal CheckBox SaveConnectionCheckBox;
             internal Label NameLabel;
-            internal DataSource CurrentDataSource;
-            internal DataProvider CurrentDataProvider;
             internal IWizardStep NextPage;
             private bool isLoading;
             private bool selectedVisited;
@@ -203,11 +194,6 @@ namespace Telremex.Data.SqlObjWizard
             private bool selectedExist;
             private SqlObjectWizard wizard;
             private Panel panel;
-            private ToolTip ProviderToolTip;
-            /// <summary>
-            /// Asynchronous SQL Server Instances finder
-            /// </summary>
-            private System.ComponentModel.BackgroundWorker LoadWorker;
             /// <summary>
             /// List containing SQL Server Instances
             /// </summary>
@@ -327,7 +313,7 @@ namespace Telremex.Data.SqlObjWizard
                 // call tries again.
                 if(selectedVisited && !stepActivated)
                 {
-                    RetrieveDatabaseObjects();
+                    FinalizeStep.Instance.LoadStepData();
                     stepActivated = true;
                 }
             }
