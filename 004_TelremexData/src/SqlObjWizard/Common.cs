@@ -17,7 +17,7 @@ namespace Telremex.Data.SqlObjWizard
             /// inColumns may describe columns of several tables; a column of the same name in
             /// another schema or table does not count.
             /// </summary>
-            static private bool ExistsColumnListSqlServer(DbProviderSchemaSession session, DataRow column, DataRow[] inColumns)
+            static private bool ExistsColumnListSqlServer(DbProviderSchemaSession session, System.Data.DataRow column, System.Data.DataRow[] inColumns)
             {
                 // A null argument yields false rather than an exception, so callers cannot tell
                 // "not found" from "nothing to search".
@@ -29,7 +29,7 @@ namespace Telremex.Data.SqlObjWizard
                 object val = null;
                 string schema, name, inColumnName, columnName;
 
-                foreach (DataRow inColumn in inColumns)
+                foreach (System.Data.DataRow inColumn in inColumns)
                 {
                     val = inColumn["TABLE_SCHEMA"];
                     // Any non-string value, including DBNull for a missing schema, becomes
@@ -71,7 +71,7 @@ namespace Telremex.Data.SqlObjWizard
             /// This layout has no schema field, so only the "TABLE" and "COLUMN" fields are
             /// compared and any schema on the session is ignored.
             /// </summary>
-            static private bool ExistsColumnListSqlServerCe(DbProviderSession session, DataRow column, DataRow[] inColumns)
+            static private bool ExistsColumnListSqlServerCe(DbProviderSession session, System.Data.DataRow column, System.Data.DataRow[] inColumns)
             {
                 if ((session == null) || (column == null) || (inColumns == null))
                 {
@@ -81,7 +81,7 @@ namespace Telremex.Data.SqlObjWizard
                 object val = null;
                 string name, inColumnName, columnName;
 
-                foreach (DataRow inColumn in inColumns)
+                foreach (System.Data.DataRow inColumn in inColumns)
                 {
                     val = inColumn["TABLE"];
                     name = (val is string ? val.ToString() : String.Empty);
@@ -109,7 +109,7 @@ namespace Telremex.Data.SqlObjWizard
             /// "TABLE_NAME" and "COLUMN_NAME" fields as the SQL Server check. The overload taking a
             /// DbProviderSession reads "TABLE" and "COLUMN" instead.
             /// </summary>
-            static private bool ExistsColumnListOleDb(DbProviderCatalog catalog, DataRow column, DataRow[] inColumns)
+            static private bool ExistsColumnListOleDb(DbProviderCatalog catalog, System.Data.DataRow column, System.Data.DataRow[] inColumns)
             {
                 if ((catalog == null) || (column == null) || (inColumns == null))
                 {
@@ -119,7 +119,7 @@ namespace Telremex.Data.SqlObjWizard
                 object val = null;
                 string schema, name, inColumnName, columnName;
 
-                foreach (DataRow inColumn in inColumns)
+                foreach (System.Data.DataRow inColumn in inColumns)
                 {
                     val = inColumn["TABLE_SCHEMA"];
                     schema = (val is string ? val.ToString() : String.Empty);
@@ -150,7 +150,7 @@ namespace Telremex.Data.SqlObjWizard
             /// This overload matches by table and column only, like the SQL Server CE, ODBC and
             /// default checks.
             /// </summary>
-            static private bool ExistsColumnListOleDb(DbProviderSession session, DataRow column, DataRow[] inColumns)
+            static private bool ExistsColumnListOleDb(DbProviderSession session, System.Data.DataRow column, System.Data.DataRow[] inColumns)
             {
                 if ((session == null) || (column == null) || (inColumns == null))
                 {
@@ -160,7 +160,7 @@ namespace Telremex.Data.SqlObjWizard
                 object val = null;
                 string name, inColumnName, columnName;
 
-                foreach (DataRow inColumn in inColumns)
+                foreach (System.Data.DataRow inColumn in inColumns)
                 {
                     val = inColumn["TABLE"];
                     name = (val is string ? val.ToString() : String.Empty);
@@ -183,7 +183,7 @@ namespace Telremex.Data.SqlObjWizard
                 return false;
             }
 
-            static private bool ExistsColumnListOdbc(DbProviderSession session, DataRow column, DataRow[] inColumns)
+            static private bool ExistsColumnListOdbc(DbProviderSession session, System.Data.DataRow column, System.Data.DataRow[] inColumns)
             {
                 if ((session == null) || (column == null) || (inColumns == null))
                 {
@@ -193,7 +193,7 @@ namespace Telremex.Data.SqlObjWizard
                 object val = null;
                 string name, inColumnName, columnName;
 
-                foreach (DataRow inColumn in inColumns)
+                foreach (System.Data.DataRow inColumn in inColumns)
                 {
                     val = inColumn["TABLE"];
                     name = (val is string ? val.ToString() : String.Empty);
@@ -218,9 +218,9 @@ namespace Telremex.Data.SqlObjWizard
 
             /// <summary>
             /// This is the fallback layout. Rows that have no "TABLE" or "COLUMN" field make the
-            /// DataRow indexer throw instead of returning false.
+            /// System.Data.DataRow indexer throw instead of returning false.
             /// </summary>
-            static private bool ExistsColumnListDefault(DbProviderSession session, DataRow column, DataRow[] inColumns)
+            static private bool ExistsColumnListDefault(DbProviderSession session, System.Data.DataRow column, System.Data.DataRow[] inColumns)
             {
                 if ((session == null) || (column == null) || (inColumns == null))
                 {
@@ -230,7 +230,7 @@ namespace Telremex.Data.SqlObjWizard
                 object val = null;
                 string name, inColumnName, columnName;
 
-                foreach (DataRow inColumn in inColumns)
+                foreach (System.Data.DataRow inColumn in inColumns)
                 {
                     val = inColumn["TABLE"];
                     name = (val is string ? val.ToString() : String.Empty);
