@@ -236,7 +236,9 @@ namespace Telremex.Data.VSPEditor
 
             System.Management.ManagementObjectSearcher searcher =
                 new System.Management.ManagementObjectSearcher("Select * From Win32_processor");
-            results = searcher.Get();
+            // Without WMI (Mono) the query gives no value and the name falls through to the next
+            // source.
+            try { results = searcher.Get(); } catch (System.NotImplementedException) { return string.Empty; }
             string processorId = string.Empty;
 
             // Only the first processor is read. If no processor is returned, the result is an
@@ -255,7 +257,8 @@ namespace Telremex.Data.VSPEditor
         {
             System.Management.ManagementObjectSearcher searcher =
                 new System.Management.ManagementObjectSearcher("SELECT * FROM Win32_BaseBoard");
-            System.Management.ManagementObjectCollection results = searcher.Get();
+            System.Management.ManagementObjectCollection results;
+            try { results = searcher.Get(); } catch (System.NotImplementedException) { return string.Empty; }
             string serial = string.Empty;
 
             // When several boards are returned, the last one wins. Product is used in place of a
@@ -277,7 +280,7 @@ namespace Telremex.Data.VSPEditor
         {
             System.Management.ManagementObject disk =
                 new System.Management.ManagementObject("win32_logicaldisk.deviceid=\"c:\"");
-            disk.Get();
+            try { disk.Get(); } catch (System.NotImplementedException) { return string.Empty; }
 
             return disk["VolumeSerialNumber"] as string;
         }

@@ -124,6 +124,7 @@ namespace Telremex.Data.SqlObjWizard
         /// </summary>
         public void RunStarted(object automationObject, Dictionary<string, string> replacementsDictionary, WizardRunKind runKind, object[] customParams)
         {
+            WizardServices.Session.Start(automationObject, replacementsDictionary);
             this.Step = UserRightStep.Instance;
             this.ShowDialog();
         }

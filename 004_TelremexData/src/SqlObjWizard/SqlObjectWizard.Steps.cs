@@ -315,9 +315,17 @@ namespace Telremex.Data.SqlObjWizard
                 return m_parent;
             }
 
+            /// <summary>
+            /// Generation runs on the step's worker (it reports its progress there); the wizard
+            /// closes when it has built the database.
+            /// </summary>
             private bool CompleteWizard()
             {
-                return GenerateDataObjects();
+                if (!backgroundWorker.IsBusy)
+                {
+                    backgroundWorker.RunWorkerAsync(CompletedMessage);
+                }
+                return false;
             }
 
             private bool CancelWizard()
@@ -334,6 +342,11 @@ namespace Telremex.Data.SqlObjWizard
             /// </summary>
             private void DatabaseBrowser_DoWork(object sender, DoWorkEventArgs e)
             {
+                if (CompletedMessage.Equals(e.Argument))
+                {
+                    e.Result = GenerateDataObjects();
+                    return;
+                }
                 ConnectionTestArguments arguments = (ConnectionTestArguments)e.Argument;
                 using (DbConnection connection = (DbConnection)Activator.CreateInstance(arguments.DataProvider.TargetConnectionType))
                 {
@@ -376,6 +389,14 @@ namespace Telremex.Data.SqlObjWizard
                 }
                 if (e.Cancelled)
                 {
+                    return;
+                }
+                if (e.Result is bool)
+                {
+                    if ((bool)e.Result)
+                    {
+                        _wizard.DialogResult = DialogResult.OK;
+                    }
                     return;
                 }
                 pnlMessage.Visible = false;

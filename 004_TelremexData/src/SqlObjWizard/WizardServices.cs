@@ -155,6 +155,10 @@ namespace Telremex.Data.SqlObjWizard
             private static void AddRoutines<T>(Telremex.Data.VSPEditor.SqlobjectXml.Database database, List<T> items, string objectType)
                 where T : Telremex.Data.VSPEditor.DbProviders.SchemaObjectItem
             {
+                if (database.Procedures == null)
+                    database.Procedures = new Telremex.Data.VSPEditor.SqlobjectXml.ProcedureList();
+                if (database.Functions == null)
+                    database.Functions = new Telremex.Data.VSPEditor.SqlobjectXml.FunctionList();
                 foreach (T item in items)
                 {
                     if (objectType == Telremex.Data.VSPEditor.DbProviders.SchemaObjectItem.FunctionType)
@@ -169,10 +173,24 @@ namespace Telremex.Data.SqlObjWizard
             /// </summary>
             private static void AddDataAccess(ref Telremex.Data.VSPEditor.SqlobjectXml.DataObjectGroup group, Telremex.Data.VSPEditor.SqlobjectXml.Database database)
             {
+                if (group.Procedures == null)
+                    group.Procedures = new Telremex.Data.VSPEditor.SqlobjectXml.ProcedureObjectList();
+                if (group.Functions == null)
+                    group.Functions = new Telremex.Data.VSPEditor.SqlobjectXml.FunctionObjectList();
+                if (database.Procedures == null || database.Functions == null)
+                    return;
                 foreach (Telremex.Data.VSPEditor.SqlobjectXml.Procedure procedure in database.Procedures)
-                    group.Procedures.Add(new Telremex.Data.VSPEditor.SqlobjectXml.ProcedureObject(procedure));
+                {
+                    Telremex.Data.VSPEditor.SqlobjectXml.ProcedureObject procedureObject = new Telremex.Data.VSPEditor.SqlobjectXml.ProcedureObject(procedure);
+                    procedureObject.TypeName = procedure.Name;
+                    group.Procedures.Add(procedureObject);
+                }
                 foreach (Telremex.Data.VSPEditor.SqlobjectXml.Function function in database.Functions)
-                    group.Functions.Add(new Telremex.Data.VSPEditor.SqlobjectXml.FunctionObject(function));
+                {
+                    Telremex.Data.VSPEditor.SqlobjectXml.FunctionObject functionObject = new Telremex.Data.VSPEditor.SqlobjectXml.FunctionObject(function);
+                    functionObject.TypeName = function.Name;
+                    group.Functions.Add(functionObject);
+                }
             }
 
             internal static void CreateOracleProcedures(ref Telremex.Data.VSPEditor.SqlobjectXml.Database db, List<Telremex.Data.VSPEditor.DbProviders.DbProviderSession> items) { AddRoutines(db, items, Telremex.Data.VSPEditor.DbProviders.SchemaObjectItem.ProcedureType); }
