@@ -3,6 +3,8 @@
 // it asks for, asks the editor factory for an editor on the file, loads the file into the editor's
 // document data, shows the pane in a window and saves the document on close when it is dirty.
 // Start: MONO_IOMAP=all mono VSPEditorHost.exe FILE.sqlobj (under a display or xvfb-run).
+// Adding a new item from the add-in's item template: VSPEditorHost.exe --add-item NAMESPACE;
+// Visual Studio runs the template's wizard through IWizard, as the host does here.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -16,14 +18,19 @@ using Telremex.Data.VSPEditor;
 
 namespace VSPEditorHost
 {
-	internal static class Program
+	internal static partial class Program
 	{
 		[STAThread]
 		private static int Main(string[] args)
 		{
+			if (args.Length == 2 && args[0] == "--add-item")
+			{
+				return AddItem(args[1]);
+			}
+
 			if (args.Length != 1)
 			{
-				Console.Error.WriteLine("usage: VSPEditorHost.exe FILE.sqlobj");
+				Console.Error.WriteLine("usage: VSPEditorHost.exe FILE.sqlobj | --add-item NAMESPACE");
 				return 2;
 			}
 
@@ -85,6 +92,24 @@ namespace VSPEditorHost
 
 			Application.Run(window);
 			document.Close();
+			return 0;
+		}
+	}
+
+	internal static partial class Program
+	{
+		/// <summary>
+		/// What Visual Studio does with the item template's wizard when an item is added: the
+		/// template's replacements go to RunStarted, which shows the wizard; then RunFinished.
+		/// Without a solution there is no project (no automation object).
+		/// </summary>
+		private static int AddItem(string rootNamespace)
+		{
+			Microsoft.VisualStudio.TemplateWizard.IWizard wizard = new Telremex.Data.SqlObjWizard.SqlObjectWizard();
+			System.Collections.Generic.Dictionary<string, string> replacements = new System.Collections.Generic.Dictionary<string, string>();
+			replacements["$rootnamespace$"] = rootNamespace;
+			wizard.RunStarted(null, replacements, Microsoft.VisualStudio.TemplateWizard.WizardRunKind.AsNewItem, new object[0]);
+			wizard.RunFinished();
 			return 0;
 		}
 	}
