@@ -58,7 +58,7 @@ namespace Telremex.Data.VSPEditor.Controls.Wizards
                 {
                     // Read once per load so the label text and the Next button follow the same
                     // value.
-                    canExecute = RuntimeInformation.CanExecute;
+                    canExecute = Telremex.Data.VSPEditor.TrialLimit.CheckTrial(false);
                     if (canExecute)
                     {
                         // The three labels stay stacked at fixed offsets of 20, 50 and 100 pixels,
@@ -67,7 +67,7 @@ namespace Telremex.Data.VSPEditor.Controls.Wizards
                         userRightLabel.Text = "You have right to use this software maximum ten (10) executions.";
                         userRightLabel.Visible = true;
                         executionNoLabel.Location = new System.Drawing.Point(0, 50);
-                        executionNoLabel.Text = "Execution Number " + RuntimeInformation.ExecutionCount;
+                        executionNoLabel.Text = "Execution Number " + Telremex.Data.VSPEditor.TrialLimit.UsageCount;
                         infoLabel.Location = new System.Drawing.Point(0, 100);
                     }
                     else
