@@ -43,6 +43,10 @@ namespace Telremex.Data.VSPEditor.Tests
 				out docView, out docData, out caption, out commandUI, out flags));
 			TelremexDataVsEditorPane pane = (TelremexDataVsEditorPane)Marshal.GetObjectForIUnknown(docView);
 			Assert.Same(pane, Marshal.GetObjectForIUnknown(docData));
+			Guid editorType;
+			Assert.Equal(VSConstants.S_OK, ((IVsPersistDocData)pane).GetGuidEditorType(out editorType));
+			Assert.Equal(EditorGuids.EditorFactoryId, editorType);
+			Assert.Equal(EditorGuids.EditorFactoryId, commandUI);
 			Marshal.Release(docView);
 			Marshal.Release(docData);
 			return pane;
@@ -122,6 +126,23 @@ namespace Telremex.Data.VSPEditor.Tests
 			Assert.Empty(pane.EditorControl.Document.SqlDataObjects);
 			Assert.Empty(DiagramNames(pane));
 			Assert.False(IsDirty(pane));
+		}
+
+		[Fact]
+		public void FactoryRefusesADocumentAnotherEditorHolds()
+		{
+			TelremexDataEditorFactory factory = new TelremexDataEditorFactory();
+			factory.SetSite(services);
+			IntPtr existing = Marshal.GetIUnknownForObject(new object());
+			IntPtr docView, docData;
+			string caption;
+			Guid commandUI;
+			int flags;
+
+			Assert.Equal(VSConstants.VS_E_INCOMPATIBLEDOCDATA, factory.CreateEditorInstance(VSConstants.CEF_OPENFILE, path, null, null, 0, existing,
+				out docView, out docData, out caption, out commandUI, out flags));
+			Assert.Equal(IntPtr.Zero, docView);
+			Marshal.Release(existing);
 		}
 
 		[Theory]

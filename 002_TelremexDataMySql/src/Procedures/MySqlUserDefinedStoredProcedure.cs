@@ -21,7 +21,7 @@ namespace Telremex.Data.MySql.Procedures
 
         private ISqlComponent returnValue;
 
-        private SqlTextList translateResult;
+        private SqlTextBuilder translateResult;
 
         private ParameterCollection parameterList;
 
@@ -161,7 +161,7 @@ namespace Telremex.Data.MySql.Procedures
             }
             else
             {
-                ExceptionHelper.ThrowInvalidComponent(component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -329,7 +329,7 @@ namespace Telremex.Data.MySql.Procedures
             base.InitInstance();
             innerCommandData = new CommandData();
             tableResults = new MySqlSpTableResultCollection();
-            translateResult = new SqlTextList();
+            translateResult = new SqlTextBuilder();
             parameterList = new ParameterCollection();
         }
 
@@ -344,7 +344,7 @@ namespace Telremex.Data.MySql.Procedures
             // parameterCollection.
             new ParameterCollectionComponent(true, this);
             hasOutputParameter = false;
-            foreach (Parameter param in Parameters)
+            foreach (Parameter param in GetParameters())
             {
                 parameterCollection.Add(param);
                 if (!hasOutputParameter)
