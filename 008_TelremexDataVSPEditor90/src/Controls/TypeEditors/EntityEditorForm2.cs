@@ -17,7 +17,7 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
         private const string s_relationshipColumnCheckGroup = "Foreign and Master Columns";
 
         /// <summary>
-        /// This is set only by a confirmed RelationForm and is copied to the user relation on OK.
+        /// This is set only by a confirmed Telremex.Data.VSPEditor.Controls.TypeEditors.ColumnsPairEditorForm and is copied to the user relation on OK.
         /// </summary>
         private ColumnObjectPairList _columnPairs;
         private SmallAccordion nodeTreeView;
@@ -95,6 +95,7 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
             // The accordion is kept apart from the selected-control manager.
             nodeTreeView.AttachToSelectedCtrlMngr = false;
             ((TreeView)nodeTreeView.TreeView).ShowNodeToolTips = true;
+            ((TreeView)nodeTreeView.TreeView).AfterSelect += new TreeViewEventHandler(OnAfterSelect);
             // The accordion is built in code, so it is added to cagDatabases after
             // InitializeComponent has created that group; the constructors run this step second
             // for that reason.
@@ -119,9 +120,9 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
 
                 // A relation whose foreign key is missing or has no name is not shown, since the
                 // tables are grouped by that key's name and target.
-                if (EditorServices.DataObjects.IsValid(_relationObject)
-                    && relationObject.ForeignKey != null
-                    && !string.IsNullOrEmpty(relationObject.ForeignKey.Name))
+                if (Telremex.Data.VSPEditor.EditorHelper.DataObjects.CanLoadTables(_relationObject)
+                    && relationObject.MapTo != null
+                    && !string.IsNullOrEmpty(relationObject.ParentTableObject.Namespace))
                 {
                     PopulateTreeView(relationObject);
                 }
@@ -130,7 +131,7 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
             {
                 UserRelationObject userRelationObject = _relationObject as UserRelationObject;
 
-                if (EditorServices.DataObjects.IsValid(_relationObject))
+                if (Telremex.Data.VSPEditor.EditorHelper.DataObjects.CanLoadTables(_relationObject))
                 {
                     PopulateTreeView(userRelationObject);
                 }
@@ -139,12 +140,12 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
             {
                 // The function result must have at least one column, because GroupBySchema in
                 // PopulateTreeView(TableFunctionReference) groups tables by those columns.
-                if (EditorServices.DataObjects.IsValid(_tableFunctionReference) && ((ReturnTableFunctionObject)_tableFunctionReference).Results != null && ((ReturnTableFunctionObject)_tableFunctionReference).Results.Columns != null && ((ReturnTableFunctionObject)_tableFunctionReference).Results.Columns.Count > 0)
+                if (Telremex.Data.VSPEditor.EditorHelper.DataObjects.CanLoadTables(_tableFunctionReference) && _tableFunctionReference.TableFunction != null && _tableFunctionReference.TableFunction.Columns != null && _tableFunctionReference.TableFunction.Columns.Count > 0)
                 {
                     PopulateTreeView(_tableFunctionReference);
                 }
             }
-            else if (_tableProcedureReference != null && EditorServices.DataObjects.IsValid(_tableProcedureReference) && _tableProcedureReference.Results != null && _tableProcedureReference.Results.Columns != null && _tableProcedureReference.Results.Columns.Count > 0)
+            else if (_tableProcedureReference != null && Telremex.Data.VSPEditor.EditorHelper.DataObjects.CanLoadTables(_tableProcedureReference) && _tableProcedureReference.TableProcedure != null && _tableProcedureReference.TableProcedure.Columns != null && _tableProcedureReference.TableProcedure.Columns.Count > 0)
             {
                 PopulateTreeView(_tableProcedureReference);
             }
@@ -171,12 +172,12 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
         /// </summary>
         private void PopulateTreeView(RelationObject relationObject)
         {
-            Dictionary<DataObjectGroup, List<TableObject>> dataObjects = EditorServices.DataObjects.GroupBySchema(relationObject.TableObject.Group.Owner.SqlDataObjects, relationObject.ForeignKey.Name, relationObject.ForeignKey.To.Schema, relationObject.ForeignKey.To.Name);
+            Dictionary<DataObjectGroup, List<TableObject>> dataObjects = Telremex.Data.VSPEditor.EditorHelper.DataObjects.GroupTables(relationObject.ParentTableObject.ObjectGroup.Owner.SqlDataObjects, relationObject.ParentTableObject.Namespace, relationObject.MapTo.Schema, relationObject.MapTo.Name);
             SmallAccordionTreeView.TreeNodeExt nsNode = null;
 
             foreach (KeyValuePair<DataObjectGroup, List<TableObject>> item in dataObjects)
             {
-                nsNode = nodeTreeView.TreeView.AddTreeNode(item.Key.Namespace, item.Key.Namespace, TreeNodeType.Namespace);
+                nsNode = nodeTreeView.TreeView.AddTreeNode(item.Key.Namespace, item.Key.Namespace, TreeNodeType.DataFolder);
                 nsNode.DataItem = item.Key;
                 nsNode.CanSelect = false;
                 nsNode.ToolTipText = item.Key.Namespace;
@@ -193,33 +194,33 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
             SmallAccordionTreeView.TreeNodeExt nsExpNode = null;
             // Every table node gets a context menu built from these items, with one handler shared
             // by all of them.
-            TreeNodeMenuItem[] dataObjectGroups = new TreeNodeMenuItem[] { new TreeNodeMenuItem(s_relationshipColumnCheckGroup, new EventHandler(Menu_Click)) };
+            Telremex.Data.VSPEditor.Controls.TypeEditors.TreeNodeExtra[] dataObjectGroups = new Telremex.Data.VSPEditor.Controls.TypeEditors.TreeNodeExtra[] { new Telremex.Data.VSPEditor.Controls.TypeEditors.TreeNodeExtra(s_relationshipColumnCheckGroup, new EventHandler(Menu_Click)) };
 
             // The reference is set before the tables are added so the matching table node can be
             // selected while the tree is built.
             _tableObjectReference = relationObject.TableObjectReference;
 
-            foreach (DataObjectGroup item in relationObject.TableObject.Group.Owner.SqlDataObjects)
+            foreach (DataObjectGroup item in relationObject.ParentTableObject.ObjectGroup.Owner.SqlDataObjects)
             {
-                nsNode = nodeTreeView.TreeView.AddTreeNode(item.Namespace, item.Namespace, TreeNodeType.Namespace);
+                nsNode = nodeTreeView.TreeView.AddTreeNode(item.Namespace, item.Namespace, TreeNodeType.DataFolder);
                 nsNode.DataItem = item;
                 nsNode.CanSelect = false;
                 nsNode.ToolTipText = item.Namespace;
 
-                PopulateTreeView((IList<TableObject>)item.Tables, relationObject.TableObject, dataObjectGroups, nsNode);
+                PopulateTreeView((IList<TableObject>)item.Tables, relationObject.ParentTableObject, dataObjectGroups, nsNode);
 
                 // A namespace is expanded when it holds the owner table, or when the owner table
                 // or its group is unknown, in which case every namespace opens.
-                if (relationObject.TableObject == null
-                    || relationObject.TableObject.Group == null
-                    || relationObject.TableObject.Group == item)
+                if (relationObject.ParentTableObject == null
+                    || relationObject.ParentTableObject.ObjectGroup == null
+                    || relationObject.ParentTableObject.ObjectGroup == item)
                 {
                     nsNode.Expand();
                 }
 
-                if (relationObject.TableObject != null
-                    && relationObject.TableObject.Group != null
-                    && relationObject.TableObject.Group == item)
+                if (relationObject.ParentTableObject != null
+                    && relationObject.ParentTableObject.ObjectGroup != null
+                    && relationObject.ParentTableObject.ObjectGroup == item)
                 {
                     nsExpNode = nsNode;
                 }
@@ -243,12 +244,12 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
 
         private void PopulateTreeView(TableFunctionReference functionReference)
         {
-            Dictionary<DataObjectGroup, List<TableObject>> dataObjects = EditorServices.DataObjects.GroupBySchema(((ReturnFunctionObject)functionReference).ResultClass.Group.Owner.SqlDataObjects, ((ReturnTableFunctionObject)functionReference).Results.Columns);
+            Dictionary<DataObjectGroup, List<TableObject>> dataObjects = Telremex.Data.VSPEditor.EditorHelper.DataObjects.GroupTables(((ReturnFunctionObject)functionReference).Function.ObjectGroup.Owner.SqlDataObjects, functionReference.TableFunction.Columns);
             SmallAccordionTreeView.TreeNodeExt nsNode = null;
 
             foreach (KeyValuePair<DataObjectGroup, List<TableObject>> item in dataObjects)
             {
-                nsNode = nodeTreeView.TreeView.AddTreeNode(item.Key.Namespace, item.Key.Namespace, TreeNodeType.Namespace);
+                nsNode = nodeTreeView.TreeView.AddTreeNode(item.Key.Namespace, item.Key.Namespace, TreeNodeType.DataFolder);
                 nsNode.DataItem = item.Key;
                 nsNode.CanSelect = false;
                 nsNode.ToolTipText = item.Key.Namespace;
@@ -264,13 +265,13 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
             Dictionary<DataObjectGroup, List<TableObject>> dataObjects = null;
             // The result class is taken from the reference itself first, then from its Result;
             // when neither has one the tree stays empty.
-            if (((ProcedureObjectResult)procedureReference).ResultClass != null)
+            if (((ProcedureObjectResult)procedureReference).Procedure != null)
             {
-                dataObjects = EditorServices.DataObjects.GroupBySchema(((ProcedureObjectResult)procedureReference).ResultClass.Group.Owner.SqlDataObjects, procedureReference.Results.Columns);
+                dataObjects = Telremex.Data.VSPEditor.EditorHelper.DataObjects.GroupTables(((ProcedureObjectResult)procedureReference).Procedure.ObjectGroup.Owner.SqlDataObjects, procedureReference.TableProcedure.Columns);
             }
-            else if (procedureReference.Result != null)
+            else if (procedureReference.multiResults != null)
             {
-                dataObjects = EditorServices.DataObjects.GroupBySchema(((ProcedureObjectResult)procedureReference.Result).ResultClass.Group.Owner.SqlDataObjects, procedureReference.Results.Columns);
+                dataObjects = Telremex.Data.VSPEditor.EditorHelper.DataObjects.GroupTables(((ProcedureObjectResult)procedureReference.multiResults).Procedure.ObjectGroup.Owner.SqlDataObjects, procedureReference.TableProcedure.Columns);
             }
 
             if (dataObjects == null)
@@ -282,7 +283,7 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
 
             foreach (KeyValuePair<DataObjectGroup, List<TableObject>> item in dataObjects)
             {
-                nsNode = nodeTreeView.TreeView.AddTreeNode(item.Key.Namespace, item.Key.Namespace, TreeNodeType.Namespace);
+                nsNode = nodeTreeView.TreeView.AddTreeNode(item.Key.Namespace, item.Key.Namespace, TreeNodeType.DataFolder);
                 nsNode.DataItem = item.Key;
                 nsNode.CanSelect = false;
                 nsNode.ToolTipText = item.Key.Namespace;
@@ -303,7 +304,7 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
             PopulateTreeView(tableObjects, selectedObject, null, nsNode);
         }
 
-        private void PopulateTreeView(IList<TableObject> tableObjects, TableObject selectedObject, IList<TreeNodeMenuItem> dataObjectGroups, SmallAccordionTreeView.TreeNodeExt nsNode)
+        private void PopulateTreeView(IList<TableObject> tableObjects, TableObject selectedObject, IList<Telremex.Data.VSPEditor.Controls.TypeEditors.TreeNodeExtra> dataObjectGroups, SmallAccordionTreeView.TreeNodeExt nsNode)
         {
             if (tableObjects == null)
             {
@@ -320,16 +321,16 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
                 // the table that owns it.
                 if (item != selectedObject)
                 {
-                    tableNode = nsNode.AddTreeNode(item.TypeName, item.TypeName, TreeNodeType.Class);
+                    tableNode = nsNode.AddTreeNode(item.TypeName, item.TypeName, TreeNodeType.Table);
                     tableNode.DataItem = item;
-                    tableNode.ToolTipText = item.Description;
+                    tableNode.ToolTipText = item.FullName;
 
                     // The first table whose namespace and type name both match the current
                     // reference becomes the selected node; selectedExists stops a later match in
                     // the same namespace from taking it over.
                     if (!selectedExists && _tableObjectReference != null
-                        && NameMatcher.Default.MatchObject(_tableObjectReference.Namespace, item.Namespace)
-                        && NameMatcher.Default.MatchObject(_tableObjectReference.TypeName, item.TypeName))
+                        && EditorOptions.GetStringComparer().Equals(_tableObjectReference.Namespace, item.Namespace)
+                        && EditorOptions.GetStringComparer().Equals(_tableObjectReference.TypeName, item.TypeName))
                     {
                         nodeTreeView.TreeView.SelectedNode = tableNode;
                         selectedExists = true;
@@ -339,10 +340,10 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
                     {
                         tableNode.ContextMenuStrip = new ContextMenuStrip();
 
-                        foreach (TreeNodeMenuItem dataObject in dataObjectGroups)
+                        foreach (Telremex.Data.VSPEditor.Controls.TypeEditors.TreeNodeExtra dataObject in dataObjectGroups)
                         {
                             menuItem = new ToolStripMenuItem(dataObject.Text);
-                            menuItem.Click += dataObject.ClickMenuEventHandler;
+                            menuItem.Click += dataObject.Click;
                             // The menu item carries its table node in Tag; Menu_Click reads the
                             // node back from it to know which table to open the column dialog for.
                             menuItem.Tag = tableNode;
@@ -370,7 +371,7 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
             {
                 // Column and relation nodes cannot be selected, so a pick can only land on a table
                 // node.
-                columnNode = tableNode.AddTreeNode(item.PropertyName, item.PropertyName, TreeNodeType.Property);
+                columnNode = tableNode.AddTreeNode(item.PropertyName, item.PropertyName, TreeNodeType.Column);
                 columnNode.DataItem = item;
                 columnNode.ToolTipText = item.PropertyName;
                 columnNode.CanSelect = false;
@@ -398,7 +399,7 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
                     // The tooltip shows the foreign key's extended column pair and assumes
                     // ForeignKey is set for every RelationObject.
                     relationNode.ToolTipText = string.Format("{0} is mapped to {1}."
-                        , relationObject.PropertyName, relationObject.ForeignKey.ColumnPairExtended);
+                        , relationObject.PropertyName, relationObject.MapTo);
                 }
                 else if (item is UserRelationObject)
                 {
@@ -416,11 +417,21 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
             cagDatabases.Width = pnlDatabases.ClientRectangle.Width;
         }
 
+        /// <summary>
+        /// OK is enabled only while a table is selected.
+        /// </summary>
+        private void OnAfterSelect(object sender, TreeViewEventArgs e)
+        {
+            SmallAccordionTreeView.TreeNodeExt node = e.Node as SmallAccordionTreeView.TreeNodeExt;
+
+            ControlEnabled(node != null && node.DataItem is TableObject);
+        }
+
         private void Ok_Click(object sender, EventArgs e)
         {
             if (nodeTreeView.TreeView.SelectedNode == null)
             {
-                EditorServices.Shell.Messages.ShowWarning(EditorMessages.NothingSelected, EditorMessages.Caption);
+                Telremex.Data.VSPEditor.MessageHelper.Dialogs.ShowWarning(Telremex.Data.VSPEditor.Resources.MSG_SELECT_TABLE_REFERENCE, Telremex.Data.VSPEditor.Resources.TITLE_MESSAGE);
 
                 return;
             }
@@ -464,20 +475,20 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
 
                 if (node.DataItem is TableObject)
                 {
-                    RelationForm entityForm = null;
+                    Telremex.Data.VSPEditor.Controls.TypeEditors.ColumnsPairEditorForm entityForm = null;
 
-                    // With TableStatus.None the owner table goes in as the first table and the
+                    // With TableStatus.ForeignTable the owner table goes in as the first table and the
                     // picked table second; in any other status the two are swapped before the
                     // dialog opens.
-                    if (RelationObject.TableStatus == TableStatus.None)
+                    if (RelationObject.TableStatus == TableStatus.ForeignTable)
                     {
-                        entityForm = new RelationForm(RelationObject as UserRelationObject
-                            , RelationObject.TableObject, node.DataItem as TableObject);
+                        entityForm = new Telremex.Data.VSPEditor.Controls.TypeEditors.ColumnsPairEditorForm(RelationObject as UserRelationObject
+                            , RelationObject.ParentTableObject, node.DataItem as TableObject);
                     }
                     else
                     {
-                        entityForm = new RelationForm(RelationObject as UserRelationObject
-                            , node.DataItem as TableObject, RelationObject.TableObject);
+                        entityForm = new Telremex.Data.VSPEditor.Controls.TypeEditors.ColumnsPairEditorForm(RelationObject as UserRelationObject
+                            , node.DataItem as TableObject, RelationObject.ParentTableObject);
                     }
 
                     // Column pairs are kept only when the dialog returns OK; they reach the
