@@ -53,19 +53,19 @@ namespace Telremex.Data.VSPEditor90 {
                 Telremex.Data.VSPEditor.SqlobjectXml.Database database) {
 
                     // A database without an owner belongs to no group.
-                    if (database.Owner == null) {
+                    if (database.Parent == null) {
                         return null;
                     }
 
-                    if (database.Owner.SqlDataObjects != null) {
-                        foreach (Telremex.Data.VSPEditor.SqlobjectXml.DataObjectGroup b in database.Owner.SqlDataObjects) {
+                    if (database.Parent.SqlDataObjects != null) {
+                        foreach (Telremex.Data.VSPEditor.SqlobjectXml.DataObjectGroup b in database.Parent.SqlDataObjects) {
                             if (b.Tables != null) {
                                 foreach (Telremex.Data.VSPEditor.SqlobjectXml.TableObject c in b.Tables) {
                                     // Ignored tables do not tie a group to a database, but
                                     // functions and procedures have no such flag and always count.
-                                    if (!c.IsIgnored
-                                    && c.MapFrom != null
-                                    && c.MapFrom.DatabaseID == database.ID) {
+                                    if (!c.IsNoMappingTable
+                                    && c.MapTo != null
+                                    && c.MapTo.DatabaseID == database.ID) {
                                             // The first group found, in SqlDataObjects order, wins
                                             // even if later groups also hold objects of this
                                             // database.
@@ -76,8 +76,8 @@ namespace Telremex.Data.VSPEditor90 {
 
                             if (b.Functions != null) {
                                 foreach (Telremex.Data.VSPEditor.SqlobjectXml.FunctionObject d in b.Functions) {
-                                    if (d.Definition != null
-                                    && d.Definition.DatabaseID == database.ID) {
+                                    if (d.MapTo != null
+                                    && d.MapTo.DatabaseID == database.ID) {
                                             return b;
                                     }
                                 }
@@ -85,8 +85,8 @@ namespace Telremex.Data.VSPEditor90 {
 
                             if (b.Procedures != null) {
                                 foreach (Telremex.Data.VSPEditor.SqlobjectXml.ProcedureObject e in b.Procedures) {
-                                    if (e.Definition != null
-                                    && e.Definition.DatabaseID == database.ID) {
+                                    if (e.MapTo != null
+                                    && e.MapTo.DatabaseID == database.ID) {
                                             return b;
                                     }
                                 }
@@ -191,8 +191,8 @@ namespace Telremex.Data.VSPEditor90 {
 
                         // A row counts only when its referencing side is this table; the
                         // comparison ignores case, so "dbo.Orders" matches "DBO.ORDERS".
-                        if (string.Compare(e, table.SchemaName, StringComparison.InvariantCultureIgnoreCase) == 0
-                        && string.Compare(f, table.TableName, StringComparison.InvariantCultureIgnoreCase) == 0) {
+                        if (string.Compare(e, table.Schema, StringComparison.InvariantCultureIgnoreCase) == 0
+                        && string.Compare(f, table.Name, StringComparison.InvariantCultureIgnoreCase) == 0) {
                             c = row["FOREIGN_COLUMN"];
                             string g = c is string ? c.ToString() : string.Empty;
 
@@ -266,8 +266,8 @@ namespace Telremex.Data.VSPEditor90 {
                         // Same matching as the table overload: schema and table of the referencing
                         // side, ignoring case; missing or non-string values compare as empty
                         // strings.
-                        if (string.Compare(e, index.SchemaName, StringComparison.InvariantCultureIgnoreCase) == 0
-                        && string.Compare(f, index.TableName, StringComparison.InvariantCultureIgnoreCase) == 0) {
+                        if (string.Compare(e, index.Schema, StringComparison.InvariantCultureIgnoreCase) == 0
+                        && string.Compare(f, index.Name, StringComparison.InvariantCultureIgnoreCase) == 0) {
                             c = row["FOREIGN_COLUMN"];
                             string g = c is string ? c.ToString() : string.Empty;
 

@@ -27,6 +27,23 @@ namespace Telremex.Data.VSPEditor90.DbProviders
 			get { return string.IsNullOrEmpty(Schema) ? Name : Schema + "." + Name; }
 		}
 
+		/// <summary>
+		/// Two descriptors name the same object when database, schema and name agree, ignoring case.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			DbObject other = obj as DbObject;
+			return other != null
+				&& string.Equals(DatabaseName, other.DatabaseName, System.StringComparison.InvariantCultureIgnoreCase)
+				&& string.Equals(Schema, other.Schema, System.StringComparison.InvariantCultureIgnoreCase)
+				&& string.Equals(Name, other.Name, System.StringComparison.InvariantCultureIgnoreCase);
+		}
+
+		public override int GetHashCode()
+		{
+			return (Name ?? string.Empty).ToUpperInvariant().GetHashCode();
+		}
+
 		public override string ToString()
 		{
 			return QualifiedName;
