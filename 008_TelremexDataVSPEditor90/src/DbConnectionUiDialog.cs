@@ -4,6 +4,8 @@ using Telremex.Data.VSPEditor90.DbProviders;
 
 namespace Telremex.Data.VSPEditor90
 {
+    using DataRow = System.Data.DataRow;
+
     internal static partial class DbConnectionUiDialog
     {
         internal static partial class ColumnMatching
@@ -35,8 +37,8 @@ namespace Telremex.Data.VSPEditor90
                     value = row["TABLE_NAME"];
                     tableName = value is string ? value.ToString() : string.Empty;
 
-                    if (Telremex.Data.VSPEditor.SqlobjectXml.StringHelper.Text.AreEqual(schemaName, table.SchemaName, StringComparison.InvariantCultureIgnoreCase)
-                        && Telremex.Data.VSPEditor.SqlobjectXml.StringHelper.Text.AreEqual(tableName, table.TableName, StringComparison.InvariantCultureIgnoreCase))
+                    if (string.Equals(schemaName, table.Schema, StringComparison.InvariantCultureIgnoreCase)
+                        && string.Equals(tableName, table.Name, StringComparison.InvariantCultureIgnoreCase))
                     {
                         value = row["COLUMN_NAME"];
                         columnName = value is string ? value.ToString() : string.Empty;
@@ -45,7 +47,7 @@ namespace Telremex.Data.VSPEditor90
                         value = column["ColumnName"];
                         name = value is string ? value.ToString() : string.Empty;
 
-                        if (Telremex.Data.VSPEditor.SqlobjectXml.StringHelper.Text.AreEqual(columnName, name, StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(columnName, name, StringComparison.InvariantCultureIgnoreCase))
                         {
                             return true;
                         }
@@ -85,15 +87,15 @@ namespace Telremex.Data.VSPEditor90
                     value = row["TABLE_NAME"];
                     tableName = value is string ? value.ToString() : string.Empty;
 
-                    if (Telremex.Data.VSPEditor.SqlobjectXml.StringHelper.Text.AreEqual(schemaName, table.SchemaName, StringComparison.InvariantCultureIgnoreCase)
-                        && Telremex.Data.VSPEditor.SqlobjectXml.StringHelper.Text.AreEqual(tableName, table.TableName, StringComparison.InvariantCultureIgnoreCase))
+                    if (string.Equals(schemaName, table.Schema, StringComparison.InvariantCultureIgnoreCase)
+                        && string.Equals(tableName, table.Name, StringComparison.InvariantCultureIgnoreCase))
                     {
                         value = row["COLUMN_NAME"];
                         columnName = value is string ? value.ToString() : string.Empty;
                         value = column["ColumnName"];
                         name = value is string ? value.ToString() : string.Empty;
 
-                        if (Telremex.Data.VSPEditor.SqlobjectXml.StringHelper.Text.AreEqual(columnName, name, StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(columnName, name, StringComparison.InvariantCultureIgnoreCase))
                         {
                             return true;
                         }
@@ -143,14 +145,14 @@ namespace Telremex.Data.VSPEditor90
                     value = row["TABLE"];
                     tableName = value is string ? value.ToString() : string.Empty;
 
-                    if (Telremex.Data.VSPEditor.SqlobjectXml.StringHelper.Text.AreEqual(tableName, table.TableName, StringComparison.InvariantCultureIgnoreCase))
+                    if (string.Equals(tableName, table.Name, StringComparison.InvariantCultureIgnoreCase))
                     {
                         value = row["COLUMN"];
                         columnName = value is string ? value.ToString() : string.Empty;
                         value = column["ColumnName"];
                         name = value is string ? value.ToString() : string.Empty;
 
-                        if (Telremex.Data.VSPEditor.SqlobjectXml.StringHelper.Text.AreEqual(columnName, name, StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(columnName, name, StringComparison.InvariantCultureIgnoreCase))
                         {
                             return true;
                         }

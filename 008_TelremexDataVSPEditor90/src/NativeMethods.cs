@@ -5,6 +5,9 @@ namespace Telremex.Data.VSPEditor90
     #region Using Directives
 
     using Telremex.Data.VSPEditor.SqlobjectXml;
+    using Column = Telremex.Data.VSPEditor.SqlobjectXml.Column;
+    using FunctionType = Telremex.Data.VSPEditor.SqlobjectXml.FunctionType;
+    using Parameter = Telremex.Data.VSPEditor.SqlobjectXml.Parameter;
 
     #endregion Using Directives
 
@@ -30,7 +33,7 @@ namespace Telremex.Data.VSPEditor90
                     return;
                 }
                 // Any other provider leaves the target untouched.
-                if (GetProviderName(source.Provider) != ProviderName.MsSql2000)
+                if (Utilities.GetProviderName(source.Provider) != ProviderName.SqlClient)
                 {
                     return;
                 }
@@ -52,11 +55,11 @@ namespace Telremex.Data.VSPEditor90
                     // present in the target makes it fall back to the function's own type name.
                     if (target.Functions.Find(functionItem.Name) == null)
                     {
-                        funcObj.TypeName = InternalName.ToFirstLetterUpper(functionItem.Name);
+                        funcObj.TypeName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(functionItem.Name);
                     }
                     else
                     {
-                        funcObj.TypeName = InternalName.ToFirstLetterUpper(functionItem.TypeName);
+                        funcObj.TypeName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(functionItem.FullName);
                     }
                     // Added before its parameters and return are set, so the list holds it even if
                     // a later step throws.
@@ -69,7 +72,7 @@ namespace Telremex.Data.VSPEditor90
                         foreach (Parameter paramItem in functionItem.Parameters)
                         {
                             paramObj = new ParameterObject(paramItem);
-                            paramObj.PropertyName = InternalName.ToFirstLetterUpper(paramItem.Name);
+                            paramObj.PropertyName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(paramItem.Name);
                             funcObj.Parameters.Add(paramObj);
                         }
                     }
@@ -94,7 +97,7 @@ namespace Telremex.Data.VSPEditor90
                             columnObj.Name = columnItem.Name;
                             columnObj.DbType = columnItem.DbType;
                             columnObj.Size = columnItem.Size;
-                            columnObj.PropertyName = InternalName.ToFirstLetterUpper(columnItem.Name);
+                            columnObj.PropertyName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(columnItem.Name);
                             tempTable.Columns.Add(columnObj);
                         }
                         // The table list is created on first need only, so groups without package
@@ -108,7 +111,7 @@ namespace Telremex.Data.VSPEditor90
                         // comes from the new table's type name.
                         tableFuncRef.TableObjectReference = new TableObjectReference(tableFuncRef);
                         tableFuncRef.TableObjectReference.Table = tempTable;
-                        tableFuncRef.PropertyName = funcObj.ToPropertyName(tempTable.TypeName);
+                        tableFuncRef.PropertyName = funcObj.GetUniqueName(tempTable.TypeName);
                         funcObj.Return = tableFuncRef;
                         continue;
                     }
@@ -119,7 +122,7 @@ namespace Telremex.Data.VSPEditor90
                     foreach (Column columnItem in tableFunc.Columns)
                     {
                         columnObj = new ColumnObject(columnItem);
-                        columnObj.PropertyName = InternalName.ToFirstLetterUpper(columnItem.Name);
+                        columnObj.PropertyName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(columnItem.Name);
                         tableFuncColumn.Columns.Add(columnObj);
                     }
                     funcObj.Return = tableFuncColumn;
