@@ -162,8 +162,8 @@ namespace Telremex.Data.VSPEditor90
                     Microsoft.VisualStudio.ErrorHandler.ThrowOnFailure(vsUIShell.ShowMessageBox(
                         0u,
                         ref tempGuid,
-                        body,
                         dialogCaption,
+                        body,
                         string.Empty,
                         0u,
                         OLEMSGBUTTON.OLEMSGBUTTON_OK,
@@ -173,7 +173,7 @@ namespace Telremex.Data.VSPEditor90
                         out result));
                     // The shell returns a raw integer button id; the conversion to a Windows Forms
                     // DialogResult keeps callers free of shell interop types.
-                    return ResultConverter.ToDialogResult(result);
+                    return (DialogResult)result;
                 }
 
                 /// <summary>
@@ -189,8 +189,8 @@ namespace Telremex.Data.VSPEditor90
                     Microsoft.VisualStudio.ErrorHandler.ThrowOnFailure(vsUIShell.ShowMessageBox(
                         0u,
                         ref tempGuid,
-                        body,
                         dialogCaption,
+                        body,
                         string.Empty,
                         0u,
                         OLEMSGBUTTON.OLEMSGBUTTON_OK,
@@ -198,7 +198,7 @@ namespace Telremex.Data.VSPEditor90
                         OLEMSGICON.OLEMSGICON_INFO,
                         0,
                         out result));
-                    return ResultConverter.ToDialogResult(result);
+                    return (DialogResult)result;
                 }
 
                 /// <summary>
@@ -218,8 +218,8 @@ namespace Telremex.Data.VSPEditor90
                     Microsoft.VisualStudio.ErrorHandler.ThrowOnFailure(vsUIShell.ShowMessageBox(
                         0u,
                         ref tempGuid,
-                        body,
                         dialogCaption,
+                        body,
                         string.Empty,
                         0u,
                         button,
@@ -227,7 +227,7 @@ namespace Telremex.Data.VSPEditor90
                         olemsgIcon,
                         0,
                         out result));
-                    return ResultConverter.ToDialogResult(result);
+                    return (DialogResult)result;
                 }
 
                 /// <summary>
@@ -251,8 +251,8 @@ namespace Telremex.Data.VSPEditor90
                     Microsoft.VisualStudio.ErrorHandler.ThrowOnFailure(vsUIShell.ShowMessageBox(
                         0u,
                         ref tempGuid,
-                        body,
                         dialogCaption,
+                        body,
                         string.Empty,
                         0u,
                         button,
@@ -260,7 +260,7 @@ namespace Telremex.Data.VSPEditor90
                         olemsgIcon,
                         0,
                         out result));
-                    return ResultConverter.ToDialogResult(result);
+                    return (DialogResult)result;
                 }
 
                 /// <summary>
@@ -278,8 +278,8 @@ namespace Telremex.Data.VSPEditor90
                     Microsoft.VisualStudio.ErrorHandler.ThrowOnFailure(vsUIShell.ShowMessageBox(
                         0u,
                         ref tempGuid,
-                        body,
                         dialogCaption,
+                        body,
                         string.Empty,
                         0u,
                         OLEMSGBUTTON.OLEMSGBUTTON_YESNO,
@@ -287,7 +287,7 @@ namespace Telremex.Data.VSPEditor90
                         OLEMSGICON.OLEMSGICON_QUERY,
                         0,
                         out result));
-                    return ResultConverter.ToDialogResult(result);
+                    return (DialogResult)result;
                 }
 
                 /// <summary>
@@ -305,8 +305,8 @@ namespace Telremex.Data.VSPEditor90
                     Microsoft.VisualStudio.ErrorHandler.ThrowOnFailure(vsUIShell.ShowMessageBox(
                         0u,
                         ref tempGuid,
-                        body,
                         dialogCaption,
+                        body,
                         string.Empty,
                         0u,
                         OLEMSGBUTTON.OLEMSGBUTTON_OKCANCEL,
@@ -314,7 +314,7 @@ namespace Telremex.Data.VSPEditor90
                         OLEMSGICON.OLEMSGICON_WARNING,
                         0,
                         out result));
-                    return ResultConverter.ToDialogResult(result);
+                    return (DialogResult)result;
                 }
 
                 #endregion Methods
