@@ -5,6 +5,9 @@ using Telremex.Data.VSPEditor90.Controls;
 using Telremex.Data.VSPEditor.SqlobjectXml;
 namespace Telremex.Data.VSPEditor90
 {
+    using Column = Telremex.Data.VSPEditor.SqlobjectXml.Column;
+    using Parameter = Telremex.Data.VSPEditor.SqlobjectXml.Parameter;
+
     internal static partial class ModelViewBuilder
     {
         internal static partial class EntityViewBuilder
@@ -28,7 +31,7 @@ namespace Telremex.Data.VSPEditor90
                 returnEG.Accordions.Add(ea);
                 ea.Title = "Columns";
                 ea.HeaderBox.DataItem = table.Columns;
-                ea.List.AccordionListType = AccordionListType.Column;
+                ea.List.AccordionListType = AccordionListType.ColumnOfTable;
                 if (table.Columns != null)
                 {
                     foreach (Column i in table.Columns)
@@ -48,7 +51,7 @@ namespace Telremex.Data.VSPEditor90
                     ea = new EntityAccordion(null);
                     ea.Title = "Relations";
                     ea.HeaderBox.DataItem = table.Relations;
-                    ea.List.AccordionListType = AccordionListType.Relation;
+                    ea.List.AccordionListType = AccordionListType.RelationColumnOfTable;
                     foreach (Relation i in table.Relations)
                     {
                         ea.List.Add(i);
@@ -64,7 +67,7 @@ namespace Telremex.Data.VSPEditor90
                                 if (columns.ContainsKey(j.DependantColumn))
                                 {
                                     lbi = columns[j.DependantColumn];
-                                    lbi.AddRelation(i.To.FullName, j.PrincipalColumn);
+                                    lbi.AddRelation(i.To.QualifiedName, j.PrincipalColumn);
                                 }
                             }
                         }
@@ -125,7 +128,7 @@ namespace Telremex.Data.VSPEditor90
                     ea = new EntityAccordion(null);
                     ea.Title = "Scalar-Return";
                     ea.HeaderBox.DataItem = ret;
-                    ea.List.AccordionListType = AccordionListType.Column;
+                    ea.List.AccordionListType = AccordionListType.ColumnOfTable;
                     // The scalar return itself is the single list item, shown with the column
                     // layout.
                     ea.List.Add(function.Return);
@@ -138,7 +141,7 @@ namespace Telremex.Data.VSPEditor90
                     ea = new EntityAccordion(null);
                     ea.Title = "Table-Return";
                     ea.HeaderBox.DataItem = ret;
-                    ea.List.AccordionListType = AccordionListType.Column;
+                    ea.List.AccordionListType = AccordionListType.ColumnOfTable;
                     // Enumerated without a null check, so a table return with null Columns throws
                     // here.
                     foreach (Column i in ret.Columns)
@@ -195,7 +198,7 @@ namespace Telremex.Data.VSPEditor90
                         // give "TableResult-0", "TableResult-1" and "TableResult-2".
                         ea.Title = string.Format("{0}-{1}", "TableResult", tableIndex);
                         ea.HeaderBox.DataItem = tp;
-                        ea.List.AccordionListType = AccordionListType.Column;
+                        ea.List.AccordionListType = AccordionListType.ColumnOfTable;
                         // Each result table's Columns is enumerated without a null check.
                         foreach (Column i in tp.Columns)
                         {
@@ -212,7 +215,7 @@ namespace Telremex.Data.VSPEditor90
                     ea = new EntityAccordion(null);
                     ea.Title = "Return";
                     ea.HeaderBox.DataItem = procedure.Return;
-                    ea.List.AccordionListType = AccordionListType.Column;
+                    ea.List.AccordionListType = AccordionListType.ColumnOfTable;
                     ea.List.Add(procedure.Return);
                     returnEG.Accordions.Add(ea);
                 }
