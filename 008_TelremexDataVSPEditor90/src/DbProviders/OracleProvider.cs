@@ -9,6 +9,8 @@ using Telremex.Data.VSPEditor.SqlobjectXml;
 
 namespace Telremex.Data.VSPEditor90.DbProviders
 {
+	using DataRow = System.Data.DataRow;
+
 	internal partial class DbProviderHost
 	{
 		/// <summary>
@@ -63,10 +65,10 @@ namespace Telremex.Data.VSPEditor90.DbProviders
 						// lists model tables absent from the database, not the database's tables.
 						if (rowTables == null || rowTables.Length < 1)
 						{
-	                        table = new DbObject(dest.DatabaseName, dest.Schema, dest.Name);
+	                        table = new DbObject(includedDatabase.Name, dest.Schema, dest.Name);
 	                        // Add throws on a duplicate key, so two model tables with the same
 	                        // FullName stop the whole check.
-	                        tables.Add(table.FullName, table);
+	                        tables.Add(table.QualifiedName, table);
 						}
 					}
 				}
@@ -107,8 +109,8 @@ namespace Telremex.Data.VSPEditor90.DbProviders
 						rowTables = oraclePrimitiveSchemaTable.Select(string.Format("{0}='{1}' AND {2}='{3}'", "OWNER", dest.Schema, "TABLE_NAME", dest.Name));
 						if (rowTables == null || rowTables.Length < 1)
 						{
-							table = new DbObject(dest.DatabaseName, dest.Schema, dest.Name);
-							tables.Add(table.FullName, table);
+							table = new DbObject(includedDatabase.Name, dest.Schema, dest.Name);
+							tables.Add(table.QualifiedName, table);
 						}
 					}
 				}
@@ -291,7 +293,7 @@ namespace Telremex.Data.VSPEditor90.DbProviders
 	                    // databaseName stays empty, so the key is built only from owner and name;
 	                    // an overloaded or repeated name makes Add throw.
 	                    function = new DbObject(databaseName, owner, name);
-	                    functions.Add(function.FullName, function);
+	                    functions.Add(function.QualifiedName, function);
 	                }
 	            }
 	            else
@@ -313,7 +315,7 @@ namespace Telremex.Data.VSPEditor90.DbProviders
 	                    owner = row["OWNER"] == null ? string.Empty : row["OWNER"].ToString();
 	                    name = row["OBJECT_NAME"] == null ? string.Empty : row["OBJECT_NAME"].ToString();
 	                    function = new DbObject(databaseName, owner, name);
-	                    functions.Add(function.FullName, function);
+	                    functions.Add(function.QualifiedName, function);
 	                }
 	            }
 	            return functions;
