@@ -7,7 +7,6 @@ namespace Telremex.Data.OleDb
 	using Telremex.Collections.Generic;
 	using Telremex.Data;
 	using Telremex.Data.Common;
-	using Telremex.Data.Diagnostics;
 	using Telremex.Data.OleDb.Common;
 	using Telremex.Data.OleDb.Conditions;
 	using Telremex.Data.OleDb.Tables;

@@ -7,6 +7,8 @@ using Telremex.Collections;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
 
+using Telremex.Data.OleDb.Columns;
+using Telremex.Data.OleDb.Tables;
 namespace Telremex.Data.OleDb
 {
 	/// <summary>
@@ -24,7 +26,7 @@ namespace Telremex.Data.OleDb
 
 		private OleDbSelectTableCollection selectTables;
 
-		private DelimitedStringBuilder columnNames;
+		private SqlTextBuilder columnNames;
 
 		private ParameterCollection commandParameters;
 
@@ -527,7 +529,7 @@ namespace Telremex.Data.OleDb
 		{
 			this.columns = new MultiKeyValuePairCollection<Column, ContainerItem>();
 
-			this.columnNames = new DelimitedStringBuilder(",");
+			this.columnNames = new SqlTextBuilder(",");
 
 			this.commandParameters = new ParameterCollection();
 		}

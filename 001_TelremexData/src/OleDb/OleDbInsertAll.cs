@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 
+using Telremex.Data.OleDb.Columns;
+using Telremex.Data.OleDb.Tables;
 namespace Telremex.Data.OleDb
 {
     /// <summary>

@@ -69,7 +69,7 @@ namespace Telremex.Data.OleDb
 		private OleDbInsertColumnCollection component_columns;  //OleDb 插入数据库表列部件集合类
 		private OleDbInsertValues component_values;  //OleDb 插入数据库表列的值部件类
 		private ParameterCollection lt_allParameters;  //数据库参数集合对象
-		private SqlTextCollection gbf_sqlText;  //SQL语句文本集合
+		private SqlTextBuilder gbf_sqlText;  //SQL语句文本集合
 
 		/// <summary>
 		///  插入的数据库表
@@ -821,7 +821,7 @@ namespace Telremex.Data.OleDb
 		{
 			// These collections must exist before any part registers itself during construction.
 			this.gs_components = new KeyedLinkedList<ISqlComponent, CommandData>();
-			this.gbf_sqlText = new SqlTextCollection();
+			this.gbf_sqlText = new SqlTextBuilder();
 			this.lt_allParameters = new ParameterCollection();
 		}
 

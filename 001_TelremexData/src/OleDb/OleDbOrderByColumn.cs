@@ -1,3 +1,5 @@
+using Telremex.Data.OleDb.Columns;
+using Telremex.Data.OleDb.Tables;
 namespace Telremex.Data.OleDb
 {
 	public sealed class OleDbOrderByColumn : OleDbSelectColumn

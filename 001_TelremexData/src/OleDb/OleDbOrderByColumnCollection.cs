@@ -5,6 +5,8 @@ using System.Data;
 
 using Telremex.Data.Common;
 
+using Telremex.Data.OleDb.Columns;
+using Telremex.Data.OleDb.Tables;
 namespace Telremex.Data.OleDb
 {
 	/// <summary>
@@ -17,7 +19,7 @@ namespace Telremex.Data.OleDb
 		private Telremex.Collections.Generic.MultiKeyValuePairCollection<Column, ContainerItem>
 			components;
 		private OleDbSelectTableCollection tables;
-		private DelimitedStringBuilder sqlText;
+		private SqlTextBuilder sqlText;
 		private ParameterCollection parameters;
 		#endregion
 
@@ -473,7 +475,7 @@ namespace Telremex.Data.OleDb
 				<Column, ContainerItem>();
 
 			// 初始化构造 SQL 语句时使用的变量
-			this.sqlText = new DelimitedStringBuilder(",");
+			this.sqlText = new SqlTextBuilder(",");
 			this.parameters = new ParameterCollection();
 		}
 

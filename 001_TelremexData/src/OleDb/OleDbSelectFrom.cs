@@ -28,7 +28,7 @@ namespace Telremex.Data.OleDb {
 		private OleDbOrderBy order;
 		private DistinctComponent distinct;
 		private ParameterCollection parameters;
-		private SelectCount count;
+		private SqlTextBuilder count;
 		#endregion
 
 		#region Properties
@@ -191,7 +191,7 @@ namespace Telremex.Data.OleDb {
 		#region InitializeComponents
 		private void InitializeObjects() {
 			this.components = new KeyedLinkedList<ISqlComponent, CommandData>();
-			this.count = new SelectCount();
+			this.count = new SqlTextBuilder();
 			this.parameters = new ParameterCollection();
 		}
 

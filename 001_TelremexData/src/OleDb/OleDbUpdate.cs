@@ -26,7 +26,7 @@ namespace Telremex.Data.OleDb
         private OleDbUpdateColumnCollection updateColumns;
         private OleDbUpdateWhere updateWhere;
         private ParameterCollection parameters;
-        private CommandTextBuilder commandText;
+        private SqlTextBuilder commandText;
         #endregion
         #region Public Properties
         /// <summary>
@@ -792,7 +792,7 @@ namespace Telremex.Data.OleDb
         private void Initialize()
         {
             this.components = new KeyedLinkedList<ISqlComponent, CommandData>();
-            this.commandText = new CommandTextBuilder();
+            this.commandText = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Telremex.Types;
 using Telremex.Data.OleDb.Tables;
 using Telremex.Data.OleDb.Common;
 

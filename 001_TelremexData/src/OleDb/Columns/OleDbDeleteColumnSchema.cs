@@ -5,7 +5,6 @@ using System.Data.OleDb;
 using System.Data.Common;
 using Telremex.Data.Common;
 using Telremex.Data.OleDb.Tables;
-using Telremex.Data.OleDb.Parameters;
 
 namespace Telremex.Data.OleDb.Columns
 {

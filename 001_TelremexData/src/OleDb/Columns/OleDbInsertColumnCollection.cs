@@ -8,7 +8,6 @@ using Telremex.Collections.Generic;
 using Telremex.Data.Common;
 using Telremex.Data.OleDb.Common;
 using Telremex.Data.OleDb.Tables;
-using Telremex.Resources;
 namespace Telremex.Data.OleDb.Columns
 {
 	public class OleDbInsertColumnCollection : InsertColumnCollection
@@ -17,7 +16,7 @@ namespace Telremex.Data.OleDb.Columns
 
 		private OleDbInsertTable table;
 
-		private StringBuilder sqlText;
+		private SqlTextBuilder sqlText;
 
 		private ParameterCollection parameters;
 
@@ -404,7 +403,7 @@ namespace Telremex.Data.OleDb.Columns
 				parameters.Clear();
 				#region Update SQL string
 				ISqlContainer container = GetSqlContainer();
-				StringBuilder columnList = new StringBuilder(",");
+				SqlTextBuilder columnList = new SqlTextBuilder(",");
 				foreach (KeyValuePair<Column, ContainerItem> pair in components)
 				{
 					result = pair.Value.SqlComponent.SqlBuilder();
@@ -450,7 +449,7 @@ namespace Telremex.Data.OleDb.Columns
 		protected virtual void InitInstance()
 		{
 			components = new MultiKeyValuePairCollection<Column, ContainerItem>();
-			sqlText = new StringBuilder();
+			sqlText = new SqlTextBuilder();
 			parameters = new ParameterCollection();
 		}
 

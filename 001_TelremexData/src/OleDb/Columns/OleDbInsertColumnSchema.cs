@@ -11,7 +11,6 @@ using Telremex;
 using Telremex.Data;
 using Telremex.Data.Common;
 
-using Telremex.Delegates;
 using Telremex.Data.OleDb;
 using Telremex.Data.OleDb.Tables;
 

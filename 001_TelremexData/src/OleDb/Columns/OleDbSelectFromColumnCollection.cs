@@ -10,7 +10,6 @@ namespace Telremex.Data.OleDb.Columns
     using Telremex.Collections;
     using Telremex.Data.Common;
     using Telremex.Data.OleDb.Common;
-    using Telremex.Data.OleDb.Expressions;
     using Telremex.Data.OleDb.Functions.Aggregate;
     using Telremex.Data.OleDb.Tables;
 
@@ -25,7 +24,7 @@ namespace Telremex.Data.OleDb.Columns
 
         internal MultiKeyValuePairCollection<Column, ColumnItem> _columnComponents;
         private OleDbSelectTableCollection _tables;
-        private SeparatedStringBuilder _sqlBuilder;
+        private SqlTextBuilder _sqlBuilder;
         private ParameterCollection _parameterCollection;
         private bool _emptyColumns;
 
@@ -540,7 +539,7 @@ namespace Telremex.Data.OleDb.Columns
         private void InitializeComponent()
         {
             _columnComponents = new MultiKeyValuePairCollection<Column, ColumnItem>();
-            _sqlBuilder = new SeparatedStringBuilder(",");
+            _sqlBuilder = new SqlTextBuilder(",");
             _parameterCollection = new ParameterCollection();
         }
 

@@ -6,8 +6,6 @@ using System.ComponentModel;
 
 using Telremex.Data.Common;
 using Telremex.Data.OleDb.Common;
-using Telremex.Data.Transaction;
-using Telremex.Data.Transaction.OleDb;
 
 #endregion
 
@@ -24,7 +22,7 @@ namespace Telremex.Data.OleDb.Columns
         /// Reused buffer for the "column = value" fragment; it is cleared at the start of every
         /// build.
         /// </summary>
-        private CString _literal;
+        private SqlTextBuilder _literal;
 
         /// <summary>
         /// 更新的表对象
@@ -245,7 +243,7 @@ namespace Telremex.Data.OleDb.Columns
         /// </summary>
         protected virtual void InitInstance()
         {
-            this._literal = new CString();
+            this._literal = new SqlTextBuilder();
             // A new GUID per instance keeps two updates of the same column from sharing a
             // parameter name.
             _parameterPrefixName = DataFactories.CreateGuid();

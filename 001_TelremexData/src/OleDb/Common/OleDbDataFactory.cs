@@ -107,17 +107,17 @@ namespace Telremex.Data.OleDb.Common
         /// OLE DB binds parameters by position, so inline placeholders are a bare question mark
         /// regardless of name.
         /// </summary>
-        internal override string GetInParameterPrefix(string name)
+        internal override string GetParameterMarker(string name)
         {
             return "?";
         }
 
-        internal override string GetParameterPrefix(string name)
+        internal override string GetParameterName(string name)
         {
             return "@" + name;
         }
 
-        internal override System.Data.Common.DbProviderFactory GetProviderFactory()
+        internal override System.Data.Common.DbProviderFactory GetDbProviderFactory()
         {
             return OleDbFactory.Instance;
         }

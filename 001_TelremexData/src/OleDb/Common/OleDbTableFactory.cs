@@ -17,7 +17,7 @@ namespace Telremex.Data.OleDb.Common
         /// <returns>
         /// 执行结果值
         /// </returns>
-        internal override int ExecuteInsertInto(InsertInto insertInto, object parameter)
+        internal virtual int ExecuteInsertInto(InsertInto insertInto, object parameter)
         {
             // Only OLE DB statement objects run through their own Execute; any other InsertInto
             // falls back to the base factory, so objects from other factories still work.
@@ -26,7 +26,7 @@ namespace Telremex.Data.OleDb.Common
                 return ((OleDbInsertInto)insertInto).Execute(parameter);
             }
 
-            return base.ExecuteInsertInto(insertInto, parameter);
+            return insertInto.Execute();
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Telremex.Data.OleDb.Common
         /// <returns>
         /// 执行结果值
         /// </returns>
-        internal override int ExecuteUpdate(Update update, object parameter)
+        internal virtual int ExecuteUpdate(Update update, object parameter)
         {
             // Same dispatch as for inserts: OleDbUpdate runs itself, any other Update goes to the
             // base implementation.
@@ -46,7 +46,7 @@ namespace Telremex.Data.OleDb.Common
                 return ((OleDbUpdate)update).Execute(parameter);
             }
 
-            return base.ExecuteUpdate(update, parameter);
+            return update.Execute();
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Telremex.Data.Common;
 using System.Linq;
 using System.Data.OleDb;
 

@@ -1094,13 +1094,6 @@ namespace Telremex.Data.OleDb.Conditions
             {
                 return this.CreateComponent(this, value);
             }
-            protected override void CreateRightOperandCollection()
-            {
-                base.CreateRightOperandCollection();
-                // Makes the right operand collection appear as a SQL component of its own, so the
-                // list of values takes part in building the SQL text.
-                RightOperands.ShowAsSqlComponent = true;
-            }
             protected override ISqlComponent CreateRightComponent(ISqlContainer container, object value)
             {
                 return this.CreateComponent(container, value);

@@ -3,9 +3,7 @@ using System.Data;
 using System.Data.OleDb;
 using System.ComponentModel;
 using Telremex.Data.Common;
-using Telremex.Data.Common.Management;
 using Telremex.Data.OleDb.Common;
-using Telremex.Data.OleDb.Common.Management;
 
 namespace Telremex.Data.OleDb.Conditions
 {

@@ -26,7 +26,7 @@ namespace Telremex.Data.OleDb.Groups
         private OleDbGroupBy.ColumnCollection columns;
         private OleDbSelectTableCollection tables;
         private Having cmpHaving;
-        private StringBuilder strCommand;
+        private SqlTextBuilder strCommand;
         private ParameterCollection adsParameter;
 
         #endregion
@@ -83,7 +83,7 @@ namespace Telremex.Data.OleDb.Groups
         {
             this.CmdSql = new CommandData();
             this.CmdCount = new CommandData();
-            this.strCommand = new StringBuilder();
+            this.strCommand = new SqlTextBuilder();
             this.adsParameter = new ParameterCollection();
 
             this.SetTables(tables);
@@ -412,7 +412,7 @@ namespace Telremex.Data.OleDb.Groups
 
             private MultiKeyValuePairCollection<Column, ContainerItem> columns;
             private OleDbSelectTableCollection tables;
-            private StringBuilder strCommand;
+            private SqlTextBuilder strCommand;
             private ParameterCollection adsParameter;
 
             #endregion
@@ -443,7 +443,7 @@ namespace Telremex.Data.OleDb.Groups
             public ColumnCollection(OleDbSelectTableCollection tables, ISqlContainer container)
             {
                 this.columns = new MultiKeyValuePairCollection<Column, ContainerItem>();
-                this.strCommand = new StringBuilder(",");
+                this.strCommand = new SqlTextBuilder(",");
                 this.adsParameter = new ParameterCollection();
 
                 this.SetTables(tables);

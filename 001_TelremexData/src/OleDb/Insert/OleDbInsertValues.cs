@@ -11,7 +11,7 @@ namespace Telremex.Data.OleDb.Insert {
 		#region Fields
 		private Dictionary<ISqlComponent, CommandData> commandDatas;
 		private OleDbInsertColumnCollection columnSource;
-		private OleDbList sqlSource;
+		private SqlTextBuilder sqlSource;
 		private ParameterCollection parameters;
 		#endregion
 
@@ -84,7 +84,7 @@ namespace Telremex.Data.OleDb.Insert {
 				// With no columns nothing is registered and the result is false, but Changed is
 				// still reset below.
 				if (((IColumnCollection)columnSource).Count > 0) {
-					OleDbList sqlStrings = new OleDbList(",");
+					SqlTextBuilder sqlStrings = new SqlTextBuilder(",");
 					CommandData data = null;
 					foreach (OleDbInsertColumn column in columnSource.Items) {
 						data = BuildValues(column, column.ColumnData);
@@ -122,7 +122,7 @@ namespace Telremex.Data.OleDb.Insert {
 
 		protected virtual void InitInstance() {
 			commandDatas = new Dictionary<ISqlComponent, CommandData>();
-			sqlSource = new OleDbList();
+			sqlSource = new SqlTextBuilder();
 			parameters = new ParameterCollection();
 		}
 	}

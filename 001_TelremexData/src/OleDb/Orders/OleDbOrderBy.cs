@@ -32,7 +32,7 @@ namespace Telremex.Data.OleDb.Orders
 
         private ParameterCollection m_Parameters;
 
-        private ParameterGenerator m_Wheres;
+        private SqlTextBuilder m_Wheres;
 
         #endregion
 
@@ -71,7 +71,7 @@ namespace Telremex.Data.OleDb.Orders
         public OleDbOrderBy(OleDbSelectFromColumnCollection columns, OleDbSelectTableCollection tables, ISqlContainer container) : base()
         {
             this.m_CommandData = new CommandData();
-            this.m_Wheres = new ParameterGenerator();
+            this.m_Wheres = new SqlTextBuilder();
             this.m_Parameters = new ParameterCollection();
             this.SetColumns(columns);
             this.SetTables(tables);
@@ -409,13 +409,13 @@ namespace Telremex.Data.OleDb.Orders
                 }
             }
 
-            internal override string Serialize()
+            internal override string GetSqlPath()
             {
                 // A non-empty alias takes precedence over the normal serialized name. This lets
                 // the sort use the name given in the select list.
                 if (string.IsNullOrEmpty(this.m_Alias))
                 {
-                    return base.Serialize();
+                    return base.GetSqlPath();
                 }
                 else
                 {
@@ -458,7 +458,7 @@ namespace Telremex.Data.OleDb.Orders
                     ISqlContainer sqlContainer = this.GetSqlContainer();
                     this.m_Wheres.Clear();
                     // The column name comes first and then the direction, joined by m_Wheres.
-                    this.m_Wheres.Add(this.SerializedName);
+                    this.m_Wheres.Add(this.SqlPath);
                     this.m_Wheres.Add(this.GetOrder());
 
                     // Without a container the text is built but not registered, and the build
@@ -497,7 +497,7 @@ namespace Telremex.Data.OleDb.Orders
 
             private OleDbSelectTableCollection m_ColTables;
 
-            private ParameterGenerator m_Wheres;
+            private SqlTextBuilder m_Wheres;
 
             private ParameterCollection m_Parameters;
 
@@ -571,7 +571,7 @@ namespace Telremex.Data.OleDb.Orders
             internal ColumnCollection(OleDbSelectFromColumnCollection columns, OleDbSelectTableCollection tables, ISqlContainer container) : base()
             {
                 this.m_ColItems = new MultiKeyValuePairCollection<Column, ContainerItem>();
-                this.m_Wheres = new ParameterGenerator(",");
+                this.m_Wheres = new SqlTextBuilder(",");
                 this.m_Parameters = new ParameterCollection();
                 this.Columns = columns;
                 this.Tables = tables;

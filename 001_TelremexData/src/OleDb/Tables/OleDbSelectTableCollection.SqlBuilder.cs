@@ -23,7 +23,7 @@ namespace Telremex.Data.OleDb.Tables {
 			private CommandData currentData = null;
 			internal NotifyDictionary<object, TableBuilderData> keyValues = null;
 			private Dictionary<ISqlComponent, CommandData> valueKeys = null;
-			private SqlBuilder builder = null;
+			private SqlTextBuilder builder = null;
 			private ParameterCollection parameters = null;
 
 			internal event NotifyCollectionChangedEventHandler CollectionChanged {
@@ -396,7 +396,7 @@ namespace Telremex.Data.OleDb.Tables {
 			private void InitInstance() {
 				keyValues = new NotifyDictionary<object, TableBuilderData>();
 				valueKeys = new Dictionary<ISqlComponent, CommandData>();
-				builder = new SqlBuilder();
+				builder = new SqlTextBuilder();
 				parameters = new ParameterCollection();
 			}
 			private object FindDataSchema(ISqlComponent component) {

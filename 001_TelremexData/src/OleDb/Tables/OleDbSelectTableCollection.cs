@@ -31,7 +31,7 @@ namespace Telremex.Data.OleDb.Tables {
 		/// subscribed to them too.
 		/// </summary>
 		private NotifyCollection<NotifyCollectionChangedEventHandler> notifyChanged;
-		private SqlBuilder builder;
+		private SqlTextBuilder builder;
 		private ParameterCollection parameters;
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -352,7 +352,7 @@ namespace Telremex.Data.OleDb.Tables {
 		protected virtual void InitInstance() {
 			trees = new MultiKeyValuePairCollection<TableTree, CommandData>();
 			component = new MultiKeyValuePairCollection<ISqlComponent, ISqlContainer>();
-			builder = new SqlBuilder();
+			builder = new SqlTextBuilder();
 			parameters = new ParameterCollection();
 			notifyChanged = new NotifyCollection<NotifyCollectionChangedEventHandler>();
 			// Changes to the handler list are mirrored onto the trees present at that time.

@@ -6,7 +6,6 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
     using Telremex.Data.Common;
     using Telremex.Data.OleDb.Columns;
     using Telremex.Data.OleDb.Common;
-    using Telremex.Data.OleDb.Expressions;
     using Telremex.Data.OleDb.Tables;
 
     /// <summary>
@@ -52,7 +51,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
         /// <summary>
         /// SQL语句的片段集合。
         /// </summary>
-        private Common.StringCollection sqlStringBuilder;
+        private SqlTextBuilder sqlStringBuilder;
 
         /// <summary>
         /// SQL语句的数据参数集合。
@@ -587,7 +586,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
         {
             callCommandData = new CommandData();
             oleDbReturnCommandData = new CommandData();
-            sqlStringBuilder = new Common.StringCollection();
+            sqlStringBuilder = new SqlTextBuilder();
             sqlParameterCollection = new ParameterCollection();
         }
 
@@ -645,7 +644,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                     {
                         // The return column registers only its identifier as the alias, with no
                         // parameters.
-                        container.RegisterSql(this, oleDbColumnNameIdentifier);
+                        container.RegisterSql(this, SqlAlias);
                     }
 
                     isBuilt = true;
@@ -659,7 +658,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                 return isBuilt;
             }
 
-            internal override string OLEDB_GetColumnNameIdentifier()
+            internal override string GetSqlAlias()
             {
                 string functionName = OLEDB_GetFunctionName();
                 if (string.IsNullOrEmpty(functionName))
