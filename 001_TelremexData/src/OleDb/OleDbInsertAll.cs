@@ -28,7 +28,7 @@ namespace Telremex.Data.OleDb
         /// <param name="table">The parent of this instance</param>
         /// <param name="owner">The container of the sql statements</param>
         internal OleDbInsertAll(OleDbInsertTable table, ISqlContainer owner)
-            : base(Column.CreateEmptyColumn(), table, owner)
+            : base(new Column(), table, owner)
         {
             // This private InitInstance hides the inherited one; it does not override it. The base
             // constructor has already run the inherited version, which created the parameter name.

@@ -66,9 +66,9 @@ namespace Telremex.Data.OleDb.Columns
 		}
 		protected override void InitFromColumnSchema()
 		{
-			if(columnSchemaNoPersist == null)
+			if(_columnSchema == null)
 			{
-				columnNameNoPersist = string.Empty;
+				_name = string.Empty;
 				return;
 			}
 			OleDbSite oleSite = GetSqlSite () as OleDbSite;
@@ -76,8 +76,8 @@ namespace Telremex.Data.OleDb.Columns
 			if(oleSite == null && Table != null) oleSite = (Table as ISqlComponent).Site as OleDbSite;
 			// Oracle folds unquoted names to upper case, and SqlName wraps Oracle names in double
 			// quotes, which keep case, so the schema name is upper-cased to match.
-			if(oleSite != null && oleSite.ProviderID == DbProviderID.Oracle) columnNameNoPersist = columnSchemaNoPersist.Name.ToUpper ();
-			else columnNameNoPersist = columnSchemaNoPersist.Name;
+			if(oleSite != null && oleSite.ProviderID == DbProviderID.Oracle) _name = _columnSchema.Name.ToUpper ();
+			else _name = _columnSchema.Name;
 		}
 		internal string SqlName
 		{

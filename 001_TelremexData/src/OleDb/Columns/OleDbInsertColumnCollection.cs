@@ -146,12 +146,12 @@ namespace Telremex.Data.OleDb.Columns
 		public override void Add(Column column) {
 			#region Argument check
 			if (column == null)
-				ExceptionHelper.ArgumentNull("column");
+				ExceptionHelper.ThrowArgumentNull("column");
 			if (column.ReadOnly == true)
-				ArgumentExceptionHelper.ArgumentReadOnly("column", column.Name);
+				ExceptionHelper.ThrowInvalidColumn("column", column.Name);
 			// No column object with the same definition can be added more than once;
 			if (components.Contains(column) == true)
-				ArgumentExceptionHelper.ArgumentDuplicate("column");
+				ExceptionHelper.ThrowColumnExists("column");
 			#endregion
 			OleDbInsertColumn column2 = null;
 			try
@@ -162,7 +162,7 @@ namespace Telremex.Data.OleDb.Columns
 			}
 			catch
 			{
-				ArgumentExceptionHelper.ArgumentInvalidValue("column", column.Name);
+				ExceptionHelper.ThrowInvalidColumn("column", column.Name);
 			}
 			// The new column is not kept here; it is given this collection as its owner, and the
 			// collection's own storage is what holds it.
@@ -190,7 +190,7 @@ namespace Telremex.Data.OleDb.Columns
 						}
 						catch
 						{
-							ArgumentExceptionHelper.ArgumentInvalidValue("columns", item.Name);
+							ExceptionHelper.ThrowInvalidColumn("columns", item.Name);
 						}
 						new OleDbInsertColumn(column, this, true);
 					}
@@ -305,7 +305,7 @@ namespace Telremex.Data.OleDb.Columns
 			else
 			{
 				// Only OleDbInsertColumn components can be held here.
-				ArgumentExceptionHelper.ArgumentInvalidType("component", component);
+				ExceptionHelper.ThrowInvalidComponent("component", component);
 			}
 			if (column != null)
 			{
@@ -323,12 +323,12 @@ namespace Telremex.Data.OleDb.Columns
 				}
 				else
 				{
-					CollectionExceptionHelper.DuplicateItem();
+					ExceptionHelper.ThrowComponentExists("component", component, this);
 				}
 			}
 			else
 			{
-				PropertyExceptionHelper.PropertyInvalidValue("ColumnSchema", component);
+				ExceptionHelper.ThrowInvalidPropertyValue("component", "ColumnSchema", component, null);
 			}
 		}
 

@@ -25,7 +25,7 @@ namespace Telremex.Data.OleDb.Columns
         /// <param name="table">与全选列关联的数据表对象。</param>
         /// <param name="container">列组件的所属容器。</param>
         internal OleDbSelectAll(OleDbSelectTable table, ISqlContainer container)
-            : base(Column.GetAll(), table, container)
+            : base(new Column(), table, container)
         {
             // Column gathering runs in the constructor, after the base constructor has set the
             // container and table.
@@ -98,7 +98,7 @@ namespace Telremex.Data.OleDb.Columns
                 {
                     this.ColumnCollections.Clear();
 
-                    foreach (OleDbSelectTable table in this.ColumnCollections.Container)
+                    foreach (OleDbSelectTable table in this.ColumnCollections.Tables)
                     {
                         this.ColumnCollections.AddRange(table.Columns.Schema);
                     }

@@ -93,25 +93,25 @@ namespace Telremex.Data.OleDb.Columns
                         oleDbSite.ProviderID == DbProviderID.SqlServerCe ||
                         oleDbSite.ProviderID == DbProviderID.MsAccess)
                     {
-                        return String.Format("[{0}].[{1}]", this.Table.SqlPath, this.Name);
+                        return String.Format("[{0}].[{1}]", this.Table.TableName, this.Name);
                     }
                     else if (oleDbSite.ProviderID == DbProviderID.Oracle)
                     {
-                        return String.Format("\"{0}\".\"{1}\"", this.Table.SqlPath, this.Name);
+                        return String.Format("\"{0}\".\"{1}\"", this.Table.TableName, this.Name);
                     }
                     else if (oleDbSite.ProviderID == DbProviderID.MySql)
                     {
-                        return String.Format("`{0}`.`{1}`", this.Table.SqlPath, this.Name);
+                        return String.Format("`{0}`.`{1}`", this.Table.TableName, this.Name);
                     }
                     else
                     {
-                        return String.Format("{0}.{1}", this.Table.SqlPath, this.Name);
+                        return String.Format("{0}.{1}", this.Table.TableName, this.Name);
                     }
                 }
             }
             else if (this.Table != null)
             {
-                return String.Format("{0}.{1}", this.Table.SqlPath, this.Name);
+                return String.Format("{0}.{1}", this.Table.TableName, this.Name);
             }
             else
             {
@@ -133,7 +133,7 @@ namespace Telremex.Data.OleDb.Columns
                 // Without a schema alias, the alias joins table path, name and schema UniqueID,
                 // e.g. table T, column Qty, id 7 gives T_Qty_7. This branch reads ColumnSchema
                 // without a null check.
-                return String.Format("{0}_{1}_{2}", this.Table.SqlPath, this.Name, this.ColumnSchema.UniqueID);
+                return String.Format("{0}_{1}_{2}", this.Table.TableName, this.Name, this.ColumnSchema.UniqueID);
             }
             else
             {
@@ -227,27 +227,27 @@ namespace Telremex.Data.OleDb.Columns
         protected override void InitFromColumnSchema()
         {
             // With no schema the name is cleared instead of left stale.
-            if (this.columnSchema == null)
+            if (this._columnSchema == null)
             {
-                this.CaseSensitiveName = String.Empty;
+                this._name = String.Empty;
                 return;
             }
 
             // Falls back to the owning component's site when this column has none yet, so the
             // provider can still be found.
             OleDbSite oleDbSite = base.GetSqlSite() as OleDbSite;
-            if (oleDbSite == null && this.SqlComponent != null)
+            if (oleDbSite == null && this.GetSqlContainer() is ISqlComponent)
             {
-                oleDbSite = ((ISqlComponent)this.SqlComponent).Site as OleDbSite;
+                oleDbSite = ((ISqlComponent)this.GetSqlContainer()).Site as OleDbSite;
             }
             // Oracle names are upper-cased, so Qty becomes QTY.
             if (oleDbSite != null && oleDbSite.ProviderID == DbProviderID.Oracle)
             {
-                this.CaseSensitiveName = this.columnSchema.Name.ToUpper();
+                this._name = this._columnSchema.Name.ToUpper();
             }
             else
             {
-                this.CaseSensitiveName = this.columnSchema.Name;
+                this._name = this._columnSchema.Name;
             }
         }
 

@@ -580,11 +580,11 @@ namespace Telremex.Data.OleDb.Columns
             {
                 if (_emptyColumns)
                 {
-                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableItem> item in e.NewItems)
+                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> item in e.NewItems)
                     {
-                        if (item.Value.DataTable != null)
+                        if (item.Value.Table != null)
                         {
-                            this.AddRange(item.Value.DataTable.Columns.Schema);
+                            this.AddRange(item.Value.Table.Columns.Schema);
                         }
                     }
                 }
@@ -594,9 +594,9 @@ namespace Telremex.Data.OleDb.Columns
                 schemas = new List<Column>();
                 removes = new List<Column>();
 
-                foreach (KeyValuePair<object, OleDbSelectTableCollection.TableItem> item in e.OldItems)
+                foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> item in e.OldItems)
                 {
-                    foreach (Column schema in item.Value.DataTable.Columns.Schema)
+                    foreach (Column schema in item.Value.Table.Columns.Schema)
                     {
                         schemas.Add(schema);
                     }
@@ -608,7 +608,7 @@ namespace Telremex.Data.OleDb.Columns
                     {
                         // OriginalColumn is matched rather than the key itself, so keys that map
                         // back to a column of the removed table are also dropped.
-                        if (schemas.Contains(key.OriginalColumn))
+                        if (schemas.Contains(key.SourceColumn))
                         {
                             removes.Add(key);
                         }

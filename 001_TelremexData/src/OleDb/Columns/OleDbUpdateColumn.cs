@@ -273,7 +273,7 @@ namespace Telremex.Data.OleDb.Columns
 		/// <param name="table">插入列的表对象</param>
 		/// <param name="container">SQL容器对象</param>
 		internal OleDbUpdateAll(OleDbUpdateTable table, ISqlContainer container)
-			: base(Column.CreateEmpty(), table, container)
+			: base(new Column(), table, container)
 		{
 			this.InitColumnCollection();
 		}

@@ -63,7 +63,7 @@ namespace Telremex.Data.OleDb.Common
             }
             else
             {
-                ErrorProvider.Instance.ThrowInvalidArgumentType("dataSchema", typeof(TableAttribute));
+                ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
             }
             return component;
         }

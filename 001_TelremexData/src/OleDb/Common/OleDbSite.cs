@@ -189,8 +189,8 @@ namespace Telremex.Data.OleDb.Common
             {
                 result = DbProviderID.MsAccess;
             }
-            else if (providerVersion >= DbProviderVersion.MsSql2000
-                && providerVersion <= DbProviderVersion.MsSql2008)
+            else if (providerVersion >= DbProviderVersion.Sql2000
+                && providerVersion <= DbProviderVersion.Sql2008)
             {
                 result = DbProviderID.SqlClient;
             }
@@ -198,13 +198,13 @@ namespace Telremex.Data.OleDb.Common
             {
                 result = DbProviderID.SqlServerCe;
             }
-            else if (providerVersion >= DbProviderVersion.Ora81
-                && providerVersion <= DbProviderVersion.Ora11g)
+            else if (providerVersion >= DbProviderVersion.Oracle8
+                && providerVersion <= DbProviderVersion.Oracle11)
             {
                 result = DbProviderID.Oracle;
             }
-            else if (providerVersion >= DbProviderVersion.MySql3
-                && providerVersion <= DbProviderVersion.MySql5Max)
+            else if (providerVersion >= DbProviderVersion.MySql3_23
+                && providerVersion <= DbProviderVersion.MySql5_7)
             {
                 result = DbProviderID.MySql;
             }

@@ -23,10 +23,10 @@ namespace Telremex.Data.OleDb.Common
             // falls back to the base factory, so objects from other factories still work.
             if (insertInto is OleDbInsertInto)
             {
-                return ((OleDbInsertInto)insertInto).Execute(parameter);
+                return Insert(insertInto, parameter);
             }
 
-            return insertInto.Execute();
+            return Insert(insertInto, parameter);
         }
 
         /// <summary>
@@ -43,10 +43,10 @@ namespace Telremex.Data.OleDb.Common
             // base implementation.
             if (update is OleDbUpdate)
             {
-                return ((OleDbUpdate)update).Execute(parameter);
+                return Update(update, parameter);
             }
 
-            return update.Execute();
+            return Update(update, parameter);
         }
 
         /// <summary>

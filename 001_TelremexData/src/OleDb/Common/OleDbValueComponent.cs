@@ -88,11 +88,11 @@ namespace Telremex.Data.OleDb.Common
 
         protected override void SetValue(object value)
         {
-            // A Numeric is unwrapped and its inner value stored without raising Changed. An
+            // A ValueHolder is unwrapped and its inner value stored without raising Changed. An
             // already built parameter is updated in place instead, with null sent as DBNull.
-            if (value is Numeric)
+            if (value is ValueHolder)
             {
-                _value = ((Numeric)value).Value;
+                _value = ((ValueHolder)value).Value;
                 if (_dbParameter != null)
                 {
                     _dbParameter.Value = Value ?? System.DBNull.Value;
@@ -195,9 +195,9 @@ namespace Telremex.Data.OleDb.Common
 
             // Each instance draws a fresh name, and its parameter name and SQL placeholder are
             // both derived from it, so the two always match.
-            _name = DataFactories.NewParameterName();
-            _dbParameterName = OleDataFactory.GetDbParameterName(_name);
-            _valueMark = OleDataFactory.GetValueMark(_name);
+            _name = UniqueNames.Parameter.Next();
+            _dbParameterName = OleDataFactory.GetParameterName(_name);
+            _valueMark = OleDataFactory.GetParameterMarker(_name);
         }
     }
 }

@@ -118,7 +118,7 @@ namespace Telremex.Data.OleDb.Tables
 			do
 			{
 				refreshFlag = false;
-				schema = GetDataFactory().TableFactory.GetColumnSchemaByDataSchema(DataSchema);
+				schema = GetDataFactory().TableFactory.GetColumnFieldInfos(DataSchema);
 				foreach (var info in schema.Values)
 				{
 					column = info.FieldInfo.GetValue(DataSchema) as Column;
@@ -157,16 +157,16 @@ namespace Telremex.Data.OleDb.Tables
 			if (DataSchema == null)
 			{
 				// Without a data schema the entity name is empty rather than null.
-				DataEntityName = string.Empty;
+				_name = string.Empty;
 				return;
 			}
 
 			OleDbSite sqlSite = GetSqlSite() as OleDbSite;
 			if (sqlSite != null && sqlSite.ProviderID == DbProviderID.Oracle)
 			{
-				DataEntityName = GetDataFactory().TableFactory.GetDataEntityName(DataSchema).ToUpper();
+				_name = GetDataFactory().TableFactory.GetDataEntityName(DataSchema).ToUpper();
 			}
-			else DataEntityName = GetDataFactory().TableFactory.GetDataEntityName(DataSchema);
+			else _name = GetDataFactory().TableFactory.GetDataEntityName(DataSchema);
 		}
 
 		#endregion

@@ -147,10 +147,10 @@ namespace Telremex.Data.OleDb.Tables
 		/// </summary>
 		protected override void InitDataEntityName()
 		{
-			// Without a select query the name is left empty.
-			if (CreateAsQuery == null)
+			// Without a data schema the name is left empty.
+			if (DataSchema == null)
 			{
-				m_SqlTableName = String.Empty;
+				_name = String.Empty;
 			}
 			else
 			{
@@ -159,11 +159,11 @@ namespace Telremex.Data.OleDb.Tables
 				{
 					// Oracle stores unquoted identifiers in upper case, so the name taken from the
 					// select query is upper-cased to match it.
-					m_SqlTableName = GetDataFactory().TableFactory.GetDataEntityName(CreateAsQuery).ToUpper();
+					_name = GetDataFactory().TableFactory.GetDataEntityName(DataSchema).ToUpper();
 				}
 				else
 				{
-					m_SqlTableName = GetDataFactory().TableFactory.GetDataEntityName(CreateAsQuery);
+					_name = GetDataFactory().TableFactory.GetDataEntityName(DataSchema);
 				}
 			}
 		}

@@ -35,7 +35,7 @@ namespace Telremex.Data.OleDb.Tables
             base.InitInstance();
             // The table name starts as a fresh alias from the current alias provider, so two
             // selects over the same entity get distinct names unless TableName is set later.
-            this.realizedTableName = TableAliasProvider.Current.GetNewAlias();
+            this.realizedTableName = UniqueNames.Table.Next();
             this.selectSqlBuilder = new SqlTextBuilder();
         }
 
@@ -43,6 +43,19 @@ namespace Telremex.Data.OleDb.Tables
         public OleDbSelectColumnSchema Columns
         {
             get { return this.GetColumnSchema() as OleDbSelectColumnSchema; }
+        }
+
+        /// <summary>
+        /// The name of the first column the data schema marks as primary key, or an empty string.
+        /// </summary>
+        internal string PrimaryKey
+        {
+            get
+            {
+                ColumnFieldInfo[] keys = this.GetDataFactory().TableFactory.GetKeyColumns(
+                    this.GetDataFactory().TableFactory.GetColumnFieldInfos(this.DataSchema));
+                return keys.Length > 0 ? keys[0].Name : string.Empty;
+            }
         }
 
         internal string TableName
@@ -133,7 +146,7 @@ namespace Telremex.Data.OleDb.Tables
             {
                 saved = false;
 
-                columnFields = this.GetDataFactory().TableFactory.GetDataSchemaFields(this.DataSchema);
+                columnFields = this.GetDataFactory().TableFactory.GetColumnFieldInfos(this.DataSchema);
 
                 foreach (ColumnFieldInfo item in columnFields.Values)
                 {
@@ -163,7 +176,7 @@ namespace Telremex.Data.OleDb.Tables
                         }
                         else
                         {
-                            DataExceptions.ThrowInvalidColumnDeclaration(item.FieldInfo.Name);
+                            ExceptionHelper.ThrowInvalidColumn("DataSchema", item.FieldInfo.Name);
                         }
                     }
                 }
@@ -192,9 +205,9 @@ namespace Telremex.Data.OleDb.Tables
         /// </summary>
         protected override void InitDataEntityName()
         {
-            if (this.DataEntity == null)
+            if (this.DataSchema == null)
             {
-                this._DataEntityName = string.Empty;
+                this._name = string.Empty;
             }
             else
             {
@@ -204,13 +217,13 @@ namespace Telremex.Data.OleDb.Tables
                 // 그렇지 않으면 사용자가 설정한 개체명 반환
                 if (oleDbSite != null && oleDbSite.ProviderID == DbProviderID.Oracle)
                 {
-                    this._DataEntityName = this.GetDataFactory().TableFactory.GetDataEntityName(
-                        this.DataEntity).ToUpper();
+                    this._name = this.GetDataFactory().TableFactory.GetDataEntityName(
+                        this.DataSchema).ToUpper();
                 }
                 else
                 {
-                    this._DataEntityName = this.GetDataFactory().TableFactory.GetDataEntityName(
-                        this.DataEntity);
+                    this._name = this.GetDataFactory().TableFactory.GetDataEntityName(
+                        this.DataSchema);
                 }
             }
         }

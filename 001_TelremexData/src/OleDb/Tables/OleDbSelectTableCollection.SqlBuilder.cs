@@ -103,7 +103,7 @@ namespace Telremex.Data.OleDb.Tables {
 					parameters.Clear();
 					// If Raise returns, the next line dereferences a null siteContainer.
 					if (FirstDataSchema == null || siteContainer == null) {
-						ErrorHandler.Components.MissingProperty.Raise("FirstDataSchema", this);
+						ExceptionHelper.ThrowArgumentNull("FirstDataSchema");
 					}
 					result = siteContainer.SqlBuilder();
 					if (result) {
@@ -170,7 +170,8 @@ namespace Telremex.Data.OleDb.Tables {
 							// tree has a site to supply provider and connection.
 							if (GetSqlSite() != null) {
 								ISqlMapper mapper = GetSqlSite().Mapper;
-								GetDataFactory().TableFactory.AttachMapping(table.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+								GetDataFactory().TableFactory.SetDatabaseProvider(table.DataSchema, mapper.ProviderName);
+								GetDataFactory().TableFactory.SetUpDataProvider(table.DataSchema, mapper.ConnectionString);
 							}
 						}
 						currentDataSchema = table.DataSchema;
@@ -209,7 +210,7 @@ namespace Telremex.Data.OleDb.Tables {
 					// join is still registered in valueKeys if Raise returns.
 					if (keyValues.ContainsKey(iJoin.TableComponent.DataSchema)) {
 						RelationTableCollection collection = GetSqlContainer() as RelationTableCollection;
-						ErrorHandler.Components.DuplicateDataSchema.Raise(iJoin.TableComponent.DataSchema, collection);
+						ExceptionHelper.ThrowComponentExists("component", component, collection);
 					} else {
 						keyValues.Add(iJoin.TableComponent.DataSchema, builderData);
 					}
@@ -217,7 +218,7 @@ namespace Telremex.Data.OleDb.Tables {
 					component.Site = CreateSqlSite(component);
 					Changed = true;
 				} else {
-					ErrorHandler.Components.InvalidArgument.Raise("component", component);
+					ExceptionHelper.ThrowInvalidComponent("component", component);
 				}
 			}
 			protected override bool ContainsComponent(ISqlComponent component) {
@@ -318,7 +319,7 @@ namespace Telremex.Data.OleDb.Tables {
 							return;
 						}
 						// Other property changes of a join are reported as this tree's own change.
-						OnComponentChanged(component, null);
+						OnSqlComponentChanged(component, null);
 						return;
 					}
 				}
@@ -385,7 +386,7 @@ namespace Telremex.Data.OleDb.Tables {
 					// Only a table or cross join can head a tree; the old head is removed before
 					// the new one is added.
 					if (!(value is OleDbSelectTable) && !(value is OleDbCrossJoin)) {
-						ErrorHandler.Components.InvalidArgument.Raise("component", value);
+						ExceptionHelper.ThrowInvalidComponent("component", value);
 					}
 					if (siteContainer != null) {
 						RemoveComponent(siteContainer);

@@ -195,12 +195,12 @@ namespace Telremex.Data.OleDb.Tables {
 				// error; return is reached only if Raise returns.
 				item = GetLastTree();
 				if (item == null) {
-					ErrorHandler.Components.MissingProperty.Raise("FirstDataSchema", this);
+					ExceptionHelper.ThrowArgumentNull("FirstDataSchema");
 					return;
 				}
 				((ISqlContainer)item).Add(component);
 			} else {
-				ErrorHandler.Components.InvalidArgument.RaiseTypeMismatch("component", this, new Type[] { typeof(OleDbSelectTable), typeof(TableTree), typeof(OleDbCrossJoin), typeof(OleDbInnerJoin), typeof(OleDbOuterJoin) });
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OleDbSelectTable), typeof(TableTree), typeof(OleDbCrossJoin), typeof(OleDbInnerJoin), typeof(OleDbOuterJoin) });
 			}
 		}
 
@@ -323,7 +323,7 @@ namespace Telremex.Data.OleDb.Tables {
 			TableTree tableCollection = CreateSubTreesContainer();
 			OleDbCrossJoin o = new OleDbCrossJoin(dataSchema, tableCollection);
 			// A new cross join is marked changed so its SQL is built on the next pass.
-			o.IsChanged = true;
+			o.Changed = true;
 			return o;
 		}
 
