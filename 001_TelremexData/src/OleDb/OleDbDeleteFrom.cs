@@ -109,7 +109,7 @@ namespace Telremex.Data.OleDb
 		{
 			if (string.IsNullOrEmpty(ConnectionString))
 			{
-				PropertyError.NotSet("ConnectionString");
+				ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
 			}
 			// -1 is returned when no command is executed. Otherwise the result is the row count
 			// from ExecuteNonQuery.
@@ -136,7 +136,7 @@ namespace Telremex.Data.OleDb
 						}
 						catch (Exception ex)
 						{
-							SqlProviderError.QueryFailed(ex);
+							ExceptionHelper.ThrowExecuteFailed(ex);
 						}
 						finally
 						{
@@ -150,7 +150,7 @@ namespace Telremex.Data.OleDb
 			}
 			else
 			{
-				SqlProviderError.NoSqlCommand();
+				ExceptionHelper.ThrowSqlBuildFailed();
 			}
 			return affectedRows;
 		}
@@ -250,7 +250,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (deleteComponent != null)
 					{
-						ComponentError.Exclusive("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					deleteComponent = (DeleteComponent)component;
 					RegisterDeleteComponent(component);
@@ -269,7 +269,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (fromComponent != null)
 					{
-						ComponentError.Exclusive("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					fromComponent = (FromComponent)component;
 					RegisterFromComponent(component);
@@ -295,7 +295,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (tableComponent != null)
 					{
-						ComponentError.Exclusive("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					tableComponent = (OleDbDeleteTable)component;
 					RegisterTableComponent(component);
@@ -319,7 +319,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (whereComponent != null)
 					{
-						ComponentError.Exclusive("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					whereComponent = (OleDbDeleteWhere)component;
 					RegisterConditionComponent(component);
@@ -354,7 +354,7 @@ namespace Telremex.Data.OleDb
 			// list.
 			if (component != null && (component == (ISqlComponent)deleteComponent || component == (ISqlComponent)fromComponent || component == (ISqlComponent)tableComponent || component == (ISqlComponent)whereComponent))
 			{
-				ComponentError.ExclusiveRemoved("component", component, this);
+				ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 			}
 			else
 			{
@@ -544,7 +544,8 @@ namespace Telremex.Data.OleDb
 			if (GetSqlSite() != null)
 			{
 				ISqlMapper mapper = GetSqlSite().Mapper;
-				GetDataFactory().TableFactory.SetTableInformation(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+				GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+				GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
 			}
 		}
 
@@ -614,7 +615,7 @@ namespace Telremex.Data.OleDb
 			// reported.
 			if (item == null)
 			{
-				SqlProviderError.ComponentNotRegistered(existing);
+				ExceptionHelper.ThrowComponentNotFound(existing);
 			}
 			KeyedLinkedListNode<ISqlComponent, CommandData> target = componentData.AddAfter(item, source, new CommandData());
 			if (target != null)
@@ -630,7 +631,7 @@ namespace Telremex.Data.OleDb
 			KeyedLinkedListNode<ISqlComponent, CommandData> item = componentData.FindKey(existing);
 			if (item == null)
 			{
-				SqlProviderError.ComponentNotRegistered(existing);
+				ExceptionHelper.ThrowComponentNotFound(existing);
 			}
 			KeyedLinkedListNode<ISqlComponent, CommandData> target = componentData.AddBefore(item, source, new CommandData());
 			if (target != null)

@@ -165,7 +165,7 @@ namespace Telremex.Data.OleDb
 		{
 			if (string.IsNullOrEmpty(this.ConnectionString))  //当数据库连接字符串没有设置的情况下
 			{
-				ExceptionHelper.Property.ThrowNotSet("ConnectionString");
+				ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
 			}
 
 			int resulte = -1;
@@ -203,7 +203,7 @@ namespace Telremex.Data.OleDb
 						}
 						catch (Exception exc)
 						{
-							ExceptionHelper.Command.ThrowExecuteFailed(exc);
+							ExceptionHelper.ThrowExecuteFailed(exc);
 						}
 						finally
 						{
@@ -214,7 +214,7 @@ namespace Telremex.Data.OleDb
 			}
 			else
 			{
-				ExceptionHelper.Command.ThrowSqlBuildFailed();
+				ExceptionHelper.ThrowSqlBuildFailed();
 			}
 
 			return resulte;
@@ -328,7 +328,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (this.component_intoInsert != null)
 					{
-						ExceptionHelper.Argument.ThrowDuplicate("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this.component_intoInsert = component as InsertComponent;
@@ -350,7 +350,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (this.component_into != null)
 					{
-						ExceptionHelper.Argument.ThrowDuplicate("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this.component_into = component as IntoComponent;
@@ -372,7 +372,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (this.component_table != null)
 					{
-						ExceptionHelper.Argument.ThrowDuplicate("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this.component_table = component as OleDbInsertTable;
@@ -394,7 +394,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (this.component_columns != null)
 					{
-						ExceptionHelper.Argument.ThrowDuplicate("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this.component_columns = component as OleDbInsertColumnCollection;
@@ -416,7 +416,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (this.component_values != null)
 					{
-						ExceptionHelper.Argument.ThrowDuplicate("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this.component_values = component as OleDbInsertValues;
@@ -459,7 +459,7 @@ namespace Telremex.Data.OleDb
 					component == this.component_columns ||
 					component == this.component_values)
 				{
-					ExceptionHelper.Argument.ThrowCannotRemove("component", component, this);
+					ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 					return resulte;
 				}
 			}
@@ -726,13 +726,13 @@ namespace Telremex.Data.OleDb
 		{
 			if (dataSchema == null)
 			{
-				ExceptionHelper.ArgumentNull.Throw("dataSchema");
+				ExceptionHelper.ThrowArgumentNull("dataSchema");
 			}
 
 			// Types must match exactly; an instance of a derived type is rejected.
 			if (this.Table.DataSchema.GetType().Equals(dataSchema.GetType()) == false)
 			{
-				ExceptionHelper.Argument.ThrowTypeMismatch("dataSchema", dataSchema);
+				ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
 			}
 		}
 
@@ -767,7 +767,7 @@ namespace Telremex.Data.OleDb
 			KeyedLinkedListNode<ISqlComponent, CommandData> node = this.gs_components.FindKey(beforeOrAfter);
 			if (node == null)
 			{
-				ExceptionHelper.Command.ThrowComponentNotFound(beforeOrAfter);
+				ExceptionHelper.ThrowComponentNotFound(beforeOrAfter);
 			}
 
 			KeyedLinkedListNode<ISqlComponent, CommandData> resulte = this.gs_components.AddAfter(node, addcomponent, new CommandData());
@@ -785,7 +785,7 @@ namespace Telremex.Data.OleDb
 			KeyedLinkedListNode<ISqlComponent, CommandData> node = this.gs_components.FindKey(beforeOrAfter);
 			if (node == null)
 			{
-				ExceptionHelper.Command.ThrowComponentNotFound(beforeOrAfter);
+				ExceptionHelper.ThrowComponentNotFound(beforeOrAfter);
 			}
 
 			KeyedLinkedListNode<ISqlComponent, CommandData> resulte = this.gs_components.AddBefore(node, addcomponent, new CommandData());

@@ -135,7 +135,7 @@ namespace Telremex.Data.OleDb {
 		/// </summary>
 		public override DataView Execute() {
 			if (((IColumnCollection)this.columns).Count < 1) {
-				this.columns.AddAllColumns();
+				this.columns.All();
 			}
 			ProviderName providerName = ((ISqlMapper)this).ProviderName;
 			DataView result = new DataView(providerName, this.Columns.Schema, this.ConnectionString);
@@ -166,7 +166,7 @@ namespace Telremex.Data.OleDb {
 						catch (Exception exception) {
 							// Failures are reported here, and the view is still returned with
 							// whatever rows were read.
-							ErrorServices.Mapper.Sql.CommandFailed(exception);
+							ExceptionHelper.ThrowExecuteFailed(exception);
 						}
 						finally {
 							// The shared parameter objects are detached so that the next Execute
@@ -178,7 +178,7 @@ namespace Telremex.Data.OleDb {
 				}
 			}
 			else {
-				ErrorServices.Mapper.Sql.BuildFailed();
+				ExceptionHelper.ThrowSqlBuildFailed();
 			}
 			return result;
 		}
@@ -235,7 +235,7 @@ namespace Telremex.Data.OleDb {
 			if (hasAggregate) {
 				foreach (Column column in selected) {
 					if (!this.Group.Columns.ContainsColumn(column)) {
-						ErrorServices.Mapper.Sql.ColumnNotInGroupBy(column.Name, (ISelectFrom)this);
+						ExceptionHelper.ThrowInvalidColumn("column", column.Name);
 					}
 				}
 			}
@@ -328,7 +328,7 @@ namespace Telremex.Data.OleDb {
 				}
 				else {
 					if (this.select != null) {
-						ErrorServices.Mapper.Components.AlreadyAssigned("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					this.select = component as SelectComponent;
 					this.InsertComponent(component);
@@ -360,7 +360,7 @@ namespace Telremex.Data.OleDb {
 				}
 				else {
 					if (this.columns != null) {
-						ErrorServices.Mapper.Components.AlreadyAssigned("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					this.columns = component as OleDbSelectFromColumnCollection;
 					this.InsertColumnCollection(component);
@@ -376,7 +376,7 @@ namespace Telremex.Data.OleDb {
 				}
 				else {
 					if (this.from != null) {
-						ErrorServices.Mapper.Components.AlreadyAssigned("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					this.from = component as FromComponent;
 					this.InsertFromComponent(component);
@@ -392,7 +392,7 @@ namespace Telremex.Data.OleDb {
 				}
 				else {
 					if (this.tables != null) {
-						ErrorServices.Mapper.Components.AlreadyAssigned("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					this.tables = component as OleDbSelectTableCollection;
 					this.InsertTableCollection(component);
@@ -408,7 +408,7 @@ namespace Telremex.Data.OleDb {
 				}
 				else {
 					if (this.where != null) {
-						ErrorServices.Mapper.Components.AlreadyAssigned("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					this.where = component as OleDbSelectWhere;
 					this.InsertWhereCondition(component);
@@ -424,7 +424,7 @@ namespace Telremex.Data.OleDb {
 				}
 				else {
 					if (this.group != null) {
-						ErrorServices.Mapper.Components.AlreadyAssigned("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					this.group = component as OleDbGroupBy;
 					this.InsertGroupByCondition(component);
@@ -440,7 +440,7 @@ namespace Telremex.Data.OleDb {
 				}
 				else {
 					if (this.order != null) {
-						ErrorServices.Mapper.Components.AlreadyAssigned("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					this.order = component as OleDbOrderBy;
 					this.InsertOrderByCondition(component);
@@ -465,7 +465,7 @@ namespace Telremex.Data.OleDb {
 			bool result = false;
 			if (component != null) {
 				if (component == this.select || component == this.columns || component == this.from || component == this.tables || component == this.where || component == this.group || component == this.order) {
-					ErrorServices.Mapper.Components.CannotRemove("component", component, this);
+					ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 					return false;
 				}
 			}
@@ -613,7 +613,7 @@ namespace Telremex.Data.OleDb {
 		internal KeyedLinkedListNode<ISqlComponent, CommandData> InsertComponentAfter(ISqlComponent previous, ISqlComponent component) {
 			KeyedLinkedListNode<ISqlComponent, CommandData> node = this.components.FindKey(previous);
 			if (node == null) {
-				ErrorServices.Mapper.Sql.ComponentNotFound(previous);
+				ExceptionHelper.ThrowComponentNotFound(previous);
 			}
 			KeyedLinkedListNode<ISqlComponent, CommandData> tmp = this.components.AddAfter(node, component, new CommandData());
 			if (tmp != null) {
@@ -626,7 +626,7 @@ namespace Telremex.Data.OleDb {
 		internal KeyedLinkedListNode<ISqlComponent, CommandData> InsertComponentBefore(ISqlComponent next, ISqlComponent component) {
 			KeyedLinkedListNode<ISqlComponent, CommandData> node = this.components.FindKey(next);
 			if (node == null) {
-				ErrorServices.Mapper.Sql.ComponentNotFound(next);
+				ExceptionHelper.ThrowComponentNotFound(next);
 			}
 			KeyedLinkedListNode<ISqlComponent, CommandData> tmp = this.components.AddBefore(node, component, new CommandData());
 			if (tmp != null) {

@@ -176,7 +176,7 @@ namespace Telremex.Data.OleDb
                         }
                         catch (Exception ex)
                         {
-                            throw new DataException("MSG_ExecutionFailure", ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -190,7 +190,7 @@ namespace Telremex.Data.OleDb
             }
             else
             {
-                throw new DataException("MSG_SqlBuilderFailure");
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
             return rowsAffected;
         }
@@ -348,7 +348,7 @@ namespace Telremex.Data.OleDb
             KeyedLinkedListNode<ISqlComponent, CommandData> previousNode = this.components.FindKey(previous);
             if (previousNode == null)
             {
-                throw new DataException("MSG_ComponentNotFound", previous);
+                ExceptionHelper.ThrowComponentNotFound(previous);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node = this.components.AddAfter(previousNode, component, new CommandData());
             if (node != null)
@@ -364,7 +364,7 @@ namespace Telremex.Data.OleDb
             KeyedLinkedListNode<ISqlComponent, CommandData> nextNode = this.components.FindKey(next);
             if (nextNode == null)
             {
-                throw new DataException("MSG_ComponentNotFound", next);
+                ExceptionHelper.ThrowComponentNotFound(next);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node = this.components.AddBefore(nextNode, component, new CommandData());
             if (node != null)

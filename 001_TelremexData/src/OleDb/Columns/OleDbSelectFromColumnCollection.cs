@@ -148,10 +148,9 @@ namespace Telremex.Data.OleDb.Columns
                 {
                     ISqlSite site = GetSqlSite();
 
-                    ThrowHelper.Sql.Arguments.ThrowTableNotFound(
+                    ExceptionHelper.ThrowTypeMismatch(
                         "tableForm",
-                        tableForm,
-                        site != null && site.Mapper != null ? site.Mapper : (object)_tables);
+                        tableForm);
                 }
 
                 #endregion Table form verify.
@@ -172,7 +171,7 @@ namespace Telremex.Data.OleDb.Columns
         {
             if (_columnComponents.Contains(column))
             {
-                ThrowHelper.Sql.Arguments.ThrowAlreadyAdded("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             OleDbSelectColumn component = GetColumn(column);
@@ -332,7 +331,7 @@ namespace Telremex.Data.OleDb.Columns
             {
                 // The listed valid types omit OleDbColumnExpressionComponent even though it is
                 // accepted above.
-                ThrowHelper.Sql.Arguments.ThrowInvalidType("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     new Type[] { typeof(OleDbSelectColumn), typeof(OleDbAggregateFunction) });
             }
 
@@ -352,12 +351,12 @@ namespace Telremex.Data.OleDb.Columns
                 }
                 else
                 {
-                    ThrowHelper.Sql.Components.ThrowSchemaAlreadyAdded();
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
             }
             else
             {
-                PropertyThrowHelper.ThrowNullValue("ColumnSchema", component);
+                ExceptionHelper.ThrowInvalidPropertyValue("component", "ColumnSchema", component, null);
             }
         }
 
@@ -559,7 +558,7 @@ namespace Telremex.Data.OleDb.Columns
                 }
                 catch
                 {
-                    ThrowHelper.Sql.Components.ThrowColumnNotFound(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
             }
 

@@ -243,46 +243,8 @@ namespace Telremex.Data.OleDb.Conditions {
                 // else goes to the checks further down.
                 if ((component is OleDbDeleteColumn) 
                             || (component is OleDbValueComponent)) {
-                    // A component already held as the left operand is attached again only when it
-                    // has no site or its site belongs to another container. This keeps one
-                    // component from being attached here twice.
-                    if ((component == this._LeftOperand)) {
-                        if (((this._LeftOperand.Site == null) 
-                                    || (this._LeftOperand.Site.Container != this))) {
-                            this.AttachOperand(this._LeftOperand);
-                        }
-                    }
-                    else if ((component == this._MinValue)) {
-                        if (((this._MinValue.Site == null) 
-                                    || (this._MinValue.Site.Container != this))) {
-                            this.AttachMinValue();
-                        }
-                    }
-                    else if ((component == this._MaxValue)) {
-                        if (((this._MaxValue.Site == null) 
-                                    || (this._MaxValue.Site.Container != this))) {
-                            this.AttachMaxValue();
-                        }
-                    }
-                    else {
-                        // New components fill the empty slots in a fixed order: left operand, then
-                        // minimum, then maximum. A fourth operand throws.
-                        if ((this._LeftOperand == null)) {
-                            this._LeftOperand = component;
-                            this.AttachOperand(this._LeftOperand);
-                        }
-                        else if ((this._MinValue == null)) {
-                            this._MinValue = component;
-                            this.AttachMinValue();
-                        }
-                        else if ((this._MaxValue == null)) {
-                            this._MaxValue = component;
-                            this.AttachMaxValue();
-                        }
-                        else {
-                            ExceptionHelper.Component.ThrowTooManyComponents("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else {
                     // Components of other kinds, such as keywords, are left to the base class.
@@ -292,7 +254,7 @@ namespace Telremex.Data.OleDb.Conditions {
                         base.AddComponent(component);
                     }
                     else {
-                        ExceptionHelper.Component.ThrowInvalidComponent(
+                        ExceptionHelper.ThrowInvalidComponentType(
                                 "component", 
                                 this, 
                                 new System.Type[] {
@@ -322,7 +284,7 @@ namespace Telremex.Data.OleDb.Conditions {
                         }
                     }
                     catch {
-                        ExceptionHelper.Column.ThrowColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     // The found column is wrapped, so this condition owns a separate component
                     // instead of sharing the table's column object.
@@ -412,34 +374,8 @@ namespace Telremex.Data.OleDb.Conditions {
             protected override void AddComponent(ISqlComponent component) {
                 if ((component is OleDbDeleteColumn) 
                             || (component is OleDbValueComponent)) {
-                    // Re-adding the current left or right operand only attaches it again when its
-                    // site is missing or belongs to another container.
-                    if ((component == this._LeftOperand)) {
-                        if (((this._LeftOperand.Site == null) 
-                                    || (this._LeftOperand.Site.Container != this))) {
-                            this.AttachOperand(this._LeftOperand);
-                        }
-                    }
-                    else if ((component == this._RightOperand)) {
-                        if (((this._RightOperand.Site == null) 
-                                    || (this._RightOperand.Site.Container != this))) {
-                            this.AttachRightOperand();
-                        }
-                    }
-                    else {
-                        // Slots fill in order, left then right. A third operand throws.
-                        if ((this._LeftOperand == null)) {
-                            this._LeftOperand = component;
-                            this.AttachOperand(this._LeftOperand);
-                        }
-                        else if ((this._RightOperand == null)) {
-                            this._RightOperand = component;
-                            this.AttachRightOperand();
-                        }
-                        else {
-                            ExceptionHelper.Component.ThrowTooManyComponents("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else {
                     // Unlike the other conditions, only the operator component goes to the base
@@ -448,7 +384,7 @@ namespace Telremex.Data.OleDb.Conditions {
                         base.AddComponent(component);
                     }
                     else {
-                        ExceptionHelper.Component.ThrowInvalidComponent(
+                        ExceptionHelper.ThrowInvalidComponentType(
                                 "component", 
                                 this, 
                                 new System.Type[] {
@@ -477,7 +413,7 @@ namespace Telremex.Data.OleDb.Conditions {
                         }
                     }
                     catch {
-                        ExceptionHelper.Column.ThrowColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new OleDbDeleteConditionColumn(c, this);
                     // As in BetweenCondition, the last operand created sets OleDbType.
@@ -533,25 +469,8 @@ namespace Telremex.Data.OleDb.Conditions {
             protected override void AddComponent(ISqlComponent component) {
                 if ((component is OleDbDeleteColumn) 
                             || (component is OleDbValueComponent)) {
-                    // An In condition holds just one operand slot here. The values in the list
-                    // come in through the OperandCollection handled by the base class.
-                    if ((component == this._LeftOperand)) {
-                        if (((this._LeftOperand.Site == null) 
-                                    || (this._LeftOperand.Site.Container != this))) {
-                            this.AttachOperand(this._LeftOperand);
-                        }
-                    }
-                    else {
-                        if ((this._LeftOperand == null)) {
-                            this._LeftOperand = component;
-                            this.AttachOperand(this._LeftOperand);
-                        }
-                        else {
-                            // A second left-side component throws instead of being taken as a list
-                            // value.
-                            ExceptionHelper.Component.ThrowTooManyComponents("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else {
                     // The operand collection must go to the base class, because list values are
@@ -561,7 +480,7 @@ namespace Telremex.Data.OleDb.Conditions {
                         base.AddComponent(component);
                     }
                     else {
-                        ExceptionHelper.Component.ThrowInvalidComponent(
+                        ExceptionHelper.ThrowInvalidComponentType(
                                 "component", 
                                 this, 
                                 new System.Type[] {
@@ -591,7 +510,7 @@ namespace Telremex.Data.OleDb.Conditions {
                         }
                     }
                     catch {
-                        ExceptionHelper.Column.ThrowColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new OleDbDeleteConditionColumn(c, container);
                     // Every list value rewrites OleDbType, so with mixed value types the last one
@@ -649,41 +568,15 @@ namespace Telremex.Data.OleDb.Conditions {
             protected override void AddComponent(ISqlComponent component) {
                 if ((component is OleDbDeleteColumn) 
                             || (component is OleDbValueComponent)) {
-                    // Re-adding the current operand only attaches it again when its site is
-                    // missing or belongs to another container.
-                    if ((component == this._LeftOperand)) {
-                        if (((this._LeftOperand.Site == null) 
-                                    || (this._LeftOperand.Site.Container != this))) {
-                            this.AttachOperand(this._LeftOperand);
-                        }
-                    }
-                    else if ((component == this._RightOperand)) {
-                        if (((this._RightOperand.Site == null) 
-                                    || (this._RightOperand.Site.Container != this))) {
-                            this.AttachRightOperand();
-                        }
-                    }
-                    else {
-                        // Slots fill in order, left then pattern. A third operand throws.
-                        if ((this._LeftOperand == null)) {
-                            this._LeftOperand = component;
-                            this.AttachOperand(this._LeftOperand);
-                        }
-                        else if ((this._RightOperand == null)) {
-                            this._RightOperand = component;
-                            this.AttachRightOperand();
-                        }
-                        else {
-                            ExceptionHelper.Component.ThrowTooManyComponents("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else {
                     if ((component is Telremex.Data.Common.SqlComponent)) {
                         base.AddComponent(component);
                     }
                     else {
-                        ExceptionHelper.Component.ThrowInvalidComponent(
+                        ExceptionHelper.ThrowInvalidComponentType(
                                 "component", 
                                 this, 
                                 new System.Type[] {
@@ -712,7 +605,7 @@ namespace Telremex.Data.OleDb.Conditions {
                         }
                     }
                     catch {
-                        ExceptionHelper.Column.ThrowColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new OleDbDeleteConditionColumn(c, this);
                     this.OleDbType = Telremex.Data.OleDb.Common.OleDbTypeMapper.Instance.GetDefaultOleDbType(column.DbType);

@@ -359,46 +359,8 @@ namespace Telremex.Data.OleDb.Conditions
             {
                 if ((component is OleDbSelectColumn) || (component is OleDbValueComponent))
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if ((this.leftComponent.Site == null) || ((object)this.leftComponent.Site.Container != this))
-                        {
-                            base.AttachComponent(this.leftComponent);
-                        }
-                    }
-                    else if (component == this.minComponent)
-                    {
-                        if ((this.minComponent.Site == null) || ((object)this.minComponent.Site.Container != this))
-                        {
-                            base.AttachMinComponent();
-                        }
-                    }
-                    else if (component == this.maxComponent)
-                    {
-                        if ((this.maxComponent.Site == null) || ((object)this.maxComponent.Site.Container != this))
-                        {
-                            base.AttachMaxComponent();
-                        }
-                    }
-                    else if (this.leftComponent == null)
-                    {
-                        this.leftComponent = component;
-                        base.AttachComponent(this.leftComponent);
-                    }
-                    else if (this.minComponent == null)
-                    {
-                        this.minComponent = component;
-                        base.AttachMinComponent();
-                    }
-                    else if (this.maxComponent == null)
-                    {
-                        this.maxComponent = component;
-                        base.AttachMaxComponent();
-                    }
-                    else
-                    {
-                        throw new InvalidOperationException("类 " + base.GetType().Name + " 中已存在 " + component.GetType().Name + " 成员，不能再添加成员。");
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is SqlComponent)
                 {
@@ -785,34 +747,8 @@ namespace Telremex.Data.OleDb.Conditions
             {
                 if ((component is OleDbSelectColumn) || (component is OleDbValueComponent))
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if ((this.leftComponent.Site == null) || ((object)this.leftComponent.Site.Container != this))
-                        {
-                            base.AttachComponent(this.leftComponent);
-                        }
-                    }
-                    else if (component == this.rightComponent)
-                    {
-                        if ((this.rightComponent.Site == null) || ((object)this.rightComponent.Site.Container != this))
-                        {
-                            base.AttachRightComponent();
-                        }
-                    }
-                    else if (this.leftComponent == null)
-                    {
-                        this.leftComponent = component;
-                        base.AttachComponent(this.leftComponent);
-                    }
-                    else if (this.rightComponent == null)
-                    {
-                        this.rightComponent = component;
-                        base.AttachRightComponent();
-                    }
-                    else
-                    {
-                        throw new InvalidOperationException("类 " + base.GetType().Name + " 中已存在 " + component.GetType().Name + " 成员，不能再添加成员。");
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is ComparisonOperatorComponent)
                 {
@@ -932,22 +868,8 @@ namespace Telremex.Data.OleDb.Conditions
             {
                 if ((component is OleDbSelectColumn) || (component is OleDbValueComponent))
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if ((this.leftComponent.Site == null) || ((object)this.leftComponent.Site.Container != this))
-                        {
-                            base.AttachComponent(this.leftComponent);
-                        }
-                    }
-                    else if (this.leftComponent == null)
-                    {
-                        this.leftComponent = component;
-                        base.AttachComponent(this.leftComponent);
-                    }
-                    else
-                    {
-                        throw new InvalidOperationException("类 " + base.GetType().Name + " 中已存在 " + component.GetType().Name + " 成员，要添加的成员为 " + component.GetType().Name + "，有且只能包含一个成员。");
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if ((component is SqlComponent) || (component is Telremex.Data.Common.InCondition.OperandCollection))
                 {
@@ -1088,34 +1010,8 @@ namespace Telremex.Data.OleDb.Conditions
             {
                 if ((component is OleDbSelectColumn) || (component is OleDbValueComponent))
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if ((this.leftComponent.Site == null) || ((object)this.leftComponent.Site.Container != this))
-                        {
-                            base.AttachComponent(this.leftComponent);
-                        }
-                    }
-                    else if (component == this.rightComponent)
-                    {
-                        if ((this.rightComponent.Site == null) || ((object)this.rightComponent.Site.Container != this))
-                        {
-                            base.AttachRightComponent();
-                        }
-                    }
-                    else if (this.leftComponent == null)
-                    {
-                        this.leftComponent = component;
-                        base.AttachComponent(this.leftComponent);
-                    }
-                    else if (this.rightComponent == null)
-                    {
-                        this.rightComponent = component;
-                        base.AttachRightComponent();
-                    }
-                    else
-                    {
-                        throw new InvalidOperationException("类 " + base.GetType().Name + " 中已存在 " + component.GetType().Name + " 成员，不能再添加成员。");
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is SqlComponent)
                 {

@@ -654,54 +654,8 @@ namespace Telremex.Data.OleDb.Conditions
                 if (component is Telremex.Data.OleDb.Columns.OleDbSelectColumn
                     || component is OleDbValueComponent)
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
-                        {
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                    }
-                    else if (component == this.minComponent)
-                    {
-                        if (this.minComponent.Site == null || this.minComponent.Site.Container != this)
-                        {
-                            this.AddMinComponent();
-                        }
-                    }
-                    else if (component == this.maxComponent)
-                    {
-                        if (this.maxComponent.Site == null || this.maxComponent.Site.Container != this)
-                        {
-                            this.AddMaxComponent();
-                        }
-                    }
-                    else
-                    {
-                        // An unknown operand component fills the first empty slot in left, min,
-                        // max order. When all three slots are already filled it throws, even
-                        // though the message says the component is a duplicate.
-                        if (this.leftComponent == null)
-                        {
-                            this.leftComponent = component;
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                        else if (this.minComponent == null)
-                        {
-                            this.minComponent = component;
-                            this.AddMinComponent();
-                        }
-                        else if (this.maxComponent == null)
-                        {
-                            this.maxComponent = component;
-                            this.AddMaxComponent();
-                        }
-                        else
-                        {
-                            throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture,
-                                "Cannot add component '{0}' to this object: The component is already a child of this object.",
-                                new object[] { component.SqlDocument }));
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else
                 {
@@ -894,39 +848,8 @@ namespace Telremex.Data.OleDb.Conditions
                 if (component is Telremex.Data.OleDb.Columns.OleDbSelectColumn
                     || component is OleDbValueComponent)
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
-                        {
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                    }
-                    else if (component == this.rightComponent)
-                    {
-                        if (this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
-                        {
-                            this.AddRightComponent();
-                        }
-                    }
-                    else
-                    {
-                        if (this.leftComponent == null)
-                        {
-                            this.leftComponent = component;
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                        else if (this.rightComponent == null)
-                        {
-                            this.rightComponent = component;
-                            this.AddRightComponent();
-                        }
-                        else
-                        {
-                            throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture,
-                                "Cannot add component '{0}' to this object: The component is already a child of this object.",
-                                new object[] { component.SqlDocument }));
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else
                 {
@@ -1043,30 +966,8 @@ namespace Telremex.Data.OleDb.Conditions
                 if (component is Telremex.Data.OleDb.Columns.OleDbSelectColumn
                     || component is OleDbValueComponent)
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
-                        {
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                    }
-                    else
-                    {
-                        // An In test has only one operand slot of its own; the right values belong
-                        // to the operand collection. A second column or value component is
-                        // therefore refused unless it is the existing left operand.
-                        if (this.leftComponent == null)
-                        {
-                            this.leftComponent = component;
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                        else
-                        {
-                            throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture,
-                                "Cannot add component '{0}' to this object: The component is already a child of this object.",
-                                new object[] { component.SqlDocument }));
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else
                 {
@@ -1202,39 +1103,8 @@ namespace Telremex.Data.OleDb.Conditions
                 if (component is Telremex.Data.OleDb.Columns.OleDbSelectColumn
                     || component is OleDbValueComponent)
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
-                        {
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                    }
-                    else if (component == this.rightComponent)
-                    {
-                        if (this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
-                        {
-                            this.AddRightComponent();
-                        }
-                    }
-                    else
-                    {
-                        if (this.leftComponent == null)
-                        {
-                            this.leftComponent = component;
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                        else if (this.rightComponent == null)
-                        {
-                            this.rightComponent = component;
-                            this.AddRightComponent();
-                        }
-                        else
-                        {
-                            throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture,
-                                "Cannot add component '{0}' to this object: The component is already a child of this object.",
-                                new object[] { component.SqlDocument }));
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else
                 {

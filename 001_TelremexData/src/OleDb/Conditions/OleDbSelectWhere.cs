@@ -338,50 +338,8 @@ namespace Telremex.Data.OleDb.Conditions
                 // idempotent.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
-                    if (component == _min)
-                    {
-                        if (_min.Site == null || _min.Site.Container != this)
-                        {
-                            AddOperand(component);
-                        }
-                    }
-                    else if (component == _max)
-                    {
-                        if (_max.Site == null || _max.Site.Container != this)
-                        {
-                            AddMaxOperand();
-                        }
-                    }
-                    else if (component == _middle)
-                    {
-                        if (_middle.Site == null || _middle.Site.Container != this)
-                        {
-                            AddMiddleOperand();
-                        }
-                    }
-                    else
-                    {
-                        if (_min == null)
-                        {
-                            _min = component;
-                            AddOperand(component);
-                        }
-                        else if (_max == null)
-                        {
-                            _max = component;
-                            AddMaxOperand();
-                        }
-                        else if (_middle == null)
-                        {
-                            _middle = component;
-                            AddMiddleOperand();
-                        }
-                        else
-                        {
-                            // all field is not null
-                            SqlException.CheckNullArgument("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is SqlComponent)
                 {
@@ -391,7 +349,7 @@ namespace Telremex.Data.OleDb.Conditions
                 {
                     // Any component that is not a select column, a value or an SqlComponent is
                     // rejected with the accepted types listed.
-                    SqlException.CheckContainerArgument(
+                    ExceptionHelper.ThrowInvalidComponentType(
                             "component",
                             this,
                             typeof(OleDbSelectColumn),
@@ -534,38 +492,8 @@ namespace Telremex.Data.OleDb.Conditions
                 // below. The operator is accepted only as a ComparisonOperatorComponent.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
-                    if (component == _left)
-                    {
-                        if (_left.Site == null || _left.Site.Container != this)
-                        {
-                            AddOperand(component);
-                        }
-                    }
-                    else if (component == _right)
-                    {
-                        if (_right.Site == null || _right.Site.Container != this)
-                        {
-                            AddRightOperand();
-                        }
-                    }
-                    else
-                    {
-                        if (_left == null)
-                        {
-                            _left = component;
-                            AddOperand(component);
-                        }
-                        else if (_right == null)
-                        {
-                            _right = component;
-                            AddRightOperand();
-                        }
-                        else
-                        {
-                            // all field is not null
-                            SqlException.CheckNullArgument("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is ComparisonOperatorComponent)
                 {
@@ -573,7 +501,7 @@ namespace Telremex.Data.OleDb.Conditions
                 }
                 else
                 {
-                    SqlException.CheckContainerArgument(
+                    ExceptionHelper.ThrowInvalidComponentType(
                             "component",
                             this,
                             typeof(OleDbSelectColumn),
@@ -657,26 +585,8 @@ namespace Telremex.Data.OleDb.Conditions
                 // an OperandCollection or an SqlComponent and is handled by the base class.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
-                    if (component == _leftOperand)
-                    {
-                        if (_leftOperand.Site == null || _leftOperand.Site.Container != this)
-                        {
-                            AddOperand(component);
-                        }
-                    }
-                    else
-                    {
-                        if (_leftOperand == null)
-                        {
-                            _leftOperand = component;
-                            AddOperand(component);
-                        }
-                        else
-                        {
-                            // all field is not null
-                            SqlException.CheckNullArgument("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is SqlComponent || component is OperandCollection)
                 {
@@ -684,7 +594,7 @@ namespace Telremex.Data.OleDb.Conditions
                 }
                 else
                 {
-                    SqlException.CheckContainerArgument(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         typeof(OleDbSelectColumn),
@@ -773,38 +683,8 @@ namespace Telremex.Data.OleDb.Conditions
                 // first, then the pattern.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
-                    if (component == _left)
-                    {
-                        if (_left.Site == null || _left.Site.Container != this)
-                        {
-                            AddOperand(component);
-                        }
-                    }
-                    else if (component == _right)
-                    {
-                        if (_right.Site == null || _right.Site.Container != this)
-                        {
-                            AddRightOperand();
-                        }
-                    }
-                    else
-                    {
-                        if (_left == null)
-                        {
-                            _left = component;
-                            AddOperand(component);
-                        }
-                        else if (_right == null)
-                        {
-                            _right = component;
-                            AddRightOperand();
-                        }
-                        else
-                        {
-                            // all field is not null
-                            SqlException.CheckNullArgument("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is SqlComponent)
                 {
@@ -812,7 +692,7 @@ namespace Telremex.Data.OleDb.Conditions
                 }
                 else
                 {
-                    SqlException.CheckContainerArgument(
+                    ExceptionHelper.ThrowInvalidComponentType(
                             "component",
                             this,
                             typeof(OleDbSelectColumn),

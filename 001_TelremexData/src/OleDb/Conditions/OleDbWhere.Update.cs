@@ -267,61 +267,8 @@ namespace Telremex.Data.OleDb.Conditions
             {
                 if (component is ColumnComponent || component is OleDbValueComponent)
                 {
-                    if (component == _leftOperand)
-                    {
-                        // The component is already stored as the left operand. It is attached
-                        // again only when it has no site or its site belongs to another container.
-                        // If it is already attached here, nothing happens.
-                        if (_leftOperand == null || _leftOperand.Site == null || _leftOperand.Site.Container != this)
-                        {
-                            AddLeftOperand(_leftOperand);
-                            return;
-                        }
-                    }
-                    else if (component == _minValue)
-                    {
-                        if (_minValue == null || _minValue.Site == null || _minValue.Site.Container != this)
-                        {
-                            AddMinValue();
-                            return;
-                        }
-                    }
-                    else if (component == _maxValue)
-                    {
-                        if (_maxValue == null || _maxValue.Site == null || _maxValue.Site.Container != this)
-                        {
-                            AddMaxValue();
-                            return;
-                        }
-                    }
-                    else
-                    {
-                        // A new component fills the first empty slot in the order left, minimum,
-                        // maximum. A fourth one, when all three are set, is rejected.
-                        if (_leftOperand == null)
-                        {
-                            _leftOperand = component;
-                            AddLeftOperand(_leftOperand);
-                            return;
-                        }
-                        else if (_minValue == null)
-                        {
-                            _minValue = component;
-                            AddMinValue();
-                            return;
-                        }
-                        else if (_maxValue == null)
-                        {
-                            _maxValue = component;
-                            AddMaxValue();
-                            return;
-                        }
-                        else
-                        {
-                            ExceptionHelper.Arguments.ThrowUnhandledComponent("component", component, this);
-                            return;
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is SqlComponent)
                 {
@@ -329,7 +276,7 @@ namespace Telremex.Data.OleDb.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Arguments.ThrowArgumentTypeNotConsistent("component", this, new System.Type[] { typeof(ColumnComponent), typeof(OleDbValueComponent), typeof(SqlComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new System.Type[] { typeof(ColumnComponent), typeof(OleDbValueComponent), typeof(SqlComponent) });
                 }
             }
 
@@ -360,7 +307,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Columns.ThrowSourceColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new ColumnComponent(sourceColumn, this);
@@ -507,45 +454,8 @@ namespace Telremex.Data.OleDb.Conditions
             {
                 if (component is ColumnComponent || component is OleDbValueComponent)
                 {
-                    if (component == _leftOperand)
-                    {
-                        if (_leftOperand == null || _leftOperand.Site == null || _leftOperand.Site.Container != this)
-                        {
-                            AddLeftOperand(_leftOperand);
-                            return;
-                        }
-                    }
-                    else if (component == _rightOperand)
-                    {
-                        // The right operand is attached again only when it is not yet sited in
-                        // this condition.
-                        if (_rightOperand == null || _rightOperand.Site == null || _rightOperand.Site.Container != this)
-                        {
-                            AddRightOperand();
-                            return;
-                        }
-                    }
-                    else
-                    {
-                        // New components fill left first, then right. A third one is rejected.
-                        if (_leftOperand == null)
-                        {
-                            _leftOperand = component;
-                            AddLeftOperand(_leftOperand);
-                            return;
-                        }
-                        else if (_rightOperand == null)
-                        {
-                            _rightOperand = component;
-                            AddRightOperand();
-                            return;
-                        }
-                        else
-                        {
-                            ExceptionHelper.Arguments.ThrowUnhandledComponent("component", component, this);
-                            return;
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is ComparisonOperatorComponent)
                 {
@@ -553,7 +463,7 @@ namespace Telremex.Data.OleDb.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Arguments.ThrowArgumentTypeNotConsistent("component", this, new System.Type[] { typeof(ColumnComponent), typeof(OleDbValueComponent), typeof(ComparisonOperatorComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new System.Type[] { typeof(ColumnComponent), typeof(OleDbValueComponent), typeof(ComparisonOperatorComponent) });
                 }
             }
 
@@ -577,7 +487,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Columns.ThrowSourceColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new ColumnComponent(sourceColumn, this);
@@ -634,28 +544,8 @@ namespace Telremex.Data.OleDb.Conditions
             {
                 if (component is ColumnComponent || component is OleDbValueComponent)
                 {
-                    if (component == _leftOperand)
-                    {
-                        if (_leftOperand == null || _leftOperand.Site == null || _leftOperand.Site.Container != this)
-                        {
-                            AddLeftOperand(_leftOperand);
-                            return;
-                        }
-                    }
-                    else
-                    {
-                        if (_leftOperand == null)
-                        {
-                            _leftOperand = component;
-                            AddLeftOperand(_leftOperand);
-                            return;
-                        }
-                        else
-                        {
-                            ExceptionHelper.Arguments.ThrowUnhandledComponent("component", component, this);
-                            return;
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is SqlComponent || component is OperandCollection)
                 {
@@ -663,7 +553,7 @@ namespace Telremex.Data.OleDb.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Arguments.ThrowArgumentTypeNotConsistent("component", this, new System.Type[] { typeof(ColumnComponent), typeof(OleDbValueComponent), typeof(SqlComponent), typeof(OperandCollection) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new System.Type[] { typeof(ColumnComponent), typeof(OleDbValueComponent), typeof(SqlComponent), typeof(OperandCollection) });
                 }
             }
 
@@ -691,7 +581,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Columns.ThrowSourceColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new ColumnComponent(sourceColumn, container);
@@ -746,44 +636,8 @@ namespace Telremex.Data.OleDb.Conditions
             {
                 if (component is ColumnComponent || component is OleDbValueComponent)
                 {
-                    if (component == _leftOperand)
-                    {
-                        if (_leftOperand == null || _leftOperand.Site == null || _leftOperand.Site.Container != this)
-                        {
-                            AddLeftOperand(_leftOperand);
-                            return;
-                        }
-                    }
-                    else if (component == _rightOperand)
-                    {
-                        if (_rightOperand == null || _rightOperand.Site == null || _rightOperand.Site.Container != this)
-                        {
-                            AddRightOperand();
-                            return;
-                        }
-                    }
-                    else
-                    {
-                        // New components fill left first, then the pattern. A third one is
-                        // rejected.
-                        if (_leftOperand == null)
-                        {
-                            _leftOperand = component;
-                            AddLeftOperand(_leftOperand);
-                            return;
-                        }
-                        else if (_rightOperand == null)
-                        {
-                            _rightOperand = component;
-                            AddRightOperand();
-                            return;
-                        }
-                        else
-                        {
-                            ExceptionHelper.Arguments.ThrowUnhandledComponent("component", component, this);
-                            return;
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is SqlComponent)
                 {
@@ -791,7 +645,7 @@ namespace Telremex.Data.OleDb.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Arguments.ThrowArgumentTypeNotConsistent("component", this, new System.Type[] { typeof(ColumnComponent), typeof(OleDbValueComponent), typeof(SqlComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new System.Type[] { typeof(ColumnComponent), typeof(OleDbValueComponent), typeof(SqlComponent) });
                 }
             }
 
@@ -815,7 +669,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Columns.ThrowSourceColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new ColumnComponent(sourceColumn, this);

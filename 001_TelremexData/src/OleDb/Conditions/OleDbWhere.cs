@@ -307,6 +307,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -329,6 +330,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.minComponent = this.CreateMinComponent(value);
+                    this.ArrangeMinComponent();
                 }
             }
 
@@ -351,6 +353,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.maxComponent = this.CreateMaxComponent(value);
+                    this.ArrangeMaxComponent();
                 }
             }
 
@@ -421,12 +424,13 @@ namespace Telremex.Data.OleDb.Conditions
 
                     this.leftOperand = value;
 
-                    if (this.leftComponent != null)
+                    if (this.leftOperandComponent != null)
                     {
-                        this.RemoveComponent(this.leftComponent);
+                        this.RemoveComponent(this.leftOperandComponent);
                     }
 
-                    this.leftComponent = this.CreateLeftComponent(value);
+                    this.leftOperandComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftOperandComponent);
                 }
             }
 
@@ -445,12 +449,13 @@ namespace Telremex.Data.OleDb.Conditions
 
                     this.rightOperand = value;
 
-                    if (this.rightComponent != null)
+                    if (this.rightOperandComponent != null)
                     {
-                        this.RemoveComponent(this.rightComponent);
+                        this.RemoveComponent(this.rightOperandComponent);
                     }
 
-                    this.rightComponent = this.CreateRightComponent(value);
+                    this.rightOperandComponent = this.CreateRightComponent(value);
+                    this.Initialize();
                 }
             }
 
@@ -518,14 +523,14 @@ namespace Telremex.Data.OleDb.Conditions
 
             protected override void SetLeftOperand(object value)
             {
-                if (this.leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.leftOperand = value;
+                    this.leftValue = value;
 
                     if (this.leftComponent != null)
                     {
@@ -533,6 +538,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -583,14 +589,14 @@ namespace Telremex.Data.OleDb.Conditions
 
             protected override void SetLeftOperand(object value)
             {
-                if (this.leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.leftOperand = value;
+                    this.leftValue = value;
 
                     if (this.leftComponent != null)
                     {
@@ -598,6 +604,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -607,14 +614,14 @@ namespace Telremex.Data.OleDb.Conditions
             /// </summary>
             protected override void SetRightOperand(object value)
             {
-                if (this.rightOperand != value)
+                if (this.rightValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.rightOperand = value;
+                    this.rightValue = value;
 
                     if (this.rightComponent != null)
                     {
@@ -622,6 +629,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.rightComponent = this.CreateRightComponent(value);
+                    this.ArrangeRightComponent();
                 }
             }
 

@@ -172,7 +172,7 @@ namespace Telremex.Data.OleDb.Groups
                     // Otherwise ComponentExisted is raised.
                     if (this.columns != null)
                     {
-                        ExceptionHelper.Argument.ComponentExisted("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.columns = component as OleDbGroupBy.ColumnCollection;
                     component.Site = this.CreateSqlSite(component);
@@ -192,7 +192,7 @@ namespace Telremex.Data.OleDb.Groups
                 {
                     if (this.cmpHaving != null)
                     {
-                        ExceptionHelper.Argument.ComponentExisted("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.cmpHaving = component as OleDbHaving;
                     component.Site = this.CreateSqlSite(component);
@@ -201,7 +201,7 @@ namespace Telremex.Data.OleDb.Groups
             }
             else
             {
-                ExceptionHelper.Argument.ComponentTypeNotSupported("component", this, new Type[]
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[]
                 {
                     typeof(OleDbGroupBy.ColumnCollection), typeof(OleDbHaving)
                 });
@@ -228,7 +228,7 @@ namespace Telremex.Data.OleDb.Groups
             {
                 if (component == this.columns || component == this.cmpHaving)
                 {
-                    ExceptionHelper.Argument.RemoveComponentFailed("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
             }
             if (ret)
@@ -464,7 +464,7 @@ namespace Telremex.Data.OleDb.Groups
                 // silently skips duplicates.
                 if(this.columns.Contains(column))
                 {
-                    ExceptionHelper.Argument.ColumnExisted("column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
 
                 OleDbSelectTable reference = this.GetReferenceSelectTable(column);
@@ -586,7 +586,7 @@ namespace Telremex.Data.OleDb.Groups
                 }
                 catch
                 {
-                    ExceptionHelper.InvalidOperation.UnknownColumn(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
                 return getTable;
             }
@@ -606,7 +606,7 @@ namespace Telremex.Data.OleDb.Groups
                 }
                 else
                 {
-                    ExceptionHelper.Argument.ComponentNotSupported("component", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
                 // key stays null both for unsupported component types and for a column whose
                 // ColumnSchema is null. Both of these reach the null-reference report below.
@@ -624,12 +624,12 @@ namespace Telremex.Data.OleDb.Groups
                     }
                     else
                     {
-                        ExceptionHelper.InvalidOperation.ColumnExisted();
+                        ExceptionHelper.ThrowColumnExists("component");
                     }
                 }
                 else
                 {
-                    ExceptionHelper.ArgumentNull.ValueIsNullRef("ColumnSchema", component);
+                    ExceptionHelper.ThrowInvalidPropertyValue("component", "ColumnSchema", component, null);
                 }
             }
 

@@ -195,7 +195,7 @@ namespace Telremex.Data.OleDb.Orders
             else
             {
                 // Only a ColumnCollection is accepted as a component. Any other type throws.
-                SR.ThrowInvalidArgumentException("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -605,7 +605,7 @@ namespace Telremex.Data.OleDb.Orders
                 // duplicates without an error.
                 if (this.m_ColItems.Contains(column))
                 {
-                    SR.ThrowBeContained("column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
 
                 // The component receives this collection as its container, and its table is
@@ -749,7 +749,7 @@ namespace Telremex.Data.OleDb.Orders
                 }
                 else
                 {
-                    SR.ThrowInvalidArgumentException("component", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
 
                 if (column != null)
@@ -768,13 +768,13 @@ namespace Telremex.Data.OleDb.Orders
                     {
                         // A second component for the same column throws, which keeps one sort
                         // entry per column.
-                        SR.ThrowBeContained();
+                        ExceptionHelper.ThrowColumnExists("component");
                     }
                 }
                 else
                 {
                     // A component whose ColumnSchema is null cannot be keyed and throws.
-                    SR.ThrowHasNoValue("ColumnSchema", component);
+                    ExceptionHelper.ThrowInvalidPropertyValue("component", "ColumnSchema", component, null);
                 }
             }
 
@@ -933,7 +933,7 @@ namespace Telremex.Data.OleDb.Orders
                 }
                 catch
                 {
-                    SR.ThrowObjectNotFound(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
 
                 return table;

@@ -122,7 +122,8 @@ namespace Telremex.Data.OleDb.Relations
                     if (GetSqlSite() != null)
                     {
                         ISqlMapper mapper = GetSqlSite().Mapper;
-                        GetDataFactory().TableFactory.CreateDbTable(this.selectTable.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+                        GetDataFactory().TableFactory.SetDatabaseProvider(this.selectTable.DataSchema, mapper.ProviderName);
+                        GetDataFactory().TableFactory.SetUpDataProvider(this.selectTable.DataSchema, mapper.ConnectionString);
                     }
                     arg.NewChildComponent = this.tableComponent;
                     arg.NewValue = this.selectTable.DataSchema;
@@ -131,7 +132,7 @@ namespace Telremex.Data.OleDb.Relations
             }
             else
             {
-                ErrorProvider.Instance.ThrowInvalidComponentType("component", this, new Type[] { typeof(Tables.OleDbSelectTable) });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Tables.OleDbSelectTable) });
             }
         }
 

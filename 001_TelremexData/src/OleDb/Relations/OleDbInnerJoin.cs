@@ -222,8 +222,8 @@ namespace Telremex.Data.OleDb.Relations
 					// The table schema is formatted against the mapper's provider and connection
 					// string only once this join has a site. Without a site the table is stored
 					// unformatted.
-					this.GetDataFactory().TableFactory.Format(this.tableComponent.DataSchema,
-						mapper.ProviderName, mapper.ConnectionString);
+					this.GetDataFactory().TableFactory.SetDatabaseProvider(this.tableComponent.DataSchema, mapper.ProviderName);
+					this.GetDataFactory().TableFactory.SetUpDataProvider(this.tableComponent.DataSchema, mapper.ConnectionString);
 				}
 
 				arg.NewChildComponent = this.xformTable;
@@ -253,7 +253,7 @@ namespace Telremex.Data.OleDb.Relations
                         typeof(OleDbJoinOn)
                     };
 				// 使用信息提示类，输出需要的信息
-				OleDbInfo.ShowMethodWarning(text, this, paras);
+				ExceptionHelper.ThrowInvalidComponentType(text, this, paras);
 			}
 		}
 
@@ -304,7 +304,7 @@ namespace Telremex.Data.OleDb.Relations
 				else if (this.onComponent == component)
 				{
 					// 使用信息提示类，输出需要的信息
-					OleDbInfo.ShowCanNotRemove("component", component, this);
+					ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 				}
 			}
 			return result;

@@ -88,7 +88,7 @@ namespace Telremex.Data.OleDb.Relations
 
             if (this.tables != null)
             {
-                this.join_on.TableCollection = this.tables;
+                this.join_on.Tables = this.tables;
             }
         }
 
@@ -260,7 +260,8 @@ namespace Telremex.Data.OleDb.Relations
                     {
                         ISqlMapper mapper = this.GetSqlSite().Mapper;
                         var tabFact = this.GetDataFactory().TableFactory;
-                        tabFact.CreateColumns(this.table_component.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+                        tabFact.SetDatabaseProvider(this.table_component.DataSchema, mapper.ProviderName);
+                        tabFact.SetUpDataProvider(this.table_component.DataSchema, mapper.ConnectionString);
                     }
 
                     changedArg.NewChildComponent = this.table;
@@ -283,11 +284,10 @@ namespace Telremex.Data.OleDb.Relations
             }
             else
             {
-                ExceptionThrower thrower = ExceptionHelper.Instance;
                 Type[] types = { typeof(OleDbSelectTable), typeof(OleDbJoinOn) };
                 // Only select tables and join conditions may live in an outer join; any other
                 // component raises an argument type error.
-                thrower.ThrowArgumentTypeException("component", this, types);
+                ExceptionHelper.ThrowInvalidComponentType("component", this, types);
             }
         }
 
@@ -337,7 +337,7 @@ namespace Telremex.Data.OleDb.Relations
                 {
                     // The join condition is permanent for this join; removing it is rejected with
                     // an exception rather than returning false.
-                    ExceptionHelper.Instance.ThrowNotSupportArgumentException("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
 
                 if (ret && component.Site != null)
