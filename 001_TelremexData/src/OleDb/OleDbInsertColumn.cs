@@ -154,7 +154,7 @@ namespace Telremex.Data.OleDb
         {
             // This is called from every constructor. Each instance therefore gets its own
             // parameter name, created once and then kept.
-            this._paramName = DataFactories.CreateParameterName();
+            this._paramName = UniqueNames.Parameter.Next();
         }
     }
 }

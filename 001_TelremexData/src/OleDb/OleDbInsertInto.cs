@@ -172,7 +172,7 @@ namespace Telremex.Data.OleDb
 			// With no columns chosen, the insert falls back to every column of the schema.
 			if (((IColumnCollection)this.Columns).Count < 1)
 			{
-				this.Columns.SelectAll();  //选择插入数据集合中的所有表列
+				this.Columns.All();  //选择插入数据集合中的所有表列
 			}
 
 			// This only rebuilds the text and parameters when Changed is set. Otherwise the
@@ -702,7 +702,7 @@ namespace Telremex.Data.OleDb
 		{
 			this.CheckDataSchema(dataSchema);
 			object tableSchema = this.component_table.DataSchema;
-			Dictionary<string, ColumnFieldInfo> fieldsInfo = this.GetDataFactory().TableFactory.GetColumnsInfo(dataSchema);
+			Dictionary<string, ColumnFieldInfo> fieldsInfo = this.GetDataFactory().TableFactory.GetColumnFieldInfos(dataSchema);
 			ColumnFieldInfo info = null;
 			Column sColumn = null;
 			Column tColumn = null;
@@ -842,7 +842,8 @@ namespace Telremex.Data.OleDb
 			if (this.GetSqlSite() != null)
 			{
 				ISqlMapper mapper = this.GetSqlSite().Mapper;
-				this.GetDataFactory().TableFactory.Insert(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+				this.GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+				this.GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
 			}
 		}
 

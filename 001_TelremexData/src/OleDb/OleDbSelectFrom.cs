@@ -158,7 +158,7 @@ namespace Telremex.Data.OleDb {
 									// The row is added to the view before its values are filled.
 									result.Rows.Add(row);
 									for (count = 0; count < reader.FieldCount; count++) {
-										row.ItemArray.Add(reader.GetValue(count));
+										row.columnValues.Add(reader.GetValue(count));
 									}
 								}
 							}
@@ -224,7 +224,7 @@ namespace Telremex.Data.OleDb {
 			Collection<Column> selected = new Collection<Column>();
 			foreach (ISqlComponent component in ((ISqlContainer)this.columns).Components) {
 				if (component is OleDbAggregateFunction) {
-					if (((OleDbAggregateFunction)component).RequiresGroupBy && !hasAggregate) {
+					if (((OleDbAggregateFunction)component).OLEDB_IsAggregateFunction && !hasAggregate) {
 						hasAggregate = true;
 					}
 				}
@@ -234,7 +234,7 @@ namespace Telremex.Data.OleDb {
 			}
 			if (hasAggregate) {
 				foreach (Column column in selected) {
-					if (!this.Group.Columns.ContainsColumn(column)) {
+					if (!this.Group.Columns.Contains(column)) {
 						ExceptionHelper.ThrowInvalidColumn("column", column.Name);
 					}
 				}

@@ -153,7 +153,7 @@ namespace Telremex.Data.OleDb
             // When no column has been chosen, every column is updated.
             if (((IColumnCollection)this.Columns).Count < 1)
             {
-                this.Columns.AddAll();
+                this.Columns.All();
             }
             // A failed build throws MSG_SqlBuilderFailure instead of running a partial statement.
             if (MapperSqlBuilder())
@@ -228,7 +228,8 @@ namespace Telremex.Data.OleDb
             if (GetSqlSite() != null)
             {
                 ISqlMapper mapper = GetSqlSite().Mapper;
-                GetDataFactory().TableFactory.GetColumnFieldInfo(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
         }
 
@@ -242,7 +243,7 @@ namespace Telremex.Data.OleDb
             object srcDataSchema = dataObj;
             object destDataSchema = this.updateTable.DataSchema;
 
-            Dictionary<string, ColumnFieldInfo> colInfoSrc = GetDataFactory().TableFactory.GetDefinedColumnFieldInfo(dataObj);
+            Dictionary<string, ColumnFieldInfo> colInfoSrc = GetDataFactory().TableFactory.GetColumnFieldInfos(dataObj);
             ColumnFieldInfo colSrc = null;
             Column srcCol = null;
             Column destCol = null;

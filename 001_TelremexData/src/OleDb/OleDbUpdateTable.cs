@@ -86,15 +86,15 @@ namespace Telremex.Data.OleDb
             }
         }
         /// <summary>
-        /// Initialize DataEntityName.
+        /// Initialize DataSchema.
         /// </summary>
         protected override void InitDataEntityName()
         {
-            if (DataEntityName == null)
+            if (DataSchema == null)
             {
                 // A null name becomes empty, so later reads never see null and the factory is not
                 // called.
-                this.dataEntityName = string.Empty;
+                this._name = string.Empty;
                 return;
             }
             OleDbSite site = GetSqlSite() as OleDbSite;
@@ -102,13 +102,13 @@ namespace Telremex.Data.OleDb
             // kept as is.
             if (site != null && site.ProviderID == DbProviderID.Oracle)
             {
-                this.dataEntityName = GetDataFactory().TableFactory.
-                    GetDataEntityName(DataEntityName).ToUpper();
+                this._name = GetDataFactory().TableFactory.
+                    GetDataEntityName(DataSchema).ToUpper();
             }
             else
             {
-                this.dataEntityName = GetDataFactory().TableFactory.
-                    GetDataEntityName(DataEntityName);
+                this._name = GetDataFactory().TableFactory.
+                    GetDataEntityName(DataSchema);
             }
         }
 

@@ -10,6 +10,7 @@ namespace Telremex.Data.OleDb.Columns
     using Telremex.Collections;
     using Telremex.Data.Common;
     using Telremex.Data.OleDb.Common;
+    using Telremex.Data.OleDb.Expressions;
     using Telremex.Data.OleDb.Functions.Aggregate;
     using Telremex.Data.OleDb.Tables;
 

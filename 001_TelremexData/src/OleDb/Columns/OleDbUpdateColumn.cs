@@ -214,25 +214,25 @@ namespace Telremex.Data.OleDb.Columns
         /// </summary>
         protected override void InitFromColumnSchema()
         {
-            if (this.SchemaColumn == null)
+            if (this._columnSchema == null)
             {
-                this.schemaParameterName = string.Empty;
+                this._name = string.Empty;
                 return;
             }
             OleDbSite scsite = this.GetSqlSite() as OleDbSite;
 			// Before a site is attached, the provider is taken from the value source's site
 			// instead.
-			if (scsite == null && this.ValueSource != null)
-				scsite = ((ISqlComponent)this.ValueSource).Site as OleDbSite;
+			if (scsite == null && this.GetSqlContainer() is ISqlComponent)
+				scsite = ((ISqlComponent)this.GetSqlContainer()).Site as OleDbSite;
 			if (scsite != null && scsite.ProviderID == DbProviderID.Oracle)
 			{
 				// Oracle gets an upper-cased name, e.g. "price" becomes "PRICE"; other providers
 				// keep the schema name as is.
-				this.schemaParameterName = this.SchemaColumn.Name.ToUpper();
+				this._name = this._columnSchema.Name.ToUpper();
 			}
 			else
 			{
-				this.schemaParameterName = this.SchemaColumn.Name;
+				this._name = this._columnSchema.Name;
 			}
         }
         #endregion
@@ -246,7 +246,7 @@ namespace Telremex.Data.OleDb.Columns
             this._literal = new SqlTextBuilder();
             // A new GUID per instance keeps two updates of the same column from sharing a
             // parameter name.
-            _parameterPrefixName = DataFactories.CreateGuid();
+            _parameterPrefixName = UniqueNames.Parameter.Next();
         }
 	    #endregion
     }

@@ -37,7 +37,7 @@ namespace Telremex.Data.OleDb.Conditions {
         
         private DeleteComplexCondition DeleteCondition {
             get {
-                return (this.ComplexConditionImpl as DeleteComplexCondition);
+                return (this.complexCondition as DeleteComplexCondition);
             }
         }
         
@@ -476,7 +476,7 @@ namespace Telremex.Data.OleDb.Conditions {
                     // The operand collection must go to the base class, because list values are
                     // kept there and not in a slot of this class.
                     if ((component is Telremex.Data.Common.SqlComponent) 
-                                || (component is Telremex.Data.Common.InCondition.OperandCollection)) {
+                                || (component is Telremex.Data.Common.SqlContainer)) {
                         base.AddComponent(component);
                     }
                     else {
@@ -487,7 +487,7 @@ namespace Telremex.Data.OleDb.Conditions {
                                         typeof(OleDbDeleteColumn), 
                                         typeof(OleDbValueComponent), 
                                         typeof(Telremex.Data.Common.SqlComponent), 
-                                        typeof(Telremex.Data.Common.InCondition.OperandCollection)});
+                                        typeof(Telremex.Data.Common.SqlContainer)});
                     }
                 }
             }

@@ -267,7 +267,7 @@ namespace Telremex.Data.OleDb.Conditions
         {
             get
             {
-                return (base.condition as ComplexCondition);
+                return (base._conditionRoot as ComplexCondition);
             }
         }
 
@@ -297,18 +297,19 @@ namespace Telremex.Data.OleDb.Conditions
                 // an equal but distinct object rebuilds the component. The old component is
                 // removed before the new one is created, so at most one left component is
                 // registered.
-                if (base.leftOperandComponent != value)
+                if (base.leftOperand != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    base.leftOperandComponent = value;
+                    base.leftOperand = value;
                     if (this.leftComponent != null)
                     {
                         base.RemoveComponent(this.leftComponent);
                     }
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -316,36 +317,38 @@ namespace Telremex.Data.OleDb.Conditions
             {
                 // Same replace rule as the left operand. Null is rejected, and the previous max
                 // component is detached before a new one is built.
-                if (base.maxValueComponent != value)
+                if (base.maxValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    base.maxValueComponent = value;
+                    base.maxValue = value;
                     if (this.maxComponent != null)
                     {
                         base.RemoveComponent(this.maxComponent);
                     }
                     this.maxComponent = this.CreateMaxComponent(value);
+                    this.ArrangeMaxComponent();
                 }
             }
 
             protected override void SetMinValue(object value)
             {
                 // Same replace rule as the left operand, applied to the min slot.
-                if (base.minValueComponent != value)
+                if (base.minValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    base.minValueComponent = value;
+                    base.minValue = value;
                     if (this.minComponent != null)
                     {
                         base.RemoveComponent(this.minComponent);
                     }
                     this.minComponent = this.CreateMinComponent(value);
+                    this.ArrangeMinComponent();
                 }
             }
 
@@ -478,12 +481,12 @@ namespace Telremex.Data.OleDb.Conditions
                         if (this._columns != null)
                         {
                             this.Clear();
-                            this._columns.CollectionChanged -= new NotifyCollectionChangedEventHandler(this.Columns_CollectionChanged);
+                            this._columns.TablesChanged -= new NotifyCollectionChangedEventHandler(this.Columns_CollectionChanged);
                         }
                         this._columns = value;
                         // The value must not be null, because the handler is subscribed on it
                         // right away. Each distinct collection gets exactly one subscription.
-                        this._columns.CollectionChanged += new NotifyCollectionChangedEventHandler(this.Columns_CollectionChanged);
+                        this._columns.TablesChanged += new NotifyCollectionChangedEventHandler(this.Columns_CollectionChanged);
                     }
                 }
             }
@@ -643,7 +646,7 @@ namespace Telremex.Data.OleDb.Conditions
                                         // the Source of its Column operand. A condition whose
                                         // operand column is no longer grouped would produce
                                         // invalid HAVING SQL.
-                                        if (e.OldItems.Contains(column.Source))
+                                        if (e.OldItems.Contains(column.SourceColumn))
                                         {
                                             list.Add(component);
                                             // One matching operand is enough, and breaking here
@@ -664,7 +667,7 @@ namespace Telremex.Data.OleDb.Conditions
                         // as it is.
                         if (list.Count > 0)
                         {
-                            this.CreateComplexCondition();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -710,11 +713,12 @@ namespace Telremex.Data.OleDb.Conditions
                         throw new ArgumentNullException("value");
                     }
                     this.leftOperand = value;
-                    if (this.leftComponent != null)
+                    if (this.leftOperandComponent != null)
                     {
-                        base.RemoveComponent(this.leftComponent);
+                        base.RemoveComponent(this.leftOperandComponent);
                     }
-                    this.leftComponent = this.CreateLeftComponent(value);
+                    this.leftOperandComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftOperandComponent);
                 }
             }
 
@@ -730,11 +734,12 @@ namespace Telremex.Data.OleDb.Conditions
                         throw new ArgumentNullException("value");
                     }
                     this.rightOperand = value;
-                    if (this.rightComponent != null)
+                    if (this.rightOperandComponent != null)
                     {
-                        base.RemoveComponent(this.rightComponent);
+                        base.RemoveComponent(this.rightOperandComponent);
                     }
-                    this.rightComponent = this.CreateRightComponent(value);
+                    this.rightOperandComponent = this.CreateRightComponent(value);
+                    this.Initialize();
                 }
             }
 
@@ -845,18 +850,19 @@ namespace Telremex.Data.OleDb.Conditions
 
             protected override void SetLeftOperand(object value)
             {
-                if (base.leftOperand != value)
+                if (base.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    base.leftOperand = value;
+                    base.leftValue = value;
                     if (this.leftComponent != null)
                     {
                         base.RemoveComponent(this.leftComponent);
                     }
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -871,7 +877,7 @@ namespace Telremex.Data.OleDb.Conditions
                     // The base condition places the operand in its slot (left, operator, right).
                     base.AddComponent(component);
                 }
-                else if ((component is SqlComponent) || (component is Telremex.Data.Common.InCondition.OperandCollection))
+                else if ((component is SqlComponent) || (component is Telremex.Data.Common.SqlContainer))
                 {
                     base.AddComponent(component);
                 }
@@ -970,35 +976,37 @@ namespace Telremex.Data.OleDb.Conditions
 
             protected override void SetLeftOperand(object value)
             {
-                if (this.leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    this.leftOperand = value;
+                    this.leftValue = value;
                     if (this.leftComponent != null)
                     {
                         base.RemoveComponent(this.leftComponent);
                     }
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
             protected override void SetRightOperand(object value)
             {
-                if (base.rightOperand != value)
+                if (base.rightValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    base.rightOperand = value;
+                    base.rightValue = value;
                     if (this.rightComponent != null)
                     {
                         base.RemoveComponent(this.rightComponent);
                     }
                     this.rightComponent = this.CreateRightComponent(value);
+                    this.ArrangeRightComponent();
                 }
             }
 
@@ -1111,7 +1119,7 @@ namespace Telremex.Data.OleDb.Conditions
                     ISqlContainer container = this.GetSqlContainer();
                     if (container != null)
                     {
-                        container.RegisterSql(this, base.ValueName);
+                        container.RegisterSql(this, base.SqlPath);
                     }
                     flag = true;
                     base.Changed = false;

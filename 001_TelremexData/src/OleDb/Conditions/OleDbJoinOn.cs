@@ -44,7 +44,7 @@ namespace Telremex.Data.OleDb.Conditions
         /// </summary>
         private new OleDbJoinOn.LogicalExpression LeftOperand
         {
-            get { return base.LeftOperand as OleDbJoinOn.LogicalExpression; }
+            get { return base.complexCondition as OleDbJoinOn.LogicalExpression; }
         }
 
         /// <summary>Initializes a new instance of the <see cref="OleDbJoinOn" /> class.</summary>
@@ -509,7 +509,7 @@ namespace Telremex.Data.OleDb.Conditions
                     // its source column.
                     List<Column> columns = new List<Column>();
                     List<ISqlComponent> components = new List<ISqlComponent>();
-                    foreach (KeyValuePair<object, OleDbSelectTableCollection.SqlContainers> item in e.OldItems)
+                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> item in e.OldItems)
                     {
                         foreach (Column column in item.Value.Table.Columns.Schema)
                         {
@@ -525,7 +525,7 @@ namespace Telremex.Data.OleDb.Conditions
                         // Matching components are gathered into a separate list and removed only
                         // after this loop ends, because removing from Components while enumerating
                         // its Keys would invalidate the enumerator.
-                        foreach (ISqlComponent component in this.Components.Keys)
+                        foreach (ISqlComponent component in this.components.Keys)
                         {
                             if (component is ICondition)
                             {
@@ -560,7 +560,7 @@ namespace Telremex.Data.OleDb.Conditions
                         // changed.
                         if (components.Count > 0)
                         {
-                            this.NotifyChanged();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -610,6 +610,7 @@ namespace Telremex.Data.OleDb.Conditions
                         this.RemoveComponent(this.leftComponent);
                     }
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
             protected override void SetMinValue(object value)
@@ -626,6 +627,7 @@ namespace Telremex.Data.OleDb.Conditions
                         this.RemoveComponent(this.minComponent);
                     }
                     this.minComponent = this.CreateMinComponent(value);
+                    this.ArrangeMinComponent();
                 }
             }
             protected override void SetMaxValue(object value)
@@ -642,6 +644,7 @@ namespace Telremex.Data.OleDb.Conditions
                         this.RemoveComponent(this.maxComponent);
                     }
                     this.maxComponent = this.CreateMaxComponent(value);
+                    this.ArrangeMaxComponent();
                 }
             }
             /// <summary>
@@ -668,13 +671,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     else
                     {
-                        throw new ArgumentException("The component is not a valid type for this object.", "component",
-                            new CheckedTypeMismatchException(
-                                "component",
-                                component,
-                                this,
-                                new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent) })
-                            );
+                        ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
                     }
                 }
             }
@@ -766,7 +763,7 @@ namespace Telremex.Data.OleDb.Conditions
                     ISqlContainer container = this.GetSqlContainer();
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.SqlText);
+                        container.RegisterSql(this, this.SqlPath);
                     }
                     retValue = true;
                     this.Changed = false;
@@ -820,11 +817,12 @@ namespace Telremex.Data.OleDb.Conditions
                         throw new ArgumentNullException("value");
                     }
                     this.leftOperand = value;
-                    if (this.leftComponent != null)
+                    if (this.leftOperandComponent != null)
                     {
-                        this.RemoveComponent(this.leftComponent);
+                        this.RemoveComponent(this.leftOperandComponent);
                     }
-                    this.leftComponent = this.CreateLeftComponent(value);
+                    this.leftOperandComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftOperandComponent);
                 }
             }
             protected override void SetRightOperand(object value)
@@ -836,11 +834,12 @@ namespace Telremex.Data.OleDb.Conditions
                         throw new ArgumentNullException("value");
                     }
                     this.rightOperand = value;
-                    if (this.rightComponent != null)
+                    if (this.rightOperandComponent != null)
                     {
-                        this.RemoveComponent(this.rightComponent);
+                        this.RemoveComponent(this.rightOperandComponent);
                     }
-                    this.rightComponent = this.CreateRightComponent(value);
+                    this.rightOperandComponent = this.CreateRightComponent(value);
+                    this.Initialize();
                 }
             }
             protected override void AddComponent(ISqlComponent component)
@@ -859,13 +858,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     else
                     {
-                        throw new ArgumentException("The component is not a valid type for this object.", "component",
-                            new CheckedTypeMismatchException(
-                                "component",
-                                component,
-                                this,
-                                new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(ComparisonOperatorComponent) })
-                            );
+                        ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(ComparisonOperatorComponent) });
                     }
                 }
             }
@@ -974,19 +967,13 @@ namespace Telremex.Data.OleDb.Conditions
                     // Besides plain SQL components, the right operand collection itself is
                     // accepted as a child, so that the list of values can be attached.
                     if (component is Telremex.Data.Common.SqlComponent
-                        || component is Telremex.Data.Common.InCondition.OperandCollection)
+                        || component is Telremex.Data.Common.SqlContainer)
                     {
                         base.AddComponent(component);
                     }
                     else
                     {
-                        throw new ArgumentException("The component is not a valid type for this object.", "component",
-                            new CheckedTypeMismatchException(
-                                "component",
-                                component,
-                                this,
-                                new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent), typeof(Telremex.Data.Common.InCondition.OperandCollection) })
-                            );
+                        ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent), typeof(Telremex.Data.Common.SqlContainer) });
                     }
                 }
             }
@@ -1068,34 +1055,36 @@ namespace Telremex.Data.OleDb.Conditions
             }
             protected override void SetLeftOperand(object value)
             {
-                if (this.leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    this.leftOperand = value;
+                    this.leftValue = value;
                     if (this.leftComponent != null)
                     {
                         this.RemoveComponent(this.leftComponent);
                     }
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
             protected override void SetRightOperand(object value)
             {
-                if (this.rightOperand != value)
+                if (this.rightValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    this.rightOperand = value;
+                    this.rightValue = value;
                     if (this.rightComponent != null)
                     {
                         this.RemoveComponent(this.rightComponent);
                     }
                     this.rightComponent = this.CreateRightComponent(value);
+                    this.ArrangeRightComponent();
                 }
             }
             protected override void AddComponent(ISqlComponent component)
@@ -1114,13 +1103,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     else
                     {
-                        throw new ArgumentException("The component is not a valid type for this object.", "component",
-                            new CheckedTypeMismatchException(
-                                "component",
-                                component,
-                                this,
-                                new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent) })
-                            );
+                        ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
                     }
                 }
             }

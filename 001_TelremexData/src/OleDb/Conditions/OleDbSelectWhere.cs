@@ -43,7 +43,7 @@ namespace Telremex.Data.OleDb.Conditions
         /// </summary>
         private new ComplexCondition Container
         {
-            get { return base.Container as ComplexCondition; }
+            get { return base.complexCondition as ComplexCondition; }
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace Telremex.Data.OleDb.Conditions
                     // OldItems holds key/table-item pairs. Every schema column of each departing
                     // table is collected, so one pass over the conditions can test against all of
                     // them at once.
-                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableItem> item in e.OldItems)
+                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> item in e.OldItems)
                     {
                         foreach (Column column in item.Value.Table.Columns.Schema)
                         {
@@ -258,7 +258,7 @@ namespace Telremex.Data.OleDb.Conditions
                     {
                         ICondition condition = null;
                         Column column2 = null;
-                        foreach (ISqlComponent component in _componentDic.Keys)
+                        foreach (ISqlComponent component in components.Keys)
                         {
                             if (component is ICondition)
                             {
@@ -272,7 +272,7 @@ namespace Telremex.Data.OleDb.Conditions
                                         // by identity. A condition's operand is a SelectColumn
                                         // wrapper created per condition, so only the underlying
                                         // schema column matches the departing table's columns.
-                                        if (columnList.Contains(column2.SchemaColumn))
+                                        if (columnList.Contains(column2.SourceColumn))
                                         {
                                             removeComponents.Add(component);
                                             // One matching operand is enough to drop the whole
@@ -295,7 +295,7 @@ namespace Telremex.Data.OleDb.Conditions
                         // container's state untouched.
                         if (removeComponents.Count > 0)
                         {
-                            NotifyChanged();
+                            Changed = true;
                         }
                     }
                 }
@@ -374,7 +374,7 @@ namespace Telremex.Data.OleDb.Conditions
                     {
                         // A column is accepted only if its schema's table is part of the select
                         // and that table exposes the column. An indexer failure and a null result
-                        // are both turned into one SelectColumnNotMatchException naming the
+                        // are both turned into one column-not-found error naming the
                         // column.
                         component = _tables[column.DataSchema].Columns[column];
                         if (component == null)
@@ -384,7 +384,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        throw new SelectColumnNotMatchException(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     // Wraps the found select column in a SelectColumn owned by this condition. The
                     // condition removal logic matches on the wrapper's SchemaColumn.
@@ -435,7 +435,7 @@ namespace Telremex.Data.OleDb.Conditions
                     ISqlContainer container = GetSqlContainer();
                     if (container != null)
                     {
-                        container.RegisterSql(this, ColumnSql);
+                        container.RegisterSql(this, SqlPath);
                     }
                     success = true;
                     Changed = false;
@@ -532,7 +532,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        throw new SelectColumnNotMatchException(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     operand = new SelectColumn(component, this);
                     OleDbType = Common.OleDbTypeMapper.Instance.GetDefaultOleDbType(column.DbType);
@@ -588,7 +588,7 @@ namespace Telremex.Data.OleDb.Conditions
                     // The base condition places the operand in its slot (left, operator, right).
                     base.AddComponent(component);
                 }
-                else if (component is SqlComponent || component is OperandCollection)
+                else if (component is SqlComponent || component is Telremex.Data.Common.SqlContainer)
                 {
                     base.AddComponent(component);
                 }
@@ -600,7 +600,7 @@ namespace Telremex.Data.OleDb.Conditions
                         typeof(OleDbSelectColumn),
                         typeof(OleDbValueComponent),
                         typeof(SqlComponent),
-                        typeof(OperandCollection));
+                        typeof(Telremex.Data.Common.SqlContainer));
                 }
             }
 
@@ -630,7 +630,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        throw new SelectColumnNotMatchException(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     operand = new SelectColumn(component, container);
                     OleDbType = Common.OleDbTypeMapper.Instance.GetDefaultOleDbType(column.DbType);
@@ -723,7 +723,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        throw new SelectColumnNotMatchException(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     operand = new SelectColumn(component, this);
                     OleDbType = Common.OleDbTypeMapper.Instance.GetDefaultOleDbType(column.DbType);

@@ -45,7 +45,7 @@ namespace Telremex.Data.OleDb.Conditions
         {
             get
             {
-                return base.condition as ComplexCondition;
+                return base.complexCondition as ComplexCondition;
             }
         }
 
@@ -547,13 +547,13 @@ namespace Telremex.Data.OleDb.Conditions
                     // The base condition places the operand in its slot (left, operator, right).
                     base.AddComponent(component);
                 }
-                else if (component is SqlComponent || component is OperandCollection)
+                else if (component is SqlComponent || component is Telremex.Data.Common.SqlContainer)
                 {
                     base.AddComponent(component);
                 }
                 else
                 {
-                    ExceptionHelper.ThrowInvalidComponentType("component", this, new System.Type[] { typeof(ColumnComponent), typeof(OleDbValueComponent), typeof(SqlComponent), typeof(OperandCollection) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new System.Type[] { typeof(ColumnComponent), typeof(OleDbValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.SqlContainer) });
                 }
             }
 

@@ -384,7 +384,7 @@ namespace Telremex.Data.OleDb.Groups
                     ISqlContainer container = this.GetSqlContainer();
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.SqlText);
+                        container.RegisterSql(this, this.SqlPath);
                     }
                     ret = true;
                     this.Changed = false;
@@ -777,7 +777,7 @@ namespace Telremex.Data.OleDb.Groups
                     List<Column> grpCols = new List<Column>();
                     // Each entry in OldItems is cast to a KeyValuePair of object and TableItem. An
                     // item of any other type makes the loop throw InvalidCastException.
-                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableItem> pair in args.OldItems)
+                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> pair in args.OldItems)
                     {
                         foreach (Column selCol in pair.Value.Table.Columns.Schema)
                         {

@@ -86,8 +86,8 @@ namespace Telremex.Data.OleDb.Insert {
 				if (((IColumnCollection)columnSource).Count > 0) {
 					SqlTextBuilder sqlStrings = new SqlTextBuilder(",");
 					CommandData data = null;
-					foreach (OleDbInsertColumn column in columnSource.Items) {
-						data = BuildValues(column, column.ColumnData);
+					foreach (OleDbInsertColumn column in columnSource.InsertColumns) {
+						data = BuildValues(column, column.Variable);
 						commandDatas.Add(column, data);
 					}
 					// Placeholders and parameters are gathered in the same pass over the

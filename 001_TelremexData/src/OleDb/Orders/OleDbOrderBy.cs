@@ -405,7 +405,7 @@ namespace Telremex.Data.OleDb.Orders
                 {
                     // The alias comes from the source column when it is an OleDbSelectColumn.
                     // Other sources leave the current alias unchanged.
-                    this.SetAlias(schema.AliasName);
+                    this.SetAlias(schema.SqlAlias);
                 }
             }
 
@@ -456,16 +456,16 @@ namespace Telremex.Data.OleDb.Orders
                 if (this.Changed)
                 {
                     ISqlContainer sqlContainer = this.GetSqlContainer();
-                    this.m_Wheres.Clear();
-                    // The column name comes first and then the direction, joined by m_Wheres.
-                    this.m_Wheres.Add(this.SqlPath);
-                    this.m_Wheres.Add(this.GetOrder());
+                    this.SqlBuilder.Clear();
+                    // The column name comes first and then the direction, joined by SqlBuilder.
+                    this.SqlBuilder.Add(this.SqlPath);
+                    this.SqlBuilder.Add(this.GetOrder());
 
                     // Without a container the text is built but not registered, and the build
                     // still reports success.
                     if (sqlContainer != null)
                     {
-                        sqlContainer.RegisterSql(this, this.m_Wheres.ToString());
+                        sqlContainer.RegisterSql(this, this.SqlBuilder.ToString());
                     }
 
                     bResult = true;
@@ -552,13 +552,13 @@ namespace Telremex.Data.OleDb.Orders
                         if (this.m_ColTables != null)
                         {
                             this.Clear();
-                            this.m_ColTables.TablesChanged -= new NotifyCollectionChangedEventHandler(OnRemoveSelectTable);
+                            this.m_ColTables.CollectionChanged -= new NotifyCollectionChangedEventHandler(OnRemoveSelectTable);
                         }
 
                         this.m_ColTables = value;
                         // Subscribing keeps sort columns in step with the query's tables. Passing
                         // null here throws when the handler is attached.
-                        this.m_ColTables.TablesChanged += new NotifyCollectionChangedEventHandler(OnRemoveSelectTable);
+                        this.m_ColTables.CollectionChanged += new NotifyCollectionChangedEventHandler(OnRemoveSelectTable);
                         this.Changed = true;
                     }
                 }
@@ -950,7 +950,7 @@ namespace Telremex.Data.OleDb.Orders
                     List<Column> removeColumns = new List<Column>();
                     List<Column> removeComponents = new List<Column>();
 
-                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableItem> pair in e.OldItems)
+                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> pair in e.OldItems)
                     {
                         // Collects every schema column of each removed table.
                         foreach (Column column in pair.Value.Table.Columns.Schema)
@@ -965,7 +965,7 @@ namespace Telremex.Data.OleDb.Orders
                         {
                             // Held keys are matched by their BaseColumn against the removed schema
                             // columns.
-                            if (removeColumns.Contains(column.BaseColumn))
+                            if (removeColumns.Contains(column.SourceColumn))
                             {
                                 removeComponents.Add(column);
                             }

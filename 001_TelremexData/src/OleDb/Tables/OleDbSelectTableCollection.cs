@@ -385,6 +385,22 @@ namespace Telremex.Data.OleDb.Tables {
 			return result;
 		}
 
+		/// <summary>
+		/// The connection string mapped on the first table (in tree order) that has one, or the
+		/// empty string.
+		/// </summary>
+		internal String FindConnectionString() {
+			string result = String.Empty;
+			foreach (KeyValuePair<TableTree, CommandData> item in trees) {
+				foreach (TableBuilderData data in item.Key.Values) {
+					if (data.Table != null && !String.IsNullOrEmpty(data.Table.MappedConnectionString)) {
+						return data.Table.MappedConnectionString;
+					}
+				}
+			}
+			return result;
+		}
+
 		internal String GetPrimaryKey() {
 			string result = String.Empty;
 			foreach (KeyValuePair<TableTree, CommandData> item in trees) {

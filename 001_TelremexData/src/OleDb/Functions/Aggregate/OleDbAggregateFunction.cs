@@ -6,6 +6,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
     using Telremex.Data.Common;
     using Telremex.Data.OleDb.Columns;
     using Telremex.Data.OleDb.Common;
+    using Telremex.Data.OleDb.Expressions;
     using Telremex.Data.OleDb.Tables;
 
     /// <summary>
@@ -331,7 +332,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                 {
                     if (calllee != null)
                     {
-                        throw new SqlComponentException(Resources.ExceptionResource.ComponentIsNotEmpty, "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     calllee = component;
@@ -353,7 +354,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                 {
                     if (returnComponent != null)
                     {
-                        throw new SqlComponentException(Resources.ExceptionResource.ComponentIsNotEmpty, "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     returnComponent = component as ReturnColumnComponent;
@@ -365,7 +366,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
             else
             {
                 Type[] types = new Type[] { typeof(OleDbColumnExpressionComponent), typeof(OleDbValueComponent), typeof(ReturnColumnComponent), };
-                throw new SqlComponentException(Resources.ExceptionResource.FormatComponentType, "component", component, this, types);
+                ExceptionHelper.ThrowInvalidComponentType("component", this, types);
             }
         }
 
@@ -393,7 +394,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                 // return column can be removed.
                 if ((calllee == component) || (returnComponent == component))
                 {
-                    throw new SqlComponentException(Resources.ExceptionResource.ComponentCannotRemoved, "component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
 
                 if (isRemoved)
@@ -541,7 +542,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                 // The column is looked up by its data schema among the referenced tables. It must
                 // belong to a table or select expression found there, or an exception is thrown.
                 // This lookup needs the table collection to be set.
-                ISqlComponent expression = oleDbTables.GetComponent(column.DataSchema);
+                ISqlComponent expression = oleDbTables.FindTable(column.DataSchema);
                 if (expression is SelectExpression)
                 {
                     new OleDbColumnExpressionComponent(expression as SelectExpression, column, this);
@@ -552,7 +553,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                 }
                 else
                 {
-                    throw new InvalidOperationException(string.Format(Resources.ExceptionResource.TableNotConfigured, column.Name));
+                    throw new InvalidOperationException(string.Format(CodeMessages.ColumnNotAvailableInTableComponent, column.Name, column.DataSchema));
                 }
             }
             else
@@ -575,7 +576,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
             }
             else
             {
-                throw new InvalidOperationException(string.Format(Resources.ExceptionResource.ObjectTypeInvalid, "Return", typeof(Column)));
+                throw new InvalidOperationException(string.Format(CodeMessages.OleDbAggregateFunction_MustOverrideCreateReturnComponent, oleDbReturn, this));
             }
         }
 
@@ -606,7 +607,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
             {
                 // A constant argument has no column to copy from, so the result is a column named
                 // "RETURN" with DbType.VarNumeric.
-                Column column = new Column(DataFactories.GetDefaultFactory());
+                Column column = new Column();
                 column.SetName("RETURN");
                 column.SetDbType(System.Data.DbType.VarNumeric);
                 oleDbReturn = column;
