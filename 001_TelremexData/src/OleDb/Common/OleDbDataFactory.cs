@@ -122,6 +122,14 @@ namespace Telremex.Data.OleDb.Common
             return OleDbFactory.Instance;
         }
 
+        /// <summary>
+        /// Same parameter as OleDbFactory.Instance.CreateParameter(); Mono's OleDbFactory.Instance is null.
+        /// </summary>
+        public override DbParameter CreateParameter()
+        {
+            return new OleDbParameter();
+        }
+
         protected override void OnCreateFunctionFactory()
         {
             this.SetFunctionFactory(new OleDbFunctionFactory());

@@ -153,7 +153,9 @@ namespace Telremex.Data.OleDb.Common
                 }
                 else
                 {
-                    _dbParameter = new OleDbParameter(_dbParameterName, null);
+                    // Named through the property: Mono's OleDbParameter(name, value) throws.
+                    _dbParameter = new OleDbParameter();
+                    _dbParameter.ParameterName = _dbParameterName;
                     _dbParameter.Direction = Direction;
 
                     // A null value is sent as DBNull with the provider's inferred type. OleDbType
