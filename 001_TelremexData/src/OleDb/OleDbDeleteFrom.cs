@@ -240,7 +240,7 @@ namespace Telremex.Data.OleDb
 				{
 					// Re-adding the registered part only registers it again when its site does not
 					// belong to this statement. A second, different part of the same kind is
-					// reported through ComponentError.Exclusive.
+					// reported through ExceptionHelper.ThrowComponentExists.
 					if (component.Site == null || component.Site.Container != this)
 					{
 						RegisterDeleteComponent(component);

@@ -140,7 +140,7 @@ namespace Telremex.Data.OleDb
         /// Executes an SQL statement against the Connection object of an OleDb provider. 
         /// </summary>
         /// <returns>The number of rows affected.</returns>
-        /// <exception cref="Telremex.Data.Common.DataException">A data exception occured.</exception>
+        /// <exception cref="Telremex.Data.SqlObjectException">A data exception occured.</exception>
         /// <exception cref="ArgumentNullException">The ConnectionString is null or empty.</exception>
         public override int Execute()
         {
@@ -155,7 +155,7 @@ namespace Telremex.Data.OleDb
             {
                 this.Columns.All();
             }
-            // A failed build throws MSG_SqlBuilderFailure instead of running a partial statement.
+            // A failed build throws SqlObjectException instead of running a partial statement.
             if (MapperSqlBuilder())
             {
                 using (OleDbConnection conn = new OleDbConnection(ConnectionString))
@@ -200,7 +200,7 @@ namespace Telremex.Data.OleDb
         /// </summary>
         /// <param name="dataObj">A data object.</param>
         /// <returns>The number of rows affected.</returns>
-        /// <exception cref="Telremex.Data.Common.DataException">A data exception occured.</exception>
+        /// <exception cref="Telremex.Data.SqlObjectException">A data exception occured.</exception>
         /// <exception cref="ArgumentException">The data type equality fails</exception>
         internal int Execute(object dataObj)
         {
@@ -344,8 +344,8 @@ namespace Telremex.Data.OleDb
 
         internal KeyedLinkedListNode<ISqlComponent, CommandData> InsertAfter(ISqlComponent previous, ISqlComponent component)
         {
-            // The anchor must already be in the list. Otherwise DataException
-            // MSG_ComponentNotFound is thrown and nothing is inserted.
+            // The anchor must already be in the list. Otherwise ThrowComponentNotFound
+            // throws and nothing is inserted.
             KeyedLinkedListNode<ISqlComponent, CommandData> previousNode = this.components.FindKey(previous);
             if (previousNode == null)
             {

@@ -19,8 +19,8 @@ namespace Telremex.Data.OleDb.Common
         /// </returns>
         internal virtual int ExecuteInsertInto(InsertInto insertInto, object parameter)
         {
-            // Only OLE DB statement objects run through their own Execute; any other InsertInto
-            // falls back to the base factory, so objects from other factories still work.
+            // OLE DB statement objects and those of other factories alike run through the base
+            // factory's Insert, which copies the row's values and calls the statement's Execute.
             if (insertInto is OleDbInsertInto)
             {
                 return Insert(insertInto, parameter);
@@ -39,8 +39,8 @@ namespace Telremex.Data.OleDb.Common
         /// </returns>
         internal virtual int ExecuteUpdate(Update update, object parameter)
         {
-            // Same dispatch as for inserts: OleDbUpdate runs itself, any other Update goes to the
-            // base implementation.
+            // Same as for inserts: the base factory's Update copies the values and runs the
+            // statement's Execute.
             if (update is OleDbUpdate)
             {
                 return Update(update, parameter);

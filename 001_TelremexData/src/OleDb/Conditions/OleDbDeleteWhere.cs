@@ -239,8 +239,6 @@ namespace Telremex.Data.OleDb.Conditions {
             /// </summary>
             /// <param name="component"></param>
             protected override void AddComponent(ISqlComponent component) {
-                // Only delete-table columns and typed values can fill operand slots. Everything
-                // else goes to the checks further down.
                 if ((component is OleDbDeleteColumn) 
                             || (component is OleDbValueComponent)) {
                     // The base condition places the operand in its slot (left, operator, right).

@@ -332,10 +332,6 @@ namespace Telremex.Data.OleDb.Conditions
             /// <exception cref="T:System.NotSupportedException">不支持的组件。</exception>
             protected override void AddComponent(ISqlComponent component)
             {
-                // Operands fill fixed slots in order: the first goes to _min, the second to _max,
-                // the third to _middle. A component that already occupies a slot is re-added only
-                // when it is not yet sited in this container, which makes repeated adds
-                // idempotent.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
                     // The base condition places the operand in its slot (left, operator, right).
@@ -488,8 +484,6 @@ namespace Telremex.Data.OleDb.Conditions
             /// <exception cref="T:System.NotSupportedException">不支持的组件。</exception>
             protected override void AddComponent(ISqlComponent component)
             {
-                // Two slots, _left then _right. A third operand is refused by the helper call
-                // below. The operator is accepted only as a ComparisonOperatorComponent.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
                     // The base condition places the operand in its slot (left, operator, right).
@@ -581,8 +575,6 @@ namespace Telremex.Data.OleDb.Conditions
             /// <exception cref="T:System.NotSupportedException">不支持的组件。</exception>
             protected override void AddComponent(ISqlComponent component)
             {
-                // An IN condition has a single left operand slot. The right-hand list arrives as
-                // an OperandCollection or an SqlComponent and is handled by the base class.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
                     // The base condition places the operand in its slot (left, operator, right).
@@ -679,8 +671,6 @@ namespace Telremex.Data.OleDb.Conditions
             /// <exception cref="T:System.NotSupportedException">不支持的组件。</exception>
             protected override void AddComponent(ISqlComponent component)
             {
-                // The same two-slot scheme as the comparison condition: the column or value comes
-                // first, then the pattern.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
                     // The base condition places the operand in its slot (left, operator, right).

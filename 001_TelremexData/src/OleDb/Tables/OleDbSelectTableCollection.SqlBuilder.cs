@@ -101,7 +101,7 @@ namespace Telremex.Data.OleDb.Tables {
 					ISqlContainer container = GetSqlContainer();
 					builder.Clear();
 					parameters.Clear();
-					// If Raise returns, the next line dereferences a null siteContainer.
+					// The helper throws, so a null siteContainer is never dereferenced.
 					if (FirstDataSchema == null || siteContainer == null) {
 						ExceptionHelper.ThrowArgumentNull("FirstDataSchema");
 					}
@@ -206,8 +206,8 @@ namespace Telremex.Data.OleDb.Tables {
 					TableBuilderData builderData = new TableBuilderData();
 					builderData.Table = iJoin.TableComponent as OleDbSelectTable;
 					builderData.Component = component;
-					// A schema may appear once per tree; a duplicate raises the error, yet the
-					// join is still registered in valueKeys if Raise returns.
+					// A schema may appear once per tree; a duplicate raises the error, and the
+					// helper throws before the join is registered in valueKeys.
 					if (keyValues.ContainsKey(iJoin.TableComponent.DataSchema)) {
 						RelationTableCollection collection = GetSqlContainer() as RelationTableCollection;
 						ExceptionHelper.ThrowComponentExists("component", component, collection);

@@ -192,7 +192,7 @@ namespace Telremex.Data.OleDb.Tables {
 				((ISqlContainer)item).Add(component);
 			} else if (component is OleDbInnerJoin || component is OleDbOuterJoin) {
 				// Inner and outer joins attach to the newest tree. With no tree this raises the
-				// error; return is reached only if Raise returns.
+				// error; the helper throws, so return is not reached.
 				item = GetLastTree();
 				if (item == null) {
 					ExceptionHelper.ThrowArgumentNull("FirstDataSchema");
