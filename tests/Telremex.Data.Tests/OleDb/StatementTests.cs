@@ -159,6 +159,12 @@ namespace Telremex.Data.Tests.OleDb
         }
 
         [Fact]
+        public void DataFactories_FindsTheOleDbFactory()
+        {
+            Assert.Same(OleDbDataFactory.Instance, DataFactories.GetDataFactory(ProviderName.OleDb));
+        }
+
+        [Fact]
         public void ProceduresAndFunctions_AreNotSupported()
         {
             Assert.IsType<OleDbProcedureFactory>(Factory.ProcedureFactory);
