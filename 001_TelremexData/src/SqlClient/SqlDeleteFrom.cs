@@ -40,7 +40,7 @@ namespace Telremex.Data.SqlClient
 
         private Telremex.Data.SqlClient.Tables.SqlDeleteTable TableClause = null;
 
-        private Telremex.Data.SqlClient.Conditions.SqlDeleteWhere WhereClause = null;
+        private SqlDeleteWhere WhereClause = null;
 
         /// <summary>
         /// Rebuilt from the registered parts only when Changed is set; otherwise the previous text
@@ -445,7 +445,7 @@ namespace Telremex.Data.SqlClient
                 }
             }
             else if (component is 
-                Telremex.Data.SqlClient.Conditions.SqlDeleteWhere)
+                SqlDeleteWhere)
             {
                 if (component == this.WhereClause)
                 {
@@ -466,7 +466,7 @@ namespace Telremex.Data.SqlClient
                     }
 
                     this.WhereClause = component as 
-                        Telremex.Data.SqlClient.Conditions.SqlDeleteWhere;
+                        SqlDeleteWhere;
                     AddAfterTableClause(component);
                 }
             }

@@ -6,6 +6,8 @@ namespace Telremex.Data.SqlClient {
     using System.Data.SqlTypes;
 
     using Telremex.Data.Common;
+    using Telremex.Data.SqlClient.Columns;
+    using Telremex.Data.SqlClient.Tables;
 
     /// <summary>
     /// 表示SQL数据库的删除条件。
@@ -14,7 +16,7 @@ namespace Telremex.Data.SqlClient {
         /// <summary>
         /// 表示条件中的Like运算符。
         /// </summary>
-        public sealed class LikeCondition : Common.LikeCondition {
+        public sealed class LikeCondition : Telremex.Data.Common.LikeCondition {
             /// <summary>
             /// This is the table whose columns may appear in the condition. Column operands must
             /// resolve through its Columns.
@@ -164,7 +166,7 @@ namespace Telremex.Data.SqlClient {
         /// <summary>
         /// 表示条件中的二元运算符。
         /// </summary>
-        public sealed class ComparisonCondition : Common.ComparisonCondition {
+        public sealed class ComparisonCondition : Telremex.Data.Common.ComparisonCondition {
             /// <summary>
             /// This is the table column operands must belong to. Every constructor stores it before
             /// any operand is converted.
@@ -273,7 +275,7 @@ namespace Telremex.Data.SqlClient {
         /// <summary>
         /// 表示条件中的集合运算符。
         /// </summary>
-        public sealed class InCondition : Common.InCondition {
+        public sealed class InCondition : Telremex.Data.Common.InCondition {
             /// <summary>
             /// This is the table column operands must belong to.
             /// </summary>
@@ -371,7 +373,7 @@ namespace Telremex.Data.SqlClient {
         /// <summary>
         /// 表示条件中的区间运算符。
         /// </summary>
-        public sealed class BetweenCondition : Common.BetweenCondition {
+        public sealed class BetweenCondition : Telremex.Data.Common.BetweenCondition {
             /// <summary>
             /// This is the table column operands must belong to.
             /// </summary>
@@ -481,6 +483,14 @@ namespace Telremex.Data.SqlClient {
         /// must come from it.
         /// </summary>
         private SqlDeleteTable table;
+
+        /// <summary>
+        /// 获取或设置条件所属的删除表。
+        /// </summary>
+        internal SqlDeleteTable DeleteTable {
+            get { return table; }
+            set { table = value; }
+        }
 
         /// <summary>
         /// 初始化<see cref="SqlDeleteWhere"/>类的新实例。

@@ -5,6 +5,8 @@ using System.Data;
 using System.Data.SqlClient;
 
 using Telremex.Data.Common;
+using Telremex.Data.SqlClient.Columns;
+using Telremex.Data.SqlClient.Tables;
 using Telremex.Utilities;
 
 namespace Telremex.Data.SqlClient

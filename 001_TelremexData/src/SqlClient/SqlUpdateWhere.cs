@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Text;
 
 using Telremex.Data.Common;
+using Telremex.Data.SqlClient.Tables;
 
 
 
@@ -24,7 +25,7 @@ namespace Telremex.Data.SqlClient
         /// Represents a comparison condition for update query.
         /// </summary>
         ///<threadsafety static="true" instance="false" />
-        public sealed class ComparisonCondition : Common.ComparisonCondition
+        public sealed class ComparisonCondition : Telremex.Data.Common.ComparisonCondition
         {
 
             #region Constants & Fields
@@ -236,7 +237,7 @@ namespace Telremex.Data.SqlClient
         /// Represents a between condition for update query.
         /// </summary>
         ///<threadsafety static="true" instance="false" />
-        public sealed class BetweenCondition : Common.BetweenCondition
+        public sealed class BetweenCondition : Telremex.Data.Common.BetweenCondition
         {
 
             #region Constants & Fields
@@ -437,7 +438,7 @@ namespace Telremex.Data.SqlClient
         /// Represents a like condition for update query.
         /// </summary>
         ///<threadsafety static="true" instance="false" />
-        public sealed class LikeCondition : Common.LikeCondition
+        public sealed class LikeCondition : Telremex.Data.Common.LikeCondition
         {
 
             #region Constants & Fields
@@ -615,7 +616,7 @@ namespace Telremex.Data.SqlClient
         /// <summary>
         /// Represents component wrapping a column for update query.
         /// </summary>
-        private sealed class SqlColumnComponent : Common.ColumnComponent
+        private sealed class SqlColumnComponent : Telremex.Data.Common.ColumnComponent
         {
 
             #region Properties
@@ -649,7 +650,7 @@ namespace Telremex.Data.SqlClient
 
             #region Construction & Destruction
 
-            #region SqlColumnComponent(Common.ColumnComponent origin, ISqlContainer container)
+            #region SqlColumnComponent(Telremex.Data.Common.ColumnComponent origin, ISqlContainer container)
 
             /// <summary>
             /// Initializes a new instance of SqlColumnComponent
@@ -657,7 +658,7 @@ namespace Telremex.Data.SqlClient
             /// </summary>
             /// <param name="origin">The original column the component is built upon.</param>
             /// <param name="container">The parent SQL container of the component.</param>
-            protected internal SqlColumnComponent(Common.ColumnComponent  origin, ISqlContainer container)
+            protected internal SqlColumnComponent(Telremex.Data.Common.ColumnComponent  origin, ISqlContainer container)
                 : base(origin, container)
             {
             }
@@ -739,7 +740,7 @@ namespace Telremex.Data.SqlClient
         /// Represents a in condition for update query.
         /// </summary>
         ///<threadsafety static="true" instance="false" />
-        public sealed class InCondition : Common.InCondition
+        public sealed class InCondition : Telremex.Data.Common.InCondition
         {
 
             #region Constants & Fields
@@ -1478,7 +1479,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="minValue">The minimum boundary of the range.</param>
         /// <param name="maxValue">The maximum boundary of the range.</param>
         /// <returns>The newly created between condition.</returns>
-        protected override Common.BetweenCondition CreateBetween(Column column, object minValue, object maxValue)
+        protected override Telremex.Data.Common.BetweenCondition CreateBetween(Column column, object minValue, object maxValue)
         {
             return CreateBetween(column.DbType, column, minValue, maxValue);
         }
@@ -1496,7 +1497,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="minValue">The minimum boundary of the range.</param>
         /// <param name="maxValue">The maximum boundary of the range.</param>
         /// <returns>The newly created between condition.</returns>
-        protected override Common.BetweenCondition CreateBetween(DbType dbType, object leftValue, object minValue, object maxValue)
+        protected override Telremex.Data.Common.BetweenCondition CreateBetween(DbType dbType, object leftValue, object minValue, object maxValue)
         {
             // The public out overload creates the condition with this where-clause as its
             // container, and then hands it back. The null is only there so the out argument has a
@@ -1518,7 +1519,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="op">The comparison operator.</param>
         /// <param name="value">The right operand is a Scalar value or column name.</param>
         /// <returns>The newly created comparison condition.</returns>
-        protected override Common.ComparisonCondition CreateCompare(Column column, CompareOperator op, object value)
+        protected override Telremex.Data.Common.ComparisonCondition CreateCompare(Column column, CompareOperator op, object value)
         {
             return CreateCompare(column.DbType, column, op, value);
         }
@@ -1536,7 +1537,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="op">The comparison operator.</param>
         /// <param name="rightValue">The right operand is a Scalar value or column name.</param>
         /// <returns>The newly created comparison condition.</returns>
-        protected override Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
+        protected override Telremex.Data.Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
         {
             ComparisonCondition condition = null;
             // This goes through the public Compare so the condition gets built the same way. Its
@@ -1557,7 +1558,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="column">The target column of the IN clause.</param>
         /// <param name="rightValues">The right operand is a set of value of SQL type Variant.</param>
         /// <returns>The newly created in condition.</returns>
-        protected override Common.InCondition CreateIn(Column column, params object[] rightValues)
+        protected override Telremex.Data.Common.InCondition CreateIn(Column column, params object[] rightValues)
         {
             return CreateIn(column.DbType, column, rightValues);
         }
@@ -1574,7 +1575,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="leftValue">The left operand is a Scalar value or column name.</param>
         /// <param name="rightValues">The right operand is a set of value of SQL type Variant.</param>
         /// <returns>The newly created in condition.</returns>
-        protected override Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
+        protected override Telremex.Data.Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
         {
             InCondition condition = null;
             // This routes through the public In overload, where the out parameter comes first. A
@@ -1593,7 +1594,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="column">The left operand of the LIKE clause.</param>
         /// <param name="value">The right operand is can be either a constant or a column of type VARCHAR.</param>
         /// <returns>The newly created like condition.</returns>
-        protected override Common.LikeCondition CreateLike(Column column, object value)
+        protected override Telremex.Data.Common.LikeCondition CreateLike(Column column, object value)
         {
             return CreateLike(column.DbType, column, value);
         }
@@ -1610,7 +1611,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="leftValue">The left operand is a Scalar value or column name.</param>
         /// <param name="rightValue">The right operand is can be either a constant or a column of type VARCHAR.</param>
         /// <returns>The newly created like condition.</returns>
-        protected override Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
+        protected override Telremex.Data.Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
         {
             LikeCondition condition = null;
             // Like the other Create overrides, this maps the DbType to its default SqlDbType and

@@ -1,3 +1,4 @@
+using Telremex.Data.Common;
 using Telremex.Data.SqlClient.Columns;
 using Telremex.Data.SqlClient.Tables;
 
