@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.ComponentModel.Design;
 using System.ComponentModel;
+using Telremex.Data.Common;
 using Telremex.Data.SqlClient.Conditions;
 using Telremex.Data.SqlClient.Options;
 using Telremex.Data.SqlClient.Tables;
@@ -46,7 +47,7 @@ namespace Telremex.Data.SqlClient
         /// Rebuilt from the registered parts only when Changed is set; otherwise the previous text
         /// is reused.
         /// </summary>
-        private CommandTextBuilder CommandBuilder;
+        private SqlTextBuilder CommandBuilder;
 
         private ParameterCollection CommandParameters;
         #endregion
@@ -858,7 +859,7 @@ namespace Telremex.Data.SqlClient
             this.Components = 
                 new Telremex.Collections.Generic.KeyedLinkedList<
                 ISqlComponent, CommandData>();
-            this.CommandBuilder = new CommandTextBuilder();
+            this.CommandBuilder = new SqlTextBuilder();
             this.CommandParameters = new ParameterCollection();
             return;
         }

@@ -12,7 +12,7 @@ namespace Telremex.Data.SqlClient
     public sealed class SqlExecuteScalarFunction : ExecuteScalarFunction
     {
         private ParameterCollection commandParameters;
-        private SqlString commandSqlText;
+        private SqlTextBuilder commandSqlText;
         private CommandData commandData;
         private IScalarFunction ScalarUserDefinedFunctionComponent;
 
@@ -460,7 +460,7 @@ namespace Telremex.Data.SqlClient
 
         private void InitializeComponent()
         {
-            commandSqlText = new SqlString();
+            commandSqlText = new SqlTextBuilder();
             commandParameters = new ParameterCollection();
             commandData = new CommandData();
         }

@@ -56,7 +56,7 @@ namespace Telremex.Data.SqlClient
         private SqlGroupBy _group;
         private SqlSelectFromOrderBy _order;
         private ParameterCollection parameters;
-        private SqlStatementBuilder sqlCommand;
+        private SqlTextBuilder sqlCommand;
         private SqlServerVersion _version = SqlServerVersion.Sql2005;
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Telremex.Data.SqlClient
             // The component list and the builders must exist before any component is created,
             // because each component is placed in _components through AddComponent.
             _components = new KeyedLinkedList<ISqlComponent, CommandData>();
-            sqlCommand = new SqlStatementBuilder();
+            sqlCommand = new SqlTextBuilder();
             parameters = new ParameterCollection();
 
             SetProviderVersion(version);
@@ -115,7 +115,7 @@ namespace Telremex.Data.SqlClient
         public SqlSelectFrom(Object dataSchema, SqlServerVersion version, String connectionString)
         {
             _components = new KeyedLinkedList<ISqlComponent, CommandData>();
-            sqlCommand = new SqlStatementBuilder();
+            sqlCommand = new SqlTextBuilder();
             parameters = new ParameterCollection();
 
             SetProviderVersion(version);
@@ -142,7 +142,7 @@ namespace Telremex.Data.SqlClient
         internal SqlSelectFrom(ISqlContainer container)
         {
             _components = new KeyedLinkedList<ISqlComponent, CommandData>();
-            sqlCommand = new SqlStatementBuilder();
+            sqlCommand = new SqlTextBuilder();
             parameters = new ParameterCollection();
 
             new SelectComponent(this);

@@ -22,7 +22,7 @@ namespace Telremex.Data.SqlClient.Columns
     {
         internal MultiKeyValuePairCollection<Column, ContainerItem> componentList;
         private SqlInsertTable table;
-        private DelimitedStringBuilder componentSqlBuilder;
+        private SqlTextBuilder componentSqlBuilder;
         private ParameterCollection parameters;
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -331,7 +331,7 @@ namespace Telremex.Data.SqlClient.Columns
 
                 ISqlContainer sqlContainer = GetSqlContainer();
 
-                DelimitedStringBuilder sqlComponentBuilder = new DelimitedStringBuilder(",");
+                SqlTextBuilder sqlComponentBuilder = new SqlTextBuilder(",");
 
                 // Every component builds first, stopping at the first failure, so that nothing is
                 // gathered or registered with the container from a half-built set.
@@ -388,7 +388,7 @@ namespace Telremex.Data.SqlClient.Columns
         protected virtual void InitInstance()
         {
             componentList = new MultiKeyValuePairCollection<Column, ContainerItem>();
-            componentSqlBuilder = new DelimitedStringBuilder();
+            componentSqlBuilder = new SqlTextBuilder();
             parameters = new ParameterCollection();
         }
 

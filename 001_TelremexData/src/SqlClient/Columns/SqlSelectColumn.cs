@@ -8,7 +8,7 @@ namespace Telremex.Data.SqlClient.Columns {
     /// Encapsulates a column in Transact-SQL SELECT statements.
     /// </summary>
     public class SqlSelectColumn : ColumnComponent {
-        internal SqlStringCollection _Sql;
+        internal SqlTextBuilder _Sql;
 
         /// <summary>
         /// Gets the table object associated with the column.
@@ -164,7 +164,7 @@ namespace Telremex.Data.SqlClient.Columns {
 
         protected virtual void InitInstance() {
             // Every constructor calls this, so _Sql exists before the first build clears it.
-            _Sql = new SqlStringCollection();
+            _Sql = new SqlTextBuilder();
         }
     }
 }

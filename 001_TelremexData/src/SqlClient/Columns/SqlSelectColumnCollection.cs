@@ -20,7 +20,7 @@ namespace Telremex.Data.SqlClient.Columns
         #region Private Fields
 
         internal MultiKeyValuePairCollection<Column, ColumnItem> dict;
-        private StringBuilder sb;
+        private SqlTextBuilder sb;
         private ParameterCollection prms;
 
         #endregion
@@ -400,10 +400,10 @@ namespace Telremex.Data.SqlClient.Columns
         private void InitializeMembers()
         {
             this.dict = new MultiKeyValuePairCollection<Column, ColumnItem>();
-            // The StringBuilder here is a library type whose Add appends items; the constructor
+            // The SqlTextBuilder here is a library type whose Add appends items; the constructor
             // argument "," is used as the separator, so the built fragment joins column texts with
             // commas, e.g. "SUM(a)" and "dbo.f(b)" give "SUM(a),dbo.f(b)".
-            this.sb = new StringBuilder( "," );
+            this.sb = new SqlTextBuilder( "," );
             this.prms = new ParameterCollection();
         }
 

@@ -28,7 +28,7 @@ namespace Telremex.Data.SqlClient.Columns
         /// by column or by component.
         /// </summary>
         internal MultiKeyValuePairCollection<Column, ContainerItem> _columns;
-        private SeparatedStringBuilder _buffer;
+        private SqlTextBuilder _buffer;
         private ParameterCollection _parameters;
         /// <summary>
         /// True while the collection is in "all columns" mode. In that mode, tables added to the
@@ -78,7 +78,7 @@ namespace Telremex.Data.SqlClient.Columns
             // The buffer and parameter list are rebuilt on each ComponentSqlBuilder pass that runs
             // while Changed is set.
             this._parameters = new ParameterCollection();
-            this._buffer = new SeparatedStringBuilder(",");
+            this._buffer = new SqlTextBuilder(",");
             this._columns = new MultiKeyValuePairCollection<Column, ContainerItem>();
 
             // Setting the tables also subscribes to their CollectionChanged event, so the column

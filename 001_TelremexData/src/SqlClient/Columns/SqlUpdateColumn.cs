@@ -7,7 +7,7 @@ namespace Telremex.Data.SqlClient.Columns
 {
     public class SqlUpdateColumn : ColumnComponent 
     {
-        private StringBuilder sqlBuilder;
+        private SqlTextBuilder sqlBuilder;
 
         private string paramName = string.Empty;
 
@@ -125,7 +125,7 @@ namespace Telremex.Data.SqlClient.Columns
         /// </summary>
         protected virtual void InitInstance()
         {
-            sqlBuilder = new StringBuilder();
+            sqlBuilder = new SqlTextBuilder();
             // Drawn once per instance, giving each column its own parameter name that never
             // changes on rebuilds.
             paramName = DataFactories.CreateRandomString();

@@ -16,7 +16,7 @@ namespace Telremex.Data.SqlClient.Columns {
 	public class SqlUpdateColumnCollection : UpdateColumnCollection {
 		MultiKeyValuePairCollection<Column, ContainerItem> itemCollection;
 		SqlUpdateTable table;
-		DelimitedStringBuilder sqlText;
+		SqlTextBuilder sqlText;
 		ParameterCollection commandParameters;
 
 		/// <summary>
@@ -307,7 +307,7 @@ namespace Telremex.Data.SqlClient.Columns {
 		protected virtual void InitInstance() {
 			this.itemCollection = new MultiKeyValuePairCollection<Column, ContainerItem>();
 			// Column fragments are joined with commas, e.g. "a=@a" and "b=@b" give "a=@a,b=@b".
-			this.sqlText = new DelimitedStringBuilder(",");
+			this.sqlText = new SqlTextBuilder(",");
 			this.commandParameters = new ParameterCollection();
 		}
 

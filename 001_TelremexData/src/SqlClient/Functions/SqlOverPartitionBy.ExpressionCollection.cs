@@ -22,7 +22,7 @@ namespace Telremex.Data.SqlClient.Functions
             /// </summary>
             private MultiKeyValuePairCollection<object, ContainerItem> _expressions;
             private SqlSelectTableCollection _tableCollection;
-            private SqlStringBuilder _exprBuilder;
+            private SqlTextBuilder _exprBuilder;
             private ParameterCollection _parameters;
 
             [EditorBrowsable(EditorBrowsableState.Never)]
@@ -52,7 +52,7 @@ namespace Telremex.Data.SqlClient.Functions
             {
                 _expressions = new MultiKeyValuePairCollection<object, ContainerItem>();
                 // Separator used when concatenating the entries, e.g. "A" and "B" become "A,B".
-                _exprBuilder = new SqlStringBuilder(",");
+                _exprBuilder = new SqlTextBuilder(",");
                 _parameters = new ParameterCollection();
                 SetTableCollection(tableCollection);
                 SetSqlContainer(container);

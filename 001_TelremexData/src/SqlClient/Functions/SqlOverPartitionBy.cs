@@ -31,7 +31,7 @@ namespace Telremex.Data.SqlClient.Functions
         /// Rebuilt from scratch on every build in which Changed is set, so it only ever holds the
         /// latest clause.
         /// </summary>
-        private SqlStringBuilder _sqlBuilder;
+        private SqlTextBuilder _sqlBuilder;
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public SqlOverPartitionBy.ExpressionCollection Expressions
@@ -241,7 +241,7 @@ namespace Telremex.Data.SqlClient.Functions
 
         private void InitializeComponent()
         {
-            _sqlBuilder = new SqlStringBuilder();
+            _sqlBuilder = new SqlTextBuilder();
             _parameters = new ParameterCollection();
             _partitionByCommandData = new CommandData();
         }

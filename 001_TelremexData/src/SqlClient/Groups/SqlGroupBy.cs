@@ -26,7 +26,7 @@ namespace Telremex.Data.SqlClient.Groups
         private CommandData cmdGroupBy;
         private CommandData cmdHaving;
         private ParameterCollection groupByParam;
-        private StringSqlBuilder sb;
+        private SqlTextBuilder sb;
 
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public new SqlGroupBy.ColumnCollection Columns
@@ -50,7 +50,7 @@ namespace Telremex.Data.SqlClient.Groups
         {
             this.cmdGroupBy = new CommandData();
             this.cmdHaving = new CommandData();
-            this.sb = new StringSqlBuilder();
+            this.sb = new SqlTextBuilder();
             this.groupByParam = new ParameterCollection();
             this.Initialize(tables);
 
@@ -331,7 +331,7 @@ namespace Telremex.Data.SqlClient.Groups
             }
 
             private MultiKeyValuePairCollection<Column, ContainerItem> infoCollection;
-            private StringSqlBuilder sb;
+            private SqlTextBuilder sb;
             private SqlSelectTableCollection SelectTables;
             private ParameterCollection sqlColumnParam;
             internal event NotifyCollectionChangedEventHandler CollectionChanged;
@@ -441,7 +441,7 @@ namespace Telremex.Data.SqlClient.Groups
             private void Initialize()
             {
                 this.infoCollection = new MultiKeyValuePairCollection<Column, ContainerItem>();
-                this.sb = new StringSqlBuilder(",");
+                this.sb = new SqlTextBuilder(",");
                 this.sqlColumnParam = new ParameterCollection();
             }
 

@@ -19,7 +19,7 @@ namespace Telremex.Data.SqlClient.Insert
         private SqlInsertColumnCollection m_columns;
         private SqlInsertTable m_table;
         private ParameterCollection m_parameters;
-        private CommandDataStringBuilder m_commandQueue;
+        private SqlTextBuilder m_commandQueue;
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public new SqlInsertColumnCollection Columns
@@ -95,7 +95,7 @@ namespace Telremex.Data.SqlClient.Insert
                 {
                     ISqlContainer sqlContainer = GetSqlContainer();
 
-                    CommandDataStringBuilder columnBuilder = new CommandDataStringBuilder(",");
+                    SqlTextBuilder columnBuilder = new SqlTextBuilder(",");
                     CommandData columnCommand = null;
                     foreach (SqlInsertColumn column in m_columns)
                     {
@@ -149,7 +149,7 @@ namespace Telremex.Data.SqlClient.Insert
         protected virtual void InitInstance()
         {
             m_parameterQueue = new Dictionary<ISqlComponent, CommandData>();
-            m_commandQueue = new CommandDataStringBuilder();
+            m_commandQueue = new SqlTextBuilder();
             m_parameters = new ParameterCollection();
         }
 

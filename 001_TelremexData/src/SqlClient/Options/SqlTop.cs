@@ -8,7 +8,7 @@ namespace Telremex.Data.SqlClient.Options
         private uint value;
         private bool percent;
         private bool withTies;
-        private ComponentParameterList parameters;
+        private SqlTextBuilder parameters;
 
         public uint Value
         {
@@ -157,7 +157,7 @@ namespace Telremex.Data.SqlClient.Options
 
         protected virtual void InitInstance()
         {
-            parameters = new ComponentParameterList();
+            parameters = new SqlTextBuilder();
         }
 
         private void CheckWithTies()

@@ -18,7 +18,7 @@ namespace Telremex.Data.SqlClient.Procedures
         private Return returnValue;
         private CommandData returnCommandData;
         private ISqlComponent returnComponent;
-        private SqlTextCollection sqlText;
+        private SqlTextBuilder sqlText;
         private ParameterCollection commandParameters;
 
         public SqlSpTableResultCollection TableResults
@@ -314,7 +314,7 @@ namespace Telremex.Data.SqlClient.Procedures
             base.InitInstance();
             this.procedureCommandData = new CommandData();
             this.tableResults = new SqlSpTableResultCollection();
-            this.sqlText = new SqlTextCollection();
+            this.sqlText = new SqlTextBuilder();
             this.commandParameters = new ParameterCollection();
         }
 

@@ -23,7 +23,7 @@ namespace Telremex.Data.SqlClient.Relations
 		private SqlJoinOn mOnComponent;
 		private CommandData mOnCommandData;
 		private ParameterCollection mParameters;
-		private CommandText mCommandText;
+		private SqlTextBuilder mCommandText;
 		private SqlSelectTableCollection mSqlTables;
 
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
@@ -395,7 +395,7 @@ namespace Telremex.Data.SqlClient.Relations
 		{
 			mTableCommandData = new CommandData();
 			mOnCommandData = new CommandData();
-			mCommandText = new CommandText();
+			mCommandText = new SqlTextBuilder();
 			mParameters = new ParameterCollection();
 		}
 

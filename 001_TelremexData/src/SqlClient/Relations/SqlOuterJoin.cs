@@ -23,7 +23,7 @@ namespace Telremex.Data.SqlClient.Relations
         private SqlJoinOn m_onCondition = null;
         private CommandData m_onCommand;
         private ParameterCollection m_sqlParameters = null;
-        private SqlTextCollection m_sqlText = null;
+        private SqlTextBuilder m_sqlText = null;
         private SqlSelectTableCollection m_parentTables = null;
         private string m_typeName = String.Empty;
 
@@ -570,7 +570,7 @@ namespace Telremex.Data.SqlClient.Relations
         {
             m_dataSchemaCommand = new CommandData();
             m_onCommand = new CommandData();
-            m_sqlText = new SqlTextCollection();
+            m_sqlText = new SqlTextBuilder();
             m_sqlParameters = new ParameterCollection();
         }
 

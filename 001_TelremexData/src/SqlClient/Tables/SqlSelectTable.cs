@@ -15,7 +15,7 @@ namespace Telremex.Data.SqlClient.Tables
     public class SqlSelectTable : TableComponent
     {
         #region Props
-        internal SqlStringBuilder sqlBuilder;
+        internal SqlTextBuilder sqlBuilder;
 
         /// <summary>
         /// Gets columns.
@@ -171,7 +171,7 @@ namespace Telremex.Data.SqlClient.Tables
 
             // Schema starts empty, so the alias is "[]" until it is set.
             this.schema = String.Empty;
-            this.sqlBuilder = new SqlStringBuilder();
+            this.sqlBuilder = new SqlTextBuilder();
         }        
         #endregion
     }

@@ -29,7 +29,7 @@ namespace Telremex.Data.SqlClient.Tables
 
 		private Dictionary<ISqlComponent, CommandData> relationQueries;
 
-		private SqlStatementCollection sqlStatements;
+		private SqlTextBuilder sqlStatements;
 
 		private ParameterCollection sqlParameters;
 
@@ -667,7 +667,7 @@ namespace Telremex.Data.SqlClient.Tables
 		{
 			this.dataSchemaCollection = new SqlSelectTableCollection.TableDataCollection<object, SqlSelectTableCollection.TableDataSet>();
 			this.relationQueries = new Dictionary<ISqlComponent, CommandData>();
-			this.sqlStatements = new SqlStatementCollection();
+			this.sqlStatements = new SqlTextBuilder();
 			this.sqlParameters = new ParameterCollection();
 		}
 

@@ -23,7 +23,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
         private ColumnComponent returnComponent;
         private CommandData resultCommand;
         private SqlSelectTableCollection tables;
-        private SqlStringBuilder sqlStringBuilder;
+        private SqlTextBuilder sqlStringBuilder;
         private ParameterCollection sqlParameterCollection;
         private Over sqlOverComponent;
         private CommandData sqlOverCommand;
@@ -448,7 +448,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
         {
             sqlParameterCommand = new CommandData();
             resultCommand = new CommandData();
-            sqlStringBuilder = new SqlStringBuilder();
+            sqlStringBuilder = new SqlTextBuilder();
             sqlParameterCollection = new ParameterCollection();
             sqlOverCommand = new CommandData();
         }

@@ -21,7 +21,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
         private CommandData cmdUdt;
         private CommandData cmdCalcPartition;
         private CommandData cmdCalcOrder;
-        internal SqlTextCollection cmdCalc;
+        internal SqlTextBuilder cmdCalc;
         private ISqlComponent sqlValue;
         private Column colReturn;
         private ColumnComponent sqlReturn;
@@ -435,7 +435,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
             cmdUdt = new CommandData();
             cmdCalcPartition = new CommandData();
             cmdCalcOrder = new CommandData();
-            cmdCalc = new SqlTextCollection();
+            cmdCalc = new SqlTextBuilder();
             cmdParams = new ParameterCollection();
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Telremex.Data.Common;
 
 namespace Telremex.Data.SqlClient.Functions.User
 {
@@ -10,7 +11,7 @@ namespace Telremex.Data.SqlClient.Functions.User
         private CommandData functionDropCommandData;
         private Telremex.Data.SqlClient.Common.SqlValueComponent returnValueComponent;
         private CommandData functionBodyCommandData;
-        private ComponentDataBuilder builder;
+        private SqlTextBuilder builder;
         private ParameterCollection parameters;
 
         public SqlScalarUserDefinedFunction(object dataSchema, ISqlContainer container)
@@ -278,7 +279,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             // registers SQL or a build runs.
             this.functionDropCommandData = new CommandData();
             this.functionBodyCommandData = new CommandData();
-            this.builder = new ComponentDataBuilder();
+            this.builder = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
         }
 

@@ -33,7 +33,7 @@ namespace Telremex.Data.SqlClient.Functions.User
         /// <summary>
         /// 函数的 SQL 命令文本。
         /// </summary>
-        private DataQueryLanguageText txt = null;
+        private SqlTextBuilder txt = null;
 
         /// <summary>
         /// 函数所供查询列调用的数据表。
@@ -391,7 +391,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             // cd and txt are created here and used later by RegisterSql and ComponentSqlBuilder,
             // so InitInstance has to run before either of those.
             this.cd = new CommandData();
-            this.txt = new DataQueryLanguageText();
+            this.txt = new SqlTextBuilder();
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Telremex.Data.SqlClient.Functions.User
         /// </summary>
         private CommandData m_SelectData;
 
-        private SqlStringBuilder m_DataBuilder;
+        private SqlTextBuilder m_DataBuilder;
 
         private ParameterCollection m_DataParameter;
 
@@ -449,7 +449,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             base.InitInstance();
             m_CallData = new CommandData();
             m_SelectData = new CommandData();
-            m_DataBuilder = new SqlStringBuilder();
+            m_DataBuilder = new SqlTextBuilder();
             m_DataParameter = new ParameterCollection();
             m_ParameterList = new ArrayList();
             m_Parameters = new ParameterCollectionComponent(this);
