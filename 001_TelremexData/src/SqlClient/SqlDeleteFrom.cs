@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.ComponentModel.Design;
 using System.ComponentModel;
-using Telremex.Data.Common;
 using Telremex.Data.SqlClient.Conditions;
 using Telremex.Data.SqlClient.Options;
 using Telremex.Data.SqlClient.Tables;
@@ -41,7 +40,7 @@ namespace Telremex.Data.SqlClient
 
         private Telremex.Data.SqlClient.Tables.SqlDeleteTable TableClause = null;
 
-        private SqlDeleteWhere WhereClause = null;
+        private Telremex.Data.SqlClient.Conditions.SqlDeleteWhere WhereClause = null;
 
         /// <summary>
         /// Rebuilt from the registered parts only when Changed is set; otherwise the previous text
@@ -418,10 +417,10 @@ namespace Telremex.Data.SqlClient
                         // Keeps the WHERE part pointing at the same table object as this statement
                         // after re-siting.
                         if (this.WhereClause != null
-                            && this.WhereClause.DeleteTable
+                            && this.WhereClause.Table
                             != this.TableClause)
                         {
-                            this.WhereClause.DeleteTable
+                            this.WhereClause.Table
                                 = this.TableClause;
                         }
                     }
@@ -440,13 +439,13 @@ namespace Telremex.Data.SqlClient
                     // WHERE may have been created before the table, so its table link is set here.
                     if (this.WhereClause != null)
                     {
-                        this.WhereClause.DeleteTable
+                        this.WhereClause.Table
                             = this.TableClause;
                     }
                 }
             }
             else if (component is 
-                SqlDeleteWhere)
+                Telremex.Data.SqlClient.Conditions.SqlDeleteWhere)
             {
                 if (component == this.WhereClause)
                 {
@@ -467,7 +466,7 @@ namespace Telremex.Data.SqlClient
                     }
 
                     this.WhereClause = component as 
-                        SqlDeleteWhere;
+                        Telremex.Data.SqlClient.Conditions.SqlDeleteWhere;
                     AddAfterTableClause(component);
                 }
             }

@@ -6,8 +6,6 @@ namespace Telremex.Data.SqlClient {
     using System.Data.SqlTypes;
 
     using Telremex.Data.Common;
-    using Telremex.Data.SqlClient.Columns;
-    using Telremex.Data.SqlClient.Tables;
 
     /// <summary>
     /// 表示SQL数据库的删除条件。
@@ -16,7 +14,7 @@ namespace Telremex.Data.SqlClient {
         /// <summary>
         /// 表示条件中的Like运算符。
         /// </summary>
-        public sealed class LikeCondition : Telremex.Data.Common.LikeCondition {
+        public sealed class LikeCondition : Common.LikeCondition {
             /// <summary>
             /// This is the table whose columns may appear in the condition. Column operands must
             /// resolve through its Columns.
@@ -166,7 +164,7 @@ namespace Telremex.Data.SqlClient {
         /// <summary>
         /// 表示条件中的二元运算符。
         /// </summary>
-        public sealed class ComparisonCondition : Telremex.Data.Common.ComparisonCondition {
+        public sealed class ComparisonCondition : Common.ComparisonCondition {
             /// <summary>
             /// This is the table column operands must belong to. Every constructor stores it before
             /// any operand is converted.
@@ -275,7 +273,7 @@ namespace Telremex.Data.SqlClient {
         /// <summary>
         /// 表示条件中的集合运算符。
         /// </summary>
-        public sealed class InCondition : Telremex.Data.Common.InCondition {
+        public sealed class InCondition : Common.InCondition {
             /// <summary>
             /// This is the table column operands must belong to.
             /// </summary>
@@ -373,7 +371,7 @@ namespace Telremex.Data.SqlClient {
         /// <summary>
         /// 表示条件中的区间运算符。
         /// </summary>
-        public sealed class BetweenCondition : Telremex.Data.Common.BetweenCondition {
+        public sealed class BetweenCondition : Common.BetweenCondition {
             /// <summary>
             /// This is the table column operands must belong to.
             /// </summary>
@@ -483,14 +481,6 @@ namespace Telremex.Data.SqlClient {
         /// must come from it.
         /// </summary>
         private SqlDeleteTable table;
-
-        /// <summary>
-        /// 获取或设置条件所属的删除表。
-        /// </summary>
-        internal SqlDeleteTable DeleteTable {
-            get { return table; }
-            set { table = value; }
-        }
 
         /// <summary>
         /// 初始化<see cref="SqlDeleteWhere"/>类的新实例。

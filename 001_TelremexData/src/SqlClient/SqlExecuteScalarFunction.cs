@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using Telremex.Data.Common;
 using Telremex.Data.SqlClient;
 using Telremex.Data.SqlClient.Common;
-using Telremex.Data.SqlClient.Functions.Internal;
 using Telremex.Data.SqlClient.Functions.User;
 
 namespace Telremex.Data.SqlClient

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Telremex.Common;
 using System.ComponentModel;
 using System.Data;
 using Telremex.Data.Common;

@@ -2,7 +2,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.ComponentModel;
 using Telremex.Collections.Generic;
-using Telremex.Collections.ObjectModel;
 using Telremex.Data.Common;
 using Telremex.Data.SqlClient.Common;
 using Telremex.Data.SqlClient.Tables;

@@ -5,8 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 
 using Telremex.Data.Common;
-using Telremex.Data.SqlClient.Columns;
-using Telremex.Data.SqlClient.Tables;
 using Telremex.Utilities;
 
 namespace Telremex.Data.SqlClient

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using Telremex.Collections;
 using Telremex.Collections.Generic;
-using Telremex.Windows.Forms;
 using Telremex.Data.Common;
 using Telremex.Data.SqlClient.Columns;
 using Telremex.Data.SqlClient.Common;

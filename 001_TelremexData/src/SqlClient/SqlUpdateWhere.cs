@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Text;
 
 using Telremex.Data.Common;
-using Telremex.Data.SqlClient.Tables;
 
 
 
@@ -25,7 +24,7 @@ namespace Telremex.Data.SqlClient
         /// Represents a comparison condition for update query.
         /// </summary>
         ///<threadsafety static="true" instance="false" />
-        public sealed class ComparisonCondition : Telremex.Data.Common.ComparisonCondition
+        public sealed class ComparisonCondition : Common.ComparisonCondition
         {
 
             #region Constants & Fields
@@ -237,7 +236,7 @@ namespace Telremex.Data.SqlClient
         /// Represents a between condition for update query.
         /// </summary>
         ///<threadsafety static="true" instance="false" />
-        public sealed class BetweenCondition : Telremex.Data.Common.BetweenCondition
+        public sealed class BetweenCondition : Common.BetweenCondition
         {
 
             #region Constants & Fields
@@ -438,7 +437,7 @@ namespace Telremex.Data.SqlClient
         /// Represents a like condition for update query.
         /// </summary>
         ///<threadsafety static="true" instance="false" />
-        public sealed class LikeCondition : Telremex.Data.Common.LikeCondition
+        public sealed class LikeCondition : Common.LikeCondition
         {
 
             #region Constants & Fields
@@ -616,7 +615,7 @@ namespace Telremex.Data.SqlClient
         /// <summary>
         /// Represents component wrapping a column for update query.
         /// </summary>
-        private sealed class SqlColumnComponent : Telremex.Data.Common.ColumnComponent
+        private sealed class SqlColumnComponent : Common.ColumnComponent
         {
 
             #region Properties
@@ -650,7 +649,7 @@ namespace Telremex.Data.SqlClient
 
             #region Construction & Destruction
 
-            #region SqlColumnComponent(Telremex.Data.Common.ColumnComponent origin, ISqlContainer container)
+            #region SqlColumnComponent(Common.ColumnComponent origin, ISqlContainer container)
 
             /// <summary>
             /// Initializes a new instance of SqlColumnComponent
@@ -658,7 +657,7 @@ namespace Telremex.Data.SqlClient
             /// </summary>
             /// <param name="origin">The original column the component is built upon.</param>
             /// <param name="container">The parent SQL container of the component.</param>
-            protected internal SqlColumnComponent(Telremex.Data.Common.ColumnComponent  origin, ISqlContainer container)
+            protected internal SqlColumnComponent(Common.ColumnComponent  origin, ISqlContainer container)
                 : base(origin, container)
             {
             }
@@ -740,7 +739,7 @@ namespace Telremex.Data.SqlClient
         /// Represents a in condition for update query.
         /// </summary>
         ///<threadsafety static="true" instance="false" />
-        public sealed class InCondition : Telremex.Data.Common.InCondition
+        public sealed class InCondition : Common.InCondition
         {
 
             #region Constants & Fields
@@ -1479,7 +1478,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="minValue">The minimum boundary of the range.</param>
         /// <param name="maxValue">The maximum boundary of the range.</param>
         /// <returns>The newly created between condition.</returns>
-        protected override Telremex.Data.Common.BetweenCondition CreateBetween(Column column, object minValue, object maxValue)
+        protected override Common.BetweenCondition CreateBetween(Column column, object minValue, object maxValue)
         {
             return CreateBetween(column.DbType, column, minValue, maxValue);
         }
@@ -1497,7 +1496,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="minValue">The minimum boundary of the range.</param>
         /// <param name="maxValue">The maximum boundary of the range.</param>
         /// <returns>The newly created between condition.</returns>
-        protected override Telremex.Data.Common.BetweenCondition CreateBetween(DbType dbType, object leftValue, object minValue, object maxValue)
+        protected override Common.BetweenCondition CreateBetween(DbType dbType, object leftValue, object minValue, object maxValue)
         {
             // The public out overload creates the condition with this where-clause as its
             // container, and then hands it back. The null is only there so the out argument has a
@@ -1519,7 +1518,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="op">The comparison operator.</param>
         /// <param name="value">The right operand is a Scalar value or column name.</param>
         /// <returns>The newly created comparison condition.</returns>
-        protected override Telremex.Data.Common.ComparisonCondition CreateCompare(Column column, CompareOperator op, object value)
+        protected override Common.ComparisonCondition CreateCompare(Column column, CompareOperator op, object value)
         {
             return CreateCompare(column.DbType, column, op, value);
         }
@@ -1537,7 +1536,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="op">The comparison operator.</param>
         /// <param name="rightValue">The right operand is a Scalar value or column name.</param>
         /// <returns>The newly created comparison condition.</returns>
-        protected override Telremex.Data.Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
+        protected override Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
         {
             ComparisonCondition condition = null;
             // This goes through the public Compare so the condition gets built the same way. Its
@@ -1558,7 +1557,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="column">The target column of the IN clause.</param>
         /// <param name="rightValues">The right operand is a set of value of SQL type Variant.</param>
         /// <returns>The newly created in condition.</returns>
-        protected override Telremex.Data.Common.InCondition CreateIn(Column column, params object[] rightValues)
+        protected override Common.InCondition CreateIn(Column column, params object[] rightValues)
         {
             return CreateIn(column.DbType, column, rightValues);
         }
@@ -1575,7 +1574,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="leftValue">The left operand is a Scalar value or column name.</param>
         /// <param name="rightValues">The right operand is a set of value of SQL type Variant.</param>
         /// <returns>The newly created in condition.</returns>
-        protected override Telremex.Data.Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
+        protected override Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
         {
             InCondition condition = null;
             // This routes through the public In overload, where the out parameter comes first. A
@@ -1594,7 +1593,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="column">The left operand of the LIKE clause.</param>
         /// <param name="value">The right operand is can be either a constant or a column of type VARCHAR.</param>
         /// <returns>The newly created like condition.</returns>
-        protected override Telremex.Data.Common.LikeCondition CreateLike(Column column, object value)
+        protected override Common.LikeCondition CreateLike(Column column, object value)
         {
             return CreateLike(column.DbType, column, value);
         }
@@ -1611,7 +1610,7 @@ namespace Telremex.Data.SqlClient
         /// <param name="leftValue">The left operand is a Scalar value or column name.</param>
         /// <param name="rightValue">The right operand is can be either a constant or a column of type VARCHAR.</param>
         /// <returns>The newly created like condition.</returns>
-        protected override Telremex.Data.Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
+        protected override Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
         {
             LikeCondition condition = null;
             // Like the other Create overrides, this maps the DbType to its default SqlDbType and

@@ -11,7 +11,6 @@ using Telremex.Data.Common;
 using Telremex.Data.SqlClient;
 using Telremex.Data.SqlClient.Common;
 using Telremex.Data.SqlClient.Tables;
-using Telremex.Internal;
 
 namespace Telremex.Data.SqlClient.Columns
 {

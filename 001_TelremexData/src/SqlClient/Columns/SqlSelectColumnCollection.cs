@@ -6,7 +6,6 @@ using System.Data;
 
 using Telremex.Data.Common;
 using Telremex.Data.SqlClient.Common;
-using Telremex.Data.SqlClient.Joins;
 using Telremex.Data.SqlClient.Functions.Aggregate;
 using Telremex.Data.SqlClient.Functions.User;
 

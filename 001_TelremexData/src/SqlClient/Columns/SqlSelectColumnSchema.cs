@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Xml.Schema;
-using Telremex.Components;
 using Telremex.Data.Common;
-using Telremex.Xml.Serialization;
 using Telremex.Data.SqlClient.Tables;
 using Telremex.Data.SqlClient.Columns;
 

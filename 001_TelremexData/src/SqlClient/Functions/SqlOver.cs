@@ -2,7 +2,6 @@ namespace Telremex.Data.SqlClient.Functions
 {
     using Telremex.Data.Common;
     using Telremex.Data.SqlClient.Common;
-    using Telremex.Data.SqlClient.Components;
     using Telremex.Data.SqlClient.Tables;
     using System;
     using System.Collections.Generic;

@@ -1,6 +1,5 @@
 namespace Telremex.Data.SqlClient.Functions
 {
-    using Internal.Errors;
     using Telremex.Collections;
     using Telremex.Data.Common;
     using Telremex.Data.SqlClient;

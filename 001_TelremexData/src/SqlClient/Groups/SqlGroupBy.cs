@@ -8,8 +8,6 @@ using Telremex.Data.SqlClient.Columns;
 using Telremex.Data.SqlClient.Common;
 using Telremex.Data.SqlClient.Tables;
 using Telremex.Data.SqlClient.Conditions;
-using Telremex.Data.SqlClient.Design.Services;
-using Telremex.Data.SqlClient.Utility;
 
 namespace Telremex.Data.SqlClient.Groups
 {

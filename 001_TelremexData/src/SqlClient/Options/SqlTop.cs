@@ -1,5 +1,4 @@
 using Telremex.Data.Common;
-using Telremex.Data.SqlClient.Exceptions;
 
 namespace Telremex.Data.SqlClient.Options
 {

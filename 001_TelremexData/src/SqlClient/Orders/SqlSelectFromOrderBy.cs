@@ -8,7 +8,6 @@ using Telremex.Collections;
 using Telremex.Collections.Generic;
 using Telremex.Data;
 using Telremex.Data.Common;
-using Telremex.Data.ErrorHandling;
 using Telremex.Data.SqlClient.Columns;
 using Telremex.Data.SqlClient.Functions.User;
 using Telremex.Data.SqlClient.Tables;

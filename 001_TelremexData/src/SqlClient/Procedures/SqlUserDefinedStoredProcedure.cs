@@ -1,7 +1,6 @@
 namespace Telremex.Data.SqlClient.Procedures
 {
     using Telremex.Data.Common;
-    using Telremex.Data.Providers;
     using Telremex.Data.SqlClient.Attributes;
     using Telremex.Data.SqlClient.Common;
     using System;

@@ -7,7 +7,6 @@ using Telremex.Data.SqlClient.Common;
 using Telremex.Data.SqlClient.Conditions;
 using Telremex.Data.SqlClient.Functions.User;
 using Telremex.Data.SqlClient.Tables;
-using Telremex.Reflection;
 
 namespace Telremex.Data.SqlClient.Relations
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Telremex.Data.SqlClient.Common;
 using Telremex.Data.Common;
-using Telremex.Reflection.Utils;
 using Telremex.Collections;
 using System.Reflection;
 using Telremex.Data.SqlClient.Columns;

@@ -1,6 +1,5 @@
 namespace Telremex.Data.SqlClient.Functions.Ranking
 {
-    using Internal.Errors;
     using Telremex.Data.SqlClient;
     using Telremex.Data.SqlClient.Orders;
     using Telremex.Data.SqlClient.Tables;

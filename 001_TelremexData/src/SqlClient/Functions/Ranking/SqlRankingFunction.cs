@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Telremex.Data.Common;
-using Telremex.Data.Common.Udfs;
 using Telremex.Data.SqlClient.Common;
 using Telremex.Data.SqlClient.Columns;
 using Telremex.Data.SqlClient.Tables;
