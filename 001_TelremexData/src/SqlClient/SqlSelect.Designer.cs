@@ -182,7 +182,7 @@ namespace Telremex.Data.SqlClient
         /// 获取子组件集合。
         /// </summary>
         /// <returns>子组件集合</returns>
-        protected override Telremex.Data.Common.SqlComponentCollection GetSqlComponentCollection()
+        protected override Telremex.Data.SqlComponentCollection GetSqlComponentCollection()
         {
             return new SqlComponentCollection(
                 new ISqlComponent[] { column });

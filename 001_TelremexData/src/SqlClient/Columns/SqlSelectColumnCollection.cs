@@ -154,6 +154,32 @@ namespace Telremex.Data.SqlClient.Columns
             return SqlDataFactory.Instance;
         }
 
+        /// <summary>Creates the AVG, COUNT, MAX, MIN and SUM aggregates of a column; a SELECT without FROM has no table list.</summary>
+        protected override AggregateFunction CreateAvg(Column column)
+        {
+            return new SqlAvg(column, this);
+        }
+
+        protected override AggregateFunction CreateCount(Column column)
+        {
+            return new SqlCount(column, this);
+        }
+
+        protected override AggregateFunction CreateMax(Column column)
+        {
+            return new SqlMax(column, this);
+        }
+
+        protected override AggregateFunction CreateMin(Column column)
+        {
+            return new SqlMin(column, this);
+        }
+
+        protected override AggregateFunction CreateSum(Column column)
+        {
+            return new SqlSum(column, this);
+        }
+
         /// <summary>Gets the SqlComponentCollection object having SqlComponents created in this collection.</summary>
         /// <returns>A SqlComponentCollection object.</returns>
         protected override SqlComponentCollection GetSqlComponentCollection()

@@ -64,10 +64,10 @@ namespace Telremex.Data.SqlClient.Columns {
 				throw new ArgumentNullException("column");
 			}
 			if (column.ReadOnly) {
-				throw new ArgumentException(string.Format(Properties.Resources.ColumnCollection_ReadOnly, column.Name), "column");
+				throw new ArgumentException(string.Format(Resources.ColumnCollection_ReadOnly, column.Name), "column");
 			}
 			if (this.itemCollection.Contains(column)) {
-				throw new ArgumentException(string.Format(Properties.Resources.ColumnCollection_ColumnAlreadyExists, column.Name), "column");
+				throw new ArgumentException(string.Format(Resources.ColumnCollection_ColumnAlreadyExists, column.Name), "column");
 			}
 			SqlUpdateColumn sqlColumn = null;
 			// The lookup on the table's own columns is what rejects columns from another table;
@@ -75,7 +75,7 @@ namespace Telremex.Data.SqlClient.Columns {
 			try {
 				sqlColumn = this.table.Columns[column];
 			} catch {
-				throw new ArgumentException(string.Format(Properties.Resources.ColumnCollection_ColumnNotFound, column.Name), "column");
+				throw new ArgumentException(string.Format(Resources.ColumnCollection_ColumnNotFound, column.Name), "column");
 			}
 			// The new SqlUpdateColumn is not kept here; it is expected to add itself back to this
 			// collection through AddComponent.
@@ -97,7 +97,7 @@ namespace Telremex.Data.SqlClient.Columns {
 					scolumn = table.Columns[columns[index]];
 				}
 				catch {
-					throw new ArgumentException(string.Format(Properties.Resources.ColumnCollection_ColumnNotFound, columns[index].Name), "columns");
+					throw new ArgumentException(string.Format(Resources.ColumnCollection_ColumnNotFound, columns[index].Name), "columns");
 				}
 				new SqlUpdateColumn(scolumn, this, true);
 			}
@@ -193,7 +193,7 @@ namespace Telremex.Data.SqlClient.Columns {
 				item.SqlComponent = component;
 			}
 			else {
-				throw new ArgumentException(Properties.Resources.SqlCollection_InvalidColumnType, "component");
+				throw new ArgumentException(Resources.SqlCollection_InvalidColumnType, "component");
 			}
 			if (column != null) {
 				if (!this.itemCollection.Contains(column)) {
@@ -208,11 +208,11 @@ namespace Telremex.Data.SqlClient.Columns {
 					this.Changed = true;
 				}
 				else {
-					throw new ArgumentException(string.Format(Properties.Resources.ColumnCollection_ColumnAlreadyExists, column.Name));
+					throw new ArgumentException(string.Format(Resources.ColumnCollection_ColumnAlreadyExists, column.Name));
 				}
 			}
 			else {
-				throw new NotSupportedException(Properties.Resources.SqlComponentCollection_ColumnSchemaCanNotBeNull);
+				throw new NotSupportedException(Resources.SqlComponentCollection_ColumnSchemaCanNotBeNull);
 			}
 		}
 

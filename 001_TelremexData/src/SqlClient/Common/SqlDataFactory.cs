@@ -140,7 +140,7 @@ namespace Telremex.Data.SqlClient.Common
             return SqlDbTypeMapper.Instance;
         }
 
-        internal override string GetNativeParameterName(string name)
+        internal override string GetParameterMarker(string name)
         {
             return ("@" + name);
         }
@@ -148,7 +148,7 @@ namespace Telremex.Data.SqlClient.Common
         /// <summary>
         /// Value parameters use the same "@" prefix as ordinary parameters.
         /// </summary>
-        internal override string GetNativeValueParameterName(string name)
+        internal override string GetParameterName(string name)
         {
             return ("@" + name);
         }
@@ -156,7 +156,7 @@ namespace Telremex.Data.SqlClient.Common
         /// <summary>
         /// Ties command, connection and parameter creation to the System.Data.SqlClient provider.
         /// </summary>
-        internal override DbProviderFactory GetProviderFactory()
+        internal override DbProviderFactory GetDbProviderFactory()
         {
             return SqlClientFactory.Instance;
         }

@@ -5,30 +5,30 @@ namespace Telremex.Data.SqlClient.Common
     public class SqlTableFactory : TableFactory
     {
         /// <summary>
-        /// SQL Server inserts go through ExecuteWithScopeIdentity; any other insert type falls back
+        /// SQL Server inserts go through SqlInsertInto.Execute(object); any other insert type falls back
         /// to the base behaviour.
         /// </summary>
-        internal override int Create(InsertInto insert, object transaction)
+        internal new int Insert(InsertInto insert, object transaction)
         {
             if (insert is SqlInsertInto)
             {
-                return ((SqlInsertInto)insert).ExecuteWithScopeIdentity(transaction);
+                return ((SqlInsertInto)insert).Execute(transaction);
             }
             else
             {
-                return base.Create(insert, transaction);
+                return base.Insert(insert, transaction);
             }
         }
 
         /// <summary>
-        /// SQL Server updates use ExecuteWithSelectTables; other update types use the base
+        /// SQL Server updates use SqlUpdate.Execute(object); other update types use the base
         /// implementation.
         /// </summary>
-        internal override int Update(Telremex.Data.Common.Update update, object transaction)
+        internal new int Update(Telremex.Data.Common.Update update, object transaction)
         {
             if (update is SqlUpdate)
             {
-                return ((SqlUpdate)update).ExecuteWithSelectTables(transaction);
+                return ((SqlUpdate)update).Execute(transaction);
             }
             else
             {

@@ -213,7 +213,7 @@ namespace Telremex.Data.SqlClient.Orders
                 base.Copy(obj);
                 if (obj is SqlSelectColumn)
                 {
-                    this.SetSqlCommand((obj as SqlSelectColumn).CommandText);
+                    this.SetSqlCommand((obj as SqlSelectColumn).sqlColumnName);
                 }
             }
 
@@ -221,11 +221,11 @@ namespace Telremex.Data.SqlClient.Orders
             /// A text copied in by Copy overrides the generated command; an empty or null text
             /// falls back to the base command.
             /// </summary>
-            internal override string SqlCommand()
+            internal override string GetColumnName()
             {
                 if (string.IsNullOrEmpty(this.sqlCommand))
                 {
-                    return base.SqlCommand();
+                    return base.GetColumnName();
                 }
                 return this.sqlCommand;
             }
@@ -261,12 +261,12 @@ namespace Telremex.Data.SqlClient.Orders
                 if (this.Changed)
                 {
                     ISqlContainer container = this.GetSqlContainer();
-                    var cmd = base.commandTemplate;
+                    var cmd = base._Sql;
                     // The shared template is cleared so text from the previous build is not
                     // appended to again; for example a column expression plus Descending yields
                     // the expression followed by DESC.
                     cmd.Clear();
-                    cmd.Add(this.SqlExpression);
+                    cmd.Add(this.sqlColumnName);
                     cmd.Add(this.SortOrderSql());
                     if (container != null)
                     {

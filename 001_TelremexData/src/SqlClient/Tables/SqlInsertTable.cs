@@ -28,7 +28,7 @@ namespace Telremex.Data.SqlClient.Tables
         /// </summary>
         /// <param name="name">The table name.</param>
         /// <param name="container">An ISqlContainer that represents the database of the table.</param>
-        protected internal SqlInsertTable(object name, Telremex.Data.Common.ISqlContainer container)
+        protected internal SqlInsertTable(object name, Telremex.Data.ISqlContainer container)
             : base(name, container)
         { }
         /// <summary>
@@ -46,7 +46,7 @@ namespace Telremex.Data.SqlClient.Tables
             bool build = false;
             if (Changed)
             {
-                Telremex.Data.Common.ISqlContainer container = GetSqlContainer();
+                Telremex.Data.ISqlContainer container = GetSqlContainer();
                 if (container != null)
                 {
                     container.RegisterSql(this, this.InsertSql);

@@ -492,7 +492,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
             {
             }
 
-            internal override string GetFullName()
+            internal override string GetSelectColumn()
             {
                 string namespaceName = GetNamespaceName();
                 if (string.IsNullOrEmpty(namespaceName))

@@ -589,7 +589,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             /// 获取部件的全称。
             /// </summary>
             /// <returns>部件的全称。</returns>
-            internal override string GetUniqueName()
+            internal override string GetSelectColumn()
             {
                 // A non-empty alias on the column schema is used as the result name as it is.
                 if (this.ColumnSchema != null && !string.IsNullOrEmpty(this.ColumnSchema.AliasName))
