@@ -181,7 +181,7 @@ namespace Telremex.Data.SqlClient
             // connection string is set.
             if (string.IsNullOrEmpty(this.ConnectionString))
             {
-                ErrorHelper.Sql.Properties.NotSet("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
             }
 
             // This is only returned if the error helpers return instead of throwing.
@@ -217,7 +217,7 @@ namespace Telremex.Data.SqlClient
                         }
                         catch (Exception ex)
                         {
-                            ErrorHelper.Sql.General.Rethrow(ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -228,7 +228,7 @@ namespace Telremex.Data.SqlClient
             }
             else
             {
-                ErrorHelper.Sql.General.BuildFailed();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
 
             return result;
@@ -349,8 +349,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (this.DeleteClause != null)
                     {
-                        ErrorHelper.Sql.Components.Duplicate(
-                            "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this.DeleteClause = component as 
@@ -396,8 +395,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (this.FromClause != null)
                     {
-                        ErrorHelper.Sql.Components.Duplicate(
-                            "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this.FromClause = component as 
@@ -429,8 +427,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (this.TableClause != null)
                     {
-                        ErrorHelper.Sql.Components.Duplicate(
-                            "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this.TableClause = component as 
@@ -461,8 +458,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (this.WhereClause != null)
                     {
-                        ErrorHelper.Sql.Components.Duplicate(
-                            "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this.WhereClause = component as 
@@ -511,8 +507,7 @@ namespace Telremex.Data.SqlClient
                 || component == this.TableClause
                 || component == this.WhereClause))
             {
-                ErrorHelper.Sql.Components.NotRemovable(
-                    "component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             }
             else
             {
@@ -821,7 +816,7 @@ namespace Telremex.Data.SqlClient
             // The error helper is expected to throw. A null node must not reach AddAfter.
             if (node == null)
             {
-                ErrorHelper.Sql.General.ComponentNotFound(previous);
+                ExceptionHelper.ThrowComponentNotFound(previous);
             }
 
             Telremex.Collections.Generic.KeyedLinkedListNode<

@@ -135,7 +135,7 @@ namespace Telremex.Data.SqlClient
         {
             if (string.IsNullOrEmpty(ConnectionString))
             {
-                ExceptionHelper.Throw.ArgumentNullOrEmpty("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
             }
 
             int _recordsAffected = -1;
@@ -170,7 +170,7 @@ namespace Telremex.Data.SqlClient
                         {
                             // Any failure during execution is rethrown through the exception
                             // helper, with the original error passed in.
-                            ExceptionHelper.Throw.Command.ExecuteFailed(ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -184,7 +184,7 @@ namespace Telremex.Data.SqlClient
             }
             else
             {
-                ExceptionHelper.Throw.Command.BuildFailed();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
 
             return _recordsAffected;
@@ -270,7 +270,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (_insert != null)
                     {
-                        ExceptionHelper.Throw.Component.AlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     _insert = component as InsertComponent;
@@ -294,7 +294,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (_into != null)
                     {
-                        ExceptionHelper.Throw.Component.AlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     _into = component as IntoComponent;
@@ -318,7 +318,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (_table != null)
                     {
-                        ExceptionHelper.Throw.Component.AlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     _table = component as SqlInsertTable;
@@ -342,7 +342,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (_columns != null)
                     {
-                        ExceptionHelper.Throw.Component.AlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     _columns = component as SqlInsertColumnCollection;
@@ -372,7 +372,7 @@ namespace Telremex.Data.SqlClient
                         // never both.
                         if (_values.GetType().Equals(component.GetType()))
                         {
-                            ExceptionHelper.Throw.Component.AlreadyExists("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                         else
                         {
@@ -413,7 +413,7 @@ namespace Telremex.Data.SqlClient
                 || component == _table
                 || component == _columns))
             {
-                ExceptionHelper.Throw.Component.CannotRemove("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             }
             else
             {
@@ -664,14 +664,14 @@ namespace Telremex.Data.SqlClient
         {
             if (dataSchema == null)
             {
-                ExceptionHelper.Throw.Argument.Null("dataSchema");
+                ExceptionHelper.ThrowArgumentNull("dataSchema");
             }
 
             // The exact runtime type must match, so a derived or base type is rejected even though
             // it shares fields.
             if (!_table.DataSchema.GetType().Equals(dataSchema.GetType()))
             {
-                ExceptionHelper.Throw.Component.TypeMismatch("dataSchema", dataSchema);
+                ExceptionHelper.ThrowInvalidComponentType("dataSchema", dataSchema);
             }
         }
 
@@ -702,7 +702,7 @@ namespace Telremex.Data.SqlClient
             KeyedLinkedListNode<ISqlComponent, CommandData> previousNode = _components.FindKey(previous);
             if (previousNode == null)
             {
-                ExceptionHelper.Throw.Command.ComponentNotFound(previous);
+                ExceptionHelper.ThrowComponentNotFound(previous);
             }
 
             KeyedLinkedListNode<ISqlComponent, CommandData> node = _components.AddAfter(previousNode, component, new CommandData());
@@ -720,7 +720,7 @@ namespace Telremex.Data.SqlClient
             KeyedLinkedListNode<ISqlComponent, CommandData> nextNode = _components.FindKey(next);
             if (nextNode == null)
             {
-                ExceptionHelper.Throw.Command.ComponentNotFound(next);
+                ExceptionHelper.ThrowComponentNotFound(next);
             }
 
             KeyedLinkedListNode<ISqlComponent, CommandData> node = _components.AddBefore(nextNode, component, new CommandData());

@@ -104,7 +104,7 @@ namespace Telremex.Data.SqlClient
         {
             if (string.IsNullOrEmpty(ConnectionString))
             {
-                ExceptionHelper.Throw.Argument.NullOrEmpty("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
             }
             ProviderName providerName = ((ISqlMapper)this).ProviderName;
             DataView dataView = new DataView(providerName, column.Schema, ConnectionString);
@@ -140,7 +140,7 @@ namespace Telremex.Data.SqlClient
                         }
                         catch (System.Exception ex)
                         {
-                            ExceptionHelper.Throw.Sql.ExecuteFailed(ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -151,7 +151,7 @@ namespace Telremex.Data.SqlClient
             }
             else
             {
-                ExceptionHelper.Throw.Sql.BuildFailed();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
             return dataView;
         }
@@ -249,14 +249,14 @@ namespace Telremex.Data.SqlClient
                 }
                 if (column != null)
                 {
-                    ExceptionHelper.Throw.Component.AlreadyAdded("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 column = component as Telremex.Data.SqlClient.Columns.SqlSelectColumnCollection;
                 component.Site = CreateSqlSite(component);
                 Changed = true;
                 return;
             }
-            ExceptionHelper.Throw.Component.NotSupported("component", component);
+            ExceptionHelper.ThrowInvalidComponent("component", component);
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace Telremex.Data.SqlClient
             bool result = false;
             if (component != null && column == component)
             {
-                ExceptionHelper.Throw.Component.CannotRemove("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             }
             if (result)
             {

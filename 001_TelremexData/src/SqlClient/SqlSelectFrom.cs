@@ -292,7 +292,7 @@ namespace Telremex.Data.SqlClient
             // The connection string falls back to the tables' default (see GetConnectionString),
             // so this fails only when neither one is set.
             if (String.IsNullOrEmpty(ConnectionString))
-                ErrorThrower.Sql.Argument.NullOrEmpty("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
 
             // With no columns chosen, every column is added before the view is built, so the view
             // schema and the SELECT list come from the same collection.
@@ -341,7 +341,7 @@ namespace Telremex.Data.SqlClient
                         }
                         catch (Exception ex)
                         {
-                            ErrorThrower.Sql.Operation.Failed(ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -355,7 +355,7 @@ namespace Telremex.Data.SqlClient
             }
             else
             {
-                ErrorThrower.Sql.Operation.InvalidState();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
 
             return dv;
@@ -481,7 +481,7 @@ namespace Telremex.Data.SqlClient
                     // single and fixed. A second, different instance throws instead of replacing
                     // the first.
                     if (_selectComponent != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _selectComponent = component as SelectComponent;
                     AddFirstComponent(component);
@@ -531,7 +531,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (_columns != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _columns = component as SqlSelectFromColumnCollection;
                     AddAfterTop(component);
@@ -547,7 +547,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (_fromComponent != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _fromComponent = component as FromComponent;
                     AddAfterColumns(component);
@@ -563,7 +563,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (_tables != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _tables = component as SqlSelectTableCollection;
                     AddAfterFromComponent(component);
@@ -579,7 +579,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (__where != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     __where = component as SqlSelectWhere;
                     AddAfterTables(component);
@@ -595,7 +595,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (_group != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _group = component as SqlGroupBy;
                     AddAfterWhere(component);
@@ -611,7 +611,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (_order != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _order = component as SqlSelectFromOrderBy;
                     AddAfterGroup(component);
@@ -640,7 +640,7 @@ namespace Telremex.Data.SqlClient
                 component == __where ||
                 component == _group ||
                 component == _order))
-                ErrorThrower.Sql.Component.CantRemove("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             else
                 result = _components.Remove(component);
 
@@ -840,7 +840,7 @@ namespace Telremex.Data.SqlClient
             KeyedLinkedListNode<ISqlComponent, CommandData> keyNode = _components.FindKey(curComponent);
 
             if (keyNode == null)
-                ErrorThrower.Sql.Operation.ComponentNotFound(curComponent);
+                ExceptionHelper.ThrowComponentNotFound(curComponent);
 
             KeyedLinkedListNode<ISqlComponent, CommandData> result = _components.AddBefore(keyNode, newComponent, new CommandData());
 
@@ -858,7 +858,7 @@ namespace Telremex.Data.SqlClient
             KeyedLinkedListNode<ISqlComponent, CommandData> keyNode = _components.FindKey(curComponent);
 
             if (keyNode == null)
-                ErrorThrower.Sql.Operation.ComponentNotFound(curComponent);
+                ExceptionHelper.ThrowComponentNotFound(curComponent);
 
             KeyedLinkedListNode<ISqlComponent, CommandData> result = _components.AddAfter(keyNode, newComponent, new CommandData());
 
@@ -1020,7 +1020,7 @@ namespace Telremex.Data.SqlClient
                 foreach (Column col in groupByColumns)
                 {
                     if (!Group.Columns.ContainsColumn(col))
-                        ErrorThrower.Sql.Operation.MustInGroupBy(col.Name, this);
+                        ExceptionHelper.ThrowInvalidColumn("Group", col.Name);
                 }
             }
         }

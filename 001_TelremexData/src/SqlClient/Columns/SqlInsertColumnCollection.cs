@@ -70,17 +70,17 @@ namespace Telremex.Data.SqlClient.Columns
         {
             if (column == null)
             {
-                ExceptionBuilder.ThrowArgumentNull("column");
+                ExceptionHelper.ThrowArgumentNull("column");
             }
 
             if (column.ReadOnly)
             {
-                ExceptionBuilder.Data.ThrowReadOnlyColumn("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
 
             if (componentList.Contains(column))
             {
-                ExceptionBuilder.Data.ThrowColumnAlreadyExists("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             SqlInsertColumn columnSchema = null;
@@ -92,7 +92,7 @@ namespace Telremex.Data.SqlClient.Columns
             }
             catch
             {
-                ExceptionBuilder.Data.ThrowInvalidColumn("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
             new SqlInsertColumn(columnSchema, this, true);
         }
@@ -116,7 +116,7 @@ namespace Telremex.Data.SqlClient.Columns
                     }
                     catch
                     {
-                        ExceptionBuilder.Data.ThrowInvalidColumn("columns", column.Name);
+                        ExceptionHelper.ThrowInvalidColumn("columns", column.Name);
                     }
                     new SqlInsertColumn(columnSchema, this, true);
                 }
@@ -232,7 +232,7 @@ namespace Telremex.Data.SqlClient.Columns
             }
             else
             {
-                ExceptionBuilder.Data.ThrowInvalidObjectInCollection("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
 
             if (column != null)
@@ -247,12 +247,12 @@ namespace Telremex.Data.SqlClient.Columns
                 }
 
                 // A second component for a column already present throws a duplicate key error.
-                ExceptionBuilder.Collection.ThrowDuplicateKey();
+                ExceptionHelper.ThrowColumnExists("column");
                 return;
             }
 
             // Reached when the component's ColumnSchema is null.
-            ExceptionBuilder.Component.ThrowPropertyIsNull("ColumnSchema", component);
+            ExceptionHelper.ThrowInvalidComponent("component", component);
         }
 
         protected override bool ContainsComponent(ISqlComponent component)

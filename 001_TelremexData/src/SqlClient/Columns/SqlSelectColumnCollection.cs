@@ -87,7 +87,7 @@ namespace Telremex.Data.SqlClient.Columns
             // DataSchema is valid.
             if( this.dict.Contains( column ) )
             {
-                ExceptionHelper.Throw.Argument.Duplicate( "column" );
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             // Only columns whose DataSchema is a valid function type are accepted, and they are
@@ -98,7 +98,7 @@ namespace Telremex.Data.SqlClient.Columns
             }
             else
             {
-                ExceptionHelper.Throw.Argument.InvalidValue( "column", "DataSchema", column.DataSchema );
+                ExceptionHelper.ThrowInvalidPropertyValue("column", "DataSchema", column.DataSchema, null);
             }
         }
 
@@ -247,7 +247,7 @@ namespace Telremex.Data.SqlClient.Columns
             }
             else
             {
-                ExceptionHelper.Throw.Argument.InvalidType( "component", this, new Type[] { typeof( SqlAggregateFunction ), typeof( SqlScalarUserDefinedFunctionColumn ) } );
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof( SqlAggregateFunction ), typeof( SqlScalarUserDefinedFunctionColumn ) });
             }
 
             // Stays null when the type check above throws, or when the component reports no result
@@ -268,12 +268,12 @@ namespace Telremex.Data.SqlClient.Columns
                 }
                 else
                 {
-                    ExceptionHelper.Throw.Key.AlreadyExists();
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
             }
             else
             {
-                ExceptionHelper.Throw.InvalidOperation.NullMember( typeof( Column ), component );
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 

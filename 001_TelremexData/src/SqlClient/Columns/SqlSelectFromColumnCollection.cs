@@ -235,10 +235,7 @@ namespace Telremex.Data.SqlClient.Columns
                 if (_tables.Contains(tableForm) == false)
                 {
                     ISqlSite site = GetSqlSite();
-                    ExceptionProvider.Current.Argument.ThrowParameterNotMapping(
-                        "tableForm",
-                        tableForm,
-                        (site != null && site.Mapper != null) ? (object)site.Mapper : _tables);
+                    ExceptionHelper.ThrowArgumentOutOfRange("tableForm", (site != null && site.Mapper != null) ? (object)site.Mapper : _tables);
                 }
                 table = _tables[tableForm];
             }
@@ -281,7 +278,7 @@ namespace Telremex.Data.SqlClient.Columns
             // A column may appear only once. A second Add of the same column throws.
             if (this._columns.Contains(column))
             {
-                ExceptionProvider.Current.Argument.ThrowParameterDuplicated("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             // Table columns and table-valued function columns both resolve to an existing source
@@ -300,10 +297,7 @@ namespace Telremex.Data.SqlClient.Columns
             else
             {
                 ISqlSite site = this.GetSqlSite();
-                ExceptionProvider.Current.Argument.ThrowParameterTypeInvalid(
-                    "column",
-                    (site != null && site.Mapper != null) ? (object)site.Mapper : this,
-                    new Type[] { typeof(TableAttribute), typeof(FunctionAttribute) });
+                ExceptionHelper.ThrowTypeMismatch("column", new Type[] { typeof(TableAttribute), typeof(FunctionAttribute) });
             }
 
             // Adding a single column by hand ends all-columns mode.
@@ -479,16 +473,7 @@ namespace Telremex.Data.SqlClient.Columns
             else
             {
                 // Only the four listed component kinds are accepted.
-                ExceptionProvider.Current.Argument.ThrowComponentTypeInvalid(
-                    "component",
-                    this,
-                    new Type[]
-                    {
-                        typeof(SqlSelectColumn),
-                        typeof(SqlAggregateFunction),
-                        typeof(SqlScalarUserDefinedFunctionColumn),
-                        typeof(SqlRankingFunction)
-                    });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlAggregateFunction), typeof(SqlScalarUserDefinedFunctionColumn), typeof(SqlRankingFunction) });
             }
 
             // A null column means the component exposed no return schema, so it cannot be keyed
@@ -508,12 +493,12 @@ namespace Telremex.Data.SqlClient.Columns
                 else
                 {
                     //单列的视图不能返回相同名称的列
-                    ExceptionProvider.Current.Column.ThrowDuplicateColumn();
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
             }
             else
             {
-                ExceptionProvider.Current.Conversion.ThrowInvalidCast(typeof(Column), component);
+                ExceptionHelper.ThrowTypeMismatch("component", component);
             }
         }
 
@@ -739,7 +724,7 @@ namespace Telremex.Data.SqlClient.Columns
                 }
                 catch
                 {
-                    ExceptionProvider.Current.Column.ThrowColumnNotFound(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
             }
 

@@ -55,7 +55,7 @@ namespace Telremex.Data.SqlClient.Common
             {
                 // Error.ThrowArgument is expected to throw; if it returned, this method would
                 // return null.
-                Error.ThrowArgument("dataSchema", Messages.InvalidDataSchema());
+                ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
             }
             return sqlComponent;
         }

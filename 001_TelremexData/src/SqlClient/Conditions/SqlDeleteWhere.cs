@@ -50,7 +50,7 @@ namespace Telremex.Data.SqlClient.Conditions
 			// of another type.
 			get
 			{
-				return base.ComplexConditionInstance as SqlDeleteComplexCondition;
+				return base.complexCondition as SqlDeleteComplexCondition;
 			}
 		}
 		#endregion
@@ -293,51 +293,51 @@ namespace Telremex.Data.SqlClient.Conditions
 				// either goes to the base class or is rejected.
 				if (component is Telremex.Data.SqlClient.Columns.SqlDeleteColumn || component is Telremex.Data.SqlClient.Common.SqlValueComponent)
 				{
-					// Re-adding an operand already assigned to Left only re-attaches it when it is
+					// Re-adding an operand already assigned to leftComponent only re-attaches it when it is
 					// not yet sited in this condition, so repeated adds never duplicate it.
-					if (component == base.Left)
+					if (component == base.leftComponent)
 					{
-						if (Left.Site == null || Left.Site.Container != this)
+						if (leftComponent.Site == null || leftComponent.Site.Container != this)
 						{
-							AddLeftComponent(Left);
+							InsertFirst(leftComponent);
 						}
 					}
-					else if (component == base.Min)
+					else if (component == base.minComponent)
 					{
-						if (Min.Site == null || Min.Site.Container != this)
+						if (minComponent.Site == null || minComponent.Site.Container != this)
 						{
-							AddMinComponent();
+							InsertAfter(betweenComponent, minComponent);
 						}
 					}
-					else if (component == base.Max)
+					else if (component == base.maxComponent)
 					{
-						if (Max.Site == null || Max.Site.Container != this)
+						if (maxComponent.Site == null || maxComponent.Site.Container != this)
 						{
-							AddMaxComponent();
+							InsertAfter(andComponent, maxComponent);
 						}
 					}
 					else
 					{
-						// A new operand fills the first empty slot in the fixed order Left, Min,
-						// Max, matching "a BETWEEN b AND c"; a fourth operand throws.
-						if (Left == null)
+						// A new operand fills the first empty slot in the fixed order leftComponent, minComponent,
+						// maxComponent, matching "a BETWEEN b AND c"; a fourth operand throws.
+						if (leftComponent == null)
 						{
-							Left = component;
-							AddLeftComponent(Left);
+							leftComponent = component;
+							InsertFirst(leftComponent);
 						}
-						else if (Min == null)
+						else if (minComponent == null)
 						{
-							Min = component;
-							AddMinComponent();
+							minComponent = component;
+							InsertAfter(betweenComponent, minComponent);
 						}
-						else if (Max == null)
+						else if (maxComponent == null)
 						{
-							Max = component;
-							AddMaxComponent();
+							maxComponent = component;
+							InsertAfter(andComponent, maxComponent);
 						}
 						else
 						{
-							ErrorHelper.SqlErrors.Component.ThrowTooManyComponents("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				}
@@ -351,12 +351,7 @@ namespace Telremex.Data.SqlClient.Conditions
 					}
 					else
 					{
-						ErrorHelper.SqlErrors.Component.ThrowInvalidComponentType("component", this, new Type[]
-						{
-							typeof(Telremex.Data.SqlClient.Columns.SqlDeleteColumn),
-							typeof(Telremex.Data.SqlClient.Common.SqlValueComponent),
-							typeof(Telremex.Data.Common.SqlComponent)
-						});
+						ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.SqlClient.Columns.SqlDeleteColumn), typeof(Telremex.Data.SqlClient.Common.SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
 					}
 				}
 			}
@@ -387,7 +382,7 @@ namespace Telremex.Data.SqlClient.Conditions
 					{
 						// If this helper returned instead of throwing, dbColumn would still be
 						// null and would be wrapped as-is on the next line.
-						ErrorHelper.SqlErrors.Column.ThrowColumnNotFound(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					component = new ConditionColumn(dbColumn, this);
 					// A column operand sets the condition's SqlDbType from the column's declared
@@ -478,39 +473,39 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				if (component is Telremex.Data.SqlClient.Columns.SqlDeleteColumn || component is Telremex.Data.SqlClient.Common.SqlValueComponent)
 				{
-					if (component == base.Left)
+					if (component == base.leftOperandComponent)
 					{
-						if (Left.Site == null ||
-							Left.Site.Container != this)
+						if (leftOperandComponent.Site == null ||
+							leftOperandComponent.Site.Container != this)
 						{
-							AddLeftComponent(Left);
+							InsertFirst(leftOperandComponent);
 						}
 					}
-					else if (component == base.Right)
+					else if (component == base.rightOperandComponent)
 					{
-						if (Right.Site == null ||
-							Right.Site.Container != this)
+						if (rightOperandComponent.Site == null ||
+							rightOperandComponent.Site.Container != this)
 						{
-							AddRightComponent();
+							InsertAfter(operatorComponent, rightOperandComponent);
 						}
 					}
 					else
 					{
-						// A new operand fills Left, then Right; a third throws because a
+						// A new operand fills leftOperandComponent, then rightOperandComponent; a third throws because a
 						// comparison has only two sides.
-						if (Left == null)
+						if (leftOperandComponent == null)
 						{
-							Left = component;
-							AddLeftComponent(Left);
+							leftOperandComponent = component;
+							InsertFirst(leftOperandComponent);
 						}
-						else if (Right == null)
+						else if (rightOperandComponent == null)
 						{
-							Right = component;
-							AddRightComponent();
+							rightOperandComponent = component;
+							InsertAfter(operatorComponent, rightOperandComponent);
 						}
 						else
 						{
-							ErrorHelper.SqlErrors.Component.ThrowTooManyComponents("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				}
@@ -524,12 +519,7 @@ namespace Telremex.Data.SqlClient.Conditions
 					}
 					else
 					{
-						ErrorHelper.SqlErrors.Component.ThrowInvalidComponentType("component", this, new Type[]
-						{
-							typeof(Telremex.Data.SqlClient.Columns.SqlDeleteColumn),
-							typeof(Telremex.Data.SqlClient.Common.SqlValueComponent),
-							typeof(Telremex.Data.Common.ComparisonOperatorComponent)
-						});
+						ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.SqlClient.Columns.SqlDeleteColumn), typeof(Telremex.Data.SqlClient.Common.SqlValueComponent), typeof(Telremex.Data.Common.ComparisonOperatorComponent) });
 					}
 				}
 			}
@@ -555,7 +545,7 @@ namespace Telremex.Data.SqlClient.Conditions
 					}
 					catch
 					{
-						ErrorHelper.SqlErrors.Column.ThrowColumnNotFound(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					component = new ConditionColumn(dbColumn, this);
 					base.SqlDbType = Telremex.Data.SqlClient.Common.SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);
@@ -605,25 +595,25 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				if (component is Telremex.Data.SqlClient.Columns.SqlDeleteColumn || component is Telremex.Data.SqlClient.Common.SqlValueComponent)
 				{
-					if (component == base.Left)
+					if (component == base.leftComponent)
 					{
-						if (Left.Site == null || Left.Site.Container != this)
+						if (leftComponent.Site == null || leftComponent.Site.Container != this)
 						{
-							AddLeftComponent(Left);
+							InsertFirst(leftComponent);
 						}
 					}
 					else
 					{
-						// Only Left is a slot here; the list values go through the operand
+						// Only leftComponent is a slot here; the list values go through the operand
 						// collection handled by the base class, so a second single operand throws.
-						if (Left == null)
+						if (leftComponent == null)
 						{
-							Left = component;
-							AddLeftComponent(Left);
+							leftComponent = component;
+							InsertFirst(leftComponent);
 						}
 						else
 						{
-							ErrorHelper.SqlErrors.Component.ThrowTooManyComponents("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				}
@@ -632,19 +622,13 @@ namespace Telremex.Data.SqlClient.Conditions
 					// The operand collection is let through so the base class can hold the list of
 					// IN values.
 					if (component is Telremex.Data.Common.SqlComponent ||
-						component is Telremex.Data.Common.InCondition.OperandCollection)
+						component is Telremex.Data.Common.SqlContainer)
 					{
 						base.AddComponent(component);
 					}
 					else
 					{
-						ErrorHelper.SqlErrors.Component.ThrowInvalidComponentType("component", this, new Type[]
-						{
-							typeof(Telremex.Data.SqlClient.Columns.SqlDeleteColumn),
-							typeof(Telremex.Data.SqlClient.Common.SqlValueComponent),
-							typeof(Telremex.Data.Common.SqlComponent),
-							typeof(Telremex.Data.Common.InCondition.OperandCollection)
-						});
+						ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.SqlClient.Columns.SqlDeleteColumn), typeof(Telremex.Data.SqlClient.Common.SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent), typeof(Telremex.Data.Common.SqlContainer) });
 					}
 				}
 			}
@@ -671,7 +655,7 @@ namespace Telremex.Data.SqlClient.Conditions
 					}
 					catch
 					{
-						ErrorHelper.SqlErrors.Column.ThrowColumnNotFound(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					// The column is wrapped under the passed container, not this condition.
 					component = new ConditionColumn(dbColumn, container);
@@ -724,38 +708,38 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				if (component is Telremex.Data.SqlClient.Columns.SqlDeleteColumn || component is Telremex.Data.SqlClient.Common.SqlValueComponent)
 				{
-					if (component == base.Left)
+					if (component == base.leftComponent)
 					{
-						if (Left.Site == null ||
-							Left.Site.Container != this)
+						if (leftComponent.Site == null ||
+							leftComponent.Site.Container != this)
 						{
-							AddLeftComponent(Left);
+							InsertFirst(leftComponent);
 						}
 					}
-					else if (component == base.Right)
+					else if (component == base.rightComponent)
 					{
-						if (Right.Site == null ||
-							Right.Site.Container != this)
+						if (rightComponent.Site == null ||
+							rightComponent.Site.Container != this)
 						{
-							AddRightComponent();
+							InsertAfter(operatorComponent, rightComponent);
 						}
 					}
 					else
 					{
-						// A new operand fills Left, then Right (the pattern); a third throws.
-						if (Left == null)
+						// A new operand fills leftComponent, then rightComponent (the pattern); a third throws.
+						if (leftComponent == null)
 						{
-							Left = component;
-							AddLeftComponent(Left);
+							leftComponent = component;
+							InsertFirst(leftComponent);
 						}
-						else if (Right == null)
+						else if (rightComponent == null)
 						{
-							Right = component;
-							AddRightComponent();
+							rightComponent = component;
+							InsertAfter(operatorComponent, rightComponent);
 						}
 						else
 						{
-							ErrorHelper.SqlErrors.Component.ThrowTooManyComponents("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				}
@@ -767,12 +751,7 @@ namespace Telremex.Data.SqlClient.Conditions
 					}
 					else
 					{
-						ErrorHelper.SqlErrors.Component.ThrowInvalidComponentType("component", this, new Type[]
-						{
-							typeof(Telremex.Data.SqlClient.Columns.SqlDeleteColumn),
-							typeof(Telremex.Data.SqlClient.Common.SqlValueComponent),
-							typeof(Telremex.Data.Common.SqlComponent)
-						});
+						ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.SqlClient.Columns.SqlDeleteColumn), typeof(Telremex.Data.SqlClient.Common.SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
 					}
 				}
 			}
@@ -798,7 +777,7 @@ namespace Telremex.Data.SqlClient.Conditions
 					}
 					catch
 					{
-						ErrorHelper.SqlErrors.Column.ThrowColumnNotFound(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					component = new ConditionColumn(dbColumn, this);
 					base.SqlDbType = Telremex.Data.SqlClient.Common.SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);

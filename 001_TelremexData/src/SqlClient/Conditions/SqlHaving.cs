@@ -48,7 +48,7 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 // Returns null when the cache holds no object or holds one that is not this nested
                 // ComplexCondition type.
-                return this.ComplexConditionCache as ComplexCondition;
+                return this._conditionRoot as ComplexCondition;
             }
         }
 
@@ -842,7 +842,7 @@ namespace Telremex.Data.SqlClient.Conditions
                         // Matches are gathered first and removed in a second pass, because
                         // removing while enumerating ComponentTable.Keys would change the
                         // collection being enumerated.
-                        foreach (ISqlComponent comp in this.ComponentTable.Keys)
+                        foreach (ISqlComponent comp in this.components.Keys)
                         {
                             if (comp is ICondition)
                             {
@@ -852,10 +852,10 @@ namespace Telremex.Data.SqlClient.Conditions
                                     if (o is Column)
                                     {
                                         col = o as Column;
-                                        // Matching uses Column.OriginalName against the removed
-                                        // items, so OldItems is expected to hold original names
+                                        // Matching uses Column.Name against the removed
+                                        // items, so OldItems is expected to hold column names
                                         // rather than Column objects.
-                                        if (e.OldItems.Contains(col.OriginalName))
+                                        if (e.OldItems.Contains(col.Name))
                                         {
                                             comps.Add(comp);
 
@@ -881,7 +881,7 @@ namespace Telremex.Data.SqlClient.Conditions
                             // Ownership of the generated SQL segment is reset only when at least
                             // one condition was removed, so an unrelated removal keeps the current
                             // SQL.
-                            ResetSqlOwned();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -928,7 +928,7 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 // The comparison is by reference, so assigning the same object again neither
                 // throws nor rebuilds the component.
-                if (this.LeftOperandCache != value)
+                if (this.leftOperand != value)
                 {
                     // Null is rejected before any state changes, so a failed assignment leaves the
                     // previous operand and component in place.
@@ -937,15 +937,15 @@ namespace Telremex.Data.SqlClient.Conditions
                         throw new ArgumentNullException("value");
                     }
 
-                    this.LeftOperandCache = value;
+                    this.leftOperand = value;
 
                     // The old component is removed before the new one is created, so the condition
                     // never holds two left components.
-                    if (this.LeftComponentCache != null)
+                    if (this.leftComponent != null)
                     {
-                        this.RemoveComponent(this.LeftComponentCache);
+                        this.RemoveComponent(this.leftComponent);
                     }
-                    this.LeftComponentCache = this.CreateLeftComponent(value);
+                    this.leftComponent = this.CreateLeftComponent(value);
                 }
             }
 
@@ -956,20 +956,20 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 // Same rules as SetLeftOperand: same reference is a no-op, null throws, and the
                 // old min component is replaced.
-                if (this.MinValueCache != value)
+                if (this.minValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.MinValueCache = value;
+                    this.minValue = value;
 
-                    if (this.MinComponentCache != null)
+                    if (this.minComponent != null)
                     {
-                        this.RemoveComponent(this.MinComponentCache);
+                        this.RemoveComponent(this.minComponent);
                     }
-                    this.MinComponentCache = this.CreateMinComponent(value);
+                    this.minComponent = this.CreateMinComponent(value);
                 }
             }
 
@@ -980,20 +980,20 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 // Same rules as SetLeftOperand: same reference is a no-op, null throws, and the
                 // old max component is replaced.
-                if (this.MaxValueCache != value)
+                if (this.maxValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.MaxValueCache = value;
+                    this.maxValue = value;
 
-                    if (this.MaxComponentCache != null)
+                    if (this.maxComponent != null)
                     {
-                        this.RemoveComponent(this.MaxComponentCache);
+                        this.RemoveComponent(this.maxComponent);
                     }
-                    this.MaxComponentCache = this.CreateMaxComponent(value);
+                    this.maxComponent = this.CreateMaxComponent(value);
                 }
             }
 
@@ -1008,57 +1008,56 @@ namespace Telremex.Data.SqlClient.Conditions
                 // branch too.
                 if (component is SqlSelectColumn || component is SqlValueComponent)
                 {
-                    if (component == this.LeftComponentCache)
+                    if (component == this.leftComponent)
                     {
                         // 只有尚未包含在本容器内的SQL组件才添加
-                        if (this.LeftComponentCache.Site == null ||
-                            this.LeftComponentCache.Site.Container != this)
+                        if (this.leftComponent.Site == null ||
+                            this.leftComponent.Site.Container != this)
                         {
-                            this.AddComponentCore(this.LeftComponentCache);
+                            this.InsertFirst(this.leftComponent);
                         }
                     }
-                    else if (component == this.MinComponentCache)
+                    else if (component == this.minComponent)
                     {
                         // 只有尚未包含在本容器内的SQL组件才添加
-                        if (this.MinComponentCache.Site == null ||
-                            this.MinComponentCache.Site.Container != this)
+                        if (this.minComponent.Site == null ||
+                            this.minComponent.Site.Container != this)
                         {
-                            this.AddMinComponent();
+                            this.InsertAfter(this.betweenComponent, this.minComponent);
                         }
                     }
-                    else if (component == this.MaxComponentCache)
+                    else if (component == this.maxComponent)
                     {
                         // 只有尚未包含在本容器内的SQL组件才添加
-                        if (this.MaxComponentCache.Site == null ||
-                            this.MaxComponentCache.Site.Container != this)
+                        if (this.maxComponent.Site == null ||
+                            this.maxComponent.Site.Container != this)
                         {
-                            this.AddMaxComponent();
+                            this.InsertAfter(this.andComponent, this.maxComponent);
                         }
                     }
                     else
                     {
-                        if (this.LeftComponentCache == null)
+                        if (this.leftComponent == null)
                         {
-                            this.LeftComponentCache = component;
+                            this.leftComponent = component;
 
-                            this.AddComponentCore(this.LeftComponentCache);
+                            this.InsertFirst(this.leftComponent);
                         }
-                        else if (this.MinComponentCache == null)
+                        else if (this.minComponent == null)
                         {
-                            this.MinComponentCache = component;
+                            this.minComponent = component;
 
-                            this.AddMinComponent();
+                            this.InsertAfter(this.betweenComponent, this.minComponent);
                         }
-                        else if (this.MaxComponentCache == null)
+                        else if (this.maxComponent == null)
                         {
-                            this.MaxComponentCache = component;
+                            this.maxComponent = component;
 
-                            this.AddMaxComponent();
+                            this.InsertAfter(this.andComponent, this.maxComponent);
                         }
                         else
                         {
-                            ExceptionHelper.Argument.ThrowComponentOverflow("component",
-                                component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -1072,13 +1071,7 @@ namespace Telremex.Data.SqlClient.Conditions
                 {
                     // Anything that is not a SQL component is rejected, and the exception lists
                     // the accepted types.
-                    ExceptionHelper.Argument.ThrowInvalidComponentType("component", this,
-                        new Type[] 
-                        {
-                            typeof(SqlSelectColumn),
-                            typeof(SqlValueComponent),
-                            typeof(SqlComponent)
-                        });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(SqlComponent) });
                 }
             }
 
@@ -1129,7 +1122,7 @@ namespace Telremex.Data.SqlClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Argument.ThrowColumnNotFound("value", v.Name);
+                        ExceptionHelper.ThrowColumnNotFound(v.Name);
                     }
 
                     // Wraps the grouped column found by the lookup, not the caller's Column, so
@@ -1191,7 +1184,7 @@ namespace Telremex.Data.SqlClient.Conditions
                     ISqlContainer container = this.GetSqlContainer();
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.Region);
+                        container.RegisterSql(this, this.sqlColumnName);
                     }
 
                     res = true;
@@ -1254,20 +1247,20 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 // Same rules as BetweenCondition: same reference is a no-op, null throws, and the
                 // old component is removed before the new one is built.
-                if (this.LeftOperandCache != value)
+                if (this.leftOperand != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.LeftOperandCache = value;
+                    this.leftOperand = value;
 
-                    if (this.LeftComponentCache != null)
+                    if (this.leftOperandComponent != null)
                     {
-                        this.RemoveComponent(this.LeftComponentCache);
+                        this.RemoveComponent(this.leftOperandComponent);
                     }
-                    this.LeftComponentCache = this.CreateLeftComponent(value);
+                    this.leftOperandComponent = this.CreateLeftComponent(value);
                 }
             }
 
@@ -1277,20 +1270,20 @@ namespace Telremex.Data.SqlClient.Conditions
             protected override void SetRightOperand(object value)
             {
                 // Same rules as the left operand, applied to the right side.
-                if (this.RightOperandCache != value)
+                if (this.rightOperand != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.RightOperandCache = value;
+                    this.rightOperand = value;
 
-                    if (this.RightComponentCache != null)
+                    if (this.rightOperandComponent != null)
                     {
-                        this.RemoveComponent(this.RightComponentCache);
+                        this.RemoveComponent(this.rightOperandComponent);
                     }
-                    this.RightComponentCache = this.CreateRightComponent(value);
+                    this.rightOperandComponent = this.CreateRightComponent(value);
                 }
             }
 
@@ -1303,42 +1296,41 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 if (component is SqlSelectColumn || component is SqlValueComponent)
                 {
-                    if (component == this.LeftComponentCache)
+                    if (component == this.leftOperandComponent)
                     {
                         // 只有尚未包含在本容器内的SQL组件才添加
-                        if (this.LeftComponentCache.Site == null ||
-                            this.LeftComponentCache.Site.Container != this)
+                        if (this.leftOperandComponent.Site == null ||
+                            this.leftOperandComponent.Site.Container != this)
                         {
-                            this.AddComponentCore(this.LeftComponentCache);
+                            this.InsertFirst(this.leftOperandComponent);
                         }
                     }
-                    else if (component == this.RightComponentCache)
+                    else if (component == this.rightOperandComponent)
                     {
                         // 只有尚未包含在本容器内的SQL组件才添加
-                        if (this.RightComponentCache.Site == null ||
-                            this.RightComponentCache.Site.Container != this)
+                        if (this.rightOperandComponent.Site == null ||
+                            this.rightOperandComponent.Site.Container != this)
                         {
-                            this.AddRightComponent();
+                            this.InsertAfter(this.operatorComponent, this.rightOperandComponent);
                         }
                     }
                     else
                     {
-                        if (this.LeftComponentCache == null)
+                        if (this.leftOperandComponent == null)
                         {
-                            this.LeftComponentCache = component;
+                            this.leftOperandComponent = component;
 
-                            this.AddComponentCore(this.LeftComponentCache);
+                            this.InsertFirst(this.leftOperandComponent);
                         }
-                        else if (this.RightComponentCache == null)
+                        else if (this.rightOperandComponent == null)
                         {
-                            this.RightComponentCache = component;
+                            this.rightOperandComponent = component;
 
-                            this.AddRightComponent();
+                            this.InsertAfter(this.operatorComponent, this.rightOperandComponent);
                         }
                         else
                         {
-                            ExceptionHelper.Argument.ThrowComponentOverflow("component",
-                                component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -1348,13 +1340,7 @@ namespace Telremex.Data.SqlClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Argument.ThrowInvalidComponentType("component", this,
-                        new Type[]
-                        {
-                            typeof(SqlSelectColumn),
-                            typeof(SqlValueComponent),
-                            typeof(ComparisonOperatorComponent)
-                        });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(ComparisonOperatorComponent) });
                 }
             }
 
@@ -1398,7 +1384,7 @@ namespace Telremex.Data.SqlClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Argument.ThrowColumnNotFound("value", v.Name);
+                        ExceptionHelper.ThrowColumnNotFound(v.Name);
                     }
 
                     comp = new SqlColumn(col, this);
@@ -1460,21 +1446,21 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 // Same rules as the other setters: same reference is a no-op, null throws, and the
                 // previous left component is replaced.
-                if (this.LeftOperandCache != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.LeftOperandCache = value;
+                    this.leftValue = value;
 
-                    if (this.LeftComponentCache != null)
+                    if (this.leftComponent != null)
                     {
-                        this.RemoveComponent(this.LeftComponentCache);
+                        this.RemoveComponent(this.leftComponent);
                     }
 
-                    this.LeftComponentCache = this.CreateLeftComponent(value);
+                    this.leftComponent = this.CreateLeftComponent(value);
                 }
             }
 
@@ -1487,45 +1473,37 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 if (component is SqlSelectColumn || component is SqlValueComponent)
                 {
-                    if (component == this.LeftComponentCache)
+                    if (component == this.leftComponent)
                     {
                         // 只有尚未包含在本容器内的SQL组件才添加
-                        if (this.LeftComponentCache.Site == null ||
-                            this.LeftComponentCache.Site.Container != this)
+                        if (this.leftComponent.Site == null ||
+                            this.leftComponent.Site.Container != this)
                         {
-                            this.AddComponentCore(this.LeftComponentCache);
+                            this.InsertFirst(this.leftComponent);
                         }
                     }
                     else
                     {
-                        if (this.LeftComponentCache == null)
+                        if (this.leftComponent == null)
                         {
-                            this.LeftComponentCache = component;
+                            this.leftComponent = component;
 
-                            this.AddComponentCore(this.LeftComponentCache);
+                            this.InsertFirst(this.leftComponent);
                         }
                         else
                         {
-                            ExceptionHelper.Argument.ThrowComponentOverflow("component",
-                                component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
                 else if (component is SqlComponent ||
-                    component is InCondition.OperandCollection)
+                    component is SqlContainer)
                 {
                     base.AddComponent(component);
                 }
                 else
                 {
-                    ExceptionHelper.Argument.ThrowInvalidComponentType("component", this,
-                        new Type[]
-                        {
-                            typeof(SqlSelectColumn),
-                            typeof(SqlValueComponent),
-                            typeof(SqlComponent),
-                            typeof(InCondition.OperandCollection)
-                        });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(SqlComponent), typeof(SqlContainer) });
                 }
             }
 
@@ -1574,7 +1552,7 @@ namespace Telremex.Data.SqlClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Argument.ThrowColumnNotFound("value", v.Name);
+                        ExceptionHelper.ThrowColumnNotFound(v.Name);
                     }
 
                     comp = new SqlColumn(col, container);
@@ -1639,20 +1617,20 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 // Same rules as the other setters: same reference is a no-op, null throws, and the
                 // previous component is replaced.
-                if (this.LeftOperandCache != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.LeftOperandCache = value;
+                    this.leftValue = value;
 
-                    if (this.LeftComponentCache != null)
+                    if (this.leftComponent != null)
                     {
-                        this.RemoveComponent(this.LeftComponentCache);
+                        this.RemoveComponent(this.leftComponent);
                     }
-                    this.LeftComponentCache = this.CreateLeftComponent(value);
+                    this.leftComponent = this.CreateLeftComponent(value);
                 }
             }
 
@@ -1663,20 +1641,20 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 // The pattern follows the same rules: same reference is a no-op, null throws, and
                 // the previous right component is replaced.
-                if (this.RightOperandCache != value)
+                if (this.rightValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.RightOperandCache = value;
+                    this.rightValue = value;
 
-                    if (this.RightComponentCache != null)
+                    if (this.rightComponent != null)
                     {
-                        this.RemoveComponent(this.RightComponentCache);
+                        this.RemoveComponent(this.rightComponent);
                     }
-                    this.RightComponentCache = this.CreateRightComponent(value);
+                    this.rightComponent = this.CreateRightComponent(value);
                 }
             }
 
@@ -1688,42 +1666,41 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 if (component is SqlSelectColumn || component is SqlValueComponent)
                 {
-                    if (component == this.LeftComponentCache)
+                    if (component == this.leftComponent)
                     {
                         // 只有尚未包含在本容器内的SQL组件才添加
-                        if (this.LeftComponentCache.Site == null ||
-                            this.LeftComponentCache.Site.Container != this)
+                        if (this.leftComponent.Site == null ||
+                            this.leftComponent.Site.Container != this)
                         {
-                            this.AddComponentCore(this.LeftComponentCache);
+                            this.InsertFirst(this.leftComponent);
                         }
                     }
-                    else if (component == this.RightComponentCache)
+                    else if (component == this.rightComponent)
                     {
                         // 只有尚未包含在本容器内的SQL组件才添加
-                        if (this.RightComponentCache.Site == null ||
-                            this.RightComponentCache.Site.Container != this)
+                        if (this.rightComponent.Site == null ||
+                            this.rightComponent.Site.Container != this)
                         {
-                            this.AddRightComponent();
+                            this.InsertAfter(this.operatorComponent, this.rightComponent);
                         }
                     }
                     else
                     {
-                        if (this.LeftComponentCache == null)
+                        if (this.leftComponent == null)
                         {
-                            this.LeftComponentCache = component;
+                            this.leftComponent = component;
 
-                            this.AddComponentCore(this.LeftComponentCache);
+                            this.InsertFirst(this.leftComponent);
                         }
-                        else if (this.RightComponentCache == null)
+                        else if (this.rightComponent == null)
                         {
-                            this.RightComponentCache = component;
+                            this.rightComponent = component;
 
-                            this.AddRightComponent();
+                            this.InsertAfter(this.operatorComponent, this.rightComponent);
                         }
                         else
                         {
-                            ExceptionHelper.Argument.ThrowComponentOverflow("component",
-                                component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -1733,13 +1710,7 @@ namespace Telremex.Data.SqlClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Argument.ThrowInvalidComponentType("component", this,
-                        new Type[]
-                        {
-                            typeof(SqlSelectColumn),
-                            typeof(SqlValueComponent),
-                            typeof(SqlComponent)
-                        });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(SqlComponent) });
                 }
             }
 
@@ -1782,7 +1753,7 @@ namespace Telremex.Data.SqlClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Argument.ThrowColumnNotFound("value", v.Name);
+                        ExceptionHelper.ThrowColumnNotFound(v.Name);
                     }
 
                     comp = new SqlColumn(col, this);

@@ -57,7 +57,7 @@ namespace Telremex.Data.SqlClient.Conditions
         {
             get
             {
-                return _compCond as CompCondition;
+                return complexCondition as CompCondition;
             }
         }
 
@@ -108,14 +108,14 @@ namespace Telremex.Data.SqlClient.Conditions
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public SqlJoinOn Between(SqlDbType sqlDbType, object leftValue, object minValue, object maxValue)
         {
-            (_compCond as CompCondition).Between(sqlDbType, leftValue, minValue, maxValue);
+            (complexCondition as CompCondition).Between(sqlDbType, leftValue, minValue, maxValue);
             return this;
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public SqlJoinOn Between(SqlDbType sqlDbType, object leftValue, object minValue, object maxValue, out BetweenCondition cond)
         {
-            (_compCond as CompCondition).Between(sqlDbType, leftValue, minValue, maxValue, out cond);
+            (complexCondition as CompCondition).Between(sqlDbType, leftValue, minValue, maxValue, out cond);
             return this;
         }
 
@@ -126,14 +126,14 @@ namespace Telremex.Data.SqlClient.Conditions
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public SqlJoinOn Compare(SqlDbType sqlDbType, object leftValue, ComparisonOperator op, object rightValue)
         {
-            (_compCond as CompCondition).Compare(sqlDbType, leftValue, op, rightValue);
+            (complexCondition as CompCondition).Compare(sqlDbType, leftValue, op, rightValue);
             return this;
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public SqlJoinOn Compare(SqlDbType sqlDbType, object leftValue, ComparisonOperator op, object rightValue, out ComparisonCondition cond)
         {
-            (_compCond as CompCondition).Compare(sqlDbType, leftValue, op, rightValue, out cond);
+            (complexCondition as CompCondition).Compare(sqlDbType, leftValue, op, rightValue, out cond);
             return this;
         }
 
@@ -144,14 +144,14 @@ namespace Telremex.Data.SqlClient.Conditions
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public SqlJoinOn In(SqlDbType sqlDbType, object leftValue, params object[] rightValues)
         {
-            (_compCond as CompCondition).In(sqlDbType, leftValue, rightValues);
+            (complexCondition as CompCondition).In(sqlDbType, leftValue, rightValues);
             return this;
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public SqlJoinOn In(out InCondition cond, SqlDbType sqlDbType, object leftValue, params object[] rightValues)
         {
-            (_compCond as CompCondition).In(out cond, sqlDbType, leftValue, rightValues);
+            (complexCondition as CompCondition).In(out cond, sqlDbType, leftValue, rightValues);
             return this;
         }
 
@@ -162,14 +162,14 @@ namespace Telremex.Data.SqlClient.Conditions
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public SqlJoinOn Like(SqlDbType sqlDbType, object leftValue, object rightValue)
         {
-            (_compCond as CompCondition).Like(sqlDbType, leftValue, rightValue);
+            (complexCondition as CompCondition).Like(sqlDbType, leftValue, rightValue);
             return this;
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public SqlJoinOn Like(SqlDbType sqlDbType, object leftValue, object rightValue, out LikeCondition cond)
         {
-            (_compCond as CompCondition).Like(sqlDbType, leftValue, rightValue, out cond);
+            (complexCondition as CompCondition).Like(sqlDbType, leftValue, rightValue, out cond);
             return this;
         }
 
@@ -320,7 +320,7 @@ namespace Telremex.Data.SqlClient.Conditions
 
         /// <summary>
         /// The complex condition is built with the current table collection. The object is not
-        /// stored here; _compCond is read through the base class afterwards.
+        /// stored here; complexCondition is read through the base class afterwards.
         /// </summary>
         protected override void CreateComplexCondition()
         {
@@ -538,11 +538,11 @@ namespace Telremex.Data.SqlClient.Conditions
                     List<Column> columns = new List<Column>();
                     List<ISqlComponent> removeObjects = new List<ISqlComponent>();
                     // Gather every schema column of every departed table. A condition is matched
-                    // against these by SchemaColumn, so any selected column built from one of them
+                    // against these columns, so any selected column built from one of them
                     // counts as a hit, whatever alias or select wrapper it carries.
-                    foreach(KeyValuePair<object, SqlSelectTableCollection.TableInfo> info in e.OldItems)
+                    foreach(KeyValuePair<object, SqlSelectTableCollection.TableDataSet> info in e.OldItems)
                     {
-                        foreach(Column column in info.Value.Table.Columns.Schema)
+                        foreach(Column column in info.Value.tableComponent.Columns.Schema)
                         {
                             columns.Add(column);
                         }
@@ -556,7 +556,7 @@ namespace Telremex.Data.SqlClient.Conditions
                         // A condition is marked for removal as soon as any one of its operands is
                         // a column of a departed table. The break then stops checking its
                         // remaining operands, so each condition is listed at most once.
-                        foreach(ISqlComponent comp in _components.Keys)
+                        foreach(ISqlComponent comp in components.Keys)
                         {
                             if(comp is ICondition)
                             {
@@ -566,7 +566,7 @@ namespace Telremex.Data.SqlClient.Conditions
                                     if(operand is Column)
                                     {
                                         column = operand as Column;
-                                        if(columns.Contains(column.SchemaColumn))
+                                        if(columns.Contains(column))
                                         {
                                             removeObjects.Add(comp);
                                             break;
@@ -575,7 +575,7 @@ namespace Telremex.Data.SqlClient.Conditions
                                 }
                             }
                         }
-                        // Removal runs in a second pass because _components is being enumerated
+                        // Removal runs in a second pass because components is being enumerated
                         // above, and changing a collection during its own enumeration would throw.
                         foreach(ISqlComponent comp in removeObjects)
                         {
@@ -585,7 +585,7 @@ namespace Telremex.Data.SqlClient.Conditions
                         // dropped. A Reset that touches no operand raises no change.
                         if(removeObjects.Count > 0)
                         {
-                            OnCompositeConditionChanged();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -642,19 +642,19 @@ namespace Telremex.Data.SqlClient.Conditions
             /// </summary>
             protected override void SetLeftOperand(object value)
             {
-                if(_left != value)
+                if(leftOperand != value)
                 {
                     if(value == null)
                     {
-                        ExceptionHelper.Conditions.ArgumentNull.Throw("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
 
-                    _left = value;
-                    if(_leftComponent != null)
+                    leftOperand = value;
+                    if(leftComponent != null)
                     {
-                        RemoveComponent(_leftComponent);
+                        RemoveComponent(leftComponent);
                     }
-                    _leftComponent = CreateLeftComponent(value);
+                    leftComponent = CreateLeftComponent(value);
                 }
             }
 
@@ -664,19 +664,19 @@ namespace Telremex.Data.SqlClient.Conditions
             /// </summary>
             protected override void SetMinValue(object value)
             {
-                if(_minValue != value)
+                if(minValue != value)
                 {
                     if(value == null)
                     {
-                        ExceptionHelper.Conditions.ArgumentNull.Throw("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
 
-                    _minValue = value;
-                    if(_minValueComponent != null)
+                    minValue = value;
+                    if(minComponent != null)
                     {
-                        RemoveComponent(_minValueComponent);
+                        RemoveComponent(minComponent);
                     }
-                    _minValueComponent = CreateMinComponent(value);
+                    minComponent = CreateMinComponent(value);
                 }
             }
 
@@ -685,19 +685,19 @@ namespace Telremex.Data.SqlClient.Conditions
             /// </summary>
             protected override void SetMaxValue(object value)
             {
-                if(_maxValue != value)
+                if(maxValue != value)
                 {
                     if(value == null)
                     {
-                        ExceptionHelper.Conditions.ArgumentNull.Throw("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
 
-                    _maxValue = value;
-                    if(_maxValueComponent != null)
+                    maxValue = value;
+                    if(maxComponent != null)
                     {
-                        RemoveComponent(_maxValueComponent);
+                        RemoveComponent(maxComponent);
                     }
-                    _maxValueComponent = CreateMaxComponent(value);
+                    maxComponent = CreateMaxComponent(value);
                 }
             }
 
@@ -711,27 +711,27 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 if(component is SqlSelectColumn || component is SqlValueComponent)
                 {
-                    if(component == _leftComponent)
+                    if(component == leftComponent)
                     {
-                        if(_leftComponent.Site == null || _leftComponent.Site.Container != this)
+                        if(leftComponent.Site == null || leftComponent.Site.Container != this)
                         {
-                            AttachComponent(_leftComponent);
+                            InsertFirst(leftComponent);
                             return;
                         }
                     }
-                    else if(component == _minValueComponent)
+                    else if(component == minComponent)
                     {
-                        if(_minValueComponent.Site == null || _minValueComponent.Site.Container != this)
+                        if(minComponent.Site == null || minComponent.Site.Container != this)
                         {
-                            AttachMinValueComponent();
+                            InsertAfter(betweenComponent, minComponent);
                             return;
                         }
                     }
-                    else if(component == _maxValueComponent)
+                    else if(component == maxComponent)
                     {
-                        if(_maxValueComponent.Site == null || _maxValueComponent.Site.Container != this)
+                        if(maxComponent.Site == null || maxComponent.Site.Container != this)
                         {
-                            AttachMaxValueComponent();
+                            InsertAfter(andComponent, maxComponent);
                             return;
                         }
                     }
@@ -740,27 +740,27 @@ namespace Telremex.Data.SqlClient.Conditions
                         // This component is not yet in any slot, so it takes the first empty one.
                         // This keeps the left, min and max order when components are added one by
                         // one.
-                        if(_leftComponent == null)
+                        if(leftComponent == null)
                         {
-                            _leftComponent = component;
-                            AttachComponent(_leftComponent);
+                            leftComponent = component;
+                            InsertFirst(leftComponent);
                             return;
                         }
-                        else if(_minValueComponent == null)
+                        else if(minComponent == null)
                         {
-                            _minValueComponent = component;
-                            AttachMinValueComponent();
+                            minComponent = component;
+                            InsertAfter(betweenComponent, minComponent);
                             return;
                         }
-                        else if(_maxValueComponent == null)
+                        else if(maxComponent == null)
                         {
-                            _maxValueComponent = component;
-                            AttachMaxValueComponent();
+                            maxComponent = component;
+                            InsertAfter(andComponent, maxComponent);
                             return;
                         }
                         else
                         {
-                            ExceptionHelper.Conditions.InvalidComponent.ThrowOperandsFull("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                             return;
                         }
                     }
@@ -771,8 +771,7 @@ namespace Telremex.Data.SqlClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Conditions.InvalidComponent.ThrowUnexpectedType("component", this,
-                        new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
                 }
             }
 
@@ -819,7 +818,7 @@ namespace Telremex.Data.SqlClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Conditions.ColumnNotFound.Throw(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     // The column is wrapped in a JoinSelectColumn so that it renders with its
                     // qualified name. An ON clause usually refers to columns of two tables, and
@@ -873,7 +872,7 @@ namespace Telremex.Data.SqlClient.Conditions
                     ISqlContainer container = GetSqlContainer();
                     if(container != null)
                     {
-                        container.RegisterSql(this, this.QualifiedName);
+                        container.RegisterSql(this, this.sqlColumnName);
                     }
                     success = true;
                     this.Changed = false;
@@ -939,19 +938,19 @@ namespace Telremex.Data.SqlClient.Conditions
             /// </summary>
             protected override void SetLeftOperand(object value)
             {
-                if(_left != value)
+                if(leftOperand != value)
                 {
                     if(value == null)
                     {
-                        ExceptionHelper.Conditions.ArgumentNull.Throw("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
 
-                    _left = value;
-                    if(_leftComponent != null)
+                    leftOperand = value;
+                    if(leftOperandComponent != null)
                     {
-                        RemoveComponent(_leftComponent);
+                        RemoveComponent(leftOperandComponent);
                     }
-                    _leftComponent = CreateLeftComponent(value);
+                    leftOperandComponent = CreateLeftComponent(value);
                 }
             }
 
@@ -960,19 +959,19 @@ namespace Telremex.Data.SqlClient.Conditions
             /// </summary>
             protected override void SetRightOperand(object value)
             {
-                if(_right != value)
+                if(rightOperand != value)
                 {
                     if(value == null)
                     {
-                        ExceptionHelper.Conditions.ArgumentNull.Throw("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
 
-                    _right = value;
-                    if(_rightComponent != null)
+                    rightOperand = value;
+                    if(rightOperandComponent != null)
                     {
-                        RemoveComponent(_rightComponent);
+                        RemoveComponent(rightOperandComponent);
                     }
-                    _rightComponent = CreateRightComponent(value);
+                    rightOperandComponent = CreateRightComponent(value);
                 }
             }
 
@@ -984,39 +983,39 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 if(component is SqlSelectColumn || component is SqlValueComponent)
                 {
-                    if(component == _leftComponent)
+                    if(component == leftOperandComponent)
                     {
-                        if(_leftComponent.Site == null || _leftComponent.Site.Container != this)
+                        if(leftOperandComponent.Site == null || leftOperandComponent.Site.Container != this)
                         {
-                            AttachComponent(_leftComponent);
+                            InsertFirst(leftOperandComponent);
                             return;
                         }
                     }
-                    else if(component == _rightComponent)
+                    else if(component == rightOperandComponent)
                     {
-                        if(_rightComponent.Site == null || _rightComponent.Site.Container != this)
+                        if(rightOperandComponent.Site == null || rightOperandComponent.Site.Container != this)
                         {
-                            AttachRightComponent();
+                            InsertAfter(operatorComponent, rightOperandComponent);
                             return;
                         }
                     }
                     else
                     {
-                        if(_leftComponent == null)
+                        if(leftOperandComponent == null)
                         {
-                            _leftComponent = component;
-                            AttachComponent(_leftComponent);
+                            leftOperandComponent = component;
+                            InsertFirst(leftOperandComponent);
                             return;
                         }
-                        else if(_rightComponent == null)
+                        else if(rightOperandComponent == null)
                         {
-                            _rightComponent = component;
-                            AttachRightComponent();
+                            rightOperandComponent = component;
+                            InsertAfter(operatorComponent, rightOperandComponent);
                             return;
                         }
                         else
                         {
-                            ExceptionHelper.Conditions.InvalidComponent.ThrowOperandsFull("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                             return;
                         }
                     }
@@ -1027,8 +1026,7 @@ namespace Telremex.Data.SqlClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Conditions.InvalidComponent.ThrowUnexpectedType("component", this,
-                        new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.ComparisonOperatorComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.ComparisonOperatorComponent) });
                 }
             }
 
@@ -1060,7 +1058,7 @@ namespace Telremex.Data.SqlClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Conditions.ColumnNotFound.Throw(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new JoinSelectColumn(col, this);
                     SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);
@@ -1126,63 +1124,61 @@ namespace Telremex.Data.SqlClient.Conditions
             /// </summary>
             protected override void SetLeftOperand(object value)
             {
-                if(_left != value)
+                if(leftValue != value)
                 {
                     if(value == null)
                     {
-                        ExceptionHelper.Conditions.ArgumentNull.Throw("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
 
-                    _left = value;
-                    if(_leftComponent != null)
+                    leftValue = value;
+                    if(leftComponent != null)
                     {
-                        RemoveComponent(_leftComponent);
+                        RemoveComponent(leftComponent);
                     }
-                    _leftComponent = CreateLeftComponent(value);
+                    leftComponent = CreateLeftComponent(value);
                 }
             }
 
             /// <summary>
             /// Only the left operand is kept in a slot here. A second loose operand throws, because
-            /// the right-hand values arrive through the OperandCollection, which the base class
+            /// the right-hand values arrive through the SqlContainer, which the base class
             /// handles.
             /// </summary>
             protected override void AddComponent(ISqlComponent component)
             {
                 if(component is SqlSelectColumn || component is SqlValueComponent)
                 {
-                    if(component == _leftComponent)
+                    if(component == leftComponent)
                     {
-                        if(_leftComponent.Site == null || _leftComponent.Site.Container != this)
+                        if(leftComponent.Site == null || leftComponent.Site.Container != this)
                         {
-                            AttachComponent(_leftComponent);
+                            InsertFirst(leftComponent);
                             return;
                         }
                     }
                     else
                     {
-                        if(_leftComponent == null)
+                        if(leftComponent == null)
                         {
-                            _leftComponent = component;
-                            AttachComponent(_leftComponent);
+                            leftComponent = component;
+                            InsertFirst(leftComponent);
                             return;
                         }
                         else
                         {
-                            ExceptionHelper.Conditions.InvalidComponent.ThrowOperandsFull("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                             return;
                         }
                     }
                 }
-                else if(component is SqlComponent || component is OperandCollection)
+                else if(component is SqlComponent || component is SqlContainer)
                 {
                     base.AddComponent(component);
                 }
                 else
                 {
-                    ExceptionHelper.Conditions.InvalidComponent.ThrowUnexpectedType("component", this,
-                        new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent),
-                        typeof(OperandCollection) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent), typeof(SqlContainer) });
                 }
             }
 
@@ -1223,7 +1219,7 @@ namespace Telremex.Data.SqlClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Conditions.ColumnNotFound.Throw(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new JoinSelectColumn(col, container);
                     SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);
@@ -1289,19 +1285,19 @@ namespace Telremex.Data.SqlClient.Conditions
             /// </summary>
             protected override void SetLeftOperand(object value)
             {
-                if(_left != value)
+                if(leftValue != value)
                 {
                     if(value == null)
                     {
-                        ExceptionHelper.Conditions.ArgumentNull.Throw("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
 
-                    _left = value;
-                    if(_leftComponent != null)
+                    leftValue = value;
+                    if(leftComponent != null)
                     {
-                        RemoveComponent(_leftComponent);
+                        RemoveComponent(leftComponent);
                     }
-                    _leftComponent = CreateLeftComponent(value);
+                    leftComponent = CreateLeftComponent(value);
                 }
             }
 
@@ -1310,19 +1306,19 @@ namespace Telremex.Data.SqlClient.Conditions
             /// </summary>
             protected override void SetRightOperand(object value)
             {
-                if(_right != value)
+                if(rightValue != value)
                 {
                     if(value == null)
                     {
-                        ExceptionHelper.Conditions.ArgumentNull.Throw("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
 
-                    _right = value;
-                    if(_rightComponent != null)
+                    rightValue = value;
+                    if(rightComponent != null)
                     {
-                        RemoveComponent(_rightComponent);
+                        RemoveComponent(rightComponent);
                     }
-                    _rightComponent = CreateRightComponent(value);
+                    rightComponent = CreateRightComponent(value);
                 }
             }
 
@@ -1334,39 +1330,39 @@ namespace Telremex.Data.SqlClient.Conditions
             {
                 if(component is SqlSelectColumn || component is SqlValueComponent)
                 {
-                    if(component == _leftComponent)
+                    if(component == leftComponent)
                     {
-                        if(_leftComponent.Site == null || _leftComponent.Site.Container != this)
+                        if(leftComponent.Site == null || leftComponent.Site.Container != this)
                         {
-                            AttachComponent(_leftComponent);
+                            InsertFirst(leftComponent);
                             return;
                         }
                     }
-                    else if(component == _rightComponent)
+                    else if(component == rightComponent)
                     {
-                        if(_rightComponent.Site == null || _rightComponent.Site.Container != this)
+                        if(rightComponent.Site == null || rightComponent.Site.Container != this)
                         {
-                            AttachRightComponent();
+                            InsertAfter(operatorComponent, rightComponent);
                             return;
                         }
                     }
                     else
                     {
-                        if(_leftComponent == null)
+                        if(leftComponent == null)
                         {
-                            _leftComponent = component;
-                            AttachComponent(_leftComponent);
+                            leftComponent = component;
+                            InsertFirst(leftComponent);
                             return;
                         }
-                        else if(_rightComponent == null)
+                        else if(rightComponent == null)
                         {
-                            _rightComponent = component;
-                            AttachRightComponent();
+                            rightComponent = component;
+                            InsertAfter(operatorComponent, rightComponent);
                             return;
                         }
                         else
                         {
-                            ExceptionHelper.Conditions.InvalidComponent.ThrowOperandsFull("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                             return;
                         }
                     }
@@ -1377,8 +1373,7 @@ namespace Telremex.Data.SqlClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Conditions.InvalidComponent.ThrowUnexpectedType("component", this,
-                        new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
                 }
             }
 
@@ -1410,7 +1405,7 @@ namespace Telremex.Data.SqlClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Conditions.ColumnNotFound.Throw(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new JoinSelectColumn(col, this);
                     SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);

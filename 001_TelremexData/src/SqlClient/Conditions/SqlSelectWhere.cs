@@ -43,7 +43,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 		{
 		    get
 		    {
-				return Condition as SqlSelectWhere.ImplComplexCondition;
+				return complexCondition as SqlSelectWhere.ImplComplexCondition;
 		    }
 		}
 
@@ -77,14 +77,14 @@ namespace Telremex.Data.SqlClient.Conditions {
 						{
 							Clear();
 
-							tables.Changed -=
+							tables.CollectionChanged -=
 								new Telremex.Collections.NotifyCollectionChangedEventHandler(
 								tables_Changed);
 						}
 						tables = value;
 
 						// Assumes a non-null value; setting null throws when subscribing.
-						tables.Changed +=
+						tables.CollectionChanged +=
 							new Telremex.Collections.NotifyCollectionChangedEventHandler(
 							tables_Changed);
 
@@ -236,9 +236,9 @@ namespace Telremex.Data.SqlClient.Conditions {
 					// while it is enumerated.
 					List<ISqlComponent> removeList = new List<ISqlComponent>();
 
-				    foreach(KeyValuePair<object, SqlSelectTableCollection.TableEntry> item in e.OldItems)
+				    foreach(KeyValuePair<object, SqlSelectTableCollection.TableDataSet> item in e.OldItems)
 				    {
-				        foreach (Column schema in item.Value.Table.Columns.Schema)
+				        foreach (Column schema in item.Value.tableComponent.Columns.Schema)
 				        {
 				            oldColumns.Add(schema);
 				        }
@@ -262,7 +262,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 				                    {
 				                        column = operand as Column;
 				                        
-				                        if (oldColumns.Contains(column.Schema))
+				                        if (oldColumns.Contains(column))
 				                        {
 				                            removeList.Add(item);
 				                            // One matching operand is enough; the break keeps a
@@ -279,11 +279,11 @@ namespace Telremex.Data.SqlClient.Conditions {
 				            RemoveComponent(item);
 				        }
                         
-				        // Brackets are only cleared when something was removed, so an unchanged
-				        // condition keeps its grouping.
+				        // The condition is marked changed only when something was removed, so an unchanged
+				        // condition keeps its built text.
 				        if (removeList.Count > 0)
 				        {
-				            ClearBrackets();
+				            this.Changed = true;
 				        }
 				    }
 				}
@@ -308,51 +308,51 @@ namespace Telremex.Data.SqlClient.Conditions {
 			{
 				if(component is SqlSelectColumn || component is SqlValueComponent)
 				{
-					if(component == leftOperand)
+					if(component == leftComponent)
 					{
-						if(leftOperand.Site == null || leftOperand.Site.Container != this)
+						if(leftComponent.Site == null || leftComponent.Site.Container != this)
 						{
-							AddOperand(leftOperand);
+							InsertFirst(leftComponent);
 						}
 					}
 					else
-					if(component == MinOperand)
+					if(component == minComponent)
 					{
-						if(MinOperand.Site == null || MinOperand.Site.Container != this)
+						if(minComponent.Site == null || minComponent.Site.Container != this)
 						{
-							AddMinOperand();
+							InsertAfter(betweenComponent, minComponent);
 						}
 					}
 					else
-					if(component == MaxOperand)
+					if(component == maxComponent)
 					{
-						if(MaxOperand.Site == null || MaxOperand.Site.Container != this)
+						if(maxComponent.Site == null || maxComponent.Site.Container != this)
 						{
-							AddMaxOperand();
+							InsertAfter(andComponent, maxComponent);
 						}
 					}
 					else
 					{
-						if(leftOperand == null)
+						if(leftComponent == null)
 						{
-							leftOperand = component;
-							AddOperand(leftOperand);
+							leftComponent = component;
+							InsertFirst(leftComponent);
 						}
 						else
-						if(MinOperand == null)
+						if(minComponent == null)
 						{
-							MinOperand = component;
-							AddMinOperand();
+							minComponent = component;
+							InsertAfter(betweenComponent, minComponent);
 						}
 						else
-						if(MaxOperand == null)
+						if(maxComponent == null)
 						{
-							MaxOperand = component;
-							AddMaxOperand();
+							maxComponent = component;
+							InsertAfter(andComponent, maxComponent);
 						}
 						else
 						{
-							SqlUtil.Errors.Arguments.Invalid("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				}
@@ -363,8 +363,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 				}
 				else
 				{
-					SqlUtil.Errors.Arguments.InvalidType("component", this,
-						typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(SqlComponent));
+					ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(SqlComponent));
 				}
 			}
 
@@ -391,7 +390,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 					}
 					catch
 					{
-						SqlUtil.Errors.Columns.Unknown(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					
 					cmp = new Comper(srcColumn, this);
@@ -442,7 +441,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 					ISqlContainer cont = GetSqlContainer();
 					if(cont != null)
 					{
-						cont.RegisterSql(this, this.QualifiedName);
+						cont.RegisterSql(this, this.sqlColumnName);
 					}
 
 					res = true;
@@ -482,37 +481,37 @@ namespace Telremex.Data.SqlClient.Conditions {
 			{
 				if(component is SqlSelectColumn || component is SqlValueComponent)
 				{
-					if(component == leftOperand)
+					if(component == leftOperandComponent)
 					{
-						if(leftOperand.Site == null || leftOperand.Site.Container != this)
+						if(leftOperandComponent.Site == null || leftOperandComponent.Site.Container != this)
 						{
-							AddOperand(leftOperand);
+							InsertFirst(leftOperandComponent);
 						}
 					}
 					else
-					if(component == rightOperand)
+					if(component == rightOperandComponent)
 					{
-						if(rightOperand.Site == null || rightOperand.Site.Container != this)
+						if(rightOperandComponent.Site == null || rightOperandComponent.Site.Container != this)
 						{
-							AddRightOperand();
+							InsertAfter(operatorComponent, rightOperandComponent);
 						}
 					}
 					else
 					{
-						if(leftOperand == null)
+						if(leftOperandComponent == null)
 						{
-							leftOperand = component;
-							AddOperand(leftOperand);
+							leftOperandComponent = component;
+							InsertFirst(leftOperandComponent);
 						}
 						else
-						if(rightOperand == null)
+						if(rightOperandComponent == null)
 						{
-							rightOperand = component;
-							AddRightOperand();
+							rightOperandComponent = component;
+							InsertAfter(operatorComponent, rightOperandComponent);
 						}
 						else
 						{
-							SqlUtil.Errors.Arguments.Invalid("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				}
@@ -523,8 +522,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 				}
 				else
 				{
-					SqlUtil.Errors.Arguments.InvalidType("component", this,
-						typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(ComparisonOperatorComponent));
+					ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(ComparisonOperatorComponent));
 				}
 			}
 
@@ -546,7 +544,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 					}
 					catch
 					{
-						SqlUtil.Errors.Columns.Unknown(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					
 					cmp = new Comper(srcColumn, this);
@@ -586,35 +584,34 @@ namespace Telremex.Data.SqlClient.Conditions {
 			{
 				if(component is SqlSelectColumn || component is SqlValueComponent)
 				{
-					if(component == leftOperand)
+					if(component == leftComponent)
 					{
-						if(leftOperand.Site == null || leftOperand.Site.Container != this)
+						if(leftComponent.Site == null || leftComponent.Site.Container != this)
 						{
-							AddOperand(leftOperand);
+							InsertFirst(leftComponent);
 						}
 					}
 					else
 					{
-						if(leftOperand == null)
+						if(leftComponent == null)
 						{
-							leftOperand = component;
-							AddOperand(leftOperand);
+							leftComponent = component;
+							InsertFirst(leftComponent);
 						}
 						else
 						{
-							SqlUtil.Errors.Arguments.Invalid("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				}
 				else
-				if(component is SqlComponent || component is Telremex.Data.Common.InCondition.OperandCollection)
+				if(component is SqlComponent || component is Telremex.Data.Common.SqlContainer)
 				{
 					base.AddComponent(component);
 				}
 				else
 				{
-					SqlUtil.Errors.Arguments.InvalidType("component", this,
-						typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.InCondition.OperandCollection));
+					ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.SqlContainer));
 				}
 			}
 
@@ -640,7 +637,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 					}
 					catch
 					{
-						SqlUtil.Errors.Columns.Unknown(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					
 					cmp = new Comper(srcColumn, container);
@@ -681,37 +678,37 @@ namespace Telremex.Data.SqlClient.Conditions {
 			{
 				if(component is SqlSelectColumn || component is SqlValueComponent)
 				{
-					if(component == leftOperand)
+					if(component == leftComponent)
 					{
-						if(leftOperand.Site == null || leftOperand.Site.Container != this)
+						if(leftComponent.Site == null || leftComponent.Site.Container != this)
 						{
-							AddOperand(leftOperand);
+							InsertFirst(leftComponent);
 						}
 					}
 					else
-					if(component == rightOperand)
+					if(component == rightComponent)
 					{
-						if(rightOperand.Site == null || rightOperand.Site.Container != this)
+						if(rightComponent.Site == null || rightComponent.Site.Container != this)
 						{
-							AddRightOperand();
+							InsertAfter(operatorComponent, rightComponent);
 						}
 					}
 					else
 					{
-						if(leftOperand == null)
+						if(leftComponent == null)
 						{
-							leftOperand = component;
-							AddOperand(leftOperand);
+							leftComponent = component;
+							InsertFirst(leftComponent);
 						}
 						else
-						if(rightOperand == null)
+						if(rightComponent == null)
 						{
-							rightOperand = component;
-							AddRightOperand();
+							rightComponent = component;
+							InsertAfter(operatorComponent, rightComponent);
 						}
 						else
 						{
-							SqlUtil.Errors.Arguments.Invalid("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				}
@@ -722,8 +719,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 				}
 				else
 				{
-					SqlUtil.Errors.Arguments.InvalidType("component", this,
-						typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(SqlComponent));
+					ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(SqlSelectColumn), typeof(SqlValueComponent), typeof(SqlComponent));
 				}
 			}
 
@@ -745,7 +741,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 					}
 					catch
 					{
-						SqlUtil.Errors.Columns.Unknown(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					
 					cmp = new Comper(srcColumn, this);

@@ -29,7 +29,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 		private SqlUpdateTable _table;
 
 		private UpdateWhereProcedure Procedure {
-			get { return base._procedureCommand as UpdateWhereProcedure; }
+			get { return base.complexCondition as UpdateWhereProcedure; }
 		}
 
 		#endregion
@@ -340,39 +340,39 @@ namespace Telremex.Data.SqlClient.Conditions {
 					// Adding a component that already holds a slot does not use up another slot.
 					// It is reattached only when it has no site or is sited in a different
 					// container.
-					if (component == this.LeftOperandComponent) {
-						if (this.LeftOperandComponent.Site == null || this.LeftOperandComponent.Site.Container != this) {
-							this.AttachLeftOperand(this.LeftOperandComponent);
+					if (component == this.leftComponent) {
+						if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this) {
+							this.InsertFirst(this.leftComponent);
 						}
-					} else if (component == this.MinValueComponent) {
-						if (this.MinValueComponent.Site == null || this.MinValueComponent.Site.Container != this) {
-							this.AttachMinValue();
+					} else if (component == this.minComponent) {
+						if (this.minComponent.Site == null || this.minComponent.Site.Container != this) {
+							this.InsertAfter(this.betweenComponent, this.minComponent);
 						}
-					} else if (component == this.MaxValueComponent) {
-						if (this.MaxValueComponent.Site == null || this.MaxValueComponent.Site.Container != this) {
-							this.AttachMaxValue();
+					} else if (component == this.maxComponent) {
+						if (this.maxComponent.Site == null || this.maxComponent.Site.Container != this) {
+							this.InsertAfter(this.andComponent, this.maxComponent);
 						}
 					} else {
 						// A new operand fills the first empty slot in the order left, min, max.
 						// Three successive literals therefore become left operand, lower bound and
 						// upper bound, and a fourth raises CannotAddMore.
-						if (this.LeftOperandComponent == null) {
-							this.LeftOperandComponent = component;
-							this.AttachLeftOperand(this.LeftOperandComponent);
-						} else if (this.MinValueComponent == null) {
-							this.MinValueComponent = component;
-							this.AttachMinValue();
-						} else if (this.MaxValueComponent == null) {
-							this.MaxValueComponent = component;
-							this.AttachMaxValue();
+						if (this.leftComponent == null) {
+							this.leftComponent = component;
+							this.InsertFirst(this.leftComponent);
+						} else if (this.minComponent == null) {
+							this.minComponent = component;
+							this.InsertAfter(this.betweenComponent, this.minComponent);
+						} else if (this.maxComponent == null) {
+							this.maxComponent = component;
+							this.InsertAfter(this.andComponent, this.maxComponent);
 						} else {
-							ExceptionHelper.Sql.Component.CannotAddMore("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				}  else if (component is Telremex.Data.Common.SqlComponent) {
 					base.AddComponent(component);
 				} else {
-					ExceptionHelper.Sql.Component.Unsupported("component", this, new Type[] { typeof(UpdateColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(UpdateColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
 				}
 			}
 			#endregion
@@ -403,7 +403,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 							throw new Exception();
 						}
 					} catch {
-						ExceptionHelper.Sql.Column.NotFoundInTable(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					expressionComponent = new UpdateColumn(tableColumn, this);
 					this.SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);
@@ -537,29 +537,29 @@ namespace Telremex.Data.SqlClient.Conditions {
 				if (
 				   component is UpdateColumn ||
 				   component is SqlValueComponent) {
-					if (component == this.LeftOperandComponent) {
-						if (this.LeftOperandComponent.Site == null || this.LeftOperandComponent.Site.Container != this) {
-							this.AttachLeftOperand(this.LeftOperandComponent);
+					if (component == this.leftOperandComponent) {
+						if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this) {
+							this.InsertFirst(this.leftOperandComponent);
 						}
-					} else if (component == this.RightOperandComponent) {
-						if (this.RightOperandComponent.Site == null || this.RightOperandComponent.Site.Container != this) {
-							this.AttachRightOperand();
+					} else if (component == this.rightOperandComponent) {
+						if (this.rightOperandComponent.Site == null || this.rightOperandComponent.Site.Container != this) {
+							this.InsertAfter(this.operatorComponent, this.rightOperandComponent);
 						}
 					} else {
-						if (this.LeftOperandComponent == null) {
-							this.LeftOperandComponent = component;
-							this.AttachLeftOperand(this.LeftOperandComponent);
-						} else if (this.RightOperandComponent == null) {
-							this.RightOperandComponent = component;
-							this.AttachRightOperand();
+						if (this.leftOperandComponent == null) {
+							this.leftOperandComponent = component;
+							this.InsertFirst(this.leftOperandComponent);
+						} else if (this.rightOperandComponent == null) {
+							this.rightOperandComponent = component;
+							this.InsertAfter(this.operatorComponent, this.rightOperandComponent);
 						} else {
-							ExceptionHelper.Sql.Component.CannotAddMore("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				}  else if (component is Telremex.Data.Common.ComparisonOperatorComponent) {
 					base.AddComponent(component);
 				} else {
-					ExceptionHelper.Sql.Component.Unsupported("component", this, new Type[] { typeof(UpdateColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.ComparisonOperatorComponent) });
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(UpdateColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.ComparisonOperatorComponent) });
 				}
 			}
 			#endregion
@@ -583,7 +583,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 							throw new Exception();
 						}
 					} catch {
-						ExceptionHelper.Sql.Column.NotFoundInTable(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					expressionComponent = new UpdateColumn(tableColumn, this);
 					this.SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);
@@ -637,24 +637,24 @@ namespace Telremex.Data.SqlClient.Conditions {
 				if (
 				   component is UpdateColumn ||
 				   component is SqlValueComponent) {
-					if (component == this.LeftOperandComponent) {
-						if (this.LeftOperandComponent.Site == null || this.LeftOperandComponent.Site.Container != this) {
-							this.AttachLeftOperand(this.LeftOperandComponent);
+					if (component == this.leftComponent) {
+						if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this) {
+							this.InsertFirst(this.leftComponent);
 						}
 					} else {
-						if (this.LeftOperandComponent == null) {
-							this.LeftOperandComponent = component;
-							this.AttachLeftOperand(this.LeftOperandComponent);
+						if (this.leftComponent == null) {
+							this.leftComponent = component;
+							this.InsertFirst(this.leftComponent);
 						} else {
-							ExceptionHelper.Sql.Component.CannotAddMore("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				} else if (
 				   component is Telremex.Data.Common.SqlComponent ||
-				   component is Telremex.Data.Common.InCondition.OperandCollection) {
+				   component is Telremex.Data.Common.SqlContainer) {
 					base.AddComponent(component);
 				} else {
-					ExceptionHelper.Sql.Component.Unsupported("component", this, new Type[] { typeof(UpdateColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent), typeof(Telremex.Data.Common.InCondition.OperandCollection) });
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(UpdateColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent), typeof(Telremex.Data.Common.SqlContainer) });
 				}
 			}
 			#endregion
@@ -682,7 +682,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 							throw new Exception();
 						}
 					} catch {
-						ExceptionHelper.Sql.Column.NotFoundInTable(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					expressionComponent = new UpdateColumn(tableColumn, container);
 					this.SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);
@@ -729,29 +729,29 @@ namespace Telremex.Data.SqlClient.Conditions {
 				if (
 				   component is UpdateColumn ||
 				   component is SqlValueComponent) {
-					if (component == this.LeftOperandComponent) {
-						if (this.LeftOperandComponent.Site == null || this.LeftOperandComponent.Site.Container != this) {
-							this.AttachLeftOperand(this.LeftOperandComponent);
+					if (component == this.leftComponent) {
+						if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this) {
+							this.InsertFirst(this.leftComponent);
 						}
-					} else if (component == this.RightOperandComponent) {
-						if (this.RightOperandComponent.Site == null || this.RightOperandComponent.Site.Container != this) {
-							this.AttachRightOperand();
+					} else if (component == this.rightComponent) {
+						if (this.rightComponent.Site == null || this.rightComponent.Site.Container != this) {
+							this.InsertAfter(this.operatorComponent, this.rightComponent);
 						}
 					} else {
-						if (this.LeftOperandComponent == null) {
-							this.LeftOperandComponent = component;
-							this.AttachLeftOperand(this.LeftOperandComponent);
-						} else if (this.RightOperandComponent == null) {
-							this.RightOperandComponent = component;
-							this.AttachRightOperand();
+						if (this.leftComponent == null) {
+							this.leftComponent = component;
+							this.InsertFirst(this.leftComponent);
+						} else if (this.rightComponent == null) {
+							this.rightComponent = component;
+							this.InsertAfter(this.operatorComponent, this.rightComponent);
 						} else {
-							ExceptionHelper.Sql.Component.CannotAddMore("component", component, this);
+							ExceptionHelper.ThrowComponentExists("component", component, this);
 						}
 					}
 				} else if (component is Telremex.Data.Common.SqlComponent) {
 					base.AddComponent(component);
 				} else {
-					ExceptionHelper.Sql.Component.Unsupported("component", this, new Type[] { typeof(UpdateColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
+					ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(UpdateColumn), typeof(SqlValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
 				}
 			}
 			#endregion
@@ -775,7 +775,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 							throw new Exception();
 						}
 					} catch {
-						ExceptionHelper.Sql.Column.NotFoundInTable(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					expressionComponent = new UpdateColumn(tableColumn, this);
 					this.SqlDbType = SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType);

@@ -443,10 +443,9 @@ namespace Telremex.Data.SqlClient.Conditions
 		/// </summary>
 		protected ComplexCondition ComplexConditionComponent
 		{
-			// Returns null when the last component is not a ComplexCondition. Every condition
-			// method above dereferences this value, so a condition can only be added while the
-			// most recently added component is a complex condition.
-			get { return this.Components.Last as ComplexCondition; }
+			// Returns null when the where's complex condition is not a SqlWhere.ComplexCondition.
+			// Every condition method above dereferences this value.
+			get { return this.complexCondition as ComplexCondition; }
 		}
 
 		/// <summary>
@@ -515,7 +514,7 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				// This compares references, not values. The same object passed again is a no-op.
 				// Two separately boxed equal numbers count as different and rebuild the component.
-				if (this._LeftComponent != value)
+				if (this.leftOperand != value)
 				{
 					// Null is rejected only after the equality check. So a null value stored
 					// earlier would compare equal to a null argument and return without throwing.
@@ -527,19 +526,19 @@ namespace Telremex.Data.SqlClient.Conditions
 					// The raw value is stored before the old component is removed and the new one
 					// is created. If creation throws, the stored value and the component no longer
 					// match.
-					this._LeftComponent = value;
+					this.leftOperand = value;
 				
 					// The old component has to be removed from the container before its
 					// replacement is made. Otherwise both would stay as children and both would be
 					// rendered.
-					if (this.LeftComponent != null)
+					if (this.leftComponent != null)
 					{
-						this.RemoveComponent(this.LeftComponent);
+						this.RemoveComponent(this.leftComponent);
 					}	
 
 					// Which expression is produced depends only on the subclass's
 					// CreateExpressionComponent.
-					this.LeftComponent = this.CreateLeftComponent(value);
+					this.leftComponent = this.CreateLeftComponent(value);
 				}
 			}
 
@@ -551,7 +550,7 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				// Reference comparison: only the same object instance counts as unchanged and
 				// skips the rebuild.
-				if (this._MinComponent != value)
+				if (this.minValue != value)
 				{
 					if (value == null)
 					{
@@ -560,16 +559,16 @@ namespace Telremex.Data.SqlClient.Conditions
 
 					// The value is stored first, then the old component is swapped for a new one,
 					// in the same order as the left operand.
-					this._MinComponent = value;
+					this.minValue = value;
 				
 					// The previous min component is removed so the container never holds two lower
 					// bounds.
-					if (this.MinComponent != null)
+					if (this.minComponent != null)
 					{
-						this.RemoveComponent(this.MinComponent);
+						this.RemoveComponent(this.minComponent);
 					}	
 
-					this.MinComponent = this.CreateMinComponent(value);
+					this.minComponent = this.CreateMinComponent(value);
 				}
 			}
 
@@ -581,23 +580,23 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				// Reference comparison: reassigning the same instance leaves the existing upper
 				// bound in place.
-				if (this._MaxComponent != value)
+				if (this.maxValue != value)
 				{
 					if (value == null)
 					{
 						throw new System.ArgumentNullException("value");
 					}
 
-					this._MaxComponent = value;
+					this.maxValue = value;
 				
 					// The previous max component is removed before the replacement is created, so
 					// only one upper bound stays in the container.
-					if (this.MaxComponent != null)
+					if (this.maxComponent != null)
 					{
-						this.RemoveComponent(this.MaxComponent);
+						this.RemoveComponent(this.maxComponent);
 					}	
 
-					this.MaxComponent = this.CreateMaxComponent(value);
+					this.maxComponent = this.CreateMaxComponent(value);
 				}
 			}
 
@@ -685,7 +684,7 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				// The same instance means no change. A different instance replaces the left
 				// component, and null is refused.
-				if (this._LeftComponent != value)
+				if (this.leftOperand != value)
 				{
 					if (value == null)
 					{
@@ -694,14 +693,14 @@ namespace Telremex.Data.SqlClient.Conditions
 
 					// The order is: store the value, drop the old component, create the new one. A
 					// throw during creation leaves the stored value without a matching component.
-					this._LeftComponent = value;
+					this.leftOperand = value;
 				
-					if (this.LeftComponent != null)
+					if (this.leftOperandComponent != null)
 					{
-						this.RemoveComponent(this.LeftComponent);
+						this.RemoveComponent(this.leftOperandComponent);
 					}	
 
-					this.LeftComponent = this.CreateLeftComponent(value);
+					this.leftOperandComponent = this.CreateLeftComponent(value);
 				}
 			}
 
@@ -713,23 +712,23 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				// Reference equality decides whether the right operand is rebuilt. Equal values in
 				// different boxes still cause a rebuild.
-				if (this._RightComponent != value)
+				if (this.rightOperand != value)
 				{
 					if (value == null)
 					{
 						throw new System.ArgumentNullException("value");
 					}
 
-					this._RightComponent = value;
+					this.rightOperand = value;
 				
 					// The old right component is removed so the comparison keeps exactly one
 					// right-hand child.
-					if (this.RightComponent != null)
+					if (this.rightOperandComponent != null)
 					{
-						this.RemoveComponent(this.RightComponent);
+						this.RemoveComponent(this.rightOperandComponent);
 					}	
 
-					this.RightComponent = this.CreateRightComponent(value);
+					this.rightOperandComponent = this.CreateRightComponent(value);
 				}
 			}
 
@@ -891,23 +890,23 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				// Reference check followed by a null check. Only the left operand is set here; the
 				// list values are handled elsewhere.
-				if (this._LeftComponent != value)
+				if (this.leftValue != value)
 				{
 					if (value == null)
 					{
 						throw new System.ArgumentNullException("value");
 					}
 
-					this._LeftComponent = value;
+					this.leftValue = value;
 				
 					// The old left component is removed first so the IN condition never renders
 					// two left operands.
-					if (this.LeftComponent != null)
+					if (this.leftComponent != null)
 					{
-						this.RemoveComponent(this.LeftComponent);
+						this.RemoveComponent(this.leftComponent);
 					}	
 
-					this.LeftComponent = this.CreateLeftComponent(value);
+					this.leftComponent = this.CreateLeftComponent(value);
 				}
 			}
 
@@ -980,21 +979,21 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				// Reference comparison: the same instance skips the rebuild, and a new non-null
 				// instance replaces the component.
-				if (this._LeftComponent != value)
+				if (this.leftValue != value)
 				{
 					if (value == null)
 					{
 						throw new System.ArgumentNullException("value");
 					}
 
-					this._LeftComponent = value;
+					this.leftValue = value;
 				
-					if (this.LeftComponent != null)
+					if (this.leftComponent != null)
 					{
-						this.RemoveComponent(this.LeftComponent);
+						this.RemoveComponent(this.leftComponent);
 					}	
 
-					this.LeftComponent = this.CreateLeftComponent(value);
+					this.leftComponent = this.CreateLeftComponent(value);
 				}
 			}
 
@@ -1006,23 +1005,23 @@ namespace Telremex.Data.SqlClient.Conditions
 			{
 				// The pattern follows the same rule: reference check, null refused, value stored,
 				// old component removed, new one created.
-				if (this._RightComponent != value)
+				if (this.rightValue != value)
 				{
 					if (value == null)
 					{
 						throw new System.ArgumentNullException("value");
 					}
 
-					this._RightComponent = value;
+					this.rightValue = value;
 				
 					// The old pattern component is removed so only one right operand remains in
 					// the LIKE condition.
-					if (this.RightComponent != null)
+					if (this.rightComponent != null)
 					{
-						this.RemoveComponent(this.RightComponent);
+						this.RemoveComponent(this.rightComponent);
 					}	
 
-					this.RightComponent = this.CreateRightComponent(value);
+					this.rightComponent = this.CreateRightComponent(value);
 				}
 			}
 

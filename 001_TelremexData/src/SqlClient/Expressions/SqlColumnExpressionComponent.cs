@@ -148,7 +148,7 @@ namespace Telremex.Data.SqlClient.Expressions
             {
                 // Any component that is not a ColumnComponent is rejected, as a column expression
                 // has exactly one kind of child.
-                Exceptions.ArgumentOperationInvalid("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -239,7 +239,7 @@ namespace Telremex.Data.SqlClient.Expressions
                         {
                             // The lookup below reads column.Name, so this path depends on
                             // ColumnNotFound throwing.
-                            Exceptions.ColumnNotFound(ColumnSchema.Name);
+                            ExceptionHelper.ThrowColumnNotFound(ColumnSchema.Name);
                         }
                         _tableString = tableComponent.TableString;
                         SetName(column.Name);
@@ -250,7 +250,7 @@ namespace Telremex.Data.SqlClient.Expressions
                         column = tableComponent.Columns[ColumnSchema];
                         if (column == null)
                         {
-                            Exceptions.ColumnNotFound(ColumnSchema.Name);
+                            ExceptionHelper.ThrowColumnNotFound(ColumnSchema.Name);
                         }
                         // Plain table sources render the column name without a prefix.
                         _tableString = String.Empty;

@@ -95,7 +95,7 @@ namespace Telremex.Data.SqlClient.Functions
                     // Only one column collection is allowed; a second, different one throws.
                     if (this.columnCollection != null)
                     {
-                        ContainerErrors.ThrowDuplicatedComponent("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this.columnCollection = component as ColumnCollection;
@@ -105,7 +105,7 @@ namespace Telremex.Data.SqlClient.Functions
             }
             else
             {
-                ContainerErrors.ThrowComponentTypeMismatch("component", component);
+                ExceptionHelper.ThrowTypeMismatch("component", component);
             }
         }
 
@@ -175,7 +175,7 @@ namespace Telremex.Data.SqlClient.Functions
                 // Add throws on a duplicate column, while AddRange skips duplicates silently.
                 if (this.items.Contains(column))
                 {
-                    ContainerErrors.ThrowDuplicatedItem("column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
 
                 // The component adds itself to this collection through its container, so nothing
@@ -211,7 +211,7 @@ namespace Telremex.Data.SqlClient.Functions
                 }
                 else
                 {
-                    ContainerErrors.ThrowComponentTypeMismatch("component", component);
+                    ExceptionHelper.ThrowTypeMismatch("component", component);
                 }
 
                 // The site is set even after a type mismatch, in case the thrower returns.
@@ -231,7 +231,7 @@ namespace Telremex.Data.SqlClient.Functions
                 }
                 catch
                 {
-                    SqlErrors.ThrowTableSchemaMismatch(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
 
                 return table;

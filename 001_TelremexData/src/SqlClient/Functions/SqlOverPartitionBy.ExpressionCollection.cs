@@ -135,8 +135,7 @@ namespace Telremex.Data.SqlClient.Functions
                     _expressions.AddRefKey(value.Value, component);
                 }
                 else
-                    Error.Argument.TypeMismatch("component", this,
-                        new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent) });
+                    ExceptionHelper.ThrowTypeMismatch("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent) });
                 component.Site = CreateSqlSite(component);
                 Changed = true;
             }
@@ -267,7 +266,7 @@ namespace Telremex.Data.SqlClient.Functions
                     }
                     catch
                     {
-                        Error.Column.NotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new SqlOverPartitionBy.ColumnComponent(selectColumn, container);
                 }

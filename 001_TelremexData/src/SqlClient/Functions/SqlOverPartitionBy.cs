@@ -123,7 +123,7 @@ namespace Telremex.Data.SqlClient.Functions
                 }
             }
             else
-                Error.Argument.TypeMismatch("component", component);
+                ExceptionHelper.ThrowTypeMismatch("component", component);
             // The site is created after _expressions is replaced, so later RegisterSql calls from
             // this component pass the identity check.
             component.Site = CreateSqlSite(component);
@@ -140,8 +140,7 @@ namespace Telremex.Data.SqlClient.Functions
         {
             bool retVal = false;
             if (component != null && _expressions == component)
-                Error.Argument.CanNotRemoveObjectFromContainer("component",
-                    component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 
             if (retVal)
             {

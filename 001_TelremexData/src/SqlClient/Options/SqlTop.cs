@@ -163,7 +163,7 @@ namespace Telremex.Data.SqlClient.Options
         {
             if (withTies && !OrderConfirmed)
             {
-                SqlExceptions.ThrowWithTiesNotOrdered(this);
+                ExceptionHelper.ThrowInvalidComponent("WithTies", this);
             }
         }
     }

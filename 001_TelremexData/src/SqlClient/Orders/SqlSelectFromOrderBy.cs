@@ -109,7 +109,7 @@ namespace Telremex.Data.SqlClient.Orders
                 {
                     if (this.columnCollection != null)
                     {
-                        SqlErrors.Generic("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.columnCollection = component as ColumnCollection;
                     component.Site = CreateSqlSite(component);
@@ -118,7 +118,7 @@ namespace Telremex.Data.SqlClient.Orders
             }
             else
             {
-                SqlErrors.Argument("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -374,7 +374,7 @@ namespace Telremex.Data.SqlClient.Orders
                 // in ORDER BY only once regardless of sort order.
                 if (((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)SqlContainerItems).Contains(column))
                 {
-                    SqlErrors.Duplicate("column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
                 // The component is not stored here; its constructor joins it to this container,
                 // which routes it through AddComponent below.
@@ -418,7 +418,7 @@ namespace Telremex.Data.SqlClient.Orders
                 SqlScalarUserDefinedFunctionColumn userDefinedScalarFunctionColumn = this.sqlSchema.FindUserScalarFunction(scalarFunction);
                 if (userDefinedScalarFunctionColumn == null)
                 {
-                    SqlErrors.ArgumentNotFound("scalarFunction", scalarFunction);
+                    ExceptionHelper.ThrowInvalidComponent("scalarFunction", scalarFunction);
                 }
                 // As with Add, constructing the component with this collection as its container is
                 // what registers it.
@@ -442,7 +442,7 @@ namespace Telremex.Data.SqlClient.Orders
                 }
                 else
                 {
-                    SqlErrors.Argument("component", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
                 if (column != null)
                 {
@@ -465,7 +465,7 @@ namespace Telremex.Data.SqlClient.Orders
                 }
                 else
                 {
-                    SqlMemberErrors.MemberNull("ColumnSchema", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
             }
 

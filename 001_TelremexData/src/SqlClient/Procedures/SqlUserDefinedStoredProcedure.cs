@@ -161,7 +161,7 @@ namespace Telremex.Data.SqlClient.Procedures
                 // other type is reported as invalid.
                 ErrorProvider.Errors.ComponentErrors componentErrors = ErrorProvider.Instance.Component;
                 Type[] componentTypes = new Type[] { typeof(SqlUserDefinedStoredProcedure.ParameterCollectionComponent), typeof(SqlValueComponent) };
-                componentErrors.InvalidComponentType(this, componentTypes);
+                ExceptionHelper.ThrowInvalidComponentType("component", this, componentTypes);
             }
         }
 
@@ -298,7 +298,7 @@ namespace Telremex.Data.SqlClient.Procedures
                 // reported, and QualifiedName then falls back to the bare name.
                 if (string.IsNullOrEmpty(this.schemaName))
                 {
-                    ErrorProvider.Instance.Attribute.MissingProperty("SchemaName", method);
+                    ExceptionHelper.ThrowInvalidPropertyValue("attribute", "SchemaName", method, null);
                 }
             }
             this.entityName = schemaInfo.Name;
@@ -375,7 +375,7 @@ namespace Telremex.Data.SqlClient.Procedures
                 }
                 else
                 {
-                    ErrorProvider.Instance.Component.InvalidFieldType(typeof(ReturnTableAttribute), info2.Name, typeof(TableAttribute));
+                    ExceptionHelper.ThrowAttributeNotApplied(typeof(ReturnTableAttribute), info2.Name, typeof(TableAttribute));
                 }
             }
         }
@@ -393,7 +393,7 @@ namespace Telremex.Data.SqlClient.Procedures
                     this.returnValue = info2.FieldInfo.GetValue(dataSchema) as Return;
                     if (this.returnValue == null)
                     {
-                        ErrorProvider.Instance.Component.NullFieldValue(typeof(ReturnScalarAttribute), info2.Name, typeof(Return));
+                        ExceptionHelper.ThrowAttributeNotApplied(typeof(ReturnScalarAttribute), info2.Name, typeof(Return));
                     }
                     else
                     {
@@ -405,7 +405,7 @@ namespace Telremex.Data.SqlClient.Procedures
                 }
                 else
                 {
-                    ErrorProvider.Instance.Component.DuplicateReturn(this);
+                    ExceptionHelper.ThrowInvalidReturn();
                 }
             }
         }
@@ -424,7 +424,7 @@ namespace Telremex.Data.SqlClient.Procedures
                 {
                     ValidationErrors.Argument.EnumValueErrors enumValueErrors = ErrorProvider.Instance.Argument;
                     Enum[] enumValuesePD = new Enum[] { ParameterDirection.Input, ParameterDirection.Output };
-                    enumValueErrors.InvalidEnumValue("item", this.GetSqlContainer(), enumValuesePD);
+                    ExceptionHelper.ThrowArgumentOutOfRange("item", enumValuesePD);
                 }
                 base.Add(item);
             }

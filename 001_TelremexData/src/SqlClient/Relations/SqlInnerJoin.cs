@@ -229,7 +229,7 @@ namespace Telremex.Data.SqlClient.Relations
 			}
 			else
 			{
-				ErrorManager.Instance.ComponentErrors.NotSupportedType("component", this, new Type[] { typeof(SqlSelectTable), typeof(SqlTableUserDefinedFunction), typeof(SqlJoinOn) });
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectTable), typeof(SqlTableUserDefinedFunction), typeof(SqlJoinOn) });
 			}
 		}
 
@@ -402,7 +402,7 @@ namespace Telremex.Data.SqlClient.Relations
 		{
 			if (!mOnComponent.IsActive)
 			{
-				ErrorManager.Instance.ConditionErrors.OnConditionInactive();
+				ExceptionHelper.ThrowInvalidCondition();
 			}
 		}
 	}

@@ -347,7 +347,7 @@ namespace Telremex.Data.SqlClient.Relations
                     typeof(SqlTableUserDefinedFunction),
                     typeof(SqlJoinOn)
                 };
-                ErrorHandler.Current.Component.ReportNotSupported("component", this, supportedTypes);
+                ExceptionHelper.ThrowInvalidComponentType("component", this, supportedTypes);
             }
         }
 
@@ -581,7 +581,7 @@ namespace Telremex.Data.SqlClient.Relations
         {
             if (!m_onCondition.IsActive)
             {
-                ErrorHandler.Current.OnCondition.ReportInactive();
+                ExceptionHelper.ThrowInvalidCondition();
             }
         }
 

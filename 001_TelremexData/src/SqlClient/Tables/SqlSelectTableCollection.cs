@@ -392,7 +392,7 @@ namespace Telremex.Data.SqlClient.Tables
 					// join still gets its own query slot and site below.
 					if (this.dataSchemaCollection.ContainsKey(join.TableComponent.DataSchema))
 					{
-						ErrorHandling.Errors.Collection.DuplicateDataSchema(join.TableComponent.DataSchema, this);
+						ExceptionHelper.ThrowArgumentOutOfRange("dataSchema", join.TableComponent.DataSchema);
 					}
 					else
 					{
@@ -408,7 +408,7 @@ namespace Telremex.Data.SqlClient.Tables
 			}
 			else
 			{
-				ErrorHandling.Errors.Argument.InvalidType("component", this, new Type[] { typeof(SqlSelectTable), typeof(SqlCrossJoin), typeof(SqlInnerJoin), typeof(SqlOuterJoin), typeof(SqlTableUserDefinedFunction) });
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectTable), typeof(SqlCrossJoin), typeof(SqlInnerJoin), typeof(SqlOuterJoin), typeof(SqlTableUserDefinedFunction) });
 			}
 		}
 
@@ -576,7 +576,7 @@ namespace Telremex.Data.SqlClient.Tables
 				// Building needs a first table; PropertyNotSet reports that it is missing.
 				if (this.FirstDataSchema == null || this.firstTableComponent == null)
 				{
-					ErrorHandling.Errors.Operation.PropertyNotSet("FirstDataSchema", this);
+					ExceptionHelper.ThrowArgumentNull("FirstDataSchema");
 				}
 				this.sqlStatements.Clear();
 				this.sqlParameters.Clear();

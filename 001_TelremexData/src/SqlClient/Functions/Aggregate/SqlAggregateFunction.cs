@@ -201,7 +201,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                 {
                     // Only one argument is allowed: adding a second, different one raises an error
                     // instead of replacing the first.
-                    ExceptionThrower.Component.ComponentCollectionLimitExceed("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 sqlParameterComponent = component;
                 component.Site = CreateSqlSite(component);
@@ -240,7 +240,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                 }
                 if (returnComponent != null)
                 {
-                    ExceptionThrower.Component.ComponentCollectionLimitExceed("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 returnComponent = (component as ReturnColumnComponent);
                 component.Site = CreateSqlSite(component);
@@ -248,7 +248,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
             }
             else
             {
-                ExceptionThrower.Component.ComponentCollectionSupportedTypes("component", this, new Type[] { typeof(SqlColumnExpressionComponent), typeof(SqlValueComponent), typeof(SqlOver), typeof(ReturnColumnComponent) });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlColumnExpressionComponent), typeof(SqlValueComponent), typeof(SqlOver), typeof(ReturnColumnComponent) });
             }
         }
 
@@ -267,7 +267,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                 // cannot be removed; only the OVER component can.
                 if ((sqlParameterComponent == component) || (returnComponent == component))
                 {
-                    ExceptionThrower.Component.ComponentCantBeRemoved("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
                 else if (sqlOverComponent == component)
                 {
@@ -410,7 +410,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                 {
                     if (!(component is TableComponent))
                     {
-                        ExceptionThrower.Build.ColumnTableNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                         return;
                     }
                     new SqlColumnExpressionComponent(component as TableComponent, column, this);
@@ -435,7 +435,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
             }
             else
             {
-                ExceptionThrower.Build.ComponentCollectionLimitExceedTypeOf("Return", typeof(Column));
+                ExceptionHelper.ThrowInvalidReturn();
             }
         }
 
@@ -477,7 +477,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
         {
             if (Over.Order.HasOrders)
             {
-                ExceptionThrower.Build.BuildOrderByNotSupport();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
         }
 

@@ -45,7 +45,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
 
                 if (isCorrectVersion && dbVersion < SqlServerVersion.Sql2005)
                 {
-                    SqlFunctionVersionGuard.ThrowVersionNotSupported(this, SqlServerVersion.Sql2005);
+                    ExceptionHelper.ThrowVersionNotSupported(this, SqlServerVersion.Sql2005);
                 }
             }
         }

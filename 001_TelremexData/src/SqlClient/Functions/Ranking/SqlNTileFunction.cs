@@ -74,7 +74,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                 // NTILE needs SQL Server 2005 or later; any lower known version throws.
                 if (needCheck && version < SqlServerVersion.Sql2005)
                 {
-                    SqlErrors.ThrowVersionNotSupported(this, SqlServerVersion.Sql2005);
+                    ExceptionHelper.ThrowVersionNotSupported(this, SqlServerVersion.Sql2005);
                 }
             }
         }

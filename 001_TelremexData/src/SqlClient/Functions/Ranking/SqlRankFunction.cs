@@ -35,7 +35,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking{
 
                 // RANK is only allowed on SQL Server 2005 or later.
                 if(result && version<SqlServerVersion.Sql2005){
-                    ExceptionHelper.ThrowNotSupportedFunction(this,SqlServerVersion.Sql2005);
+                    ExceptionHelper.ThrowVersionNotSupported(this, SqlServerVersion.Sql2005);
                 }
             }
         }
@@ -70,7 +70,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking{
                 // ROW_NUMBER is only allowed on SQL Server 2005 or later; an unreadable version is
                 // not rejected.
                 if(result && version<SqlServerVersion.Sql2005){
-                    ExceptionHelper.ThrowNotSupportedFunction(this,SqlServerVersion.Sql2005);
+                    ExceptionHelper.ThrowVersionNotSupported(this, SqlServerVersion.Sql2005);
                 }
             }
         }

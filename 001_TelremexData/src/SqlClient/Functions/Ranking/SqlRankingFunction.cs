@@ -190,8 +190,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                 }
                 else
                 {
-                    if (sqlValue != null) ExceptionHelpers.Throw.Component.ComponentHasBeenUsed(
-                        "component", component, this);
+                    if (sqlValue != null) ExceptionHelper.ThrowComponentExists("component", component, this);
                     sqlValue = component;
                     component.Site = CreateSqlSite(component);
                     this.Changed = true;
@@ -227,8 +226,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                 }
                 else
                 {
-                    if (sqlReturn != null) ExceptionHelpers.Throw.Component.ComponentHasBeenUsed(
-                        "component", component, this);
+                    if (sqlReturn != null) ExceptionHelper.ThrowComponentExists("component", component, this);
                     sqlReturn = (SqlSelectColumn)component;
                     component.Site = CreateSqlSite(component);
                     this.Changed = true;
@@ -236,8 +234,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
             }
             else
             {
-                ExceptionHelpers.Throw.Component.InvalidComponentType(
-                    "component", this, types);
+                ExceptionHelper.ThrowInvalidComponentType("component", this, types);
             }
         }
 
@@ -257,8 +254,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                 // component can be detached, and it is recreated lazily on next access.
                 if ((sqlValue == component) || (sqlReturn == component))
                 {
-                    ExceptionHelpers.Throw.Component.ComponentCanNotBeUnused(
-                        "component", component, this);
+                    ExceptionHelper.ThrowComponentNotFound(this);
                 }
                 else if (sqlOver == component)
                 {
@@ -425,7 +421,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
             }
             else
             {
-                ExceptionHelpers.Throw.Member.MemberCannotBeNull("Return");
+                ExceptionHelper.ThrowArgumentNull("Return");
             }
         }
 
@@ -451,7 +447,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
         {
             if (!Over.IsValid)
             {
-                ExceptionHelpers.Throw.Function.InvalidOver(this);
+                ExceptionHelper.ThrowInvalidComponent("Over", this);
             }
         }
 

@@ -108,7 +108,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             }
             else 
             {
-                Telremex.Diagnostics.Errors.InvalidComponentType.Handle(this, new Type[] { typeof(ParameterCollectionComponent), typeof(Telremex.Data.SqlClient.Common.SqlValueComponent) });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(ParameterCollectionComponent), typeof(Telremex.Data.SqlClient.Common.SqlValueComponent) });
             }
         }
 
@@ -261,7 +261,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                 this.schemaName = attribute.SchemaName;
                 if (string.IsNullOrEmpty(this.schemaName))
                 {
-                    Telremex.Diagnostics.Errors.MissingAttributeValue.Report("SchemaName", attribute);
+                    ExceptionHelper.ThrowInvalidPropertyValue("attribute", "SchemaName", attribute, null);
                 }
             }
             this.functionName = function.Name;
@@ -316,7 +316,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             {
                 if (item.ParameterDirection != ParameterDirection.Input)
                 {
-                    Telremex.Diagnostics.Errors.InvalidArgumentValue.Throw("item", this.GetSqlContainer(), ParameterDirection.Input);
+                    ExceptionHelper.ThrowArgumentOutOfRange("item", ParameterDirection.Input);
                 }
                  base.Add(item);
             }

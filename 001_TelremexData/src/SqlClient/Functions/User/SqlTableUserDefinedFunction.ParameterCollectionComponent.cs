@@ -43,7 +43,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                 if (item.ParameterDirection != ParameterDirection.Input)
                 {
                     // Non-input parameters are reported; the call below still adds the item.
-                    DEBUG.Errors.Parameter.InvalidDirection("item", GetSqlContainer(), ParameterDirection.Input);
+                    ExceptionHelper.ThrowArgumentOutOfRange("item", ParameterDirection.Input);
                 }
                 base.Add(item);
             }
@@ -76,7 +76,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                         // unsupported and fall through to the base expression.
                         if (udf.IsLatestSqlClient)
                         {
-                            DEBUG.Errors.Sql.ColumnNotSupported(column.Name);
+                            ExceptionHelper.ThrowInvalidColumn("column", column.Name);
                         }
                         else
                         {
@@ -91,7 +91,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                                 return new SqlColumnExpressionComponent(source as TableComponent,
                                     column, this);
                             }
-                            DEBUG.Errors.Sql.ColumnNotFound(column.Name);
+                            ExceptionHelper.ThrowColumnNotFound(column.Name);
                         }
                     }
                     else if (param.Value is SqlColumnExpressionComponent)

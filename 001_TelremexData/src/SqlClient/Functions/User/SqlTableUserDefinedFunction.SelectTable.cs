@@ -135,7 +135,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                                                 columns.Clear();
                                                 break;
                                             }
-                                            DEBUG.Errors.Sql.InvalidColumnField(field.FieldInfo.Name);
+                                            ExceptionHelper.ThrowInvalidColumn("field", field.FieldInfo.Name);
                                         }
                                     }
                                 }
@@ -143,8 +143,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                             }
                             else
                             {
-                                DEBUG.Errors.Sql.MissingAttribute(typeof(ReturnTableAttribute),
-                                    field.Name, typeof(TableAttribute));
+                                ExceptionHelper.ThrowAttributeNotApplied(typeof(ReturnTableAttribute), field.Name, typeof(TableAttribute));
                             }
                         }
                     }
@@ -152,14 +151,14 @@ namespace Telremex.Data.SqlClient.Functions.User
                     {
                         SqlTableUserDefinedFunction function =
                             GetSqlContainer() as SqlTableUserDefinedFunction;
-                        DEBUG.Errors.Sql.InvalidReturnTable(function);
+                        ExceptionHelper.ThrowInvalidReturn();
                     }
                 }
                 else if (fields.Count > 0)
                 {
                     SqlTableUserDefinedFunction function =
                         GetSqlContainer() as SqlTableUserDefinedFunction;
-                    DEBUG.Errors.Sql.InvalidReturnTable(function);
+                    ExceptionHelper.ThrowInvalidReturn();
                 }
             }
             /// <summary>

@@ -253,8 +253,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             }
             else
             {
-                DEBUG.Errors.Sql.InvalidComponent(this,
-                    new Type[] { typeof(ParameterCollectionComponent), typeof(SelectTable) });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(ParameterCollectionComponent), typeof(SelectTable) });
             }
         }
         /// <summary>
@@ -429,7 +428,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                 // with the unqualified name.
                 if (string.IsNullOrEmpty(m_SchemaName))
                 {
-                    DEBUG.Errors.Attribute.MissingProperty("SchemaName", targetAttribute);
+                    ExceptionHelper.ThrowInvalidPropertyValue("attribute", "SchemaName", targetAttribute, null);
                 }
             }
             m_UDFName = attribute.Name;
