@@ -880,9 +880,8 @@ namespace Telremex.Data.SqlClient
             if (this.GetSqlSite() != null)
             {
                 ISqlMapper mapper = this.GetSqlSite().Mapper;
-                this.GetDataFactory().TableFactory.InitializeTableColumns(
-                    dataSchema, mapper.ProviderName,
-                    mapper.ConnectionString);
+                this.GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                this.GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
             return;
         }

@@ -75,7 +75,8 @@ namespace Telremex.Data.SqlClient
             if (GetSqlSite() != null)
             {
                 ISqlMapper mapper = GetSqlSite().Mapper;
-                GetDataFactory().TableFactory.RegisterMapping(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
         }
 
@@ -106,7 +107,8 @@ namespace Telremex.Data.SqlClient
                 // SqlSite must be set before any component is created; the mapping is registered
                 // only when a site was produced.
                 ISqlMapper mapper = GetSqlSite().Mapper;
-                GetDataFactory().TableFactory.RegisterMapping(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
         }
 
@@ -141,9 +143,9 @@ namespace Telremex.Data.SqlClient
             int _recordsAffected = -1;
 
             // With no columns chosen, every mapped column is inserted.
-            if (_columns.Count < 1)
+            if (((IColumnCollection)_columns).Count < 1)
             {
-                _columns.AddAll();
+                _columns.All();
             }
 
             if (MapperSqlBuilder())
@@ -641,7 +643,7 @@ namespace Telremex.Data.SqlClient
             ValidateDataSchema(dataSchema);
 
             object target = _table.DataSchema;
-            System.Collections.Generic.Dictionary<string, ColumnFieldInfo> fields = GetDataFactory().TableFactory.GetColumnFields(dataSchema);
+            System.Collections.Generic.Dictionary<string, ColumnFieldInfo> fields = GetDataFactory().TableFactory.GetColumnFieldInfos(dataSchema);
 
             ColumnFieldInfo fieldInfo = null;
             Column sourceColumn = null;
@@ -671,7 +673,7 @@ namespace Telremex.Data.SqlClient
             // it shares fields.
             if (!_table.DataSchema.GetType().Equals(dataSchema.GetType()))
             {
-                ExceptionHelper.ThrowInvalidComponentType("dataSchema", dataSchema);
+                ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
             }
         }
 

@@ -133,7 +133,7 @@ namespace Telremex.Data.SqlClient
                                     dataView.Rows.Add(dataRow);
                                     for (int index = 0; index < dataReader.FieldCount; index++)
                                     {
-                                        dataRow.ItemArray.Add(dataReader.GetValue(index));
+                                        dataRow.columnValues.Add(dataReader.GetValue(index));
                                     }
                                 }
                             }
@@ -339,7 +339,7 @@ namespace Telremex.Data.SqlClient
                 result = ((ISqlComponent)column).SqlBuilder();
                 if (result)
                 {
-                    Telremex.Data.Common.ISqlContainer container = GetSqlContainer();
+                    Telremex.Data.ISqlContainer container = GetSqlContainer();
                     sqlBuilder.Add("SELECT");
                     sqlBuilder.Add(commandData.SqlText);
                     parameters.AddRange(commandData.Parameters);

@@ -296,8 +296,8 @@ namespace Telremex.Data.SqlClient
 
             // With no columns chosen, every column is added before the view is built, so the view
             // schema and the SELECT list come from the same collection.
-            if (_columns.Count < 1)
-                _columns.AddAll();
+            if (((IColumnCollection)_columns).Count < 1)
+                _columns.All();
 
             ProviderName pn = ((ISqlMapper)this).ProviderName;
             DataView dv = new DataView(pn, _columns.Schema, ConnectionString);
@@ -334,7 +334,7 @@ namespace Telremex.Data.SqlClient
 
                                     for (Int32 i = 0; i < dr.FieldCount; i++)
                                     {
-                                        dataRow.Items.Add(dr.GetValue(i));
+                                        dataRow.columnValues.Add(dr.GetValue(i));
                                     }
                                 }
                             }
@@ -961,7 +961,7 @@ namespace Telremex.Data.SqlClient
             Telremex.Data.SqlClient.Functions.Aggregate.SqlAggregateFunction sqlAggregateFunction = null;
             Collection<Column> groupByColumns = new Collection<Column>();
 
-            foreach (ISqlComponent sqlComponent in Columns.Components)
+            foreach (ISqlComponent sqlComponent in ((ISqlContainer)Columns).Components)
             {
                 // Scalar user-defined function columns are never checked against GROUP BY.
                 if (sqlComponent is SqlScalarUserDefinedFunctionColumn)
@@ -971,7 +971,7 @@ namespace Telremex.Data.SqlClient
                     sqlAggregateFunction = sqlComponent as SqlAggregateFunction;
 
                     // A single aggregating function is enough to switch the check on.
-                    if (sqlAggregateFunction.HasAggregateColumn)
+                    if (!sqlAggregateFunction.HasOver)
                     {
                         if (!isAggregateFunction)
                             isAggregateFunction = true;
@@ -980,8 +980,8 @@ namespace Telremex.Data.SqlClient
                     {
                         // An aggregate that does not aggregate its column is treated as a plain
                         // column reference, together with its OVER partition columns.
-                        if (sqlAggregateFunction.ColumnSchema is Column)
-                            groupByColumns.Add(sqlAggregateFunction.ColumnSchema as Column);
+                        if (sqlAggregateFunction.Parameter is Column)
+                            groupByColumns.Add(sqlAggregateFunction.Parameter as Column);
 
                         foreach (Object partitionColumn in sqlAggregateFunction.Over.Partition.Expressions)
                         {

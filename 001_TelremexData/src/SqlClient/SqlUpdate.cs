@@ -675,7 +675,8 @@ namespace Telremex.Data.SqlClient
             if (this.GetSqlSite() != null)
             {
                 ISqlMapper mapper = this.GetSqlSite().Mapper;
-                this.GetDataFactory().TableFactory.RegisterDataSchema(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                this.GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                this.GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
         }
         #endregion

@@ -32,7 +32,7 @@ namespace Telremex.Data.SqlClient.Columns
 		/// <param name="table">表</param>
 		/// <param name="container">容器实例</param>
 		internal SqlInsertAll(SqlInsertTable table, ISqlContainer container) : 
-				base(Column.CreateEmpty(), table, container)
+				base(new Column(), table, container)
 		{
 			// The name goes through SetName, so QuotedName would give "[*]", but this type never
 			// registers it.

@@ -137,7 +137,7 @@ namespace Telremex.Data.SqlClient.Columns
 		{
 			// Virtual, so a subclass override runs before the subclass constructor body has
 			// executed.
-			uniqueKey = DataFactories.NewUniqueKey();
+			uniqueKey = UniqueNames.Parameter.Next();
 		}
 	}
 }

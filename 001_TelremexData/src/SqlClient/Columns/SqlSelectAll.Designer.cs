@@ -26,7 +26,7 @@ namespace Telremex.Data.SqlClient.Columns
         /// <param name="table">Select语句的表对象</param>
         /// <param name="container">SQL容器</param>
         internal SqlSelectAll(Tables.SqlSelectTable table, ISqlContainer container)
-            : base(Column.CreateColumnSchema(), table, container)
+            : base(new Column(), table, container)
         {
             InitializeSqlDesigner2();
         }
@@ -50,10 +50,10 @@ namespace Telremex.Data.SqlClient.Columns
             bool result = false;
             if (Changed)
             {
-                Telremex.Data.Common.ISqlContainer container = GetSqlContainer();
+                Telremex.Data.ISqlContainer container = GetSqlContainer();
                 if (container != null)
                 {
-                    container.RegisterSql(this, SelectAllText);
+                    container.RegisterSql(this, Name);
                 }
                 result = true;
                 Changed = false;
@@ -84,7 +84,7 @@ namespace Telremex.Data.SqlClient.Columns
                 if (this.Table == null)
                 {
                     ColumnCollections.Clear();
-                    foreach (Telremex.Data.SqlClient.Tables.SqlSelectTable anyTable in ColumnCollections.AnyTables)
+                    foreach (Telremex.Data.SqlClient.Tables.SqlSelectTable anyTable in ColumnCollections.Tables)
                     {
                         ColumnCollections.AddRange(anyTable.Columns.Schema);
                     }

@@ -95,7 +95,7 @@ namespace Telremex.Data.SqlClient.Columns {
             if (Table != null) {
                 // A table-qualified name, for example "[T].[Id]", keeps the column unambiguous
                 // when several tables share a column name.
-                return string.Format("[{0}].[{1}]", Table.sqlTableName, Name);
+                return string.Format("[{0}].[{1}]", Table.Schema, Name);
             } else {
                 return string.Format("[{0}]", Name);
             }
@@ -110,7 +110,7 @@ namespace Telremex.Data.SqlClient.Columns {
                 // Generated alias without a custom name: table "T", column "Id", UniqueID 7 gives
                 // "T.Id.7". The dots sit inside one bracketed name, so SQL Server reads it as a
                 // single identifier rather than a multipart reference.
-                return string.Format("{0}.{1}.{2}", Table.sqlTableName, Name, ColumnSchema.UniqueID);
+                return string.Format("{0}.{1}.{2}", Table.Schema, Name, ColumnSchema.UniqueID);
             } else {
                 return string.Format("{0}.{1}", Name, ColumnSchema.UniqueID);
             }

@@ -56,6 +56,20 @@ namespace Telremex.Data.SqlClient.Columns
             get { foreach( var pair in this.dict ) { yield return pair.Value.ColumnComponent; } }
         }
 
+        /// <summary>Gets the connection string mapped on the first user-defined scalar function column; empty when there is none.</summary>
+        internal string GetDefaultConnectionString()
+        {
+            foreach( var pair in this.dict )
+            {
+                ScalarUserDefinedFunction function = pair.Value.SqlComponent as ScalarUserDefinedFunction;
+                if( function != null && !string.IsNullOrEmpty( function.ConnectionString ) )
+                {
+                    return function.ConnectionString;
+                }
+            }
+            return string.Empty;
+        }
+
         #endregion
         #region Public methods
 

@@ -459,14 +459,14 @@ namespace Telremex.Data.SqlClient.Columns
             else if (component is SqlScalarUserDefinedFunctionColumn)
             {
                 SqlScalarUserDefinedFunctionColumn function = component as SqlScalarUserDefinedFunctionColumn;
-                column = function.ReturnColumn.ColumnSchema;
+                column = function.ReturnComponent.ColumnSchema;
                 item = new ContainerItem();
                 item.SqlComponent = component;
             }
             else if (component is SqlRankingFunction)
             {
                 SqlRankingFunction function = component as SqlRankingFunction;
-                column = function.ReturnColumn.ColumnSchema;
+                column = function.ReturnComponent.ColumnSchema;
                 item = new ContainerItem();
                 item.SqlComponent = component;
             }
@@ -741,11 +741,11 @@ namespace Telremex.Data.SqlClient.Columns
             {
                 if (this._isAll)
                 {
-                    foreach (KeyValuePair<object, SqlSelectTableCollection.SqlSelectTableItem> tableItem in e.NewItems)
+                    foreach (KeyValuePair<object, SqlSelectTableCollection.TableDataSet> tableItem in e.NewItems)
                     {
-                        if (tableItem.Value.SelectTable != null)
+                        if (tableItem.Value.tableComponent != null)
                         {
-                            this.AddRange(tableItem.Value.SelectTable.Columns.Schema);
+                            this.AddRange(tableItem.Value.tableComponent.Columns.Schema);
                         }
                     }
                 }
@@ -758,9 +758,9 @@ namespace Telremex.Data.SqlClient.Columns
                 List<Column> columnList = new List<Column>();
                 List<Column> removeList = new List<Column>();
 
-                foreach (KeyValuePair<object, SqlSelectTableCollection.SqlSelectTableItem> tableItem in e.OldItems)
+                foreach (KeyValuePair<object, SqlSelectTableCollection.TableDataSet> tableItem in e.OldItems)
                 {
-                    foreach (Column column in tableItem.Value.SelectTable.Columns.Schema)
+                    foreach (Column column in tableItem.Value.tableComponent.Columns.Schema)
                     {
                         columnList.Add(column);
                     }
@@ -770,7 +770,7 @@ namespace Telremex.Data.SqlClient.Columns
                 {
                     foreach (Column column in this._columns.Keys)
                     {
-                        if (columnList.Contains(column.Source))
+                        if (columnList.Contains(column))
                         {
                             removeList.Add(column);
                         }
@@ -813,12 +813,12 @@ namespace Telremex.Data.SqlClient.Columns
                 else if (this.SqlComponent is SqlScalarUserDefinedFunctionColumn)
                 {
                     SqlScalarUserDefinedFunctionColumn function = this.SqlComponent as SqlScalarUserDefinedFunctionColumn;
-                    result = function.ReturnColumn;
+                    result = function.ReturnComponent;
                 }
                 else if (this.SqlComponent is SqlRankingFunction)
                 {
                     SqlRankingFunction function = this.SqlComponent as SqlRankingFunction;
-                    result = function.ReturnColumn;
+                    result = function.ReturnComponent;
                 }
 
                 return result;

@@ -21,7 +21,7 @@ namespace Telremex.Data.SqlClient.Columns
         /// </summary>
         internal SqlUpdateAll(SqlUpdateTable table, ISqlContainer sqlContainer)
             : base(
-            Column.CreateAll(), 
+            new Column(), 
             table, 
             sqlContainer) 
         {

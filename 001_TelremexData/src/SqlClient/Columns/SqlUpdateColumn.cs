@@ -128,7 +128,7 @@ namespace Telremex.Data.SqlClient.Columns
             sqlBuilder = new SqlTextBuilder();
             // Drawn once per instance, giving each column its own parameter name that never
             // changes on rebuilds.
-            paramName = DataFactories.CreateRandomString();
+            paramName = UniqueNames.Parameter.Next();
         }
     }
 }

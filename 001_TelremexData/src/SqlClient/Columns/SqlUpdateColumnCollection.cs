@@ -317,6 +317,21 @@ namespace Telremex.Data.SqlClient.Columns {
 			this.itemCollection.Clear();
 			this.AddRange(this.table.Columns.Schema);
 		}
+
+		/// <summary>
+		/// The value part of "column = value" for a column: the parameter marker as text and one
+		/// SqlParameter holding the column's value (DBNull for null).
+		/// </summary>
+		internal CommandData SqlValue(SqlUpdateColumn column, string paramName) {
+			CommandData data = new CommandData();
+			System.Data.SqlClient.SqlParameter parameter = new System.Data.SqlClient.SqlParameter(
+				SqlDataFactory.Instance.GetParameterName(paramName),
+				SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType));
+			parameter.Value = column.Value == null ? DBNull.Value : column.Value;
+			data.SqlText = SqlDataFactory.Instance.GetParameterMarker(paramName);
+			data.Parameters.Add(parameter);
+			return data;
+		}
 		#endregion
 	}
 }

@@ -14,7 +14,7 @@ namespace Telremex.Data.SqlClient.Common
         /// </summary>
         /// <param name="函数对象">函数对象</param>
         /// <returns></returns>
-        internal FunctionAttribute dataSchema ( object 函数对象 )
+        internal FunctionAttribute GetFunctionAttribute ( object 函数对象 )
         {
             if ( 函数对象 == null )
                 throw new ArgumentNullException ( "dataSchema" );

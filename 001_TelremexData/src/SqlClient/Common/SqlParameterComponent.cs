@@ -73,7 +73,7 @@ namespace Telremex.Data.SqlClient.Common{
                 ISqlContainer container = GetSqlContainer();
 
                 // Default parameters emit the DEFAULT keyword and register no SqlParameter.
-                if(this.IsDefault){
+                if(this.IsNull){
                     if(container != null){
                         container.RegisterSql(this,"DEFAULT");
                     }
@@ -135,11 +135,11 @@ namespace Telremex.Data.SqlClient.Common{
                 _name = this.Parameter.Name;
             }
             else{
-                _name = SqlContainer.GetRandomCode();
+                _name = UniqueNames.Parameter.Next();
             }
             
             parameterName   = this.SqlDataFactory.GetParameterName(_name);
-            sqlName         = GetDataFactory().GetSqlName(_name);
+            sqlName         = GetDataFactory().GetParameterMarker(_name);
         }
     }
 }

@@ -90,12 +90,12 @@ namespace Telremex.Data.SqlClient.Common
 
 			if (sqlValue != null)
 			{
-				this.value = sqlValue.InnerValue;
+				this._value = sqlValue.InnerValue;
 				sqlParameter.Value = Value == null ? DBNull.Value : Value;
 			}
-			else if (this.value != value)
+			else if (this._value != value)
 			{
-				this.value = value;
+				this._value = value;
 				Changed = true;
 			}
 		}
@@ -194,9 +194,9 @@ namespace Telremex.Data.SqlClient.Common
 		{
 			base.InitInstance();
 
-			variableName = DataFactories.AllocateVariableName();
+			variableName = UniqueNames.Parameter.Next();
 			idPrefix = SqlFactory.GetParameterName(variableName);
-			sqlName = SqlFactory.GetVariableSql(variableName);
+			sqlName = SqlFactory.GetParameterMarker(variableName);
 		}
 	}
 }

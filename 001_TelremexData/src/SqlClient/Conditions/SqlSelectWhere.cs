@@ -251,7 +251,7 @@ namespace Telremex.Data.SqlClient.Conditions {
 				        ICondition contCond = null;
                         Column column = null;
 
-				        foreach (ISqlComponent item in Components.Keys)
+				        foreach (ISqlComponent item in components.Keys)
 				        {
 				            if (item is ICondition)
 				            {

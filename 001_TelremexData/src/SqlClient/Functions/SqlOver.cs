@@ -85,7 +85,7 @@ namespace Telremex.Data.SqlClient.Functions
         {
             get
             {
-                return this.partitionBy != null && this.partitionBy.CanBuild;
+                return this.partitionBy != null && this.partitionBy.HasExpression;
             }
         }
 
@@ -93,7 +93,7 @@ namespace Telremex.Data.SqlClient.Functions
         {
             get
             {
-                return this.orderBy != null && this.orderBy.CanBuild;
+                return this.orderBy != null && this.orderBy.HasColumns;
             }
         }
 
@@ -217,8 +217,7 @@ namespace Telremex.Data.SqlClient.Functions
             }
             else
             {
-                ComponentExceptions exceptions = ExceptionManager.Default.Components;
-                exceptions.ThrowInvalidComponentType("component", this, new Type[]
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[]
                 {
                     typeof(SqlOverPartitionBy),
                     typeof(SqlOverOrderBy)

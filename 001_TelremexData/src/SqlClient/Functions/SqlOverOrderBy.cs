@@ -83,7 +83,7 @@ namespace Telremex.Data.SqlClient.Functions
             {
                 // Re-adding the collection already held only refreshes its site when it is missing
                 // or belongs to another container; it is not counted as a duplicate.
-                if (component == this.columnCollection)
+                if (component == this.m_Columns)
                 {
                     if (component.Site == null || component.Site.Container != this)
                     {
@@ -93,12 +93,12 @@ namespace Telremex.Data.SqlClient.Functions
                 else
                 {
                     // Only one column collection is allowed; a second, different one throws.
-                    if (this.columnCollection != null)
+                    if (this.m_Columns != null)
                     {
                         ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
-                    this.columnCollection = component as ColumnCollection;
+                    this.m_Columns = component as ColumnCollection;
                     component.Site = this.CreateSqlSite(component);
                     this.Changed = true;
                 }
@@ -116,7 +116,7 @@ namespace Telremex.Data.SqlClient.Functions
         protected override void CreateColumnCollection()
         {
             // The new collection registers itself with this container through its site, which
-            // reaches AddComponent and sets columnCollection; the result is not assigned here.
+            // reaches AddComponent and sets m_Columns; the result is not assigned here.
             new ColumnCollection(this.tables, this);
         }
 
@@ -173,7 +173,7 @@ namespace Telremex.Data.SqlClient.Functions
             public override void Add(Column column, SortOrder order)
             {
                 // Add throws on a duplicate column, while AddRange skips duplicates silently.
-                if (this.items.Contains(column))
+                if (this.m_List.Contains(column))
                 {
                     ExceptionHelper.ThrowColumnExists("column");
                 }
@@ -188,7 +188,7 @@ namespace Telremex.Data.SqlClient.Functions
             {
                 foreach (Column column in columns)
                 {
-                    if (!this.items.Contains(column))
+                    if (!this.m_List.Contains(column))
                     {
                         // Columns added through AddRange always sort ascending.
                         new ColumnComponent(column, this.GetTable(column), this);
@@ -205,8 +205,8 @@ namespace Telremex.Data.SqlClient.Functions
                     containerItem.SqlComponent = component;
                     // Items are keyed by the column schema, so one column can appear only once in
                     // the list.
-                    this.items.Add(columnComponent.ColumnSchema, containerItem);
-                    this.items.AddRefKey(columnComponent.ColumnSchema, component);
+                    this.m_List.Add(columnComponent.ColumnSchema, containerItem);
+                    this.m_List.AddRefKey(columnComponent.ColumnSchema, component);
 
                 }
                 else
@@ -245,11 +245,11 @@ namespace Telremex.Data.SqlClient.Functions
                     List<Column> columns = new List<Column>();
                     List<Column> removeColumns = new List<Column>();
 
-                    foreach (KeyValuePair<object, SqlSelectTableCollection.TableItem> item in e.OldItems)
+                    foreach (KeyValuePair<object, SqlSelectTableCollection.TableDataSet> item in e.OldItems)
                     {
                         // Gathers every schema column of each removed table, so any ORDER BY
                         // column sourced from them can be found.
-                        foreach (Column column in item.Value.Table.Columns.Schema)
+                        foreach (Column column in item.Value.tableComponent.Columns.Schema)
                         {
                             columns.Add(column);
                         }
@@ -257,7 +257,7 @@ namespace Telremex.Data.SqlClient.Functions
 
                     if (columns.Count > 0)
                     {
-                        foreach (Column column in this.items.Keys)
+                        foreach (Column column in this.m_List.Keys)
                         {
                             // Matches on SourceColumn, so aliased or derived columns over a
                             // removed table are dropped too.
@@ -344,17 +344,17 @@ namespace Telremex.Data.SqlClient.Functions
                 {
                     ISqlContainer container = this.GetSqlContainer();
 
-                    this.sqlParts.Clear();
+                    this._Sql.Clear();
                     // Produces text such as "[t].[Name] ASC"; the column comes before the
                     // direction as ORDER BY syntax requires.
-                    this.sqlParts.Add(this.ColumnString);
-                    this.sqlParts.Add(this.GetOrderString());
+                    this._Sql.Add(this.sqlColumnName);
+                    this._Sql.Add(this.GetOrderString());
 
                     // A component without a container still builds its parts and clears Changed,
                     // but registers nothing.
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.sqlParts.ToString());
+                        container.RegisterSql(this, this._Sql.ToString());
                     }
 
                     result = true;

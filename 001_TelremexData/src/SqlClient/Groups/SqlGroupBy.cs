@@ -112,7 +112,7 @@ namespace Telremex.Data.SqlClient.Groups
                 {
                     if (this.columns != null)
                     {
-                        throw new ArgumentException(DataResources.SqlComponentAlreadyExist, "component");
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.columns = component as SqlGroupBy.ColumnCollection;
                     component.Site = this.CreateSqlSite(component);
@@ -129,7 +129,7 @@ namespace Telremex.Data.SqlClient.Groups
                 {
                     if (this.sqlHaving != null)
                     {
-                        throw new ArgumentException(DataResources.SqlComponentAlreadyExist, "component");
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.sqlHaving = component as SqlHaving;
                     component.Site = this.CreateSqlSite(component);
@@ -142,7 +142,7 @@ namespace Telremex.Data.SqlClient.Groups
             }
             else
             {
-                throw new ArgumentException(DataResources.ArgumentTypeIsOutOfTypes(SqlUtility.TypesToString(new Type[] { typeof(SqlGroupBy.ColumnCollection), typeof(SqlHaving) })));
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlGroupBy.ColumnCollection), typeof(SqlHaving) });
             }
         }
 
@@ -315,7 +315,7 @@ namespace Telremex.Data.SqlClient.Groups
                         {
                             // Only the qualified name is registered. Aliases and expressions are
                             // not used in GROUP BY.
-                            sqlContainer.RegisterSql(this, this.QualifiedName);
+                            sqlContainer.RegisterSql(this, this.sqlColumnName);
                         }
                         result = true;
                         this.Changed = false;
@@ -357,7 +357,7 @@ namespace Telremex.Data.SqlClient.Groups
             {
                 if (this.infoCollection.Contains(column))
                 {
-                    throw new ArgumentException(DataResources.ColumnIsAlreadyExist, "column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
                 SqlSelectTable nameSet = FindSelectTable(column);
                 // The result is discarded because the new column registers itself with this
@@ -481,7 +481,7 @@ namespace Telremex.Data.SqlClient.Groups
                 }
                 else
                 {
-                    throw new SqlException(DataResources.ArgumentOrPropertyIsInvalid("component", component));
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
                 if (column != null)
                 {
@@ -494,12 +494,12 @@ namespace Telremex.Data.SqlClient.Groups
                     }
                     else
                     {
-                        throw new ArgumentException(DataResources.ColumnIsAlreadyExist, "ColumnSchema");
+                        ExceptionHelper.ThrowColumnExists("ColumnSchema");
                     }
                 }
                 else
                 {
-                    throw new SqlException(DataResources.ArgumentOrPropertyIsInvalid("ColumnSchema", component));
+                    ExceptionHelper.ThrowInvalidComponent("ColumnSchema", component);
                 }
             }
 
@@ -509,7 +509,7 @@ namespace Telremex.Data.SqlClient.Groups
             }
 
             /// <summary>
-            /// Removal goes by the component reference key. Listeners receive the SchemaColumn of
+            /// Removal goes by the component reference key. Listeners receive the column schema of
             /// the removed column, not the collection's own key.
             /// </summary>
             protected override bool RemoveComponent(ISqlComponent component)
@@ -530,7 +530,7 @@ namespace Telremex.Data.SqlClient.Groups
                         NotifyCollectionChangedEventArgs e =
                             new NotifyCollectionChangedEventArgs(
                                 NotifyCollectionChangedAction.Remove, null, 0,
-                                new Column[] { (component as SqlSelectColumn).ColumnSchema.SchemaColumn }, 0);
+                                new Column[] { (component as SqlSelectColumn).ColumnSchema }, 0);
                         CollectionChanged(this, e);
                     }
                     this.Changed = true;
@@ -637,13 +637,13 @@ namespace Telremex.Data.SqlClient.Groups
                 }
                 catch
                 {
-                    throw new SqlException(DataResources.CommandIsAlreadyChanged(column.DataSchema.Name));
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
                 return result;
             }
 
             /// <summary>
-            /// When tables leave the query, grouped columns whose SchemaColumn belonged to them are
+            /// When tables leave the query, grouped columns whose schema belonged to them are
             /// removed. Only Remove actions are handled, and adds or resets leave the group
             /// unchanged.
             /// </summary>
@@ -653,9 +653,9 @@ namespace Telremex.Data.SqlClient.Groups
                 {
                     List<Column> oldColumns = new List<Column>();
                     List<Column> removeColumns = new List<Column>();
-                    foreach (KeyValuePair<object, SqlSelectTableCollection.TableNameSet> item in e.OldItems)
+                    foreach (KeyValuePair<object, SqlSelectTableCollection.TableDataSet> item in e.OldItems)
                     {
-                        foreach (Column oldColumn in item.Value.Table.Columns.Schema)
+                        foreach (Column oldColumn in item.Value.tableComponent.Columns.Schema)
                         {
                             oldColumns.Add(oldColumn);
                         }
@@ -666,7 +666,7 @@ namespace Telremex.Data.SqlClient.Groups
                         // changes infoCollection while its keys would still be enumerated.
                         foreach (Column column in this.infoCollection.Keys)
                         {
-                            if (oldColumns.Contains(column.SchemaColumn))
+                            if (oldColumns.Contains(column))
                             {
                                 removeColumns.Add(column);
                             }

@@ -91,7 +91,7 @@ namespace Telremex.Data.SqlClient.Insert
 
                 // With no columns nothing is registered and false is returned, yet Changed is
                 // still reset below.
-                if (m_columns.Count > 0)
+                if (((IColumnCollection)m_columns).Count > 0)
                 {
                     ISqlContainer sqlContainer = GetSqlContainer();
 
@@ -151,6 +151,27 @@ namespace Telremex.Data.SqlClient.Insert
             m_parameterQueue = new Dictionary<ISqlComponent, CommandData>();
             m_commandQueue = new SqlTextBuilder();
             m_parameters = new ParameterCollection();
+        }
+
+        /// <summary>
+        /// The VALUES entry of one column: DEFAULT for Column.DEFAULT, otherwise the column's
+        /// parameter marker with one SqlParameter holding its value (DBNull for null).
+        /// </summary>
+        private CommandData ComponentSqlBuilderHelper(SqlInsertColumn column, SqlInsertTable table)
+        {
+            CommandData data = new CommandData();
+            if (column.Value == Column.DEFAULT)
+            {
+                data.SqlText = "DEFAULT";
+                return data;
+            }
+            System.Data.SqlClient.SqlParameter parameter = new System.Data.SqlClient.SqlParameter(
+                SqlDataFactory.Instance.GetParameterName(column.UniqueKey),
+                SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType));
+            parameter.Value = column.Value == null ? DBNull.Value : column.Value;
+            data.SqlText = SqlDataFactory.Instance.GetParameterMarker(column.UniqueKey);
+            data.Parameters.Add(parameter);
+            return data;
         }
 
         private void Container_ChildSqlComponentChanged(ISqlContainer sender, SqlComponentChangedEventArgs e)

@@ -105,13 +105,13 @@ namespace Telremex.Data.SqlClient.Orders
             {
                 // Only one column collection may belong to this ORDER BY; offering a different one
                 // after the first is reported as an error, while offering the same one is ignored.
-                if (this.columnCollection != component)
+                if (this.m_Columns != component)
                 {
-                    if (this.columnCollection != null)
+                    if (this.m_Columns != null)
                     {
                         ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
-                    this.columnCollection = component as ColumnCollection;
+                    this.m_Columns = component as ColumnCollection;
                     component.Site = CreateSqlSite(component);
                     this.Changed = true;
                 }
@@ -150,7 +150,7 @@ namespace Telremex.Data.SqlClient.Orders
         protected override void CreateColumnCollection()
         {
             // The new collection is not assigned here; its base constructor passes it to
-            // AddComponent above, which stores it in columnCollection.
+            // AddComponent above, which stores it in m_Columns.
             new ColumnCollection(this.columns, this.tables, this);
         }
 
@@ -372,7 +372,7 @@ namespace Telremex.Data.SqlClient.Orders
             {
                 // Duplicates are keyed by the Column itself, so the same schema column can appear
                 // in ORDER BY only once regardless of sort order.
-                if (((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)SqlContainerItems).Contains(column))
+                if (((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)m_List).Contains(column))
                 {
                     ExceptionHelper.ThrowColumnExists("column");
                 }
@@ -392,7 +392,7 @@ namespace Telremex.Data.SqlClient.Orders
                 // them, and always uses ascending order.
                 foreach (Column column in columns)
                 {
-                    if (!((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)SqlContainerItems).Contains(column))
+                    if (!((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)m_List).Contains(column))
                     {
                         new SqlSelectFromOrderBy.ColumnComponent(column, this.ColumnTableSchema(column), this);
                     }
@@ -415,14 +415,14 @@ namespace Telremex.Data.SqlClient.Orders
             /// <param name="order">列函数的顺序。</param>
             public void AddUserScalarFunction(object scalarFunction, SortOrder order)
             {
-                SqlScalarUserDefinedFunctionColumn userDefinedScalarFunctionColumn = this.sqlSchema.FindUserScalarFunction(scalarFunction);
+                SqlScalarUserDefinedFunctionColumn userDefinedScalarFunctionColumn = this.sqlSchema.GetUserScalarFunction(scalarFunction);
                 if (userDefinedScalarFunctionColumn == null)
                 {
                     ExceptionHelper.ThrowInvalidComponent("scalarFunction", scalarFunction);
                 }
                 // As with Add, constructing the component with this collection as its container is
                 // what registers it.
-                new ColumnComponent(userDefinedScalarFunctionColumn.SelectColumn, order, this);
+                new ColumnComponent(userDefinedScalarFunctionColumn.ReturnColumn, order, this);
             }
 
             /// <summary>
@@ -448,19 +448,19 @@ namespace Telremex.Data.SqlClient.Orders
                 {
                     // A second check guards components created directly with this container,
                     // bypassing Add; a duplicate is only reported as a notice, not an error.
-                    if (!((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)SqlContainerItems).Contains(column))
+                    if (!((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)m_List).Contains(column))
                     {
                         // The item is stored before the site is created and the reference key
                         // added, so the component is already findable by its column when its site
                         // is attached.
-                        SqlContainerItems.Add(column, containerItem);
+                        m_List.Add(column, containerItem);
                         component.Site = CreateSqlSite(component);
-                        SqlContainerItems.AddRefKey(column, component);
+                        m_List.AddRefKey(column, component);
                         this.Changed = true;
                     }
                     else
                     {
-                        SqlNotices.DuplicateColumn();
+                        ExceptionHelper.ThrowColumnExists("column");
                     }
                 }
                 else
@@ -485,7 +485,7 @@ namespace Telremex.Data.SqlClient.Orders
                 }
                 catch
                 {
-                    SqlNotices.TableNotFound(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
                 return returnValue;
             }
@@ -500,9 +500,9 @@ namespace Telremex.Data.SqlClient.Orders
                     List<Column> aliveTableColumns = new List<Column>();
                     // OldItems is enumerated as alias/table pairs, so the table collection must
                     // raise Remove with items of that shape or this cast fails.
-                    foreach (KeyValuePair<object, SqlSelectTableCollection.AliasSqlTableComponent> tableItem in e.OldItems)
+                    foreach (KeyValuePair<object, SqlSelectTableCollection.TableDataSet> tableItem in e.OldItems)
                     {
-                        foreach (Column column in tableItem.Value.Table.Columns.Schema)
+                        foreach (Column column in tableItem.Value.tableComponent.Columns.Schema)
                         {
                             removedTableColumns.Add(column);
                         }
@@ -510,14 +510,14 @@ namespace Telremex.Data.SqlClient.Orders
                     if (removedTableColumns.Count > 0)
                     {
                         // Collect first and remove in a separate pass, because removing entries
-                        // while enumerating SqlContainerItems.Keys would change the collection
+                        // while enumerating m_List.Keys would change the collection
                         // under the enumerator.
-                        foreach (Column column in SqlContainerItems.Keys)
+                        foreach (Column column in m_List.Keys)
                         {
-                            // A sort column is dropped when its SchemaColumn belongs to a removed
+                            // A sort column is dropped when it belongs to a removed
                             // table; the list name aside, this list holds the columns to remove,
                             // not the ones that stay.
-                            if (removedTableColumns.Contains(column.SchemaColumn))
+                            if (removedTableColumns.Contains(column))
                             {
                                 aliveTableColumns.Add(column);
                             }

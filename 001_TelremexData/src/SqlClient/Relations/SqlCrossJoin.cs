@@ -147,12 +147,12 @@ namespace Telremex.Data.SqlClient.Relations
         {
             base.SetSqlContainer(container);
 
-            // A table-valued function child gets SetProperty only when the new container is a
+            // A table-valued function child gets OperationFunctionInstance only when the new container is a
             // SqlSelectTableCollection. Other containers skip it.
             if (container is SqlSelectTableCollection &&
                 childComponent is SqlTableUserDefinedFunction)
             {
-                ((SqlTableUserDefinedFunction)childComponent).SetProperty();
+                ((SqlTableUserDefinedFunction)childComponent).OperationFunctionInstance();
             }
         }
 
@@ -192,9 +192,8 @@ namespace Telremex.Data.SqlClient.Relations
                         ISqlMapper mapper;
 
                         mapper = GetSqlSite().Mapper;
-                        GetDataFactory().TableFactory.InitTableComponent(newTable.DataSchema,
-                                                                         mapper.ProviderName,
-                                                                         mapper.ConnectionString);
+                        GetDataFactory().TableFactory.SetDatabaseProvider(newTable.DataSchema, mapper.ProviderName);
+                        GetDataFactory().TableFactory.SetUpDataProvider(newTable.DataSchema, mapper.ConnectionString);
                     }
 
                     e.NewChildComponent = childComponent;
@@ -226,7 +225,7 @@ namespace Telremex.Data.SqlClient.Relations
                     component.Site = CreateSqlSite(component);
                     // For a function child, newTable is the function's table and may be null, so
                     // the event values are null-guarded.
-                    newTable = udf.UserDefinedFunction;
+                    newTable = udf.ReturnTable;
                     arg.NewChildComponent = childComponent;
                     arg.NewValue = newTable == null ? null : newTable.DataSchema;
                     SetChanged(true, arg);
@@ -234,12 +233,9 @@ namespace Telremex.Data.SqlClient.Relations
             }
             else
             {
-                InvalidComponentHandler handler;
-
-                handler = ErrorManager.Current.InvalidComponent;
-                // Any other component type is reported through the error manager with the two
-                // accepted types. The current child stays unchanged.
-                handler.Raise("component",
+                // Any other component type is reported with the two accepted types. The current child
+                // stays unchanged.
+                ExceptionHelper.ThrowInvalidComponentType("component",
                               this,
                               new Type[]{typeof(SqlSelectTable), typeof(SqlTableUserDefinedFunction)});
             }

@@ -159,7 +159,7 @@ namespace Telremex.Data.SqlClient.Relations
 			// collection.
 			if (container is SqlSelectTableCollection && mTableComponent is SqlTableUserDefinedFunction)
 			{
-				((SqlTableUserDefinedFunction)mTableComponent).Translate();
+				((SqlTableUserDefinedFunction)mTableComponent).OperationFunctionInstance();
 			}
 		}
 
@@ -188,7 +188,8 @@ namespace Telremex.Data.SqlClient.Relations
 					if (this.GetSqlSite() != null)
 					{
 						ISqlMapper mapper = this.GetSqlSite().Mapper;
-						this.GetDataFactory().TableFactory.UpdateSchema(mTable.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+						this.GetDataFactory().TableFactory.SetDatabaseProvider(mTable.DataSchema, mapper.ProviderName);
+						this.GetDataFactory().TableFactory.SetUpDataProvider(mTable.DataSchema, mapper.ConnectionString);
 					}
 
 					argv.NewChildComponent = mTableComponent;
@@ -212,7 +213,7 @@ namespace Telremex.Data.SqlClient.Relations
 					component.Site = this.CreateSqlSite(component);
 					// For a function, mTable is its mapper and may be null, hence the guarded
 					// NewValue.
-					mTable = udf.Mapper;
+					mTable = udf.ReturnTable;
 					argv.NewChildComponent = mTableComponent;
 					argv.NewValue = (mTable == null ? null : mTable.DataSchema);
 					this.SetChanged(true, argv);

@@ -261,7 +261,7 @@ namespace Telremex.Data.SqlClient.Relations
             // and its data member is a table-valued function.
             if( (container is SqlSelectTableCollection) && (m_dataSchemaComponent is SqlTableUserDefinedFunction))
             {
-                ((SqlTableUserDefinedFunction)m_dataSchemaComponent).SetTableFunctionScope();
+                ((SqlTableUserDefinedFunction)m_dataSchemaComponent).OperationFunctionInstance();
             }
         }
 
@@ -296,8 +296,8 @@ namespace Telremex.Data.SqlClient.Relations
                     if (this.GetSqlSite() != null)
                     {
                         ISqlMapper mapper = this.GetSqlSite().Mapper;
-                        this.GetDataFactory().TableFactory.MergeTableSchema(m_tableInstance.DataSchema,
-                            mapper.ProviderName, mapper.ConnectionString);
+                        this.GetDataFactory().TableFactory.SetDatabaseProvider(m_tableInstance.DataSchema, mapper.ProviderName);
+                        this.GetDataFactory().TableFactory.SetUpDataProvider(m_tableInstance.DataSchema, mapper.ConnectionString);
                     }
                     arg.NewChildComponent = m_dataSchemaComponent;
                     arg.NewValue = m_tableInstance.DataSchema;
@@ -318,7 +318,7 @@ namespace Telremex.Data.SqlClient.Relations
                     }
                     m_dataSchemaComponent = component;
                     component.Site = this.CreateSqlSite(component);
-                    m_tableInstance = function.FunctionReturnTable;
+                    m_tableInstance = function.ReturnTable;
                     arg.NewChildComponent = m_dataSchemaComponent;
                     // A table-valued function may have no return table yet, so the reported new
                     // value is null in that case rather than a schema.

@@ -156,7 +156,7 @@ namespace Telremex.Data.SqlClient.Tables
                             // do-while with fresh field infos.
                             break;
                         }
-                        throw new DataException(String.Format("SqlSelectTable of {0} is contained column \"{1}\" that not init.", this.DataSchema, fieldInfo.FieldInfo.Name));
+                        throw new System.Data.DataException(String.Format("SqlSelectTable of {0} is contained column \"{1}\" that not init.", this.DataSchema, fieldInfo.FieldInfo.Name));
                     }
                 }
             } while (retry);
@@ -168,8 +168,8 @@ namespace Telremex.Data.SqlClient.Tables
         {
             base.InitInstance();
 
-            // Schema starts empty, so the alias is "[]" until it is set.
-            this.schema = String.Empty;
+            // Each table gets a generated alias (T0, T1, ...), which column references use.
+            this.schema = UniqueNames.Table.Next();
             this.sqlBuilder = new SqlTextBuilder();
         }        
         #endregion

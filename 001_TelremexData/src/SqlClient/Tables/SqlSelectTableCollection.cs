@@ -96,7 +96,7 @@ namespace Telremex.Data.SqlClient.Tables
 			this.relationQueries.Clear();
 			this.dataSchemaCollection.Clear();
 			// Removing the first component clears the first data schema as well.
-			base.RemoveComponent(this.firstTableComponent);
+			this.RemoveComponent(this.firstTableComponent);
 		}
 
 		/// <summary>
@@ -130,7 +130,7 @@ namespace Telremex.Data.SqlClient.Tables
 			SqlSelectTableCollection.TableDataSet dataSet = this.dataSchemaCollection[dataSchema];
 			if (dataSet != null)
 			{
-				removed = base.RemoveComponent(dataSet.sqlComponent);
+				removed = this.RemoveComponent(dataSet.sqlComponent);
 			}
 			return removed;
 		}
@@ -340,7 +340,8 @@ namespace Telremex.Data.SqlClient.Tables
 						if (base.GetSqlSite() != null)
 						{
 							ISqlMapper mapping = base.GetSqlSite().Mapper;
-							this.GetDataFactory().TableFactory.ReadDataTable(select.DataSchema, mapping.ProviderName, mapping.ConnectionString);
+							this.GetDataFactory().TableFactory.SetDatabaseProvider(select.DataSchema, mapping.ProviderName);
+							this.GetDataFactory().TableFactory.SetUpDataProvider(select.DataSchema, mapping.ConnectionString);
 						}
 					}
 					this.firstDataSchema = select.DataSchema;
@@ -354,7 +355,7 @@ namespace Telremex.Data.SqlClient.Tables
 				{
 					SqlTableUserDefinedFunction function = component as SqlTableUserDefinedFunction;
 					SqlSelectTableCollection.TableDataSet dataSet = new SqlSelectTableCollection.TableDataSet();
-					dataSet.tableComponent = function.TableComponent;
+					dataSet.tableComponent = function.ReturnTable;
 					dataSet.sqlComponent = function;
 					this.firstTableComponent = component;
 					this.firstTableComponent.Site = this.CreateSqlSite(this.firstTableComponent);
@@ -555,7 +556,7 @@ namespace Telremex.Data.SqlClient.Tables
 					}
 					else
 					{
-						this.BroadcastRelationChanged(component, null);
+						base.BroadcastComponentChanged(component, null);
 					}
 					return;
 				}
@@ -692,6 +693,16 @@ namespace Telremex.Data.SqlClient.Tables
 		}
 
 		/// <summary>
+		/// The connection string mapped on the first table (its attribute's connection string or
+		/// connection name); empty when there is none.
+		/// </summary>
+		internal string GetDefaultConnectionString()
+		{
+			TableComponent table = this.firstTableComponent as TableComponent;
+			return table != null ? table.MappedConnectionString : string.Empty;
+		}
+
+		/// <summary>
 		/// Returns the name of the first part in map order that has a non-empty table or function
 		/// name; joins are looked up through their table component.
 		/// </summary>
@@ -705,7 +716,7 @@ namespace Telremex.Data.SqlClient.Tables
 				{
 					if (pair.Value.sqlComponent is SqlSelectTable)
 					{
-						name = (pair.Value.sqlComponent as SqlSelectTable).TableName;
+						name = (pair.Value.sqlComponent as SqlSelectTable).Name;
 						if (string.IsNullOrEmpty(name))
 						{
 							continue;
@@ -726,7 +737,7 @@ namespace Telremex.Data.SqlClient.Tables
 						join = pair.Value.sqlComponent as IJoin;
 						if (join.TableComponent is SqlSelectTable)
 						{
-							name = (join.TableComponent as SqlSelectTable).TableName;
+							name = (join.TableComponent as SqlSelectTable).Name;
 							if (string.IsNullOrEmpty(name))
 							{
 								continue;

@@ -68,7 +68,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
         {
             // Reading Over creates an OVER component on first access, so this check always leaves
             // one attached.
-            get { return !Over.IsEmpty; }
+            get { return Over.IsBuildOver; }
         }
 
         internal object Parameter
@@ -401,7 +401,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                 }
                 // The owning table is looked up by the column's schema; it can be a sub-select or
                 // a plain table, and anything else is an error.
-                ISqlComponent component = tables.SchemaTables[column.DataSchema].Table;
+                ISqlComponent component = tables[column.DataSchema];
                 if (component is SelectExpression)
                 {
                     new SqlColumnExpressionComponent(component as SelectExpression, column, this);
@@ -466,7 +466,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
             {
                 // With a constant argument there is no column to copy, so a column named RETURN of
                 // type VarNumeric is used.
-                Column column2 = new Column(DataFactories.GetColumnSchema());
+                Column column2 = new Column();
                 column2.SetName("RETURN");
                 column2.SetDbType(DbType.VarNumeric);
                 returnOutput = column2;
@@ -475,7 +475,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
 
         protected virtual void Validation()
         {
-            if (Over.Order.HasOrders)
+            if (Over.Order.HasColumns)
             {
                 ExceptionHelper.ThrowSqlBuildFailed();
             }
@@ -527,7 +527,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                     ISqlContainer sqlContainer = GetSqlContainer();
                     if (sqlContainer != null)
                     {
-                        sqlContainer.RegisterSql(this, FullName);
+                        sqlContainer.RegisterSql(this, sqlSelectColumn);
                     }
                     flag = true;
                     Changed = false;

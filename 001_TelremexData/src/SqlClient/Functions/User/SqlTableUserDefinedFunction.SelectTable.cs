@@ -78,7 +78,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                 base.InitColumnSchema();
                 SqlSelectColumnSchema columns = GetColumnSchema() as SqlSelectColumnSchema;
                 Dictionary<string, ReturnTableFieldInfo> fields =
-                    GetDataFactory().FunctionFactory.GetReturnTableFieldCollection(DataSchema);
+                    GetDataFactory().FunctionFactory.GetReturnTableFieldInfos(DataSchema);
                 Dictionary<string, ColumnFieldInfo> columnFields = null;
                 Column column = null;
                 object tableObject = null;
@@ -110,7 +110,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                                 {
                                     predicate = false;
                                     columnFields =
-                                        GetDataFactory().TableFactory.GetColumnFieldCollection(tableObject);
+                                        GetDataFactory().TableFactory.GetColumnFieldInfos(tableObject);
 
                                     foreach (ColumnFieldInfo columnField in columnFields.Values)
                                     {

@@ -98,9 +98,9 @@ namespace Telremex.Data.SqlClient.Functions.User
                 // parts are bracketed as they stand, so a name containing "]" is not escaped.
                 if (string.IsNullOrEmpty(m_SchemaName))
                 {
-                    return string.Format("[{0}]", m_UDFName);
+                    return string.Format("[{0}]", _dataEntityName);
                 }
-                return string.Format("[{0}].[{1}]", m_SchemaName, m_UDFName);
+                return string.Format("[{0}].[{1}]", m_SchemaName, _dataEntityName);
             }
         }
         /// <summary>
@@ -133,15 +133,15 @@ namespace Telremex.Data.SqlClient.Functions.User
                     }
                     else if (container is SqlCrossJoin)
                     {
-                        m_SelectTables = (container as SqlCrossJoin).SelectTables;
+                        m_SelectTables = (container as SqlCrossJoin).Container;
                     }
                     else if (container is SqlInnerJoin)
                     {
-                        m_SelectTables = (container as SqlInnerJoin).SelectTables;
+                        m_SelectTables = (container as SqlInnerJoin).Tables;
                     }
                     else if (container is SqlOuterJoin)
                     {
-                        m_SelectTables = (container as SqlOuterJoin).SelectTables;
+                        m_SelectTables = (container as SqlOuterJoin).Tables;
                     }
                 }
                 return m_SelectTables;
@@ -416,7 +416,7 @@ namespace Telremex.Data.SqlClient.Functions.User
         protected override void InitDataEntityName()
         {
             FunctionAttribute attribute =
-                SqlDataFactory.Instance.FunctionFactory.GetUDFAttribute(m_DataSchema);
+                SqlDataFactory.Instance.FunctionFactory.GetFunctionAttribute(_dataSchema);
 
             if (attribute is SqlTableUserDefinedFunctionAttribute)
             {
@@ -431,13 +431,13 @@ namespace Telremex.Data.SqlClient.Functions.User
                     ExceptionHelper.ThrowInvalidPropertyValue("attribute", "SchemaName", targetAttribute, null);
                 }
             }
-            m_UDFName = attribute.Name;
+            _dataEntityName = attribute.Name;
 
-            if (string.IsNullOrEmpty(m_UDFName))
+            if (string.IsNullOrEmpty(_dataEntityName))
             {
                 // Without an attribute name the CLR type name of the data schema is used as the
                 // function name.
-                m_UDFName = m_DataSchema.GetType().Name;
+                _dataEntityName = _dataSchema.GetType().Name;
             }
         }
         /// <summary>
@@ -489,7 +489,7 @@ namespace Telremex.Data.SqlClient.Functions.User
 
             if (SelectTables != null)
             {
-                SelectTables.AddTable(dataSchema, tableObject);
+                SelectTables.AddAlias(dataSchema, tableObject);
             }
         }
         /// <summary>
@@ -499,7 +499,7 @@ namespace Telremex.Data.SqlClient.Functions.User
         {
             if (SelectTables != null)
             {
-                SelectTables.Refresh();
+                SelectTables.ClearAliases();
             }
         }
         /// <summary>
@@ -513,7 +513,7 @@ namespace Telremex.Data.SqlClient.Functions.User
 
             if (SelectTables != null)
             {
-                result = SelectTables.ContainsDataSchema(dataSchema);
+                result = SelectTables.Contains(dataSchema);
             }
             return result;
         }
@@ -525,13 +525,13 @@ namespace Telremex.Data.SqlClient.Functions.User
             // Runs once per container and only when that collection already knows this function's
             // data schema; tables it already contains are not added again.
             if (!m_IsReturnTypeApplied && SelectTables != null &&
-                SelectTables.Tables.ContainsKey(m_DataSchema))
+                SelectTables.Contains(_dataSchema))
             {
                 foreach (object item in m_ParameterList)
                 {
-                    if (!SelectTables.ContainsTable(item))
+                    if (!SelectTables.ContainsAlias(item))
                     {
-                        SelectTables.AddTable(m_DataSchema, item);
+                        SelectTables.AddAlias(_dataSchema, item);
                     }
                 }
                 m_IsReturnTypeApplied = true;
