@@ -64,7 +64,7 @@ namespace Telremex.Data.SqlClient
             // all.
             if (function == null)
             {
-                throw SqlClientException.SqlComponentNotFind("Function", typeof(SqlScalarUserDefinedFunction));
+                ExceptionHelper.ThrowInvalidComponentType("Function", this, typeof(SqlScalarUserDefinedFunction));
             }
 
             DataScalar result = new DataScalar();
@@ -92,22 +92,22 @@ namespace Telremex.Data.SqlClient
 
                             command.ExecuteScalar();
 
-                            if (function != null && function.Return != null && function.ReturnValue != null)
+                            if (function != null && function.Return != null && function.ReturnValueComponent != null)
                             {
                                 // The Return is cloned so the value written below lands on a
                                 // per-call copy and the function's own Return stays unchanged
                                 // between executions.
-                                returns = function.Return.Clone() as Return;
-                                value = function.ReturnValue;
+                                returns = ((ICloneable)function.Return).Clone() as Return;
+                                value = function.ReturnValueComponent;
 
                                 if (returns != null)
                                 {
                                     // The output parameter is looked up by the name the function's
-                                    // ReturnValue component supplies, so that name must match a
+                                    // ReturnValueComponent supplies, so that name must match a
                                     // parameter registered through RegisterParameter; the value is
                                     // read only after ExecuteScalar has run.
-                                    returns.Value = command.Parameters[value.ReturnName].Value;
-                                    result.Paramters.Add(returns);
+                                    returns.Value = command.Parameters[value.ParameterName].Value;
+                                    result.ReturnCol.Add(returns);
                                 }
                             }
                         }
@@ -116,7 +116,7 @@ namespace Telremex.Data.SqlClient
                             // Every failure, including opening the connection, is wrapped in a
                             // container execution error; the parameter collection is still cleared
                             // by finally.
-                            throw SqlClientException.SqlComponentContainerExecuteError(exception);
+                            ExceptionHelper.ThrowExecuteFailed(exception);
                         }
                         finally
                         {
@@ -131,7 +131,7 @@ namespace Telremex.Data.SqlClient
             }
             else
             {
-                throw SqlClientException.SqlComponentSqlBuilderError();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
 
             return result;
@@ -260,7 +260,7 @@ namespace Telremex.Data.SqlClient
                     // throws instead of replacing the first.
                     if (ScalarUserDefinedFunctionComponent != null)
                     {
-                        throw SqlComponentException.SqlComponentAlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     ScalarUserDefinedFunctionComponent = component as IScalarFunction;
@@ -271,7 +271,7 @@ namespace Telremex.Data.SqlClient
             else
             {
                 // Any component that is not a SqlScalarUserDefinedFunction is rejected.
-                throw SqlComponentException.SqlComponentNotImplementInterface("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -302,7 +302,7 @@ namespace Telremex.Data.SqlClient
             }
             else if (component != null)
             {
-                throw SqlComponentException.SqlComponentNotFind("component", component, this);
+                ExceptionHelper.ThrowComponentNotFound(component);
             }
 
             if (result)

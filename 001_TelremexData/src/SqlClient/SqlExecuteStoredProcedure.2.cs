@@ -54,7 +54,7 @@ namespace Telremex.Data.SqlClient
 				{
 					if (m_StoredProcedure != null)
 					{
-						ComponentExceptionHelper.ThrowComponentAssigned("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					m_StoredProcedure = component as SqlUserDefinedStoredProcedure;
 					component.Site = CreateSqlSite(component);
@@ -63,7 +63,7 @@ namespace Telremex.Data.SqlClient
 			}
 			else
 			{
-				ComponentExceptionHelper.ThrowInvalidComponent("component", component);
+				ExceptionHelper.ThrowInvalidComponent("component", component);
 			}
 		}
 
@@ -77,7 +77,7 @@ namespace Telremex.Data.SqlClient
 			if (component != null
 				&& ReferenceEquals(m_StoredProcedure, component))
 			{
-				ComponentExceptionHelper.ThrowCannotRemove("component", component, this);
+				ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 			}
 			if (returnObject)
 			{

@@ -74,13 +74,13 @@ namespace Telremex.Data.SqlClient
 			SqlUserDefinedStoredProcedure sp = m_StoredProcedure as SqlUserDefinedStoredProcedure;
 			if (sp == null)
 			{
-				ExceptionHelper.ThrowArgumentNull("Procedure", typeof(SqlUserDefinedStoredProcedure));
+				ExceptionHelper.ThrowArgumentNull("Procedure");
 			}
 			DataViewResult returnValue = new DataViewResult();
 			if (sp.HasTableResults)
 			{
 				ProviderName provider = (this as ISqlMapper).ProviderName;
-				IEnumerator<KeyValuePair<object, SqlSpTableResult>> enumeratorResult = sp.TableResults.GetEnumerator();
+				IEnumerator<KeyValuePair<object, SqlSpTableResult>> enumeratorResult = ((IEnumerable<KeyValuePair<object, SqlSpTableResult>>)sp.TableResults).GetEnumerator();
 				KeyValuePair<object, SqlSpTableResult> currentResult;
 				DataView table = null;
 				DataRow row = null;
@@ -122,7 +122,7 @@ namespace Telremex.Data.SqlClient
 											}
 											else
 											{
-												CollectionExceptionHelper.ThrowNullItem(typeof(SqlSpTableResult), sp.TableResults);
+												ExceptionHelper.ThrowArgumentNull("TableResults");
 											}
 										}
 										else
@@ -159,13 +159,13 @@ namespace Telremex.Data.SqlClient
 			SqlUserDefinedStoredProcedure sp = m_StoredProcedure as SqlUserDefinedStoredProcedure;
 			if (sp == null)
 			{
-				ExceptionHelper.ThrowArgumentNull("Procedure", typeof(SqlUserDefinedStoredProcedure));
+				ExceptionHelper.ThrowArgumentNull("Procedure");
 			}
 			DataView returnValue = null;
 			if (sp.HasTableResults)
 			{
 				ProviderName provider = (this as ISqlMapper).ProviderName;
-				IEnumerator<KeyValuePair<object, SqlSpTableResult>> enumeratorResult = sp.TableResults.GetEnumerator();
+				IEnumerator<KeyValuePair<object, SqlSpTableResult>> enumeratorResult = ((IEnumerable<KeyValuePair<object, SqlSpTableResult>>)sp.TableResults).GetEnumerator();
 				KeyValuePair<object, SqlSpTableResult> currentResult;
 				DataRow row = null;
 				if (MapperSqlBuilder())
@@ -198,7 +198,7 @@ namespace Telremex.Data.SqlClient
 										}
 										else
 										{
-											CollectionExceptionHelper.ThrowNullItem(typeof(SqlSpTableResult), sp.TableResults);
+											ExceptionHelper.ThrowArgumentNull("TableResults");
 										}
 									}
 								}
@@ -229,7 +229,7 @@ namespace Telremex.Data.SqlClient
 			SqlUserDefinedStoredProcedure sp = m_StoredProcedure as SqlUserDefinedStoredProcedure;
 			if (sp == null)
 			{
-				ExceptionHelper.ThrowArgumentNull("Procedure", typeof(SqlUserDefinedStoredProcedure));
+				ExceptionHelper.ThrowArgumentNull("Procedure");
 			}
 			DataScalar returnValue = new DataScalar();
 			ProviderName provider = (this as ISqlMapper).ProviderName;
@@ -250,7 +250,7 @@ namespace Telremex.Data.SqlClient
 							cmd.ExecuteScalar();
 							if (sp != null)
 							{
-								foreach (ISqlComponent item in sp.Components)
+								foreach (ISqlComponent item in ((ISqlContainer)sp).Components)
 								{
 									parameter = item as SqlParameterComponent;
 									if (parameter != null && parameter.Parameter.ParameterDirection == ParameterDirection.Output)
@@ -260,8 +260,8 @@ namespace Telremex.Data.SqlClient
 										r_parameter = ((ICloneable)parameter.Parameter).Clone() as Parameter;
 										if (r_parameter != null)
 										{
-											r_parameter.Value = cmd.Parameters[parameter.ParameterVName].Value;
-											returnValue.Parameters.Add(r_parameter);
+											r_parameter.Value = cmd.Parameters[parameter.SqlParameterName].Value;
+											returnValue.ParameterCol.Add(r_parameter);
 										}
 									}
 								}
@@ -271,8 +271,8 @@ namespace Telremex.Data.SqlClient
 									valueComp = sp.ReturnComponent as SqlValueComponent;
 									if (r_value != null)
 									{
-										r_value.Value = cmd.Parameters[valueComp.ValueName].Value;
-										returnValue.Returns.Add(r_value);
+										r_value.Value = cmd.Parameters[valueComp.ParameterName].Value;
+										returnValue.ReturnCol.Add(r_value);
 									}
 								}
 							}

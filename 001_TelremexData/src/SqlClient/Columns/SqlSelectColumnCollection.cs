@@ -255,7 +255,7 @@ namespace Telremex.Data.SqlClient.Columns
             else if( component is SqlScalarUserDefinedFunctionColumn )
             {
                 var component2 = component as SqlScalarUserDefinedFunctionColumn;
-                schema = component2.Column.ColumnSchema;
+                schema = component2.ReturnColumn.ColumnSchema;
                 col = new ColumnItem();
                 col.SqlComponent = component;
             }
@@ -426,7 +426,7 @@ namespace Telremex.Data.SqlClient.Columns
             {
                 if( pair.Value.SqlComponent is SqlScalarUserDefinedFunctionColumn )
                 {
-                    sql = ( pair.Value.SqlComponent as SqlScalarUserDefinedFunctionColumn ).SqlText;
+                    sql = pair.Value.CommandData.SqlText;
                     if( !String.IsNullOrEmpty( sql ) )
                     {
                         break;
@@ -471,7 +471,7 @@ namespace Telremex.Data.SqlClient.Columns
                 else if( this.SqlComponent is SqlScalarUserDefinedFunctionColumn )
                 {
                     var component = this.SqlComponent as SqlScalarUserDefinedFunctionColumn;
-                    col = component.Column;
+                    col = component.ReturnColumn;
                 }
                 return col;
             }

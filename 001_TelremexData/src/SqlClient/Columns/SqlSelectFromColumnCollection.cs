@@ -459,7 +459,7 @@ namespace Telremex.Data.SqlClient.Columns
             else if (component is SqlScalarUserDefinedFunctionColumn)
             {
                 SqlScalarUserDefinedFunctionColumn function = component as SqlScalarUserDefinedFunctionColumn;
-                column = function.ReturnComponent.ColumnSchema;
+                column = function.ReturnColumn.ColumnSchema;
                 item = new ContainerItem();
                 item.SqlComponent = component;
             }
@@ -813,7 +813,7 @@ namespace Telremex.Data.SqlClient.Columns
                 else if (this.SqlComponent is SqlScalarUserDefinedFunctionColumn)
                 {
                     SqlScalarUserDefinedFunctionColumn function = this.SqlComponent as SqlScalarUserDefinedFunctionColumn;
-                    result = function.ReturnComponent;
+                    result = function.ReturnColumn;
                 }
                 else if (this.SqlComponent is SqlRankingFunction)
                 {

@@ -30,7 +30,7 @@ namespace Telremex.Data.SqlClient.Expressions
         /// 获取列表达式的数据表结构定义结构。
         /// </summary>
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
-        public new Column Column { get { return ColumnSchema as Column; } }
+        public new Column Column { get { return _column as Column; } }
 
         internal IColumnComponent CurrentColumnComponent { get { return _columnComponent; } }
 
@@ -85,9 +85,9 @@ namespace Telremex.Data.SqlClient.Expressions
         {
             // Reference comparison, so passing the same column object again leaves the components
             // and the Changed flag alone.
-            if (ColumnSchema != column)
+            if (_column != column)
             {
-                ColumnSchema = column;
+                _column = column;
                 if (column == null)
                 {
                     if (_columnComponent != null)
@@ -113,9 +113,9 @@ namespace Telremex.Data.SqlClient.Expressions
         /// <param name="source">关联的数据表结构信息。</param>
         protected override void SetTableSource(object source)
         {
-            if (TableSourceSchema != source)
+            if (_tableSource != source)
             {
-                TableSourceSchema = source;
+                _tableSource = source;
                 // Only marks the change; the child's table prefix is worked out when a
                 // ColumnComponent is created, not here.
                 Changed = true;
@@ -141,7 +141,7 @@ namespace Telremex.Data.SqlClient.Expressions
                         RemoveComponent(_columnComponent);
                     }
                     _columnComponent = component as IColumnComponent;
-                    AddComponentInternal(component);
+                    AppendProtectedSqlComponent(component);
                 }
             }
             else
@@ -158,7 +158,7 @@ namespace Telremex.Data.SqlClient.Expressions
         /// <param name="component">组件。</param>
         protected override bool RemoveComponent(ISqlComponent component)
         {
-            bool isRemoved = Components.Remove(component);
+            bool isRemoved = components.Remove(component);
             if (isRemoved)
             {
                 // The site is cleared so the detached component no longer refers to this
@@ -227,13 +227,13 @@ namespace Telremex.Data.SqlClient.Expressions
                 {
                     // The column schema has to be set before the lookups below, which index the
                     // source's Columns by ColumnSchema.
-                    SetColumnSchema(ContainerComponent.ColumnSchema as Column);
+                    SetColumnSchema(ContainerComponent._column as Column);
                     IColumnComponent column;
                     // SqlSelectTable is tested before ITableComponent; if it also implements that
                     // interface, swapping the order would drop the table prefix.
-                    if (ContainerComponent.TableSourceSchema is SqlSelectTable)
+                    if (ContainerComponent._tableSource is SqlSelectTable)
                     {
-                        var tableComponent = ContainerComponent.TableSourceSchema as SqlSelectTable;
+                        var tableComponent = ContainerComponent._tableSource as SqlSelectTable;
                         column = tableComponent.Columns[ColumnSchema];
                         if (column == null)
                         {
@@ -241,12 +241,12 @@ namespace Telremex.Data.SqlClient.Expressions
                             // ColumnNotFound throwing.
                             ExceptionHelper.ThrowColumnNotFound(ColumnSchema.Name);
                         }
-                        _tableString = tableComponent.TableString;
+                        _tableString = tableComponent.Schema;
                         SetName(column.Name);
                     }
-                    else if (ContainerComponent.TableSourceSchema is ITableComponent)
+                    else if (ContainerComponent._tableSource is ITableComponent)
                     {
-                        var tableComponent = ContainerComponent.TableSourceSchema as ITableComponent;
+                        var tableComponent = ContainerComponent._tableSource as ITableComponent;
                         column = tableComponent.Columns[ColumnSchema];
                         if (column == null)
                         {

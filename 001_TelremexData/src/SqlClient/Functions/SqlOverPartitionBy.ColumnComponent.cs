@@ -29,12 +29,12 @@ namespace Telremex.Data.SqlClient.Functions
                 if (Changed)
                 {
                     ISqlContainer container = GetSqlContainer();
-                    _sqlBuilder.Clear();
+                    _Sql.Clear();
                     // Only the bare column name is emitted; no parameters are registered for a
                     // column.
-                    _sqlBuilder.Add(ColumnName);
+                    _Sql.Add(sqlColumnName);
                     if (container != null)
-                        container.RegisterSql(this, _sqlBuilder.ToString());
+                        container.RegisterSql(this, _Sql.ToString());
                     retVal = true;
                     Changed = false;
                 }

@@ -135,7 +135,7 @@ namespace Telremex.Data.SqlClient.Functions
                     _expressions.AddRefKey(value.Value, component);
                 }
                 else
-                    ExceptionHelper.ThrowTypeMismatch("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent) });
                 component.Site = CreateSqlSite(component);
                 Changed = true;
             }

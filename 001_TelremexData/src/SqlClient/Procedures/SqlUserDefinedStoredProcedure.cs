@@ -63,9 +63,9 @@ namespace Telremex.Data.SqlClient.Procedures
                 // schema it gives "[GetUser]".
                 if (string.IsNullOrEmpty(this.schemaName))
                 {
-                    return string.Format("[{0}]", this.entityName);
+                    return string.Format("[{0}]", this.dataEntityName);
                 }
-                return string.Format("[{0}].[{1}]", this.schemaName, this.entityName);
+                return string.Format("[{0}].[{1}]", this.schemaName, this.dataEntityName);
             }
         }
 
@@ -159,7 +159,6 @@ namespace Telremex.Data.SqlClient.Procedures
             {
                 // Only a parameter collection or a value component can belong to a procedure. Any
                 // other type is reported as invalid.
-                ErrorProvider.Errors.ComponentErrors componentErrors = ErrorProvider.Instance.Component;
                 Type[] componentTypes = new Type[] { typeof(SqlUserDefinedStoredProcedure.ParameterCollectionComponent), typeof(SqlValueComponent) };
                 ExceptionHelper.ThrowInvalidComponentType("component", this, componentTypes);
             }
@@ -289,7 +288,7 @@ namespace Telremex.Data.SqlClient.Procedures
 
         protected override void InitDataEntityName()
         {
-            ProcedureAttribute schemaInfo = SqlDataFactory.Instance.ProcedureFactory.GetProcedureAttribute(this.dataSchema);
+            ProcedureAttribute schemaInfo = SqlDataFactory.Instance.ProcedureFactory.GetAttribute(this.dataSchema);
             if (schemaInfo is SqlUserDefinedProcedureAttribute)
             {
                 SqlUserDefinedProcedureAttribute method = schemaInfo as SqlUserDefinedProcedureAttribute;
@@ -301,10 +300,10 @@ namespace Telremex.Data.SqlClient.Procedures
                     ExceptionHelper.ThrowInvalidPropertyValue("attribute", "SchemaName", method, null);
                 }
             }
-            this.entityName = schemaInfo.Name;
-            if (string.IsNullOrEmpty(this.entityName))
+            this.dataEntityName = schemaInfo.Name;
+            if (string.IsNullOrEmpty(this.dataEntityName))
             {
-                this.entityName = this.dataSchema.GetType().Name;
+                this.dataEntityName = this.dataSchema.GetType().Name;
             }
         }
 
@@ -422,7 +421,6 @@ namespace Telremex.Data.SqlClient.Procedures
                 // invalid, because the return value is carried by the separate return component.
                 if ((item.ParameterDirection != ParameterDirection.Input) && (item.ParameterDirection != ParameterDirection.Output))
                 {
-                    ValidationErrors.Argument.EnumValueErrors enumValueErrors = ErrorProvider.Instance.Argument;
                     Enum[] enumValuesePD = new Enum[] { ParameterDirection.Input, ParameterDirection.Output };
                     ExceptionHelper.ThrowArgumentOutOfRange("item", enumValuesePD);
                 }

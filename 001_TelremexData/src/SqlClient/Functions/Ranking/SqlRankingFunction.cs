@@ -438,14 +438,14 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
         {
             // The return column is named after the function, so it must run after SetName; the
             // name is copied once and does not follow later renames.
-            colReturn = new Column(DataFactories.GetSqlDataFactory());
+            colReturn = new Column();
             colReturn.SetName(funName);
             colReturn.SetDbType(DbType.VarNumeric);
         }
         
         protected virtual void Validation()
         {
-            if (!Over.IsValid)
+            if (!Over.OrderByCondition)
             {
                 ExceptionHelper.ThrowInvalidComponent("Over", this);
             }
@@ -504,7 +504,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                     ISqlContainer container = this.GetSqlContainer();
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.ColumnSql);
+                        container.RegisterSql(this, this.sqlColumnName);
                     }
                     flag = true;
                     this.Changed = false;

@@ -46,9 +46,9 @@ namespace Telremex.Data.SqlClient.Functions.User
                 // "[GetTotal]".
                 if (string.IsNullOrEmpty(this.schemaName))
                 {
-                    return string.Format("[{0}]", this.functionName);
+                    return string.Format("[{0}]", this.name);
                 }
-                return string.Format("[{0}].[{1}]", this.schemaName, this.functionName);
+                return string.Format("[{0}].[{1}]", this.schemaName, this.name);
             }
         }
 
@@ -213,10 +213,10 @@ namespace Telremex.Data.SqlClient.Functions.User
                 // The return component is built first, then the parameter collection. Each build
                 // reports its SQL and parameters back through RegisterSql and RegisterParameter,
                 // so both command data objects are filled before they are combined below.
-                result = this.returnValueComponent.SqlBuilder();
+                result = ((ISqlComponent)this.returnValueComponent).SqlBuilder();
                 if (result)
                 {
-                    result = this.parameterCollectionComponent.SqlBuilder();
+                    result = ((ISqlComponent)this.parameterCollectionComponent).SqlBuilder();
                 }
                 if (result)
                 {
@@ -264,11 +264,11 @@ namespace Telremex.Data.SqlClient.Functions.User
                     ExceptionHelper.ThrowInvalidPropertyValue("attribute", "SchemaName", attribute, null);
                 }
             }
-            this.functionName = function.Name;
+            this.name = function.Name;
             // An empty function name falls back to the type name of the data schema object.
-            if (string.IsNullOrEmpty(this.functionName))
+            if (string.IsNullOrEmpty(this.name))
             {
-                this.functionName = this.dataSchema.GetType().Name;
+                this.name = this.dataSchema.GetType().Name;
             }
         }
 

@@ -76,7 +76,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             {
                 // Both parts are wrapped in square brackets; for example, schema dbo and name F
                 // give "[dbo].[F]".
-                return string.Format("[{0}].[{1}]", this.schemaName, this.NonSchemaName); ;
+                return string.Format("[{0}].[{1}]", this.schemaName, this.name); ;
             }
         }
 
@@ -314,7 +314,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                     this.txt.Add(this.Name);
                     this.txt.Add(this.cd.SqlText);
                     this.txt.Add("AS");
-                    this.txt.Add(this.ReturnColumn.UniqueName);
+                    this.txt.Add(this.ReturnColumn.sqlSelectColumn);
 
                     if (container != null)
                     {
@@ -350,27 +350,27 @@ namespace Telremex.Data.SqlClient.Functions.User
         /// </summary>
         protected override void InitDataEntityName()
         {
-            FunctionAttribute attr = SqlDataFactory.Instance.FunctionFactory.GetDataEntityAttribute(this.DataSchema);
+            FunctionAttribute attr = SqlDataFactory.Instance.FunctionFactory.GetFunctionAttribute(this.DataSchema);
 
             if (attr is SqlScalarUserDefinedFunctionAttribute)
             {
                 SqlScalarUserDefinedFunctionAttribute fuac = attr as SqlScalarUserDefinedFunctionAttribute;
 
                 this.schemaName = fuac.SchemaName;
-                this.NonSchemaName = fuac.Name;
+                this.name = fuac.Name;
 
-                // When the attribute gives no schema name, SetDataEntityProperty is asked to
-                // supply it.
+                // When the attribute gives no schema name, it is reported as an invalid property
+                // value.
                 if (string.IsNullOrEmpty(this.schemaName))
                 {
-                    this.SetDataEntityProperty("SchemaName", fuac);
+                    ExceptionHelper.ThrowInvalidPropertyValue("attribute", "SchemaName", fuac, null);
                 }
 
                 // When the attribute gives no function name, the name of the schema object's type
                 // is used.
-                if (string.IsNullOrEmpty(this.NonSchemaName))
+                if (string.IsNullOrEmpty(this.name))
                 {
-                    this.NonSchemaName = this.DataSchema.GetType().Name;
+                    this.name = this.DataSchema.GetType().Name;
                 }
             }
             else
@@ -492,7 +492,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                         // own DataSchema, so the column's table must already be in Tables. Only a
                         // SelectExpression or TableComponent result is accepted; anything else
                         // ends in an ArgumentException naming the column.
-                        ISqlComponent cc = fuc.Tables[c.DataSchema].GetExpressionComponent(c.Name);
+                        ISqlComponent cc = fuc.Tables[c.DataSchema];
                         if (cc is SelectExpression)
                         {
                             return new SqlColumnExpressionComponent(cc as SelectExpression, c, this);

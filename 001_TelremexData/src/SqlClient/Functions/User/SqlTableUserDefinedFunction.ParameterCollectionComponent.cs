@@ -80,7 +80,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                         }
                         else
                         {
-                            ISqlComponent source = udf.SelectTables.Tables[column.DataSchema].Component;
+                            ISqlComponent source = udf.SelectTables[column.DataSchema];
                             if (source is SelectExpression)
                             {
                                 return new SqlColumnExpressionComponent(source as SelectExpression,

@@ -52,14 +52,14 @@ namespace Telremex.Data.SqlClient.Functions.User
                 if (Changed)
                 {
                     ISqlContainer container = GetSqlContainer();
-                    m_DataBuilder.Clear();
+                    sqlBuilder.Clear();
                     // The whole select text is registered with the function as one block, read
                     // back as m_SelectData.
-                    m_DataBuilder.Add(base.ComponentSqlText);
+                    sqlBuilder.Add(AliasName);
 
                     if (container != null)
                     {
-                        container.RegisterSql(this, m_DataBuilder.ToString());
+                        container.RegisterSql(this, sqlBuilder.ToString());
                     }
                     result = true;
                     Changed = false;
