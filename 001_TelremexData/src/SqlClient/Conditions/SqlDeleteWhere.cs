@@ -64,7 +64,9 @@ namespace Telremex.Data.SqlClient.Conditions
 		public SqlDeleteWhere(SqlDeleteTable table, ISqlContainer container)
 			: base(container)
 		{
-			m_table = table;
+			// Set through the property: the base constructor has already created the complex
+			// condition, which takes the table from here.
+			Table = table;
 		}
 		#endregion
 

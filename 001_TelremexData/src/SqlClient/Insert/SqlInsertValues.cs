@@ -97,7 +97,7 @@ namespace Telremex.Data.SqlClient.Insert
 
                     SqlTextBuilder columnBuilder = new SqlTextBuilder(",");
                     CommandData columnCommand = null;
-                    foreach (SqlInsertColumn column in m_columns)
+                    foreach (SqlInsertColumn column in m_columns.Columns)
                     {
                         columnCommand = ComponentSqlBuilderHelper(column, column.Table);
 

@@ -527,7 +527,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                     ISqlContainer sqlContainer = GetSqlContainer();
                     if (sqlContainer != null)
                     {
-                        sqlContainer.RegisterSql(this, sqlSelectColumn);
+                        sqlContainer.RegisterSql(this, sqlSelectReferenceColumn);
                     }
                     flag = true;
                     Changed = false;

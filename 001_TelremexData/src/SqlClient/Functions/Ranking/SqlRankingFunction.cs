@@ -504,7 +504,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                     ISqlContainer container = this.GetSqlContainer();
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.sqlColumnName);
+                        container.RegisterSql(this, this.sqlSelectReferenceColumn);
                     }
                     flag = true;
                     this.Changed = false;

@@ -314,7 +314,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                     this.txt.Add(this.Name);
                     this.txt.Add(this.cd.SqlText);
                     this.txt.Add("AS");
-                    this.txt.Add(this.ReturnColumn.sqlSelectColumn);
+                    this.txt.Add(this.ReturnColumn.sqlSelectReferenceColumn);
 
                     if (container != null)
                     {
