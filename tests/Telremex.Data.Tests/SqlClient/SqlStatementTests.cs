@@ -34,7 +34,8 @@ namespace Telremex.Data.Tests.SqlClient
 
         private static SqlSelectFrom Select(object dataSchema)
         {
-            return (SqlSelectFrom)SqlDataFactory.Instance.CreateSelectFrom(dataSchema);
+            // The factory is the one DataFactories loads for the SqlClient provider.
+            return (SqlSelectFrom)DataFactories.GetDataFactory(ProviderName.SqlClient).CreateSelectFrom(dataSchema);
         }
 
         [Fact]
