@@ -3,6 +3,10 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using Telremex.Data.VSPEditor.Controls;
+using Xunit;
+
+// WinForms under Mono is not safe to drive from several test threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Telremex.Data.VSPEditor.Controls.Tests
 {
