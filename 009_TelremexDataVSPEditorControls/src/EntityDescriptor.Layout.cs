@@ -240,9 +240,22 @@ namespace Telremex.Data.VSPEditor.Controls
             return header.IsVisible(x, y);
         }
 
+        /// <summary>
+        /// True over the sections. Dragging the sections of a selected entity with the left button
+        /// starts the diagram's moving marker, grabbed at the offset taken when the button went down.
+        /// </summary>
         private bool HandleAccordionGroupMouseMove(int x, int y)
         {
-            return accordionGroup.ClientRectangle.Contains(x, y);
+            if (!accordionGroup.ClientRectangle.Contains(x, y))
+                return false;
+            if (Selected && Control.MouseButtons == MouseButtons.Left
+                && EntityDiagram != null && EntityDiagram.MovingMarker == null)
+            {
+                EntityDiagram.MovingMarker = new MovingMarker(this);
+                EntityDiagram.MovingMarker.MouseDown(new MouseEventArgs(MouseButtons.Left, 1,
+                    X - _mouseDownOffset.X, Y - _mouseDownOffset.Y, 0));
+            }
+            return true;
         }
         #endregion
 
