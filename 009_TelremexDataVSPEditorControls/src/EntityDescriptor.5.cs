@@ -11,11 +11,11 @@ namespace Telremex.Data.VSPEditor.Controls
         {
             int captionHeight = this.Y + 10;
             int captionSeperator = captionHeight + 13;
-            this._deleteButtonRectangle.X = this._clientX - 9;
+            this._deleteButtonRectangle.X = this.X - 9;
             this._deleteButtonRectangle.Y = captionHeight;
             this._propertyButtonRectangle.X = this._deleteButtonRectangle.X;
             this._propertyButtonRectangle.Y = captionSeperator;
-            this._propertyButtonMarkRectangle.X = this._right;
+            this._propertyButtonMarkRectangle.X = this.Right;
             this._propertyButtonMarkRectangle.Y = captionHeight;
             this._textRectangle.X = this._propertyButtonMarkRectangle.Right - 1;
             this._textRectangle.Y = captionSeperator;
@@ -23,18 +23,18 @@ namespace Telremex.Data.VSPEditor.Controls
 
         private void DrawPrimaryKeySeperator()
         {
-            this._headerRectangle.X = this._left;
-            this._headerRectangle.Y = this._top;
+            this._headerRectangle.X = this.Left;
+            this._headerRectangle.Y = this.Top;
         }
 
         private void DrawPrimaryKeySeperator2()
         {
-            this._headerRectangle.Width = this._width;
+            this._headerRectangle.Width = this.Width;
         }
 
         private void DrawPrimaryKeySeperator3()
         {
-            this._primaryKeyRectangle.X = this._left + 1;
+            this._primaryKeyRectangle.X = this.Left + 1;
             // Reads the header's Bottom, so the header rectangle must be positioned before this
             // runs.
             this._primaryKeyRectangle.Y = this._headerRectangle.Bottom;
@@ -44,12 +44,12 @@ namespace Telremex.Data.VSPEditor.Controls
         {
             // Two pixels narrower, matching the one-pixel inset on X, so the area sits one pixel
             // inside the border on each side.
-            this._primaryKeyRectangle.Width = this._width - 2;
+            this._primaryKeyRectangle.Width = this.Width - 2;
         }
 
         private void DrawPrimaryKeySeperator5()
         {
-            this._columnsRectangle.X = this._left;
+            this._columnsRectangle.X = this.Left;
             // With the key area hidden, the columns start directly under the header and the key
             // rectangle is ignored.
             if (this._hidePrimaryKey)
@@ -63,24 +63,24 @@ namespace Telremex.Data.VSPEditor.Controls
 
         private void DrawPrimaryKeySeperator6()
         {
-            this._columnsRectangle.Width = this._width;
+            this._columnsRectangle.Width = this.Width;
         }
 
         private void InitializeBounding()
         {
-            this._outerBoundingRectangle.X = this._left - 3;
-            this._outerBoundingRectangle.Y = this._top - 3;
-            this._outerBoundingRectangle.Width = this._width + 5;
-            this._outerBoundingRectangle.Height = this._height + 5;
-            this._innerBoundingRectangle.X = this._left - 2;
-            this._innerBoundingRectangle.Y = this._top - 2;
-            this._innerBoundingRectangle.Width = this._width + 5;
-            this._innerBoundingRectangle.Height = this._height + 5;
+            this._outerBoundingRectangle.X = this.Left - 3;
+            this._outerBoundingRectangle.Y = this.Top - 3;
+            this._outerBoundingRectangle.Width = this.Width + 5;
+            this._outerBoundingRectangle.Height = this.Height + 5;
+            this._innerBoundingRectangle.X = this.Left - 2;
+            this._innerBoundingRectangle.Y = this.Top - 2;
+            this._innerBoundingRectangle.Width = this.Width + 5;
+            this._innerBoundingRectangle.Height = this.Height + 5;
 
             // Centres the 20-pixel handles vertically on the outer frame, with integer division.
             // For example, Y = 97 and Height = 105 give 97 + (105 - 20) / 2 = 97 + 42 = 139.
             int anchorY = this._outerBoundingRectangle.Y + (this._outerBoundingRectangle.Height - 20) / 2;
-            this._leftAnchorRectangle.X = this._left - 5;
+            this._leftAnchorRectangle.X = this.Left - 5;
             this._leftAnchorRectangle.Y = anchorY;
             this._leftAnchorRectangle.Width = 5;
             this._leftAnchorRectangle.Height = 20;
@@ -89,7 +89,7 @@ namespace Telremex.Data.VSPEditor.Controls
             this._leftAnchorShadowRectangle.Y = anchorY + 1;
             this._leftAnchorShadowRectangle.Width = 5;
             this._leftAnchorShadowRectangle.Height = 20;
-            this._rightAnchorRectangle.X = this._right;
+            this._rightAnchorRectangle.X = this.Right;
             this._rightAnchorRectangle.Y = anchorY;
             this._rightAnchorRectangle.Width = 5;
             this._rightAnchorRectangle.Height = 20;
@@ -113,10 +113,10 @@ namespace Telremex.Data.VSPEditor.Controls
             // The corners are added clockwise from the top-left, each a 90-degree sweep.
             // GraphicsPath joins the arcs with straight edges, and CloseFigure closes the final
             // edge back to the start.
-            this._roundRectanglePath.AddArc(this.GetTopLeftCorner(this._cornerRadius), 180.0f, 90);
-            this._roundRectanglePath.AddArc(this.GetTopRightCorner(this._cornerRadius), 270.0f, 90);
-            this._roundRectanglePath.AddArc(this.GetBottomRightCorner(this._cornerRadius), 0.0f, 90);
-            this._roundRectanglePath.AddArc(this.GetBottomLeftCorner(this._cornerRadius), 90.0f, 90);
+            this._roundRectanglePath.AddArc(this.GetTopLeftArcRect(this._cornerRadius), 180.0f, 90);
+            this._roundRectanglePath.AddArc(this.GetTopRightArcRect(this._cornerRadius), 270.0f, 90);
+            this._roundRectanglePath.AddArc(this.GetBottomRightArcRect(this._cornerRadius), 0.0f, 90);
+            this._roundRectanglePath.AddArc(this.GetBottomLeftArcRect(this._cornerRadius), 90.0f, 90);
             this._roundRectanglePath.CloseFigure();
         }
 
@@ -124,17 +124,17 @@ namespace Telremex.Data.VSPEditor.Controls
         {
             // With the shadow hidden, the shadow takes the client bounds exactly, so it has no
             // visible offset.
-            if (this.HideShadow)
+            if (!this.UseShadowing)
             {
                 this._shadowRectangle = this._clientRectangle;
             }
             else
             {
                 // Otherwise it is the same size as the box, moved right and down by _shadowRange.
-                this._shadowRectangle.X = this._clientX + this._shadowRange;
-                this._shadowRectangle.Y = this._clientY + this._shadowRange;
-                this._shadowRectangle.Width = this._width;
-                this._shadowRectangle.Height = this._height;
+                this._shadowRectangle.X = this.X + this._shadowRange;
+                this._shadowRectangle.Y = this.Y + this._shadowRange;
+                this._shadowRectangle.Width = this.Width;
+                this._shadowRectangle.Height = this.Height;
             }
 
             if (this._shadowRoundRectanglePath != null)
@@ -144,10 +144,10 @@ namespace Telremex.Data.VSPEditor.Controls
 
             this._shadowRoundRectanglePath = new GraphicsPath();
             this._shadowRoundRectanglePath.StartFigure();
-            this._shadowRoundRectanglePath.AddArc(this.GetShadowTopLeftCorner(this._cornerRadius), 180.0f, 90);
-            this._shadowRoundRectanglePath.AddArc(this.GetShadowTopRightCorner(this._cornerRadius), 270.0f, 90);
-            this._shadowRoundRectanglePath.AddArc(this.GetShadowBottomRightCorner(this._cornerRadius), 0.0f, 90);
-            this._shadowRoundRectanglePath.AddArc(this.GetShadowBottomLeftCorner(this._cornerRadius), 90.0f, 90);
+            this._shadowRoundRectanglePath.AddArc(this.GetShadowTopLeftRect(this._cornerRadius), 180.0f, 90);
+            this._shadowRoundRectanglePath.AddArc(this.GetShadowTopRightRect(this._cornerRadius), 270.0f, 90);
+            this._shadowRoundRectanglePath.AddArc(this.GetShadowBottomRightRect(this._cornerRadius), 0.0f, 90);
+            this._shadowRoundRectanglePath.AddArc(this.GetShadowBottomLeftRect(this._cornerRadius), 90.0f, 90);
             this._shadowRoundRectanglePath.CloseFigure();
         }
 
@@ -155,16 +155,16 @@ namespace Telremex.Data.VSPEditor.Controls
         {
             // The pen is created once and only recoloured afterwards, so repeated layouts don't
             // allocate new pens.
-            if (this._borderPen == null)
+            if (this.borderPen == null)
             {
-                this._borderPen = new Pen(this._borderColor, 1f);
+                this.borderPen = new Pen(this.borderColor, 1f);
             }
             else
             {
-                this._borderPen.Color = this._borderColor;
+                this.borderPen.Color = this.borderColor;
             }
 
-            this._borderPen.Alignment = PenAlignment.Center;
+            this.borderPen.Alignment = PenAlignment.Center;
         }
 
         private void InitializeAnchorBrushes()

@@ -1,4 +1,4 @@
-// Members of EntityDescriptor that the other parts (EntityDescriptor.cs, .2, .3, .4) call but none of
+// Members of EntityDescriptor that the other parts (EntityDescriptor.cs, .2 to .5) call but none of
 // them declares: the header and footer strips, the layout steps, the widening and selection marker
 // helpers and the ISelectedControl members. Written from their callers.
 using System;
@@ -34,6 +34,31 @@ namespace Telremex.Data.VSPEditor.Controls
         private GraphicsPath _rightBottomShadowBackGroundPath;
         private GraphicsPath _headerShadowBackGroundPath;
         private GraphicsPath _bottomShadowBackGroundPath;
+
+        // Read and written by the outline layout methods of EntityDescriptor.5.cs.
+        private int _cornerRadius = 8;
+        private bool _hidePrimaryKey;
+        private Color _catalogColor = DrawingResources.Colors.HighlightBorder;
+        private Color _anchorStartColor = DrawingResources.Colors.HighlightLight;
+        private Color _anchorEndColor = DrawingResources.Colors.HighlightDark;
+        private Pen _catalogPen;
+        private LinearGradientBrush _leftAnchorBrush;
+        private LinearGradientBrush _rightAnchorBrush;
+        private GraphicsPath _roundRectanglePath;
+        private GraphicsPath _shadowRoundRectanglePath;
+        private Rectangle _headerRectangle;
+        private Rectangle _primaryKeyRectangle;
+        private Rectangle _columnsRectangle;
+        private Rectangle _textRectangle;
+        private Rectangle _deleteButtonRectangle;
+        private Rectangle _propertyButtonRectangle;
+        private Rectangle _propertyButtonMarkRectangle;
+        private Rectangle _outerBoundingRectangle;
+        private Rectangle _innerBoundingRectangle;
+        private Rectangle _leftAnchorRectangle;
+        private Rectangle _leftAnchorShadowRectangle;
+        private Rectangle _rightAnchorRectangle;
+        private Rectangle _rightAnchorShadowRectangle;
 
         #region ISelectedControl
         public bool RootContainerInFocus
