@@ -19,7 +19,7 @@ namespace Telremex.Data.Common
         {
             components = new KeyedLinkedList<ISqlComponent, CommandData>();
             settings = new ComponentSettings();
-            sqlTexts = new SqlTextCollection();
+            sqlTexts = new SqlTextBuilder();
             parameters = new ParameterCollection(); ;
         }
 
@@ -28,7 +28,7 @@ namespace Telremex.Data.Common
         #region Variables
 
         internal KeyedLinkedList<ISqlComponent, CommandData> components;
-        internal SqlTextCollection sqlTexts;
+        internal SqlTextBuilder sqlTexts;
         internal ParameterCollection parameters;
         private ComponentSettings settings;
 
@@ -195,7 +195,8 @@ namespace Telremex.Data.Common
                             {
                                 // The separator goes only between non-empty texts, so a child with
                                 // empty text leaves no doubled separator. With the default "," and
-                                // texts "a", "", "b" the result is "a,b".
+                                // texts "a", "", "b" the result is "a , b" (SqlTextBuilder joins its
+                                // parts with spaces).
                                 sqlTexts.Add(Settings.Separator);
                             }
                             sqlTexts.Add(node.Value.SqlText);
@@ -211,7 +212,7 @@ namespace Telremex.Data.Common
                     if (Settings.CurveBracket == true)
                     {
                         // The brackets are added after joining, so they wrap the whole list and
-                        // not each part: "a,b" becomes "(a,b)".
+                        // not each part: "a , b" becomes "( a , b )".
                         sqlTexts.Insert(0, "(");
                         sqlTexts.Add(")");
                     }
@@ -261,7 +262,7 @@ namespace Telremex.Data.Common
             {
                 // This throws when the existing component is absent, so AddAfter never receives a
                 // null node.
-                ExceptionHelper.Common.Container.ThrowComponentNotFound(existing);
+                ExceptionHelper.ThrowComponentNotFound(existing);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node = components.AddAfter(lastNode, component, new CommandData());
             if ((node != null))
@@ -279,7 +280,7 @@ namespace Telremex.Data.Common
             {
                 // This throws when the existing component is absent, so AddBefore never receives a
                 // null node.
-                ExceptionHelper.Common.Container.ThrowComponentNotFound(existing);
+                ExceptionHelper.ThrowComponentNotFound(existing);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node = components.AddBefore(firstNode, component, new CommandData());
             if ((node != null))

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 
 using Telremex.Data.Common;
-using Telremex.Data.Parse;
 using Telremex.Data.MySql.Common;
 using Telremex.Data.MySql.Tables;
 
@@ -103,7 +102,7 @@ namespace Telremex.Data.MySql.Columns
 		protected virtual void InitInstance()
 		{
 			
-			identifier = DataFactories.CreateIdentifier();
+			identifier = UniqueNames.Parameter.Next();
 		}
 	}
 }

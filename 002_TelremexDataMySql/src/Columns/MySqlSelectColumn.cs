@@ -137,7 +137,7 @@ namespace Telremex.Data.MySql.Columns
 
 		protected virtual void InitInstance()
 		{
-			this.selectStatement = new SqlStatementList();
+			this.selectStatement = new SqlTextBuilder();
 		}
 
 		#endregion
@@ -153,7 +153,7 @@ namespace Telremex.Data.MySql.Columns
 			if (this.Table != null)
 			{
 				return String.Format("`{0}`.`{1}`",
-					this.Table.HostName,
+					this.Table.Alias,
 					base.Name);
 			}
 			else
@@ -181,7 +181,7 @@ namespace Telremex.Data.MySql.Columns
 					// This fallback reads ColumnSchema.UniqueID, so ColumnSchema must be non-null
 					// here.
 					return String.Format("{0}.{1}.{2}",
-						this.Table.HostName,
+						this.Table.Alias,
 						base.Name,
 						base.ColumnSchema.UniqueID);
 				}
@@ -206,7 +206,7 @@ namespace Telremex.Data.MySql.Columns
 
 		#region Field members
 
-		internal SqlStatementList selectStatement;
+		internal SqlTextBuilder selectStatement;
 
 		#endregion
 	}

@@ -113,7 +113,7 @@ namespace Telremex.Data.MySql.Common
                 throw new ArgumentNullException("partitionName");
             }
             // Lookup is by the name's text, the key the collection derives from each item's value.
-            return valueComponents.ContainsKey(partitionName) &&
+            return valueComponents.Contains(partitionName) &&
                 RemoveComponent(valueComponents[partitionName].SqlComponent);
         }
 
@@ -149,7 +149,7 @@ namespace Telremex.Data.MySql.Common
                 {
                     // The check runs before the base call, so if it throws the previous site stays
                     // in place.
-                    CheckVersion5_6();
+                    CheckVersion5_6(site);
                 }
                 base.SetSqlSite(site);
             }
@@ -179,8 +179,7 @@ namespace Telremex.Data.MySql.Common
             }
             else
             {
-                throw new ArgumentException(StringResource.GetString(
-                    "ArgumentException_InvalidComponent", "component"));
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -315,11 +314,10 @@ namespace Telremex.Data.MySql.Common
             Changed = true;
         }
 
-        private void CheckVersion5_6()
+        private void CheckVersion5_6(ISqlSite site)
         {
             // Without a site, mapper or known provider version, no check is made and the site is
             // accepted.
-            ISqlSite site = GetSqlSite();
             if (site != null && site.Mapper != null &&
                 site.Mapper.ProviderVersion != null)
             {
@@ -336,7 +334,7 @@ namespace Telremex.Data.MySql.Common
                 // Partition selection needs MySQL 5.6 or newer.
                 if (isSuccess && version < MySqlVersion.MySql5_6)
                 {
-                    SqlComponentVersionCheckException.ThrowException(this,
+                    ExceptionHelper.ThrowVersionNotSupported(this,
                         MySqlVersion.MySql5_6);
                 }
             }
@@ -346,7 +344,7 @@ namespace Telremex.Data.MySql.Common
         /// Created in the constructor, so it is non-null for every instance after construction.
         /// </summary>
         private MySqlPartitionNameComponentCollection valueComponents = null;
-        private SqlStringBuilder sqlStringBuilder = new SqlStringBuilder();
+        private SqlTextBuilder sqlStringBuilder = new SqlTextBuilder();
         private List<IDataParameter> parameters = new List<IDataParameter>();
 
         /// <summary>

@@ -4,8 +4,6 @@ using Telremex.Data.Common;
 
 namespace Telremex.Data.MySql.Insert
 {
-	using ParameterCollection = Telremex.Collections.Generic.NotifyCollection<System.Data.IDataParameter>;
-
 	/// <summary>
 	/// Builds the "VALUES ( ... )" clause of an INSERT from the selected columns and registers its
 	/// text and parameters with the container.
@@ -15,7 +13,7 @@ namespace Telremex.Data.MySql.Insert
 		private Dictionary<ISqlComponent, CommandData> textMap = null;
 		private Columns.MySqlInsertColumnCollection columns = null;
 		private Tables.MySqlInsertTable table = null;
-		private SqlTextList valueList = null;
+		private SqlTextBuilder valueList = null;
 		private ParameterCollection valuePars = null;
 
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
@@ -86,11 +84,11 @@ namespace Telremex.Data.MySql.Insert
 				if (this.columns.Count > 0)
 				{
 					ISqlContainer container = this.GetSqlContainer();
-					SqlTextList valueBuilder = new SqlTextList(",");
+					SqlTextBuilder valueBuilder = new SqlTextBuilder(",");
 					CommandData cmdData = null;
 					foreach (Columns.MySqlInsertColumn column in this.columns.Items)
 					{
-						cmdData = this.table.GetTableValue(column, column.InsertValue);
+						cmdData = this.BuildValues(column);
 						// Each column may appear only once; Add throws on a duplicate column.
 						this.textMap.Add(column, cmdData);
 					}
@@ -134,7 +132,7 @@ namespace Telremex.Data.MySql.Insert
 
 		protected virtual void InitInstance()
 		{
-			this.valueList = new SqlTextList();
+			this.valueList = new SqlTextBuilder();
 			this.valuePars = new ParameterCollection();
 			this.textMap = new Dictionary<ISqlComponent, CommandData>();
 		}

@@ -39,7 +39,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
 
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.SqlName);
+                        container.RegisterSql(this, this.CommandText);
                     }
 
                     result = true;
@@ -55,7 +55,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
 
             /* internal override methods */
 
-            internal override string AliasName()
+            internal override string GetAliasName()
             {
                 string tableName = this.GetTableName();
 
@@ -104,7 +104,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
 
         private string m_name = String.Empty;
 
-        private SqlTextList m_sqlTexts = null;
+        private SqlTextBuilder m_sqlTexts = null;
         private ParameterCollection m_parameters = null;
 
         internal bool HasParameter
@@ -292,7 +292,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                 {
                     if (m_paramComponent != null)
                     {
-                        throw new MySqlSqlParseException("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     m_paramComponent = component;
@@ -314,7 +314,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                 {
                     if (m_returnComponent != null)
                     {
-                        throw new MySqlSqlParseException("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     m_returnComponent = component as ReturnColumnComponent;
@@ -326,7 +326,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
             else
             {
                 // Any other component type cannot belong to an aggregate function.
-                throw new MySqlSqlParseException("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     typeof(MySqlColumnExpressionComponent), typeof(MySqlValueComponent),
                     typeof(ReturnColumnComponent));
             }
@@ -357,7 +357,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                 // produce its text.
                 if (m_paramComponent == component || m_returnComponent == component)
                 {
-                    throw new MySqlSqlParseException("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
 
                 if (result)
@@ -457,7 +457,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                 /* return create */
                 if (result)
                 {
-                    result = m_returnComponent.SqlBuilder();
+                    result = ((ISqlComponent)m_returnComponent).SqlBuilder();
                 }
 
                 if (result)
@@ -503,7 +503,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                 // A Column argument is looked up by its DataSchema in the selected tables, so the
                 // column must belong to one of them; a null Tables set skips creation and leaves
                 // the argument component unset.
-                ISqlComponent component = m_tables.ColumnsBySchema[column.DataSchema].Component;
+                ISqlComponent component = m_tables.dataSchemaTableDictionary[column.DataSchema].Component;
 
                 if (component is SelectExpression)
                 {
@@ -546,7 +546,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
             {
                 // The result must be a Column; InitReturn always supplies one, so this throws only
                 // when a subclass overrides InitReturn differently.
-                throw new MySqlSqlParseException("Return", typeof(Column));
+                ExceptionHelper.ThrowInvalidReturn();
             }
         }
 
@@ -555,7 +555,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
             m_paramData = new CommandData();
             m_returnData = new CommandData();
 
-            m_sqlTexts = new SqlTextList();
+            m_sqlTexts = new SqlTextBuilder();
             m_parameters = new ParameterCollection();
         }
 
@@ -573,7 +573,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
 
             // A literal argument has no column to copy, so the result is a fresh column named
             // RETURN with a numeric type.
-            Column ret = new Column(DataFactories.CreateDataSchema());
+            Column ret = new Column();
             ret.SetName("RETURN");
             ret.SetDbType(DbType.VarNumeric);
             
