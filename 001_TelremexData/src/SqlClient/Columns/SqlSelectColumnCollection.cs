@@ -6,7 +6,6 @@ using System.Data;
 
 using Telremex.Data.Common;
 using Telremex.Data.SqlClient.Common;
-using Telremex.Data.SqlClient.Joins;
 using Telremex.Data.SqlClient.Functions.Aggregate;
 using Telremex.Data.SqlClient.Functions.User;
 
@@ -20,7 +19,7 @@ namespace Telremex.Data.SqlClient.Columns
         #region Private Fields
 
         internal MultiKeyValuePairCollection<Column, ColumnItem> dict;
-        private StringBuilder sb;
+        private SqlTextBuilder sb;
         private ParameterCollection prms;
 
         #endregion
@@ -57,6 +56,20 @@ namespace Telremex.Data.SqlClient.Columns
             get { foreach( var pair in this.dict ) { yield return pair.Value.ColumnComponent; } }
         }
 
+        /// <summary>Gets the connection string mapped on the first user-defined scalar function column; empty when there is none.</summary>
+        internal string GetDefaultConnectionString()
+        {
+            foreach( var pair in this.dict )
+            {
+                ScalarUserDefinedFunction function = pair.Value.SqlComponent as ScalarUserDefinedFunction;
+                if( function != null && !string.IsNullOrEmpty( function.ConnectionString ) )
+                {
+                    return function.ConnectionString;
+                }
+            }
+            return string.Empty;
+        }
+
         #endregion
         #region Public methods
 
@@ -88,7 +101,7 @@ namespace Telremex.Data.SqlClient.Columns
             // DataSchema is valid.
             if( this.dict.Contains( column ) )
             {
-                ExceptionHelper.Throw.Argument.Duplicate( "column" );
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             // Only columns whose DataSchema is a valid function type are accepted, and they are
@@ -99,7 +112,7 @@ namespace Telremex.Data.SqlClient.Columns
             }
             else
             {
-                ExceptionHelper.Throw.Argument.InvalidValue( "column", "DataSchema", column.DataSchema );
+                ExceptionHelper.ThrowInvalidPropertyValue("column", "DataSchema", column.DataSchema, null);
             }
         }
 
@@ -153,6 +166,32 @@ namespace Telremex.Data.SqlClient.Columns
         protected override DataFactory GetDataFactory()
         {
             return SqlDataFactory.Instance;
+        }
+
+        /// <summary>Creates the AVG, COUNT, MAX, MIN and SUM aggregates of a column; a SELECT without FROM has no table list.</summary>
+        protected override AggregateFunction CreateAvg(Column column)
+        {
+            return new SqlAvg(column, this);
+        }
+
+        protected override AggregateFunction CreateCount(Column column)
+        {
+            return new SqlCount(column, this);
+        }
+
+        protected override AggregateFunction CreateMax(Column column)
+        {
+            return new SqlMax(column, this);
+        }
+
+        protected override AggregateFunction CreateMin(Column column)
+        {
+            return new SqlMin(column, this);
+        }
+
+        protected override AggregateFunction CreateSum(Column column)
+        {
+            return new SqlSum(column, this);
         }
 
         /// <summary>Gets the SqlComponentCollection object having SqlComponents created in this collection.</summary>
@@ -216,13 +255,13 @@ namespace Telremex.Data.SqlClient.Columns
             else if( component is SqlScalarUserDefinedFunctionColumn )
             {
                 var component2 = component as SqlScalarUserDefinedFunctionColumn;
-                schema = component2.Column.ColumnSchema;
+                schema = component2.ReturnColumn.ColumnSchema;
                 col = new ColumnItem();
                 col.SqlComponent = component;
             }
             else
             {
-                ExceptionHelper.Throw.Argument.InvalidType( "component", this, new Type[] { typeof( SqlAggregateFunction ), typeof( SqlScalarUserDefinedFunctionColumn ) } );
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof( SqlAggregateFunction ), typeof( SqlScalarUserDefinedFunctionColumn ) });
             }
 
             // Stays null when the type check above throws, or when the component reports no result
@@ -243,12 +282,12 @@ namespace Telremex.Data.SqlClient.Columns
                 }
                 else
                 {
-                    ExceptionHelper.Throw.Key.AlreadyExists();
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
             }
             else
             {
-                ExceptionHelper.Throw.InvalidOperation.NullMember( typeof( Column ), component );
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -387,7 +426,7 @@ namespace Telremex.Data.SqlClient.Columns
             {
                 if( pair.Value.SqlComponent is SqlScalarUserDefinedFunctionColumn )
                 {
-                    sql = ( pair.Value.SqlComponent as SqlScalarUserDefinedFunctionColumn ).SqlText;
+                    sql = pair.Value.CommandData.SqlText;
                     if( !String.IsNullOrEmpty( sql ) )
                     {
                         break;
@@ -400,10 +439,10 @@ namespace Telremex.Data.SqlClient.Columns
         private void InitializeMembers()
         {
             this.dict = new MultiKeyValuePairCollection<Column, ColumnItem>();
-            // The StringBuilder here is a library type whose Add appends items; the constructor
+            // The SqlTextBuilder here is a library type whose Add appends items; the constructor
             // argument "," is used as the separator, so the built fragment joins column texts with
             // commas, e.g. "SUM(a)" and "dbo.f(b)" give "SUM(a),dbo.f(b)".
-            this.sb = new StringBuilder( "," );
+            this.sb = new SqlTextBuilder( "," );
             this.prms = new ParameterCollection();
         }
 
@@ -432,7 +471,7 @@ namespace Telremex.Data.SqlClient.Columns
                 else if( this.SqlComponent is SqlScalarUserDefinedFunctionColumn )
                 {
                     var component = this.SqlComponent as SqlScalarUserDefinedFunctionColumn;
-                    col = component.Column;
+                    col = component.ReturnColumn;
                 }
                 return col;
             }

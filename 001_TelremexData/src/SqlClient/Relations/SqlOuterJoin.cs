@@ -23,7 +23,7 @@ namespace Telremex.Data.SqlClient.Relations
         private SqlJoinOn m_onCondition = null;
         private CommandData m_onCommand;
         private ParameterCollection m_sqlParameters = null;
-        private SqlTextCollection m_sqlText = null;
+        private SqlTextBuilder m_sqlText = null;
         private SqlSelectTableCollection m_parentTables = null;
         private string m_typeName = String.Empty;
 
@@ -261,7 +261,7 @@ namespace Telremex.Data.SqlClient.Relations
             // and its data member is a table-valued function.
             if( (container is SqlSelectTableCollection) && (m_dataSchemaComponent is SqlTableUserDefinedFunction))
             {
-                ((SqlTableUserDefinedFunction)m_dataSchemaComponent).SetTableFunctionScope();
+                ((SqlTableUserDefinedFunction)m_dataSchemaComponent).OperationFunctionInstance();
             }
         }
 
@@ -296,8 +296,8 @@ namespace Telremex.Data.SqlClient.Relations
                     if (this.GetSqlSite() != null)
                     {
                         ISqlMapper mapper = this.GetSqlSite().Mapper;
-                        this.GetDataFactory().TableFactory.MergeTableSchema(m_tableInstance.DataSchema,
-                            mapper.ProviderName, mapper.ConnectionString);
+                        this.GetDataFactory().TableFactory.SetDatabaseProvider(m_tableInstance.DataSchema, mapper.ProviderName);
+                        this.GetDataFactory().TableFactory.SetUpDataProvider(m_tableInstance.DataSchema, mapper.ConnectionString);
                     }
                     arg.NewChildComponent = m_dataSchemaComponent;
                     arg.NewValue = m_tableInstance.DataSchema;
@@ -318,7 +318,7 @@ namespace Telremex.Data.SqlClient.Relations
                     }
                     m_dataSchemaComponent = component;
                     component.Site = this.CreateSqlSite(component);
-                    m_tableInstance = function.FunctionReturnTable;
+                    m_tableInstance = function.ReturnTable;
                     arg.NewChildComponent = m_dataSchemaComponent;
                     // A table-valued function may have no return table yet, so the reported new
                     // value is null in that case rather than a schema.
@@ -347,7 +347,7 @@ namespace Telremex.Data.SqlClient.Relations
                     typeof(SqlTableUserDefinedFunction),
                     typeof(SqlJoinOn)
                 };
-                ErrorHandler.Current.Component.ReportNotSupported("component", this, supportedTypes);
+                ExceptionHelper.ThrowInvalidComponentType("component", this, supportedTypes);
             }
         }
 
@@ -570,7 +570,7 @@ namespace Telremex.Data.SqlClient.Relations
         {
             m_dataSchemaCommand = new CommandData();
             m_onCommand = new CommandData();
-            m_sqlText = new SqlTextCollection();
+            m_sqlText = new SqlTextBuilder();
             m_sqlParameters = new ParameterCollection();
         }
 
@@ -581,7 +581,7 @@ namespace Telremex.Data.SqlClient.Relations
         {
             if (!m_onCondition.IsActive)
             {
-                ErrorHandler.Current.OnCondition.ReportInactive();
+                ExceptionHelper.ThrowInvalidCondition();
             }
         }
 

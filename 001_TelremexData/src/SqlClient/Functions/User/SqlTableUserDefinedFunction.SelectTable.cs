@@ -52,14 +52,14 @@ namespace Telremex.Data.SqlClient.Functions.User
                 if (Changed)
                 {
                     ISqlContainer container = GetSqlContainer();
-                    m_DataBuilder.Clear();
+                    sqlBuilder.Clear();
                     // The whole select text is registered with the function as one block, read
                     // back as m_SelectData.
-                    m_DataBuilder.Add(base.ComponentSqlText);
+                    sqlBuilder.Add(AliasName);
 
                     if (container != null)
                     {
-                        container.RegisterSql(this, m_DataBuilder.ToString());
+                        container.RegisterSql(this, sqlBuilder.ToString());
                     }
                     result = true;
                     Changed = false;
@@ -78,7 +78,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                 base.InitColumnSchema();
                 SqlSelectColumnSchema columns = GetColumnSchema() as SqlSelectColumnSchema;
                 Dictionary<string, ReturnTableFieldInfo> fields =
-                    GetDataFactory().FunctionFactory.GetReturnTableFieldCollection(DataSchema);
+                    GetDataFactory().FunctionFactory.GetReturnTableFieldInfos(DataSchema);
                 Dictionary<string, ColumnFieldInfo> columnFields = null;
                 Column column = null;
                 object tableObject = null;
@@ -110,7 +110,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                                 {
                                     predicate = false;
                                     columnFields =
-                                        GetDataFactory().TableFactory.GetColumnFieldCollection(tableObject);
+                                        GetDataFactory().TableFactory.GetColumnFieldInfos(tableObject);
 
                                     foreach (ColumnFieldInfo columnField in columnFields.Values)
                                     {
@@ -135,7 +135,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                                                 columns.Clear();
                                                 break;
                                             }
-                                            DEBUG.Errors.Sql.InvalidColumnField(field.FieldInfo.Name);
+                                            ExceptionHelper.ThrowInvalidColumn("field", field.FieldInfo.Name);
                                         }
                                     }
                                 }
@@ -143,8 +143,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                             }
                             else
                             {
-                                DEBUG.Errors.Sql.MissingAttribute(typeof(ReturnTableAttribute),
-                                    field.Name, typeof(TableAttribute));
+                                ExceptionHelper.ThrowAttributeNotApplied(typeof(ReturnTableAttribute), field.Name, typeof(TableAttribute));
                             }
                         }
                     }
@@ -152,14 +151,14 @@ namespace Telremex.Data.SqlClient.Functions.User
                     {
                         SqlTableUserDefinedFunction function =
                             GetSqlContainer() as SqlTableUserDefinedFunction;
-                        DEBUG.Errors.Sql.InvalidReturnTable(function);
+                        ExceptionHelper.ThrowInvalidReturn();
                     }
                 }
                 else if (fields.Count > 0)
                 {
                     SqlTableUserDefinedFunction function =
                         GetSqlContainer() as SqlTableUserDefinedFunction;
-                    DEBUG.Errors.Sql.InvalidReturnTable(function);
+                    ExceptionHelper.ThrowInvalidReturn();
                 }
             }
             /// <summary>
