@@ -154,7 +154,7 @@ namespace Telremex.Data.OracleClient.Functions
             {
                 // Add throws on a duplicate column, while AddRange silently skips duplicates and
                 // always uses ascending order.
-                if (this.ContainerComponents.Contains(column))
+                if (this.InnerCollection.Contains(column))
                 {
                     SqlExceptionHelper.ThrowColumnAlreadyExists("column");
                 }
@@ -169,7 +169,7 @@ namespace Telremex.Data.OracleClient.Functions
             {
                 foreach (Column column in columns)
                 {
-                    if (!this.ContainerComponents.Contains(column))
+                    if (!this.InnerCollection.Contains(column))
                     {
                         new ColumnComponent(column, this.GetColumnTable(column), this);
                     }
@@ -189,8 +189,8 @@ namespace Telremex.Data.OracleClient.Functions
 
                     // The column schema is both the key and a reference key, which is what
                     // Contains and Tables_CollectionChanged look up.
-                    this.ContainerComponents.Add(column.ColumnSchema, item);
-                    this.ContainerComponents.AddRefKey(column.ColumnSchema, component);
+                    this.InnerCollection.Add(column.ColumnSchema, item);
+                    this.InnerCollection.AddRefKey(column.ColumnSchema, component);
                 }
                 else
                 {
@@ -243,7 +243,7 @@ namespace Telremex.Data.OracleClient.Functions
 
                     if (removedSchemas.Count > 0)
                     {
-                        foreach (Column columnSchema in this.ContainerComponents.Keys)
+                        foreach (Column columnSchema in this.InnerCollection.Keys)
                         {
                             // An ordered column is matched through its BaseColumn against the
                             // schema columns of each removed table, so every entry tied to that

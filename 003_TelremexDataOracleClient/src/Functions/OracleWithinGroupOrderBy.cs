@@ -252,7 +252,7 @@ namespace Telremex.Data.OracleClient.Functions
 			{
 				// Adding the same column twice is rejected, because _columns is keyed by the
 				// column.
-				if (_columns.Contains(column))
+				if (InnerCollection.Contains(column))
 				{
 					throw new DataActionException(Resources.GetString(SqlResource.ColumnAlreadyExists, "column"));
 				}
@@ -268,7 +268,7 @@ namespace Telremex.Data.OracleClient.Functions
 				{
 					// Unlike Add, duplicates are skipped silently, and each new column gets the
 					// default sort order.
-					if (!_columns.Contains(column))
+					if (!InnerCollection.Contains(column))
 					{
 						new OracleWithinGroupOrderBy.ColumnComponent(column, GetOwnerTable(column), this);
 					}
@@ -285,8 +285,8 @@ namespace Telremex.Data.OracleClient.Functions
 					item.SqlComponent = component;
 					// The entry is keyed by ColumnSchema, the same key Add and AddRange check for
 					// duplicates.
-					_columns.Add(cmpt.ColumnSchema, item);
-					_columns.AddRefKey(cmpt.ColumnSchema, component);
+					InnerCollection.Add(cmpt.ColumnSchema, item);
+					InnerCollection.AddRefKey(cmpt.ColumnSchema, component);
 				}
 				else
 				{
@@ -329,7 +329,7 @@ namespace Telremex.Data.OracleClient.Functions
 					}
 					if (removedTableColumns.Count > 0)
 					{
-						foreach (Column column in _columns.Keys)
+						foreach (Column column in InnerCollection.Keys)
 						{
 							// Matching uses BaseColumn, so a sort column is dropped when the
 							// column it wraps belongs to a removed table.
@@ -379,7 +379,7 @@ namespace Telremex.Data.OracleClient.Functions
 			{
 				// Re-adding the current collection only repairs its site; a second, different
 				// collection is rejected so there is only ever one column list.
-				if (component == this.columns)
+				if (component == this._columns)
 				{
 					if (component.Site == null || component.Site.Container != this)
 					{
@@ -388,11 +388,11 @@ namespace Telremex.Data.OracleClient.Functions
 				}
 				else
 				{
-					if (this.columns != null)
+					if (this._columns != null)
 					{
 						throw new DataActionException(Resources.GetString(SqlResource.Unexpected, "component"));
 					}
-					this.columns = component as ColumnCollection;
+					this._columns = component as ColumnCollection;
 					component.Site = this.CreateSqlSite(component);
 					Changed = true;
 				}
