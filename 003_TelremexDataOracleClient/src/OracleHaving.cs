@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.OracleClient;
+using Oracle.DataAccess.Client;
+using OracleType = Oracle.DataAccess.Client.OracleDbType;
 using System.ComponentModel;
 
 using Telremex.Data.Common;
 using Telremex.Collections;
+using Telremex.Data.OracleClient.Columns;
+using Telremex.Data.OracleClient.Common;
+using Telremex.Data.OracleClient.Groups;
+using Telremex.Data.OracleClient.Tables;
 
 namespace Telremex.Data.OracleClient
 {
@@ -16,7 +21,7 @@ namespace Telremex.Data.OracleClient
     {
         #region 字段
 
-        private OracleGroupByColumnCollection columns;
+        private OracleGroupBy.ColumnCollection columns;
 
         #endregion
 
@@ -31,7 +36,7 @@ namespace Telremex.Data.OracleClient
         /// <param name="container">
         /// 与HAVING关联的<see cref="ISqlContainer"/>接口实例。
         /// </param>
-        public OracleHaving(OracleGroupByColumnCollection columns, ISqlContainer container) : base(container)
+        public OracleHaving(OracleGroupBy.ColumnCollection columns, ISqlContainer container) : base(container)
         {
             // All column checks and the removal watch depend on this collection, so it is set and
             // watched before any condition can be created.
@@ -138,7 +143,7 @@ namespace Telremex.Data.OracleClient
         {
             // DbType values are mapped through the shared OracleTypeMapper so that every overload
             // ends at the OracleType version.
-            return this.Between(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, minValue, maxValue);
+            return this.Between(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, minValue, maxValue);
         }
 
         #endregion
@@ -233,7 +238,7 @@ namespace Telremex.Data.OracleClient
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public ComparisonCondition Compare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
         {
-            return this.Compare(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, op, rightValue);
+            return this.Compare(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, op, rightValue);
         }
 
         #endregion
@@ -324,7 +329,7 @@ namespace Telremex.Data.OracleClient
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public InCondition In(DbType dbType, object leftValue, params object[] rightValues)
         {
-            return this.In(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, rightValues);
+            return this.In(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, rightValues);
         }
 
         #endregion
@@ -409,7 +414,7 @@ namespace Telremex.Data.OracleClient
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public LikeCondition Like(DbType dbType, object leftValue, object rightValue)
         {
-            return this.Like(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, rightValue);
+            return this.Like(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, rightValue);
         }
 
         #endregion
@@ -435,7 +440,7 @@ namespace Telremex.Data.OracleClient
         /// <param name="value">
         /// 分组列的集合。
         /// </param>
-        private void SetColumns(OracleGroupByColumnCollection value)
+        private void SetColumns(OracleGroupBy.ColumnCollection value)
         {
             // Assigning the same collection again does nothing, which keeps the handler from being
             // subscribed twice and firing twice per change.
@@ -478,7 +483,7 @@ namespace Telremex.Data.OracleClient
         {
             // The DbType is mapped before the call so it reaches the OracleType overload, which
             // returns the nested BetweenCondition.
-            return this.Between(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, minValue, maxValue);
+            return this.Between(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, minValue, maxValue);
         }
 
         /// <summary>
@@ -494,7 +499,7 @@ namespace Telremex.Data.OracleClient
         /// </summary>
         protected override Telremex.Data.Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
         {
-            return this.Compare(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, op, rightValue);
+            return this.Compare(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, op, rightValue);
         }
 
         /// <summary>
@@ -510,7 +515,7 @@ namespace Telremex.Data.OracleClient
         /// </summary>
         protected override Telremex.Data.Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
         {
-            return this.In(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, rightValues);
+            return this.In(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, rightValues);
         }
 
         /// <summary>
@@ -526,7 +531,7 @@ namespace Telremex.Data.OracleClient
         /// </summary>
         protected override Telremex.Data.Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
         {
-            return this.Like(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, rightValue);
+            return this.Like(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, rightValue);
         }
 
         #endregion
@@ -609,7 +614,7 @@ namespace Telremex.Data.OracleClient
         {
             #region 字段
 
-            private OracleGroupByColumnCollection columns;
+            private OracleGroupBy.ColumnCollection columns;
             private OracleType oleDbType;
 
             #endregion
@@ -622,7 +627,7 @@ namespace Telremex.Data.OracleClient
             /// <remarks>
             /// 该构造将自动创建内部操作符实例，默认为Equal，该构造主用作程序集内部交换信息。
             /// </remarks>
-            public ComparisonCondition(OracleGroupByColumnCollection columns, ISqlContainer container)
+            public ComparisonCondition(OracleGroupBy.ColumnCollection columns, ISqlContainer container)
                 : this(CompareOperator.Equal, columns, container) { }
 
             /// <summary>
@@ -637,7 +642,7 @@ namespace Telremex.Data.OracleClient
             /// <remarks>
             /// 该构造主用作程序集内部交换信息。
             /// </remarks>
-            public ComparisonCondition(CompareOperator op, OracleGroupByColumnCollection columns, ISqlContainer container)
+            public ComparisonCondition(CompareOperator op, OracleGroupBy.ColumnCollection columns, ISqlContainer container)
                 : base(op, container)
             {
                 this.columns = columns;
@@ -747,7 +752,7 @@ namespace Telremex.Data.OracleClient
                     component = new HavingSelectColumn(origin, container);
                     // The left operand type is overwritten from the last operand processed, so
                     // with a column on either side it ends up as the column's mapped type.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(column.DbType);
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
                 }
                 else if (value is OracleSelectFrom)
                 {
@@ -757,20 +762,20 @@ namespace Telremex.Data.OracleClient
                     container.Add(component);
                     // A subquery operand always sets the type to VarChar, whatever the subquery
                     // returns.
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                 }
                 else if (value != null)
                 {
                     // A literal's type comes from its runtime CLR type, replacing any type passed
                     // to the factory method.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(value.GetType());
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(value.GetType());
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
                 else
                 {
                     // A null operand is bound as a VarChar value, since a null has no runtime type
                     // to map.
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
 
@@ -787,7 +792,7 @@ namespace Telremex.Data.OracleClient
         {
             #region 字段
 
-            private OracleGroupByColumnCollection columns;
+            private OracleGroupBy.ColumnCollection columns;
             private OracleType oleDbType;
 
             #endregion
@@ -803,7 +808,7 @@ namespace Telremex.Data.OracleClient
             /// <remarks>
             /// 该构造主用作程序集内部交换信息。
             /// </remarks>
-            public LikeCondition(OracleGroupByColumnCollection columns, ISqlContainer container)
+            public LikeCondition(OracleGroupBy.ColumnCollection columns, ISqlContainer container)
                 : base(container)
             {
                 this.columns = columns;
@@ -908,7 +913,7 @@ namespace Telremex.Data.OracleClient
                     component = new HavingSelectColumn(origin, container);
                     // The type is set from the column's DbType here, replacing the type given when
                     // the condition was made.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(column.DbType);
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
                 }
                 else if (value is OracleSelectFrom)
                 {
@@ -916,18 +921,18 @@ namespace Telremex.Data.OracleClient
                     // The subquery is added to the container so it is built along with the
                     // condition.
                     container.Add(component);
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                 }
                 else if (value != null)
                 {
                     // The runtime type of the pattern value decides the parameter type.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(value.GetType());
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(value.GetType());
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
                 else
                 {
                     // A null pattern is bound as VarChar.
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
 
@@ -944,7 +949,7 @@ namespace Telremex.Data.OracleClient
         {
             #region 字段
 
-            private OracleGroupByColumnCollection columns;
+            private OracleGroupBy.ColumnCollection columns;
             private OracleType oleDbType;
 
             #endregion
@@ -957,7 +962,7 @@ namespace Telremex.Data.OracleClient
             /// <param name="container">
             /// 与条件关联的<see cref="ISqlContainer"/>接口实例。
             /// </param>
-            public BetweenCondition(OracleGroupByColumnCollection columns, ISqlContainer container)
+            public BetweenCondition(OracleGroupBy.ColumnCollection columns, ISqlContainer container)
                 : base(container)
             {
                 this.columns = columns;
@@ -1078,25 +1083,25 @@ namespace Telremex.Data.OracleClient
                     component = new HavingSelectColumn(origin, container);
                     // This shared method handles the left, minimum and maximum operands, so
                     // whichever of them is processed last decides OracleType.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(column.DbType);
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
                 }
                 else if (value is OracleSelectFrom)
                 {
                     component = value as OracleSelectFrom;
                     container.Add(component);
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                 }
                 else if (value != null)
                 {
                     // For Between(column, 1, 10) the bounds are ints, so the type ends up mapped
                     // from Int32 if the bounds are processed after the column.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(value.GetType());
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(value.GetType());
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
                 else
                 {
                     // A null bound is bound as VarChar.
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
 
@@ -1113,7 +1118,7 @@ namespace Telremex.Data.OracleClient
         {
             #region 字段
 
-            private OracleGroupByColumnCollection columns;
+            private OracleGroupBy.ColumnCollection columns;
             private OracleType oleDbType;
 
             #endregion
@@ -1126,7 +1131,7 @@ namespace Telremex.Data.OracleClient
             /// <param name="container">
             /// 与条件关联的<see cref="ISqlContainer"/>接口实例。
             /// </param>
-            public InCondition(OracleGroupByColumnCollection columns, ISqlContainer container)
+            public InCondition(OracleGroupBy.ColumnCollection columns, ISqlContainer container)
                 : base(container)
             {
                 this.columns = columns;
@@ -1231,25 +1236,25 @@ namespace Telremex.Data.OracleClient
                     component = new HavingSelectColumn(origin, container);
                     // Every list element runs through this method, so the final OracleType comes
                     // from the last element processed.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(column.DbType);
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
                 }
                 else if (value is OracleSelectFrom)
                 {
                     component = value as OracleSelectFrom;
                     container.Add(component);
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                 }
                 else if (value != null)
                 {
                     // In a mixed list such as (1, "a") each element sets OracleType in turn; each
                     // value component gets the type current at its creation.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(value.GetType());
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(value.GetType());
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
                 else
                 {
                     // A null list element is bound as VarChar.
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
 
@@ -1264,7 +1269,7 @@ namespace Telremex.Data.OracleClient
         #region <WATCH>
 
         /// <summary>
-        /// 处理构造参数<see cref="OracleGroupByColumnCollection"/>集合组成变化的事件处理方法。
+        /// 处理构造参数<see cref="OracleGroupBy.ColumnCollection"/>集合组成变化的事件处理方法。
         /// </summary>
         /// <param name="sender">
         /// 触发该事件的对象。

@@ -1,6 +1,5 @@
 using System.Data.Common;
 using Oracle.DataAccess.Client;
-using Oracle.DataAccess.Types;
 
 namespace Telremex.Data.OracleClient
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Tables;
-using Telremex.Data.OracleClient.Schema;
 
 namespace Telremex.Data.OracleClient.Columns
 {

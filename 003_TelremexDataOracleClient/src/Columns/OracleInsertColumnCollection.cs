@@ -8,7 +8,6 @@ using Telremex.Collections.Generic;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Tables;
-using Telremex.Exceptions;
 
 namespace Telremex.Data.OracleClient.Columns {
     /// <summary>

@@ -2,11 +2,7 @@ namespace Telremex.Data.OracleClient.Columns
 {
 	using System.Collections.Generic;
 	using Telremex.Data.Common;
-	using Telremex.Data.Common.Containers;
-	using Telremex.Data.Common.Columns;
-	using Telremex.Data.Common.Clauses;
 	using Telremex.Data.OracleClient.Tables;
-	using Telremex.Data.OracleClient.Containers;
 
 	/// <summary>
 	/// 针对查询语句的 SELECT 语法块的字段列对象。

@@ -1,4 +1,3 @@
-using Telremex.ComponentModel;
 using Telremex.Data;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Tables;

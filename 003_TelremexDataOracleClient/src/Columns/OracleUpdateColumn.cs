@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Telremex.Collections.Generic;
-using Telremex.ComponentModel;
 using Telremex.Data;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Tables;

@@ -3,9 +3,7 @@ using System.Data.Common;
 using System.ComponentModel;
 
 using Telremex.Data;
-using Telremex.Data.Base;
 using Telremex.Data.Common;
-using Telremex.Data.OracleClient.Classes;
 
 using Oracle.DataAccess.Client;
 

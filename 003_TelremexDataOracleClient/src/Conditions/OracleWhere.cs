@@ -7,7 +7,6 @@ using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Common;
 
 using Oracle.DataAccess.Client;
-using Oracle.DataAccess.Types;
 
 namespace Telremex.Data.OracleClient.Conditions
 {

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using Telremex.Collections;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
-using Telremex.Data.Functions.User;
 using Telremex.Data.OracleClient.Columns;
 using Telremex.Data.OracleClient.Functions.User;
 using Telremex.Data.OracleClient.Tables;

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Data;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
-using Telremex.Data.Builders;
-using Telremex.Data.Constraints;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Tables;
 using Telremex.Data.OracleClient.Functions.User;

@@ -10,7 +10,6 @@ using System.Data;
 using Telremex.Collections;
 using Telremex.Collections.Generic;
 using Telremex.Data;
-using Telremex.Data.Utilities;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Relations;

@@ -1,5 +1,4 @@
 using Telremex.Data.Common;
-using Telremex.Data.SqlComponents.Tables;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Tables;
 

@@ -6,8 +6,6 @@ using Oracle.DataAccess.Client;
 
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
-using Telremex.Data.Common.Tables;
-using Telremex.Data.Common.SqlComponents;
 using Telremex.Data.OracleClient.Columns;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Sql;

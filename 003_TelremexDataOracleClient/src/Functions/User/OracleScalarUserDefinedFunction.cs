@@ -5,7 +5,6 @@ using System.Data.Common;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Common;
-using Telremex.ErrorHandling;
 using OracleDataAccess = Oracle.DataAccess.Client;
 
 namespace Telremex.Data.OracleClient.Functions.User

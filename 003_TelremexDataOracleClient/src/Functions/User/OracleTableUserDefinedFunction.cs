@@ -5,7 +5,6 @@ using System.Data;
 
 using Telremex.Data.Common;
 
-using Telremex.Data.Common.Specialized;
 using Telremex.Data.OracleClient.Columns;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Relations;
