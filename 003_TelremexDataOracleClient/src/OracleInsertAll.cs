@@ -2,7 +2,9 @@ using ComponentModel = System.ComponentModel;
 using Text = System.Text;
 
 using Telremex.Data.Common;
+using Telremex.Data.OracleClient.Columns;
 using Telremex.Data.OracleClient.Sql;
+using Telremex.Data.OracleClient.Tables;
 
 namespace Telremex.Data.OracleClient
 {

@@ -1,4 +1,6 @@
 using System;
+using Telremex.Data.OracleClient.Functions.Aggregate;
+using Telremex.Data.OracleClient.Tables;
 
 namespace Telremex.Data.OracleClient {
     /// <summary>

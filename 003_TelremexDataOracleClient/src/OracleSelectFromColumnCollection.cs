@@ -6,6 +6,9 @@ using System.Linq;
 using Telremex.Collections;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
+using Telremex.Data.OracleClient.Columns;
+using Telremex.Data.OracleClient.Functions.Aggregate;
+using Telremex.Data.OracleClient.Tables;
 
 namespace Telremex.Data.OracleClient
 {
