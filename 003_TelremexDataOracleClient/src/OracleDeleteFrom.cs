@@ -29,7 +29,7 @@ namespace Telremex.Data.OracleClient
         private OracleDeleteTable table;
         private OracleDeleteWhere where;
         private ParameterCollection parameters;
-        private SqlStringList sql;
+        private SqlTextBuilder sql;
 
         private OracleVersion version = OracleVersion.Oracle9;
 
@@ -574,7 +574,7 @@ namespace Telremex.Data.OracleClient
         private void Initialize()
         {
             this.sqlList = new KeyedLinkedList<ISqlComponent, CommandData>();
-            this.sql = new SqlStringList();
+            this.sql = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
         }
 

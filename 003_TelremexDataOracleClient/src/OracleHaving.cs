@@ -469,7 +469,7 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.BetweenCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.BetweenCondition CreateBetween(Column column, object minValue, object maxValue)
+        protected Telremex.Data.Common.BetweenCondition CreateBetween(Column column, object minValue, object maxValue)
         {
             // The Create overrides go through the same public factories, so conditions made by the
             // base class get the same Oracle handling.
@@ -479,7 +479,7 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.BetweenCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.BetweenCondition CreateBetween(DbType dbType, object leftValue, object minValue, object maxValue)
+        protected Telremex.Data.Common.BetweenCondition CreateBetween(DbType dbType, object leftValue, object minValue, object maxValue)
         {
             // The DbType is mapped before the call so it reaches the OracleType overload, which
             // returns the nested BetweenCondition.
@@ -489,7 +489,7 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.ComparisonCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.ComparisonCondition CreateCompare(Column column, CompareOperator op, object value)
+        protected Telremex.Data.Common.ComparisonCondition CreateCompare(Column column, CompareOperator op, object value)
         {
             return this.CreateCompare(column.DbType, column, op, value);
         }
@@ -497,7 +497,7 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.ComparisonCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
+        protected Telremex.Data.Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
         {
             return this.Compare(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, op, rightValue);
         }
@@ -505,7 +505,7 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.InCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.InCondition CreateIn(Column column, params object[] rightValues)
+        protected Telremex.Data.Common.InCondition CreateIn(Column column, params object[] rightValues)
         {
             return this.CreateIn(column.DbType, column, rightValues);
         }
@@ -513,7 +513,7 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.InCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
+        protected Telremex.Data.Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
         {
             return this.In(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, rightValues);
         }
@@ -521,7 +521,7 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.LikeCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.LikeCondition CreateLike(Column column, object value)
+        protected Telremex.Data.Common.LikeCondition CreateLike(Column column, object value)
         {
             return this.CreateLike(column.DbType, column, value);
         }
@@ -529,7 +529,7 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.LikeCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
+        protected Telremex.Data.Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
         {
             return this.Like(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, rightValue);
         }
@@ -537,6 +537,52 @@ namespace Telremex.Data.OracleClient
         #endregion
 
         #region InnerClass
+
+        /// <summary>
+        /// 由基类创建的条件根；基类的条件方法经由它调用上面的 Create 方法。
+        /// </summary>
+        protected override void CreateComplexCondition()
+        {
+            new ComplexCondition(this);
+        }
+
+        /// <summary>
+        /// HAVING 的复合条件：条件由所属的<see cref="OracleHaving"/>创建。
+        /// </summary>
+        private sealed class ComplexCondition : Telremex.Data.Common.ComplexCondition
+        {
+            private OracleHaving owner;
+
+            public ComplexCondition(OracleHaving owner) : base(owner)
+            {
+                this.owner = owner;
+            }
+
+            protected override DataFactory GetDataFactory()
+            {
+                return OracleDataFactory.Instance;
+            }
+
+            protected override Telremex.Data.Common.BetweenCondition CreateBetween(DbType dbType, object leftValue, object minValue, object maxValue)
+            {
+                return this.owner.CreateBetween(dbType, leftValue, minValue, maxValue);
+            }
+
+            protected override Telremex.Data.Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, ComparisonOperator op, object rightValue)
+            {
+                return this.owner.CreateCompare(dbType, leftValue, (CompareOperator)op, rightValue);
+            }
+
+            protected override Telremex.Data.Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
+            {
+                return this.owner.CreateIn(dbType, leftValue, rightValues);
+            }
+
+            protected override Telremex.Data.Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
+            {
+                return this.owner.CreateLike(dbType, leftValue, rightValue);
+            }
+        }
 
         /// <summary>
         /// 表示用于分组的列。
@@ -688,9 +734,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 左操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateLeftComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateLeftComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -705,9 +751,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 右操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateRightComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateRightComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -854,9 +900,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 左操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateLeftComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateLeftComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -871,9 +917,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 右操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateRightComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateRightComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -1008,9 +1054,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 左操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateLeftComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateLeftComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -1025,9 +1071,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 右操作数（最小值）的语句块。
             /// </returns>
-            protected override ISqlComponent CreateMinComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateMinComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -1042,9 +1088,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 右操作数（最大值）的语句块。
             /// </returns>
-            protected override ISqlComponent CreateMaxComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateMaxComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -1177,9 +1223,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 左操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateLeftComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateLeftComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>

@@ -47,7 +47,7 @@ namespace Telremex.Data.OracleClient
         #endregion
         #endregion
 
-        #region SqlBuilder
+        #region SqlTextBuilder
 
         /// <summary>
         /// Always succeeds and registers no SQL; the columns loaded into the collection supply the

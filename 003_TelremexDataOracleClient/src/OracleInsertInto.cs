@@ -26,7 +26,7 @@ namespace Telremex.Data.OracleClient {
         private OracleInsertColumnCollection columns;
         private OracleInsertValues values;
         private ParameterCollection parameters;
-        private SqlTextList sqlTexts;
+        private SqlTextBuilder sqlTexts;
         private OracleVersion providerVersion = OracleVersion.Oracle9;
 
         #region Table 
@@ -542,7 +542,7 @@ namespace Telremex.Data.OracleClient {
 
         private void InitializeMembers() {
             this.sqlComponents = new KeyedLinkedList<ISqlComponent, CommandData>();
-            this.sqlTexts = new SqlTextList();
+            this.sqlTexts = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
         }
 

@@ -44,7 +44,7 @@ namespace Telremex.Data.OracleClient
 
         private MultiKeyValuePairCollection<Column, ContainerItem> sqlComponents;
         private OracleSelectTableCollection tables;
-        private DelimitedStringList sqlText;
+        private SqlTextBuilder sqlText;
         private ParameterCollection parameters;
         private bool isAll;
 
@@ -205,7 +205,7 @@ namespace Telremex.Data.OracleClient
             return this.sqlComponents.Count;
         }
 
-        protected override IColumnComponent GetColumn(Column column)
+        protected override IColumnComponent GetColumnComponent(Column column)
         {
             IColumnComponent col = null;
             if (this.sqlComponents.Contains(column))
@@ -431,7 +431,7 @@ namespace Telremex.Data.OracleClient
         private void InitializeMembers()
         {
             this.sqlComponents = new MultiKeyValuePairCollection<Column, ContainerItem>();
-            this.sqlText = new DelimitedStringList(",");
+            this.sqlText = new SqlTextBuilder(",");
             this.parameters = new ParameterCollection();
         }
 

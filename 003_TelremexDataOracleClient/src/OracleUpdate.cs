@@ -29,7 +29,7 @@ namespace Telremex.Data.OracleClient
     	private SetComponent set;
     	private OracleUpdateColumnCollection columns;
     	private OracleUpdateWhere where;
-        private SqlTextCollection sql;
+        private SqlTextBuilder sql;
         private ParameterCollection parameters;
         private OracleVersion version = OracleVersion.Oracle9;
 
@@ -706,7 +706,7 @@ namespace Telremex.Data.OracleClient
 
         private void Construct()
         {
-            this.sql = new SqlTextCollection();
+            this.sql = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
             this.components = new KeyedLinkedList<ISqlComponent, CommandData>();
         }

@@ -17,7 +17,7 @@ namespace Telremex.Data.OracleClient.Columns {
         #region Fields
         private MultiKeyValuePairCollection<Column, ContainerItem> mItemCollection;
         private OracleInsertTable mTable;
-        private SqlStringBuilder mSqlBuilder;
+        private SqlTextBuilder mSqlBuilder;
         private ParameterCollection mParameterCollection;
         #endregion
 
@@ -354,7 +354,7 @@ namespace Telremex.Data.OracleClient.Columns {
             Boolean isSuccess = true;
             if (Changed) {
                 ISqlContainer sqlContainer = GetSqlContainer();
-                SqlStringBuilder itemSql = new SqlStringBuilder(",");
+                SqlTextBuilder itemSql = new SqlTextBuilder(",");
                 mSqlBuilder.Clear();
                 mParameterCollection.Clear();
 
@@ -408,7 +408,7 @@ namespace Telremex.Data.OracleClient.Columns {
         /// </summary>
         protected virtual void InitInstance() {
             mItemCollection = new MultiKeyValuePairCollection<Column, ContainerItem>();
-            mSqlBuilder = new SqlStringBuilder();
+            mSqlBuilder = new SqlTextBuilder();
             mParameterCollection = new ParameterCollection();
         }
 

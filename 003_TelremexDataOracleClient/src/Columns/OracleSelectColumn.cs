@@ -9,7 +9,7 @@ namespace Telremex.Data.OracleClient.Columns
 	/// <summary>查询字段的组件类.</summary>
 	public class OracleSelectColumn : ColumnComponent, ISqlIdentifier
 	{
-		internal SqlPartList mSqlParts;
+		internal SqlTextBuilder mSqlParts;
 
 		/// <summary>构造函数.</summary>
 		/// <param name="column">对应的字段构架类.</param>
@@ -119,18 +119,24 @@ namespace Telremex.Data.OracleClient.Columns
 		protected virtual void InitInstance()
 		{
 			// Every constructor calls this, so the part list exists before the first build.
-			mSqlParts = new SqlPartList();
+			mSqlParts = new SqlTextBuilder();
 		}
 
 		/// <summary>获得对应的数据表中的当前字段的名称.</summary>
 		internal virtual string GetQualifiedName()
 		{
-			if (Table != null)
+			if (!string.IsNullOrEmpty(TableNameSpecified))
 			{
 				// For example, table ORDERS and column ID give "ORDERS"."ID".
-				return string.Format("\"{0}\".\"{1}\"", Table.RealName, Name);
+				return string.Format("\"{0}\".\"{1}\"", TableNameSpecified, Name);
 			}
 			return string.Format("\"{0}\"", Name);
+		}
+
+		/// <summary>获得限定字段名称时使用的数据表名称.</summary>
+		internal virtual string GetTableNameSpecified()
+		{
+			return Table != null ? Table.RealName : string.Empty;
 		}
 
 		/// <summary>获得输出字段的别名.</summary>
@@ -170,6 +176,12 @@ namespace Telremex.Data.OracleClient.Columns
 		internal string QualifiedName
 		{
 			get { return GetQualifiedName(); }
+		}
+
+		/// <summary>获得限定字段名称时使用的数据表名称.</summary>
+		internal string TableNameSpecified
+		{
+			get { return GetTableNameSpecified(); }
 		}
 
 		/// <summary>获得在查询语句中对应的字段别名.</summary>

@@ -32,7 +32,7 @@ namespace Telremex.Data.OracleClient.Columns
         {
             this.components =
                 new MultiKeyValuePairCollection<Column, OracleSelectFromDualColumnCollectionItem>();
-            this.commandTextInfos = new NotifyList<string>(",");
+            this.commandTextInfos = new SqlTextBuilder(",");
             this.processorParameters = new ParameterCollection();
             this.SetSqlContainer(sqlContainer);
         }
@@ -257,6 +257,34 @@ namespace Telremex.Data.OracleClient.Columns
             Column[] columnSchema = new Column[this.components.Count];
             this.components.Keys.CopyTo(columnSchema, 0);
             return columnSchema;
+        }
+
+        /// <summary>
+        /// FROM DUAL 语句没有可供汇总的表列，不支持按列创建聚合函数。
+        /// </summary>
+        protected override AggregateFunction CreateAvg(Column column)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override AggregateFunction CreateCount(Column column)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override AggregateFunction CreateMax(Column column)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override AggregateFunction CreateMin(Column column)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override AggregateFunction CreateSum(Column column)
+        {
+            throw new NotSupportedException();
         }
 
         /// <summary>

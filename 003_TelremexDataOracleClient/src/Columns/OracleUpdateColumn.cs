@@ -17,7 +17,7 @@ namespace Telremex.Data.OracleClient.Columns
         /// Holds the SQL fragments for this column's assignment and is rebuilt from empty on each
         /// build, so earlier text never carries over.
         /// </summary>
-        internal SqlTextList queryText;
+        internal SqlTextBuilder queryText;
         #endregion
 
         #region Properties
@@ -178,7 +178,7 @@ namespace Telremex.Data.OracleClient.Columns
         /// </summary>
 		protected virtual void InitInstance()
         {
-			queryText = new SqlTextList();
+			queryText = new SqlTextBuilder();
 			// Set once here from the name known at this point; a later SetName does not update it.
 			queryNameAsString = "\"" + Name + "\"";
         }

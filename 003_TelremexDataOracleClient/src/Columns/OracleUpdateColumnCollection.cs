@@ -16,7 +16,7 @@ namespace Telremex.Data.OracleClient.Columns {
     /// </summary>
     public class OracleUpdateColumnCollection : UpdateColumnCollection {
         private MultiKeyValuePairCollection<Column, ContainerItem> components;
-        private NotifyList<string> sqlText;
+        private SqlTextBuilder sqlText;
         private ParameterCollection parameterCollection;
         private OracleUpdateTable table;
 
@@ -272,7 +272,7 @@ namespace Telremex.Data.OracleClient.Columns {
         protected virtual void InitInstance() {
             this.components = new MultiKeyValuePairCollection<Column, ContainerItem>();
             // Entries are joined with commas when the list is turned into text.
-            this.sqlText = new NotifyList<string>(",");
+            this.sqlText = new SqlTextBuilder(",");
             this.parameterCollection = new ParameterCollection();
         }
 

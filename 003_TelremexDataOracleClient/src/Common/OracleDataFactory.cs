@@ -165,21 +165,21 @@ namespace Telremex.Data.OracleClient.Common
         #endregion
 
         #region Internal Method
-        internal override string OnGetParameterPrefix(string name)
+        internal override string GetParameterMarker(string name)
         {
             // Oracle binds named parameters with a colon prefix, e.g. "id" becomes ":id".
             return ":" + name;
         }
 
         /// <summary>
-        /// Values are used exactly as given, with no quoting or escaping.
+        /// The OracleParameter takes the name exactly as given, with no prefix.
         /// </summary>
-        internal override string OnGetValueName(string value)
+        internal override string GetParameterName(string value)
         {
             return value;
         }
 
-        internal override DbProviderFactory OnGetProviderFactory()
+        internal override DbProviderFactory GetDbProviderFactory()
         {
             return OracleClientFactory.Instance;
         }

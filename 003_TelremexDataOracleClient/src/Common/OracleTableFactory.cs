@@ -10,6 +10,7 @@ namespace Telremex.Data.OracleClient.Common
     /// </summary>
 	public class OracleTableFactory : TableFactory
     {
+#if TABLEFACTORY_RUNPROCESS // Left out: the core TableFactory has no insert/update-by-data hook and the statements no RunProcess (see README).
         #region Internal Methods
         /// <summary>
         /// Oracle insert statements run through their own RunProcess; any other InsertInto falls
@@ -35,5 +36,6 @@ namespace Telremex.Data.OracleClient.Common
             return base.UpdateTable(update, parameters);
         }
         #endregion
+#endif
     }
 }

@@ -17,7 +17,7 @@ namespace Telremex.Data.OracleClient.Functions
 		private CommandData orderbyCmdData;
 		private Telremex.Data.OracleClient.Tables.OracleSelectTableCollection selectTables;
 		private ParameterCollection cmdParams;
-		private SqlStatementList sqlStatement;
+		private SqlTextBuilder sqlStatement;
 		private bool buildPartitionBy = true;
 		private bool buildOrderBy = true;
 
@@ -180,7 +180,7 @@ namespace Telremex.Data.OracleClient.Functions
 		{
 			partitionbyCmdData = new CommandData();
 			orderbyCmdData = new CommandData();
-			sqlStatement = new SqlStatementList();
+			sqlStatement = new SqlTextBuilder();
 			cmdParams = new ParameterCollection();
 		}
 

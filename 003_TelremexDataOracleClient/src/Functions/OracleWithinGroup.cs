@@ -13,7 +13,7 @@ namespace Telremex.Data.OracleClient.Functions
     {
         private ParameterCollection parameters;
 
-        private SqlComponentList sqlComponents;
+        private SqlTextBuilder sqlComponents;
 
         private OracleWithinGroupOrderBy order;
         private CommandData withinGroupCommand;
@@ -281,7 +281,7 @@ namespace Telremex.Data.OracleClient.Functions
         /// </summary>
         private void Initialize()
         {
-            sqlComponents = new SqlComponentList();
+            sqlComponents = new SqlTextBuilder();
             parameters = new ParameterCollection();
             withinGroupCommand = new CommandData();
         }

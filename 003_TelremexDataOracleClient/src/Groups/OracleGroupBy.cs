@@ -28,7 +28,7 @@ namespace Telremex.Data.OracleClient.Groups
 
             private OracleSelectTableCollection tables = null;
 
-            private NotifyList<string> sqlArray = null;
+            private SqlTextBuilder sqlArray = null;
 
             private ParameterCollection parameterCOllection = null;
 
@@ -63,7 +63,7 @@ namespace Telremex.Data.OracleClient.Groups
             private void InitDataMembers()
             {
                 this.itemTable = new MultiKeyValuePairCollection<Column, ContainerItem>();
-                this.sqlArray = new NotifyList<string>(",");
+                this.sqlArray = new SqlTextBuilder(",");
                 this.parameterCOllection = new ParameterCollection();
             }
 
@@ -552,7 +552,7 @@ namespace Telremex.Data.OracleClient.Groups
 
         private CommandData havingCommandData = new CommandData();
 
-        private NotifyList<string> sqlArray = new NotifyList<string>();
+        private SqlTextBuilder sqlArray = new SqlTextBuilder();
 
         private ParameterCollection parameterCollection = new ParameterCollection();
 
@@ -605,7 +605,7 @@ namespace Telremex.Data.OracleClient.Groups
             this.commandData = new CommandData();
             this.havingCommandData = new CommandData();
 
-            this.sqlArray = new NotifyList<string>();
+            this.sqlArray = new SqlTextBuilder();
             this.parameterCollection = new ParameterCollection();
         }
 

@@ -11,7 +11,7 @@ namespace Telremex.Data.OracleClient.Insert
         Dictionary<ISqlComponent, CommandData> comp_commandDataMap;
         OracleInsertColumnCollection comp_columns;
         ParameterCollection parameters;
-        NotifyStringBuilder generatedSqlTextList;
+        SqlTextBuilder generatedSqlTextList;
 
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public OracleInsertColumnCollection Columns
@@ -84,7 +84,7 @@ namespace Telremex.Data.OracleClient.Insert
                 parameters.Clear();
                 if (comp_columns.Count > 0)
                 {
-                    NotifyStringBuilder sqlBuilder = new NotifyStringBuilder(",");
+                    SqlTextBuilder sqlBuilder = new SqlTextBuilder(",");
                     CommandData commandData = null;
 
                     foreach (OracleInsertColumn column in comp_columns.Items)
@@ -140,7 +140,7 @@ namespace Telremex.Data.OracleClient.Insert
         protected virtual void InitInstance()
         {
             comp_commandDataMap = new Dictionary<ISqlComponent, CommandData>();
-            generatedSqlTextList = new NotifyStringBuilder();
+            generatedSqlTextList = new SqlTextBuilder();
             parameters = new ParameterCollection();
         }
     }

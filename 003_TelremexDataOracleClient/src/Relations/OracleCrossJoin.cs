@@ -228,7 +228,7 @@ namespace Telremex.Data.OracleClient.Relations
         protected virtual void InitInstance()
         {
             commandData = new CommandData();
-            builder = new SqlTextList();
+            builder = new SqlTextBuilder();
             paramBuilder = new ParameterCollection();
         }
 
@@ -236,7 +236,7 @@ namespace Telremex.Data.OracleClient.Relations
         private TableComponent table;
         private ISqlComponent component;
         private CommandData commandData;
-        private SqlTextList builder;
+        private SqlTextBuilder builder;
         private ParameterCollection paramBuilder;
 
         private OracleSelectTableCollection tables;

@@ -32,7 +32,7 @@ namespace Telremex.Data.OracleClient.Relations
         private CommandData _sqlInnerJoin = new CommandData();
         private OracleJoinOn _onComponent;
         private CommandData _sqlJoinOn = new CommandData();
-        private SqlTextList _joinContainer = new SqlTextList();
+        private SqlTextBuilder _joinContainer = new SqlTextBuilder();
         private ParameterCollection _parContainer = new ParameterCollection();
         private OracleSelectTableCollection _oracleContainer;
         #endregion
@@ -417,7 +417,7 @@ namespace Telremex.Data.OracleClient.Relations
         {
             this._sqlInnerJoin = new CommandData();
             this._sqlJoinOn = new CommandData();
-            this._joinContainer = new SqlTextList();
+            this._joinContainer = new SqlTextBuilder();
             this._parContainer = new ParameterCollection();
         }
 

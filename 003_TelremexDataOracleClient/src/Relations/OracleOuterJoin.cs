@@ -51,7 +51,7 @@ namespace Telremex.Data.OracleClient.Relations
 		private CommandData insertSql_ = null;
 		private string joinType_ = string.Empty;
 		private ParameterCollection insertParameters_ = null;
-		private NotifyList<string> insertSqlList_ = null;
+		private SqlTextBuilder insertSqlList_ = null;
 		private OracleSelectTableCollection tables_ = null;
 
 		/// <summary>
@@ -369,7 +369,7 @@ namespace Telremex.Data.OracleClient.Relations
 				ISqlContainer root = GetSqlContainer();
 				insertSqlList_.Clear();
 				insertParameters_.Clear();
-				SqlComponentBuilder();
+				SqlBuilder();
 				// With no joined side or no ON condition, nothing is registered and the result is
 				// false.
 				if (dataSchemaComponent_ != null && onComponent_ != null)
@@ -420,7 +420,7 @@ namespace Telremex.Data.OracleClient.Relations
 		{
 			comparisonSql_ = new CommandData();
 			insertSql_ = new CommandData();
-			insertSqlList_ = new SqlTextList();
+			insertSqlList_ = new SqlTextBuilder();
 			insertParameters_ = new ParameterCollection();
 		}
 
@@ -428,7 +428,7 @@ namespace Telremex.Data.OracleClient.Relations
 		/// An inactive ON condition is reported through the condition error service before the join
 		/// is built.
 		/// </summary>
-		private void SqlComponentBuilder()
+		private void SqlBuilder()
 		{
 			if (!onComponent_.IsActive)
 			{

@@ -15,7 +15,7 @@ namespace Telremex.Data.OracleClient.Tables
     {
         #region 私有成员定义部分
         string aliasName = string.Empty;
-        SqlExpressionList sqlExpress;
+        SqlTextBuilder sqlExpress;
         #endregion
         #region 属性定义部分
 
@@ -128,7 +128,7 @@ namespace Telremex.Data.OracleClient.Tables
             // Each instance gets a fresh generated alias, so two selects of the same table get
             // distinct quoted aliases.
             this.aliasName = NameGenerator.NewName();
-            this.sqlExpress = new SqlExpressionList();
+            this.sqlExpress = new SqlTextBuilder();
         }
         #endregion
     }

@@ -75,7 +75,7 @@ namespace Telremex.Data.OracleClient.Tables
         /// <summary> 關連式敘述集合。 </summary>
         private Dictionary<ISqlComponent, CommandData> joins;
         /// <summary> Sql 片段集合。 </summary>
-        private SqlFragmentCollection fragments;
+        private SqlTextBuilder fragments;
         /// <summary> 參數集合。 </summary>
         private ParameterCollection parameters;
 
@@ -462,7 +462,7 @@ namespace Telremex.Data.OracleClient.Tables
         {
             this.dictionary = new SelectTableDictionary<object, SelectTableValue>();
             this.joins = new Dictionary<ISqlComponent, CommandData>();
-            this.fragments = new SqlFragmentCollection();
+            this.fragments = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
         }
 

@@ -9,7 +9,7 @@ namespace Telremex.Data.OracleClient.Tables
 
     public class OracleUpdateTable : TableComponent
     {
-        protected internal OracleUpdateTable(DataEntity entity, ISqlContainer container) : base(entity, container)
+        protected internal OracleUpdateTable(object entity, ISqlContainer container) : base(entity, container)
         {
         }
 

@@ -48,7 +48,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
         /// <summary>
         /// SQL 语句文本
         /// </summary>
-        private SqlTextList text = new SqlTextList();
+        private SqlTextBuilder text = new SqlTextBuilder();
         /// <summary>
         /// 参数列表
         /// </summary>
@@ -612,7 +612,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
         {
             this.parameterCommand = new CommandData();
             this.returnCommand = new CommandData();
-            this.text = new SqlTextList();
+            this.text = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
             this.overCommand = new CommandData();
         }
@@ -667,7 +667,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
             /// 获取不重复的字段参数名称
             /// </summary>
             /// <returns>不重复的字段参数名称</returns>
-            internal override string GetUniqueParameterName()
+            internal override string GetAliasName()
             {
                 // The parameter name is made unique by prefixing the aggregate name when one
                 // exists; for example SUM_QTY_7 instead of QTY_7 for a column named QTY with

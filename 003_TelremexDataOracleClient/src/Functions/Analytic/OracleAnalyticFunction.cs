@@ -23,7 +23,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
         internal CommandData _orderComponent;
 
         internal ISqlComponent _parameter;
-        internal SqlTokenList _valueList;
+        internal SqlTextBuilder _valueList;
         internal ParameterCollection _parameters;
         internal CommandData _overCommand;
         internal Over _overComponent;
@@ -594,7 +594,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
         protected virtual void InitInstance()
         {
-            this._valueList = new SqlTokenList();
+            this._valueList = new SqlTextBuilder();
             this._parameters = new ParameterCollection();
             this._orderComponent = new CommandData();
             this._overCommand = new CommandData();

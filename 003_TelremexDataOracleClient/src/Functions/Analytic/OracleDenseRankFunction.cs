@@ -315,7 +315,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
         public sealed class ParameterCollectionComponent : SqlComponentBase
         {
             private ParameterCollection _parameters;
-            private DelimitedStringList _sqlParts;
+            private SqlTextBuilder _sqlParts;
             private List<string> _parameterNames;
             private object[] _values;
 
@@ -429,7 +429,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
             private void CreateCollections()
             {
-                _sqlParts = new DelimitedStringList(",");
+                _sqlParts = new SqlTextBuilder(",");
                 _parameters = new ParameterCollection();
                 _parameterNames = new List<string>();
             }

@@ -388,7 +388,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			#region field
 
 			private ParameterCollection _sqlDataParameter;
-			private SqlTextList _sqlData;
+			private SqlTextBuilder _sqlData;
 			private List<string> _compideValues;
 			private object[] _valueCollection;
 
@@ -467,7 +467,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
 			private void CreateInnerData()
 			{
-				_sqlData = new SqlTextList(SqlKeyword.COMMA);
+				_sqlData = new SqlTextBuilder(SqlKeyword.COMMA);
 				_sqlDataParameter = new ParameterCollection();
 				_compideValues = new System.Collections.Generic.List<string>();
 			}

@@ -19,7 +19,7 @@ namespace Telremex.Data.OracleClient.Functions.User
         private CommandData executeScalarCommand;
         private OracleValueComponent functionReturn;
         private CommandData returnCommand;
-        private ProfileSentence commandText;
+        private SqlTextBuilder commandText;
         private ParameterCollection commandParameters;
         private OracleVersion dbVersion = OracleVersion.Oracle9;
 
@@ -409,7 +409,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             base.InitInstance();
             this.executeScalarCommand = new CommandData();
             this.returnCommand = new CommandData();
-            this.commandText = new ProfileSentence();
+            this.commandText = new SqlTextBuilder();
             this.commandParameters = new ParameterCollection();
         }
 

@@ -174,14 +174,14 @@ namespace Telremex.Data.OracleClient.Functions.User
 
         #endregion SQL Methods Overrides
 
-        #region SqlBuilder Methods Overrides
+        #region SqlTextBuilder Methods Overrides
 
         protected override bool ComponentSqlBuilder()
         {
             bool build = false;
             if (this.Changed)
             {
-                #region SqlBuilder
+                #region SqlTextBuilder
 
                 ISqlContainer container = this.GetSqlContainer();
                 ISqlComponent component;
@@ -215,7 +215,7 @@ namespace Telremex.Data.OracleClient.Functions.User
 
                 // Changed
                 this.Changed = false;
-                #endregion SqlBuilder
+                #endregion SqlTextBuilder
             }
             else
             {
@@ -227,19 +227,19 @@ namespace Telremex.Data.OracleClient.Functions.User
             return build;
         }
 
-        #endregion SqlBuilder Methods Overrides
+        #endregion SqlTextBuilder Methods Overrides
         #endregion Methods Overrides
 
         #region Other Virtual Methods
         
-        #region SqlBuilder Methods Virtual Methods
+        #region SqlTextBuilder Methods Virtual Methods
         
         protected virtual void CreateReturnComponent()
         {
             ReturnComponent component = new ReturnComponent(this.GetReturn().Column, this);
         }
 
-        #endregion SqlBuilder Methods Virtual Methods
+        #endregion SqlTextBuilder Methods Virtual Methods
         #endregion Other Virtual Methods
 
         #region Methods Virtual Methods
@@ -255,7 +255,7 @@ namespace Telremex.Data.OracleClient.Functions.User
         {
             base.InitInstance();
             this.commandData = new CommandData();
-            this.builder = new SqlTokenList();
+            this.builder = new SqlTextBuilder();
         }
 
         protected override void InitParameters()
@@ -303,7 +303,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             /// The schema alias wins. Otherwise the name gets the unique id appended, so a column
             /// "TOTAL" with UniqueID 7 becomes "TOTAL_7".
             /// </summary>
-            internal override string InitUniqueName()
+            internal override string GetAliasName()
             {
                 if (this.ColumnSchema != null && !string.IsNullOrEmpty(this.ColumnSchema.AliasName))
                 {
@@ -445,7 +445,7 @@ namespace Telremex.Data.OracleClient.Functions.User
         #region Fields
         private CommandData commandData;
         private ReturnComponent returnComponent;
-        private SqlTokenList builder;
+        private SqlTextBuilder builder;
         private ParameterCollectionComponent parameterCollection;
         #endregion Fields
     }

@@ -227,7 +227,7 @@ namespace Telremex.Data.OracleClient.Functions.User
 
         private CommandData testCommand;
         private CommandData functionCommand;
-        private SqlFormatList sqlFormat;
+        private SqlTextBuilder sqlFormat;
         private ParameterCollection sqlParameters;
         private ArrayList keyField;
         private OracleSelectTableCollection relationComponent;
@@ -572,7 +572,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             base.InitInstance();
             this.testCommand = new CommandData();
             this.functionCommand = new CommandData();
-            this.sqlFormat = new SqlFormatList();
+            this.sqlFormat = new SqlTextBuilder();
             this.sqlParameters = new ParameterCollection();
             this.keyField = new ArrayList();
             // The parameter collection must exist before InitParameters adds to it.
