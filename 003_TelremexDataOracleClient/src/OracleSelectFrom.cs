@@ -153,7 +153,7 @@ namespace Telremex.Data.OracleClient
                                     view.Rows.Add(row);
                                     for (int i = 0; i < reader.FieldCount; i++)
                                     {
-                                        row.Items.Add(reader.GetValue(i));
+                                        row[i] = reader.GetValue(i);
                                     }
                                 }
                             }
