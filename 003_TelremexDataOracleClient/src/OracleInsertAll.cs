@@ -18,7 +18,7 @@ namespace Telremex.Data.OracleClient
 
         internal OracleInsertAll(OracleInsertTable table,
                            ISqlContainer container)
-            : base(Column.CreateAll(), table, container)
+            : base(new Column("*", System.Data.DbType.Object, table.DataSchema), table, container)
         {
             // Calls this class's InitInstance, which finds the container collection that
             // LoadColumns depends on.

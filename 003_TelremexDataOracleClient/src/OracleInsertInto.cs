@@ -115,7 +115,7 @@ namespace Telremex.Data.OracleClient {
         public override int Execute() {
             // A connection string is required before anything is built or opened.
             if (string.IsNullOrEmpty(base.ConnectionString)) {
-                ExceptionHelper.Sql.Connection.NotSet("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
             }
             // -1 is returned only when the reporting helpers below return instead of throwing.
             int result = -1;
@@ -133,7 +133,7 @@ namespace Telremex.Data.OracleClient {
                             }
                             result = command.ExecuteNonQuery();
                         } catch (Exception ex) {
-                            ExceptionHelper.Sql.Command.Failed(ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         } finally {
                             // The parameters are detached from the command in every case, because
                             // the same parameter objects are kept in this.parameters and are added
@@ -143,7 +143,7 @@ namespace Telremex.Data.OracleClient {
                     }
                 }
             } else {
-                ExceptionHelper.Sql.Command.BuildFailed();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
             return result;
         }
@@ -248,7 +248,7 @@ namespace Telremex.Data.OracleClient {
                     }
                 } else {
                     if (this.insert != null) {
-                        ExceptionHelper.Sql.Component.Duplicate("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.insert = component as InsertComponent;
                     this.AddFirstComponent(component);
@@ -262,7 +262,7 @@ namespace Telremex.Data.OracleClient {
                     }
                 } else {
                     if (this.into != null) {
-                        ExceptionHelper.Sql.Component.Duplicate("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.into = component as IntoComponent;
                     this.AddAfterInsert(component);
@@ -276,7 +276,7 @@ namespace Telremex.Data.OracleClient {
                     }
                 } else {
                     if (this.table != null) {
-                        ExceptionHelper.Sql.Component.Duplicate("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.table = component as OracleInsertTable;
                     this.AddAfterInto(component);
@@ -290,7 +290,7 @@ namespace Telremex.Data.OracleClient {
                     }
                 } else {
                     if (this.columns != null) {
-                        ExceptionHelper.Sql.Component.Duplicate("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.columns = component as OracleInsertColumnCollection;
                     this.AddAfterTable(component);
@@ -304,7 +304,7 @@ namespace Telremex.Data.OracleClient {
                     }
                 } else {
                     if (this.values != null) {
-                        ExceptionHelper.Sql.Component.Duplicate("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.values = component as OracleInsertValues;
                     this.AddAfterColumns(component);
@@ -340,7 +340,7 @@ namespace Telremex.Data.OracleClient {
                  (component == this.table) ||
                  (component == this.columns) ||
                  (component == this.values))) {
-                ExceptionHelper.Sql.Component.CannotRemove("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             } else {
                 result = this.sqlComponents.Remove(component);
             }
@@ -575,12 +575,12 @@ namespace Telremex.Data.OracleClient {
 
         private void ValidateDataSchema(object dataSchema) {
             if (dataSchema == null) {
-                ExceptionHelper.Sql.Argument.Null("dataSchema");
+                ExceptionHelper.ThrowArgumentNull("dataSchema");
             }
             // The type must match exactly; a subclass of the schema type is reported as a
             // mismatch.
             if (!this.table.DataSchema.GetType().Equals(dataSchema.GetType())) {
-                ExceptionHelper.Sql.Component.SchemaMismatch("dataSchema", dataSchema);
+                ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
             }
         }
 
@@ -602,7 +602,7 @@ namespace Telremex.Data.OracleClient {
             // The anchor must already be in the list. The AddAfter helpers only pass anchors that
             // are assigned fields, and those are inserted into the list when they are assigned.
             if (existingNode == null) {
-                ExceptionHelper.Sql.Command.ComponentNotFound(existing);
+                ExceptionHelper.ThrowComponentNotFound(existing);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node = this.sqlComponents.AddAfter(existingNode, component, new CommandData());
             if (node != null) {

@@ -7,6 +7,7 @@ using Telremex.Collections;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Columns;
+using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Functions.Aggregate;
 using Telremex.Data.OracleClient.Tables;
 
@@ -53,7 +54,7 @@ namespace Telremex.Data.OracleClient
         {
             get
             {
-                return GetColumn(column) as OracleSelectColumn;
+                return GetColumnComponent(column) as OracleSelectColumn;
             }
         }
 
@@ -466,11 +467,11 @@ namespace Telremex.Data.OracleClient
                     // Only while "all columns" is active do newly added tables contribute their
                     // columns; AddRange skips columns already present and then clears isAll, so
                     // the flag does not survive this call.
-                    foreach (KeyValuePair<object, OracleSelectTableCollection.ContainerItem> item in e.NewItems)
+                    foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> item in e.NewItems)
                     {
-                        if (item.Value.SelectTable != null)
+                        if (item.Value.Table != null)
                         {
-                            this.AddRange(item.Value.SelectTable.Columns.Schema);
+                            this.AddRange(item.Value.Table.Columns.Schema);
                         }
                     }
                 }
@@ -479,15 +480,15 @@ namespace Telremex.Data.OracleClient
             {
                 List<Column> nativeColumns = new List<Column>();
                 List<Column> dataSourceColumns = new List<Column>();
-                foreach (KeyValuePair<object, OracleSelectTableCollection.ContainerItem> item in e.OldItems)
+                foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> item in e.OldItems)
                 {
                     // Entries without a select table are skipped because they have no columns to
                     // remove.
-                    if (item.Value.SelectTable == null)
+                    if (item.Value.Table == null)
                     {
                         continue;
                     }
-                    foreach (Column col in item.Value.SelectTable.Columns.Schema)
+                    foreach (Column col in item.Value.Table.Columns.Schema)
                     {
                         nativeColumns.Add(col);
                     }
@@ -499,7 +500,7 @@ namespace Telremex.Data.OracleClient
                     // is being enumerated.
                     foreach (Column col in this.sqlComponents.Keys)
                     {
-                        if (nativeColumns.Contains(col.RawItem))
+                        if (nativeColumns.Contains(col.SourceColumn))
                         {
                             dataSourceColumns.Add(col);
                         }

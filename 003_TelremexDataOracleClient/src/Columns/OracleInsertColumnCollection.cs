@@ -89,16 +89,16 @@ namespace Telremex.Data.OracleClient.Columns {
         public override void Add(Column column) {
             //checks
             if (column == null) {
-                ExceptionHelper.ArgumentNull.Throw("column");
+                ExceptionHelper.ThrowArgumentNull("column");
             }
 
             if (column.ReadOnly) {
-                ExceptionHelper.Argument.ColumnReadOnly("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
             // A duplicate is rejected at this point with an argument error, before AddComponent
             // would raise a ComponentExists error for it.
             if (mItemCollection.Contains(column)) {
-                ExceptionHelper.Argument.ColumnExists("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             //initialize variables
@@ -108,7 +108,7 @@ namespace Telremex.Data.OracleClient.Columns {
                 // failure of any kind is reported as ColumnNotFound.
                 insertColumn = mTable.Columns[column];
             } catch {
-                ExceptionHelper.Argument.ColumnNotFound("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
 
             //execution
@@ -132,7 +132,7 @@ namespace Telremex.Data.OracleClient.Columns {
                 try {
                     curInsertColumn = mTable.Columns[column];
                 } catch {
-                    ExceptionHelper.Argument.ColumnNotFound("columns", column.Name);
+                    ExceptionHelper.ThrowInvalidColumn("columns", column.Name);
                 }
                 // If the lookup failed and the helper returns, a null template is passed on.
                 new OracleInsertColumn(curInsertColumn, this, true);
@@ -260,7 +260,7 @@ namespace Telremex.Data.OracleClient.Columns {
                 item = new ContainerItem();
                 item.SqlComponent = component;
             } else {
-                ExceptionHelper.Argument.InvalidComponent("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
 
             //execution
@@ -274,11 +274,11 @@ namespace Telremex.Data.OracleClient.Columns {
                     mItemCollection.AddRefKey(column, component);
                     Changed = true;
                 } else {
-                    ExceptionHelper.InvalidOperation.ComponentExists();
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 return;
             }
-            ExceptionHelper.Property.NullValue("ColumnSchema", component);
+            ExceptionHelper.ThrowArgumentNull("ColumnSchema");
         }
 
         /// <summary>

@@ -19,6 +19,10 @@ namespace Telremex.Data.OracleClient.Columns
 		/// <summary>
 		/// 字段对象集合。用于 VS 编辑。
 		/// </summary>
+		/// <summary>
+		/// 字段语法块：所有字段。
+		/// </summary>
+		private const string CLAUSE_PLACEHOLDER = "*";
 		private OracleSelectFromColumnCollection mColumnCollections = null;
 		/// <summary>
 		/// 字段对象集合。用于 VS 编辑。
@@ -39,7 +43,7 @@ namespace Telremex.Data.OracleClient.Columns
 		/// <param name="table">当前字段的父表对象。</param>
 		/// <param name="container">SQL容器。</param>
 		internal OracleSelectAll(OracleSelectTable table, ISqlContainer container)
-			: base(Column.GetSelectAsterisk(), table, container)
+			: base(new Column("*", System.Data.DbType.Object, table.DataSchema), table, container)
 		{
 			this.RebuildColumnCollections();
 		}
@@ -123,7 +127,7 @@ namespace Telremex.Data.OracleClient.Columns
 				{
 					this.ColumnCollections.Clear();
 
-					foreach (OracleSelectTable table in this.ColumnCollections.TableCollections)
+					foreach (OracleSelectTable table in this.ColumnCollections.Tables)
 					{
 						this.ColumnCollections.AddRange(table.Columns.Schema);
 					}

@@ -106,13 +106,13 @@ namespace Telremex.Data.OracleClient.Columns
 		{
 			if (ColumnSchema == null)
 			{
-				mColumnRealName = string.Empty;
+				_name = string.Empty;
 				return;
 			}
 			// Names are always emitted inside double quotes, which Oracle treats as
 			// case-sensitive, so the name is upper-cased to match identifiers Oracle stored
 			// without quotes.
-			mColumnRealName = ColumnSchema.Name.ToUpper();
+			_name = ColumnSchema.Name.ToUpper();
 		}
 
 		/// <summary>初始化对象的状态.</summary>
@@ -136,7 +136,7 @@ namespace Telremex.Data.OracleClient.Columns
 		/// <summary>获得限定字段名称时使用的数据表名称.</summary>
 		internal virtual string GetTableNameSpecified()
 		{
-			return Table != null ? Table.RealName : string.Empty;
+			return Table != null ? Table.AliasName : string.Empty;
 		}
 
 		/// <summary>获得输出字段的别名.</summary>
@@ -151,7 +151,7 @@ namespace Telremex.Data.OracleClient.Columns
 			{
 				// For example, table ORDERS, column ID and unique id 3 give ORDERS_ID_3, so the
 				// same column name from two tables gets distinct aliases.
-				return string.Format("{0}_{1}_{2}", Table.RealName, Name, ColumnSchema.UniqueID);
+				return string.Format("{0}_{1}_{2}", Table.AliasName, Name, ColumnSchema.UniqueID);
 			}
 			return string.Format("{0}_{1}", Name, ColumnSchema.UniqueID);
 		}

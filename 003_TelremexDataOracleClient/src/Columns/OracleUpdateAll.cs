@@ -30,7 +30,7 @@ namespace Telremex.Data.OracleClient.Columns
         /// </summary>
         /// <param name="table">The update table object to be copied.</param>
         internal OracleUpdateAll(OracleUpdateTable table, ISqlContainer container)
-            : base(Column.CreateNone(), table, container)
+            : base(new Column("*", System.Data.DbType.Object, table.DataSchema), table, container)
         {
             // Fills the owning collection with every schema column of the table, standing in for
             // "*".

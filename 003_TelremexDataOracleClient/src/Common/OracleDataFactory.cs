@@ -103,7 +103,7 @@ namespace Telremex.Data.OracleClient.Common
                 result = new OracleSelectTable(dataSchema, container);
             }
             else if(FunctionFactory.IsValidType(
-                            dataSchema, FunctionType.UserDefinedTable))
+                            dataSchema, FunctionType.Table))
             {
                 result = new TableUserDefinedFunction(dataSchema, container);
             }

@@ -156,7 +156,7 @@ namespace Telremex.Data.OracleClient.Common
             // Parameter.Name as given.
             if (!fixedName)
             {
-                encCntParameterName = NameGenerator.GetUniqueName();
+                encCntParameterName = UniqueNames.Parameter.Next();
             }
             else
             {
@@ -165,7 +165,7 @@ namespace Telremex.Data.OracleClient.Common
 
             encParameterName = OracleFactory.GetParameterName(encCntParameterName);
 
-            encParameterText = OracleFactory.GetParameterText(encCntParameterName);
+            encParameterText = OracleFactory.GetParameterMarker(encCntParameterName);
         }
         #endregion
     }

@@ -191,13 +191,13 @@ namespace Telremex.Data.OracleClient.Common
             // oracleParameter must already exist, meaning ComponentSqlBuilder has run.
             if (value is ValueComponent)
             {
-                this.value = ((ValueComponent)value).Value;
+                this._value = ((ValueComponent)value).Value;
                 this.oracleParameter.Value
                     = base.Value == null ? DBNull.Value : base.Value;
             }
-            else if (this.value != value)
+            else if (this._value != value)
             {
-                this.value = value;
+                this._value = value;
                 base.Changed = true;
             }
         }
@@ -285,11 +285,11 @@ namespace Telremex.Data.OracleClient.Common
             // Each instance gets its own identity, so the bind name and the SQL placeholder are
             // made from the same identity and always match.
             this.parameterIdentity
-                = ParameterIdentityGenerator.Instance.Generate();
+                = UniqueNames.Parameter.Next();
             this.baseParameterName
-                = this.CurrentFactory.BuildParameterName(this.parameterIdentity);
+                = this.CurrentFactory.GetParameterName(this.parameterIdentity);
             this.parameterSql
-                = this.CurrentFactory.BuildParameterSql(this.parameterIdentity);
+                = this.CurrentFactory.GetParameterMarker(this.parameterIdentity);
         }
         #endregion
     }

@@ -138,7 +138,7 @@ namespace Telremex.Data.OracleClient.Conditions
                             return;
                         }
 
-                        Error.ParameterValue.OutOfRange("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                         return;
                     }
                 }
@@ -150,7 +150,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         return;
                     }
 
-                    Error.ParameterValue.TypeNotSupported("component", this, typeof(OracleDeleteColumn), typeof(OracleValueComponent), typeof(SqlComponent));
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(OracleDeleteColumn), typeof(OracleValueComponent), typeof(SqlComponent));
                 }
             }
 
@@ -180,7 +180,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        Error.Argument.RelatedColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new OracleDeleteColumnComponent(oracleColumn, this);
@@ -241,7 +241,7 @@ namespace Telremex.Data.OracleClient.Conditions
                             return;
                         }
 
-                        Error.ParameterValue.OutOfRange("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                         return;
                     }
                 }
@@ -253,7 +253,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         return;
                     }
 
-                    Error.ParameterValue.TypeNotSupported("component", this, typeof(OracleDeleteColumn), typeof(OracleValueComponent), typeof(SqlComponent), typeof(OperandCollection));
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(OracleDeleteColumn), typeof(OracleValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.InCondition.RightOperandCollection));
                 }
             }
 
@@ -280,7 +280,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        Error.Argument.RelatedColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new OracleDeleteColumnComponent(oracleColumn, container);
@@ -512,7 +512,7 @@ namespace Telremex.Data.OracleClient.Conditions
                             return;
                         }
 
-                        Error.ParameterValue.OutOfRange("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                         return;
                     }
                 }
@@ -524,7 +524,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         return;
                     }
 
-                    Error.ParameterValue.TypeNotSupported("component", this, typeof(OracleDeleteColumn), typeof(OracleValueComponent), typeof(SqlComponent));
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(OracleDeleteColumn), typeof(OracleValueComponent), typeof(SqlComponent));
                 }
             }
 
@@ -549,7 +549,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        Error.Argument.RelatedColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new OracleDeleteColumnComponent(oracleColumn, this);
@@ -630,7 +630,7 @@ namespace Telremex.Data.OracleClient.Conditions
                             return;
                         }
 
-                        Error.ParameterValue.OutOfRange("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                         return;
                     }
                 }
@@ -642,7 +642,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         return;
                     }
 
-                    Error.ParameterValue.TypeNotSupported("component", this, typeof(OracleDeleteColumn), typeof(OracleValueComponent), typeof(ComparisonOperatorComponent));
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(OracleDeleteColumn), typeof(OracleValueComponent), typeof(ComparisonOperatorComponent));
                 }
             }
 
@@ -668,7 +668,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        Error.Argument.RelatedColumnNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new OracleDeleteColumnComponent(oracleColumn, this);

@@ -608,7 +608,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         }
                         else
                         {
-                            ExceptionHelper.Instance.SqlBuilder.ThrowComponentOverflow("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -665,7 +665,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Instance.Columns.ThrowColumnNotSelected(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     ret = new OnSelectColumn(sc, this as ISqlContainer);
                     this.OracleDbType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
@@ -831,7 +831,7 @@ namespace Telremex.Data.OracleClient.Conditions
                             return;
                         }
 
-                        ExceptionHelper.Instance.SqlBuilder.ThrowComponentOverflow("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                 }
                 else if (component is SqlComponent || component is OperandCollection)
@@ -847,7 +847,7 @@ namespace Telremex.Data.OracleClient.Conditions
                             typeof(OracleSelectColumn),
                             typeof(OracleValueComponent),
                             typeof(SqlComponent),
-                            typeof(OperandCollection)
+                            typeof(Telremex.Data.Common.InCondition.RightOperandCollection)
                         }
                         );
                 }
@@ -887,7 +887,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Instance.Columns.ThrowColumnNotSelected(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     ret = new OnSelectColumn(sc, container);
                     this.OracleDbType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
@@ -1062,7 +1062,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         }
                         else
                         {
-                            ExceptionHelper.Instance.SqlBuilder.ThrowComponentOverflow("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -1118,7 +1118,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Instance.Columns.ThrowColumnNotSelected(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     ret = new OnSelectColumn(sc, this as ISqlContainer);
                     this.OracleDbType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
@@ -1261,7 +1261,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         }
                         else
                         {
-                            ExceptionHelper.Instance.SqlBuilder.ThrowComponentOverflow("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -1313,7 +1313,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Instance.Columns.ThrowColumnNotSelected(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     ret = new OnSelectColumn(sc, this as ISqlContainer);
                     this.OracleDbType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);

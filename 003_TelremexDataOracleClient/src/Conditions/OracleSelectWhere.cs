@@ -118,14 +118,14 @@ namespace Telremex.Data.OracleClient.Conditions
                         // registered.
                         if (LeftComponent.Site == null || LeftComponent.Site.Container != this)
                         {
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                     }
                     else if (component == RightComponent)
                     {
                         if (RightComponent.Site == null || RightComponent.Site.Container != this)
                         {
-                            base.RegisterRightComponent();
+                            base.AddRightComponent();
                         }
                     }
                     else
@@ -135,16 +135,16 @@ namespace Telremex.Data.OracleClient.Conditions
                         if (LeftComponent == null)
                         {
                             LeftComponent = component;
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                         else if (RightComponent == null)
                         {
                             RightComponent = component;
-                            base.RegisterRightComponent();
+                            base.AddRightComponent();
                         }
                         else
                         {
-                            ExceptionHelper.Component.ThrowInvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowInvalidComponent("component", component);
                         }
                     }
                 }
@@ -158,7 +158,7 @@ namespace Telremex.Data.OracleClient.Conditions
                 {
                     // Any other component type is rejected, and the error lists the accepted
                     // types.
-                    ExceptionHelper.Component.ThrowInvalidType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(ComparisonOperatorComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(ComparisonOperatorComponent) });
                 }
             }
 
@@ -187,7 +187,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Field.ThrowNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new WhereColumn(fromColumn, this);
                     // Each operand built overwrites OracleDbType, so the type set by the caller is
@@ -634,14 +634,14 @@ namespace Telremex.Data.OracleClient.Conditions
                     {
                         if (LeftComponent.Site == null || LeftComponent.Site.Container != this)
                         {
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                     }
                     else if (component == RightComponent)
                     {
                         if (RightComponent.Site == null || RightComponent.Site.Container != this)
                         {
-                            base.RegisterRightComponent();
+                            base.AddRightComponent();
                         }
                     }
                     else
@@ -649,16 +649,16 @@ namespace Telremex.Data.OracleClient.Conditions
                         if (LeftComponent == null)
                         {
                             LeftComponent = component;
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                         else if (RightComponent == null)
                         {
                             RightComponent = component;
-                            base.RegisterRightComponent();
+                            base.AddRightComponent();
                         }
                         else
                         {
-                            ExceptionHelper.Component.ThrowInvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowInvalidComponent("component", component);
                         }
                     }
                 }
@@ -668,7 +668,7 @@ namespace Telremex.Data.OracleClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Component.ThrowInvalidType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent) });
                 }
             }
 
@@ -696,7 +696,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Field.ThrowNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new WhereColumn(fromColumn, this);
                     this.OracleDbType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
@@ -749,7 +749,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     {
                         if (LeftComponent.Site == null || LeftComponent.Site.Container != this)
                         {
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                     }
                     else
@@ -757,11 +757,11 @@ namespace Telremex.Data.OracleClient.Conditions
                         if (LeftComponent == null)
                         {
                             LeftComponent = component;
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                         else
                         {
-                            ExceptionHelper.Component.ThrowInvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowInvalidComponent("component", component);
                         }
                     }
                 }
@@ -771,7 +771,7 @@ namespace Telremex.Data.OracleClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Component.ThrowInvalidType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.InCondition.OperandCollection) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.InCondition.RightOperandCollection) });
                 }
             }
             #region 受保护方法
@@ -798,7 +798,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Field.ThrowNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     // Components are created in the given container rather than in this condition,
                     // so right-hand values can belong to the operand collection.
@@ -852,21 +852,21 @@ namespace Telremex.Data.OracleClient.Conditions
                     {
                         if (LeftComponent.Site == null || LeftComponent.Site.Container != this)
                         {
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                     }
                     else if (component == MinComponent)
                     {
                         if (MinComponent.Site == null || MinComponent.Site.Container != this)
                         {
-                            base.RegisterMinComponent();
+                            base.AddMinComponent();
                         }
                     }
                     else if (component == MaxComponent)
                     {
                         if (MaxComponent.Site == null || MaxComponent.Site.Container != this)
                         {
-                            base.RegisterMaxComponent();
+                            base.AddMaxComponent();
                         }
                     }
                     else
@@ -874,21 +874,21 @@ namespace Telremex.Data.OracleClient.Conditions
                         if (LeftComponent == null)
                         {
                             LeftComponent = component;
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                         else if (MinComponent == null)
                         {
                             MinComponent = component;
-                            base.RegisterMinComponent();
+                            base.AddMinComponent();
                         }
                         else if (MaxComponent == null)
                         {
                             MaxComponent = component;
-                            base.RegisterMaxComponent();
+                            base.AddMaxComponent();
                         }
                         else
                         {
-                            ExceptionHelper.Component.ThrowInvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowInvalidComponent("component", component);
                         }
                     }
                 }
@@ -898,7 +898,7 @@ namespace Telremex.Data.OracleClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Component.ThrowInvalidType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent) });
                 }
             }
 
@@ -926,7 +926,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Field.ThrowNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new WhereColumn(fromColumn, this);
                     // As in the other conditions, the last operand built decides OracleDbType. For

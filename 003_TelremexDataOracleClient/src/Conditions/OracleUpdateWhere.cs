@@ -60,20 +60,20 @@ namespace Telremex.Data.OracleClient.Conditions
 					// The same left operand may be added again. It is re-attached only when its
 					// Site is missing or points at another container, so it is never attached
 					// twice here.
-					if (component == this.leftOperand)
+					if (component == this.LeftComponent)
 					{
-						if(this.leftOperand.Site == null || this.leftOperand.Site.Container != this)
+						if(this.LeftComponent.Site == null || this.LeftComponent.Site.Container != this)
 						{
-							base.AttachComponent(this.leftOperand);
+							base.AddLeftComponent(this.LeftComponent);
 						}
 
 						return;
 					}
-					if (component == this.rightOperand)
+					if (component == this.RightComponent)
 					{
-						if (this.rightOperand.Site == null || this.rightOperand.Site.Container != this)
+						if (this.RightComponent.Site == null || this.RightComponent.Site.Container != this)
 						{
-							base.AttachRightOperand();
+							base.AddRightComponent();
 						}
 
 						return;
@@ -81,22 +81,22 @@ namespace Telremex.Data.OracleClient.Conditions
 
 					// The first free slot takes a new operand. After both slots are filled, a
 					// third operand is rejected below.
-					if (this.leftOperand == null)
+					if (this.LeftComponent == null)
 					{
-						this.leftOperand = component;
-						base.AttachComponent(this.leftOperand);
+						this.LeftComponent = component;
+						base.AddLeftComponent(this.LeftComponent);
 						return;
 					}
-					if (this.rightOperand == null)
+					if (this.RightComponent == null)
 					{
-						this.rightOperand = component;
-						base.AttachRightOperand();
+						this.RightComponent = component;
+						base.AddRightComponent();
 						return;
 					}
 					
 					// A third operand has no slot to go into, so it is reported as an unsupported
 					// component.
-					OracleClientExceptionHelper.Argument.NotSupportedComponent("component", component, this);
+					ExceptionHelper.ThrowComponentExists("component", component, this);
 					return;
 				}
 
@@ -107,7 +107,7 @@ namespace Telremex.Data.OracleClient.Conditions
 					return;
 				}
 
-				OracleClientExceptionHelper.Argument.NotSupportedType("component", this, typeof(ColumnComponent), typeof(OracleValueComponent), typeof(ComparisonOperatorComponent));
+				ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(ColumnComponent), typeof(OracleValueComponent), typeof(ComparisonOperatorComponent));
 			}
 
 			/// <summary>
@@ -135,7 +135,7 @@ namespace Telremex.Data.OracleClient.Conditions
 					}
 					catch
 					{
-						OracleClientExceptionHelper.Schema.ColumnNotFound(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					
 					component = new OracleUpdateWhere.ColumnComponent(tableColumn, this);
@@ -187,39 +187,39 @@ namespace Telremex.Data.OracleClient.Conditions
 				// right, and a third is rejected.
 				if (component is ColumnComponent || component is OracleValueComponent)
 				{
-					if (component == this.leftOperand)
+					if (component == this.LeftComponent)
 					{
-						if(this.leftOperand.Site == null || this.leftOperand.Site.Container != this)
+						if(this.LeftComponent.Site == null || this.LeftComponent.Site.Container != this)
 						{
-							base.AttachComponent(this.leftOperand);
+							base.AddLeftComponent(this.LeftComponent);
 						}
 
 						return;
 					}
-					if (component == this.rightOperand)
+					if (component == this.RightComponent)
 					{
-						if (this.rightOperand.Site == null || this.rightOperand.Site.Container != this)
+						if (this.RightComponent.Site == null || this.RightComponent.Site.Container != this)
 						{
-							base.AttachRightOperand();
+							base.AddRightComponent();
 						}
 
 						return;
 					}
 
-					if (this.leftOperand == null)
+					if (this.LeftComponent == null)
 					{
-						this.leftOperand = component;
-						base.AttachComponent(this.leftOperand);
+						this.LeftComponent = component;
+						base.AddLeftComponent(this.LeftComponent);
 						return;
 					}
-					if (this.rightOperand == null)
+					if (this.RightComponent == null)
 					{
-						this.rightOperand = component;
-						base.AttachRightOperand();
+						this.RightComponent = component;
+						base.AddRightComponent();
 						return;
 					}
 					
-					OracleClientExceptionHelper.Argument.NotSupportedComponent("component", component, this);
+					ExceptionHelper.ThrowComponentExists("component", component, this);
 					return;
 				}
 
@@ -230,7 +230,7 @@ namespace Telremex.Data.OracleClient.Conditions
 					return;
 				}
 
-				OracleClientExceptionHelper.Argument.NotSupportedType("component", this, typeof(ColumnComponent), typeof(OracleValueComponent), typeof(SqlComponent));
+				ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(ColumnComponent), typeof(OracleValueComponent), typeof(SqlComponent));
 			}
 
 			/// <summary>
@@ -256,7 +256,7 @@ namespace Telremex.Data.OracleClient.Conditions
 					}
 					catch
 					{
-						OracleClientExceptionHelper.Schema.ColumnNotFound(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					
 					component = new OracleUpdateWhere.ColumnComponent(tableColumn, this);
@@ -307,56 +307,56 @@ namespace Telremex.Data.OracleClient.Conditions
 				// fourth operand is rejected.
 				if (component is ColumnComponent || component is OracleValueComponent)
 				{
-					if (component == this.leftOperand)
+					if (component == this.LeftComponent)
 					{
-						if(this.leftOperand.Site == null || this.leftOperand.Site.Container != this)
+						if(this.LeftComponent.Site == null || this.LeftComponent.Site.Container != this)
 						{
-							base.AttachComponent(this.leftOperand);
+							base.AddLeftComponent(this.LeftComponent);
 						}
 
 						return;
 					}
 					// A minimum or maximum added again is re-attached only when it is detached or
 					// belongs to another container.
-					if (component == this.minValue)
+					if (component == this.MinComponent)
 					{
-						if (this.minValue.Site == null || this.minValue.Site.Container != this)
+						if (this.MinComponent.Site == null || this.MinComponent.Site.Container != this)
 						{
-							base.AttachMinValue();
+							base.AddMinComponent();
 						}
 
 						return;
 					}
-					if (component == this.maxValue)
+					if (component == this.MaxComponent)
 					{
-						if (this.maxValue.Site == null || this.maxValue.Site.Container != this)
+						if (this.MaxComponent.Site == null || this.MaxComponent.Site.Container != this)
 						{
-							base.AttachMaxValue();
+							base.AddMaxComponent();
 						}
 
 						return;
 					}
 
-					if (this.leftOperand == null)
+					if (this.LeftComponent == null)
 					{
-						this.leftOperand = component;
-						base.AttachComponent(this.leftOperand);
+						this.LeftComponent = component;
+						base.AddLeftComponent(this.LeftComponent);
 						return;
 					}
-					if (this.minValue == null)
+					if (this.MinComponent == null)
 					{
-						this.minValue = component;
-						base.AttachMinValue();
+						this.MinComponent = component;
+						base.AddMinComponent();
 						return;
 					}
-					if (this.maxValue == null)
+					if (this.MaxComponent == null)
 					{
-						this.maxValue = component;
-						base.AttachMaxValue();
+						this.MaxComponent = component;
+						base.AddMaxComponent();
 						return;
 					}
 
-					OracleClientExceptionHelper.Argument.NotSupportedComponent("component", component, this);
+					ExceptionHelper.ThrowComponentExists("component", component, this);
 					return;
 				}
 
@@ -366,7 +366,7 @@ namespace Telremex.Data.OracleClient.Conditions
 					return;
 				}
 
-				OracleClientExceptionHelper.Argument.NotSupportedType("component", this, typeof(ColumnComponent), typeof(OracleValueComponent), typeof(SqlComponent));
+				ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(ColumnComponent), typeof(OracleValueComponent), typeof(SqlComponent));
 			}
 
 			/// <summary>
@@ -392,7 +392,7 @@ namespace Telremex.Data.OracleClient.Conditions
 					}
 					catch
 					{
-						OracleClientExceptionHelper.Schema.ColumnNotFound(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					
 					component = new OracleUpdateWhere.ColumnComponent(tableColumn, this);
@@ -441,24 +441,24 @@ namespace Telremex.Data.OracleClient.Conditions
 				// OperandCollection path below, so a second loose operand is rejected.
 				if (component is ColumnComponent || component is OracleValueComponent)
 				{
-					if (component == this.leftOperand)
+					if (component == this.LeftComponent)
 					{
-						if(this.leftOperand.Site == null || this.leftOperand.Site.Container != this)
+						if(this.LeftComponent.Site == null || this.LeftComponent.Site.Container != this)
 						{
-							base.AttachComponent(this.leftOperand);
+							base.AddLeftComponent(this.LeftComponent);
 						}
 
 						return;
 					}
 
-					if (this.leftOperand == null)
+					if (this.LeftComponent == null)
 					{
-						this.leftOperand = component;
-						base.AttachComponent(this.leftOperand);
+						this.LeftComponent = component;
+						base.AddLeftComponent(this.LeftComponent);
 						return;
 					}
 
-					OracleClientExceptionHelper.Argument.NotSupportedComponent("component", component, this);
+					ExceptionHelper.ThrowComponentExists("component", component, this);
 					return;
 				}
 
@@ -470,7 +470,7 @@ namespace Telremex.Data.OracleClient.Conditions
 					return;
 				}
 
-				OracleClientExceptionHelper.Argument.NotSupportedType("component", this, typeof(ColumnComponent), typeof(OracleValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.InCondition.OperandCollection));
+				ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(ColumnComponent), typeof(OracleValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.InCondition.RightOperandCollection));
 			}
 
 			/// <summary>
@@ -496,7 +496,7 @@ namespace Telremex.Data.OracleClient.Conditions
 					}
 					catch
 					{
-						OracleClientExceptionHelper.Schema.ColumnNotFound(column.Name);
+						ExceptionHelper.ThrowColumnNotFound(column.Name);
 					}
 					
 					// The column component is attached to the given container, not to this

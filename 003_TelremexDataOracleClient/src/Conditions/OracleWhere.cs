@@ -22,7 +22,7 @@ namespace Telremex.Data.OracleClient.Conditions
 			// The "as" cast yields null when the base component is not an Oracle ComplexCondition;
 			// every condition method below then fails with a NullReferenceException rather than a
 			// cast error.
-			get { return base.ComplexConditionComponent as ComplexCondition; }
+			get { return this.complexCondition as ComplexCondition; }
 		}
 
 		public OracleWhere( ISqlContainer container )
@@ -263,6 +263,45 @@ namespace Telremex.Data.OracleClient.Conditions
 			protected BetweenCondition( ISqlContainer container )
 				: base( container ) {}
 
+			/// <summary>
+			/// The operand components: the left operand is placed first, the minimum and maximum
+			/// after BETWEEN and AND.
+			/// </summary>
+			protected ISqlComponent LeftComponent
+			{
+				get { return this.leftComponent; }
+				set { this.leftComponent = value; }
+			}
+
+			protected ISqlComponent MinComponent
+			{
+				get { return this.minComponent; }
+				set { this.minComponent = value; }
+			}
+
+			protected ISqlComponent MaxComponent
+			{
+				get { return this.maxComponent; }
+				set { this.maxComponent = value; }
+			}
+
+			protected void AddLeftComponent( ISqlComponent component )
+			{
+				this.InsertFirst( component );
+			}
+
+			protected void AddMinComponent()
+			{
+				this.InsertLast( this.minComponent );
+				this.ArrangeMinComponent();
+			}
+
+			protected void AddMaxComponent()
+			{
+				this.InsertLast( this.maxComponent );
+				this.ArrangeMaxComponent();
+			}
+
 			protected override Telremex.Data.Common.DataFactory GetDataFactory()
 			{
 				return OracleDataFactory.Instance;
@@ -272,53 +311,53 @@ namespace Telremex.Data.OracleClient.Conditions
 			{
 				// This is a reference comparison on object, so a boxed value type never equals the
 				// stored one and always rebuilds the component, even for an equal number.
-				if ( m_LeftOperand != value )
+				if ( leftOperand != value )
 				{
 					if ( value == null )
-						Throw.A.ArgumentNullException( "value" );
+						ExceptionHelper.ThrowArgumentNull( "value" );
 
 					// The old component is removed before the new one is created, so the container
 					// never holds two left components at once.
-					m_LeftOperand = value;
+					leftOperand = value;
 
-					if ( m_LeftComponent != null )
-						RemoveComponent( m_LeftComponent );
+					if ( leftComponent != null )
+						RemoveComponent( leftComponent );
 
-					m_LeftComponent = CreateLeftComponent( value );
+					leftComponent = CreateLeftComponent( value );
 				}
 			}
 
 			protected override void SetMinValue( object value )
 			{
-				if ( m_MinValue != value )
+				if ( minValue != value )
 				{
 					// A null bound is rejected rather than turned into SQL NULL; BETWEEN with a
 					// NULL bound would never match any row.
 					if ( value == null )
-						Throw.A.ArgumentNullException( "value" );
+						ExceptionHelper.ThrowArgumentNull( "value" );
 
-					m_MinValue = value;
+					minValue = value;
 
-					if ( m_MinComponent != null )
-						RemoveComponent( m_MinComponent );
+					if ( minComponent != null )
+						RemoveComponent( minComponent );
 
-					m_MinComponent = CreateMinComponent( value );
+					minComponent = CreateMinComponent( value );
 				}
 			}
 
 			protected override void SetMaxValue( object value )
 			{
-				if ( m_MaxValue != value )
+				if ( maxValue != value )
 				{
 					if ( value == null )
-						Throw.A.ArgumentNullException( "value" );
+						ExceptionHelper.ThrowArgumentNull( "value" );
 
-					m_MaxValue = value;
+					maxValue = value;
 
-					if ( m_MaxComponent != null )
-						RemoveComponent( m_MaxComponent );
+					if ( maxComponent != null )
+						RemoveComponent( maxComponent );
 
-					m_MaxComponent = CreateMaxComponent( value );
+					maxComponent = CreateMaxComponent( value );
 				}
 			}
 
@@ -366,6 +405,32 @@ namespace Telremex.Data.OracleClient.Conditions
 			protected LikeCondition( ISqlContainer container )
 				: base( container ) { }
 
+			/// <summary>
+			/// The operand components: the left operand is placed first, the pattern after LIKE.
+			/// </summary>
+			protected ISqlComponent LeftComponent
+			{
+				get { return this.leftComponent; }
+				set { this.leftComponent = value; }
+			}
+
+			protected ISqlComponent RightComponent
+			{
+				get { return this.rightComponent; }
+				set { this.rightComponent = value; }
+			}
+
+			protected void AddLeftComponent( ISqlComponent component )
+			{
+				this.InsertFirst( component );
+			}
+
+			protected void AddRightComponent()
+			{
+				this.InsertLast( this.rightComponent );
+				this.ArrangeRightComponent();
+			}
+
 			protected override Telremex.Data.Common.DataFactory GetDataFactory()
 			{
 				return OracleDataFactory.Instance;
@@ -375,34 +440,34 @@ namespace Telremex.Data.OracleClient.Conditions
 			{
 				// Same rule as BetweenCondition: the comparison is by reference, null is rejected,
 				// and the stale component is removed before it is replaced.
-				if ( m_LeftOperand != value )
+				if ( leftValue != value )
 				{
 					if ( value == null )
-						Throw.A.ArgumentNullException( "value" );
+						ExceptionHelper.ThrowArgumentNull( "value" );
 
-					m_LeftOperand = value;
+					leftValue = value;
 
-					if ( m_LeftComponent != null )
-						RemoveComponent( m_LeftComponent );
+					if ( leftComponent != null )
+						RemoveComponent( leftComponent );
 
-					m_LeftComponent = CreateLeftComponent( value );
+					leftComponent = CreateLeftComponent( value );
 				}
 			}
 
 			protected override void SetRightOperand( object value )
 			{
-				if ( m_RightOperand != value )
+				if ( rightValue != value )
 				{
 					// A null pattern is refused; callers must pass a string or column expression.
 					if ( value == null )
-						Throw.A.ArgumentNullException( "value" );
+						ExceptionHelper.ThrowArgumentNull( "value" );
 
-                    m_RightOperand = value;
+                    rightValue = value;
 
-					if ( m_RightComponent != null )
-						RemoveComponent( m_RightComponent );
+					if ( rightComponent != null )
+						RemoveComponent( rightComponent );
 
-					m_RightComponent = CreateRightComponent( value );
+					rightComponent = CreateRightComponent( value );
 				}
 			}
 
@@ -471,6 +536,20 @@ namespace Telremex.Data.OracleClient.Conditions
 			protected InCondition( ISqlContainer container )
 				: base( container ) {}
 
+			/// <summary>
+			/// The left operand component, placed before IN and the value list.
+			/// </summary>
+			protected ISqlComponent LeftComponent
+			{
+				get { return this.leftComponent; }
+				set { this.leftComponent = value; }
+			}
+
+			protected void AddLeftComponent( ISqlComponent component )
+			{
+				this.InsertFirst( component );
+			}
+
 			protected override Telremex.Data.Common.DataFactory GetDataFactory()
 			{
 				return OracleDataFactory.Instance;
@@ -478,17 +557,17 @@ namespace Telremex.Data.OracleClient.Conditions
 
 			protected override void SetLeftOperand( object value )
 			{
-				if ( m_LeftOperand != value )
+				if ( leftValue != value )
 				{
 					if ( value == null )
-						Throw.A.ArgumentNullException( "value" );
+						ExceptionHelper.ThrowArgumentNull( "value" );
 
-					m_LeftOperand = value;
+					leftValue = value;
 
-					if ( m_LeftComponent != null )
-						RemoveComponent( m_LeftComponent );
+					if ( leftComponent != null )
+						RemoveComponent( leftComponent );
 
-					m_LeftComponent = CreateLeftComponent( value );
+					leftComponent = CreateLeftComponent( value );
 				}
 			}
 
@@ -538,6 +617,32 @@ namespace Telremex.Data.OracleClient.Conditions
 			protected ComparisonCondition( ComparisonOperator op, ISqlContainer container )
 				: base( op, container ) { }
 
+			/// <summary>
+			/// The operand components: the left operand is placed first, the right one after the
+			/// operator.
+			/// </summary>
+			protected ISqlComponent LeftComponent
+			{
+				get { return this.leftOperandComponent; }
+				set { this.leftOperandComponent = value; }
+			}
+
+			protected ISqlComponent RightComponent
+			{
+				get { return this.rightOperandComponent; }
+				set { this.rightOperandComponent = value; }
+			}
+
+			protected void AddLeftComponent( ISqlComponent component )
+			{
+				this.InsertFirst( component );
+			}
+
+			protected void AddRightComponent()
+			{
+				this.InsertLast( this.rightOperandComponent );
+			}
+
 			protected override Telremex.Data.Common.DataFactory GetDataFactory()
 			{
 				return OracleDataFactory.Instance;
@@ -545,36 +650,36 @@ namespace Telremex.Data.OracleClient.Conditions
 
 			protected override void SetLeftOperand( object value )
 			{
-				if ( m_LeftOperand != value )
+				if ( leftOperand != value )
 				{
 					// The comparison is by reference and null is rejected, so "column = NULL"
 					// cannot be produced; because of the earlier check, assigning the same
 					// instance again does nothing.
 					if ( value == null )
-						Throw.A.ArgumentNullException( "value" );
+						ExceptionHelper.ThrowArgumentNull( "value" );
 
-					m_LeftOperand = value;
+					leftOperand = value;
 
-					if ( m_LeftComponent != null )
-						RemoveComponent( m_LeftComponent );
+					if ( leftOperandComponent != null )
+						RemoveComponent( leftOperandComponent );
 
-					m_LeftComponent = CreateLeftComponent( value );
+					leftOperandComponent = CreateLeftComponent( value );
 				}
 			}
 
 			protected override void SetRightOperand( object value )
 			{
-				if ( m_RightOperand != value )
+				if ( rightOperand != value )
 				{
 					if ( value == null )
-						Throw.A.ArgumentNullException( "value" );
+						ExceptionHelper.ThrowArgumentNull( "value" );
 
-					m_RightOperand = value;
+					rightOperand = value;
 
-					if ( m_RightComponent != null )
-						RemoveComponent( m_RightComponent );
+					if ( rightOperandComponent != null )
+						RemoveComponent( rightOperandComponent );
 
-					m_RightComponent = CreateRightComponent( value );
+					rightOperandComponent = CreateRightComponent( value );
 				}
 			}
 

@@ -66,7 +66,7 @@ namespace Telremex.Data.OracleClient.Expressions {
                         // Execution continues past this check, so columnComponent.Name below is
                         // only reached safely if the error call throws.
                         if (columnComponent == null) {
-                            ExpressionError.SourceNoContainSpecifiedColumn(ColumnSchema.Name);
+                            ExceptionHelper.ThrowColumnNotFound(ColumnSchema.Name);
                         }
 
                         // Only a select-table source contributes a schema prefix; a plain table
@@ -78,7 +78,7 @@ namespace Telremex.Data.OracleClient.Expressions {
                         IColumnComponent columnComponent = source.Columns[ColumnSchema];
 
                         if (columnComponent == null) {
-                            ExpressionError.SourceNoContainSpecifiedColumn(ColumnSchema.Name);
+                            ExceptionHelper.ThrowColumnNotFound(ColumnSchema.Name);
                         }
 
                         _SchemaName = string.Empty;
@@ -182,7 +182,7 @@ namespace Telremex.Data.OracleClient.Expressions {
                     AddComponentTo(component);
                 }
             } else {
-                Error.ArgumentType("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 

@@ -244,7 +244,7 @@ namespace Telremex.Data.OracleClient.Functions
 				}
 			}
 			else
-				SqlExceptions.Current.Component.ThrowInvalidComponent("component", this, new Type[] { typeof(OracleOverPartitionBy), typeof(OracleOverOrderBy) });
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleOverPartitionBy), typeof(OracleOverOrderBy) });
 		}
 
 		/// <summary>

@@ -67,7 +67,7 @@ namespace Telremex.Data.OracleClient.Functions
                     // throws instead of replacing the first.
                     if (this._columns != null)
                     {
-                        SqlExceptionHelper.ThrowComponentAlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this._columns = component as ColumnCollection;
@@ -78,7 +78,7 @@ namespace Telremex.Data.OracleClient.Functions
             }
             else
             {
-                SqlExceptionHelper.ThrowInvalidComponent("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -156,7 +156,7 @@ namespace Telremex.Data.OracleClient.Functions
                 // always uses ascending order.
                 if (this.InnerCollection.Contains(column))
                 {
-                    SqlExceptionHelper.ThrowColumnAlreadyExists("column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
 
                 // The component registers itself with this collection through its container
@@ -194,7 +194,7 @@ namespace Telremex.Data.OracleClient.Functions
                 }
                 else
                 {
-                    SqlExceptionHelper.ThrowInvalidComponent("component", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
 
                 // A component of the wrong type never reaches this line, because
@@ -215,7 +215,7 @@ namespace Telremex.Data.OracleClient.Functions
                 }
                 catch
                 {
-                    SchemaExceptionHelper.ThrowTableNotInStatement((column as FieldBase).Name);
+                    ExceptionHelper.ThrowColumnNotFound((column as FieldBase).Name);
                 }
 
                 return table;
@@ -233,9 +233,9 @@ namespace Telremex.Data.OracleClient.Functions
                     List<Column> removedSchemas = new List<Column>();
                     List<Column> columnsToRemove = new List<Column>();
 
-                    foreach (KeyValuePair<object, OracleSelectTableCollection.TableItem> removedTable in e.OldItems)
+                    foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> removedTable in e.OldItems)
                     {
-                        foreach (Column removedColumn in removedTable.Value.TableComponent.Columns.Schema)
+                        foreach (Column removedColumn in removedTable.Value.Table.Columns.Schema)
                         {
                             removedSchemas.Add(removedColumn);
                         }
@@ -248,7 +248,7 @@ namespace Telremex.Data.OracleClient.Functions
                             // An ordered column is matched through its BaseColumn against the
                             // schema columns of each removed table, so every entry tied to that
                             // table is dropped.
-                            if (removedSchemas.Contains(columnSchema.BaseColumn))
+                            if (removedSchemas.Contains(columnSchema.SourceColumn))
                             {
                                 columnsToRemove.Add(columnSchema);
                             }

@@ -123,7 +123,7 @@ namespace Telremex.Data.OracleClient.Functions
             else
             {
                 // Any component other than an OracleWithinGroupOrderBy is rejected.
-                ExceptionHelper.ThrowUnrecognizedParameterException("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -150,7 +150,7 @@ namespace Telremex.Data.OracleClient.Functions
             // throws.
             if(component != null && component == order)
             {
-                ExceptionHelper.ThrowOracleWithinGroupConditionMemberDeleteException("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             }
 
             // No path here sets done, so this method never removes anything and returns false for

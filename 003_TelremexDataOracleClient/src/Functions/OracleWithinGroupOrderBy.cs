@@ -320,7 +320,7 @@ namespace Telremex.Data.OracleClient.Functions
 				{
 					List<Column> removedTableColumns = new List<Column>();
 					List<Column> removedColumns = new List<Column>();
-					foreach (KeyValuePair<object, OracleSelectTableCollection.ItemData> item in e.OldItems)
+					foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> item in e.OldItems)
 					{
 						foreach (Column column in item.Value.Table.Columns.Schema)
 						{
@@ -333,7 +333,7 @@ namespace Telremex.Data.OracleClient.Functions
 						{
 							// Matching uses BaseColumn, so a sort column is dropped when the
 							// column it wraps belongs to a removed table.
-							if (removedTableColumns.Contains(column.BaseColumn))
+							if (removedTableColumns.Contains(column.SourceColumn))
 							{
 								removedColumns.Add(column);
 							}

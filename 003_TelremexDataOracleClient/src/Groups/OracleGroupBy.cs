@@ -244,7 +244,7 @@ namespace Telremex.Data.OracleClient.Groups
                 }
                 catch
                 {
-                    this.ExceptionReporter.ThrowTableNotFoundException(column.Name);
+                    this.ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
                 return table;
             }
@@ -262,7 +262,7 @@ namespace Telremex.Data.OracleClient.Groups
                 }
                 else
                 {
-                    this.ExceptionReporter.ThrowArgumentTypeException(
+                    ExceptionHelper.ThrowInvalidComponent(
                         "component", component);
                 }
 
@@ -283,14 +283,13 @@ namespace Telremex.Data.OracleClient.Groups
                     {
                         // A component whose column schema is already present is not stored again;
                         // the reporter is notified instead of an exception being thrown here.
-                        this.ExceptionReporter.NotifyDuplicateAdding();
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                 }
                 else
                 {
                     // A select column with no ColumnSchema cannot be keyed, so it is rejected.
-                    this.ExceptionReporter.ThrowPropertyNotSetException(
-                        "ColumnSchema", component);
+                    ExceptionHelper.ThrowArgumentNull("ColumnSchema");
                 }
             }
 
@@ -682,7 +681,7 @@ namespace Telremex.Data.OracleClient.Groups
                     // is replaced only when none is set.
                     if(this.columnCollection != null)
                     {
-                        ExceptionReporter.ThrowHasComponentException(
+                        ExceptionHelper.ThrowComponentExists(
                             "component", component, this);
                     }
 
@@ -705,7 +704,7 @@ namespace Telremex.Data.OracleClient.Groups
                     // As with the columns, a second HAVING instance is rejected while one is held.
                     if (this.having != null)
                     {
-                        ExceptionReporter.ThrowHasComponentException(
+                        ExceptionHelper.ThrowComponentExists(
                             "component", component, this);
                     }
 
@@ -716,7 +715,7 @@ namespace Telremex.Data.OracleClient.Groups
             }
             else
             {
-                ExceptionReporter.ThrowArgumentTypeException(
+                ExceptionHelper.ThrowInvalidComponentType(
                     "component", this,
                     new Type[] {
                         typeof(OracleGroupBy.ColumnCollection),
@@ -753,7 +752,7 @@ namespace Telremex.Data.OracleClient.Groups
                 if (object.ReferenceEquals(component, this.columnCollection) ||
                     object.ReferenceEquals(component, this.having))
                 {
-                    ExceptionReporter.ThrowUnsupportOperateException(
+                    ExceptionHelper.ThrowComponentNotRemovable(
                         "component", component, this);
                 }
             }

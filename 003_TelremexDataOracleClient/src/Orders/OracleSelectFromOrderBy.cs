@@ -421,7 +421,7 @@ namespace Telremex.Data.OracleClient.Orders
 				{
 					List<Column> dataSchemas = new List<Column>();
 					List<Column> columns = new List<Column>();
-					foreach (KeyValuePair<object, OracleSelectTableCollection.TableComponent> component in e.OldItems)
+					foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> component in e.OldItems)
 					{
 						foreach (Column column in component.Value.Table.Columns.Schema)
 						{
@@ -432,7 +432,7 @@ namespace Telremex.Data.OracleClient.Orders
 					{
 						foreach (Column key in this.InnerCollection.Keys)
 						{
-							if (dataSchemas.Contains(key.BaseColumn))
+							if (dataSchemas.Contains(key.SourceColumn))
 							{
 								columns.Add(key);
 							}

@@ -122,7 +122,7 @@ namespace Telremex.Data.OracleClient.Relations
                 }
                 else
                 {
-                    ComponentErrors.Instance.ThrowComponentNotSupported("component", this, new Type[] { typeof(OracleSelectTable), typeof(OracleTableUserDefinedFunction) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectTable), typeof(OracleTableUserDefinedFunction) });
                 }
             }
         }

@@ -427,7 +427,7 @@ namespace Telremex.Data.OracleClient.Relations
             // join without a condition.
             if (!this._onComponent.IsActive)
             {
-                ExceptionProvider.SqlBuilder.ThrowSqlNotActive();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
         }
         #endregion

@@ -432,7 +432,7 @@ namespace Telremex.Data.OracleClient.Relations
 		{
 			if (!onComponent_.IsActive)
 			{
-				SqlErrorServices.Current.ConditionErrors.ReportInactiveCondition();
+				ExceptionHelper.ThrowInvalidCondition();
 			}
 		}
 	}

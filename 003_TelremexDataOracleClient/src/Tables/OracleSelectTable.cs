@@ -76,7 +76,7 @@ namespace Telremex.Data.OracleClient.Tables
             do
             {
                 retry = false;
-                dict = this.GetDataFactory().TableFactory.GetTableFields(this.DataSchema);
+                dict = this.GetDataFactory().TableFactory.GetColumnFieldInfos(this.DataSchema);
                 foreach (var field in dict.Values)
                 {
                     col = field.FieldInfo.GetValue(this.DataSchema) as Column;
@@ -101,7 +101,7 @@ namespace Telremex.Data.OracleClient.Tables
                         }
                         // After the one retry a still-missing column is skipped with a warning,
                         // and the schema is set without it.
-                        TraceLog.Warning(field.FieldInfo.Name);
+                        System.Diagnostics.Trace.TraceWarning(field.FieldInfo.Name);
                     }
                 }
             }
@@ -111,15 +111,15 @@ namespace Telremex.Data.OracleClient.Tables
         }
         protected override void InitDataEntityName()
         {
-            if (this.dataSchema == null)
+            if (this._dataSchema == null)
             {
-                this.dataEntityName = string.Empty;
+                this._name = string.Empty;
             }
             else
             {
                 // The entity name is upper-cased to match Oracle's default case for unquoted
                 // identifiers.
-                this.dataEntityName = this.GetDataFactory().TableFactory.GetDataEntityName(this.dataSchema).ToUpper();
+                this._name = this.GetDataFactory().TableFactory.GetDataEntityName(this._dataSchema).ToUpper();
             }
         }
         protected override void InitInstance()
@@ -127,7 +127,7 @@ namespace Telremex.Data.OracleClient.Tables
             base.InitInstance();
             // Each instance gets a fresh generated alias, so two selects of the same table get
             // distinct quoted aliases.
-            this.aliasName = NameGenerator.NewName();
+            this.aliasName = UniqueNames.Table.Next();
             this.sqlExpress = new SqlTextBuilder();
         }
         #endregion

@@ -342,7 +342,7 @@ namespace Telremex.Data.OracleClient.Tables
                 // below fails on a null main table.
                 if ( this.FirstDataSchema == null || this.sqlComponent == null )
                 {
-                    ExceptionNotifier.Instance.DataMember.NotifyDataMemberError( "FirstDataSchema", this );
+                    ExceptionHelper.ThrowArgumentNull( "FirstDataSchema" );
                 }
                 // Both lists are rebuilt from scratch on each changed build, so fragments never
                 // accumulate across builds.
@@ -571,7 +571,7 @@ namespace Telremex.Data.OracleClient.Tables
                     {
                         // A duplicate schema is reported but, if the notifier returns, the join is
                         // still added to joins without a dictionary entry.
-                        ExceptionNotifier.Instance.Relation.NotifyDataMemberExsist( dataSchema, this );
+                        ExceptionHelper.ThrowComponentExists( "component", component, this );
                     }
                     this.joins.Add( join, new CommandData() );
                     // The site is set after registering, so callbacks from the join already find
@@ -582,7 +582,7 @@ namespace Telremex.Data.OracleClient.Tables
             }
             else
             {
-                ExceptionNotifier.Instance.Argument.NotifyArgumentTypeError( "component", this, new Type[]
+                ExceptionHelper.ThrowInvalidComponentType( "component", this, new Type[]
                 {
                     typeof( OracleSelectTable ),
                     typeof( OracleCrossJoin ),

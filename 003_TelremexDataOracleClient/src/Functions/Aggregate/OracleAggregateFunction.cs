@@ -328,7 +328,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 // rejected rather than swapped in.
                 if (this.parameterComponent != null)
                 {
-                    SqlErrors.Component.CannotReplace("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 this.parameterComponent = component;
                 component.Site = this.CreateSqlSite(component);
@@ -368,7 +368,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 }
                 if (this.returnComponent != null)
                 {
-                    SqlErrors.Component.CannotReplace("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 this.returnComponent = component as ReturnColumnComponent;
                 component.Site = this.CreateSqlSite(component);
@@ -376,7 +376,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 return;
             }
             // Reached only for component types this function cannot hold.
-            SqlErrors.Component.UnsupportedType("component", this, new Type[] { typeof(OracleColumnExpressionComponent), typeof(OracleValueComponent), typeof(OracleOver), typeof(ReturnColumnComponent) });
+            ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleColumnExpressionComponent), typeof(OracleValueComponent), typeof(OracleOver), typeof(ReturnColumnComponent) });
         }
         /// <summary>
         /// 是否包含 SQL 语句组件
@@ -404,7 +404,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 // removed; only the window is optional.
                 if (this.parameterComponent == component || this.returnComponent == component)
                 {
-                    SqlErrors.Component.CannotRemove("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
                 else if (this.over == component)
                 {
@@ -572,7 +572,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                     new OracleColumnExpressionComponent(table as TableComponent, column, this);
                     return;
                 }
-                SqlErrors.Argument.UnsupportedSelectTable(column.Name);
+                ExceptionHelper.ThrowColumnNotFound(column.Name);
             }
             else
             {
@@ -595,7 +595,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
             {
                 // InitReturn always produces a Column, so this branch is reached only when a
                 // subclass overrides InitReturn with a non-column.
-                SqlErrors.Argument.TypeRequired("Return", typeof(Column));
+                ExceptionHelper.ThrowInvalidReturn();
             }
         }
         /// <summary>

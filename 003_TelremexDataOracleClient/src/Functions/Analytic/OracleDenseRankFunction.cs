@@ -102,7 +102,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
             {
                 // Any other component type throws, and the message lists the four types that are
                 // accepted.
-                ExceptionBuilder.Sql.Components.ThrowNotSupported("component", this, new Type[] { typeof(OracleValueComponent), typeof(OracleOver), typeof(OracleWithinGroup), typeof(OracleSelectColumn) });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleValueComponent), typeof(OracleOver), typeof(OracleWithinGroup), typeof(OracleSelectColumn) });
             }
         }
 
@@ -124,7 +124,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                 // either one throws instead of returning false.
                 if (this._valuesComponent == component || this._overComponent == component)
                 {
-                    ExceptionBuilder.Sql.Components.ThrowNotRemovable("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
                 else if (this._byExpressionsComponent == component)
                 {
@@ -292,7 +292,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                 // The OVER form needs an ORDER BY inside OVER, or there is no ordering to rank by.
                 if (!this.Over.HasOrderBy)
                 {
-                    ExceptionBuilder.Sql.Functions.ThrowOrderByRequired(this);
+                    ExceptionHelper.ThrowInvalidComponent("Over", this);
                 }
             }
             else if (this._parameterCollectionComponent != null)
@@ -303,7 +303,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                 // ORDER BY with two columns. Any other case throws.
                 if (!(this._valuesComponent is ParameterCollectionComponent) || !this._parameterCollectionComponent.IsOrdered || ((IColumnCollection)this._parameterCollectionComponent.Order.Columns).Count != ((ParameterCollectionComponent)this._valuesComponent).Length)
                 {
-                    ExceptionBuilder.Sql.Functions.ThrowWithinGroupMismatch(this);
+                    ExceptionHelper.ThrowInvalidComponent("WithinGroup", this);
                 }
             }
         }
@@ -361,7 +361,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                 // A null array throws. An empty array is accepted and builds "()".
                 if (values == null)
                 {
-                    ExceptionBuilder.Sql.Arguments.ThrowArgumentNull("values");
+                    ExceptionHelper.ThrowArgumentNull("values");
                 }
                 this._values = values;
                 EnsureParameterNames();
@@ -393,7 +393,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                         else
                         {
                             name = _parameterNames[i];
-                            sqlName = OracleDataFactory.Instance.GetSqlParameterName(name);
+                            sqlName = OracleDataFactory.Instance.GetParameterMarker(name);
                             parameterName = OracleDataFactory.Instance.GetParameterName(name);
                             parameter = new OracleParameter(parameterName, value);
                             // Every value is bound as DbType.Object, so the type is taken from the
@@ -468,7 +468,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                     }
                     if (converted && version < OracleVersion.Oracle9)
                     {
-                        ExceptionBuilder.Sql.Functions.ThrowVersionNotSupported(this, OracleVersion.Oracle9);
+                        ExceptionHelper.ThrowVersionNotSupported(this, OracleVersion.Oracle9);
                     }
                 }
             }

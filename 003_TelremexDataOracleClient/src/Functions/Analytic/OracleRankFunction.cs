@@ -141,7 +141,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				{
 					// The value list and the alias are fixed parts of the function and can never
 					// be removed.
-					ExceptionHelper.Instance.ThrowComponentNotRemovable("component", component, this);
+					ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 				}
 				else if (_over == component)
 				{
@@ -360,7 +360,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			{
 				if (!Over.HasElements)
 				{
-					ExceptionHelper.Instance.Function.ThrowOverEmpty(this);
+					ExceptionHelper.ThrowInvalidComponent("Over", this);
 				}
 			}
 			else if (_group != null)
@@ -372,7 +372,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 					!_group.HasOrder ||
 					((IColumnCollection)_group.Order.Elements).Count != ((ParameterCollectionComponent)_values).ParameterCount)
 				{
-					ExceptionHelper.Instance.Function.ThrowGroupArgumentNotMatch(this);
+					ExceptionHelper.ThrowInvalidComponent("WithinGroup", this);
 				}
 			}
 		}
@@ -452,7 +452,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			{
 				if (values == null)
 				{
-					ExceptionHelper.Instance.Argument.ThrowNull("values");
+					ExceptionHelper.ThrowArgumentNull("values");
 				}
 				// An empty array is accepted and yields "()" when built.
 				_valueCollection = values;
@@ -518,7 +518,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 					// below Oracle11.
 					if (isVerison && version < OracleVersion.Oracle11)
 					{
-						ExceptionHelper.Instance.Function.ThrowVersionNotSupported(this, OracleVersion.Oracle9);
+						ExceptionHelper.ThrowVersionNotSupported(this, OracleVersion.Oracle9);
 					}
 				}
 			}
@@ -554,8 +554,8 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
 							// The marker goes into the SQL text and the parameter name goes on the
 							// OracleParameter. Both come from the same key so they match.
-							string name = OracleDataFactory.Instance.GenerateParameterMarker(key);
-							string parameterName = OracleDataFactory.Instance.GenerateParameterName(key);
+							string name = OracleDataFactory.Instance.GetParameterMarker(key);
+							string parameterName = OracleDataFactory.Instance.GetParameterName(key);
 
 							OracleParameter parameter = new OracleParameter(parameterName, value);
 							parameter.DbType = DbType.Object;

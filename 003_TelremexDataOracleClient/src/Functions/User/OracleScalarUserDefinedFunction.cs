@@ -139,7 +139,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                                 @return = this.FunctionReturn.Clone() as Return;
                                 if (@return != null)
                                 {
-                                    @return.Value = command.Parameters[this.ReturnComponent.ParameterName].Value;
+                                    @return.Value = command.Parameters[this.ReturnComponent.BaseParameterName].Value;
                                     dataScalar.Add(@return);
                                 }
                             }
@@ -148,7 +148,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                         {
                             // Provider errors go to the shared handler; if it does not throw, the
                             // method still returns the partially filled DataScalar.
-                            ErrorManager.Handler.RaiseError(exception);
+                            ExceptionHelper.ThrowExecuteFailed(exception);
                         }
                         finally
                         {
@@ -164,7 +164,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             {
                 // Nothing is executed when the build fails, and an empty DataScalar is returned
                 // unless the handler throws.
-                ErrorManager.Handler.RaiseBuildError();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
             return dataScalar;
         }

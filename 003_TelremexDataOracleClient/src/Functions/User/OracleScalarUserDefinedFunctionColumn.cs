@@ -389,7 +389,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                         }
                         else
                         {
-                            ExceptionHelper.Sql.ThrowColumnNotFound(column.Name);
+                            ExceptionHelper.ThrowColumnNotFound(column.Name);
                         }
                     }
                     else

@@ -35,7 +35,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                 // check before the item is added.
                 if (item.ParameterDirection != ParameterDirection.Input)
                 {
-                    Defense.CheckParameterDirectionValue("item", GetSqlContainer(), ParameterDirection.Input);
+                    ExceptionHelper.ThrowInvalidPropertyValue("item", "ParameterDirection", item.ParameterDirection, ParameterDirection.Input);
                 }
                 base.Add(item);
             }
@@ -71,7 +71,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                             }
                             else
                             {
-                                Defense.ThrowMissingColumnException(column.Name);
+                                ExceptionHelper.ThrowColumnNotFound(column.Name);
                             }
                         }
                     }
@@ -188,7 +188,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                                             }
                                             else
                                             {
-                                                Defense.ThrowMissingColumnExceptionByTable(realField.FieldInfo.Name);
+                                                ExceptionHelper.ThrowColumnNotFound(realField.FieldInfo.Name);
                                             }
                                         }
                                     }
@@ -196,7 +196,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                             }
                             else
                             {
-                                Defense.TypeNotMatchException(typeof(ReturnTableAttribute), realField.Name, typeof(TableAttribute));
+                                ExceptionHelper.ThrowAttributeNotApplied(typeof(ReturnTableAttribute), realField.Name, typeof(TableAttribute));
                             }
                         }
                     }
@@ -204,13 +204,13 @@ namespace Telremex.Data.OracleClient.Functions.User
                     {
                         // Reached when the return class has zero fields or more than one.
                         OracleTableUserDefinedFunction tempFunction = OracleSqlContainer;
-                        Defense.ExpressMoreThanOneTableClassException(tempFunction);
+                        ExceptionHelper.ThrowInvalidReturn();
                     }
                 }
                 else if (realFields.Count > 0)
                 {
                     OracleTableUserDefinedFunction tempFunction = OracleSqlContainer;
-                    Defense.ExpressMoreThanOneTableClassException(tempFunction);
+                    ExceptionHelper.ThrowInvalidReturn();
                 }
             }
 
@@ -427,7 +427,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             }
             else
             {
-                Defense.ThrowComponentException(this, new Type[] { 
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { 
                     typeof(ParameterCollectionComponent), 
                     typeof(SelectTable) });
             }
