@@ -9,6 +9,7 @@ using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Columns;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Functions.Aggregate;
+using Telremex.Data.OracleClient.Functions.User;
 using Telremex.Data.OracleClient.Tables;
 
 namespace Telremex.Data.OracleClient
@@ -109,6 +110,14 @@ namespace Telremex.Data.OracleClient
         public OracleSum Sum(Column column)
         {
             return CreateSum(column) as OracleSum;
+        }
+
+        /// <summary>
+        /// Adds a scalar user-defined function to the selected columns; it registers itself here.
+        /// </summary>
+        internal OracleScalarUserDefinedFunctionColumn AddUserScalarFunction(object scalarForm)
+        {
+            return new OracleScalarUserDefinedFunctionColumn(scalarForm, this.Tables, this);
         }
 
         public virtual void All()
@@ -263,6 +272,12 @@ namespace Telremex.Data.OracleClient
             {
                 IAggregateFunction aggFunc = component as IAggregateFunction;
                 column = aggFunc.ReturnComponent.ColumnSchema;
+                item = new ContainerItem();
+                item.SqlComponent = component;
+            }
+            else if (component is OracleScalarUserDefinedFunctionColumn)
+            {
+                column = (component as OracleScalarUserDefinedFunctionColumn).ColumnReturn.ColumnSchema;
                 item = new ContainerItem();
                 item.SqlComponent = component;
             }

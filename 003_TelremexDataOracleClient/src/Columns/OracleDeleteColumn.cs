@@ -58,8 +58,8 @@ namespace Telremex.Data.OracleClient.Columns
         {
             // Upper-cased to match how Oracle stores unquoted identifiers, since the name is later
             // quoted.
-            if (this.GetColumnInformation() == null) this.Name = String.Empty;
-            else this.Name = this.GetColumnInformation().Name.ToUpper();
+            if (this.ColumnSchema == null) this._name = String.Empty;
+            else this._name = this.ColumnSchema.Name.ToUpper();
         }
     }
 }

@@ -118,8 +118,8 @@ namespace Telremex.Data.OracleClient.Columns
             // With no schema the field name is left empty rather than null. Otherwise it is
             // upper-cased to match how Oracle stores unquoted identifiers, so a schema name of
             // "amount" gives "AMOUNT".
-            if (FromSchema == null) FieldName = string.Empty;
-            else FieldName = FromSchema.Name.ToUpper();
+            if (ColumnSchema == null) _name = string.Empty;
+            else _name = ColumnSchema.Name.ToUpper();
         }
 
         #endregion
@@ -145,7 +145,7 @@ namespace Telremex.Data.OracleClient.Columns
         {
             // Every constructor calls this, so the column expression is set before any build runs;
             // subclasses that override it decide what that expression holds.
-            _ColumnExprString = DataFactories.CreateColumnExpr();
+            _ColumnExprString = UniqueNames.Parameter.Next();
         }
 
         #endregion

@@ -313,15 +313,15 @@ namespace Telremex.Data.OracleClient.Columns
             {
                 OracleScalarUserDefinedFunctionColumn func =
                     component as OracleScalarUserDefinedFunctionColumn;
-                column = func.ColumnComponent.ColumnSchema;
+                column = func.ColumnReturn.ColumnSchema;
 
                 columnComponent = new OracleSelectFromDualColumnCollectionItem();
                 columnComponent.SqlComponent = component;
             }
             else
             {
-                throw new ArgumentTypeException(
-                    "component",
+                ExceptionHelper.ThrowInvalidComponentType(
+                    "component", this,
                     new Type[]
                     {
                         typeof(OracleAggregateFunction),
@@ -536,7 +536,7 @@ namespace Telremex.Data.OracleClient.Columns
             {
                 if (keyValuePair.Value.SqlComponent is OracleScalarUserDefinedFunctionColumn)
                 {
-                    value = (keyValuePair.Value.SqlComponent as OracleScalarUserDefinedFunctionColumn).ScalarName;
+                    value = (keyValuePair.Value.SqlComponent as OracleScalarUserDefinedFunctionColumn).name;
                     if (!string.IsNullOrEmpty(value))
                     {
                         break;
@@ -585,7 +585,7 @@ namespace Telremex.Data.OracleClient.Columns
                 {
                     OracleScalarUserDefinedFunctionColumn func =
                         this.SqlComponent as OracleScalarUserDefinedFunctionColumn;
-                    component = func.ColumnComponent;
+                    component = func.ColumnReturn;
                 }
 
                 return component;

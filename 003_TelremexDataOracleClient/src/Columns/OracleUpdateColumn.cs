@@ -126,7 +126,7 @@ namespace Telremex.Data.OracleClient.Columns
                 if (ColumnCollection != null) {
                     // Example: for column NAME this asks the collection for the value keyed
                     // "\"NAME\"", giving text such as "NAME"=:p1.
-                    commandData = ColumnCollection.GetValue(this, queryNameAsString);
+                    commandData = ColumnCollection.GetChildSqlData(this, queryNameAsString);
 
                     // Add "=" here
                     queryText.Add("=");
@@ -159,15 +159,15 @@ namespace Telremex.Data.OracleClient.Columns
 
         protected override void InitFromColumnSchema()
         {
-            if (columnSchema != null)
+            if (ColumnSchema != null)
             {
                 // Schema names are kept in upper case.
-                schemaName = ((FieldBase)columnSchema).Name.ToUpper();
+                _name = ((FieldBase)ColumnSchema).Name.ToUpper();
             }
             else
             {
                 // No schema means an empty schema name, not null.
-                schemaName = string.Empty;
+                _name = string.Empty;
             }
         }
         #endregion

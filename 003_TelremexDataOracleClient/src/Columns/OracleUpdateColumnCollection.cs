@@ -46,19 +46,19 @@ namespace Telremex.Data.OracleClient.Columns {
         /// </summary>
         public override void Add(Column column) {
             if (column == null) {
-                throw ExceptionHelper.ThrowArgumentNull("column");
+                ExceptionHelper.ThrowArgumentNull("column");
             }
             if (column.ReadOnly) {
-                throw ExceptionHelper.ThrowInvalidColumn("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
             if (this.components.Contains(column)) {
-                throw ExceptionHelper.ThrowColumnExists("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
             OracleUpdateColumn c = null;
             try {
                 c = this.table.Columns[column];
             } catch {
-                throw ExceptionHelper.ThrowInvalidColumn("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
             // The new column registers itself into this collection, so no explicit add is done
             // here.
@@ -73,7 +73,7 @@ namespace Telremex.Data.OracleClient.Columns {
                     try {
                         c = this.table.Columns[column];
                     } catch {
-                        throw ExceptionHelper.ThrowInvalidColumn("columns", column.Name);
+                        ExceptionHelper.ThrowInvalidColumn("columns", column.Name);
                     }
                     new OracleUpdateColumn(c, this, true);
                 }
@@ -161,7 +161,7 @@ namespace Telremex.Data.OracleClient.Columns {
                 item = new ContainerItem();
                 item.SqlComponent = component;
             } else {
-                throw ExceptionHelper.ThrowInvalidComponent("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
             if (column != null) {
                 if (!this.components.Contains(column)) {
@@ -172,10 +172,10 @@ namespace Telremex.Data.OracleClient.Columns {
                     this.components.AddRefKey(column, component);
                     this.Changed = true;
                 } else {
-                    throw ExceptionHelper.ThrowInvalidComponent("component", null);
+                    ExceptionHelper.ThrowInvalidComponent("component", null);
                 }
             } else {
-                throw ExceptionHelper.ThrowInvalidComponent("ColumnSchema", component);
+                ExceptionHelper.ThrowInvalidComponent("ColumnSchema", component);
             }
         }
 

@@ -47,7 +47,7 @@ namespace Telremex.Data.OracleClient.Conditions
         /// </summary>
         private DeleteComplexCondition ComplexCondition
         {
-            get { return this.GetComplexCondition() as DeleteComplexCondition; }
+            get { return this.complexCondition as DeleteComplexCondition; }
         }
 
         public OracleDeleteWhere(OracleDeleteTable table, ISqlContainer container)
@@ -247,13 +247,13 @@ namespace Telremex.Data.OracleClient.Conditions
                 }
                 else
                 {
-                    if (component is SqlComponent || component is OperandCollection)
+                    if (component is SqlComponent || component is SqlContainer)
                     {
                         base.AddComponent(component);
                         return;
                     }
 
-                    ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(OracleDeleteColumn), typeof(OracleValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.InCondition.RightOperandCollection));
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(OracleDeleteColumn), typeof(OracleValueComponent), typeof(SqlComponent), typeof(SqlContainer));
                 }
             }
 

@@ -53,7 +53,7 @@ namespace Telremex.Data.OracleClient.Conditions
         {
             get
             {
-                return base.Translated as OracleJoinOnComplexCondition;
+                return this.complexCondition as OracleJoinOnComplexCondition;
             }
         }
 
@@ -530,41 +530,41 @@ namespace Telremex.Data.OracleClient.Conditions
             /// </summary>
             protected override void SetLeftOperand(object value)
             {
-                if (this._leftOperand != value)
+                if (this.leftOperand != value)
                 {
                     if (value == null)
                     {
-                        ((Telremex.Exceptions.ExceptionHelperBase)ExceptionHelper.Instance).Arguments.ThrowArgumentNull("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
                     // The operand is stored before the old component is removed and the new one
                     // created, so the new component is built from the current value.
-                    this._leftOperand = value;
+                    this.leftOperand = value;
                     //remove old left operand
-                    if (this._leftComponent != null)
+                    if (this.leftOperandComponent != null)
                     {
-                        this.RemoveComponent(this._leftComponent);
+                        this.RemoveComponent(this.leftOperandComponent);
                     }
                     //create new left operand component
-                    this._leftComponent = this.CreateLeftComponent(value);
+                    this.leftOperandComponent = this.CreateLeftComponent(value);
                 }
             }
 
             protected override void SetRightOperand(object value)
             {
-                if (this._rightOperand != value)
+                if (this.rightOperand != value)
                 {
                     if (value == null)
                     {
-                        ((Telremex.Exceptions.ExceptionHelperBase)ExceptionHelper.Instance).Arguments.ThrowArgumentNull("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
-                    this._rightOperand = value;
+                    this.rightOperand = value;
                     //remove old right operand
-                    if (this._rightComponent != null)
+                    if (this.rightOperandComponent != null)
                     {
-                        this.RemoveComponent(this._rightComponent);
+                        this.RemoveComponent(this.rightOperandComponent);
                     }
                     //create new right operand component
-                    this._rightComponent = this.CreateRightComponent(value);
+                    this.rightOperandComponent = this.CreateRightComponent(value);
                 }
             }
 
@@ -576,35 +576,35 @@ namespace Telremex.Data.OracleClient.Conditions
             {
                 if (component is OracleSelectColumn || component is OracleValueComponent)
                 {
-                    if (component == this._leftComponent)
+                    if (component == this.leftOperandComponent)
                     {
                         // A component already sited in this container is not added again, so
                         // setting an operand twice does not duplicate it in the SQL.
-                        if (this._leftComponent.Site == null || this._leftComponent.Site.Container != (ISqlContainer)this)
+                        if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != (ISqlContainer)this)
                         {
-                            base.AddLeftComponent(this._leftComponent);
+                            this.InsertFirst(this.leftOperandComponent);
                         }
                     }
-                    else if (component == this._rightComponent)
+                    else if (component == this.rightOperandComponent)
                     {
-                        if (this._rightComponent.Site == null || this._rightComponent.Site.Container != (ISqlContainer)this)
+                        if (this.rightOperandComponent.Site == null || this.rightOperandComponent.Site.Container != (ISqlContainer)this)
                         {
-                            base.AddRightComponent();
+                            this.InsertLast(this.rightOperandComponent);
                         }
                     }
                     else
                     {
                         // A component that is neither current operand fills the left slot first,
                         // then the right; a third one overflows.
-                        if (this._leftComponent == null)
+                        if (this.leftOperandComponent == null)
                         {
-                            this._leftComponent = component;
-                            base.AddLeftComponent(this._leftComponent);
+                            this.leftOperandComponent = component;
+                            this.InsertFirst(this.leftOperandComponent);
                         }
-                        else if (this._rightComponent == null)
+                        else if (this.rightOperandComponent == null)
                         {
-                            this._rightComponent = component;
-                            base.AddRightComponent();
+                            this.rightOperandComponent = component;
+                            this.InsertLast(this.rightOperandComponent);
                         }
                         else
                         {
@@ -618,7 +618,7 @@ namespace Telremex.Data.OracleClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Instance.SqlBuilder.ThrowInvalidSqlComponent(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] {
@@ -788,20 +788,20 @@ namespace Telremex.Data.OracleClient.Conditions
 
             protected override void SetLeftOperand(object value)
             {
-                if (this._leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
-                        ((Telremex.Exceptions.ExceptionHelperBase)ExceptionHelper.Instance).Arguments.ThrowArgumentNull("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
-                    this._leftOperand = value;
+                    this.leftValue = value;
                     //remove old left operand
-                    if (this._leftComponent != null)
+                    if (this.leftComponent != null)
                     {
-                        this.RemoveComponent(this._leftComponent);
+                        this.RemoveComponent(this.leftComponent);
                     }
                     //create new left operand component
-                    this._leftComponent = this.CreateLeftComponent(value);
+                    this.leftComponent = this.CreateLeftComponent(value);
                 }
             }
 
@@ -813,41 +813,41 @@ namespace Telremex.Data.OracleClient.Conditions
             {
                 if (component is OracleSelectColumn || component is OracleValueComponent)
                 {
-                    if (component == this._leftComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this._leftComponent.Site == null || this._leftComponent.Site.Container != (ISqlContainer)this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != (ISqlContainer)this)
                         {
-                            base.AddLeftComponent(this._leftComponent);
+                            this.InsertFirst(this.leftComponent);
                         }
                     }
                     else
                     {
                         // A second single column or value cannot be taken, because the right side
                         // is held in the operand collection rather than a slot.
-                        if (this._leftComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this._leftComponent = component;
-                            base.AddLeftComponent(this._leftComponent);
+                            this.leftComponent = component;
+                            this.InsertFirst(this.leftComponent);
                             return;
                         }
 
                         ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                 }
-                else if (component is SqlComponent || component is OperandCollection)
+                else if (component is SqlComponent || component is SqlContainer)
                 {
                     base.AddComponent(component);
                 }
                 else
                 {
-                    ExceptionHelper.Instance.SqlBuilder.ThrowInvalidSqlComponent(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] {
                             typeof(OracleSelectColumn),
                             typeof(OracleValueComponent),
                             typeof(SqlComponent),
-                            typeof(Telremex.Data.Common.InCondition.RightOperandCollection)
+                            typeof(SqlContainer)
                         }
                         );
                 }
@@ -958,20 +958,20 @@ namespace Telremex.Data.OracleClient.Conditions
 
             protected override void SetLeftOperand(object value)
             {
-                if (this._leftOperand != value)
+                if (this.leftOperand != value)
                 {
                     if (value == null)
                     {
-                        ((Telremex.Exceptions.ExceptionHelperBase)ExceptionHelper.Instance).Arguments.ThrowArgumentNull("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
-                    this._leftOperand = value;
+                    this.leftOperand = value;
                     //remove old left operand
-                    if (this._leftComponent != null)
+                    if (this.leftComponent != null)
                     {
-                        this.RemoveComponent(this._leftComponent);
+                        this.RemoveComponent(this.leftComponent);
                     }
                     //create new left operand component
-                    this._leftComponent = this.CreateLeftComponent(value);
+                    this.leftComponent = this.CreateLeftComponent(value);
                 }
             }
 
@@ -980,39 +980,39 @@ namespace Telremex.Data.OracleClient.Conditions
             /// </summary>
             protected override void SetMinValue(object value)
             {
-                if (this._minValue != value)
+                if (this.minValue != value)
                 {
                     if (value == null)
                     {
-                        ((Telremex.Exceptions.ExceptionHelperBase)ExceptionHelper.Instance).Arguments.ThrowArgumentNull("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
-                    this._minValue = value;
+                    this.minValue = value;
                     //remove old min value
-                    if (this._minComponent != null)
+                    if (this.minComponent != null)
                     {
-                        this.RemoveComponent(this._minComponent);
+                        this.RemoveComponent(this.minComponent);
                     }
                     //create new min value component
-                    this._minComponent = this.CreateMinComponent(value);
+                    this.minComponent = this.CreateMinComponent(value);
                 }
             }
 
             protected override void SetMaxValue(object value)
             {
-                if (this._maxValue != value)
+                if (this.maxValue != value)
                 {
                     if (value == null)
                     {
-                        ((Telremex.Exceptions.ExceptionHelperBase)ExceptionHelper.Instance).Arguments.ThrowArgumentNull("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
-                    this._maxValue = value;
+                    this.maxValue = value;
                     //remove old max value
-                    if (this._maxComponent != null)
+                    if (this.maxComponent != null)
                     {
-                        this.RemoveComponent(this._maxComponent);
+                        this.RemoveComponent(this.maxComponent);
                     }
                     //create new max value component
-                    this._maxComponent = this.CreateMaxComponent(value);
+                    this.maxComponent = this.CreateMaxComponent(value);
                 }
             }
 
@@ -1020,45 +1020,45 @@ namespace Telremex.Data.OracleClient.Conditions
             {
                 if (component is OracleSelectColumn || component is OracleValueComponent)
                 {
-                    if (component == this._leftComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this._leftComponent.Site == null || this._leftComponent.Site.Container != (ISqlContainer)this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != (ISqlContainer)this)
                         {
-                            base.AddLeftComponent(this._leftComponent);
+                            this.InsertFirst(this.leftComponent);
                         }
                     }
-                    else if (component == this._minComponent)
+                    else if (component == this.minComponent)
                     {
-                        if (this._minComponent.Site == null || this._minComponent.Site.Container != (ISqlContainer)this)
+                        if (this.minComponent.Site == null || this.minComponent.Site.Container != (ISqlContainer)this)
                         {
-                            base.AddMinComponent();
+                            this.InsertLast(this.minComponent); this.ArrangeMinComponent();
                         }
                     }
-                    else if (component == this._maxComponent)
+                    else if (component == this.maxComponent)
                     {
-                        if (this._maxComponent.Site == null || this._maxComponent.Site.Container != (ISqlContainer)this)
+                        if (this.maxComponent.Site == null || this.maxComponent.Site.Container != (ISqlContainer)this)
                         {
-                            base.AddMaxComponent();
+                            this.InsertLast(this.maxComponent); this.ArrangeMaxComponent();
                         }
                     }
                     else
                     {
                         // A component that is not a current slot fills left, then min, then max; a
                         // fourth overflows.
-                        if (this._leftComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this._leftComponent = component;
-                            base.AddLeftComponent(this._leftComponent);
+                            this.leftComponent = component;
+                            this.InsertFirst(this.leftComponent);
                         }
-                        else if (this._minComponent == null)
+                        else if (this.minComponent == null)
                         {
-                            this._minComponent = component;
-                            base.AddMinComponent();
+                            this.minComponent = component;
+                            this.InsertLast(this.minComponent); this.ArrangeMinComponent();
                         }
-                        else if (this._maxComponent == null)
+                        else if (this.maxComponent == null)
                         {
-                            this._maxComponent = component;
-                            base.AddMaxComponent();
+                            this.maxComponent = component;
+                            this.InsertLast(this.maxComponent); this.ArrangeMaxComponent();
                         }
                         else
                         {
@@ -1072,7 +1072,7 @@ namespace Telremex.Data.OracleClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Instance.SqlBuilder.ThrowInvalidSqlComponent(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] {
@@ -1193,39 +1193,39 @@ namespace Telremex.Data.OracleClient.Conditions
 
             protected override void SetLeftOperand(object value)
             {
-                if (this._leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
-                        ((Telremex.Exceptions.ExceptionHelperBase)ExceptionHelper.Instance).Arguments.ThrowArgumentNull("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
-                    this._leftOperand = value;
+                    this.leftValue = value;
                     //remove old left operand
-                    if (this._leftComponent != null)
+                    if (this.leftComponent != null)
                     {
-                        this.RemoveComponent(this._leftComponent);
+                        this.RemoveComponent(this.leftComponent);
                     }
                     //create new left operand component
-                    this._leftComponent = this.CreateLeftComponent(value);
+                    this.leftComponent = this.CreateLeftComponent(value);
                 }
             }
 
             protected override void SetRightOperand(object value)
             {
-                if (this._rightOperand != value)
+                if (this.rightValue != value)
                 {
                     if (value == null)
                     {
-                        ((Telremex.Exceptions.ExceptionHelperBase)ExceptionHelper.Instance).Arguments.ThrowArgumentNull("value");
+                        ExceptionHelper.ThrowArgumentNull("value");
                     }
-                    this._rightOperand = value;
+                    this.rightValue = value;
                     //remove old right operand
-                    if (this._rightComponent != null)
+                    if (this.rightComponent != null)
                     {
-                        this.RemoveComponent(this._rightComponent);
+                        this.RemoveComponent(this.rightComponent);
                     }
                     //create new right operand component
-                    this._rightComponent = this.CreateRightComponent(value);
+                    this.rightComponent = this.CreateRightComponent(value);
                 }
             }
 
@@ -1233,31 +1233,31 @@ namespace Telremex.Data.OracleClient.Conditions
             {
                 if (component is OracleSelectColumn || component is OracleValueComponent)
                 {
-                    if (component == this._leftComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this._leftComponent.Site == null || this._leftComponent.Site.Container != (ISqlContainer)this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != (ISqlContainer)this)
                         {
-                            base.AddLeftComponent(this._leftComponent);
+                            this.InsertFirst(this.leftComponent);
                         }
                     }
-                    else if (component == this._rightComponent)
+                    else if (component == this.rightComponent)
                     {
-                        if (this._rightComponent.Site == null || this._rightComponent.Site.Container != (ISqlContainer)this)
+                        if (this.rightComponent.Site == null || this.rightComponent.Site.Container != (ISqlContainer)this)
                         {
-                            base.AddRightComponent();
+                            this.InsertLast(this.rightComponent); this.ArrangeRightComponent();
                         }
                     }
                     else
                     {
-                        if (this._leftComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this._leftComponent = component;
-                            base.AddLeftComponent(this._leftComponent);
+                            this.leftComponent = component;
+                            this.InsertFirst(this.leftComponent);
                         }
-                        else if (this._rightComponent == null)
+                        else if (this.rightComponent == null)
                         {
-                            this._rightComponent = component;
-                            base.AddRightComponent();
+                            this.rightComponent = component;
+                            this.InsertLast(this.rightComponent); this.ArrangeRightComponent();
                         }
                         else
                         {
@@ -1271,7 +1271,7 @@ namespace Telremex.Data.OracleClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Instance.SqlBuilder.ThrowInvalidSqlComponent(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] {
@@ -1607,7 +1607,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     // Each old item is a pair whose value holds the table entry; all schema
                     // columns of every removed table are gathered first so the scan below runs
                     // once.
-                    foreach (KeyValuePair<object, OracleSelectTableCollection.TableEntry> item in e.OldItems)
+                    foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> item in e.OldItems)
                     {
                         foreach (Column column in item.Value.Table.Columns.Schema)
                         {
@@ -1623,7 +1623,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         // Components are only collected here and removed in a second pass, because
                         // removing them while enumerating the keys would change the collection
                         // being enumerated.
-                        foreach (ISqlComponent component in this._components.Keys)
+                        foreach (ISqlComponent component in this.components.Keys)
                         {
                             if (component is ICondition)
                             {
@@ -1656,7 +1656,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         // something was removed.
                         if (removeList.Count > 0)
                         {
-                            this.OnSqlCombinationChanged();
+                            this.Changed = true;
                         }
                     }
                 }

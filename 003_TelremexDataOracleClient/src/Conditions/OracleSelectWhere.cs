@@ -45,7 +45,7 @@ namespace Telremex.Data.OracleClient.Conditions
         /// </summary>
         private ComplexCondition SelectCondition
         {
-            get { return RootCondition as ComplexCondition; }
+            get { return this.complexCondition as ComplexCondition; }
         }
         #region 构造器
         /// <summary>
@@ -85,7 +85,7 @@ namespace Telremex.Data.OracleClient.Conditions
             /// <param name="tables">表集合</param>
             /// <param name="container">包含列表</param>
             public ComparisonCondition(OracleSelectTableCollection tables, ISqlContainer container)
-                : base(ComparisonOperator.Eq, container)
+                : base(ComparisonOperator.Equal, container)
             {
                 _tables = tables;
             }
@@ -419,7 +419,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     List<ISqlComponent> components = new List<ISqlComponent>();
                     // Items are read as table entries keyed by object, so Clear must also fill
                     // OldItems. If it does not, nothing is collected and no condition is dropped.
-                    foreach (KeyValuePair<object, OracleSelectTableCollection.TableColumns> item in e.OldItems)
+                    foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> item in e.OldItems)
                     {
                         foreach (Column column in item.Value.Table.Columns.Schema)
                         {
@@ -431,7 +431,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     {
                         ICondition condition = null;
                         Column column = null;
-                        foreach (ISqlComponent component in this.ComponentSqls.Keys)
+                        foreach (ISqlComponent component in this.components.Keys)
                         {
                             if (component is ICondition)
                             {
@@ -445,7 +445,7 @@ namespace Telremex.Data.OracleClient.Conditions
                                         // same form the removed tables list. For example, a
                                         // condition on a column of a removed table matches even
                                         // when its operand is a different Column object.
-                                        if (columns.Contains(column.Schema))
+                                        if (columns.Contains(column.SourceColumn))
                                         {
                                             components.Add(component);
                                             // One operand from a removed table is enough to drop
@@ -467,7 +467,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         // rebuild on every removal that touches no condition.
                         if (components.Count > 0)
                         {
-                            this.AddChildrenComponent();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -765,13 +765,13 @@ namespace Telremex.Data.OracleClient.Conditions
                         }
                     }
                 }
-                else if (component is SqlComponent || component is Telremex.Data.Common.InCondition.OperandCollection)
+                else if (component is SqlComponent || component is SqlContainer)
                 {
                     base.AddComponent(component);
                 }
                 else
                 {
-                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.InCondition.RightOperandCollection) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent), typeof(SqlContainer) });
                 }
             }
             #region 受保护方法

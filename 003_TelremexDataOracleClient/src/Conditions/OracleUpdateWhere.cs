@@ -464,13 +464,13 @@ namespace Telremex.Data.OracleClient.Conditions
 
 				// The right-hand list of IN arrives as an OperandCollection, and the base class
 				// stores it.
-				if (component is SqlComponent || component is Telremex.Data.Common.InCondition.OperandCollection)
+				if (component is SqlComponent || component is SqlContainer)
 				{
 					base.AddComponent(component);
 					return;
 				}
 
-				ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(ColumnComponent), typeof(OracleValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.InCondition.RightOperandCollection));
+				ExceptionHelper.ThrowInvalidComponentType("component", this, typeof(ColumnComponent), typeof(OracleValueComponent), typeof(SqlComponent), typeof(SqlContainer));
 			}
 
 			/// <summary>

@@ -82,14 +82,14 @@ namespace Telremex.Data.OracleClient.Insert
                 comp_commandDataMap.Clear();
                 generatedSqlTextList.Clear();
                 parameters.Clear();
-                if (comp_columns.Count > 0)
+                if (((IColumnCollection)comp_columns).Count > 0)
                 {
                     SqlTextBuilder sqlBuilder = new SqlTextBuilder(",");
                     CommandData commandData = null;
 
-                    foreach (OracleInsertColumn column in comp_columns.Items)
+                    foreach (OracleInsertColumn column in comp_columns.Columns)
                     {
-                        commandData = GetCommandData(column, column.InlineExpression);
+                        commandData = BuildValues(column, column._ColumnExpr);
                         // Dictionary.Add throws if the same column object appears twice in the
                         // collection.
                         comp_commandDataMap.Add(column, commandData);

@@ -353,7 +353,7 @@ namespace Telremex.Data.OracleClient.Orders
 					throw new ArgumentNullException("scalarFunction");
 				}
 
-				new ColumnComponent(column.SelectColumn, order, this);
+				new ColumnComponent(column.ColumnReturn, order, this);
 			}
 
 			protected override void AddComponent(ISqlComponent component)
