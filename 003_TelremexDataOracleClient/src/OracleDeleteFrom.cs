@@ -120,7 +120,7 @@ namespace Telremex.Data.OracleClient
             // with no side effects.
             if (string.IsNullOrEmpty(this.ConnectionString))
             {
-                throw new SqlException("ConnectionString");
+                throw new SqlObjectException("ConnectionString");
             }
 
             int rowsAffected = -1;
@@ -159,7 +159,7 @@ namespace Telremex.Data.OracleClient
                             // Provider errors, including those from Open, are wrapped so callers
                             // catch a single exception type; the original is kept as the inner
                             // exception.
-                            throw new SqlException("Unable to execute the query.", ex);
+                            throw new SqlObjectException("Unable to execute the query.", ex);
                         }
                         finally
                         {
@@ -170,7 +170,7 @@ namespace Telremex.Data.OracleClient
             }
             else
             {
-                throw new SqlException(string.Format("Unable to build sql mapper; sql = '{0}'",
+                throw new SqlObjectException(string.Format("Unable to build sql mapper; sql = '{0}'",
                     this.sql));
             }
             return rowsAffected;
@@ -233,7 +233,7 @@ namespace Telremex.Data.OracleClient
                 DeleteComponent deleteComponent = component as DeleteComponent;
                 if (this.deleteComponent == deleteComponent)
                 {
-                    if (deleteComponent.Site == null || deleteComponent.Site.Container != this)
+                    if (((ISqlComponent)deleteComponent).Site == null || ((ISqlComponent)deleteComponent).Site.Container != this)
                     {
                         // The delete component always goes to the head of the list, so its text is
                         // emitted first.
@@ -244,7 +244,7 @@ namespace Telremex.Data.OracleClient
                 {
                     if (this.deleteComponent != null)
                     {
-                        throw new SqlException(string.Format("Cannot add component '{0}' because it existed in this Sql container; component", deleteComponent));
+                        throw new SqlObjectException(string.Format("Cannot add component '{0}' because it existed in this Sql container; component", deleteComponent));
                     }
                     this.deleteComponent = deleteComponent;
                     this.AddFirstSqlComponent(component);
@@ -255,7 +255,7 @@ namespace Telremex.Data.OracleClient
                 FromComponent fromComponent = component as FromComponent;
                 if (this.fromComponent == fromComponent)
                 {
-                    if (fromComponent.Site == null || fromComponent.Site.Container != this)
+                    if (((ISqlComponent)fromComponent).Site == null || ((ISqlComponent)fromComponent).Site.Container != this)
                     {
                         // The from component is placed right after the delete component. If the
                         // delete component is not set, it goes first.
@@ -266,7 +266,7 @@ namespace Telremex.Data.OracleClient
                 {
                     if (this.fromComponent != null)
                     {
-                        throw new SqlException(string.Format("Cannot add component '{0}' because it existed in this Sql container; component", fromComponent));
+                        throw new SqlObjectException(string.Format("Cannot add component '{0}' because it existed in this Sql container; component", fromComponent));
                     }
                     this.fromComponent = fromComponent;
                     this.AddAfterDeleteComponent(component);
@@ -277,7 +277,7 @@ namespace Telremex.Data.OracleClient
                 OracleDeleteTable table = component as OracleDeleteTable;
                 if (this.table == table)
                 {
-                    if (table.Site == null || table.Site.Container != this)
+                    if (((ISqlComponent)table).Site == null || ((ISqlComponent)table).Site.Container != this)
                     {
                         this.AddAfterFromComponent(component);
                         // Re-adding the same table keeps the where clause bound to it, so the
@@ -293,7 +293,7 @@ namespace Telremex.Data.OracleClient
                 {
                     if (this.table != null)
                     {
-                        throw new SqlException(string.Format("Cannot add component '{0}' because it existed in this Sql container; component", table));
+                        throw new SqlObjectException(string.Format("Cannot add component '{0}' because it existed in this Sql container; component", table));
                     }
                     this.table = table;
                     this.AddAfterFromComponent(component);
@@ -310,7 +310,7 @@ namespace Telremex.Data.OracleClient
                 OracleDeleteWhere where = component as OracleDeleteWhere;
                 if (this.where == where)
                 {
-                    if (where.Site == null || where.Site.Container != this)
+                    if (((ISqlComponent)where).Site == null || ((ISqlComponent)where).Site.Container != this)
                     {
                         // The where component follows the table, giving the order delete, from,
                         // table, where.
@@ -321,7 +321,7 @@ namespace Telremex.Data.OracleClient
                 {
                     if (this.where != null)
                     {
-                        throw new SqlException(string.Format("Cannot add component '{0}' because it existed in this SqlSelect container; component", where));
+                        throw new SqlObjectException(string.Format("Cannot add component '{0}' because it existed in this SqlSelect container; component", where));
                     }
                     this.where = where;
                     this.AddAfterTable(component);
@@ -351,7 +351,7 @@ namespace Telremex.Data.OracleClient
                     || component == this.table
                     || component == this.where))
             {
-                throw new SqlException(string.Format("Cannot remove component '{0}' because it is basic SqlSelect component; component", component));
+                throw new SqlObjectException(string.Format("Cannot remove component '{0}' because it is basic SqlSelect component; component", component));
             }
             removed = this.sqlList.Remove(component);
             if (removed)
@@ -418,7 +418,7 @@ namespace Telremex.Data.OracleClient
             if (this.GetSqlSite() != null)
             {
                 ISqlMapper mapper = this.GetSqlSite().Mapper;
-                this.GetDataFactory().TableFactory.CreateDefaultTable(
+                this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus(
                     dataSchema, mapper.ProviderName, mapper.ConnectionString);
             }
         }
@@ -624,7 +624,7 @@ namespace Telremex.Data.OracleClient
             KeyedLinkedListNode<ISqlComponent, CommandData> node = this.sqlList.FindKey(reference);
             if (node == null)
             {
-                throw new SqlException(string.Format("The reference SqlComponent containing the '{0}' does not exist; reference",
+                throw new SqlObjectException(string.Format("The reference SqlComponent containing the '{0}' does not exist; reference",
                     reference, this));
             }
             node = this.sqlList.AddBefore(node, component, new CommandData());
@@ -644,7 +644,7 @@ namespace Telremex.Data.OracleClient
             KeyedLinkedListNode<ISqlComponent, CommandData> node = this.sqlList.FindKey(reference);
             if (node == null)
             {
-                throw new SqlException(string.Format("The reference SqlComponent containing the '{0}' does not exist; reference",
+                throw new SqlObjectException(string.Format("The reference SqlComponent containing the '{0}' does not exist; reference",
                     reference, this));
             }
             node = this.sqlList.AddAfter(node, component, new CommandData());

@@ -689,7 +689,7 @@ namespace Telremex.Data.OracleClient
             /// 该构造主用作程序集内部交换信息。
             /// </remarks>
             public ComparisonCondition(CompareOperator op, OracleGroupBy.ColumnCollection columns, ISqlContainer container)
-                : base(op, container)
+                : base((ComparisonOperator)op, container)
             {
                 this.columns = columns;
             }
@@ -1337,7 +1337,7 @@ namespace Telremex.Data.OracleClient
                 {
                     ICondition condition = null;
                     Column column = null;
-                    foreach (ISqlComponent key in this.Components.Keys)
+                    foreach (ISqlComponent key in this._conditionRoot.components.Keys)
                     {
                         if (key is ICondition)
                         {
@@ -1350,10 +1350,10 @@ namespace Telremex.Data.OracleClient
                                 if (operand is Column)
                                 {
                                     column = operand as Column;
-                                    // The comparison is against column.Origin, not the column
+                                    // The comparison is against column.SourceColumn, not the column
                                     // itself, so a condition is dropped when the grouping entry it
                                     // was built from leaves the collection.
-                                    if (e.OldItems.Contains(column.Origin))
+                                    if (e.OldItems.Contains(column.SourceColumn))
                                     {
                                         // A condition that uses two removed columns, for example
                                         // both sides of a Compare, is added to removes twice and

@@ -188,7 +188,7 @@ namespace Telremex.Data.OracleClient {
         /// </summary>
         /// <returns>Provider name</returns>
         protected override ProviderName GetProviderName() {
-            return ProviderName.Oracle;
+            return ProviderName.OracleClient;
         }
 
         /// <summary>
@@ -536,7 +536,7 @@ namespace Telremex.Data.OracleClient {
             // method.
             if (this.GetSqlSite() != null) {
                 ISqlMapper mapper = this.GetSqlSite().Mapper;
-                this.GetDataFactory().TableFactory.InitializeSchema(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus(dataSchema, mapper.ProviderName, mapper.ConnectionString);
             }
         }
 
@@ -558,7 +558,7 @@ namespace Telremex.Data.OracleClient {
         private void SetColumnValues(object entity) {
             this.ValidateDataSchema(entity);
             object dataSchema = this.table.DataSchema;
-            Dictionary<string, ColumnFieldInfo> fields = ((DataEntityFactoryBase)this.GetDataFactory().TableFactory).GetColumnFields(entity);
+            Dictionary<string, ColumnFieldInfo> fields = ((DataEntityFactoryBase)this.GetDataFactory().TableFactory).GetColumnFieldInfos(entity);
             foreach (Column column in this.columns) {
                 // The Dictionary indexer throws KeyNotFoundException when the entity type has no
                 // field for a selected column name.

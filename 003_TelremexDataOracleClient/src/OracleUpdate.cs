@@ -212,7 +212,7 @@ namespace Telremex.Data.OracleClient
         /// <returns>返回数据库标识。</returns>
         protected override ProviderName GetProviderName()
         {
-            return ProviderName.Oracle;
+            return ProviderName.OracleClient;
         }
 
         /// <summary>获取数据库版本。</summary>
@@ -732,7 +732,7 @@ namespace Telremex.Data.OracleClient
                 ISqlMapper mapper = this.GetSqlSite().Mapper;
                 // Loads the column definitions for the entity type using the mapper's provider and
                 // connection, once per instance.
-                this.GetDataFactory().TableFactory.SetDefinition(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus(dataSchema, mapper.ProviderName, mapper.ConnectionString);
             }
         }
 
@@ -750,7 +750,7 @@ namespace Telremex.Data.OracleClient
                 throw new ArgumentException("数据实体实例对象类型与数据库表映射冲突，请重新创建 OracleUpdate 对象。", "data");
             }
 
-            Dictionary<string, ColumnFieldInfo> fieldDictionary = this.GetDataFactory().TableFactory.GetColumnFieldDictionary(dataSchema);
+            Dictionary<string, ColumnFieldInfo> fieldDictionary = this.GetDataFactory().TableFactory.GetColumnFieldInfos(dataSchema);
             ColumnFieldInfo fieldInfo = null;
             Column col1 = null, col2 = null;
 

@@ -586,7 +586,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     {
                         // With no container there is nothing to register into, but the build still
                         // counts as done.
-                        container.RegisterSql(this, this.ColumnSql);
+                        container.RegisterSql(this, this.QualifiedName);
                     }
                     bl = true;
                     base.Changed = false;

@@ -559,7 +559,7 @@ namespace Telremex.Data.OracleClient.Conditions
 		{
 			get
 			{
-				return this.Left as ComplexConditionR;
+				return this.complexCondition as ComplexConditionR;
 			}
 		}
 
@@ -858,16 +858,16 @@ namespace Telremex.Data.OracleClient.Conditions
 			{
 				// With no column schema the name is empty, and the SQL then comes out as a pair of
 				// empty quotes.
-				if (this.Column == null)
+				if (this.ColumnSchema == null)
 				{
-					this.Name = string.Empty;
+					this._name = string.Empty;
 				}
 				else
 				{
 					// The name is upper-cased to match Oracle's storage of unquoted names. For
 					// example, "unitPrice" becomes "UNITPRICE", which is then quoted as
 					// "\"UNITPRICE\"".
-					this.Name = this.Column.Name.ToUpper();
+					this._name = this.ColumnSchema.Name.ToUpper();
 				}
 			}
 		}

@@ -12,7 +12,7 @@ namespace Telremex.Data.OracleClient.Expressions {
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public new Column Column {
-            get { return ColumnObject as Column; }
+            get { return _column as Column; }
         }
 
         internal IColumnComponent Internal => _Internal;
@@ -56,8 +56,8 @@ namespace Telremex.Data.OracleClient.Expressions {
                 if (_Container != null) {
                     SetColumnSchema(_Container.Column as Column);
 
-                    if (_Container.Source is Tables.OracleSelectTable) {
-                        Tables.OracleSelectTable source = _Container.Source as Tables.OracleSelectTable;
+                    if (_Container._tableSource is Tables.OracleSelectTable) {
+                        Tables.OracleSelectTable source = _Container._tableSource as Tables.OracleSelectTable;
                         // Resolving through the select table's Columns maps the column to the name
                         // the sub-query actually exposes, which can differ from the schema
                         // column's own name.
@@ -71,10 +71,10 @@ namespace Telremex.Data.OracleClient.Expressions {
 
                         // Only a select-table source contributes a schema prefix; a plain table
                         // source clears it below.
-                        _SchemaName = source.SchemaName;
+                        _SchemaName = source.AliasName;
                         SetName(columnComponent.Name);
-                    } else if (_Container.Source is ITableComponent) {
-                        ITableComponent source = _Container.Source as ITableComponent;
+                    } else if (_Container._tableSource is ITableComponent) {
+                        ITableComponent source = _Container._tableSource as ITableComponent;
                         IColumnComponent columnComponent = source.Columns[ColumnSchema];
 
                         if (columnComponent == null) {
@@ -140,8 +140,8 @@ namespace Telremex.Data.OracleClient.Expressions {
         }
 
         protected override void SetColumn(object column) {
-            if (ColumnObject != column) {
-                ColumnObject = column;
+            if (_column != column) {
+                _column = column;
 
                 // Setting the column to null detaches the internal component so no stale
                 // identifier is rendered.
@@ -161,8 +161,8 @@ namespace Telremex.Data.OracleClient.Expressions {
         }
 
         protected override void SetTableSource(object source) {
-            if (Source != source) {
-                Source = source;
+            if (_tableSource != source) {
+                _tableSource = source;
                 Changed = true;
             }
         }
@@ -179,7 +179,7 @@ namespace Telremex.Data.OracleClient.Expressions {
                     }
 
                     _Internal = component as IColumnComponent;
-                    AddComponentTo(component);
+                    base.AddComponent(component);
                 }
             } else {
                 ExceptionHelper.ThrowInvalidComponent("component", component);
@@ -189,7 +189,7 @@ namespace Telremex.Data.OracleClient.Expressions {
         protected override bool RemoveComponent(ISqlComponent component) {
             // Clearing _Internal assumes the removed component is the single internal column
             // component, since AddComponent admits no other kind.
-            bool result = Components.Remove(component);
+            bool result = components.Remove(component);
 
             if (result) {
                 component.Site = null;

@@ -328,16 +328,16 @@ namespace Telremex.Data.OracleClient.Functions
                 if (this.Changed)
                 {
                     ISqlContainer container = this.GetSqlContainer();
-                    this.SqlSyntaxes.Clear();
+                    this.mSqlParts.Clear();
 
                     // Each column is written as its alias followed by its direction, for example
                     // an alias then "DESC".
-                    this.SqlSyntaxes.Add(this.ColumnAlias);
-                    this.SqlSyntaxes.Add(this.GetSortOrder());
+                    this.mSqlParts.Add(this.QualifiedName);
+                    this.mSqlParts.Add(this.GetSortOrder());
 
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.SqlSyntaxes.ToString());
+                        container.RegisterSql(this, this.mSqlParts.ToString());
                     }
 
                     success = true;

@@ -244,7 +244,7 @@ namespace Telremex.Data.OracleClient.Groups
                 }
                 catch
                 {
-                    this.ExceptionHelper.ThrowColumnNotFound(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
                 return table;
             }
@@ -326,7 +326,7 @@ namespace Telremex.Data.OracleClient.Groups
                             new NotifyCollectionChangedEventArgs(
                             NotifyCollectionChangedAction.Remove, 
                             null, 0, 
-                            new Column[] { (component as OracleSelectColumn).ColumnSchema.ColumnSchema }, 0);
+                            new Column[] { (component as OracleSelectColumn).ColumnSchema.SourceColumn }, 0);
                         this.collectionChangedEventHandler(this, arg);
                     }
 
@@ -464,7 +464,7 @@ namespace Telremex.Data.OracleClient.Groups
                     List<Column> columnSchemaList = new List<Column>();
                     List<Column> removeColumnList = new List<Column>();
 
-                    foreach (KeyValuePair<object, OracleSelectTableCollection.TableInfo> kvp in e.OldItems)
+                    foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> kvp in e.OldItems)
                     {
                         foreach (Column column in kvp.Value.Table.Columns.Schema)
                         {
@@ -481,7 +481,7 @@ namespace Telremex.Data.OracleClient.Groups
                             // The comparison is against column.ColumnSchema, the schema column the
                             // grouped column is based on, since that is what the removed table
                             // lists.
-                            if(columnSchemaList.Contains(column.ColumnSchema))
+                            if(columnSchemaList.Contains(column.SourceColumn))
                             {
                                 removeColumnList.Add(column);
                             }
@@ -524,7 +524,7 @@ namespace Telremex.Data.OracleClient.Groups
 
                     if (sc != null)
                     {
-                        sc.RegisterSql(this, SqlText);
+                        sc.RegisterSql(this, QualifiedName);
                     }
 
                     canTellSql = true;
@@ -576,7 +576,7 @@ namespace Telremex.Data.OracleClient.Groups
 
         internal bool HasColumn
         {
-            get { return this.Columns.Count > 0; }
+            get { return ((IColumnCollection)this.Columns).Count > 0; }
         }
 
         /// <summary>
@@ -861,7 +861,7 @@ namespace Telremex.Data.OracleClient.Groups
                     // Columns are built before the condition, and the condition is built only if
                     // the columns succeed. Both register their results through RegisterSql and
                     // RegisterParameter into commandData and havingCommandData.
-                    canTellSql = this.columnCollection.SqlBuilder();
+                    canTellSql = ((ISqlComponent)this.columnCollection).SqlBuilder();
                     if (canTellSql)
                     {
                         canTellSql = having.SqlBuilder();

@@ -228,12 +228,12 @@ namespace Telremex.Data.OracleClient.Orders
 				if (this.Changed)
 				{
 					ISqlContainer container = this.GetSqlContainer();
-					this._sqlElements.Clear();
-					this._sqlElements.Add(this.QualifiedName);
-					this._sqlElements.Add(this.GetSortOrder());
+					this.mSqlParts.Clear();
+					this.mSqlParts.Add(this.QualifiedName);
+					this.mSqlParts.Add(this.GetSortOrder());
 					if (container != null)
 					{
-						container.RegisterSql(this, this._sqlElements.ToString());
+						container.RegisterSql(this, this.mSqlParts.ToString());
 					}
 					sqlGenerated = true;
 					// Changed is reset only after the new text has been registered with the

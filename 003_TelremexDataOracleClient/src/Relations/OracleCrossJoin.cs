@@ -45,7 +45,7 @@ namespace Telremex.Data.OracleClient.Relations
 
         protected override SqlComponentCollection GetSqlComponentCollection()
         {
-            return new SqlComponentCollection(component);
+            return new SqlComponentCollection(new ISqlComponent[] { component });
         }
 
         protected override DataFactory GetDataFactory() { return OracleDataFactory.Instance; }

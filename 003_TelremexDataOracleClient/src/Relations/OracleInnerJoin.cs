@@ -104,7 +104,7 @@ namespace Telremex.Data.OracleClient.Relations
             this._oracleContainer = container as OracleSelectTableCollection;
             if (_oracleContainer != null)
             {
-                _onComponent.TableCollection = _oracleContainer;
+                _onComponent.Tables = _oracleContainer;
             }
         }
 
@@ -207,7 +207,7 @@ namespace Telremex.Data.OracleClient.Relations
                     if (this.GetSqlSite() != null)
                     {
                         ISqlMapper mapper = this.GetSqlSite().Mapper;
-                        this.GetDataFactory().TableFactory.CreateTableForm(this._innerJoinComponent.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+                        this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus(this._innerJoinComponent.DataSchema, mapper.ProviderName, mapper.ConnectionString);
                     }
                     arg.NewChildComponent = this._tableComponent;
                     arg.NewValue = this._innerJoinComponent.DataSchema;
@@ -241,14 +241,14 @@ namespace Telremex.Data.OracleClient.Relations
                 if (component != this._onComponent)
                 {
                     this._onComponent = component as OracleJoinOn;
-                    this._onComponent.Site = this.CreateSqlSite(this._onComponent);
+                    ((ISqlComponent)this._onComponent).Site = this.CreateSqlSite(this._onComponent);
                     this.Changed = true;
                 }
             }
             else
             {
                 // Any other child type is rejected with the list of accepted types.
-                ExceptionProvider.Arguments.ThrowInvalidChildComponent("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                                           new Type[] { typeof(OracleSelectTable),
                                           typeof(OracleTableUserDefinedFunction),
                                           typeof(OracleJoinOn) });
@@ -372,7 +372,7 @@ namespace Telremex.Data.OracleClient.Relations
                     componentBuildFlag = this._tableComponent.SqlBuilder();
                     if (componentBuildFlag)
                     {
-                        componentBuildFlag = this._onComponent.SqlBuilder();
+                        componentBuildFlag = ((ISqlComponent)this._onComponent).SqlBuilder();
                     }
                     if (componentBuildFlag)
                     {

@@ -139,13 +139,13 @@ namespace Telremex.Data.OracleClient.Relations
 			{
 				switch (joinType)
 				{
-					case OuterJoinType.LeftOuterJoin:
+					case OuterJoinType.Left:
 						joinType_ = "LEFT OUTER JOIN";
 						break;
-					case OuterJoinType.RightOuterJoin:
+					case OuterJoinType.Right:
 						joinType_ = "RIGHT OUTER JOIN";
 						break;
-					case OuterJoinType.FullOuterJoin:
+					case OuterJoinType.Full:
 						joinType_ = "FULL OUTER JOIN";
 						break;
 				}
@@ -215,7 +215,7 @@ namespace Telremex.Data.OracleClient.Relations
 						ISqlMapper mapper = GetSqlSite().Mapper;
 						// Registers the table schema with the mapper's provider and connection,
 						// but only when this join is already sited.
-						GetDataFactory().TableFactory.SetTable(tableComponent_.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+						GetDataFactory().TableFactory.UpdateRelatedTablesStatus(tableComponent_.DataSchema, mapper.ProviderName, mapper.ConnectionString);
 					}
 					arg.NewChildComponent = dataSchemaComponent_;
 					arg.NewValue = tableComponent_.DataSchema;
@@ -249,16 +249,15 @@ namespace Telremex.Data.OracleClient.Relations
 				if (component != onComponent_)
 				{
 					onComponent_ = component as OracleJoinOn;
-					onComponent_.Site = CreateSqlSite(onComponent_);
+					((ISqlComponent)onComponent_).Site = CreateSqlSite(onComponent_);
 					Changed = true;
 				}
 			}
 			else
 			{
-				ComponentErrorReporter reporter = SqlErrorServices.Current.ComponentErrors;
 				string parameterName = "component";
 				Type[] allowedTypes = { typeof(OracleSelectTable), typeof(OracleTableUserDefinedFunction), typeof(OracleJoinOn) };
-				reporter.ThrowIllegalComponent(parameterName, this, allowedTypes);
+				ExceptionHelper.ThrowInvalidComponentType(parameterName, this, allowedTypes);
 			}
 		}
 
@@ -377,7 +376,7 @@ namespace Telremex.Data.OracleClient.Relations
 					response = dataSchemaComponent_.SqlBuilder();
 					if (response)
 					{
-						response = onComponent_.SqlBuilder();
+						response = ((ISqlComponent)onComponent_).SqlBuilder();
 					}
 					if (response)
 					{

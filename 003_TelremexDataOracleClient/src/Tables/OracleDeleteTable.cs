@@ -73,7 +73,7 @@ namespace Telremex.Data.OracleClient.Tables
             do
             {
                 again = false;
-                existedColumns = this.GetDataFactory().TableFactory.GetPrimaryColumnList(this.DataSchema);
+                existedColumns = this.GetDataFactory().TableFactory.GetColumnFieldInfos(this.DataSchema);
 
                 foreach (ColumnFieldInfo space in existedColumns.Values)
                 {
@@ -97,7 +97,7 @@ namespace Telremex.Data.OracleClient.Tables
                             tableElements.Clear();
                             break;
                         }
-                        else throw new DataSchemaException(String.Format("Data Schema got from Java Native Interface is wrong.   FieldName: {0}", space.FieldInfo.Name));
+                        else throw new SqlObjectException(String.Format("Data Schema got from Java Native Interface is wrong.   FieldName: {0}", space.FieldInfo.Name));
                     }
                 }
             } while (again);
@@ -108,8 +108,8 @@ namespace Telremex.Data.OracleClient.Tables
 
         protected override void InitDataEntityName()
         {
-            if (this.GetTableInformation() == null) this.DataEntityName = String.Empty;
-            else this.DataEntityName = this.GetDataFactory().TableFactory.GetDataEntityName(this.GetTableInformation()).ToUpper();
+            if (this._dataSchema == null) this._name = String.Empty;
+            else this._name = this.GetDataFactory().TableFactory.GetDataEntityName(this._dataSchema).ToUpper();
         }
     }
 }

@@ -70,15 +70,15 @@ namespace Telremex.Data.OracleClient.Tables
         #region InitDataEntityName
 		protected override void InitDataEntityName()
 		{
-			if (Entity == null)
+			if (_dataSchema == null)
 			{
-				MappingName = string.Empty;
+				_name = string.Empty;
 			}
 			else
 			{
 				// Upper-cased to match how Oracle stores unquoted names, since quoted names are
 				// compared case-sensitively.
-				MappingName = ((DataEntityFactoryBase)GetDataFactory().TableFactory).GetDataEntityName(Entity).ToUpper();
+				_name = ((DataEntityFactoryBase)GetDataFactory().TableFactory).GetDataEntityName(_dataSchema).ToUpper();
 			}
 		}
 		#endregion

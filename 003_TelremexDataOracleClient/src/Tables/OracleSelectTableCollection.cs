@@ -319,7 +319,7 @@ namespace Telremex.Data.OracleClient.Tables
                         // property change is forwarded with null arguments.
                         return;
                     }
-                    this.OnComponentChanged( component, null );
+                    this.BroadcastComponentChanged( component, null );
                     return;
                 }
             }
@@ -513,7 +513,7 @@ namespace Telremex.Data.OracleClient.Tables
                         if ( site != null )
                         {
                             ISqlMapper mapper = site.Mapper;
-                            this.GetDataFactory().TableFactory.CreateCollection( dataTable.DataSchema, mapper.ProviderName, mapper.ConnectionString );
+                            this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus( dataTable.DataSchema, mapper.ProviderName, mapper.ConnectionString );
                         }
                     }
                     // _dataSchema always follows the main component so RemoveComponent and

@@ -50,15 +50,15 @@ namespace Telremex.Data.OracleClient.Tables
 
         protected override void InitDataEntityName()
         {
-            if (base.TableDataEntity == null)
+            if (base._dataSchema == null)
             {
-                base.m_tableFullName = string.Empty;
+                base._name = string.Empty;
             }
             else
             {
                 // The entity name is stored in upper case. With no entity, the full name is left
                 // empty.
-                base.m_tableFullName = ((DataEntityFactoryBase) this.GetDataFactory().TableFactory).GetDataEntityName(base.TableDataEntity).ToUpper();
+                base._name = ((DataEntityFactoryBase) this.GetDataFactory().TableFactory).GetDataEntityName(base._dataSchema).ToUpper();
             }
         }
 

@@ -91,7 +91,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
             {
                 // Reading Over creates the window component on first access, so this check has the
                 // side effect of attaching an empty OracleOver.
-                return !this.Over.IsEmpty;
+                return this.Over.CanBuild;
             }
         }
         /// <summary>
@@ -558,7 +558,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 Column column = this.parameter as Column;
                 // The column's DataSchema selects which SELECT table (a subquery or a plain table)
                 // the column expression is bound to.
-                ISqlComponent table = this.tables.SchemaTables[column.DataSchema].Component;
+                ISqlComponent table = this.tables[column.DataSchema];
                 if (table is SelectExpression)
                 {
                     // The component's constructor is given this function as its container and is
@@ -632,7 +632,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
             {
                 // A constant argument has no column to copy, so the result is a numeric column
                 // named RETURN.
-                Column column = new Column("RETURN", DbType.VarNumeric, DataFactories.GetDefaultNumericValue());
+                Column column = new Column("RETURN", DbType.VarNumeric, this.GetDataFactory());
                 this.returnObject = column;
             }
         }
@@ -716,7 +716,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                     {
                         // The return column contributes only its SQL name as the alias and
                         // registers no parameters.
-                        container.RegisterSql(this, this.SqlName);
+                        container.RegisterSql(this, this.SqlAliasName);
                     }
                     flag = true;
                     this.Changed = false;

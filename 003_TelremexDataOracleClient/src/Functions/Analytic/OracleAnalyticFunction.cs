@@ -588,7 +588,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
         protected virtual void InitReturn()
         {
             // The return column takes the function name and is typed VarNumeric.
-            this._returnColumn = new Column(this._name, DbType.VarNumeric, DataFactories.GetFactory());
+            this._returnColumn = new Column(this._name, DbType.VarNumeric, this.GetDataFactory());
         }
         #endregion
 
@@ -609,7 +609,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
         {
             // Going through the Over property creates the OVER clause if none exists yet, so
             // validation never sees an absent clause.
-            if (!this.Over.IsValid)
+            if (!this.Over.CanBuild)
             {
                 throw new InvalidOperationException(string.Format(Resources.Messages.ExSqlFunctionIllegalValue, "function", this));
             }
@@ -671,7 +671,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                     if (container != null)
                     {
                         {
-                            container.RegisterSql(this, this.SqlText);
+                            container.RegisterSql(this, this.SqlAliasName);
                         }
                     }
 
