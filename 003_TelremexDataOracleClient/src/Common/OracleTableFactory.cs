@@ -10,7 +10,7 @@ namespace Telremex.Data.OracleClient.Common
     /// </summary>
 	public class OracleTableFactory : TableFactory
     {
-#if TABLEFACTORY_RUNPROCESS // Left out: the core TableFactory has no insert/update-by-data hook and the statements no RunProcess (see README).
+#if TABLEFACTORY_RUNPROCESS // Left out: the core TableFactory.Insert/Update (not virtual) copy the row and run the statement for every provider, and the statements have no RunProcess (see README).
         #region Internal Methods
         /// <summary>
         /// Oracle insert statements run through their own RunProcess; any other InsertInto falls

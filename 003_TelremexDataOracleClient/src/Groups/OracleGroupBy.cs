@@ -864,7 +864,7 @@ namespace Telremex.Data.OracleClient.Groups
                     canTellSql = ((ISqlComponent)this.columnCollection).SqlBuilder();
                     if (canTellSql)
                     {
-                        canTellSql = having.SqlBuilder();
+                        canTellSql = ((ISqlComponent)having).SqlBuilder();
                     }
                     if (canTellSql)
                     {

@@ -56,7 +56,7 @@ namespace Telremex.Data.OracleClient.Relations
 
             if (container is OracleSelectTableCollection && component is OracleTableUserDefinedFunction)
             {
-                ((OracleTableUserDefinedFunction)component).SetInnerLinkList();
+                ((OracleTableUserDefinedFunction)component).AnalyticItemColumn();
             }
         }
 
@@ -115,7 +115,7 @@ namespace Telremex.Data.OracleClient.Relations
                     component.Site = CreateSqlSite(component);
                     // For a function, the table is its inner table, which may be null, so the new
                     // schema is guarded here unlike the select table branch.
-                    table = function.InnerTable;
+                    table = function.PlaceHold_Table;
                     cea.NewChildComponent = this.component;
                     cea.NewValue = (table == null ? null : table.DataSchema);
                     SetChanged(true, cea);

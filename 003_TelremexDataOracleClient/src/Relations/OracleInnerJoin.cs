@@ -177,7 +177,7 @@ namespace Telremex.Data.OracleClient.Relations
                 // Table functions reload their schema once an Oracle table collection is known.
                 if (this._tableComponent is OracleTableUserDefinedFunction)
                 {
-                    ((OracleTableUserDefinedFunction)this._tableComponent).RefreshDataSchema();
+                    ((OracleTableUserDefinedFunction)this._tableComponent).AnalyticItemColumn();
                 }
             }
         }
@@ -230,7 +230,7 @@ namespace Telremex.Data.OracleClient.Relations
                     component.Site = this.CreateSqlSite(component);
                     // The join's table is the function's result table, which can be null, hence
                     // the null check below.
-                    this._innerJoinComponent = od.ResultTable;
+                    this._innerJoinComponent = od.PlaceHold_Table;
                     arg.NewChildComponent = this._tableComponent;
                     arg.NewValue = this._innerJoinComponent == null ? null : this._innerJoinComponent.DataSchema;
                     this.SetChanged(true, arg);

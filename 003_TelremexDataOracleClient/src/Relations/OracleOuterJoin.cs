@@ -183,7 +183,7 @@ namespace Telremex.Data.OracleClient.Relations
 			{
 				if (dataSchemaComponent_ is OracleTableUserDefinedFunction)
 				{
-					((OracleTableUserDefinedFunction)dataSchemaComponent_).UpdateDataType();
+					((OracleTableUserDefinedFunction)dataSchemaComponent_).AnalyticItemColumn();
 				}
 			}
 		}
@@ -238,7 +238,7 @@ namespace Telremex.Data.OracleClient.Relations
 					component.Site = CreateSqlSite(component);
 					// A function may expose no table component, so the new schema value can be
 					// null.
-					tableComponent_ = udf.TableComponent;
+					tableComponent_ = udf.PlaceHold_Table;
 					arg.NewChildComponent = dataSchemaComponent_;
 					arg.NewValue = tableComponent_ == null ? null : tableComponent_.DataSchema;
 					SetChanged(true, arg);

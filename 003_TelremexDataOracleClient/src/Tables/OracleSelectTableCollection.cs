@@ -529,7 +529,7 @@ namespace Telremex.Data.OracleClient.Tables
                     OracleTableUserDefinedFunction func = component as OracleTableUserDefinedFunction;
                     SelectTableValue value = new SelectTableValue();
                     value.Component = func;
-                    value.Table = func.DataObject;
+                    value.Table = func.PlaceHold_Table;
                     this.sqlComponent = component;
                     this.sqlComponent.Site = this.CreateSqlSite( this.sqlComponent );
                     if ( this.commandData == null )
@@ -792,7 +792,7 @@ namespace Telremex.Data.OracleClient.Tables
                     }
                     else if ( pair.Value.Component is OracleTableUserDefinedFunction )
                     {
-                        tableName = ( pair.Value.Component as OracleTableUserDefinedFunction ).FunctionAsSql;
+                        tableName = ( pair.Value.Component as OracleTableUserDefinedFunction ).PlaceHold_Function_Name;
                         if ( String.IsNullOrEmpty( tableName ) == false )
                         {
                             break;
@@ -811,7 +811,7 @@ namespace Telremex.Data.OracleClient.Tables
                         }
                         else if ( join.TableComponent is OracleTableUserDefinedFunction )
                         {
-                            tableName = ( join.TableComponent as OracleTableUserDefinedFunction ).FunctionAsSql;
+                            tableName = ( join.TableComponent as OracleTableUserDefinedFunction ).PlaceHold_Function_Name;
                             if ( String.IsNullOrEmpty( tableName ) == false )
                             {
                                 break;

@@ -83,7 +83,7 @@ namespace Telremex.Data.OracleClient.Functions.User
 
         public DataScalar ExecuteScalar()
         {
-            RuntimeGuard.Check();
+            TrialGuard.CheckExecutionLimit();
             DataScalar dataScalar = new DataScalar();
             if (this.SqlBuilder())
             {
@@ -121,7 +121,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                                 {
                                     // Results go into clones so the parameters from the data
                                     // schema keep their values between calls.
-                                    parameter2 = component.Parameter.Clone() as Parameter;
+                                    parameter2 = ((ICloneable)component.Parameter).Clone() as Parameter;
                                     if (parameter2 != null)
                                     {
                                         // Output values are looked up by the component's parameter
@@ -136,7 +136,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                             // either missing, only output parameters are returned.
                             if (this.FunctionReturn != null && this.ReturnComponent != null)
                             {
-                                @return = this.FunctionReturn.Clone() as Return;
+                                @return = ((ICloneable)this.FunctionReturn).Clone() as Return;
                                 if (@return != null)
                                 {
                                     @return.Value = command.Parameters[this.ReturnComponent.BaseParameterName].Value;
@@ -198,7 +198,7 @@ namespace Telremex.Data.OracleClient.Functions.User
 
         private ProviderName GetProviderName()
         {
-            return ProviderName.Oracle;
+            return ProviderName.OracleClient;
         }
 
         private Object GetProviderVersion()
@@ -253,8 +253,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             else
             {
                 // Any other component type is reported with the two accepted types.
-                ErrorHandler handler = ErrorManager.Handler;
-                handler.RaiseInvalidComponent(this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     new Type[] { typeof(OracleParameterCollectionComponent), typeof(OracleValueComponent) });
             }
         }
@@ -389,14 +388,14 @@ namespace Telremex.Data.OracleClient.Functions.User
         /// </summary>
         protected override void InitDataEntityName()
         {
-            if (this.EntityFullName == null)
+            if (this.dataSchema == null)
             {
-                this.DataEntityName = String.Empty;
+                this.name = String.Empty;
             }
             else
             {
-                this.DataEntityName = GetDataFactory().TableFactory.GetDataEntityName(
-                    this.EntityFullName).ToUpper();
+                this.name = GetDataFactory().TableFactory.GetDataEntityName(
+                    this.dataSchema).ToUpper();
             }
         }
 

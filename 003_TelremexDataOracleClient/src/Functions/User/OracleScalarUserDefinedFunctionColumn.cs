@@ -105,8 +105,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             {
                 // Only a parameter collection or a return component can be held. Anything else
                 // throws.
-                ExceptionHelper.Sql.ThrowInvalidComponent(
-                    this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     new Type[] { typeof(ParameterCollectionComponent), typeof(ReturnComponent) });
             }
         }
@@ -202,7 +201,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                     this.builder.Add("AS");
                     // A return component must be present here, because ColumnReturn is null
                     // otherwise.
-                    this.builder.Add(this.ColumnReturn.SqlAlias);
+                    this.builder.Add(this.ColumnReturn.SqlAliasName);
 
                     // With no container the text is still built but never passed on, and Changed
                     // is cleared all the same.
@@ -245,10 +244,10 @@ namespace Telremex.Data.OracleClient.Functions.User
         #region Methods Virtual Methods
         protected override void InitDataEntityName()
         {
-            if (this.DataSchema == null) { this.dataEntityName = string.Empty; return; }
+            if (this.DataSchema == null) { this.name = string.Empty; return; }
             // Oracle keeps unquoted identifiers in upper case, hence ToUpper. A null schema gives
             // an empty name.
-            this.dataEntityName = ((DataEntityFactoryBase)this.GetDataFactory().TableFactory).GetDataEntityName(DataSchema).ToUpper();
+            this.name = ((DataEntityFactoryBase)this.GetDataFactory().TableFactory).GetDataEntityName(DataSchema).ToUpper();
         }
 
         protected override void InitInstance()
@@ -348,10 +347,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                 // item is added.
                 if (item.ParameterDirection != ParameterDirection.Input)
                 {
-                    ExceptionHelper.Parameter.ThrowInvalidDirection(
-                        "item",
-                        this.GetSqlContainer(),
-                        ParameterDirection.Input);
+                    ExceptionHelper.ThrowInvalidPropertyValue("item", "ParameterDirection", item.ParameterDirection, ParameterDirection.Input);
                 }
 
                 base.Add(item);
@@ -371,7 +367,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                         Column column = param.Value as Column;
                         // The column is bound to whatever component the owner's tables hold for
                         // the column's data schema.
-                        ISqlComponent component = udf.Tables.SchemaTables[column.DataSchema].Component;
+                        ISqlComponent component = udf.Tables[column.DataSchema];
 
                         if (component is SelectExpression)
                         {
@@ -411,7 +407,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                             if (udf != null)
                             {
                                 // The aggregate is given the owner's tables as its GroupByTable.
-                                component.GroupByTable = this.OwnerUDF.Tables;
+                                component.Tables = this.OwnerUDF.Tables;
                             }
 
                             return component;

@@ -60,7 +60,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                         {
                             Column column = param.Value as Column;
                             OracleSelectTableCollection parameterOracleSelectTableCollection = tableUserDefinedFunction.PlaceHold_TableCollections;
-                            ISqlComponent component = parameterOracleSelectTableCollection.TableItems[column.DataSchema].Component;
+                            ISqlComponent component = parameterOracleSelectTableCollection[column.DataSchema];
                             if (component is Telremex.Data.Common.SelectExpression)
                             {
                                 return new Expressions.OracleColumnExpressionComponent(component as Telremex.Data.Common.SelectExpression, column, this);
@@ -110,8 +110,8 @@ namespace Telremex.Data.OracleClient.Functions.User
                 if (Changed)
                 {
                     ISqlContainer container = GetSqlContainer();
-                    sqlFormat.Clear();
-                    sqlFormat.Add(PlaceHoldSql);
+                    SqlTextBuilder sqlFormat = new SqlTextBuilder();
+                    sqlFormat.Add(this.DefinitionContent);
                     if (container != null)
                     {
                         container.RegisterSql(this, sqlFormat.ToString());
@@ -134,7 +134,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             {
                 base.InitColumnSchema();
                 OracleSelectColumnSchema realColumns = GetColumnSchema() as OracleSelectColumnSchema;
-                Dictionary<string, ReturnTableFieldInfo> realFields = GetDataFactory().FunctionFactory.GetClassFieldInfo(DataSchema);
+                Dictionary<string, ReturnTableFieldInfo> realFields = GetDataFactory().FunctionFactory.GetReturnTableFieldInfos(DataSchema);
                 Dictionary<string, ColumnFieldInfo> realColumnFields = null;
                 Column columnType = null;
                 object typeValue = null;
@@ -160,7 +160,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                                 do
                                 {
                                     isReflect = false;
-                                    realColumnFields = GetDataFactory().TableFactory.GetClassFieldInfo(typeValue);
+                                    realColumnFields = GetDataFactory().TableFactory.GetColumnFieldInfos(typeValue);
                                     foreach (ColumnFieldInfo columnField in realColumnFields.Values)
                                     {
                                         columnType = columnField.FieldInfo.GetValue(typeValue) as Column;
@@ -269,15 +269,15 @@ namespace Telremex.Data.OracleClient.Functions.User
                     }
                     else if (container is OracleCrossJoin)
                     {
-                        relationComponent = (container as OracleCrossJoin).CrossJoinComponent;
+                        relationComponent = (container as OracleCrossJoin).InternalTables;
                     }
                     else if (container is OracleInnerJoin)
                     {
-                        relationComponent = (container as OracleInnerJoin).InnerJoinComponent;
+                        relationComponent = (container as OracleInnerJoin).OracleSqlContainer;
                     }
                     else if (container is OracleOuterJoin)
                     {
-                        relationComponent = (container as OracleOuterJoin).OuterJoinComponent;
+                        relationComponent = (container as OracleOuterJoin).Tables;
                     }
                 }
                 return relationComponent;
@@ -303,10 +303,11 @@ namespace Telremex.Data.OracleClient.Functions.User
             keyField.Add(typeValue);
             if (PlaceHold_TableCollections != null)
             {
-                PlaceHold_TableCollections.AddBase(value, typeValue);
+                PlaceHold_TableCollections.AddDataSchemaAlias(value, typeValue);
             }
         }
 
+#if TABLEUDF_CREATETABLE // Left out: nothing calls it, and OracleSelectTableCollection has no CreateSqlComponent (see README).
         internal void CreateTable()
         {
             if (PlaceHold_TableCollections != null)
@@ -314,13 +315,14 @@ namespace Telremex.Data.OracleClient.Functions.User
                 PlaceHold_TableCollections.CreateSqlComponent();
             }
         }
+#endif
 
         internal bool ValidationTable(object table)
         {
             bool returnValue = false;
             if (PlaceHold_TableCollections != null)
             {
-                returnValue = PlaceHold_TableCollections.ExpressTable(table);
+                returnValue = PlaceHold_TableCollections.Contains(table);
             }
             return returnValue;
         }
@@ -332,13 +334,13 @@ namespace Telremex.Data.OracleClient.Functions.User
         /// </summary>
         internal void AnalyticItemColumn()
         {
-            if ((!initRelations) && (PlaceHold_TableCollections != null) && (PlaceHold_TableCollections.TableItems.ContainsKey(DataSchema)))
+            if ((!initRelations) && (PlaceHold_TableCollections != null) && (PlaceHold_TableCollections.Contains(DataSchema)))
             {
                 foreach (object keyValue in keyField)
                 {
-                    if (!PlaceHold_TableCollections.ContainsKey(keyValue))
+                    if (!PlaceHold_TableCollections.ContainsDataSchemaAlias(keyValue))
                     {
-                        PlaceHold_TableCollections.AddBase(DataSchema, keyValue);
+                        PlaceHold_TableCollections.AddDataSchemaAlias(DataSchema, keyValue);
                     }
                 }
                 initRelations = true;
@@ -517,10 +519,10 @@ namespace Telremex.Data.OracleClient.Functions.User
                 sqlFormat.Clear();
                 sqlParameters.Clear();
                 // The table part is built only when the parameter list built successfully.
-                returnValue = this.parameters.SqlBuilder();
+                returnValue = ((ISqlComponent)this.parameters).SqlBuilder();
                 if (returnValue)
                 {
-                    returnValue = this.selectTable.SqlBuilder();
+                    returnValue = ((ISqlComponent)this.selectTable).SqlBuilder();
                 }
                 if (returnValue)
                 {
@@ -558,12 +560,12 @@ namespace Telremex.Data.OracleClient.Functions.User
         {
             if (DataSchema == null)
             {
-                this.schemaName = String.Empty;
+                this._dataEntityName = String.Empty;
             }
             else
             {
                 // Upper-cased because Oracle stores unquoted identifiers in upper case.
-                this.schemaName = GetDataFactory().TableFactory.GetDataEntityName(DataSchema).ToUpper();
+                this._dataEntityName = GetDataFactory().TableFactory.GetDataEntityName(DataSchema).ToUpper();
             }
         }
 
