@@ -413,7 +413,7 @@ namespace Telremex.Data.OracleClient.Conditions
             {
                 // Only Remove and Clear can take columns out of the selection. Add and other
                 // actions leave every existing condition valid, so they are ignored.
-                if (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Clear)
+                if ((e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Clear) && e.OldItems != null)
                 {
                     List<Column> columns = new List<Column>();
                     List<ISqlComponent> components = new List<ISqlComponent>();
