@@ -87,6 +87,12 @@ namespace Telremex.Data
         internal const string ArgumentInvalidValueFormat = "The argument '{0}' has a value of type {1} that is not valid.";
         internal const string ArgumentExpectedFormat = "The argument '{0}' must be {1}.";
         internal const string ArgumentExpectedButFormat = "The argument '{0}' is of type {1} but must be {2}.";
+        internal const string NullReference = "The object is null.";
+        internal const string NotSupported = "The operation is not supported.";
+        internal const string InvalidArgument = "The argument is not valid.";
+        internal const string EmptyArgument = "The argument is empty.";
+        internal const string InvalidTypeFormat = "A value of type {0} is not valid here.";
+        internal const string InvalidConversionFormat = "A value of type {0} cannot be converted to {1}.";
     }
 
     /// <summary>
@@ -111,6 +117,31 @@ namespace Telremex.Data
         internal const string MapperInvalid = "The statement {0} is not valid here.";
         internal const string AnalyticFunctionNull = "The analytic function is null.";
         internal const string AnalyticFunctionUnsupported = "The analytic function {0} is not supported.";
+    }
+}
+
+namespace Telremex.Data
+{
+    /// <summary>
+    /// Message resources of the core.
+    /// </summary>
+    internal static class SqlErrorText
+    {
+        internal const string MemberNotFound = "The member is not found.";
+        internal const string InvalidState = "The statement is not in a valid state.";
+        internal const string TableNotFound = "The table is not found.";
+        internal const string NoConnection = "No connection is set.";
+        internal const string NoTransaction = "No transaction is started.";
+        internal const string NoPrimaryKey = "The table has no primary key.";
+        internal const string ReadOnly = "The value is read-only.";
+        internal const string EmptyQuery = "The query is empty.";
+        internal const string ExecutionFailed = "The SQL statement failed.";
+        internal const string LoadFailed = "The data could not be loaded.";
+        internal const string NotSupported = "The operation is not supported.";
+        internal const string NoParameters = "The statement has no parameters.";
+        internal const string NoColumns = "The statement has no columns.";
+        internal const string NoRows = "The statement returned no rows.";
+        internal const string NoOwner = "The component has no owner.";
     }
 }
 
