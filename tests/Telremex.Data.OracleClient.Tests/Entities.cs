@@ -43,3 +43,24 @@ namespace Telremex.Data.OracleClient.Tests
         public Column Name { get { return name; } }
     }
 }
+
+namespace Telremex.Data.OracleClient.Tests
+{
+    [Function("FN_BONUS", FunctionType.Scalar)]
+    public class Bonus
+    {
+        [Parameter("AMOUNT", DbType.Decimal)] internal Parameter Amount;
+        [ReturnScalar("BONUS", DbType.Decimal)] internal Return Result;
+
+        public Bonus() { DataFactories.InitFunctionSchema(this); }
+    }
+
+    [Function("FN_BIG_ORDERS", FunctionType.Table)]
+    public class BigOrders
+    {
+        [Parameter("MINAMOUNT", DbType.Decimal)] internal Parameter MinAmount;
+        [ReturnTable("ROWS", typeof(Order))] internal Order Rows;
+
+        public BigOrders() { DataFactories.InitFunctionSchema(this); }
+    }
+}

@@ -1,8 +1,9 @@
-using System.Collections.Generic;
 using System.Data;
+using System.Text.RegularExpressions;
 using Telremex.Data;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Common;
+using Xunit;
 
 namespace Telremex.Data.OracleClient.Tests
 {
@@ -19,8 +20,41 @@ namespace Telremex.Data.OracleClient.Tests
         {
             SqlRecorder recorder = new SqlRecorder();
             statement.Site = OracleDataFactory.Instance.CreateSqlSite(statement, recorder, statement as ISqlMapper);
-            Xunit.Assert.True(statement.SqlBuilder());
+            Assert.True(statement.SqlBuilder());
             return recorder;
+        }
+
+        /// <summary>
+        /// The SQL with the generated parts (table aliases T0.., parameter names P0.., the unique
+        /// numbers in column aliases) replaced by fixed marks.
+        /// </summary>
+        public string Shape
+        {
+            get
+            {
+                string s = Regex.Replace(Sql, "\"T\\d+\"", "\"T\"");
+                s = Regex.Replace(s, "\"T\\d+_", "\"T_");
+                s = Regex.Replace(s, ":P\\d+", ":p");
+                return Regex.Replace(s, "[_.]\\d+\"", "#\"");
+            }
+        }
+
+        /// <summary>
+        /// Checks the parameters' values in order, and that each is bound by its :name marker in the SQL.
+        /// </summary>
+        public void AssertParameters(params object[] values)
+        {
+            Assert.Equal(values.Length, Parameters.Length);
+            int at = 0;
+            for (int i = 0; i < values.Length; i++)
+            {
+                Assert.Equal(values[i], Parameters[i].Value);
+                Assert.Equal(ParameterDirection.Input, Parameters[i].Direction);
+                Assert.Matches("^P\\d+$", Parameters[i].ParameterName);
+                int found = Sql.IndexOf(":" + Parameters[i].ParameterName, at);
+                Assert.True(found >= 0, Parameters[i].ParameterName + " is not in " + Sql);
+                at = found;
+            }
         }
 
         public SqlComponentCollection Components { get { return new SqlComponentCollection(new ISqlComponent[0]); } }

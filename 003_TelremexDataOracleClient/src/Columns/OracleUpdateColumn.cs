@@ -124,9 +124,9 @@ namespace Telremex.Data.OracleClient.Columns
                 queryText.Add(VariableText);
 
                 if (ColumnCollection != null) {
-                    // Example: for column NAME this asks the collection for the value keyed
-                    // "\"NAME\"", giving text such as "NAME"=:p1.
-                    commandData = ColumnCollection.GetChildSqlData(this, queryNameAsString);
+                    // Example: for column NAME this asks the collection for the value under a
+                    // fresh parameter name, giving text such as "NAME"=:p1.
+                    commandData = ColumnCollection.GetChildSqlData(this, null);
 
                     // Add "=" here
                     queryText.Add("=");

@@ -104,10 +104,10 @@ namespace Telremex.Data.OracleClient.Common
 		/// <returns>OracleClient DB type.</returns>
 		public OracleDbType GetDefaultOracleDbType(Type type)
 		{
-			// OracleDbType.Object is the fallback when the CLR type has no default map.
+			// OracleDbType.Object is the fallback when the CLR type has no default map with an Oracle type.
 			OracleDbType result = OracleDbType.Object;
 			TypeMap map = base.FindDefaultMap(type);
-			if (map != null)
+			if (map != null && map.ContainsKey(OracleTypeMapper.Instance))
 			{
 				result = (OracleDbType)map[OracleTypeMapper.Instance.MapperID];
 			}

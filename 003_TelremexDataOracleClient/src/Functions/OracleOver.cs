@@ -361,15 +361,15 @@ namespace Telremex.Data.OracleClient.Functions
 				cmdParams.Clear();
 				if (CanBuild)
 				{
-					// A disabled partition part counts as success so the order part can still
+					// A disabled or absent partition part counts as success so the order part can still
 					// build on its own.
-					if (PartitionByBuildStatus)
+					if (PartitionByBuildStatus && partitionby != null)
 						isSucceeded = ((ISqlComponent)partitionby).SqlBuilder();
 					else
 						isSucceeded = true;
 					// This else also runs when the partition build failed, so a failed partition
 					// build with the order part enabled still ends with isSucceeded set to true.
-					if (OrderByBuildStatus && isSucceeded != false)
+					if (OrderByBuildStatus && orderby != null && isSucceeded != false)
 						isSucceeded = ((ISqlComponent)orderby).SqlBuilder();
 					else
 						isSucceeded = true;
