@@ -6,6 +6,11 @@ using System.Linq;
 using Telremex.Collections;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
+using Telremex.Data.OracleClient.Columns;
+using Telremex.Data.OracleClient.Common;
+using Telremex.Data.OracleClient.Functions.Aggregate;
+using Telremex.Data.OracleClient.Functions.User;
+using Telremex.Data.OracleClient.Tables;
 
 namespace Telremex.Data.OracleClient
 {
@@ -41,7 +46,7 @@ namespace Telremex.Data.OracleClient
 
         private MultiKeyValuePairCollection<Column, ContainerItem> sqlComponents;
         private OracleSelectTableCollection tables;
-        private DelimitedStringList sqlText;
+        private SqlTextBuilder sqlText;
         private ParameterCollection parameters;
         private bool isAll;
 
@@ -50,7 +55,7 @@ namespace Telremex.Data.OracleClient
         {
             get
             {
-                return GetColumn(column) as OracleSelectColumn;
+                return GetColumnComponent(column) as OracleSelectColumn;
             }
         }
 
@@ -105,6 +110,14 @@ namespace Telremex.Data.OracleClient
         public OracleSum Sum(Column column)
         {
             return CreateSum(column) as OracleSum;
+        }
+
+        /// <summary>
+        /// Adds a scalar user-defined function to the selected columns; it registers itself here.
+        /// </summary>
+        internal OracleScalarUserDefinedFunctionColumn AddUserScalarFunction(object scalarForm)
+        {
+            return new OracleScalarUserDefinedFunctionColumn(scalarForm, this.Tables, this);
         }
 
         public virtual void All()
@@ -202,7 +215,7 @@ namespace Telremex.Data.OracleClient
             return this.sqlComponents.Count;
         }
 
-        protected override IColumnComponent GetColumn(Column column)
+        protected override IColumnComponent GetColumnComponent(Column column)
         {
             IColumnComponent col = null;
             if (this.sqlComponents.Contains(column))
@@ -259,6 +272,12 @@ namespace Telremex.Data.OracleClient
             {
                 IAggregateFunction aggFunc = component as IAggregateFunction;
                 column = aggFunc.ReturnComponent.ColumnSchema;
+                item = new ContainerItem();
+                item.SqlComponent = component;
+            }
+            else if (component is OracleScalarUserDefinedFunctionColumn)
+            {
+                column = (component as OracleScalarUserDefinedFunctionColumn).ColumnReturn.ColumnSchema;
                 item = new ContainerItem();
                 item.SqlComponent = component;
             }
@@ -428,7 +447,7 @@ namespace Telremex.Data.OracleClient
         private void InitializeMembers()
         {
             this.sqlComponents = new MultiKeyValuePairCollection<Column, ContainerItem>();
-            this.sqlText = new DelimitedStringList(",");
+            this.sqlText = new SqlTextBuilder(",");
             this.parameters = new ParameterCollection();
         }
 
@@ -463,11 +482,11 @@ namespace Telremex.Data.OracleClient
                     // Only while "all columns" is active do newly added tables contribute their
                     // columns; AddRange skips columns already present and then clears isAll, so
                     // the flag does not survive this call.
-                    foreach (KeyValuePair<object, OracleSelectTableCollection.ContainerItem> item in e.NewItems)
+                    foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> item in e.NewItems)
                     {
-                        if (item.Value.SelectTable != null)
+                        if (item.Value.Table != null)
                         {
-                            this.AddRange(item.Value.SelectTable.Columns.Schema);
+                            this.AddRange(item.Value.Table.Columns.Schema);
                         }
                     }
                 }
@@ -476,15 +495,15 @@ namespace Telremex.Data.OracleClient
             {
                 List<Column> nativeColumns = new List<Column>();
                 List<Column> dataSourceColumns = new List<Column>();
-                foreach (KeyValuePair<object, OracleSelectTableCollection.ContainerItem> item in e.OldItems)
+                foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> item in e.OldItems)
                 {
                     // Entries without a select table are skipped because they have no columns to
                     // remove.
-                    if (item.Value.SelectTable == null)
+                    if (item.Value.Table == null)
                     {
                         continue;
                     }
-                    foreach (Column col in item.Value.SelectTable.Columns.Schema)
+                    foreach (Column col in item.Value.Table.Columns.Schema)
                     {
                         nativeColumns.Add(col);
                     }
@@ -496,7 +515,7 @@ namespace Telremex.Data.OracleClient
                     // is being enumerated.
                     foreach (Column col in this.sqlComponents.Keys)
                     {
-                        if (nativeColumns.Contains(col.RawItem))
+                        if (nativeColumns.Contains(col.SourceColumn))
                         {
                             dataSourceColumns.Add(col);
                         }

@@ -48,7 +48,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
         /// <summary>
         /// SQL 语句文本
         /// </summary>
-        private SqlTextList text = new SqlTextList();
+        private SqlTextBuilder text = new SqlTextBuilder();
         /// <summary>
         /// 参数列表
         /// </summary>
@@ -91,7 +91,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
             {
                 // Reading Over creates the window component on first access, so this check has the
                 // side effect of attaching an empty OracleOver.
-                return !this.Over.IsEmpty;
+                return this.Over.CanBuild;
             }
         }
         /// <summary>
@@ -328,7 +328,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 // rejected rather than swapped in.
                 if (this.parameterComponent != null)
                 {
-                    SqlErrors.Component.CannotReplace("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 this.parameterComponent = component;
                 component.Site = this.CreateSqlSite(component);
@@ -368,7 +368,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 }
                 if (this.returnComponent != null)
                 {
-                    SqlErrors.Component.CannotReplace("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 this.returnComponent = component as ReturnColumnComponent;
                 component.Site = this.CreateSqlSite(component);
@@ -376,7 +376,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 return;
             }
             // Reached only for component types this function cannot hold.
-            SqlErrors.Component.UnsupportedType("component", this, new Type[] { typeof(OracleColumnExpressionComponent), typeof(OracleValueComponent), typeof(OracleOver), typeof(ReturnColumnComponent) });
+            ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleColumnExpressionComponent), typeof(OracleValueComponent), typeof(OracleOver), typeof(ReturnColumnComponent) });
         }
         /// <summary>
         /// 是否包含 SQL 语句组件
@@ -404,7 +404,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 // removed; only the window is optional.
                 if (this.parameterComponent == component || this.returnComponent == component)
                 {
-                    SqlErrors.Component.CannotRemove("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
                 else if (this.over == component)
                 {
@@ -558,7 +558,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 Column column = this.parameter as Column;
                 // The column's DataSchema selects which SELECT table (a subquery or a plain table)
                 // the column expression is bound to.
-                ISqlComponent table = this.tables.SchemaTables[column.DataSchema].Component;
+                ISqlComponent table = this.tables[column.DataSchema];
                 if (table is SelectExpression)
                 {
                     // The component's constructor is given this function as its container and is
@@ -572,7 +572,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                     new OracleColumnExpressionComponent(table as TableComponent, column, this);
                     return;
                 }
-                SqlErrors.Argument.UnsupportedSelectTable(column.Name);
+                ExceptionHelper.ThrowColumnNotFound(column.Name);
             }
             else
             {
@@ -595,7 +595,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
             {
                 // InitReturn always produces a Column, so this branch is reached only when a
                 // subclass overrides InitReturn with a non-column.
-                SqlErrors.Argument.TypeRequired("Return", typeof(Column));
+                ExceptionHelper.ThrowInvalidReturn();
             }
         }
         /// <summary>
@@ -612,7 +612,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
         {
             this.parameterCommand = new CommandData();
             this.returnCommand = new CommandData();
-            this.text = new SqlTextList();
+            this.text = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
             this.overCommand = new CommandData();
         }
@@ -632,7 +632,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
             {
                 // A constant argument has no column to copy, so the result is a numeric column
                 // named RETURN.
-                Column column = new Column("RETURN", DbType.VarNumeric, DataFactories.GetDefaultNumericValue());
+                Column column = new Column("RETURN", DbType.VarNumeric, this.GetDataFactory());
                 this.returnObject = column;
             }
         }
@@ -667,7 +667,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
             /// 获取不重复的字段参数名称
             /// </summary>
             /// <returns>不重复的字段参数名称</returns>
-            internal override string GetUniqueParameterName()
+            internal override string GetAliasName()
             {
                 // The parameter name is made unique by prefixing the aggregate name when one
                 // exists; for example SUM_QTY_7 instead of QTY_7 for a column named QTY with
@@ -716,7 +716,7 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                     {
                         // The return column contributes only its SQL name as the alias and
                         // registers no parameters.
-                        container.RegisterSql(this, this.SqlName);
+                        container.RegisterSql(this, this.SqlAliasName);
                     }
                     flag = true;
                     this.Changed = false;
