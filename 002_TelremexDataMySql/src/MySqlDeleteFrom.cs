@@ -5,7 +5,7 @@ namespace Telremex.Data.MySql
 	using System.Data;
 	using System.Data.Common;
 
-	using MySql.Data.MySqlClient;
+	using global::MySql.Data.MySqlClient;
 
 	using Telremex.Collections.Generic;
 	using Telremex.Errors;
@@ -17,7 +17,6 @@ namespace Telremex.Data.MySql
 	using Telremex.Data.MySql.Orders;
 	using Telremex.Data.MySql.Tables;
 
-	using ThrowHelpers.Data;
 
 	/// <summary>
 	/// 表示一个实现了 MySql 的 DELETE FROM 语句。
@@ -42,7 +41,7 @@ namespace Telremex.Data.MySql
 
 		private MySqlVersion _ProviderVersion = MySqlVersion.MySql5_6;
 		private ParameterCollection _sqlParameters = null;
-		private SqlTokenList _tokensBuilder = null;
+		private SqlTextBuilder _tokensBuilder = null;
 		private KeyedLinkedList<ISqlComponent, CommandData> _sqlComponent = null;
 
 		#endregion
@@ -216,7 +215,7 @@ namespace Telremex.Data.MySql
 			// generated.
 			if(String.IsNullOrEmpty(this.ConnectionString))
 			{
-				StateThrowHelper.ThrowRequiredValue("ConnectionString");
+				ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
 			}
 
 			// Stays -1 only when a throw helper returns instead of throwing.
@@ -253,7 +252,7 @@ namespace Telremex.Data.MySql
 						{
 							// Any failure while adding parameters, opening or executing is wrapped
 							// by the helper, so callers see one execution error type.
-							OperationThrowHelper.ThrowExecutionFailed(ex);
+							ExceptionHelper.ThrowExecuteFailed(ex);
 						}
 						finally
 						{
@@ -265,7 +264,7 @@ namespace Telremex.Data.MySql
 			}
 			else
 			{
-				OperationThrowHelper.ThrowSqlGenerationFailed();
+				ExceptionHelper.ThrowSqlBuildFailed();
 			}
 
 			return result;
@@ -383,7 +382,7 @@ namespace Telremex.Data.MySql
 				{
 					if(this._deleteComponent != null)
 					{
-						ComponentThrowHelper.ThrowComponentAlreadyExists("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this._deleteComponent = component as DeleteComponent;
@@ -467,7 +466,7 @@ namespace Telremex.Data.MySql
 				{
 					if(this._fromComponent != null)
 					{
-						ComponentThrowHelper.ThrowComponentAlreadyExists("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this._fromComponent = component as FromComponent;
@@ -485,9 +484,9 @@ namespace Telremex.Data.MySql
 					{
 						this.InitializeDeleteTable(component);
 
-						if(this._deleteFromWhere != null && this._deleteFromWhere.Table != this._deleteTable)
+						if(this._deleteFromWhere != null && this._deleteFromWhere.MySqlDeleteTable != this._deleteTable)
 						{
-							this._deleteFromWhere.Table = this._deleteTable;
+							this._deleteFromWhere.MySqlDeleteTable = this._deleteTable;
 						}
 
 						if(this._deleteFromOrderBy != null && this._deleteFromOrderBy.Table != this._deleteTable)
@@ -500,7 +499,7 @@ namespace Telremex.Data.MySql
 				{
 					if(this._deleteTable != null)
 					{
-						ComponentThrowHelper.ThrowComponentAlreadyExists("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this._deleteTable = component as MySqlDeleteTable;
@@ -509,7 +508,7 @@ namespace Telremex.Data.MySql
 
 					if(this._deleteFromWhere != null)
 					{
-						this._deleteFromWhere.Table = this._deleteTable;
+						this._deleteFromWhere.MySqlDeleteTable = this._deleteTable;
 					}
 
 					if(this._deleteFromOrderBy != null)
@@ -531,7 +530,7 @@ namespace Telremex.Data.MySql
 				{
 					if(this._deleteFromWhere != null)
 					{
-						ComponentThrowHelper.ThrowComponentAlreadyExists("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this._deleteFromWhere = component as MySqlDeleteFromWhere;
@@ -552,7 +551,7 @@ namespace Telremex.Data.MySql
 				{
 					if(this._deleteFromOrderBy != null)
 					{
-						ComponentThrowHelper.ThrowComponentAlreadyExists("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 
 					this._deleteFromOrderBy = component as MySqlDeleteFromOrderBy;
@@ -610,7 +609,7 @@ namespace Telremex.Data.MySql
 			// be.
 			if(component != null && (component == this._deleteComponent || component == this._fromComponent || component == this._deleteTable || component == this._deleteFromWhere || component == this._deleteFromOrderBy))
 			{
-				ComponentThrowHelper.ThrowComponentNotRemovable("component", component, this);
+				ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 			}
 			else
 			{
@@ -868,7 +867,7 @@ namespace Telremex.Data.MySql
 		void InitializeField()
 		{
 			this._sqlComponent = new KeyedLinkedList<ISqlComponent, CommandData>();
-			this._tokensBuilder = new SqlTokenList();
+			this._tokensBuilder = new SqlTextBuilder();
 			this._sqlParameters = new ParameterCollection();
 		}
 
@@ -887,7 +886,7 @@ namespace Telremex.Data.MySql
 			// Checks the LIMIT parameters.
 			if(this._limitComponent != null && this._limitComponent.StartingRow != 0 && this._limitComponent.RowCount < 1)
 			{
-				OperationThrowHelper.ThrowInvalidLimitParameters(this);
+				ExceptionHelper.ThrowArgumentOutOfRange("RowCount", this._limitComponent.RowCount);
 			}
 
 			this._isValid = true;
@@ -1030,7 +1029,7 @@ namespace Telremex.Data.MySql
 
 			if(node == null)
 			{
-				OperationThrowHelper.ThrowAnchorNotFound(anchor);
+				ExceptionHelper.ThrowComponentNotFound(anchor);
 			}
 
 			KeyedLinkedListNode<ISqlComponent, CommandData> result = this._sqlComponent.AddAfter(node, component, new CommandData());
@@ -1050,7 +1049,7 @@ namespace Telremex.Data.MySql
 
 			if(node == null)
 			{
-				OperationThrowHelper.ThrowAnchorNotFound(anchor);
+				ExceptionHelper.ThrowComponentNotFound(anchor);
 			}
 
 			KeyedLinkedListNode<ISqlComponent, CommandData> result = this._sqlComponent.AddBefore(node, component, new CommandData());
@@ -1101,7 +1100,7 @@ namespace Telremex.Data.MySql
 			{
 				ISqlMapper mapper = this.GetSqlSite().Mapper;
 
-				this.GetDataFactory().TableFactory.NamingTable(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+				this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus(dataSchema, mapper.ProviderName, mapper.ConnectionString);
 			}
 		}
 

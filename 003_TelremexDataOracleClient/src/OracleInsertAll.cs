@@ -2,7 +2,9 @@ using ComponentModel = System.ComponentModel;
 using Text = System.Text;
 
 using Telremex.Data.Common;
+using Telremex.Data.OracleClient.Columns;
 using Telremex.Data.OracleClient.Sql;
+using Telremex.Data.OracleClient.Tables;
 
 namespace Telremex.Data.OracleClient
 {
@@ -16,7 +18,7 @@ namespace Telremex.Data.OracleClient
 
         internal OracleInsertAll(OracleInsertTable table,
                            ISqlContainer container)
-            : base(Column.CreateAll(), table, container)
+            : base(new Column("*", System.Data.DbType.Object, table.DataSchema), table, container)
         {
             // Calls this class's InitInstance, which finds the container collection that
             // LoadColumns depends on.
@@ -45,7 +47,7 @@ namespace Telremex.Data.OracleClient
         #endregion
         #endregion
 
-        #region SqlBuilder
+        #region SqlTextBuilder
 
         /// <summary>
         /// Always succeeds and registers no SQL; the columns loaded into the collection supply the

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Data;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
-using Telremex.Data.Columns;
 
 namespace Telremex.Data.MySql.Columns
 {
@@ -15,7 +14,7 @@ namespace Telremex.Data.MySql.Columns
     public class MySqlSelectColumnCollection : SelectColumnCollection
     {
         internal MultiKeyValuePairCollection<Column, SelectColumnItem> columnCollection;
-        private SeparatedNotifyList sqlCollection;
+        private SqlTextBuilder sqlCollection;
         private ParameterCollection parameterCollection;
 
         /// <summary>
@@ -30,6 +29,101 @@ namespace Telremex.Data.MySql.Columns
 
             this.SetSqlContainer(sqlContainer);
         }
+
+        /// <summary>
+        /// 构造并初始化一个新的 <see cref="MySqlSelectColumnCollection"/> 类的实例，其列取自指定的数据表集合。
+        /// </summary>
+        /// <param name="tables">查询语句的数据表集合。</param>
+        /// <param name="sqlContainer">包含该实例的 <see cref="ISqlContainer"/> 容器。</param>
+        protected internal MySqlSelectColumnCollection(Tables.MySqlSelectTableCollection tables, ISqlContainer sqlContainer)
+        {
+            this.InitializeCollection();
+            this.tables = tables;
+
+            this.SetSqlContainer(sqlContainer);
+        }
+
+        private Tables.MySqlSelectTableCollection tables;
+
+        /// <summary>
+        /// 查询语句的数据表集合。
+        /// </summary>
+        internal Tables.MySqlSelectTableCollection Tables
+        {
+            get { return this.tables; }
+        }
+
+        /// <summary>
+        /// 添加查询语句中所有数据表的全部列（SELECT *）。
+        /// </summary>
+        public void All()
+        {
+            foreach (TableComponent table in this.tables)
+            {
+                foreach (Column column in table.Columns.Schema)
+                {
+                    if (!this.columnCollection.Contains(column))
+                    {
+                        this.Add(column);
+                    }
+                }
+            }
+        }
+
+        public new Functions.Aggregate.MySqlAvg Avg(Column column)
+        {
+            return this.CreateAvg(column) as Functions.Aggregate.MySqlAvg;
+        }
+
+        protected override AggregateFunction CreateAvg(Column column)
+        {
+            return new Functions.Aggregate.MySqlAvg(column, this.tables, this);
+        }
+
+        public new Functions.Aggregate.MySqlCount Count(Column column)
+        {
+            return this.CreateCount(column) as Functions.Aggregate.MySqlCount;
+        }
+
+        protected override AggregateFunction CreateCount(Column column)
+        {
+            return new Functions.Aggregate.MySqlCount(column, this.tables, this);
+        }
+
+        public new Functions.Aggregate.MySqlMax Max(Column column)
+        {
+            return this.CreateMax(column) as Functions.Aggregate.MySqlMax;
+        }
+
+        protected override AggregateFunction CreateMax(Column column)
+        {
+            return new Functions.Aggregate.MySqlMax(column, this.tables, this);
+        }
+
+        public new Functions.Aggregate.MySqlMin Min(Column column)
+        {
+            return this.CreateMin(column) as Functions.Aggregate.MySqlMin;
+        }
+
+        protected override AggregateFunction CreateMin(Column column)
+        {
+            return new Functions.Aggregate.MySqlMin(column, this.tables, this);
+        }
+
+        public new Functions.Aggregate.MySqlSum Sum(Column column)
+        {
+            return this.CreateSum(column) as Functions.Aggregate.MySqlSum;
+        }
+
+        protected override AggregateFunction CreateSum(Column column)
+        {
+            return new Functions.Aggregate.MySqlSum(column, this.tables, this);
+        }
+
+
+
+
+
 
         /// <summary>
         /// 获取指定列的数据库列值。
@@ -65,7 +159,7 @@ namespace Telremex.Data.MySql.Columns
 
             // The new column object is not kept here. Only the reference to this collection,
             // handed to its constructor, can link it into the set through AddComponent.
-            new Functions.User.MySqlScalarUserDefinedFunctionColumn(scalarForm, this);
+            new Functions.User.MySqlScalarUserDefinedFunctionColumn(scalarForm, this.tables, this);
         }
 
         /// <summary>
@@ -78,18 +172,23 @@ namespace Telremex.Data.MySql.Columns
             // A column that is already a key is rejected before any component is created.
             if (this.columnCollection.Contains(column))
             {
-                ErrorHandling.ThrowHelper.Argument.DuplicateKey("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
-            // Only a DataSchema that the MySQL function factory accepts becomes a user scalar
-            // function column. Any other value is rejected as invalid.
-            if (Common.MySqlDataFactory.Instance.FunctionFactory.IsValidType(column.DataSchema))
+            // A column of a queried table becomes a select column of that table; a DataSchema
+            // that the MySQL function factory accepts becomes a user scalar function column. Any
+            // other value is rejected as invalid.
+            if (this.tables != null && Common.MySqlDataFactory.Instance.TableFactory.IsValidType(column.DataSchema))
+            {
+                new MySqlSelectColumn(this.tables[column.DataSchema].Columns[column], this);
+            }
+            else if (Common.MySqlDataFactory.Instance.FunctionFactory.IsValidType(column.DataSchema))
             {
                 this.AddUserScalarFunction(column.DataSchema);
             }
             else
             {
-                ErrorHandling.ThrowHelper.Argument.InvalidValue("column", "DataSchema", column.DataSchema);
+                ExceptionHelper.ThrowInvalidPropertyValue("column", "DataSchema", column.DataSchema, new Type[] { typeof(TableAttribute), typeof(FunctionAttribute) });
             }
         }
 
@@ -195,7 +294,13 @@ namespace Telremex.Data.MySql.Columns
             // The key column comes from the component itself: the return column schema for an
             // aggregate, and the select column schema for a user scalar function. No other
             // component types are accepted.
-            if (component is Functions.Aggregate.MySqlAggregateFunction)
+            if (component is MySqlSelectColumn)
+            {
+                c = (component as MySqlSelectColumn).ColumnSchema;
+                containerItem = new SelectColumnItem();
+                containerItem.SqlComponent = component;
+            }
+            else if (component is Functions.Aggregate.MySqlAggregateFunction)
             {
                 IAggregateFunction f = component as IAggregateFunction;
                 c = f.ReturnComponent.ColumnSchema;
@@ -206,13 +311,13 @@ namespace Telremex.Data.MySql.Columns
             {
                 Functions.User.MySqlScalarUserDefinedFunctionColumn f =
                     component as Functions.User.MySqlScalarUserDefinedFunctionColumn;
-                c = f.SelectColumn.ColumnSchema;
+                c = f.ReturnColumn.ColumnSchema;
                 containerItem = new SelectColumnItem();
                 containerItem.SqlComponent = component;
             }
             else
             {
-                ErrorHandling.ThrowHelper.Argument.InvalidComponentType(
+                ExceptionHelper.ThrowInvalidComponentType(
                     "component",
                     this,
                     new Type[] { 
@@ -239,12 +344,12 @@ namespace Telremex.Data.MySql.Columns
                 }
                 else
                 {
-                    ErrorHandling.ThrowHelper.Operation.DuplicateKey();
+                    ExceptionHelper.ThrowColumnExists("component");
                 }
             }
             else
             {
-                ((Telremex.Diagnostics.Internal.InternalErrorThrower)ErrorHandling.ThrowHelper.Internal).NullKey(typeof(Column), component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -366,26 +471,21 @@ namespace Telremex.Data.MySql.Columns
         }
 
         /// <summary>
-        /// Returns the first non-empty value found among the user scalar function columns, in
-        /// collection order. Returns an empty string when there is none.
+        /// 返回选择列中数据架构为指定对象的用户定义标量函数列；没有时返回 null。
         /// </summary>
-        internal string GetMySqlHexString()
+        internal Functions.User.MySqlScalarUserDefinedFunctionColumn CreateUserScalarFunctionColumn(object scalarForm)
         {
-            string value = string.Empty;
-
             foreach (KeyValuePair<Column, SelectColumnItem> i in this.columnCollection)
             {
-                if (i.Value.SqlComponent is Functions.User.MySqlScalarUserDefinedFunctionColumn)
+                Functions.User.MySqlScalarUserDefinedFunctionColumn f =
+                    i.Value.SqlComponent as Functions.User.MySqlScalarUserDefinedFunctionColumn;
+                if (f != null && f.DataSchema.Equals(scalarForm))
                 {
-                    value = ((Functions.User.MySqlScalarUserDefinedFunctionColumn)i.Value.SqlComponent).MySqlHexString;
-                    if (!String.IsNullOrEmpty(value))
-                    {
-                        break;
-                    }
+                    return f;
                 }
             }
 
-            return value;
+            return null;
         }
 
         private void InitializeCollection()
@@ -393,7 +493,7 @@ namespace Telremex.Data.MySql.Columns
             this.columnCollection = new MultiKeyValuePairCollection<Column, SelectColumnItem>();
             // Column SQL fragments are joined with commas, as in a select list, for example
             // "a,b,c".
-            this.sqlCollection = new SeparatedNotifyList(",");
+            this.sqlCollection = new SqlTextBuilder(",");
             this.parameterCollection = new ParameterCollection();
         }
 
@@ -419,9 +519,13 @@ namespace Telremex.Data.MySql.Columns
             {
                 MySqlSelectColumn value = null;
 
-                // The value comes from the component type: the aggregate's return component or the
-                // function's select column. Any other type gives null.
-                if (this.SqlComponent is Functions.Aggregate.MySqlAggregateFunction)
+                // The value comes from the component type: the column itself, the aggregate's
+                // return component or the function's select column. Any other type gives null.
+                if (this.SqlComponent is MySqlSelectColumn)
+                {
+                    value = this.SqlComponent as MySqlSelectColumn;
+                }
+                else if (this.SqlComponent is Functions.Aggregate.MySqlAggregateFunction)
                 {
                     IAggregateFunction f = this.SqlComponent as IAggregateFunction;
                     value = f.ReturnComponent as MySqlSelectColumn;
@@ -430,7 +534,7 @@ namespace Telremex.Data.MySql.Columns
                 {
                     Functions.User.MySqlScalarUserDefinedFunctionColumn f =
                         this.SqlComponent as Functions.User.MySqlScalarUserDefinedFunctionColumn;
-                    value = f.SelectColumn;
+                    value = f.ReturnColumn;
                 }
 
                 return value;

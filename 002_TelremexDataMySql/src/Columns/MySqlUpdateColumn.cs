@@ -17,7 +17,7 @@ namespace Telremex.Data.MySql.Columns
 		/// <summary>
 		/// SQL語法字串。
 		/// </summary>
-		private NotifyList<string> sqlSyntaxText;
+		private SqlTextBuilder sqlSyntaxText;
 
 		/// <summary>
 		/// 參數名稱。
@@ -189,7 +189,7 @@ namespace Telremex.Data.MySql.Columns
 				{
 					// The collection supplies the placeholder text and parameter values for this
 					// column, keyed by the name drawn in InitInstance.
-					commandData = ColumnCollections.GetCommandData(this, parameterName);
+					commandData = ColumnCollections.GetChildSqlData(this, parameterName);
 					sqlSyntaxText.Add("=");
 					sqlSyntaxText.Add(commandData.SqlText);
 				}
@@ -236,10 +236,10 @@ namespace Telremex.Data.MySql.Columns
 		/// </summary>
 		protected virtual void InitInstance()
 		{
-			sqlSyntaxText = new NotifyList<string>();
+			sqlSyntaxText = new SqlTextBuilder();
 			// A new parameter name per instance keeps placeholders distinct when several columns
 			// share one command.
-			parameterName = DataFactories.NewParameterName();
+			parameterName = UniqueNames.Parameter.Next();
 		}
 
 		#endregion

@@ -31,7 +31,7 @@ namespace Telremex.Data.MySql.Groups
 
         private ParameterCollection parameters;
 
-        private NotifyList<string> sqlList;
+        private SqlTextBuilder sqlList;
 
         /// <summary>
         /// GROUP BY 语句组件中包含的列组件集合
@@ -76,7 +76,7 @@ namespace Telremex.Data.MySql.Groups
         {
             this.commandGroupBy = new CommandData();
             this.commandHaving = new CommandData();
-            this.sqlList = new NotifyList<string>();
+            this.sqlList = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
 
             // currentTables must be set before the column collection is created, since that
@@ -133,7 +133,7 @@ namespace Telremex.Data.MySql.Groups
 
         protected override SqlComponentCollection GetSqlComponentCollection()
         {
-            return new SqlComponentCollection(this.Columns, this.Having);
+            return new SqlComponentCollection(new ISqlComponent[] { this.Columns, this.Having });
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Telremex.Data.MySql.Groups
                     if (this.Columns != null)
                     {
                         //不能有两个MySqlGroupBy.ColumnCollection实例。
-                        throw new SqlSyntaxErrorException("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.groupByColumns = component as ColumnCollection;
                     component.Site = this.CreateSqlSite(component);
@@ -210,7 +210,7 @@ namespace Telremex.Data.MySql.Groups
                     if (this.Having != null)
                     {
                         //不能有两个MySqlHaving实例。
-                        throw new SqlSyntaxErrorException("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                     this.currentHaving = component as MySqlHaving;
                     component.Site = this.CreateSqlSite(component);
@@ -220,7 +220,7 @@ namespace Telremex.Data.MySql.Groups
             else
             {
                 //该种类型的语句组件不能添加。
-                throw new SqlSyntaxErrorException("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     new Type[] { typeof(MySqlGroupBy.ColumnCollection), typeof(MySqlHaving) });
             }
         }
@@ -237,7 +237,7 @@ namespace Telremex.Data.MySql.Groups
                 if (component == this.Columns || component == this.Having)
                 {
                     //无法移除指定的语句项，没有包含在该语句组件中。
-                    throw new KeyNotFoundException(string.Format("无法移除指定的语句项，没有包含在该语句组件中。component：[{0}] {1}", component.GetType(), component.SqlComponentID));
+                    throw new KeyNotFoundException(string.Format("无法移除指定的语句项，没有包含在该语句组件中。component：[{0}]", component.GetType()));
                 }
             }
 
@@ -459,13 +459,13 @@ namespace Telremex.Data.MySql.Groups
                     {
                         if (this.SortOrder == SortOrder.Ascending)
                         {
-                            container.RegisterSql(this, base.SelectColumnName);
+                            container.RegisterSql(this, base.HostName);
                         }
                         else
                         {
                             // A descending column is written as its select name, a space and DESC,
                             // for example "name DESC".
-                            container.RegisterSql(this, string.Format("{0} {1}", base.SelectColumnName, this.GetOrder()));
+                            container.RegisterSql(this, string.Format("{0} {1}", base.HostName, this.GetOrder()));
                         }
                     }
                     result = true;
@@ -493,11 +493,22 @@ namespace Telremex.Data.MySql.Groups
             /// <summary>
             /// 表示列名组合成的字符串。
             /// </summary>
-            private NotifyList<string> columnList;
+            private SqlTextBuilder columnList;
 
             private MySqlSelectTableCollection currentTables;
 
             private ParameterCollection parameters;
+
+            /// <summary>
+            /// GROUP BY 语句使用的数据表集合（HAVING 条件据此查找列）
+            /// </summary>
+            internal MySqlSelectTableCollection Tables
+            {
+                get
+                {
+                    return this.currentTables;
+                }
+            }
 
             [EditorBrowsable(EditorBrowsableState.Advanced)]
             public ColumnComponent this[Column column]
@@ -518,7 +529,7 @@ namespace Telremex.Data.MySql.Groups
             public ColumnCollection(MySqlSelectTableCollection tables, ISqlContainer container)
             {
                 this.columnCollection = new MultiKeyValuePairCollection<Column, ContainerItem>();
-                this.columnList = new NotifyList<string>(",");
+                this.columnList = new SqlTextBuilder(",");
                 this.parameters = new ParameterCollection();
 
                 InitCurrentTables(tables);
@@ -654,11 +665,11 @@ namespace Telremex.Data.MySql.Groups
                     if (this.currentTables != null)
                     {
                         this.Clear();
-                        this.currentTables.CollectionChanged -=
+                        this.currentTables.FirstDataSchemaChanged -=
                             new NotifyCollectionChangedEventHandler(MySqlSelectTableCollection_CollectionChanged);
                     }
                     this.currentTables = tables;
-                    this.currentTables.CollectionChanged +=
+                    this.currentTables.FirstDataSchemaChanged +=
                         new NotifyCollectionChangedEventHandler(MySqlSelectTableCollection_CollectionChanged);
                     base.Changed = true;
                 }
@@ -679,7 +690,7 @@ namespace Telremex.Data.MySql.Groups
                 else
                 {
                     //该种类型的语句组件不能添加。
-                    throw new SqlSyntaxErrorException("component", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
 
                 // Every grouping column needs a ColumnSchema, which is the key in
@@ -707,7 +718,7 @@ namespace Telremex.Data.MySql.Groups
                 else
                 {
                     //初始化错误。
-                    throw new SqlCreateException("ColumnSchema", component);
+                    ExceptionHelper.ThrowInvalidComponent("ColumnSchema", component);
                 }
             }
 
@@ -736,7 +747,7 @@ namespace Telremex.Data.MySql.Groups
                         int index = 0;
                         NotifyCollectionChangedEventArgs newArgs =
                             new NotifyCollectionChangedEventArgs(action, null, index,
-                            new Column[] { (component as MySqlSelectColumn).ColumnSchema.Schema }, 0);
+                            new Column[] { (component as MySqlSelectColumn).ColumnSchema }, 0);
                         this.CollectionChanged(this, newArgs);
                     }
                     base.Changed = true;
@@ -886,9 +897,9 @@ namespace Telremex.Data.MySql.Groups
                     // Only Remove actions are handled. Every column schema of every removed table
                     // is gathered first, so each grouped column can be matched against them in one
                     // pass.
-                    foreach (KeyValuePair<object, MySqlSelectTableCollection.TableItem> oldItem in e.OldItems)
+                    foreach (KeyValuePair<object, MySqlSelectTableCollection.SelectTableData> oldItem in e.OldItems)
                     {
-                        foreach (Column item in oldItem.Value.Table.Columns.Schema)
+                        foreach (Column item in oldItem.Value.TableComponent.Columns.Schema)
                         {
                             removedColumns.Add(item);
                         }
@@ -903,7 +914,7 @@ namespace Telremex.Data.MySql.Groups
                         // while its Keys are being enumerated.
                         foreach (Column key in this.columnCollection.Keys)
                         {
-                            if (removedColumns.Contains(key.Schema))
+                            if (removedColumns.Contains(key))
                             {
                                 removeKeys.Add(key);
                             }

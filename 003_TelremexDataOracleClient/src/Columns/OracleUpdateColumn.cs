@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Telremex.Collections.Generic;
-using Telremex.ComponentModel;
 using Telremex.Data;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Tables;
@@ -18,7 +17,7 @@ namespace Telremex.Data.OracleClient.Columns
         /// Holds the SQL fragments for this column's assignment and is rebuilt from empty on each
         /// build, so earlier text never carries over.
         /// </summary>
-        internal SqlTextList queryText;
+        internal SqlTextBuilder queryText;
         #endregion
 
         #region Properties
@@ -125,9 +124,9 @@ namespace Telremex.Data.OracleClient.Columns
                 queryText.Add(VariableText);
 
                 if (ColumnCollection != null) {
-                    // Example: for column NAME this asks the collection for the value keyed
-                    // "\"NAME\"", giving text such as "NAME"=:p1.
-                    commandData = ColumnCollection.GetValue(this, queryNameAsString);
+                    // Example: for column NAME this asks the collection for the value under a
+                    // fresh parameter name, giving text such as "NAME"=:p1.
+                    commandData = ColumnCollection.GetChildSqlData(this, null);
 
                     // Add "=" here
                     queryText.Add("=");
@@ -160,15 +159,15 @@ namespace Telremex.Data.OracleClient.Columns
 
         protected override void InitFromColumnSchema()
         {
-            if (columnSchema != null)
+            if (ColumnSchema != null)
             {
                 // Schema names are kept in upper case.
-                schemaName = ((FieldBase)columnSchema).Name.ToUpper();
+                _name = ((FieldBase)ColumnSchema).Name.ToUpper();
             }
             else
             {
                 // No schema means an empty schema name, not null.
-                schemaName = string.Empty;
+                _name = string.Empty;
             }
         }
         #endregion
@@ -179,7 +178,7 @@ namespace Telremex.Data.OracleClient.Columns
         /// </summary>
 		protected virtual void InitInstance()
         {
-			queryText = new SqlTextList();
+			queryText = new SqlTextBuilder();
 			// Set once here from the name known at this point; a later SetName does not update it.
 			queryNameAsString = "\"" + Name + "\"";
         }

@@ -16,7 +16,7 @@ namespace Telremex.Data.OracleClient.Columns {
     /// </summary>
     public class OracleUpdateColumnCollection : UpdateColumnCollection {
         private MultiKeyValuePairCollection<Column, ContainerItem> components;
-        private NotifyList<string> sqlText;
+        private SqlTextBuilder sqlText;
         private ParameterCollection parameterCollection;
         private OracleUpdateTable table;
 
@@ -46,19 +46,19 @@ namespace Telremex.Data.OracleClient.Columns {
         /// </summary>
         public override void Add(Column column) {
             if (column == null) {
-                throw ClientUtils.ArgumentNull("column");
+                ExceptionHelper.ThrowArgumentNull("column");
             }
             if (column.ReadOnly) {
-                throw ClientUtils.ReadOnlyField("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
             if (this.components.Contains(column)) {
-                throw ClientUtils.ExistKey("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
             OracleUpdateColumn c = null;
             try {
                 c = this.table.Columns[column];
             } catch {
-                throw ClientUtils.TableColumnError("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
             // The new column registers itself into this collection, so no explicit add is done
             // here.
@@ -73,7 +73,7 @@ namespace Telremex.Data.OracleClient.Columns {
                     try {
                         c = this.table.Columns[column];
                     } catch {
-                        throw ClientUtils.TableColumnError("columns", column.Name);
+                        ExceptionHelper.ThrowInvalidColumn("columns", column.Name);
                     }
                     new OracleUpdateColumn(c, this, true);
                 }
@@ -161,7 +161,7 @@ namespace Telremex.Data.OracleClient.Columns {
                 item = new ContainerItem();
                 item.SqlComponent = component;
             } else {
-                throw ClientUtils.ArgumentInvalid("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
             if (column != null) {
                 if (!this.components.Contains(column)) {
@@ -172,10 +172,10 @@ namespace Telremex.Data.OracleClient.Columns {
                     this.components.AddRefKey(column, component);
                     this.Changed = true;
                 } else {
-                    throw ClientUtils.ArgumentInvalid("component");
+                    ExceptionHelper.ThrowInvalidComponent("component", null);
                 }
             } else {
-                throw ClientUtils.ArgumentInvalid("ColumnSchema", component);
+                ExceptionHelper.ThrowInvalidComponent("ColumnSchema", component);
             }
         }
 
@@ -272,7 +272,7 @@ namespace Telremex.Data.OracleClient.Columns {
         protected virtual void InitInstance() {
             this.components = new MultiKeyValuePairCollection<Column, ContainerItem>();
             // Entries are joined with commas when the list is turned into text.
-            this.sqlText = new NotifyList<string>(",");
+            this.sqlText = new SqlTextBuilder(",");
             this.parameterCollection = new ParameterCollection();
         }
 

@@ -17,7 +17,7 @@ namespace Telremex.Data.OracleClient.Functions
 		private CommandData orderbyCmdData;
 		private Telremex.Data.OracleClient.Tables.OracleSelectTableCollection selectTables;
 		private ParameterCollection cmdParams;
-		private SqlStatementList sqlStatement;
+		private SqlTextBuilder sqlStatement;
 		private bool buildPartitionBy = true;
 		private bool buildOrderBy = true;
 
@@ -180,7 +180,7 @@ namespace Telremex.Data.OracleClient.Functions
 		{
 			partitionbyCmdData = new CommandData();
 			orderbyCmdData = new CommandData();
-			sqlStatement = new SqlStatementList();
+			sqlStatement = new SqlTextBuilder();
 			cmdParams = new ParameterCollection();
 		}
 
@@ -244,7 +244,7 @@ namespace Telremex.Data.OracleClient.Functions
 				}
 			}
 			else
-				SqlExceptions.Current.Component.ThrowInvalidComponent("component", this, new Type[] { typeof(OracleOverPartitionBy), typeof(OracleOverOrderBy) });
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleOverPartitionBy), typeof(OracleOverOrderBy) });
 		}
 
 		/// <summary>
@@ -361,15 +361,15 @@ namespace Telremex.Data.OracleClient.Functions
 				cmdParams.Clear();
 				if (CanBuild)
 				{
-					// A disabled partition part counts as success so the order part can still
+					// A disabled or absent partition part counts as success so the order part can still
 					// build on its own.
-					if (PartitionByBuildStatus)
+					if (PartitionByBuildStatus && partitionby != null)
 						isSucceeded = ((ISqlComponent)partitionby).SqlBuilder();
 					else
 						isSucceeded = true;
 					// This else also runs when the partition build failed, so a failed partition
 					// build with the order part enabled still ends with isSucceeded set to true.
-					if (OrderByBuildStatus && isSucceeded != false)
+					if (OrderByBuildStatus && orderby != null && isSucceeded != false)
 						isSucceeded = ((ISqlComponent)orderby).SqlBuilder();
 					else
 						isSucceeded = true;

@@ -32,7 +32,7 @@ namespace Telremex.Data.OracleClient.Relations
         private CommandData _sqlInnerJoin = new CommandData();
         private OracleJoinOn _onComponent;
         private CommandData _sqlJoinOn = new CommandData();
-        private SqlTextList _joinContainer = new SqlTextList();
+        private SqlTextBuilder _joinContainer = new SqlTextBuilder();
         private ParameterCollection _parContainer = new ParameterCollection();
         private OracleSelectTableCollection _oracleContainer;
         #endregion
@@ -104,7 +104,7 @@ namespace Telremex.Data.OracleClient.Relations
             this._oracleContainer = container as OracleSelectTableCollection;
             if (_oracleContainer != null)
             {
-                _onComponent.TableCollection = _oracleContainer;
+                _onComponent.Tables = _oracleContainer;
             }
         }
 
@@ -177,7 +177,7 @@ namespace Telremex.Data.OracleClient.Relations
                 // Table functions reload their schema once an Oracle table collection is known.
                 if (this._tableComponent is OracleTableUserDefinedFunction)
                 {
-                    ((OracleTableUserDefinedFunction)this._tableComponent).RefreshDataSchema();
+                    ((OracleTableUserDefinedFunction)this._tableComponent).AnalyticItemColumn();
                 }
             }
         }
@@ -207,7 +207,7 @@ namespace Telremex.Data.OracleClient.Relations
                     if (this.GetSqlSite() != null)
                     {
                         ISqlMapper mapper = this.GetSqlSite().Mapper;
-                        this.GetDataFactory().TableFactory.CreateTableForm(this._innerJoinComponent.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+                        this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus(this._innerJoinComponent.DataSchema, mapper.ProviderName, mapper.ConnectionString);
                     }
                     arg.NewChildComponent = this._tableComponent;
                     arg.NewValue = this._innerJoinComponent.DataSchema;
@@ -230,7 +230,7 @@ namespace Telremex.Data.OracleClient.Relations
                     component.Site = this.CreateSqlSite(component);
                     // The join's table is the function's result table, which can be null, hence
                     // the null check below.
-                    this._innerJoinComponent = od.ResultTable;
+                    this._innerJoinComponent = od.PlaceHold_Table;
                     arg.NewChildComponent = this._tableComponent;
                     arg.NewValue = this._innerJoinComponent == null ? null : this._innerJoinComponent.DataSchema;
                     this.SetChanged(true, arg);
@@ -241,14 +241,14 @@ namespace Telremex.Data.OracleClient.Relations
                 if (component != this._onComponent)
                 {
                     this._onComponent = component as OracleJoinOn;
-                    this._onComponent.Site = this.CreateSqlSite(this._onComponent);
+                    ((ISqlComponent)this._onComponent).Site = this.CreateSqlSite(this._onComponent);
                     this.Changed = true;
                 }
             }
             else
             {
                 // Any other child type is rejected with the list of accepted types.
-                ExceptionProvider.Arguments.ThrowInvalidChildComponent("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                                           new Type[] { typeof(OracleSelectTable),
                                           typeof(OracleTableUserDefinedFunction),
                                           typeof(OracleJoinOn) });
@@ -372,7 +372,7 @@ namespace Telremex.Data.OracleClient.Relations
                     componentBuildFlag = this._tableComponent.SqlBuilder();
                     if (componentBuildFlag)
                     {
-                        componentBuildFlag = this._onComponent.SqlBuilder();
+                        componentBuildFlag = ((ISqlComponent)this._onComponent).SqlBuilder();
                     }
                     if (componentBuildFlag)
                     {
@@ -417,7 +417,7 @@ namespace Telremex.Data.OracleClient.Relations
         {
             this._sqlInnerJoin = new CommandData();
             this._sqlJoinOn = new CommandData();
-            this._joinContainer = new SqlTextList();
+            this._joinContainer = new SqlTextBuilder();
             this._parContainer = new ParameterCollection();
         }
 
@@ -427,7 +427,7 @@ namespace Telremex.Data.OracleClient.Relations
             // join without a condition.
             if (!this._onComponent.IsActive)
             {
-                ExceptionProvider.SqlBuilder.ThrowSqlNotActive();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
         }
         #endregion

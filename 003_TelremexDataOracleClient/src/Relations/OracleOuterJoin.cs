@@ -51,7 +51,7 @@ namespace Telremex.Data.OracleClient.Relations
 		private CommandData insertSql_ = null;
 		private string joinType_ = string.Empty;
 		private ParameterCollection insertParameters_ = null;
-		private NotifyList<string> insertSqlList_ = null;
+		private SqlTextBuilder insertSqlList_ = null;
 		private OracleSelectTableCollection tables_ = null;
 
 		/// <summary>
@@ -139,13 +139,13 @@ namespace Telremex.Data.OracleClient.Relations
 			{
 				switch (joinType)
 				{
-					case OuterJoinType.LeftOuterJoin:
+					case OuterJoinType.Left:
 						joinType_ = "LEFT OUTER JOIN";
 						break;
-					case OuterJoinType.RightOuterJoin:
+					case OuterJoinType.Right:
 						joinType_ = "RIGHT OUTER JOIN";
 						break;
-					case OuterJoinType.FullOuterJoin:
+					case OuterJoinType.Full:
 						joinType_ = "FULL OUTER JOIN";
 						break;
 				}
@@ -183,7 +183,7 @@ namespace Telremex.Data.OracleClient.Relations
 			{
 				if (dataSchemaComponent_ is OracleTableUserDefinedFunction)
 				{
-					((OracleTableUserDefinedFunction)dataSchemaComponent_).UpdateDataType();
+					((OracleTableUserDefinedFunction)dataSchemaComponent_).AnalyticItemColumn();
 				}
 			}
 		}
@@ -215,7 +215,7 @@ namespace Telremex.Data.OracleClient.Relations
 						ISqlMapper mapper = GetSqlSite().Mapper;
 						// Registers the table schema with the mapper's provider and connection,
 						// but only when this join is already sited.
-						GetDataFactory().TableFactory.SetTable(tableComponent_.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+						GetDataFactory().TableFactory.UpdateRelatedTablesStatus(tableComponent_.DataSchema, mapper.ProviderName, mapper.ConnectionString);
 					}
 					arg.NewChildComponent = dataSchemaComponent_;
 					arg.NewValue = tableComponent_.DataSchema;
@@ -238,7 +238,7 @@ namespace Telremex.Data.OracleClient.Relations
 					component.Site = CreateSqlSite(component);
 					// A function may expose no table component, so the new schema value can be
 					// null.
-					tableComponent_ = udf.TableComponent;
+					tableComponent_ = udf.PlaceHold_Table;
 					arg.NewChildComponent = dataSchemaComponent_;
 					arg.NewValue = tableComponent_ == null ? null : tableComponent_.DataSchema;
 					SetChanged(true, arg);
@@ -249,16 +249,15 @@ namespace Telremex.Data.OracleClient.Relations
 				if (component != onComponent_)
 				{
 					onComponent_ = component as OracleJoinOn;
-					onComponent_.Site = CreateSqlSite(onComponent_);
+					((ISqlComponent)onComponent_).Site = CreateSqlSite(onComponent_);
 					Changed = true;
 				}
 			}
 			else
 			{
-				ComponentErrorReporter reporter = SqlErrorServices.Current.ComponentErrors;
 				string parameterName = "component";
 				Type[] allowedTypes = { typeof(OracleSelectTable), typeof(OracleTableUserDefinedFunction), typeof(OracleJoinOn) };
-				reporter.ThrowIllegalComponent(parameterName, this, allowedTypes);
+				ExceptionHelper.ThrowInvalidComponentType(parameterName, this, allowedTypes);
 			}
 		}
 
@@ -369,7 +368,7 @@ namespace Telremex.Data.OracleClient.Relations
 				ISqlContainer root = GetSqlContainer();
 				insertSqlList_.Clear();
 				insertParameters_.Clear();
-				SqlComponentBuilder();
+				SqlBuilder();
 				// With no joined side or no ON condition, nothing is registered and the result is
 				// false.
 				if (dataSchemaComponent_ != null && onComponent_ != null)
@@ -377,7 +376,7 @@ namespace Telremex.Data.OracleClient.Relations
 					response = dataSchemaComponent_.SqlBuilder();
 					if (response)
 					{
-						response = onComponent_.SqlBuilder();
+						response = ((ISqlComponent)onComponent_).SqlBuilder();
 					}
 					if (response)
 					{
@@ -420,7 +419,7 @@ namespace Telremex.Data.OracleClient.Relations
 		{
 			comparisonSql_ = new CommandData();
 			insertSql_ = new CommandData();
-			insertSqlList_ = new SqlTextList();
+			insertSqlList_ = new SqlTextBuilder();
 			insertParameters_ = new ParameterCollection();
 		}
 
@@ -428,11 +427,11 @@ namespace Telremex.Data.OracleClient.Relations
 		/// An inactive ON condition is reported through the condition error service before the join
 		/// is built.
 		/// </summary>
-		private void SqlComponentBuilder()
+		private void SqlBuilder()
 		{
 			if (!onComponent_.IsActive)
 			{
-				SqlErrorServices.Current.ConditionErrors.ReportInactiveCondition();
+				ExceptionHelper.ThrowInvalidCondition();
 			}
 		}
 	}

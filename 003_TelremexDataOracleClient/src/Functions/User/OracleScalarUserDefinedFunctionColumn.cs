@@ -105,8 +105,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             {
                 // Only a parameter collection or a return component can be held. Anything else
                 // throws.
-                ExceptionHelper.Sql.ThrowInvalidComponent(
-                    this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     new Type[] { typeof(ParameterCollectionComponent), typeof(ReturnComponent) });
             }
         }
@@ -174,14 +173,14 @@ namespace Telremex.Data.OracleClient.Functions.User
 
         #endregion SQL Methods Overrides
 
-        #region SqlBuilder Methods Overrides
+        #region SqlTextBuilder Methods Overrides
 
         protected override bool ComponentSqlBuilder()
         {
             bool build = false;
             if (this.Changed)
             {
-                #region SqlBuilder
+                #region SqlTextBuilder
 
                 ISqlContainer container = this.GetSqlContainer();
                 ISqlComponent component;
@@ -202,7 +201,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                     this.builder.Add("AS");
                     // A return component must be present here, because ColumnReturn is null
                     // otherwise.
-                    this.builder.Add(this.ColumnReturn.SqlAlias);
+                    this.builder.Add(this.ColumnReturn.SqlAliasName);
 
                     // With no container the text is still built but never passed on, and Changed
                     // is cleared all the same.
@@ -215,7 +214,7 @@ namespace Telremex.Data.OracleClient.Functions.User
 
                 // Changed
                 this.Changed = false;
-                #endregion SqlBuilder
+                #endregion SqlTextBuilder
             }
             else
             {
@@ -227,35 +226,35 @@ namespace Telremex.Data.OracleClient.Functions.User
             return build;
         }
 
-        #endregion SqlBuilder Methods Overrides
+        #endregion SqlTextBuilder Methods Overrides
         #endregion Methods Overrides
 
         #region Other Virtual Methods
         
-        #region SqlBuilder Methods Virtual Methods
+        #region SqlTextBuilder Methods Virtual Methods
         
         protected virtual void CreateReturnComponent()
         {
             ReturnComponent component = new ReturnComponent(this.GetReturn().Column, this);
         }
 
-        #endregion SqlBuilder Methods Virtual Methods
+        #endregion SqlTextBuilder Methods Virtual Methods
         #endregion Other Virtual Methods
 
         #region Methods Virtual Methods
         protected override void InitDataEntityName()
         {
-            if (this.DataSchema == null) { this.dataEntityName = string.Empty; return; }
+            if (this.DataSchema == null) { this.name = string.Empty; return; }
             // Oracle keeps unquoted identifiers in upper case, hence ToUpper. A null schema gives
             // an empty name.
-            this.dataEntityName = ((DataEntityFactoryBase)this.GetDataFactory().TableFactory).GetDataEntityName(DataSchema).ToUpper();
+            this.name = ((DataEntityFactoryBase)this.GetDataFactory().TableFactory).GetDataEntityName(DataSchema).ToUpper();
         }
 
         protected override void InitInstance()
         {
             base.InitInstance();
             this.commandData = new CommandData();
-            this.builder = new SqlTokenList();
+            this.builder = new SqlTextBuilder();
         }
 
         protected override void InitParameters()
@@ -303,7 +302,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             /// The schema alias wins. Otherwise the name gets the unique id appended, so a column
             /// "TOTAL" with UniqueID 7 becomes "TOTAL_7".
             /// </summary>
-            internal override string InitUniqueName()
+            internal override string GetAliasName()
             {
                 if (this.ColumnSchema != null && !string.IsNullOrEmpty(this.ColumnSchema.AliasName))
                 {
@@ -348,10 +347,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                 // item is added.
                 if (item.ParameterDirection != ParameterDirection.Input)
                 {
-                    ExceptionHelper.Parameter.ThrowInvalidDirection(
-                        "item",
-                        this.GetSqlContainer(),
-                        ParameterDirection.Input);
+                    ExceptionHelper.ThrowInvalidPropertyValue("item", "ParameterDirection", item.ParameterDirection, ParameterDirection.Input);
                 }
 
                 base.Add(item);
@@ -371,7 +367,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                         Column column = param.Value as Column;
                         // The column is bound to whatever component the owner's tables hold for
                         // the column's data schema.
-                        ISqlComponent component = udf.Tables.SchemaTables[column.DataSchema].Component;
+                        ISqlComponent component = udf.Tables[column.DataSchema];
 
                         if (component is SelectExpression)
                         {
@@ -389,7 +385,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                         }
                         else
                         {
-                            ExceptionHelper.Sql.ThrowColumnNotFound(column.Name);
+                            ExceptionHelper.ThrowColumnNotFound(column.Name);
                         }
                     }
                     else
@@ -411,7 +407,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                             if (udf != null)
                             {
                                 // The aggregate is given the owner's tables as its GroupByTable.
-                                component.GroupByTable = this.OwnerUDF.Tables;
+                                component.Tables = this.OwnerUDF.Tables;
                             }
 
                             return component;
@@ -445,7 +441,7 @@ namespace Telremex.Data.OracleClient.Functions.User
         #region Fields
         private CommandData commandData;
         private ReturnComponent returnComponent;
-        private SqlTokenList builder;
+        private SqlTextBuilder builder;
         private ParameterCollectionComponent parameterCollection;
         #endregion Fields
     }
