@@ -97,6 +97,23 @@ namespace Telremex.Data.OracleClient.Tests
             SqlRecorder r = SqlRecorder.Build(ntile);
             Assert.Equal("NTILE(:p) OVER ( ORDER BY \"T\".\"AMOUNT\" ASC ) AS \"NTILE.NTILE#\"", r.Shape);
             r.AssertParameters(4u);
+
+            OracleRankFunction rank = new OracleRankFunction(select.Tables, null);
+            rank.Over.Order.By(m.Amount, SortOrder.Descending);
+            Assert.Equal("RANK() OVER ( ORDER BY \"T\".\"AMOUNT\" DESC ) AS \"RANK.RANK#\"", SqlRecorder.Build(rank).Shape);
+
+            OracleDenseRankFunction denseRank = new OracleDenseRankFunction(select.Tables, null);
+            denseRank.Over.Partition.By(m.CustomerId);
+            denseRank.Over.Order.By(m.Amount, SortOrder.Ascending);
+            Assert.Equal("DENSE_RANK() OVER ( PARTITION BY \"T\".\"CUSTOMERID\" ORDER BY \"T\".\"AMOUNT\" ASC ) AS \"DENSE_RANK.DENSE_RANK#\"",
+                SqlRecorder.Build(denseRank).Shape);
+
+            // Hypothetical rank of the value 500 among the amounts: RANK(500) WITHIN GROUP (ORDER BY amount).
+            OracleRankFunction hypothetical = new OracleRankFunction(select.Tables, null, 500m);
+            hypothetical.WithinGroup.Order.By(m.Amount, SortOrder.Ascending);
+            r = SqlRecorder.Build(hypothetical);
+            Assert.Equal("RANK((:p)) WITHIN GROUP ( ORDER BY \"T\".\"AMOUNT\" ASC ) AS \"RANK.RANK#\"", r.Shape);
+            r.AssertParameters(500m);
         }
 
         [Fact]

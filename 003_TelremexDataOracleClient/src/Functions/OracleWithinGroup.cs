@@ -32,7 +32,7 @@ namespace Telremex.Data.OracleClient.Functions
 
         internal bool HasParameter
         {
-            get { return order.HasParameter; }
+            get { return order.IsBuilded; }
         }
         
         /// <summary>

@@ -148,14 +148,14 @@ namespace Telremex.Data.OracleClient.Functions
 				if (Changed)
 				{
 					ISqlContainer cont = GetSqlContainer();
-					SqlPool.Clear();
+					mSqlParts.Clear();
 					// Order matters: the column text comes first and the direction second, as in
 					// "col ASC".
-					SqlPool.Add(ColumnSql);
-					SqlPool.Add(GetSortOrderString());
+					mSqlParts.Add(QualifiedName);
+					mSqlParts.Add(GetSortOrderString());
 					if (cont != null)
 					{
-						cont.RegisterSql(this, SqlPool.ToString());
+						cont.RegisterSql(this, mSqlParts.ToString());
 					}
 					result = true;
 					// The flag is reset only after the SQL is registered, so the next build reuses
@@ -254,7 +254,7 @@ namespace Telremex.Data.OracleClient.Functions
 				// column.
 				if (InnerCollection.Contains(column))
 				{
-					throw new DataActionException(Resources.GetString(SqlResource.ColumnAlreadyExists, "column"));
+					throw new SqlObjectException(Resources.GetString(SqlResource.ColumnAlreadyExists, "column"));
 				}
 				// The component is never stored here; its constructor is expected to register
 				// itself with this collection as its container, which reaches AddComponent below.
@@ -290,7 +290,7 @@ namespace Telremex.Data.OracleClient.Functions
 				}
 				else
 				{
-					throw new DataActionException(Resources.GetString(SqlResource.Unexpected, "component"));
+					throw new SqlObjectException(Resources.GetString(SqlResource.Unexpected, "component"));
 				}
 				component.Site = this.CreateSqlSite(component);
 				Changed = true;
@@ -307,7 +307,7 @@ namespace Telremex.Data.OracleClient.Functions
 				}
 				catch
 				{
-					throw new DataActionException(Resources.GetString(SqlResource.TableNotFound, ((FieldBase)column).Name));
+					throw new SqlObjectException(Resources.GetString(SqlResource.TableNotFound, ((FieldBase)column).Name));
 				}
 				return table;
 			}
@@ -390,7 +390,7 @@ namespace Telremex.Data.OracleClient.Functions
 				{
 					if (this._columns != null)
 					{
-						throw new DataActionException(Resources.GetString(SqlResource.Unexpected, "component"));
+						throw new SqlObjectException(Resources.GetString(SqlResource.Unexpected, "component"));
 					}
 					this._columns = component as ColumnCollection;
 					component.Site = this.CreateSqlSite(component);
@@ -399,7 +399,7 @@ namespace Telremex.Data.OracleClient.Functions
 			}
 			else
 			{
-				throw new DataActionException(Resources.GetString(SqlResource.Unexpected, "component"));
+				throw new SqlObjectException(Resources.GetString(SqlResource.Unexpected, "component"));
 			}
 		}
 

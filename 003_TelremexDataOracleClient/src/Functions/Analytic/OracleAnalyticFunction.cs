@@ -19,7 +19,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
     {
         internal string _name = string.Empty;
         internal object _param;
-        private OracleSelectTableCollection _tables;
+        internal OracleSelectTableCollection _tables;
         internal CommandData _orderComponent;
 
         internal ISqlComponent _parameter;

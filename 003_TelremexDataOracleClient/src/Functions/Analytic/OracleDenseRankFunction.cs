@@ -50,7 +50,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
             // The group component is created lazily on first access.
             if (this._parameterCollectionComponent == null)
             {
-                CreateOverComponent();
+                new OracleWithinGroup(this._tables, this);
             }
             return _parameterCollectionComponent;
         }
@@ -61,6 +61,14 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
             if (component is OracleValueComponent || component is OracleSelectColumn)
             {
                 base.AddComponent(component);
+                return;
+            }
+            // The value list of the WITHIN GROUP form takes the parameter place.
+            if (component is ParameterCollectionComponent)
+            {
+                this._parameter = component;
+                component.Site = this.CreateSqlSite(component);
+                base.Changed = true;
                 return;
             }
             if (component is OracleOver)
@@ -76,7 +84,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
             {
                 // The WITHIN GROUP and OVER by-expression forms exclude each other, so adding a
                 // group drops any by-expressions first.
-                RemoveComponent(this._byExpressionsComponent);
+                RemoveComponent(this._overComponent);
                 if (component == _parameterCollectionComponent)
                 {
                     // When the same group is added again, it is only re-sited if it has no site or
@@ -109,8 +117,8 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
         protected override bool ContainsComponent(ISqlComponent component)
         {
             return component != null
-                && (this._valuesComponent == component
-                    || component == this._byExpressionsComponent
+                && (this._parameter == component
+                    || component == this._overComponent
                     || component == this._parameterCollectionComponent
                     || this._overComponent == component);
         }
@@ -122,13 +130,13 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
             {
                 // The values and OVER components are fixed parts of the function. Trying to remove
                 // either one throws instead of returning false.
-                if (this._valuesComponent == component || this._overComponent == component)
+                if (this._parameter == component || this._overComponent == component)
                 {
                     ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
-                else if (this._byExpressionsComponent == component)
+                else if (this._overComponent == component)
                 {
-                    this._byExpressionsComponent = null;
+                    this._overComponent = null;
                     removed = true;
                 }
                 else if (this._parameterCollectionComponent == component)
@@ -201,10 +209,10 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                 ISqlContainer container = this.GetSqlContainer();
                 Validation();
                 // Both lists are cleared because every rebuild starts from scratch.
-                _compiledComponents.Clear(); _preParameters.Clear();
-                if (this._valuesComponent != null)
+                _valueList.Clear(); _parameters.Clear();
+                if (this._parameter != null)
                 {
-                    success = this._valuesComponent.SqlBuilder();
+                    success = this._parameter.SqlBuilder();
                 }
                 else
                 {
@@ -215,9 +223,9 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                 {
                     // Only one of the two forms is built. By-expressions win when both are set,
                     // which matches the order Validation checks them in.
-                    if (this._byExpressionsComponent != null)
+                    if (this._overComponent != null)
                     {
-                        success = ((ISqlComponent)this._byExpressionsComponent).SqlBuilder();
+                        success = ((ISqlComponent)this._overComponent).SqlBuilder();
                     }
                     else if (this._parameterCollectionComponent !=  null)
                     {
@@ -227,35 +235,37 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
                 if (success)
                 {
-                    success = ((ISqlComponent)this._overComponent).SqlBuilder();
+                    success = ((ISqlComponent)this._returnComponent).SqlBuilder();
                 }
 
                 if (success)
                 {
                     // With no argument SQL the output is "DENSE_RANK()". Otherwise the argument
                     // text goes inside the parentheses.
-                    if (string.IsNullOrEmpty(this._parameterCommand.SqlText))
+                    if (string.IsNullOrEmpty(this._orderComponent.SqlText))
                     {
-                        _compiledComponents.Add(this.FunctionName + "()");
+                        _valueList.Add(this._name + "()");
                     }
                     else
                     {
-                        _compiledComponents.Add(this.FunctionName + "(" + this._parameterCommand.SqlText + ")");
+                        _valueList.Add(this._name + "(" + this._orderComponent.SqlText + ")");
                     }
                     // The text goes function, OVER clause, AS, alias. The parameters below are
                     // added in the same order, so their positions follow the text.
-                    _compiledComponents.Add(this._overCommand.SqlText);
-                    _compiledComponents.Add("AS");
-                    _compiledComponents.Add(base.FunctionAlias.SqlText);
+                    _valueList.Add(this._overCommand.SqlText);
+                    _valueList.Add(this._innerCommand.SqlText);
+                    _valueList.Add("AS");
+                    _valueList.Add(base._returnCommand.SqlText);
 
-                    _preParameters.AddRange(this._parameterCommand.Parameters);
-                    _preParameters.AddRange(this._overCommand.Parameters);
-                    _preParameters.AddRange(base.FunctionAlias.Parameters);
+                    _parameters.AddRange(this._orderComponent.Parameters);
+                    _parameters.AddRange(this._overCommand.Parameters);
+                    _parameters.AddRange(this._innerCommand.Parameters);
+                    _parameters.AddRange(base._returnCommand.Parameters);
 
                     if (container != null)
                     {
-                        container.RegisterSql(this, _compiledComponents.ToString());
-                        container.RegisterParameter(this, _preParameters.ToArray());
+                        container.RegisterSql(this, _valueList.ToString());
+                        container.RegisterParameter(this, _parameters.ToArray());
                     }
                 }
                 base.Changed = false;
@@ -269,11 +279,11 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
         protected override void CreateParameterComponents()
         {
-            if (this._parameters != null)
+            if (this._param != null)
             {
                 // The constructor attaches the component to this container itself, so the
                 // reference is not kept here.
-                new OracleDenseRankFunction.ParameterCollectionComponent(this, this._parameters);
+                new OracleDenseRankFunction.ParameterCollectionComponent(this, (object[])this._param);
             }
         }
 
@@ -287,10 +297,10 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
         protected override void Validation()
         {
-            if (this._byExpressionsComponent != null)
+            if (this._overComponent != null)
             {
                 // The OVER form needs an ORDER BY inside OVER, or there is no ordering to rank by.
-                if (!this.Over.HasOrderBy)
+                if (!this.Over.OrderByBuilded)
                 {
                     ExceptionHelper.ThrowInvalidComponent("Over", this);
                 }
@@ -301,7 +311,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                 // ParameterCollectionComponent, the group must have an ORDER BY, and there must be
                 // exactly one ordered column per value. For example, DENSE_RANK(1000, 500) needs
                 // ORDER BY with two columns. Any other case throws.
-                if (!(this._valuesComponent is ParameterCollectionComponent) || !this._parameterCollectionComponent.IsOrdered || ((IColumnCollection)this._parameterCollectionComponent.Order.Columns).Count != ((ParameterCollectionComponent)this._valuesComponent).Length)
+                if (!(this._parameter is ParameterCollectionComponent) || !this._parameterCollectionComponent.HasParameter || ((IColumnCollection)this._parameterCollectionComponent.Order.Columns).Count != ((ParameterCollectionComponent)this._parameter).Length)
                 {
                     ExceptionHelper.ThrowInvalidComponent("WithinGroup", this);
                 }
@@ -442,7 +452,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                 {
                     for (int i = _parameterNames.Count; i <= _values.Length; i++)
                     {
-                        _parameterNames.Add(DataFactories.CreateParameterName());
+                        _parameterNames.Add(UniqueNames.Parameter.Next());
                     }
                 }
             }

@@ -50,7 +50,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 		{
 			if (_group == null)
 			{
-				CreateOverComponent();
+				new OracleWithinGroup(_tables, this);
 			}
 
 			return _group;
@@ -67,6 +67,13 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			{
 				base.AddComponent(component);
 			}
+			else if (component is ParameterCollectionComponent)
+			{
+				// The value list of the WITHIN GROUP form takes the parameter place.
+				_parameter = component;
+				component.Site = CreateSqlSite(component);
+				Changed = true;
+			}
 			else if (component is OracleOver)
 			{
 				// OVER and WITHIN GROUP exclude each other. Adding one removes the other.
@@ -81,7 +88,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			else if (component is OracleWithinGroup)
 			{
 				// Adding WITHIN GROUP removes any OVER first, for the same reason.
-				RemoveComponent(_over);
+				RemoveComponent(_overComponent);
 
 				if (component != _group)
 				{
@@ -103,7 +110,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			}
 			else
 			{
-				ExceptionHelper.Instance.Component.ThrowTypeNotSupported("component", this, new Type[]
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[]
 				{
 					typeof(OracleValueComponent),
 					typeof(OracleOver),
@@ -120,10 +127,10 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 		protected override bool ContainsComponent(ISqlComponent component)
 		{
 			return component != null &&
-				(_values == component ||
-				_over == component ||
+				(_parameter == component ||
+				_overComponent == component ||
 				_group == component ||
-				_alias == component);
+				_returnComponent == component);
 		}
 
 		#endregion
@@ -136,16 +143,16 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
 			if (component != null)
 			{
-				if (_values == component ||
-					_alias == component)
+				if (_parameter == component ||
+					_returnComponent == component)
 				{
 					// The value list and the alias are fixed parts of the function and can never
 					// be removed.
 					ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 				}
-				else if (_over == component)
+				else if (_overComponent == component)
 				{
-					_over = null;
+					_overComponent = null;
 
 					success = true;
 				}
@@ -243,13 +250,13 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				// previously built SQL and parameters in place.
 				Validation();
 
-				_sqlData.Clear();
-				_sqlDataParameter.Clear();
+				_valueList.Clear();
+				_parameters.Clear();
 
 				//组分值
-				if (_values != null)
+				if (_parameter != null)
 				{
-					success = _values.SqlBuilder();
+					success = _parameter.SqlBuilder();
 				}
 				else
 				{
@@ -259,9 +266,9 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				//组Over
 				if (success)
 				{
-					if (_over != null)
+					if (_overComponent != null)
 					{
-						success = ((ISqlComponent)_over).SqlBuilder();
+						success = ((ISqlComponent)_overComponent).SqlBuilder();
 					}
 					else if (_group != null)
 					{
@@ -272,44 +279,46 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				//组别名
 				if (success)
 				{
-					success = ((ISqlComponent)_alias).SqlBuilder();
+					success = ((ISqlComponent)_returnComponent).SqlBuilder();
 				}
 
 				//添加当前组件Sql
 				if (success)
 				{
 					//添加Rank函数
-					if (string.IsNullOrEmpty(_valueData.SqlText))
+					if (string.IsNullOrEmpty(_orderComponent.SqlText))
 					{
-						_sqlData.Add(_functionName +
+						_valueList.Add(_name +
 							SqlKeyword.OPEN_PARENTHESIS +
 							SqlKeyword.CLOSE_PARENTHESIS);
 					}
 					else
 					{
-						_sqlData.Add(_functionName +
+						_valueList.Add(_name +
 							SqlKeyword.OPEN_PARENTHESIS +
-							_valueData.SqlText +
+							_orderComponent.SqlText +
 							SqlKeyword.CLOSE_PARENTHESIS);
 					}
 
 					//添加工作组Sql
-					_sqlData.Add(_overData.SqlText);
+					_valueList.Add(_overCommand.SqlText);
+					_valueList.Add(_parameterData.SqlText);
 
 					//添加别名Sql
-					_sqlData.Add(SqlKeyword.AS);
-					_sqlData.Add(_aliasData.SqlText);
+					_valueList.Add(SqlKeyword.AS);
+					_valueList.Add(_returnCommand.SqlText);
 
 					//添加参数
-					_sqlDataParameter.AddRange(_valueData.Parameters);
-					_sqlDataParameter.AddRange(_overData.Parameters);
-					_sqlDataParameter.AddRange(_aliasData.Parameters);
+					_parameters.AddRange(_orderComponent.Parameters);
+					_parameters.AddRange(_overCommand.Parameters);
+					_parameters.AddRange(_parameterData.Parameters);
+					_parameters.AddRange(_returnCommand.Parameters);
 
 					//添加到容器
 					if (container != null)
 					{
-						container.RegisterSql(this, _sqlData.ToString());
-						container.RegisterParameter(this, _sqlDataParameter.ToArray());
+						container.RegisterSql(this, _valueList.ToString());
+						container.RegisterParameter(this, _parameters.ToArray());
 					}
 				}
 
@@ -331,11 +340,11 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
 		protected override void CreateParameterComponents()
 		{
-			if (_parameters != null)
+			if (_param != null)
 			{
 				// The new component is not stored here. Its constructor attaches it to this
 				// function as container.
-				new ParameterCollectionComponent(this, _parameters);
+				new ParameterCollectionComponent(this, (object[])_param);
 			}
 		}
 
@@ -356,9 +365,9 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
 		protected override void Validation()
 		{
-			if (_over != null)
+			if (_overComponent != null)
 			{
-				if (!Over.HasElements)
+				if (!Over.CanBuild)
 				{
 					ExceptionHelper.ThrowInvalidComponent("Over", this);
 				}
@@ -368,9 +377,9 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				// WITHIN GROUP needs the parameter-list form of RANK, an ORDER BY, and one value
 				// per ORDER BY column. For example, RANK(:a, :b) WITHIN GROUP (ORDER BY x, y)
 				// passes, while two values against one order column throws.
-				if (!(_values is ParameterCollectionComponent) ||
-					!_group.HasOrder ||
-					((IColumnCollection)_group.Order.Elements).Count != ((ParameterCollectionComponent)_values).ParameterCount)
+				if (!(_parameter is ParameterCollectionComponent) ||
+					!_group.HasParameter ||
+					((IColumnCollection)_group.Order.Columns).Count != ((ParameterCollectionComponent)_parameter).ParameterCount)
 				{
 					ExceptionHelper.ThrowInvalidComponent("WithinGroup", this);
 				}
@@ -486,7 +495,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				{
 					for (int i = _compideValues.Count; i <= _valueCollection.Length; i++)
 					{
-						_compideValues.Add(DataFactories.CreateUniqueKey());
+						_compideValues.Add(UniqueNames.Parameter.Next());
 					}
 				}
 			}
