@@ -125,7 +125,7 @@ namespace Telremex.Data.OracleClient
         {
             if (string.IsNullOrEmpty(this.ConnectionString))
             {
-                throw new SqlObjectException("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
             }
 
             DataView view = new DataView(ProviderName.OracleClient, this.columns.Schema);
@@ -160,7 +160,7 @@ namespace Telremex.Data.OracleClient
                         }
                         catch (Exception ex)
                         {
-                            throw new SqlObjectException("Unable to execute the query.", ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -171,7 +171,7 @@ namespace Telremex.Data.OracleClient
             }
             else
             {
-                throw new SqlObjectException(string.Format("Unable to build sql mapper; sql = '{0}'", this.sql));
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
             return view;
         }
