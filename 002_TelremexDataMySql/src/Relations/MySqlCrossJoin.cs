@@ -62,7 +62,7 @@ namespace Telremex.Data.MySql.Relations
 
 		protected override SqlComponentCollection GetSqlComponentCollection()
 		{
-			return new SqlComponentCollection(this.tableComponent, this.onComponent);
+			return new SqlComponentCollection(new ISqlComponent[] { this.tableComponent, this.onComponent });
 		}
 
 		protected override Telremex.Data.Common.TableComponent GetTableComponent()
@@ -150,7 +150,7 @@ namespace Telremex.Data.MySql.Relations
 				// The ON component cannot be removed; only the table can.
 				if (component == this.onComponent)
 				{
-					ExceptionHelper.ThrowRemoveError("component", component, this);
+					ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 				}
 				else if (component == this.tableComponent)
 				{
@@ -282,7 +282,7 @@ namespace Telremex.Data.MySql.Relations
 
 		protected virtual void InitInstance(Object[] values)
 		{
-			this.selectStatement = new SqlStatementList();
+			this.selectStatement = new SqlTextBuilder();
 			this.parameters = new ParameterCollection();
 			this.tableCommand = new CommandData();
 			this.onCommand = new CommandData();
@@ -295,7 +295,7 @@ namespace Telremex.Data.MySql.Relations
 		internal Telremex.Data.Common.TableComponent joinTable;
 		internal MySqlJoinOn onComponent;
 
-		internal SqlStatementList selectStatement;
+		internal SqlTextBuilder selectStatement;
 		internal ParameterCollection parameters;
 		private CommandData tableCommand;
 		private CommandData onCommand;

@@ -11,7 +11,6 @@ using Telremex.Data.Common;
 using Telremex.Data.SqlClient;
 using Telremex.Data.SqlClient.Common;
 using Telremex.Data.SqlClient.Tables;
-using Telremex.Internal;
 
 namespace Telremex.Data.SqlClient.Columns
 {
@@ -22,7 +21,7 @@ namespace Telremex.Data.SqlClient.Columns
     {
         internal MultiKeyValuePairCollection<Column, ContainerItem> componentList;
         private SqlInsertTable table;
-        private DelimitedStringBuilder componentSqlBuilder;
+        private SqlTextBuilder componentSqlBuilder;
         private ParameterCollection parameters;
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -71,17 +70,17 @@ namespace Telremex.Data.SqlClient.Columns
         {
             if (column == null)
             {
-                ExceptionBuilder.ThrowArgumentNull("column");
+                ExceptionHelper.ThrowArgumentNull("column");
             }
 
             if (column.ReadOnly)
             {
-                ExceptionBuilder.Data.ThrowReadOnlyColumn("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
 
             if (componentList.Contains(column))
             {
-                ExceptionBuilder.Data.ThrowColumnAlreadyExists("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             SqlInsertColumn columnSchema = null;
@@ -93,7 +92,7 @@ namespace Telremex.Data.SqlClient.Columns
             }
             catch
             {
-                ExceptionBuilder.Data.ThrowInvalidColumn("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
             new SqlInsertColumn(columnSchema, this, true);
         }
@@ -117,7 +116,7 @@ namespace Telremex.Data.SqlClient.Columns
                     }
                     catch
                     {
-                        ExceptionBuilder.Data.ThrowInvalidColumn("columns", column.Name);
+                        ExceptionHelper.ThrowInvalidColumn("columns", column.Name);
                     }
                     new SqlInsertColumn(columnSchema, this, true);
                 }
@@ -233,7 +232,7 @@ namespace Telremex.Data.SqlClient.Columns
             }
             else
             {
-                ExceptionBuilder.Data.ThrowInvalidObjectInCollection("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
 
             if (column != null)
@@ -248,12 +247,12 @@ namespace Telremex.Data.SqlClient.Columns
                 }
 
                 // A second component for a column already present throws a duplicate key error.
-                ExceptionBuilder.Collection.ThrowDuplicateKey();
+                ExceptionHelper.ThrowColumnExists("column");
                 return;
             }
 
             // Reached when the component's ColumnSchema is null.
-            ExceptionBuilder.Component.ThrowPropertyIsNull("ColumnSchema", component);
+            ExceptionHelper.ThrowInvalidComponent("component", component);
         }
 
         protected override bool ContainsComponent(ISqlComponent component)
@@ -331,7 +330,7 @@ namespace Telremex.Data.SqlClient.Columns
 
                 ISqlContainer sqlContainer = GetSqlContainer();
 
-                DelimitedStringBuilder sqlComponentBuilder = new DelimitedStringBuilder(",");
+                SqlTextBuilder sqlComponentBuilder = new SqlTextBuilder(",");
 
                 // Every component builds first, stopping at the first failure, so that nothing is
                 // gathered or registered with the container from a half-built set.
@@ -388,7 +387,7 @@ namespace Telremex.Data.SqlClient.Columns
         protected virtual void InitInstance()
         {
             componentList = new MultiKeyValuePairCollection<Column, ContainerItem>();
-            componentSqlBuilder = new DelimitedStringBuilder();
+            componentSqlBuilder = new SqlTextBuilder();
             parameters = new ParameterCollection();
         }
 

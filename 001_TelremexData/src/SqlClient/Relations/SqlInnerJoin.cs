@@ -7,7 +7,6 @@ using Telremex.Data.SqlClient.Common;
 using Telremex.Data.SqlClient.Conditions;
 using Telremex.Data.SqlClient.Functions.User;
 using Telremex.Data.SqlClient.Tables;
-using Telremex.Reflection;
 
 namespace Telremex.Data.SqlClient.Relations
 {
@@ -23,7 +22,7 @@ namespace Telremex.Data.SqlClient.Relations
 		private SqlJoinOn mOnComponent;
 		private CommandData mOnCommandData;
 		private ParameterCollection mParameters;
-		private CommandText mCommandText;
+		private SqlTextBuilder mCommandText;
 		private SqlSelectTableCollection mSqlTables;
 
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
@@ -160,7 +159,7 @@ namespace Telremex.Data.SqlClient.Relations
 			// collection.
 			if (container is SqlSelectTableCollection && mTableComponent is SqlTableUserDefinedFunction)
 			{
-				((SqlTableUserDefinedFunction)mTableComponent).Translate();
+				((SqlTableUserDefinedFunction)mTableComponent).OperationFunctionInstance();
 			}
 		}
 
@@ -189,7 +188,8 @@ namespace Telremex.Data.SqlClient.Relations
 					if (this.GetSqlSite() != null)
 					{
 						ISqlMapper mapper = this.GetSqlSite().Mapper;
-						this.GetDataFactory().TableFactory.UpdateSchema(mTable.DataSchema, mapper.ProviderName, mapper.ConnectionString);
+						this.GetDataFactory().TableFactory.SetDatabaseProvider(mTable.DataSchema, mapper.ProviderName);
+						this.GetDataFactory().TableFactory.SetUpDataProvider(mTable.DataSchema, mapper.ConnectionString);
 					}
 
 					argv.NewChildComponent = mTableComponent;
@@ -213,7 +213,7 @@ namespace Telremex.Data.SqlClient.Relations
 					component.Site = this.CreateSqlSite(component);
 					// For a function, mTable is its mapper and may be null, hence the guarded
 					// NewValue.
-					mTable = udf.Mapper;
+					mTable = udf.ReturnTable;
 					argv.NewChildComponent = mTableComponent;
 					argv.NewValue = (mTable == null ? null : mTable.DataSchema);
 					this.SetChanged(true, argv);
@@ -230,7 +230,7 @@ namespace Telremex.Data.SqlClient.Relations
 			}
 			else
 			{
-				ErrorManager.Instance.ComponentErrors.NotSupportedType("component", this, new Type[] { typeof(SqlSelectTable), typeof(SqlTableUserDefinedFunction), typeof(SqlJoinOn) });
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectTable), typeof(SqlTableUserDefinedFunction), typeof(SqlJoinOn) });
 			}
 		}
 
@@ -395,7 +395,7 @@ namespace Telremex.Data.SqlClient.Relations
 		{
 			mTableCommandData = new CommandData();
 			mOnCommandData = new CommandData();
-			mCommandText = new CommandText();
+			mCommandText = new SqlTextBuilder();
 			mParameters = new ParameterCollection();
 		}
 
@@ -403,7 +403,7 @@ namespace Telremex.Data.SqlClient.Relations
 		{
 			if (!mOnComponent.IsActive)
 			{
-				ErrorManager.Instance.ConditionErrors.OnConditionInactive();
+				ExceptionHelper.ThrowInvalidCondition();
 			}
 		}
 	}

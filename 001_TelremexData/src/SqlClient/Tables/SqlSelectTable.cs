@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Telremex.Data.SqlClient.Common;
 using Telremex.Data.Common;
-using Telremex.Reflection.Utils;
 using Telremex.Collections;
 using System.Reflection;
 using Telremex.Data.SqlClient.Columns;
@@ -15,7 +14,7 @@ namespace Telremex.Data.SqlClient.Tables
     public class SqlSelectTable : TableComponent
     {
         #region Props
-        internal SqlStringBuilder sqlBuilder;
+        internal SqlTextBuilder sqlBuilder;
 
         /// <summary>
         /// Gets columns.
@@ -157,7 +156,7 @@ namespace Telremex.Data.SqlClient.Tables
                             // do-while with fresh field infos.
                             break;
                         }
-                        throw new DataException(String.Format("SqlSelectTable of {0} is contained column \"{1}\" that not init.", this.DataSchema, fieldInfo.FieldInfo.Name));
+                        throw new System.Data.DataException(String.Format("SqlSelectTable of {0} is contained column \"{1}\" that not init.", this.DataSchema, fieldInfo.FieldInfo.Name));
                     }
                 }
             } while (retry);
@@ -169,9 +168,9 @@ namespace Telremex.Data.SqlClient.Tables
         {
             base.InitInstance();
 
-            // Schema starts empty, so the alias is "[]" until it is set.
-            this.schema = String.Empty;
-            this.sqlBuilder = new SqlStringBuilder();
+            // Each table gets a generated alias (T0, T1, ...), which column references use.
+            this.schema = UniqueNames.Table.Next();
+            this.sqlBuilder = new SqlTextBuilder();
         }        
         #endregion
     }
