@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Forms;
+using Telremex.Data.VSPEditor;
 using Telremex.Data.VSPEditor.Controls;
 using Telremex.Data.VSPEditor.SqlobjectXml;
 
@@ -26,7 +27,7 @@ namespace Telremex.Data.VSPEditor80.Controls.Wizards
                 // Skipped in the designer, where the static wizard Instance and its current step
                 // do not exist at design time; at run time this cast throws if the current step is
                 // not an IWizardStep.
-                currentStep = (IWizardStep)WizardTableAddinStrSef.Instance.CurrentStep;
+                currentStep = (IWizardStep)WizardTableAddinStrSef.Instance.Step;
             }
         }
 
@@ -61,11 +62,11 @@ namespace Telremex.Data.VSPEditor80.Controls.Wizards
         {
             get
             {
-                // Each link in the chain may be missing, for example before an environment is
-                // activated, so callers get null instead of an exception and must check for it.
-                if (((EditorPane != null) && (EditorPane.ActiveEnvironment != null)) && (EditorPane.ActiveEnvironment.DatabaseSystem != null))
+                // Each link in the chain may be missing, for example before a document is
+                // loaded, so callers get null instead of an exception and must check for it.
+                if ((EditorPane != null) && (EditorPane.EditorControl.Document != null))
                 {
-                    return EditorPane.ActiveEnvironment.DatabaseSystem.Databases;
+                    return EditorPane.EditorControl.Document.Databases;
                 }
                 return null;
             }
@@ -75,11 +76,11 @@ namespace Telremex.Data.VSPEditor80.Controls.Wizards
         {
             get
             {
-                // Same null chain as Databases; the object groups come from the active
-                // environment's SqlDataObjects.
-                if (((EditorPane != null) && (EditorPane.ActiveEnvironment != null)) && (EditorPane.ActiveEnvironment.DatabaseSystem != null))
+                // Same null chain as Databases; the object groups come from the open
+                // document's SqlDataObjects.
+                if ((EditorPane != null) && (EditorPane.EditorControl.Document != null))
                 {
-                    return EditorPane.ActiveEnvironment.DatabaseSystem.SqlDataObjects;
+                    return EditorPane.EditorControl.Document.SqlDataObjects;
                 }
                 return null;
             }
