@@ -8,7 +8,6 @@ using Telremex.Collections.Generic;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Tables;
-using Telremex.Exceptions;
 
 namespace Telremex.Data.OracleClient.Columns {
     /// <summary>
@@ -18,7 +17,7 @@ namespace Telremex.Data.OracleClient.Columns {
         #region Fields
         private MultiKeyValuePairCollection<Column, ContainerItem> mItemCollection;
         private OracleInsertTable mTable;
-        private SqlStringBuilder mSqlBuilder;
+        private SqlTextBuilder mSqlBuilder;
         private ParameterCollection mParameterCollection;
         #endregion
 
@@ -90,16 +89,16 @@ namespace Telremex.Data.OracleClient.Columns {
         public override void Add(Column column) {
             //checks
             if (column == null) {
-                ExceptionHelper.ArgumentNull.Throw("column");
+                ExceptionHelper.ThrowArgumentNull("column");
             }
 
             if (column.ReadOnly) {
-                ExceptionHelper.Argument.ColumnReadOnly("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
             // A duplicate is rejected at this point with an argument error, before AddComponent
             // would raise a ComponentExists error for it.
             if (mItemCollection.Contains(column)) {
-                ExceptionHelper.Argument.ColumnExists("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             //initialize variables
@@ -109,7 +108,7 @@ namespace Telremex.Data.OracleClient.Columns {
                 // failure of any kind is reported as ColumnNotFound.
                 insertColumn = mTable.Columns[column];
             } catch {
-                ExceptionHelper.Argument.ColumnNotFound("column", column.Name);
+                ExceptionHelper.ThrowInvalidColumn("column", column.Name);
             }
 
             //execution
@@ -133,7 +132,7 @@ namespace Telremex.Data.OracleClient.Columns {
                 try {
                     curInsertColumn = mTable.Columns[column];
                 } catch {
-                    ExceptionHelper.Argument.ColumnNotFound("columns", column.Name);
+                    ExceptionHelper.ThrowInvalidColumn("columns", column.Name);
                 }
                 // If the lookup failed and the helper returns, a null template is passed on.
                 new OracleInsertColumn(curInsertColumn, this, true);
@@ -261,7 +260,7 @@ namespace Telremex.Data.OracleClient.Columns {
                 item = new ContainerItem();
                 item.SqlComponent = component;
             } else {
-                ExceptionHelper.Argument.InvalidComponent("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
 
             //execution
@@ -275,11 +274,11 @@ namespace Telremex.Data.OracleClient.Columns {
                     mItemCollection.AddRefKey(column, component);
                     Changed = true;
                 } else {
-                    ExceptionHelper.InvalidOperation.ComponentExists();
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 return;
             }
-            ExceptionHelper.Property.NullValue("ColumnSchema", component);
+            ExceptionHelper.ThrowArgumentNull("ColumnSchema");
         }
 
         /// <summary>
@@ -355,7 +354,7 @@ namespace Telremex.Data.OracleClient.Columns {
             Boolean isSuccess = true;
             if (Changed) {
                 ISqlContainer sqlContainer = GetSqlContainer();
-                SqlStringBuilder itemSql = new SqlStringBuilder(",");
+                SqlTextBuilder itemSql = new SqlTextBuilder(",");
                 mSqlBuilder.Clear();
                 mParameterCollection.Clear();
 
@@ -409,7 +408,7 @@ namespace Telremex.Data.OracleClient.Columns {
         /// </summary>
         protected virtual void InitInstance() {
             mItemCollection = new MultiKeyValuePairCollection<Column, ContainerItem>();
-            mSqlBuilder = new SqlStringBuilder();
+            mSqlBuilder = new SqlTextBuilder();
             mParameterCollection = new ParameterCollection();
         }
 

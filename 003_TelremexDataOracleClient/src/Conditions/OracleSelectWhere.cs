@@ -45,7 +45,7 @@ namespace Telremex.Data.OracleClient.Conditions
         /// </summary>
         private ComplexCondition SelectCondition
         {
-            get { return RootCondition as ComplexCondition; }
+            get { return this.complexCondition as ComplexCondition; }
         }
         #region 构造器
         /// <summary>
@@ -85,7 +85,7 @@ namespace Telremex.Data.OracleClient.Conditions
             /// <param name="tables">表集合</param>
             /// <param name="container">包含列表</param>
             public ComparisonCondition(OracleSelectTableCollection tables, ISqlContainer container)
-                : base(ComparisonOperator.Eq, container)
+                : base(ComparisonOperator.Equal, container)
             {
                 _tables = tables;
             }
@@ -118,14 +118,14 @@ namespace Telremex.Data.OracleClient.Conditions
                         // registered.
                         if (LeftComponent.Site == null || LeftComponent.Site.Container != this)
                         {
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                     }
                     else if (component == RightComponent)
                     {
                         if (RightComponent.Site == null || RightComponent.Site.Container != this)
                         {
-                            base.RegisterRightComponent();
+                            base.AddRightComponent();
                         }
                     }
                     else
@@ -135,16 +135,16 @@ namespace Telremex.Data.OracleClient.Conditions
                         if (LeftComponent == null)
                         {
                             LeftComponent = component;
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                         else if (RightComponent == null)
                         {
                             RightComponent = component;
-                            base.RegisterRightComponent();
+                            base.AddRightComponent();
                         }
                         else
                         {
-                            ExceptionHelper.Component.ThrowInvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowInvalidComponent("component", component);
                         }
                     }
                 }
@@ -158,7 +158,7 @@ namespace Telremex.Data.OracleClient.Conditions
                 {
                     // Any other component type is rejected, and the error lists the accepted
                     // types.
-                    ExceptionHelper.Component.ThrowInvalidType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(ComparisonOperatorComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(ComparisonOperatorComponent) });
                 }
             }
 
@@ -187,7 +187,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Field.ThrowNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new WhereColumn(fromColumn, this);
                     // Each operand built overwrites OracleDbType, so the type set by the caller is
@@ -413,13 +413,13 @@ namespace Telremex.Data.OracleClient.Conditions
             {
                 // Only Remove and Clear can take columns out of the selection. Add and other
                 // actions leave every existing condition valid, so they are ignored.
-                if (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Clear)
+                if ((e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Clear) && e.OldItems != null)
                 {
                     List<Column> columns = new List<Column>();
                     List<ISqlComponent> components = new List<ISqlComponent>();
                     // Items are read as table entries keyed by object, so Clear must also fill
                     // OldItems. If it does not, nothing is collected and no condition is dropped.
-                    foreach (KeyValuePair<object, OracleSelectTableCollection.TableColumns> item in e.OldItems)
+                    foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> item in e.OldItems)
                     {
                         foreach (Column column in item.Value.Table.Columns.Schema)
                         {
@@ -431,7 +431,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     {
                         ICondition condition = null;
                         Column column = null;
-                        foreach (ISqlComponent component in this.ComponentSqls.Keys)
+                        foreach (ISqlComponent component in this.components.Keys)
                         {
                             if (component is ICondition)
                             {
@@ -445,7 +445,7 @@ namespace Telremex.Data.OracleClient.Conditions
                                         // same form the removed tables list. For example, a
                                         // condition on a column of a removed table matches even
                                         // when its operand is a different Column object.
-                                        if (columns.Contains(column.Schema))
+                                        if (columns.Contains(column.SourceColumn))
                                         {
                                             components.Add(component);
                                             // One operand from a removed table is enough to drop
@@ -467,7 +467,7 @@ namespace Telremex.Data.OracleClient.Conditions
                         // rebuild on every removal that touches no condition.
                         if (components.Count > 0)
                         {
-                            this.AddChildrenComponent();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -586,7 +586,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     {
                         // With no container there is nothing to register into, but the build still
                         // counts as done.
-                        container.RegisterSql(this, this.ColumnSql);
+                        container.RegisterSql(this, this.QualifiedName);
                     }
                     bl = true;
                     base.Changed = false;
@@ -634,14 +634,14 @@ namespace Telremex.Data.OracleClient.Conditions
                     {
                         if (LeftComponent.Site == null || LeftComponent.Site.Container != this)
                         {
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                     }
                     else if (component == RightComponent)
                     {
                         if (RightComponent.Site == null || RightComponent.Site.Container != this)
                         {
-                            base.RegisterRightComponent();
+                            base.AddRightComponent();
                         }
                     }
                     else
@@ -649,16 +649,16 @@ namespace Telremex.Data.OracleClient.Conditions
                         if (LeftComponent == null)
                         {
                             LeftComponent = component;
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                         else if (RightComponent == null)
                         {
                             RightComponent = component;
-                            base.RegisterRightComponent();
+                            base.AddRightComponent();
                         }
                         else
                         {
-                            ExceptionHelper.Component.ThrowInvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowInvalidComponent("component", component);
                         }
                     }
                 }
@@ -668,7 +668,7 @@ namespace Telremex.Data.OracleClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Component.ThrowInvalidType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent) });
                 }
             }
 
@@ -696,7 +696,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Field.ThrowNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new WhereColumn(fromColumn, this);
                     this.OracleDbType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
@@ -749,7 +749,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     {
                         if (LeftComponent.Site == null || LeftComponent.Site.Container != this)
                         {
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                     }
                     else
@@ -757,21 +757,21 @@ namespace Telremex.Data.OracleClient.Conditions
                         if (LeftComponent == null)
                         {
                             LeftComponent = component;
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                         else
                         {
-                            ExceptionHelper.Component.ThrowInvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowInvalidComponent("component", component);
                         }
                     }
                 }
-                else if (component is SqlComponent || component is Telremex.Data.Common.InCondition.OperandCollection)
+                else if (component is SqlComponent || component is SqlContainer)
                 {
                     base.AddComponent(component);
                 }
                 else
                 {
-                    ExceptionHelper.Component.ThrowInvalidType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent), typeof(Telremex.Data.Common.InCondition.OperandCollection) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent), typeof(SqlContainer) });
                 }
             }
             #region 受保护方法
@@ -798,7 +798,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Field.ThrowNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     // Components are created in the given container rather than in this condition,
                     // so right-hand values can belong to the operand collection.
@@ -852,21 +852,21 @@ namespace Telremex.Data.OracleClient.Conditions
                     {
                         if (LeftComponent.Site == null || LeftComponent.Site.Container != this)
                         {
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                     }
                     else if (component == MinComponent)
                     {
                         if (MinComponent.Site == null || MinComponent.Site.Container != this)
                         {
-                            base.RegisterMinComponent();
+                            base.AddMinComponent();
                         }
                     }
                     else if (component == MaxComponent)
                     {
                         if (MaxComponent.Site == null || MaxComponent.Site.Container != this)
                         {
-                            base.RegisterMaxComponent();
+                            base.AddMaxComponent();
                         }
                     }
                     else
@@ -874,21 +874,21 @@ namespace Telremex.Data.OracleClient.Conditions
                         if (LeftComponent == null)
                         {
                             LeftComponent = component;
-                            base.RegisterLeftComponent(LeftComponent);
+                            base.AddLeftComponent(LeftComponent);
                         }
                         else if (MinComponent == null)
                         {
                             MinComponent = component;
-                            base.RegisterMinComponent();
+                            base.AddMinComponent();
                         }
                         else if (MaxComponent == null)
                         {
                             MaxComponent = component;
-                            base.RegisterMaxComponent();
+                            base.AddMaxComponent();
                         }
                         else
                         {
-                            ExceptionHelper.Component.ThrowInvalidComponent("component", component, this);
+                            ExceptionHelper.ThrowInvalidComponent("component", component);
                         }
                     }
                 }
@@ -898,7 +898,7 @@ namespace Telremex.Data.OracleClient.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Component.ThrowInvalidType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectColumn), typeof(OracleValueComponent), typeof(SqlComponent) });
                 }
             }
 
@@ -926,7 +926,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Field.ThrowNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new WhereColumn(fromColumn, this);
                     // As in the other conditions, the last operand built decides OracleDbType. For

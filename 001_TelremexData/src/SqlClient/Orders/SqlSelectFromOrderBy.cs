@@ -8,7 +8,6 @@ using Telremex.Collections;
 using Telremex.Collections.Generic;
 using Telremex.Data;
 using Telremex.Data.Common;
-using Telremex.Data.ErrorHandling;
 using Telremex.Data.SqlClient.Columns;
 using Telremex.Data.SqlClient.Functions.User;
 using Telremex.Data.SqlClient.Tables;
@@ -106,20 +105,20 @@ namespace Telremex.Data.SqlClient.Orders
             {
                 // Only one column collection may belong to this ORDER BY; offering a different one
                 // after the first is reported as an error, while offering the same one is ignored.
-                if (this.columnCollection != component)
+                if (this.m_Columns != component)
                 {
-                    if (this.columnCollection != null)
+                    if (this.m_Columns != null)
                     {
-                        SqlErrors.Generic("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
-                    this.columnCollection = component as ColumnCollection;
+                    this.m_Columns = component as ColumnCollection;
                     component.Site = CreateSqlSite(component);
                     this.Changed = true;
                 }
             }
             else
             {
-                SqlErrors.Argument("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -151,7 +150,7 @@ namespace Telremex.Data.SqlClient.Orders
         protected override void CreateColumnCollection()
         {
             // The new collection is not assigned here; its base constructor passes it to
-            // AddComponent above, which stores it in columnCollection.
+            // AddComponent above, which stores it in m_Columns.
             new ColumnCollection(this.columns, this.tables, this);
         }
 
@@ -214,7 +213,7 @@ namespace Telremex.Data.SqlClient.Orders
                 base.Copy(obj);
                 if (obj is SqlSelectColumn)
                 {
-                    this.SetSqlCommand((obj as SqlSelectColumn).CommandText);
+                    this.SetSqlCommand((obj as SqlSelectColumn).sqlColumnName);
                 }
             }
 
@@ -222,11 +221,11 @@ namespace Telremex.Data.SqlClient.Orders
             /// A text copied in by Copy overrides the generated command; an empty or null text
             /// falls back to the base command.
             /// </summary>
-            internal override string SqlCommand()
+            internal override string GetColumnName()
             {
                 if (string.IsNullOrEmpty(this.sqlCommand))
                 {
-                    return base.SqlCommand();
+                    return base.GetColumnName();
                 }
                 return this.sqlCommand;
             }
@@ -262,12 +261,12 @@ namespace Telremex.Data.SqlClient.Orders
                 if (this.Changed)
                 {
                     ISqlContainer container = this.GetSqlContainer();
-                    var cmd = base.commandTemplate;
+                    var cmd = base._Sql;
                     // The shared template is cleared so text from the previous build is not
                     // appended to again; for example a column expression plus Descending yields
                     // the expression followed by DESC.
                     cmd.Clear();
-                    cmd.Add(this.SqlExpression);
+                    cmd.Add(this.sqlColumnName);
                     cmd.Add(this.SortOrderSql());
                     if (container != null)
                     {
@@ -373,9 +372,9 @@ namespace Telremex.Data.SqlClient.Orders
             {
                 // Duplicates are keyed by the Column itself, so the same schema column can appear
                 // in ORDER BY only once regardless of sort order.
-                if (((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)SqlContainerItems).Contains(column))
+                if (((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)m_List).Contains(column))
                 {
-                    SqlErrors.Duplicate("column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
                 // The component is not stored here; its constructor joins it to this container,
                 // which routes it through AddComponent below.
@@ -393,7 +392,7 @@ namespace Telremex.Data.SqlClient.Orders
                 // them, and always uses ascending order.
                 foreach (Column column in columns)
                 {
-                    if (!((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)SqlContainerItems).Contains(column))
+                    if (!((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)m_List).Contains(column))
                     {
                         new SqlSelectFromOrderBy.ColumnComponent(column, this.ColumnTableSchema(column), this);
                     }
@@ -416,14 +415,14 @@ namespace Telremex.Data.SqlClient.Orders
             /// <param name="order">列函数的顺序。</param>
             public void AddUserScalarFunction(object scalarFunction, SortOrder order)
             {
-                SqlScalarUserDefinedFunctionColumn userDefinedScalarFunctionColumn = this.sqlSchema.FindUserScalarFunction(scalarFunction);
+                SqlScalarUserDefinedFunctionColumn userDefinedScalarFunctionColumn = this.sqlSchema.GetUserScalarFunction(scalarFunction);
                 if (userDefinedScalarFunctionColumn == null)
                 {
-                    SqlErrors.ArgumentNotFound("scalarFunction", scalarFunction);
+                    ExceptionHelper.ThrowInvalidComponent("scalarFunction", scalarFunction);
                 }
                 // As with Add, constructing the component with this collection as its container is
                 // what registers it.
-                new ColumnComponent(userDefinedScalarFunctionColumn.SelectColumn, order, this);
+                new ColumnComponent(userDefinedScalarFunctionColumn.ReturnColumn, order, this);
             }
 
             /// <summary>
@@ -443,30 +442,30 @@ namespace Telremex.Data.SqlClient.Orders
                 }
                 else
                 {
-                    SqlErrors.Argument("component", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
                 if (column != null)
                 {
                     // A second check guards components created directly with this container,
                     // bypassing Add; a duplicate is only reported as a notice, not an error.
-                    if (!((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)SqlContainerItems).Contains(column))
+                    if (!((KeyedCollection<Column, KeyValuePair<Column, ContainerItem>>)m_List).Contains(column))
                     {
                         // The item is stored before the site is created and the reference key
                         // added, so the component is already findable by its column when its site
                         // is attached.
-                        SqlContainerItems.Add(column, containerItem);
+                        m_List.Add(column, containerItem);
                         component.Site = CreateSqlSite(component);
-                        SqlContainerItems.AddRefKey(column, component);
+                        m_List.AddRefKey(column, component);
                         this.Changed = true;
                     }
                     else
                     {
-                        SqlNotices.DuplicateColumn();
+                        ExceptionHelper.ThrowColumnExists("column");
                     }
                 }
                 else
                 {
-                    SqlMemberErrors.MemberNull("ColumnSchema", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
             }
 
@@ -486,7 +485,7 @@ namespace Telremex.Data.SqlClient.Orders
                 }
                 catch
                 {
-                    SqlNotices.TableNotFound(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
                 return returnValue;
             }
@@ -501,9 +500,9 @@ namespace Telremex.Data.SqlClient.Orders
                     List<Column> aliveTableColumns = new List<Column>();
                     // OldItems is enumerated as alias/table pairs, so the table collection must
                     // raise Remove with items of that shape or this cast fails.
-                    foreach (KeyValuePair<object, SqlSelectTableCollection.AliasSqlTableComponent> tableItem in e.OldItems)
+                    foreach (KeyValuePair<object, SqlSelectTableCollection.TableDataSet> tableItem in e.OldItems)
                     {
-                        foreach (Column column in tableItem.Value.Table.Columns.Schema)
+                        foreach (Column column in tableItem.Value.tableComponent.Columns.Schema)
                         {
                             removedTableColumns.Add(column);
                         }
@@ -511,14 +510,14 @@ namespace Telremex.Data.SqlClient.Orders
                     if (removedTableColumns.Count > 0)
                     {
                         // Collect first and remove in a separate pass, because removing entries
-                        // while enumerating SqlContainerItems.Keys would change the collection
+                        // while enumerating m_List.Keys would change the collection
                         // under the enumerator.
-                        foreach (Column column in SqlContainerItems.Keys)
+                        foreach (Column column in m_List.Keys)
                         {
-                            // A sort column is dropped when its SchemaColumn belongs to a removed
+                            // A sort column is dropped when it belongs to a removed
                             // table; the list name aside, this list holds the columns to remove,
                             // not the ones that stay.
-                            if (removedTableColumns.Contains(column.SchemaColumn))
+                            if (removedTableColumns.Contains(column))
                             {
                                 aliveTableColumns.Add(column);
                             }

@@ -5,7 +5,6 @@ using System.Data;
 
 using Telremex.Data.Common;
 
-using Telremex.Data.Common.Specialized;
 using Telremex.Data.OracleClient.Columns;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Relations;
@@ -36,7 +35,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                 // check before the item is added.
                 if (item.ParameterDirection != ParameterDirection.Input)
                 {
-                    Defense.CheckParameterDirectionValue("item", GetSqlContainer(), ParameterDirection.Input);
+                    ExceptionHelper.ThrowInvalidPropertyValue("item", "ParameterDirection", item.ParameterDirection, ParameterDirection.Input);
                 }
                 base.Add(item);
             }
@@ -61,7 +60,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                         {
                             Column column = param.Value as Column;
                             OracleSelectTableCollection parameterOracleSelectTableCollection = tableUserDefinedFunction.PlaceHold_TableCollections;
-                            ISqlComponent component = parameterOracleSelectTableCollection.TableItems[column.DataSchema].Component;
+                            ISqlComponent component = parameterOracleSelectTableCollection[column.DataSchema];
                             if (component is Telremex.Data.Common.SelectExpression)
                             {
                                 return new Expressions.OracleColumnExpressionComponent(component as Telremex.Data.Common.SelectExpression, column, this);
@@ -72,7 +71,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                             }
                             else
                             {
-                                Defense.ThrowMissingColumnException(column.Name);
+                                ExceptionHelper.ThrowColumnNotFound(column.Name);
                             }
                         }
                     }
@@ -111,8 +110,8 @@ namespace Telremex.Data.OracleClient.Functions.User
                 if (Changed)
                 {
                     ISqlContainer container = GetSqlContainer();
-                    sqlFormat.Clear();
-                    sqlFormat.Add(PlaceHoldSql);
+                    SqlTextBuilder sqlFormat = new SqlTextBuilder();
+                    sqlFormat.Add(this.DefinitionContent);
                     if (container != null)
                     {
                         container.RegisterSql(this, sqlFormat.ToString());
@@ -135,7 +134,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             {
                 base.InitColumnSchema();
                 OracleSelectColumnSchema realColumns = GetColumnSchema() as OracleSelectColumnSchema;
-                Dictionary<string, ReturnTableFieldInfo> realFields = GetDataFactory().FunctionFactory.GetClassFieldInfo(DataSchema);
+                Dictionary<string, ReturnTableFieldInfo> realFields = GetDataFactory().FunctionFactory.GetReturnTableFieldInfos(DataSchema);
                 Dictionary<string, ColumnFieldInfo> realColumnFields = null;
                 Column columnType = null;
                 object typeValue = null;
@@ -161,7 +160,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                                 do
                                 {
                                     isReflect = false;
-                                    realColumnFields = GetDataFactory().TableFactory.GetClassFieldInfo(typeValue);
+                                    realColumnFields = GetDataFactory().TableFactory.GetColumnFieldInfos(typeValue);
                                     foreach (ColumnFieldInfo columnField in realColumnFields.Values)
                                     {
                                         columnType = columnField.FieldInfo.GetValue(typeValue) as Column;
@@ -189,7 +188,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                                             }
                                             else
                                             {
-                                                Defense.ThrowMissingColumnExceptionByTable(realField.FieldInfo.Name);
+                                                ExceptionHelper.ThrowColumnNotFound(realField.FieldInfo.Name);
                                             }
                                         }
                                     }
@@ -197,7 +196,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                             }
                             else
                             {
-                                Defense.TypeNotMatchException(typeof(ReturnTableAttribute), realField.Name, typeof(TableAttribute));
+                                ExceptionHelper.ThrowAttributeNotApplied(typeof(ReturnTableAttribute), realField.Name, typeof(TableAttribute));
                             }
                         }
                     }
@@ -205,13 +204,13 @@ namespace Telremex.Data.OracleClient.Functions.User
                     {
                         // Reached when the return class has zero fields or more than one.
                         OracleTableUserDefinedFunction tempFunction = OracleSqlContainer;
-                        Defense.ExpressMoreThanOneTableClassException(tempFunction);
+                        ExceptionHelper.ThrowInvalidReturn();
                     }
                 }
                 else if (realFields.Count > 0)
                 {
                     OracleTableUserDefinedFunction tempFunction = OracleSqlContainer;
-                    Defense.ExpressMoreThanOneTableClassException(tempFunction);
+                    ExceptionHelper.ThrowInvalidReturn();
                 }
             }
 
@@ -228,7 +227,7 @@ namespace Telremex.Data.OracleClient.Functions.User
 
         private CommandData testCommand;
         private CommandData functionCommand;
-        private SqlFormatList sqlFormat;
+        private SqlTextBuilder sqlFormat;
         private ParameterCollection sqlParameters;
         private ArrayList keyField;
         private OracleSelectTableCollection relationComponent;
@@ -270,15 +269,15 @@ namespace Telremex.Data.OracleClient.Functions.User
                     }
                     else if (container is OracleCrossJoin)
                     {
-                        relationComponent = (container as OracleCrossJoin).CrossJoinComponent;
+                        relationComponent = (container as OracleCrossJoin).InternalTables;
                     }
                     else if (container is OracleInnerJoin)
                     {
-                        relationComponent = (container as OracleInnerJoin).InnerJoinComponent;
+                        relationComponent = (container as OracleInnerJoin).OracleSqlContainer;
                     }
                     else if (container is OracleOuterJoin)
                     {
-                        relationComponent = (container as OracleOuterJoin).OuterJoinComponent;
+                        relationComponent = (container as OracleOuterJoin).Tables;
                     }
                 }
                 return relationComponent;
@@ -304,10 +303,11 @@ namespace Telremex.Data.OracleClient.Functions.User
             keyField.Add(typeValue);
             if (PlaceHold_TableCollections != null)
             {
-                PlaceHold_TableCollections.AddBase(value, typeValue);
+                PlaceHold_TableCollections.AddDataSchemaAlias(value, typeValue);
             }
         }
 
+#if TABLEUDF_CREATETABLE // Left out: nothing calls it, and OracleSelectTableCollection has no CreateSqlComponent (see README).
         internal void CreateTable()
         {
             if (PlaceHold_TableCollections != null)
@@ -315,13 +315,14 @@ namespace Telremex.Data.OracleClient.Functions.User
                 PlaceHold_TableCollections.CreateSqlComponent();
             }
         }
+#endif
 
         internal bool ValidationTable(object table)
         {
             bool returnValue = false;
             if (PlaceHold_TableCollections != null)
             {
-                returnValue = PlaceHold_TableCollections.ExpressTable(table);
+                returnValue = PlaceHold_TableCollections.Contains(table);
             }
             return returnValue;
         }
@@ -333,13 +334,13 @@ namespace Telremex.Data.OracleClient.Functions.User
         /// </summary>
         internal void AnalyticItemColumn()
         {
-            if ((!initRelations) && (PlaceHold_TableCollections != null) && (PlaceHold_TableCollections.TableItems.ContainsKey(DataSchema)))
+            if ((!initRelations) && (PlaceHold_TableCollections != null) && (PlaceHold_TableCollections.Contains(DataSchema)))
             {
                 foreach (object keyValue in keyField)
                 {
-                    if (!PlaceHold_TableCollections.ContainsKey(keyValue))
+                    if (!PlaceHold_TableCollections.ContainsDataSchemaAlias(keyValue))
                     {
-                        PlaceHold_TableCollections.AddBase(DataSchema, keyValue);
+                        PlaceHold_TableCollections.AddDataSchemaAlias(DataSchema, keyValue);
                     }
                 }
                 initRelations = true;
@@ -428,7 +429,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             }
             else
             {
-                Defense.ThrowComponentException(this, new Type[] { 
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { 
                     typeof(ParameterCollectionComponent), 
                     typeof(SelectTable) });
             }
@@ -518,10 +519,10 @@ namespace Telremex.Data.OracleClient.Functions.User
                 sqlFormat.Clear();
                 sqlParameters.Clear();
                 // The table part is built only when the parameter list built successfully.
-                returnValue = this.parameters.SqlBuilder();
+                returnValue = ((ISqlComponent)this.parameters).SqlBuilder();
                 if (returnValue)
                 {
-                    returnValue = this.selectTable.SqlBuilder();
+                    returnValue = ((ISqlComponent)this.selectTable).SqlBuilder();
                 }
                 if (returnValue)
                 {
@@ -559,12 +560,12 @@ namespace Telremex.Data.OracleClient.Functions.User
         {
             if (DataSchema == null)
             {
-                this.schemaName = String.Empty;
+                this._dataEntityName = String.Empty;
             }
             else
             {
                 // Upper-cased because Oracle stores unquoted identifiers in upper case.
-                this.schemaName = GetDataFactory().TableFactory.GetDataEntityName(DataSchema).ToUpper();
+                this._dataEntityName = GetDataFactory().TableFactory.GetDataEntityName(DataSchema).ToUpper();
             }
         }
 
@@ -573,7 +574,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             base.InitInstance();
             this.testCommand = new CommandData();
             this.functionCommand = new CommandData();
-            this.sqlFormat = new SqlFormatList();
+            this.sqlFormat = new SqlTextBuilder();
             this.sqlParameters = new ParameterCollection();
             this.keyField = new ArrayList();
             // The parameter collection must exist before InitParameters adds to it.

@@ -23,7 +23,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
         private ColumnComponent returnComponent;
         private CommandData resultCommand;
         private SqlSelectTableCollection tables;
-        private SqlStringBuilder sqlStringBuilder;
+        private SqlTextBuilder sqlStringBuilder;
         private ParameterCollection sqlParameterCollection;
         private Over sqlOverComponent;
         private CommandData sqlOverCommand;
@@ -68,7 +68,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
         {
             // Reading Over creates an OVER component on first access, so this check always leaves
             // one attached.
-            get { return !Over.IsEmpty; }
+            get { return Over.IsBuildOver; }
         }
 
         internal object Parameter
@@ -201,7 +201,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                 {
                     // Only one argument is allowed: adding a second, different one raises an error
                     // instead of replacing the first.
-                    ExceptionThrower.Component.ComponentCollectionLimitExceed("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 sqlParameterComponent = component;
                 component.Site = CreateSqlSite(component);
@@ -240,7 +240,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                 }
                 if (returnComponent != null)
                 {
-                    ExceptionThrower.Component.ComponentCollectionLimitExceed("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 returnComponent = (component as ReturnColumnComponent);
                 component.Site = CreateSqlSite(component);
@@ -248,7 +248,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
             }
             else
             {
-                ExceptionThrower.Component.ComponentCollectionSupportedTypes("component", this, new Type[] { typeof(SqlColumnExpressionComponent), typeof(SqlValueComponent), typeof(SqlOver), typeof(ReturnColumnComponent) });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlColumnExpressionComponent), typeof(SqlValueComponent), typeof(SqlOver), typeof(ReturnColumnComponent) });
             }
         }
 
@@ -267,7 +267,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                 // cannot be removed; only the OVER component can.
                 if ((sqlParameterComponent == component) || (returnComponent == component))
                 {
-                    ExceptionThrower.Component.ComponentCantBeRemoved("component", component, this);
+                    ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
                 else if (sqlOverComponent == component)
                 {
@@ -401,7 +401,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                 }
                 // The owning table is looked up by the column's schema; it can be a sub-select or
                 // a plain table, and anything else is an error.
-                ISqlComponent component = tables.SchemaTables[column.DataSchema].Table;
+                ISqlComponent component = tables[column.DataSchema];
                 if (component is SelectExpression)
                 {
                     new SqlColumnExpressionComponent(component as SelectExpression, column, this);
@@ -410,7 +410,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                 {
                     if (!(component is TableComponent))
                     {
-                        ExceptionThrower.Build.ColumnTableNotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                         return;
                     }
                     new SqlColumnExpressionComponent(component as TableComponent, column, this);
@@ -435,7 +435,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
             }
             else
             {
-                ExceptionThrower.Build.ComponentCollectionLimitExceedTypeOf("Return", typeof(Column));
+                ExceptionHelper.ThrowInvalidReturn();
             }
         }
 
@@ -448,7 +448,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
         {
             sqlParameterCommand = new CommandData();
             resultCommand = new CommandData();
-            sqlStringBuilder = new SqlStringBuilder();
+            sqlStringBuilder = new SqlTextBuilder();
             sqlParameterCollection = new ParameterCollection();
             sqlOverCommand = new CommandData();
         }
@@ -466,7 +466,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
             {
                 // With a constant argument there is no column to copy, so a column named RETURN of
                 // type VarNumeric is used.
-                Column column2 = new Column(DataFactories.GetColumnSchema());
+                Column column2 = new Column();
                 column2.SetName("RETURN");
                 column2.SetDbType(DbType.VarNumeric);
                 returnOutput = column2;
@@ -475,9 +475,9 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
 
         protected virtual void Validation()
         {
-            if (Over.Order.HasOrders)
+            if (Over.Order.HasColumns)
             {
-                ExceptionThrower.Build.BuildOrderByNotSupport();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
         }
 
@@ -492,7 +492,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
             {
             }
 
-            internal override string GetFullName()
+            internal override string GetSelectColumn()
             {
                 string namespaceName = GetNamespaceName();
                 if (string.IsNullOrEmpty(namespaceName))
@@ -527,7 +527,7 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                     ISqlContainer sqlContainer = GetSqlContainer();
                     if (sqlContainer != null)
                     {
-                        sqlContainer.RegisterSql(this, FullName);
+                        sqlContainer.RegisterSql(this, sqlSelectReferenceColumn);
                     }
                     flag = true;
                     Changed = false;
