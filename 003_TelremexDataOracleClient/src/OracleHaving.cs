@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.OracleClient;
+using Oracle.DataAccess.Client;
+using OracleType = Oracle.DataAccess.Client.OracleDbType;
 using System.ComponentModel;
 
 using Telremex.Data.Common;
 using Telremex.Collections;
+using Telremex.Data.OracleClient.Columns;
+using Telremex.Data.OracleClient.Common;
+using Telremex.Data.OracleClient.Groups;
+using Telremex.Data.OracleClient.Tables;
 
 namespace Telremex.Data.OracleClient
 {
@@ -16,7 +21,7 @@ namespace Telremex.Data.OracleClient
     {
         #region 字段
 
-        private OracleGroupByColumnCollection columns;
+        private OracleGroupBy.ColumnCollection columns;
 
         #endregion
 
@@ -31,7 +36,7 @@ namespace Telremex.Data.OracleClient
         /// <param name="container">
         /// 与HAVING关联的<see cref="ISqlContainer"/>接口实例。
         /// </param>
-        public OracleHaving(OracleGroupByColumnCollection columns, ISqlContainer container) : base(container)
+        public OracleHaving(OracleGroupBy.ColumnCollection columns, ISqlContainer container) : base(container)
         {
             // All column checks and the removal watch depend on this collection, so it is set and
             // watched before any condition can be created.
@@ -138,7 +143,7 @@ namespace Telremex.Data.OracleClient
         {
             // DbType values are mapped through the shared OracleTypeMapper so that every overload
             // ends at the OracleType version.
-            return this.Between(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, minValue, maxValue);
+            return this.Between(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, minValue, maxValue);
         }
 
         #endregion
@@ -233,7 +238,7 @@ namespace Telremex.Data.OracleClient
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public ComparisonCondition Compare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
         {
-            return this.Compare(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, op, rightValue);
+            return this.Compare(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, op, rightValue);
         }
 
         #endregion
@@ -324,7 +329,7 @@ namespace Telremex.Data.OracleClient
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public InCondition In(DbType dbType, object leftValue, params object[] rightValues)
         {
-            return this.In(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, rightValues);
+            return this.In(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, rightValues);
         }
 
         #endregion
@@ -409,7 +414,7 @@ namespace Telremex.Data.OracleClient
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public LikeCondition Like(DbType dbType, object leftValue, object rightValue)
         {
-            return this.Like(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, rightValue);
+            return this.Like(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, rightValue);
         }
 
         #endregion
@@ -435,7 +440,7 @@ namespace Telremex.Data.OracleClient
         /// <param name="value">
         /// 分组列的集合。
         /// </param>
-        private void SetColumns(OracleGroupByColumnCollection value)
+        private void SetColumns(OracleGroupBy.ColumnCollection value)
         {
             // Assigning the same collection again does nothing, which keeps the handler from being
             // subscribed twice and firing twice per change.
@@ -464,7 +469,7 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.BetweenCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.BetweenCondition CreateBetween(Column column, object minValue, object maxValue)
+        protected Telremex.Data.Common.BetweenCondition CreateBetween(Column column, object minValue, object maxValue)
         {
             // The Create overrides go through the same public factories, so conditions made by the
             // base class get the same Oracle handling.
@@ -474,17 +479,17 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.BetweenCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.BetweenCondition CreateBetween(DbType dbType, object leftValue, object minValue, object maxValue)
+        protected Telremex.Data.Common.BetweenCondition CreateBetween(DbType dbType, object leftValue, object minValue, object maxValue)
         {
             // The DbType is mapped before the call so it reaches the OracleType overload, which
             // returns the nested BetweenCondition.
-            return this.Between(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, minValue, maxValue);
+            return this.Between(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, minValue, maxValue);
         }
 
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.ComparisonCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.ComparisonCondition CreateCompare(Column column, CompareOperator op, object value)
+        protected Telremex.Data.Common.ComparisonCondition CreateCompare(Column column, CompareOperator op, object value)
         {
             return this.CreateCompare(column.DbType, column, op, value);
         }
@@ -492,15 +497,15 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.ComparisonCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
+        protected Telremex.Data.Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, CompareOperator op, object rightValue)
         {
-            return this.Compare(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, op, rightValue);
+            return this.Compare(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, op, rightValue);
         }
 
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.InCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.InCondition CreateIn(Column column, params object[] rightValues)
+        protected Telremex.Data.Common.InCondition CreateIn(Column column, params object[] rightValues)
         {
             return this.CreateIn(column.DbType, column, rightValues);
         }
@@ -508,15 +513,15 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.InCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
+        protected Telremex.Data.Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
         {
-            return this.In(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, rightValues);
+            return this.In(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, rightValues);
         }
 
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.LikeCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.LikeCondition CreateLike(Column column, object value)
+        protected Telremex.Data.Common.LikeCondition CreateLike(Column column, object value)
         {
             return this.CreateLike(column.DbType, column, value);
         }
@@ -524,14 +529,60 @@ namespace Telremex.Data.OracleClient
         /// <summary>
         /// 创建<see cref="Telremex.Data.Common.LikeCondition"/>类的实例。
         /// </summary>
-        protected override Telremex.Data.Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
+        protected Telremex.Data.Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
         {
-            return this.Like(OracleTypeMapper.Instance.GetDefaultOracleType(dbType), leftValue, rightValue);
+            return this.Like(OracleTypeMapper.Instance.GetDefaultOracleDbType(dbType), leftValue, rightValue);
         }
 
         #endregion
 
         #region InnerClass
+
+        /// <summary>
+        /// 由基类创建的条件根；基类的条件方法经由它调用上面的 Create 方法。
+        /// </summary>
+        protected override void CreateComplexCondition()
+        {
+            new ComplexCondition(this);
+        }
+
+        /// <summary>
+        /// HAVING 的复合条件：条件由所属的<see cref="OracleHaving"/>创建。
+        /// </summary>
+        private sealed class ComplexCondition : Telremex.Data.Common.ComplexCondition
+        {
+            private OracleHaving owner;
+
+            public ComplexCondition(OracleHaving owner) : base(owner)
+            {
+                this.owner = owner;
+            }
+
+            protected override DataFactory GetDataFactory()
+            {
+                return OracleDataFactory.Instance;
+            }
+
+            protected override Telremex.Data.Common.BetweenCondition CreateBetween(DbType dbType, object leftValue, object minValue, object maxValue)
+            {
+                return this.owner.CreateBetween(dbType, leftValue, minValue, maxValue);
+            }
+
+            protected override Telremex.Data.Common.ComparisonCondition CreateCompare(DbType dbType, object leftValue, ComparisonOperator op, object rightValue)
+            {
+                return this.owner.CreateCompare(dbType, leftValue, (CompareOperator)op, rightValue);
+            }
+
+            protected override Telremex.Data.Common.InCondition CreateIn(DbType dbType, object leftValue, params object[] rightValues)
+            {
+                return this.owner.CreateIn(dbType, leftValue, rightValues);
+            }
+
+            protected override Telremex.Data.Common.LikeCondition CreateLike(DbType dbType, object leftValue, object rightValue)
+            {
+                return this.owner.CreateLike(dbType, leftValue, rightValue);
+            }
+        }
 
         /// <summary>
         /// 表示用于分组的列。
@@ -609,7 +660,7 @@ namespace Telremex.Data.OracleClient
         {
             #region 字段
 
-            private OracleGroupByColumnCollection columns;
+            private OracleGroupBy.ColumnCollection columns;
             private OracleType oleDbType;
 
             #endregion
@@ -622,7 +673,7 @@ namespace Telremex.Data.OracleClient
             /// <remarks>
             /// 该构造将自动创建内部操作符实例，默认为Equal，该构造主用作程序集内部交换信息。
             /// </remarks>
-            public ComparisonCondition(OracleGroupByColumnCollection columns, ISqlContainer container)
+            public ComparisonCondition(OracleGroupBy.ColumnCollection columns, ISqlContainer container)
                 : this(CompareOperator.Equal, columns, container) { }
 
             /// <summary>
@@ -637,8 +688,8 @@ namespace Telremex.Data.OracleClient
             /// <remarks>
             /// 该构造主用作程序集内部交换信息。
             /// </remarks>
-            public ComparisonCondition(CompareOperator op, OracleGroupByColumnCollection columns, ISqlContainer container)
-                : base(op, container)
+            public ComparisonCondition(CompareOperator op, OracleGroupBy.ColumnCollection columns, ISqlContainer container)
+                : base((ComparisonOperator)op, container)
             {
                 this.columns = columns;
             }
@@ -683,9 +734,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 左操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateLeftComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateLeftComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -700,9 +751,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 右操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateRightComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateRightComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -747,7 +798,7 @@ namespace Telremex.Data.OracleClient
                     component = new HavingSelectColumn(origin, container);
                     // The left operand type is overwritten from the last operand processed, so
                     // with a column on either side it ends up as the column's mapped type.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(column.DbType);
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
                 }
                 else if (value is OracleSelectFrom)
                 {
@@ -757,20 +808,20 @@ namespace Telremex.Data.OracleClient
                     container.Add(component);
                     // A subquery operand always sets the type to VarChar, whatever the subquery
                     // returns.
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                 }
                 else if (value != null)
                 {
                     // A literal's type comes from its runtime CLR type, replacing any type passed
                     // to the factory method.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(value.GetType());
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(value.GetType());
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
                 else
                 {
                     // A null operand is bound as a VarChar value, since a null has no runtime type
                     // to map.
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
 
@@ -787,7 +838,7 @@ namespace Telremex.Data.OracleClient
         {
             #region 字段
 
-            private OracleGroupByColumnCollection columns;
+            private OracleGroupBy.ColumnCollection columns;
             private OracleType oleDbType;
 
             #endregion
@@ -803,7 +854,7 @@ namespace Telremex.Data.OracleClient
             /// <remarks>
             /// 该构造主用作程序集内部交换信息。
             /// </remarks>
-            public LikeCondition(OracleGroupByColumnCollection columns, ISqlContainer container)
+            public LikeCondition(OracleGroupBy.ColumnCollection columns, ISqlContainer container)
                 : base(container)
             {
                 this.columns = columns;
@@ -849,9 +900,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 左操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateLeftComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateLeftComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -866,9 +917,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 右操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateRightComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateRightComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -908,7 +959,7 @@ namespace Telremex.Data.OracleClient
                     component = new HavingSelectColumn(origin, container);
                     // The type is set from the column's DbType here, replacing the type given when
                     // the condition was made.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(column.DbType);
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
                 }
                 else if (value is OracleSelectFrom)
                 {
@@ -916,18 +967,18 @@ namespace Telremex.Data.OracleClient
                     // The subquery is added to the container so it is built along with the
                     // condition.
                     container.Add(component);
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                 }
                 else if (value != null)
                 {
                     // The runtime type of the pattern value decides the parameter type.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(value.GetType());
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(value.GetType());
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
                 else
                 {
                     // A null pattern is bound as VarChar.
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
 
@@ -944,7 +995,7 @@ namespace Telremex.Data.OracleClient
         {
             #region 字段
 
-            private OracleGroupByColumnCollection columns;
+            private OracleGroupBy.ColumnCollection columns;
             private OracleType oleDbType;
 
             #endregion
@@ -957,7 +1008,7 @@ namespace Telremex.Data.OracleClient
             /// <param name="container">
             /// 与条件关联的<see cref="ISqlContainer"/>接口实例。
             /// </param>
-            public BetweenCondition(OracleGroupByColumnCollection columns, ISqlContainer container)
+            public BetweenCondition(OracleGroupBy.ColumnCollection columns, ISqlContainer container)
                 : base(container)
             {
                 this.columns = columns;
@@ -1003,9 +1054,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 左操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateLeftComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateLeftComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -1020,9 +1071,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 右操作数（最小值）的语句块。
             /// </returns>
-            protected override ISqlComponent CreateMinComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateMinComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -1037,9 +1088,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 右操作数（最大值）的语句块。
             /// </returns>
-            protected override ISqlComponent CreateMaxComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateMaxComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -1078,25 +1129,25 @@ namespace Telremex.Data.OracleClient
                     component = new HavingSelectColumn(origin, container);
                     // This shared method handles the left, minimum and maximum operands, so
                     // whichever of them is processed last decides OracleType.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(column.DbType);
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
                 }
                 else if (value is OracleSelectFrom)
                 {
                     component = value as OracleSelectFrom;
                     container.Add(component);
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                 }
                 else if (value != null)
                 {
                     // For Between(column, 1, 10) the bounds are ints, so the type ends up mapped
                     // from Int32 if the bounds are processed after the column.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(value.GetType());
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(value.GetType());
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
                 else
                 {
                     // A null bound is bound as VarChar.
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
 
@@ -1113,7 +1164,7 @@ namespace Telremex.Data.OracleClient
         {
             #region 字段
 
-            private OracleGroupByColumnCollection columns;
+            private OracleGroupBy.ColumnCollection columns;
             private OracleType oleDbType;
 
             #endregion
@@ -1126,7 +1177,7 @@ namespace Telremex.Data.OracleClient
             /// <param name="container">
             /// 与条件关联的<see cref="ISqlContainer"/>接口实例。
             /// </param>
-            public InCondition(OracleGroupByColumnCollection columns, ISqlContainer container)
+            public InCondition(OracleGroupBy.ColumnCollection columns, ISqlContainer container)
                 : base(container)
             {
                 this.columns = columns;
@@ -1172,9 +1223,9 @@ namespace Telremex.Data.OracleClient
             /// <returns>
             /// 左操作数的语句块。
             /// </returns>
-            protected override ISqlComponent CreateLeftComponent(ISqlContainer container, object value)
+            protected override ISqlComponent CreateLeftComponent(object value)
             {
-                return this.CreateComponentBasic(value, container);
+                return this.CreateComponentBasic(value, this);
             }
 
             /// <summary>
@@ -1231,25 +1282,25 @@ namespace Telremex.Data.OracleClient
                     component = new HavingSelectColumn(origin, container);
                     // Every list element runs through this method, so the final OracleType comes
                     // from the last element processed.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(column.DbType);
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(column.DbType);
                 }
                 else if (value is OracleSelectFrom)
                 {
                     component = value as OracleSelectFrom;
                     container.Add(component);
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                 }
                 else if (value != null)
                 {
                     // In a mixed list such as (1, "a") each element sets OracleType in turn; each
                     // value component gets the type current at its creation.
-                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleType(value.GetType());
+                    this.OracleType = OracleTypeMapper.Instance.GetDefaultOracleDbType(value.GetType());
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
                 else
                 {
                     // A null list element is bound as VarChar.
-                    this.OracleType = OracleType.VarChar;
+                    this.OracleType = OracleType.Varchar2;
                     component = new OracleValueComponent(this.OracleType, value, container);
                 }
 
@@ -1264,7 +1315,7 @@ namespace Telremex.Data.OracleClient
         #region <WATCH>
 
         /// <summary>
-        /// 处理构造参数<see cref="OracleGroupByColumnCollection"/>集合组成变化的事件处理方法。
+        /// 处理构造参数<see cref="OracleGroupBy.ColumnCollection"/>集合组成变化的事件处理方法。
         /// </summary>
         /// <param name="sender">
         /// 触发该事件的对象。
@@ -1286,7 +1337,7 @@ namespace Telremex.Data.OracleClient
                 {
                     ICondition condition = null;
                     Column column = null;
-                    foreach (ISqlComponent key in this.Components.Keys)
+                    foreach (ISqlComponent key in this._conditionRoot.components.Keys)
                     {
                         if (key is ICondition)
                         {
@@ -1299,10 +1350,10 @@ namespace Telremex.Data.OracleClient
                                 if (operand is Column)
                                 {
                                     column = operand as Column;
-                                    // The comparison is against column.Origin, not the column
+                                    // The comparison is against column.SourceColumn, not the column
                                     // itself, so a condition is dropped when the grouping entry it
                                     // was built from leaves the collection.
-                                    if (e.OldItems.Contains(column.Origin))
+                                    if (e.OldItems.Contains(column.SourceColumn))
                                     {
                                         // A condition that uses two removed columns, for example
                                         // both sides of a Compare, is added to removes twice and

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Telremex.Common;
 using System.ComponentModel;
 using System.Data;
 using Telremex.Data.Common;
@@ -55,7 +54,7 @@ namespace Telremex.Data.SqlClient
 				{
 					if (m_StoredProcedure != null)
 					{
-						ComponentExceptionHelper.ThrowComponentAssigned("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					m_StoredProcedure = component as SqlUserDefinedStoredProcedure;
 					component.Site = CreateSqlSite(component);
@@ -64,7 +63,7 @@ namespace Telremex.Data.SqlClient
 			}
 			else
 			{
-				ComponentExceptionHelper.ThrowInvalidComponent("component", component);
+				ExceptionHelper.ThrowInvalidComponent("component", component);
 			}
 		}
 
@@ -78,7 +77,7 @@ namespace Telremex.Data.SqlClient
 			if (component != null
 				&& ReferenceEquals(m_StoredProcedure, component))
 			{
-				ComponentExceptionHelper.ThrowCannotRemove("component", component, this);
+				ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 			}
 			if (returnObject)
 			{

@@ -2,7 +2,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.ComponentModel;
 using Telremex.Collections.Generic;
-using Telremex.Collections.ObjectModel;
 using Telremex.Data.Common;
 using Telremex.Data.SqlClient.Common;
 using Telremex.Data.SqlClient.Tables;
@@ -76,7 +75,8 @@ namespace Telremex.Data.SqlClient
             if (GetSqlSite() != null)
             {
                 ISqlMapper mapper = GetSqlSite().Mapper;
-                GetDataFactory().TableFactory.RegisterMapping(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
         }
 
@@ -107,7 +107,8 @@ namespace Telremex.Data.SqlClient
                 // SqlSite must be set before any component is created; the mapping is registered
                 // only when a site was produced.
                 ISqlMapper mapper = GetSqlSite().Mapper;
-                GetDataFactory().TableFactory.RegisterMapping(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
         }
 
@@ -136,15 +137,15 @@ namespace Telremex.Data.SqlClient
         {
             if (string.IsNullOrEmpty(ConnectionString))
             {
-                ExceptionHelper.Throw.ArgumentNullOrEmpty("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
             }
 
             int _recordsAffected = -1;
 
             // With no columns chosen, every mapped column is inserted.
-            if (_columns.Count < 1)
+            if (((IColumnCollection)_columns).Count < 1)
             {
-                _columns.AddAll();
+                _columns.All();
             }
 
             if (MapperSqlBuilder())
@@ -171,7 +172,7 @@ namespace Telremex.Data.SqlClient
                         {
                             // Any failure during execution is rethrown through the exception
                             // helper, with the original error passed in.
-                            ExceptionHelper.Throw.Command.ExecuteFailed(ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -185,7 +186,7 @@ namespace Telremex.Data.SqlClient
             }
             else
             {
-                ExceptionHelper.Throw.Command.BuildFailed();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
 
             return _recordsAffected;
@@ -271,7 +272,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (_insert != null)
                     {
-                        ExceptionHelper.Throw.Component.AlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     _insert = component as InsertComponent;
@@ -295,7 +296,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (_into != null)
                     {
-                        ExceptionHelper.Throw.Component.AlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     _into = component as IntoComponent;
@@ -319,7 +320,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (_table != null)
                     {
-                        ExceptionHelper.Throw.Component.AlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     _table = component as SqlInsertTable;
@@ -343,7 +344,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (_columns != null)
                     {
-                        ExceptionHelper.Throw.Component.AlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     _columns = component as SqlInsertColumnCollection;
@@ -373,7 +374,7 @@ namespace Telremex.Data.SqlClient
                         // never both.
                         if (_values.GetType().Equals(component.GetType()))
                         {
-                            ExceptionHelper.Throw.Component.AlreadyExists("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                         else
                         {
@@ -414,7 +415,7 @@ namespace Telremex.Data.SqlClient
                 || component == _table
                 || component == _columns))
             {
-                ExceptionHelper.Throw.Component.CannotRemove("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             }
             else
             {
@@ -642,7 +643,7 @@ namespace Telremex.Data.SqlClient
             ValidateDataSchema(dataSchema);
 
             object target = _table.DataSchema;
-            System.Collections.Generic.Dictionary<string, ColumnFieldInfo> fields = GetDataFactory().TableFactory.GetColumnFields(dataSchema);
+            System.Collections.Generic.Dictionary<string, ColumnFieldInfo> fields = GetDataFactory().TableFactory.GetColumnFieldInfos(dataSchema);
 
             ColumnFieldInfo fieldInfo = null;
             Column sourceColumn = null;
@@ -665,14 +666,14 @@ namespace Telremex.Data.SqlClient
         {
             if (dataSchema == null)
             {
-                ExceptionHelper.Throw.Argument.Null("dataSchema");
+                ExceptionHelper.ThrowArgumentNull("dataSchema");
             }
 
             // The exact runtime type must match, so a derived or base type is rejected even though
             // it shares fields.
             if (!_table.DataSchema.GetType().Equals(dataSchema.GetType()))
             {
-                ExceptionHelper.Throw.Component.TypeMismatch("dataSchema", dataSchema);
+                ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
             }
         }
 
@@ -703,7 +704,7 @@ namespace Telremex.Data.SqlClient
             KeyedLinkedListNode<ISqlComponent, CommandData> previousNode = _components.FindKey(previous);
             if (previousNode == null)
             {
-                ExceptionHelper.Throw.Command.ComponentNotFound(previous);
+                ExceptionHelper.ThrowComponentNotFound(previous);
             }
 
             KeyedLinkedListNode<ISqlComponent, CommandData> node = _components.AddAfter(previousNode, component, new CommandData());
@@ -721,7 +722,7 @@ namespace Telremex.Data.SqlClient
             KeyedLinkedListNode<ISqlComponent, CommandData> nextNode = _components.FindKey(next);
             if (nextNode == null)
             {
-                ExceptionHelper.Throw.Command.ComponentNotFound(next);
+                ExceptionHelper.ThrowComponentNotFound(next);
             }
 
             KeyedLinkedListNode<ISqlComponent, CommandData> node = _components.AddBefore(nextNode, component, new CommandData());

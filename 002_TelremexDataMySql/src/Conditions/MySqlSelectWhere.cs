@@ -84,7 +84,7 @@ namespace Telremex.Data.MySql.Conditions
         /// <summary>
         /// Representa a condição complexa das cláusulas 'where' para a instrução 'select'.
         /// </summary>
-        private sealed class ComplexCondition : MySqlWhere.ComplexCondition
+        internal sealed class ComplexCondition : MySqlWhere.ComplexCondition
         {
             private MySqlSelectTableCollection tables;
             /// <summary>
@@ -107,13 +107,13 @@ namespace Telremex.Data.MySql.Conditions
                         if (this.tables != null)
                         {
                             this.Clear();
-                            this.tables.CollectionChanged -= new NotifyCollectionChangedEventHandler(Tables_CollectionChanged);
+                            this.tables.FirstDataSchemaChanged -= new NotifyCollectionChangedEventHandler(Tables_CollectionChanged);
                         }
                         this.tables = value;
                         // A null value would throw here, so a condition always needs a table
                         // collection; the constructor passes its argument straight through to this
                         // setter.
-                        this.tables.CollectionChanged += new NotifyCollectionChangedEventHandler(Tables_CollectionChanged);
+                        this.tables.FirstDataSchemaChanged += new NotifyCollectionChangedEventHandler(Tables_CollectionChanged);
                         // Marking the condition as changed makes the SQL builder regenerate the
                         // clause after a swap of tables, even if the cleared list was already
                         // empty.
@@ -438,9 +438,9 @@ namespace Telremex.Data.MySql.Conditions
                     List<ISqlComponent> removeComponents = new List<ISqlComponent>();
 
                     // Recolhe as colunas que deixaram de fazer parte dos resultados da consulta
-                    foreach (KeyValuePair<object, MySqlSelectTableCollection.MySqlSelectTableDictionary> pair in e.OldItems)
+                    foreach (KeyValuePair<object, MySqlSelectTableCollection.SelectTableData> pair in e.OldItems)
                     {
-                        foreach (Column column in pair.Value.Table.Columns.Schema)
+                        foreach (Column column in pair.Value.TableComponent.Columns.Schema)
                         {
                             removeColumns.Add(column);
                         }
@@ -467,7 +467,7 @@ namespace Telremex.Data.MySql.Conditions
 
                                         // Se a coluna que deixou de estar nos resultados fazer parte de uma condição existente
                                         // regista essa condição num array que será utilizado em seguida para a eliminar da collection.
-                                        if (removeColumns.Contains(column.SchemaColumn))
+                                        if (removeColumns.Contains(column))
                                         {
                                             removeComponents.Add(component);
                                             // One removed column is enough to drop the whole
@@ -490,7 +490,7 @@ namespace Telremex.Data.MySql.Conditions
                         if (removeComponents.Count > 0)
                         {
                             // Notificações para o SqlBuilder de que deve regenerar os componentes SQL das condições
-                            this.NotifyComponentsChanged();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -529,23 +529,23 @@ namespace Telremex.Data.MySql.Conditions
                     // Reassigning an operand calls AddComponent again with the same component. It
                     // is only re-attached when its site is missing or belongs to another
                     // container, so it is never registered twice.
-                    if (component == this.leftOperandComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
-                    else if (component == this.minValueComponent)
+                    else if (component == this.minComponent)
                     {
-                        if (this.minValueComponent.Site == null || this.minValueComponent.Site.Container != this)
+                        if (this.minComponent.Site == null || this.minComponent.Site.Container != this)
                         {
                             base.AddMinValueComponent();
                         }
                     }
-                    else if (component == this.maxValueComponent)
+                    else if (component == this.maxComponent)
                     {
-                        if (this.maxValueComponent.Site == null || this.maxValueComponent.Site.Container != this)
+                        if (this.maxComponent.Site == null || this.maxComponent.Site.Container != this)
                         {
                             base.AddMaxValueComponent();
                         }
@@ -556,24 +556,24 @@ namespace Telremex.Data.MySql.Conditions
                         // order left operand, minimum, then maximum. For example, three value
                         // components added one after another become the left operand, the minimum
                         // and the maximum. A fourth one throws.
-                        if (this.leftOperandComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this.leftOperandComponent = component;
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
-                        else if (this.minValueComponent == null)
+                        else if (this.minComponent == null)
                         {
-                            this.minValueComponent = component;
+                            this.minComponent = component;
                             base.AddMinValueComponent();
                         }
-                        else if (this.maxValueComponent == null)
+                        else if (this.maxComponent == null)
                         {
-                            this.maxValueComponent = component;
+                            this.maxComponent = component;
                             base.AddMaxValueComponent();
                         }
                         else
                         {
-                            ExceptionHelper.Default.Arguments.ThrowComponentOutOfRange("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -583,7 +583,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Default.Arguments.ThrowInvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent) });
@@ -617,7 +617,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Default.Columns.ThrowNotInDataSchema(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     // A ConditionColumn wraps the query's column under this condition's container,
@@ -695,7 +695,7 @@ namespace Telremex.Data.MySql.Conditions
 
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.SqlText);
+                        container.RegisterSql(this, this.HostName);
                     }
 
                     this.Changed = false;
@@ -773,7 +773,7 @@ namespace Telremex.Data.MySql.Conditions
                         }
                         else
                         {
-                            ExceptionHelper.Default.Arguments.ThrowComponentOutOfRange("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -783,7 +783,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Default.Arguments.ThrowInvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(ComparisonOperatorComponent) });
@@ -814,7 +814,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Default.Columns.ThrowNotInDataSchema(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new ConditionColumn(
@@ -875,11 +875,11 @@ namespace Telremex.Data.MySql.Conditions
             {
                 if (component is MySqlSelectColumn || component is MySqlValueComponent)
                 {
-                    if (component == this.leftOperandComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
                     else
@@ -887,27 +887,27 @@ namespace Telremex.Data.MySql.Conditions
                         // Only the left operand goes through this path. The list values are added
                         // to the operand collection, which is handed on to the base class by the
                         // branch below.
-                        if (this.leftOperandComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this.leftOperandComponent = component;
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                         else
                         {
-                            ExceptionHelper.Default.Arguments.ThrowComponentOutOfRange("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
-                else if (component is SqlComponent || component is InCondition.OperandCollection)
+                else if (component is SqlComponent || component is SqlContainer)
                 {
                     base.AddComponent(component);
                 }
                 else
                 {
-                    ExceptionHelper.Default.Arguments.ThrowInvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
-                        new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent), typeof(InCondition.OperandCollection) });
+                        new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent), typeof(SqlContainer) });
                 }
             }
 
@@ -936,7 +936,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Default.Columns.ThrowNotInDataSchema(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new ConditionColumn(
@@ -999,16 +999,16 @@ namespace Telremex.Data.MySql.Conditions
             {
                 if (component is MySqlSelectColumn || component is MySqlValueComponent)
                 {
-                    if (component == this.leftOperandComponent)
+                    if (component == this.leftComponent)
                     {
-                        if (this.leftOperandComponent.Site == null || this.leftOperandComponent.Site.Container != this)
+                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
                         {
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
                     }
-                    else if (component == this.rightOperandComponent)
+                    else if (component == this.rightComponent)
                     {
-                        if (this.rightOperandComponent.Site == null || this.rightOperandComponent.Site.Container != this)
+                        if (this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
                         {
                             base.AddRightOperandComponent();
                         }
@@ -1017,19 +1017,19 @@ namespace Telremex.Data.MySql.Conditions
                     {
                         // Unknown components fill the tested value first and then the pattern; a
                         // third one throws.
-                        if (this.leftOperandComponent == null)
+                        if (this.leftComponent == null)
                         {
-                            this.leftOperandComponent = component;
-                            base.AddLeftOperandComponent(this.leftOperandComponent);
+                            this.leftComponent = component;
+                            base.AddLeftOperandComponent(this.leftComponent);
                         }
-                        else if (this.rightOperandComponent == null)
+                        else if (this.rightComponent == null)
                         {
-                            this.rightOperandComponent = component;
+                            this.rightComponent = component;
                             base.AddRightOperandComponent();
                         }
                         else
                         {
-                            ExceptionHelper.Default.Arguments.ThrowComponentOutOfRange("component", component, this);
+                            ExceptionHelper.ThrowComponentExists("component", component, this);
                         }
                     }
                 }
@@ -1039,7 +1039,7 @@ namespace Telremex.Data.MySql.Conditions
                 }
                 else
                 {
-                    ExceptionHelper.Default.Arguments.ThrowInvalidComponentType(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         new Type[] { typeof(MySqlSelectColumn), typeof(MySqlValueComponent), typeof(SqlComponent) });
@@ -1070,7 +1070,7 @@ namespace Telremex.Data.MySql.Conditions
                     }
                     catch
                     {
-                        ExceptionHelper.Default.Columns.ThrowNotInDataSchema(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
 
                     component = new ConditionColumn(

@@ -1,4 +1,3 @@
-using Telremex.ComponentModel;
 using Telremex.Data;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Tables;
@@ -31,7 +30,7 @@ namespace Telremex.Data.OracleClient.Columns
         /// </summary>
         /// <param name="table">The update table object to be copied.</param>
         internal OracleUpdateAll(OracleUpdateTable table, ISqlContainer container)
-            : base(Column.CreateNone(), table, container)
+            : base(new Column("*", System.Data.DbType.Object, table.DataSchema), table, container)
         {
             // Fills the owning collection with every schema column of the table, standing in for
             // "*".

@@ -148,14 +148,14 @@ namespace Telremex.Data.OracleClient.Functions
 				if (Changed)
 				{
 					ISqlContainer cont = GetSqlContainer();
-					SqlPool.Clear();
+					mSqlParts.Clear();
 					// Order matters: the column text comes first and the direction second, as in
 					// "col ASC".
-					SqlPool.Add(ColumnSql);
-					SqlPool.Add(GetSortOrderString());
+					mSqlParts.Add(QualifiedName);
+					mSqlParts.Add(GetSortOrderString());
 					if (cont != null)
 					{
-						cont.RegisterSql(this, SqlPool.ToString());
+						cont.RegisterSql(this, mSqlParts.ToString());
 					}
 					result = true;
 					// The flag is reset only after the SQL is registered, so the next build reuses
@@ -252,9 +252,9 @@ namespace Telremex.Data.OracleClient.Functions
 			{
 				// Adding the same column twice is rejected, because _columns is keyed by the
 				// column.
-				if (_columns.Contains(column))
+				if (InnerCollection.Contains(column))
 				{
-					throw new DataActionException(Resources.GetString(SqlResource.ColumnAlreadyExists, "column"));
+					throw new SqlObjectException(Resources.GetString(SqlResource.ColumnAlreadyExists, "column"));
 				}
 				// The component is never stored here; its constructor is expected to register
 				// itself with this collection as its container, which reaches AddComponent below.
@@ -268,7 +268,7 @@ namespace Telremex.Data.OracleClient.Functions
 				{
 					// Unlike Add, duplicates are skipped silently, and each new column gets the
 					// default sort order.
-					if (!_columns.Contains(column))
+					if (!InnerCollection.Contains(column))
 					{
 						new OracleWithinGroupOrderBy.ColumnComponent(column, GetOwnerTable(column), this);
 					}
@@ -285,12 +285,12 @@ namespace Telremex.Data.OracleClient.Functions
 					item.SqlComponent = component;
 					// The entry is keyed by ColumnSchema, the same key Add and AddRange check for
 					// duplicates.
-					_columns.Add(cmpt.ColumnSchema, item);
-					_columns.AddRefKey(cmpt.ColumnSchema, component);
+					InnerCollection.Add(cmpt.ColumnSchema, item);
+					InnerCollection.AddRefKey(cmpt.ColumnSchema, component);
 				}
 				else
 				{
-					throw new DataActionException(Resources.GetString(SqlResource.Unexpected, "component"));
+					throw new SqlObjectException(Resources.GetString(SqlResource.Unexpected, "component"));
 				}
 				component.Site = this.CreateSqlSite(component);
 				Changed = true;
@@ -307,7 +307,7 @@ namespace Telremex.Data.OracleClient.Functions
 				}
 				catch
 				{
-					throw new DataActionException(Resources.GetString(SqlResource.TableNotFound, ((FieldBase)column).Name));
+					throw new SqlObjectException(Resources.GetString(SqlResource.TableNotFound, ((FieldBase)column).Name));
 				}
 				return table;
 			}
@@ -320,7 +320,7 @@ namespace Telremex.Data.OracleClient.Functions
 				{
 					List<Column> removedTableColumns = new List<Column>();
 					List<Column> removedColumns = new List<Column>();
-					foreach (KeyValuePair<object, OracleSelectTableCollection.ItemData> item in e.OldItems)
+					foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> item in e.OldItems)
 					{
 						foreach (Column column in item.Value.Table.Columns.Schema)
 						{
@@ -329,11 +329,11 @@ namespace Telremex.Data.OracleClient.Functions
 					}
 					if (removedTableColumns.Count > 0)
 					{
-						foreach (Column column in _columns.Keys)
+						foreach (Column column in InnerCollection.Keys)
 						{
 							// Matching uses BaseColumn, so a sort column is dropped when the
 							// column it wraps belongs to a removed table.
-							if (removedTableColumns.Contains(column.BaseColumn))
+							if (removedTableColumns.Contains(column.SourceColumn))
 							{
 								removedColumns.Add(column);
 							}
@@ -379,7 +379,7 @@ namespace Telremex.Data.OracleClient.Functions
 			{
 				// Re-adding the current collection only repairs its site; a second, different
 				// collection is rejected so there is only ever one column list.
-				if (component == this.columns)
+				if (component == this._columns)
 				{
 					if (component.Site == null || component.Site.Container != this)
 					{
@@ -388,18 +388,18 @@ namespace Telremex.Data.OracleClient.Functions
 				}
 				else
 				{
-					if (this.columns != null)
+					if (this._columns != null)
 					{
-						throw new DataActionException(Resources.GetString(SqlResource.Unexpected, "component"));
+						throw new SqlObjectException(Resources.GetString(SqlResource.Unexpected, "component"));
 					}
-					this.columns = component as ColumnCollection;
+					this._columns = component as ColumnCollection;
 					component.Site = this.CreateSqlSite(component);
 					Changed = true;
 				}
 			}
 			else
 			{
-				throw new DataActionException(Resources.GetString(SqlResource.Unexpected, "component"));
+				throw new SqlObjectException(Resources.GetString(SqlResource.Unexpected, "component"));
 			}
 		}
 

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using Telremex.Collections;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
-using Telremex.Data.Functions.User;
 using Telremex.Data.OracleClient.Columns;
 using Telremex.Data.OracleClient.Functions.User;
 using Telremex.Data.OracleClient.Tables;
@@ -229,12 +228,12 @@ namespace Telremex.Data.OracleClient.Orders
 				if (this.Changed)
 				{
 					ISqlContainer container = this.GetSqlContainer();
-					this._sqlElements.Clear();
-					this._sqlElements.Add(this.QualifiedName);
-					this._sqlElements.Add(this.GetSortOrder());
+					this.mSqlParts.Clear();
+					this.mSqlParts.Add(this.QualifiedName);
+					this.mSqlParts.Add(this.GetSortOrder());
 					if (container != null)
 					{
-						container.RegisterSql(this, this._sqlElements.ToString());
+						container.RegisterSql(this, this.mSqlParts.ToString());
 					}
 					sqlGenerated = true;
 					// Changed is reset only after the new text has been registered with the
@@ -354,7 +353,7 @@ namespace Telremex.Data.OracleClient.Orders
 					throw new ArgumentNullException("scalarFunction");
 				}
 
-				new ColumnComponent(column.SelectColumn, order, this);
+				new ColumnComponent(column.ColumnReturn, order, this);
 			}
 
 			protected override void AddComponent(ISqlComponent component)
@@ -422,7 +421,7 @@ namespace Telremex.Data.OracleClient.Orders
 				{
 					List<Column> dataSchemas = new List<Column>();
 					List<Column> columns = new List<Column>();
-					foreach (KeyValuePair<object, OracleSelectTableCollection.TableComponent> component in e.OldItems)
+					foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> component in e.OldItems)
 					{
 						foreach (Column column in component.Value.Table.Columns.Schema)
 						{
@@ -433,7 +432,7 @@ namespace Telremex.Data.OracleClient.Orders
 					{
 						foreach (Column key in this.InnerCollection.Keys)
 						{
-							if (dataSchemas.Contains(key.BaseColumn))
+							if (dataSchemas.Contains(key.SourceColumn))
 							{
 								columns.Add(key);
 							}

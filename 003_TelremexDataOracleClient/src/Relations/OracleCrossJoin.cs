@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Data;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
-using Telremex.Data.Builders;
-using Telremex.Data.Constraints;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Tables;
 using Telremex.Data.OracleClient.Functions.User;
@@ -47,7 +45,7 @@ namespace Telremex.Data.OracleClient.Relations
 
         protected override SqlComponentCollection GetSqlComponentCollection()
         {
-            return new SqlComponentCollection(component);
+            return new SqlComponentCollection(new ISqlComponent[] { component });
         }
 
         protected override DataFactory GetDataFactory() { return OracleDataFactory.Instance; }
@@ -58,7 +56,7 @@ namespace Telremex.Data.OracleClient.Relations
 
             if (container is OracleSelectTableCollection && component is OracleTableUserDefinedFunction)
             {
-                ((OracleTableUserDefinedFunction)component).SetInnerLinkList();
+                ((OracleTableUserDefinedFunction)component).AnalyticItemColumn();
             }
         }
 
@@ -117,14 +115,14 @@ namespace Telremex.Data.OracleClient.Relations
                     component.Site = CreateSqlSite(component);
                     // For a function, the table is its inner table, which may be null, so the new
                     // schema is guarded here unlike the select table branch.
-                    table = function.InnerTable;
+                    table = function.PlaceHold_Table;
                     cea.NewChildComponent = this.component;
                     cea.NewValue = (table == null ? null : table.DataSchema);
                     SetChanged(true, cea);
                 }
                 else
                 {
-                    ComponentErrors.Instance.ThrowComponentNotSupported("component", this, new Type[] { typeof(OracleSelectTable), typeof(OracleTableUserDefinedFunction) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OracleSelectTable), typeof(OracleTableUserDefinedFunction) });
                 }
             }
         }
@@ -230,7 +228,7 @@ namespace Telremex.Data.OracleClient.Relations
         protected virtual void InitInstance()
         {
             commandData = new CommandData();
-            builder = new SqlTextList();
+            builder = new SqlTextBuilder();
             paramBuilder = new ParameterCollection();
         }
 
@@ -238,7 +236,7 @@ namespace Telremex.Data.OracleClient.Relations
         private TableComponent table;
         private ISqlComponent component;
         private CommandData commandData;
-        private SqlTextList builder;
+        private SqlTextBuilder builder;
         private ParameterCollection paramBuilder;
 
         private OracleSelectTableCollection tables;

@@ -28,7 +28,7 @@ namespace Telremex.Data.SqlClient.Columns
         /// by column or by component.
         /// </summary>
         internal MultiKeyValuePairCollection<Column, ContainerItem> _columns;
-        private SeparatedStringBuilder _buffer;
+        private SqlTextBuilder _buffer;
         private ParameterCollection _parameters;
         /// <summary>
         /// True while the collection is in "all columns" mode. In that mode, tables added to the
@@ -78,7 +78,7 @@ namespace Telremex.Data.SqlClient.Columns
             // The buffer and parameter list are rebuilt on each ComponentSqlBuilder pass that runs
             // while Changed is set.
             this._parameters = new ParameterCollection();
-            this._buffer = new SeparatedStringBuilder(",");
+            this._buffer = new SqlTextBuilder(",");
             this._columns = new MultiKeyValuePairCollection<Column, ContainerItem>();
 
             // Setting the tables also subscribes to their CollectionChanged event, so the column
@@ -235,10 +235,7 @@ namespace Telremex.Data.SqlClient.Columns
                 if (_tables.Contains(tableForm) == false)
                 {
                     ISqlSite site = GetSqlSite();
-                    ExceptionProvider.Current.Argument.ThrowParameterNotMapping(
-                        "tableForm",
-                        tableForm,
-                        (site != null && site.Mapper != null) ? (object)site.Mapper : _tables);
+                    ExceptionHelper.ThrowArgumentOutOfRange("tableForm", (site != null && site.Mapper != null) ? (object)site.Mapper : _tables);
                 }
                 table = _tables[tableForm];
             }
@@ -281,7 +278,7 @@ namespace Telremex.Data.SqlClient.Columns
             // A column may appear only once. A second Add of the same column throws.
             if (this._columns.Contains(column))
             {
-                ExceptionProvider.Current.Argument.ThrowParameterDuplicated("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             // Table columns and table-valued function columns both resolve to an existing source
@@ -300,10 +297,7 @@ namespace Telremex.Data.SqlClient.Columns
             else
             {
                 ISqlSite site = this.GetSqlSite();
-                ExceptionProvider.Current.Argument.ThrowParameterTypeInvalid(
-                    "column",
-                    (site != null && site.Mapper != null) ? (object)site.Mapper : this,
-                    new Type[] { typeof(TableAttribute), typeof(FunctionAttribute) });
+                ExceptionHelper.ThrowTypeMismatch("column", new Type[] { typeof(TableAttribute), typeof(FunctionAttribute) });
             }
 
             // Adding a single column by hand ends all-columns mode.
@@ -472,23 +466,14 @@ namespace Telremex.Data.SqlClient.Columns
             else if (component is SqlRankingFunction)
             {
                 SqlRankingFunction function = component as SqlRankingFunction;
-                column = function.ReturnColumn.ColumnSchema;
+                column = function.ReturnComponent.ColumnSchema;
                 item = new ContainerItem();
                 item.SqlComponent = component;
             }
             else
             {
                 // Only the four listed component kinds are accepted.
-                ExceptionProvider.Current.Argument.ThrowComponentTypeInvalid(
-                    "component",
-                    this,
-                    new Type[]
-                    {
-                        typeof(SqlSelectColumn),
-                        typeof(SqlAggregateFunction),
-                        typeof(SqlScalarUserDefinedFunctionColumn),
-                        typeof(SqlRankingFunction)
-                    });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlAggregateFunction), typeof(SqlScalarUserDefinedFunctionColumn), typeof(SqlRankingFunction) });
             }
 
             // A null column means the component exposed no return schema, so it cannot be keyed
@@ -508,12 +493,12 @@ namespace Telremex.Data.SqlClient.Columns
                 else
                 {
                     //单列的视图不能返回相同名称的列
-                    ExceptionProvider.Current.Column.ThrowDuplicateColumn();
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
             }
             else
             {
-                ExceptionProvider.Current.Conversion.ThrowInvalidCast(typeof(Column), component);
+                ExceptionHelper.ThrowTypeMismatch("component", component);
             }
         }
 
@@ -739,7 +724,7 @@ namespace Telremex.Data.SqlClient.Columns
                 }
                 catch
                 {
-                    ExceptionProvider.Current.Column.ThrowColumnNotFound(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
             }
 
@@ -756,11 +741,11 @@ namespace Telremex.Data.SqlClient.Columns
             {
                 if (this._isAll)
                 {
-                    foreach (KeyValuePair<object, SqlSelectTableCollection.SqlSelectTableItem> tableItem in e.NewItems)
+                    foreach (KeyValuePair<object, SqlSelectTableCollection.TableDataSet> tableItem in e.NewItems)
                     {
-                        if (tableItem.Value.SelectTable != null)
+                        if (tableItem.Value.tableComponent != null)
                         {
-                            this.AddRange(tableItem.Value.SelectTable.Columns.Schema);
+                            this.AddRange(tableItem.Value.tableComponent.Columns.Schema);
                         }
                     }
                 }
@@ -773,9 +758,9 @@ namespace Telremex.Data.SqlClient.Columns
                 List<Column> columnList = new List<Column>();
                 List<Column> removeList = new List<Column>();
 
-                foreach (KeyValuePair<object, SqlSelectTableCollection.SqlSelectTableItem> tableItem in e.OldItems)
+                foreach (KeyValuePair<object, SqlSelectTableCollection.TableDataSet> tableItem in e.OldItems)
                 {
-                    foreach (Column column in tableItem.Value.SelectTable.Columns.Schema)
+                    foreach (Column column in tableItem.Value.tableComponent.Columns.Schema)
                     {
                         columnList.Add(column);
                     }
@@ -785,7 +770,7 @@ namespace Telremex.Data.SqlClient.Columns
                 {
                     foreach (Column column in this._columns.Keys)
                     {
-                        if (columnList.Contains(column.Source))
+                        if (columnList.Contains(column))
                         {
                             removeList.Add(column);
                         }
@@ -833,7 +818,7 @@ namespace Telremex.Data.SqlClient.Columns
                 else if (this.SqlComponent is SqlRankingFunction)
                 {
                     SqlRankingFunction function = this.SqlComponent as SqlRankingFunction;
-                    result = function.ReturnColumn;
+                    result = function.ReturnComponent;
                 }
 
                 return result;

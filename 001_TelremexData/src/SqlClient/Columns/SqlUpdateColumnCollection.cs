@@ -16,7 +16,7 @@ namespace Telremex.Data.SqlClient.Columns {
 	public class SqlUpdateColumnCollection : UpdateColumnCollection {
 		MultiKeyValuePairCollection<Column, ContainerItem> itemCollection;
 		SqlUpdateTable table;
-		DelimitedStringBuilder sqlText;
+		SqlTextBuilder sqlText;
 		ParameterCollection commandParameters;
 
 		/// <summary>
@@ -64,10 +64,10 @@ namespace Telremex.Data.SqlClient.Columns {
 				throw new ArgumentNullException("column");
 			}
 			if (column.ReadOnly) {
-				throw new ArgumentException(string.Format(Properties.Resources.ColumnCollection_ReadOnly, column.Name), "column");
+				throw new ArgumentException(string.Format(Resources.ColumnCollection_ReadOnly, column.Name), "column");
 			}
 			if (this.itemCollection.Contains(column)) {
-				throw new ArgumentException(string.Format(Properties.Resources.ColumnCollection_ColumnAlreadyExists, column.Name), "column");
+				throw new ArgumentException(string.Format(Resources.ColumnCollection_ColumnAlreadyExists, column.Name), "column");
 			}
 			SqlUpdateColumn sqlColumn = null;
 			// The lookup on the table's own columns is what rejects columns from another table;
@@ -75,7 +75,7 @@ namespace Telremex.Data.SqlClient.Columns {
 			try {
 				sqlColumn = this.table.Columns[column];
 			} catch {
-				throw new ArgumentException(string.Format(Properties.Resources.ColumnCollection_ColumnNotFound, column.Name), "column");
+				throw new ArgumentException(string.Format(Resources.ColumnCollection_ColumnNotFound, column.Name), "column");
 			}
 			// The new SqlUpdateColumn is not kept here; it is expected to add itself back to this
 			// collection through AddComponent.
@@ -97,7 +97,7 @@ namespace Telremex.Data.SqlClient.Columns {
 					scolumn = table.Columns[columns[index]];
 				}
 				catch {
-					throw new ArgumentException(string.Format(Properties.Resources.ColumnCollection_ColumnNotFound, columns[index].Name), "columns");
+					throw new ArgumentException(string.Format(Resources.ColumnCollection_ColumnNotFound, columns[index].Name), "columns");
 				}
 				new SqlUpdateColumn(scolumn, this, true);
 			}
@@ -193,7 +193,7 @@ namespace Telremex.Data.SqlClient.Columns {
 				item.SqlComponent = component;
 			}
 			else {
-				throw new ArgumentException(Properties.Resources.SqlCollection_InvalidColumnType, "component");
+				throw new ArgumentException(Resources.SqlCollection_InvalidColumnType, "component");
 			}
 			if (column != null) {
 				if (!this.itemCollection.Contains(column)) {
@@ -208,11 +208,11 @@ namespace Telremex.Data.SqlClient.Columns {
 					this.Changed = true;
 				}
 				else {
-					throw new ArgumentException(string.Format(Properties.Resources.ColumnCollection_ColumnAlreadyExists, column.Name));
+					throw new ArgumentException(string.Format(Resources.ColumnCollection_ColumnAlreadyExists, column.Name));
 				}
 			}
 			else {
-				throw new NotSupportedException(Properties.Resources.SqlComponentCollection_ColumnSchemaCanNotBeNull);
+				throw new NotSupportedException(Resources.SqlComponentCollection_ColumnSchemaCanNotBeNull);
 			}
 		}
 
@@ -307,7 +307,7 @@ namespace Telremex.Data.SqlClient.Columns {
 		protected virtual void InitInstance() {
 			this.itemCollection = new MultiKeyValuePairCollection<Column, ContainerItem>();
 			// Column fragments are joined with commas, e.g. "a=@a" and "b=@b" give "a=@a,b=@b".
-			this.sqlText = new DelimitedStringBuilder(",");
+			this.sqlText = new SqlTextBuilder(",");
 			this.commandParameters = new ParameterCollection();
 		}
 
@@ -316,6 +316,21 @@ namespace Telremex.Data.SqlClient.Columns {
 			// table's schema columns that are not read-only.
 			this.itemCollection.Clear();
 			this.AddRange(this.table.Columns.Schema);
+		}
+
+		/// <summary>
+		/// The value part of "column = value" for a column: the parameter marker as text and one
+		/// SqlParameter holding the column's value (DBNull for null).
+		/// </summary>
+		internal CommandData SqlValue(SqlUpdateColumn column, string paramName) {
+			CommandData data = new CommandData();
+			System.Data.SqlClient.SqlParameter parameter = new System.Data.SqlClient.SqlParameter(
+				SqlDataFactory.Instance.GetParameterName(paramName),
+				SqlDbTypeMapper.Instance.GetDefaultSqlDbType(column.DbType));
+			parameter.Value = column.Value == null ? DBNull.Value : column.Value;
+			data.SqlText = SqlDataFactory.Instance.GetParameterMarker(paramName);
+			data.Parameters.Add(parameter);
+			return data;
 		}
 		#endregion
 	}

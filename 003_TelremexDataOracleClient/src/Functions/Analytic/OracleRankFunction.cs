@@ -6,8 +6,6 @@ using Oracle.DataAccess.Client;
 
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
-using Telremex.Data.Common.Tables;
-using Telremex.Data.Common.SqlComponents;
 using Telremex.Data.OracleClient.Columns;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Sql;
@@ -52,7 +50,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 		{
 			if (_group == null)
 			{
-				CreateOverComponent();
+				new OracleWithinGroup(_tables, this);
 			}
 
 			return _group;
@@ -69,6 +67,13 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			{
 				base.AddComponent(component);
 			}
+			else if (component is ParameterCollectionComponent)
+			{
+				// The value list of the WITHIN GROUP form takes the parameter place.
+				_parameter = component;
+				component.Site = CreateSqlSite(component);
+				Changed = true;
+			}
 			else if (component is OracleOver)
 			{
 				// OVER and WITHIN GROUP exclude each other. Adding one removes the other.
@@ -83,7 +88,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			else if (component is OracleWithinGroup)
 			{
 				// Adding WITHIN GROUP removes any OVER first, for the same reason.
-				RemoveComponent(_over);
+				RemoveComponent(_overComponent);
 
 				if (component != _group)
 				{
@@ -105,7 +110,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			}
 			else
 			{
-				ExceptionHelper.Instance.Component.ThrowTypeNotSupported("component", this, new Type[]
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[]
 				{
 					typeof(OracleValueComponent),
 					typeof(OracleOver),
@@ -122,10 +127,10 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 		protected override bool ContainsComponent(ISqlComponent component)
 		{
 			return component != null &&
-				(_values == component ||
-				_over == component ||
+				(_parameter == component ||
+				_overComponent == component ||
 				_group == component ||
-				_alias == component);
+				_returnComponent == component);
 		}
 
 		#endregion
@@ -138,16 +143,16 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
 			if (component != null)
 			{
-				if (_values == component ||
-					_alias == component)
+				if (_parameter == component ||
+					_returnComponent == component)
 				{
 					// The value list and the alias are fixed parts of the function and can never
 					// be removed.
-					ExceptionHelper.Instance.ThrowComponentNotRemovable("component", component, this);
+					ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 				}
-				else if (_over == component)
+				else if (_overComponent == component)
 				{
-					_over = null;
+					_overComponent = null;
 
 					success = true;
 				}
@@ -245,13 +250,13 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				// previously built SQL and parameters in place.
 				Validation();
 
-				_sqlData.Clear();
-				_sqlDataParameter.Clear();
+				_valueList.Clear();
+				_parameters.Clear();
 
 				//组分值
-				if (_values != null)
+				if (_parameter != null)
 				{
-					success = _values.SqlBuilder();
+					success = _parameter.SqlBuilder();
 				}
 				else
 				{
@@ -261,9 +266,9 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				//组Over
 				if (success)
 				{
-					if (_over != null)
+					if (_overComponent != null)
 					{
-						success = ((ISqlComponent)_over).SqlBuilder();
+						success = ((ISqlComponent)_overComponent).SqlBuilder();
 					}
 					else if (_group != null)
 					{
@@ -274,44 +279,46 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				//组别名
 				if (success)
 				{
-					success = ((ISqlComponent)_alias).SqlBuilder();
+					success = ((ISqlComponent)_returnComponent).SqlBuilder();
 				}
 
 				//添加当前组件Sql
 				if (success)
 				{
 					//添加Rank函数
-					if (string.IsNullOrEmpty(_valueData.SqlText))
+					if (string.IsNullOrEmpty(_orderComponent.SqlText))
 					{
-						_sqlData.Add(_functionName +
+						_valueList.Add(_name +
 							SqlKeyword.OPEN_PARENTHESIS +
 							SqlKeyword.CLOSE_PARENTHESIS);
 					}
 					else
 					{
-						_sqlData.Add(_functionName +
+						_valueList.Add(_name +
 							SqlKeyword.OPEN_PARENTHESIS +
-							_valueData.SqlText +
+							_orderComponent.SqlText +
 							SqlKeyword.CLOSE_PARENTHESIS);
 					}
 
 					//添加工作组Sql
-					_sqlData.Add(_overData.SqlText);
+					_valueList.Add(_overCommand.SqlText);
+					_valueList.Add(_parameterData.SqlText);
 
 					//添加别名Sql
-					_sqlData.Add(SqlKeyword.AS);
-					_sqlData.Add(_aliasData.SqlText);
+					_valueList.Add(SqlKeyword.AS);
+					_valueList.Add(_returnCommand.SqlText);
 
 					//添加参数
-					_sqlDataParameter.AddRange(_valueData.Parameters);
-					_sqlDataParameter.AddRange(_overData.Parameters);
-					_sqlDataParameter.AddRange(_aliasData.Parameters);
+					_parameters.AddRange(_orderComponent.Parameters);
+					_parameters.AddRange(_overCommand.Parameters);
+					_parameters.AddRange(_parameterData.Parameters);
+					_parameters.AddRange(_returnCommand.Parameters);
 
 					//添加到容器
 					if (container != null)
 					{
-						container.RegisterSql(this, _sqlData.ToString());
-						container.RegisterParameter(this, _sqlDataParameter.ToArray());
+						container.RegisterSql(this, _valueList.ToString());
+						container.RegisterParameter(this, _parameters.ToArray());
 					}
 				}
 
@@ -333,11 +340,11 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
 		protected override void CreateParameterComponents()
 		{
-			if (_parameters != null)
+			if (_param != null)
 			{
 				// The new component is not stored here. Its constructor attaches it to this
 				// function as container.
-				new ParameterCollectionComponent(this, _parameters);
+				new ParameterCollectionComponent(this, (object[])_param);
 			}
 		}
 
@@ -358,11 +365,11 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
 		protected override void Validation()
 		{
-			if (_over != null)
+			if (_overComponent != null)
 			{
-				if (!Over.HasElements)
+				if (!Over.CanBuild)
 				{
-					ExceptionHelper.Instance.Function.ThrowOverEmpty(this);
+					ExceptionHelper.ThrowInvalidComponent("Over", this);
 				}
 			}
 			else if (_group != null)
@@ -370,11 +377,11 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				// WITHIN GROUP needs the parameter-list form of RANK, an ORDER BY, and one value
 				// per ORDER BY column. For example, RANK(:a, :b) WITHIN GROUP (ORDER BY x, y)
 				// passes, while two values against one order column throws.
-				if (!(_values is ParameterCollectionComponent) ||
-					!_group.HasOrder ||
-					((IColumnCollection)_group.Order.Elements).Count != ((ParameterCollectionComponent)_values).ParameterCount)
+				if (!(_parameter is ParameterCollectionComponent) ||
+					!_group.HasParameter ||
+					((IColumnCollection)_group.Order.Columns).Count != ((ParameterCollectionComponent)_parameter).ParameterCount)
 				{
-					ExceptionHelper.Instance.Function.ThrowGroupArgumentNotMatch(this);
+					ExceptionHelper.ThrowInvalidComponent("WithinGroup", this);
 				}
 			}
 		}
@@ -390,7 +397,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			#region field
 
 			private ParameterCollection _sqlDataParameter;
-			private SqlTextList _sqlData;
+			private SqlTextBuilder _sqlData;
 			private List<string> _compideValues;
 			private object[] _valueCollection;
 
@@ -454,7 +461,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			{
 				if (values == null)
 				{
-					ExceptionHelper.Instance.Argument.ThrowNull("values");
+					ExceptionHelper.ThrowArgumentNull("values");
 				}
 				// An empty array is accepted and yields "()" when built.
 				_valueCollection = values;
@@ -469,7 +476,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
 			private void CreateInnerData()
 			{
-				_sqlData = new SqlTextList(SqlKeyword.COMMA);
+				_sqlData = new SqlTextBuilder(SqlKeyword.COMMA);
 				_sqlDataParameter = new ParameterCollection();
 				_compideValues = new System.Collections.Generic.List<string>();
 			}
@@ -488,7 +495,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 				{
 					for (int i = _compideValues.Count; i <= _valueCollection.Length; i++)
 					{
-						_compideValues.Add(DataFactories.CreateUniqueKey());
+						_compideValues.Add(UniqueNames.Parameter.Next());
 					}
 				}
 			}
@@ -520,7 +527,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 					// below Oracle11.
 					if (isVerison && version < OracleVersion.Oracle11)
 					{
-						ExceptionHelper.Instance.Function.ThrowVersionNotSupported(this, OracleVersion.Oracle9);
+						ExceptionHelper.ThrowVersionNotSupported(this, OracleVersion.Oracle9);
 					}
 				}
 			}
@@ -556,8 +563,8 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 
 							// The marker goes into the SQL text and the parameter name goes on the
 							// OracleParameter. Both come from the same key so they match.
-							string name = OracleDataFactory.Instance.GenerateParameterMarker(key);
-							string parameterName = OracleDataFactory.Instance.GenerateParameterName(key);
+							string name = OracleDataFactory.Instance.GetParameterMarker(key);
+							string parameterName = OracleDataFactory.Instance.GetParameterName(key);
 
 							OracleParameter parameter = new OracleParameter(parameterName, value);
 							parameter.DbType = DbType.Object;
