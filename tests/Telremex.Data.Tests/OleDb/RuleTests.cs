@@ -72,6 +72,17 @@ namespace Telremex.Data.Tests.OleDb
         }
 
         [Fact]
+        public void Aggregate_OfColumnFromAnotherTable_IsRefusedWithTheProvidersMessage()
+        {
+            Order order = new Order();
+            OrderLine line = new OrderLine();
+            OleDbSelectFrom select = (OleDbSelectFrom)Factory.CreateSelectFrom(order);
+
+            InvalidOperationException e = Assert.Throws<InvalidOperationException>(() => select.Columns.Sum(line.Qty));
+            Assert.StartsWith("Column Qty is not available in table", e.Message);
+        }
+
+        [Fact]
         public void SameColumnTwice_IsRefused()
         {
             Order order = new Order();
