@@ -46,18 +46,26 @@ namespace Telremex.Data.Tests.OleDb
             AssertParameters(r, 1);
         }
 
-        [Fact]
-        public void Select_InnerJoin()
+        [Theory]
+        [InlineData("inner", "FROM ( Orders T# INNER JOIN OrderLines T# ON T#.OrderId = T#.OrderId )")]
+        [InlineData("left", "FROM ( Orders T# LEFT OUTER JOIN OrderLines T# ON T#.OrderId = T#.OrderId )")]
+        [InlineData("cross", "FROM Orders T# , OrderLines T#")]
+        public void Select_Join(string kind, string expectedFrom)
         {
             Order order = new Order();
             OrderLine line = new OrderLine();
             OleDbSelectFrom select = (OleDbSelectFrom)Factory.CreateSelectFrom(order);
-            select.Tables.InnerJoin(line).On.Compare(order.OrderId, ComparisonOperator.Equal, line.OrderId);
+            switch (kind)
+            {
+                case "inner": select.Tables.InnerJoin(line).On.Compare(order.OrderId, ComparisonOperator.Equal, line.OrderId); break;
+                case "left": select.Tables.LeftOuterJoin(line).On.Compare(order.OrderId, ComparisonOperator.Equal, line.OrderId); break;
+                case "cross": select.Tables.CrossJoin(line); break;
+            }
             select.Column(order.Customer, line.Qty);
 
             Recorder r = Recorder.Build(select);
 
-            Assert.Equal("SELECT T#.Customer AS T#_Customer_#,T#.Qty AS T#_Qty_# FROM ( Orders T# INNER JOIN OrderLines T# ON T#.OrderId = T#.OrderId )", Sql(r));
+            Assert.Equal("SELECT T#.Customer AS T#_Customer_#,T#.Qty AS T#_Qty_# " + expectedFrom, Sql(r));
             AssertParameters(r, 0);
         }
 

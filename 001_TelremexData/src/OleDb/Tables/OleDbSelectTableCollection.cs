@@ -324,6 +324,8 @@ namespace Telremex.Data.OleDb.Tables {
 			OleDbCrossJoin o = new OleDbCrossJoin(dataSchema, tableCollection);
 			// A new cross join is marked changed so its SQL is built on the next pass.
 			o.Changed = true;
+			// It heads its own tree, and trees are joined by commas, so it writes only its table.
+			o.IsFirst = true;
 			return o;
 		}
 
