@@ -26,7 +26,7 @@ namespace Telremex.Data.OleDb
         private OleDbUpdateColumnCollection updateColumns;
         private OleDbUpdateWhere updateWhere;
         private ParameterCollection parameters;
-        private CommandTextBuilder commandText;
+        private SqlTextBuilder commandText;
         #endregion
         #region Public Properties
         /// <summary>
@@ -140,7 +140,7 @@ namespace Telremex.Data.OleDb
         /// Executes an SQL statement against the Connection object of an OleDb provider. 
         /// </summary>
         /// <returns>The number of rows affected.</returns>
-        /// <exception cref="Telremex.Data.Common.DataException">A data exception occured.</exception>
+        /// <exception cref="Telremex.Data.SqlObjectException">A data exception occured.</exception>
         /// <exception cref="ArgumentNullException">The ConnectionString is null or empty.</exception>
         public override int Execute()
         {
@@ -153,9 +153,9 @@ namespace Telremex.Data.OleDb
             // When no column has been chosen, every column is updated.
             if (((IColumnCollection)this.Columns).Count < 1)
             {
-                this.Columns.AddAll();
+                this.Columns.All();
             }
-            // A failed build throws MSG_SqlBuilderFailure instead of running a partial statement.
+            // A failed build throws SqlObjectException instead of running a partial statement.
             if (MapperSqlBuilder())
             {
                 using (OleDbConnection conn = new OleDbConnection(ConnectionString))
@@ -176,7 +176,7 @@ namespace Telremex.Data.OleDb
                         }
                         catch (Exception ex)
                         {
-                            throw new DataException("MSG_ExecutionFailure", ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -190,7 +190,7 @@ namespace Telremex.Data.OleDb
             }
             else
             {
-                throw new DataException("MSG_SqlBuilderFailure");
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
             return rowsAffected;
         }
@@ -200,7 +200,7 @@ namespace Telremex.Data.OleDb
         /// </summary>
         /// <param name="dataObj">A data object.</param>
         /// <returns>The number of rows affected.</returns>
-        /// <exception cref="Telremex.Data.Common.DataException">A data exception occured.</exception>
+        /// <exception cref="Telremex.Data.SqlObjectException">A data exception occured.</exception>
         /// <exception cref="ArgumentException">The data type equality fails</exception>
         internal int Execute(object dataObj)
         {
@@ -228,7 +228,8 @@ namespace Telremex.Data.OleDb
             if (GetSqlSite() != null)
             {
                 ISqlMapper mapper = GetSqlSite().Mapper;
-                GetDataFactory().TableFactory.GetColumnFieldInfo(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
         }
 
@@ -242,7 +243,7 @@ namespace Telremex.Data.OleDb
             object srcDataSchema = dataObj;
             object destDataSchema = this.updateTable.DataSchema;
 
-            Dictionary<string, ColumnFieldInfo> colInfoSrc = GetDataFactory().TableFactory.GetDefinedColumnFieldInfo(dataObj);
+            Dictionary<string, ColumnFieldInfo> colInfoSrc = GetDataFactory().TableFactory.GetColumnFieldInfos(dataObj);
             ColumnFieldInfo colSrc = null;
             Column srcCol = null;
             Column destCol = null;
@@ -343,12 +344,12 @@ namespace Telremex.Data.OleDb
 
         internal KeyedLinkedListNode<ISqlComponent, CommandData> InsertAfter(ISqlComponent previous, ISqlComponent component)
         {
-            // The anchor must already be in the list. Otherwise DataException
-            // MSG_ComponentNotFound is thrown and nothing is inserted.
+            // The anchor must already be in the list. Otherwise ThrowComponentNotFound
+            // throws and nothing is inserted.
             KeyedLinkedListNode<ISqlComponent, CommandData> previousNode = this.components.FindKey(previous);
             if (previousNode == null)
             {
-                throw new DataException("MSG_ComponentNotFound", previous);
+                ExceptionHelper.ThrowComponentNotFound(previous);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node = this.components.AddAfter(previousNode, component, new CommandData());
             if (node != null)
@@ -364,7 +365,7 @@ namespace Telremex.Data.OleDb
             KeyedLinkedListNode<ISqlComponent, CommandData> nextNode = this.components.FindKey(next);
             if (nextNode == null)
             {
-                throw new DataException("MSG_ComponentNotFound", next);
+                ExceptionHelper.ThrowComponentNotFound(next);
             }
             KeyedLinkedListNode<ISqlComponent, CommandData> node = this.components.AddBefore(nextNode, component, new CommandData());
             if (node != null)
@@ -792,7 +793,7 @@ namespace Telremex.Data.OleDb
         private void Initialize()
         {
             this.components = new KeyedLinkedList<ISqlComponent, CommandData>();
-            this.commandText = new CommandTextBuilder();
+            this.commandText = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
         }
 

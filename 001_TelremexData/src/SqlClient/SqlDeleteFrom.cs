@@ -46,7 +46,7 @@ namespace Telremex.Data.SqlClient
         /// Rebuilt from the registered parts only when Changed is set; otherwise the previous text
         /// is reused.
         /// </summary>
-        private CommandTextBuilder CommandBuilder;
+        private SqlTextBuilder CommandBuilder;
 
         private ParameterCollection CommandParameters;
         #endregion
@@ -181,7 +181,7 @@ namespace Telremex.Data.SqlClient
             // connection string is set.
             if (string.IsNullOrEmpty(this.ConnectionString))
             {
-                ErrorHelper.Sql.Properties.NotSet("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
             }
 
             // This is only returned if the error helpers return instead of throwing.
@@ -217,7 +217,7 @@ namespace Telremex.Data.SqlClient
                         }
                         catch (Exception ex)
                         {
-                            ErrorHelper.Sql.General.Rethrow(ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -228,7 +228,7 @@ namespace Telremex.Data.SqlClient
             }
             else
             {
-                ErrorHelper.Sql.General.BuildFailed();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
 
             return result;
@@ -349,8 +349,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (this.DeleteClause != null)
                     {
-                        ErrorHelper.Sql.Components.Duplicate(
-                            "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this.DeleteClause = component as 
@@ -396,8 +395,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (this.FromClause != null)
                     {
-                        ErrorHelper.Sql.Components.Duplicate(
-                            "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this.FromClause = component as 
@@ -417,10 +415,10 @@ namespace Telremex.Data.SqlClient
                         // Keeps the WHERE part pointing at the same table object as this statement
                         // after re-siting.
                         if (this.WhereClause != null
-                            && this.WhereClause.DeleteTable
+                            && this.WhereClause.Table
                             != this.TableClause)
                         {
-                            this.WhereClause.DeleteTable
+                            this.WhereClause.Table
                                 = this.TableClause;
                         }
                     }
@@ -429,8 +427,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (this.TableClause != null)
                     {
-                        ErrorHelper.Sql.Components.Duplicate(
-                            "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this.TableClause = component as 
@@ -439,7 +436,7 @@ namespace Telremex.Data.SqlClient
                     // WHERE may have been created before the table, so its table link is set here.
                     if (this.WhereClause != null)
                     {
-                        this.WhereClause.DeleteTable
+                        this.WhereClause.Table
                             = this.TableClause;
                     }
                 }
@@ -461,8 +458,7 @@ namespace Telremex.Data.SqlClient
                 {
                     if (this.WhereClause != null)
                     {
-                        ErrorHelper.Sql.Components.Duplicate(
-                            "component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this.WhereClause = component as 
@@ -511,8 +507,7 @@ namespace Telremex.Data.SqlClient
                 || component == this.TableClause
                 || component == this.WhereClause))
             {
-                ErrorHelper.Sql.Components.NotRemovable(
-                    "component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             }
             else
             {
@@ -821,7 +816,7 @@ namespace Telremex.Data.SqlClient
             // The error helper is expected to throw. A null node must not reach AddAfter.
             if (node == null)
             {
-                ErrorHelper.Sql.General.ComponentNotFound(previous);
+                ExceptionHelper.ThrowComponentNotFound(previous);
             }
 
             Telremex.Collections.Generic.KeyedLinkedListNode<
@@ -858,7 +853,7 @@ namespace Telremex.Data.SqlClient
             this.Components = 
                 new Telremex.Collections.Generic.KeyedLinkedList<
                 ISqlComponent, CommandData>();
-            this.CommandBuilder = new CommandTextBuilder();
+            this.CommandBuilder = new SqlTextBuilder();
             this.CommandParameters = new ParameterCollection();
             return;
         }
@@ -885,9 +880,8 @@ namespace Telremex.Data.SqlClient
             if (this.GetSqlSite() != null)
             {
                 ISqlMapper mapper = this.GetSqlSite().Mapper;
-                this.GetDataFactory().TableFactory.InitializeTableColumns(
-                    dataSchema, mapper.ProviderName,
-                    mapper.ConnectionString);
+                this.GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                this.GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
             return;
         }

@@ -104,7 +104,7 @@ namespace Telremex.Data.SqlClient
         {
             if (string.IsNullOrEmpty(ConnectionString))
             {
-                ExceptionHelper.Throw.Argument.NullOrEmpty("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
             }
             ProviderName providerName = ((ISqlMapper)this).ProviderName;
             DataView dataView = new DataView(providerName, column.Schema, ConnectionString);
@@ -133,14 +133,14 @@ namespace Telremex.Data.SqlClient
                                     dataView.Rows.Add(dataRow);
                                     for (int index = 0; index < dataReader.FieldCount; index++)
                                     {
-                                        dataRow.ItemArray.Add(dataReader.GetValue(index));
+                                        dataRow.columnValues.Add(dataReader.GetValue(index));
                                     }
                                 }
                             }
                         }
                         catch (System.Exception ex)
                         {
-                            ExceptionHelper.Throw.Sql.ExecuteFailed(ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -151,7 +151,7 @@ namespace Telremex.Data.SqlClient
             }
             else
             {
-                ExceptionHelper.Throw.Sql.BuildFailed();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
             return dataView;
         }
@@ -182,7 +182,7 @@ namespace Telremex.Data.SqlClient
         /// 获取子组件集合。
         /// </summary>
         /// <returns>子组件集合</returns>
-        protected override Telremex.Data.Common.SqlComponentCollection GetSqlComponentCollection()
+        protected override Telremex.Data.SqlComponentCollection GetSqlComponentCollection()
         {
             return new SqlComponentCollection(
                 new ISqlComponent[] { column });
@@ -249,14 +249,14 @@ namespace Telremex.Data.SqlClient
                 }
                 if (column != null)
                 {
-                    ExceptionHelper.Throw.Component.AlreadyAdded("component", component, this);
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
                 column = component as Telremex.Data.SqlClient.Columns.SqlSelectColumnCollection;
                 component.Site = CreateSqlSite(component);
                 Changed = true;
                 return;
             }
-            ExceptionHelper.Throw.Component.NotSupported("component", component);
+            ExceptionHelper.ThrowInvalidComponent("component", component);
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace Telremex.Data.SqlClient
             bool result = false;
             if (component != null && column == component)
             {
-                ExceptionHelper.Throw.Component.CannotRemove("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             }
             if (result)
             {
@@ -339,7 +339,7 @@ namespace Telremex.Data.SqlClient
                 result = ((ISqlComponent)column).SqlBuilder();
                 if (result)
                 {
-                    Telremex.Data.Common.ISqlContainer container = GetSqlContainer();
+                    Telremex.Data.ISqlContainer container = GetSqlContainer();
                     sqlBuilder.Add("SELECT");
                     sqlBuilder.Add(commandData.SqlText);
                     parameters.AddRange(commandData.Parameters);

@@ -56,7 +56,7 @@ namespace Telremex.Data.SqlClient
         private SqlGroupBy _group;
         private SqlSelectFromOrderBy _order;
         private ParameterCollection parameters;
-        private SqlStatementBuilder sqlCommand;
+        private SqlTextBuilder sqlCommand;
         private SqlServerVersion _version = SqlServerVersion.Sql2005;
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Telremex.Data.SqlClient
             // The component list and the builders must exist before any component is created,
             // because each component is placed in _components through AddComponent.
             _components = new KeyedLinkedList<ISqlComponent, CommandData>();
-            sqlCommand = new SqlStatementBuilder();
+            sqlCommand = new SqlTextBuilder();
             parameters = new ParameterCollection();
 
             SetProviderVersion(version);
@@ -115,7 +115,7 @@ namespace Telremex.Data.SqlClient
         public SqlSelectFrom(Object dataSchema, SqlServerVersion version, String connectionString)
         {
             _components = new KeyedLinkedList<ISqlComponent, CommandData>();
-            sqlCommand = new SqlStatementBuilder();
+            sqlCommand = new SqlTextBuilder();
             parameters = new ParameterCollection();
 
             SetProviderVersion(version);
@@ -142,7 +142,7 @@ namespace Telremex.Data.SqlClient
         internal SqlSelectFrom(ISqlContainer container)
         {
             _components = new KeyedLinkedList<ISqlComponent, CommandData>();
-            sqlCommand = new SqlStatementBuilder();
+            sqlCommand = new SqlTextBuilder();
             parameters = new ParameterCollection();
 
             new SelectComponent(this);
@@ -292,12 +292,12 @@ namespace Telremex.Data.SqlClient
             // The connection string falls back to the tables' default (see GetConnectionString),
             // so this fails only when neither one is set.
             if (String.IsNullOrEmpty(ConnectionString))
-                ErrorThrower.Sql.Argument.NullOrEmpty("ConnectionString");
+                ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
 
             // With no columns chosen, every column is added before the view is built, so the view
             // schema and the SELECT list come from the same collection.
-            if (_columns.Count < 1)
-                _columns.AddAll();
+            if (((IColumnCollection)_columns).Count < 1)
+                _columns.All();
 
             ProviderName pn = ((ISqlMapper)this).ProviderName;
             DataView dv = new DataView(pn, _columns.Schema, ConnectionString);
@@ -334,14 +334,14 @@ namespace Telremex.Data.SqlClient
 
                                     for (Int32 i = 0; i < dr.FieldCount; i++)
                                     {
-                                        dataRow.Items.Add(dr.GetValue(i));
+                                        dataRow.columnValues.Add(dr.GetValue(i));
                                     }
                                 }
                             }
                         }
                         catch (Exception ex)
                         {
-                            ErrorThrower.Sql.Operation.Failed(ex);
+                            ExceptionHelper.ThrowExecuteFailed(ex);
                         }
                         finally
                         {
@@ -355,7 +355,7 @@ namespace Telremex.Data.SqlClient
             }
             else
             {
-                ErrorThrower.Sql.Operation.InvalidState();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
 
             return dv;
@@ -481,7 +481,7 @@ namespace Telremex.Data.SqlClient
                     // single and fixed. A second, different instance throws instead of replacing
                     // the first.
                     if (_selectComponent != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _selectComponent = component as SelectComponent;
                     AddFirstComponent(component);
@@ -531,7 +531,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (_columns != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _columns = component as SqlSelectFromColumnCollection;
                     AddAfterTop(component);
@@ -547,7 +547,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (_fromComponent != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _fromComponent = component as FromComponent;
                     AddAfterColumns(component);
@@ -563,7 +563,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (_tables != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _tables = component as SqlSelectTableCollection;
                     AddAfterFromComponent(component);
@@ -579,7 +579,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (__where != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     __where = component as SqlSelectWhere;
                     AddAfterTables(component);
@@ -595,7 +595,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (_group != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _group = component as SqlGroupBy;
                     AddAfterWhere(component);
@@ -611,7 +611,7 @@ namespace Telremex.Data.SqlClient
                 else
                 {
                     if (_order != null)
-                        ErrorThrower.Sql.Component.CantAdd("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
 
                     _order = component as SqlSelectFromOrderBy;
                     AddAfterGroup(component);
@@ -640,7 +640,7 @@ namespace Telremex.Data.SqlClient
                 component == __where ||
                 component == _group ||
                 component == _order))
-                ErrorThrower.Sql.Component.CantRemove("component", component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
             else
                 result = _components.Remove(component);
 
@@ -840,7 +840,7 @@ namespace Telremex.Data.SqlClient
             KeyedLinkedListNode<ISqlComponent, CommandData> keyNode = _components.FindKey(curComponent);
 
             if (keyNode == null)
-                ErrorThrower.Sql.Operation.ComponentNotFound(curComponent);
+                ExceptionHelper.ThrowComponentNotFound(curComponent);
 
             KeyedLinkedListNode<ISqlComponent, CommandData> result = _components.AddBefore(keyNode, newComponent, new CommandData());
 
@@ -858,7 +858,7 @@ namespace Telremex.Data.SqlClient
             KeyedLinkedListNode<ISqlComponent, CommandData> keyNode = _components.FindKey(curComponent);
 
             if (keyNode == null)
-                ErrorThrower.Sql.Operation.ComponentNotFound(curComponent);
+                ExceptionHelper.ThrowComponentNotFound(curComponent);
 
             KeyedLinkedListNode<ISqlComponent, CommandData> result = _components.AddAfter(keyNode, newComponent, new CommandData());
 
@@ -961,7 +961,7 @@ namespace Telremex.Data.SqlClient
             Telremex.Data.SqlClient.Functions.Aggregate.SqlAggregateFunction sqlAggregateFunction = null;
             Collection<Column> groupByColumns = new Collection<Column>();
 
-            foreach (ISqlComponent sqlComponent in Columns.Components)
+            foreach (ISqlComponent sqlComponent in ((ISqlContainer)Columns).Components)
             {
                 // Scalar user-defined function columns are never checked against GROUP BY.
                 if (sqlComponent is SqlScalarUserDefinedFunctionColumn)
@@ -971,7 +971,7 @@ namespace Telremex.Data.SqlClient
                     sqlAggregateFunction = sqlComponent as SqlAggregateFunction;
 
                     // A single aggregating function is enough to switch the check on.
-                    if (sqlAggregateFunction.HasAggregateColumn)
+                    if (!sqlAggregateFunction.HasOver)
                     {
                         if (!isAggregateFunction)
                             isAggregateFunction = true;
@@ -980,8 +980,8 @@ namespace Telremex.Data.SqlClient
                     {
                         // An aggregate that does not aggregate its column is treated as a plain
                         // column reference, together with its OVER partition columns.
-                        if (sqlAggregateFunction.ColumnSchema is Column)
-                            groupByColumns.Add(sqlAggregateFunction.ColumnSchema as Column);
+                        if (sqlAggregateFunction.Parameter is Column)
+                            groupByColumns.Add(sqlAggregateFunction.Parameter as Column);
 
                         foreach (Object partitionColumn in sqlAggregateFunction.Over.Partition.Expressions)
                         {
@@ -1020,7 +1020,7 @@ namespace Telremex.Data.SqlClient
                 foreach (Column col in groupByColumns)
                 {
                     if (!Group.Columns.ContainsColumn(col))
-                        ErrorThrower.Sql.Operation.MustInGroupBy(col.Name, this);
+                        ExceptionHelper.ThrowInvalidColumn("Group", col.Name);
                 }
             }
         }

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using Telremex.Collections;
 using Telremex.Collections.Generic;
-using Telremex.Windows.Forms;
 using Telremex.Data.Common;
 using Telremex.Data.SqlClient.Columns;
 using Telremex.Data.SqlClient.Common;
@@ -676,7 +675,8 @@ namespace Telremex.Data.SqlClient
             if (this.GetSqlSite() != null)
             {
                 ISqlMapper mapper = this.GetSqlSite().Mapper;
-                this.GetDataFactory().TableFactory.RegisterDataSchema(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+                this.GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+                this.GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
             }
         }
         #endregion

@@ -3,9 +3,7 @@ using System.Data.Common;
 using System.ComponentModel;
 
 using Telremex.Data;
-using Telremex.Data.Base;
 using Telremex.Data.Common;
-using Telremex.Data.OracleClient.Classes;
 
 using Oracle.DataAccess.Client;
 
@@ -158,7 +156,7 @@ namespace Telremex.Data.OracleClient.Common
             // Parameter.Name as given.
             if (!fixedName)
             {
-                encCntParameterName = NameGenerator.GetUniqueName();
+                encCntParameterName = UniqueNames.Parameter.Next();
             }
             else
             {
@@ -167,7 +165,7 @@ namespace Telremex.Data.OracleClient.Common
 
             encParameterName = OracleFactory.GetParameterName(encCntParameterName);
 
-            encParameterText = OracleFactory.GetParameterText(encCntParameterName);
+            encParameterText = OracleFactory.GetParameterMarker(encCntParameterName);
         }
         #endregion
     }

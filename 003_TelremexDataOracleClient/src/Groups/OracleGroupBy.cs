@@ -28,7 +28,7 @@ namespace Telremex.Data.OracleClient.Groups
 
             private OracleSelectTableCollection tables = null;
 
-            private NotifyList<string> sqlArray = null;
+            private SqlTextBuilder sqlArray = null;
 
             private ParameterCollection parameterCOllection = null;
 
@@ -63,7 +63,7 @@ namespace Telremex.Data.OracleClient.Groups
             private void InitDataMembers()
             {
                 this.itemTable = new MultiKeyValuePairCollection<Column, ContainerItem>();
-                this.sqlArray = new NotifyList<string>(",");
+                this.sqlArray = new SqlTextBuilder(",");
                 this.parameterCOllection = new ParameterCollection();
             }
 
@@ -244,7 +244,7 @@ namespace Telremex.Data.OracleClient.Groups
                 }
                 catch
                 {
-                    this.ExceptionReporter.ThrowTableNotFoundException(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
                 return table;
             }
@@ -262,7 +262,7 @@ namespace Telremex.Data.OracleClient.Groups
                 }
                 else
                 {
-                    this.ExceptionReporter.ThrowArgumentTypeException(
+                    ExceptionHelper.ThrowInvalidComponent(
                         "component", component);
                 }
 
@@ -283,14 +283,13 @@ namespace Telremex.Data.OracleClient.Groups
                     {
                         // A component whose column schema is already present is not stored again;
                         // the reporter is notified instead of an exception being thrown here.
-                        this.ExceptionReporter.NotifyDuplicateAdding();
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
                 }
                 else
                 {
                     // A select column with no ColumnSchema cannot be keyed, so it is rejected.
-                    this.ExceptionReporter.ThrowPropertyNotSetException(
-                        "ColumnSchema", component);
+                    ExceptionHelper.ThrowArgumentNull("ColumnSchema");
                 }
             }
 
@@ -327,7 +326,7 @@ namespace Telremex.Data.OracleClient.Groups
                             new NotifyCollectionChangedEventArgs(
                             NotifyCollectionChangedAction.Remove, 
                             null, 0, 
-                            new Column[] { (component as OracleSelectColumn).ColumnSchema.ColumnSchema }, 0);
+                            new Column[] { (component as OracleSelectColumn).ColumnSchema.SourceColumn }, 0);
                         this.collectionChangedEventHandler(this, arg);
                     }
 
@@ -465,7 +464,7 @@ namespace Telremex.Data.OracleClient.Groups
                     List<Column> columnSchemaList = new List<Column>();
                     List<Column> removeColumnList = new List<Column>();
 
-                    foreach (KeyValuePair<object, OracleSelectTableCollection.TableInfo> kvp in e.OldItems)
+                    foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> kvp in e.OldItems)
                     {
                         foreach (Column column in kvp.Value.Table.Columns.Schema)
                         {
@@ -482,7 +481,7 @@ namespace Telremex.Data.OracleClient.Groups
                             // The comparison is against column.ColumnSchema, the schema column the
                             // grouped column is based on, since that is what the removed table
                             // lists.
-                            if(columnSchemaList.Contains(column.ColumnSchema))
+                            if(columnSchemaList.Contains(column.SourceColumn))
                             {
                                 removeColumnList.Add(column);
                             }
@@ -525,7 +524,7 @@ namespace Telremex.Data.OracleClient.Groups
 
                     if (sc != null)
                     {
-                        sc.RegisterSql(this, SqlText);
+                        sc.RegisterSql(this, QualifiedName);
                     }
 
                     canTellSql = true;
@@ -552,7 +551,7 @@ namespace Telremex.Data.OracleClient.Groups
 
         private CommandData havingCommandData = new CommandData();
 
-        private NotifyList<string> sqlArray = new NotifyList<string>();
+        private SqlTextBuilder sqlArray = new SqlTextBuilder();
 
         private ParameterCollection parameterCollection = new ParameterCollection();
 
@@ -577,7 +576,7 @@ namespace Telremex.Data.OracleClient.Groups
 
         internal bool HasColumn
         {
-            get { return this.Columns.Count > 0; }
+            get { return ((IColumnCollection)this.Columns).Count > 0; }
         }
 
         /// <summary>
@@ -605,7 +604,7 @@ namespace Telremex.Data.OracleClient.Groups
             this.commandData = new CommandData();
             this.havingCommandData = new CommandData();
 
-            this.sqlArray = new NotifyList<string>();
+            this.sqlArray = new SqlTextBuilder();
             this.parameterCollection = new ParameterCollection();
         }
 
@@ -682,7 +681,7 @@ namespace Telremex.Data.OracleClient.Groups
                     // is replaced only when none is set.
                     if(this.columnCollection != null)
                     {
-                        ExceptionReporter.ThrowHasComponentException(
+                        ExceptionHelper.ThrowComponentExists(
                             "component", component, this);
                     }
 
@@ -705,7 +704,7 @@ namespace Telremex.Data.OracleClient.Groups
                     // As with the columns, a second HAVING instance is rejected while one is held.
                     if (this.having != null)
                     {
-                        ExceptionReporter.ThrowHasComponentException(
+                        ExceptionHelper.ThrowComponentExists(
                             "component", component, this);
                     }
 
@@ -716,7 +715,7 @@ namespace Telremex.Data.OracleClient.Groups
             }
             else
             {
-                ExceptionReporter.ThrowArgumentTypeException(
+                ExceptionHelper.ThrowInvalidComponentType(
                     "component", this,
                     new Type[] {
                         typeof(OracleGroupBy.ColumnCollection),
@@ -753,7 +752,7 @@ namespace Telremex.Data.OracleClient.Groups
                 if (object.ReferenceEquals(component, this.columnCollection) ||
                     object.ReferenceEquals(component, this.having))
                 {
-                    ExceptionReporter.ThrowUnsupportOperateException(
+                    ExceptionHelper.ThrowComponentNotRemovable(
                         "component", component, this);
                 }
             }
@@ -862,10 +861,10 @@ namespace Telremex.Data.OracleClient.Groups
                     // Columns are built before the condition, and the condition is built only if
                     // the columns succeed. Both register their results through RegisterSql and
                     // RegisterParameter into commandData and havingCommandData.
-                    canTellSql = this.columnCollection.SqlBuilder();
+                    canTellSql = ((ISqlComponent)this.columnCollection).SqlBuilder();
                     if (canTellSql)
                     {
-                        canTellSql = having.SqlBuilder();
+                        canTellSql = ((ISqlComponent)having).SqlBuilder();
                     }
                     if (canTellSql)
                     {

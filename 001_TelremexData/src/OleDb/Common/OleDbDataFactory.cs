@@ -63,7 +63,7 @@ namespace Telremex.Data.OleDb.Common
             }
             else
             {
-                ErrorProvider.Instance.ThrowInvalidArgumentType("dataSchema", typeof(TableAttribute));
+                ExceptionHelper.ThrowTypeMismatch("dataSchema", dataSchema);
             }
             return component;
         }
@@ -107,19 +107,27 @@ namespace Telremex.Data.OleDb.Common
         /// OLE DB binds parameters by position, so inline placeholders are a bare question mark
         /// regardless of name.
         /// </summary>
-        internal override string GetInParameterPrefix(string name)
+        internal override string GetParameterMarker(string name)
         {
             return "?";
         }
 
-        internal override string GetParameterPrefix(string name)
+        internal override string GetParameterName(string name)
         {
             return "@" + name;
         }
 
-        internal override System.Data.Common.DbProviderFactory GetProviderFactory()
+        internal override System.Data.Common.DbProviderFactory GetDbProviderFactory()
         {
             return OleDbFactory.Instance;
+        }
+
+        /// <summary>
+        /// Same parameter as OleDbFactory.Instance.CreateParameter(); Mono's OleDbFactory.Instance is null.
+        /// </summary>
+        public override DbParameter CreateParameter()
+        {
+            return new OleDbParameter();
         }
 
         protected override void OnCreateFunctionFactory()

@@ -17,16 +17,16 @@ namespace Telremex.Data.OleDb.Common
         /// <returns>
         /// 执行结果值
         /// </returns>
-        internal override int ExecuteInsertInto(InsertInto insertInto, object parameter)
+        internal virtual int ExecuteInsertInto(InsertInto insertInto, object parameter)
         {
-            // Only OLE DB statement objects run through their own Execute; any other InsertInto
-            // falls back to the base factory, so objects from other factories still work.
+            // OLE DB statement objects and those of other factories alike run through the base
+            // factory's Insert, which copies the row's values and calls the statement's Execute.
             if (insertInto is OleDbInsertInto)
             {
-                return ((OleDbInsertInto)insertInto).Execute(parameter);
+                return Insert(insertInto, parameter);
             }
 
-            return base.ExecuteInsertInto(insertInto, parameter);
+            return Insert(insertInto, parameter);
         }
 
         /// <summary>
@@ -37,16 +37,16 @@ namespace Telremex.Data.OleDb.Common
         /// <returns>
         /// 执行结果值
         /// </returns>
-        internal override int ExecuteUpdate(Update update, object parameter)
+        internal virtual int ExecuteUpdate(Update update, object parameter)
         {
-            // Same dispatch as for inserts: OleDbUpdate runs itself, any other Update goes to the
-            // base implementation.
+            // Same as for inserts: the base factory's Update copies the values and runs the
+            // statement's Execute.
             if (update is OleDbUpdate)
             {
-                return ((OleDbUpdate)update).Execute(parameter);
+                return Update(update, parameter);
             }
 
-            return base.ExecuteUpdate(update, parameter);
+            return Update(update, parameter);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Telremex.Data.SqlClient.Functions
         /// Rebuilt from scratch on every build in which Changed is set, so it only ever holds the
         /// latest clause.
         /// </summary>
-        private SqlStringBuilder _sqlBuilder;
+        private SqlTextBuilder _sqlBuilder;
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public SqlOverPartitionBy.ExpressionCollection Expressions
@@ -123,7 +123,7 @@ namespace Telremex.Data.SqlClient.Functions
                 }
             }
             else
-                Error.Argument.TypeMismatch("component", component);
+                ExceptionHelper.ThrowTypeMismatch("component", component);
             // The site is created after _expressions is replaced, so later RegisterSql calls from
             // this component pass the identity check.
             component.Site = CreateSqlSite(component);
@@ -140,8 +140,7 @@ namespace Telremex.Data.SqlClient.Functions
         {
             bool retVal = false;
             if (component != null && _expressions == component)
-                Error.Argument.CanNotRemoveObjectFromContainer("component",
-                    component, this);
+                ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 
             if (retVal)
             {
@@ -241,7 +240,7 @@ namespace Telremex.Data.SqlClient.Functions
 
         private void InitializeComponent()
         {
-            _sqlBuilder = new SqlStringBuilder();
+            _sqlBuilder = new SqlTextBuilder();
             _parameters = new ParameterCollection();
             _partitionByCommandData = new CommandData();
         }

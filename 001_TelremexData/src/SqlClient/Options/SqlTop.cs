@@ -1,5 +1,4 @@
 using Telremex.Data.Common;
-using Telremex.Data.SqlClient.Exceptions;
 
 namespace Telremex.Data.SqlClient.Options
 {
@@ -8,7 +7,7 @@ namespace Telremex.Data.SqlClient.Options
         private uint value;
         private bool percent;
         private bool withTies;
-        private ComponentParameterList parameters;
+        private SqlTextBuilder parameters;
 
         public uint Value
         {
@@ -157,14 +156,14 @@ namespace Telremex.Data.SqlClient.Options
 
         protected virtual void InitInstance()
         {
-            parameters = new ComponentParameterList();
+            parameters = new SqlTextBuilder();
         }
 
         private void CheckWithTies()
         {
             if (withTies && !OrderConfirmed)
             {
-                SqlExceptions.ThrowWithTiesNotOrdered(this);
+                ExceptionHelper.ThrowInvalidComponent("WithTies", this);
             }
         }
     }

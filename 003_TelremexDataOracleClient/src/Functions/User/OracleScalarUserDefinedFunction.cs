@@ -5,7 +5,6 @@ using System.Data.Common;
 using Telremex.Collections.Generic;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Common;
-using Telremex.ErrorHandling;
 using OracleDataAccess = Oracle.DataAccess.Client;
 
 namespace Telremex.Data.OracleClient.Functions.User
@@ -20,7 +19,7 @@ namespace Telremex.Data.OracleClient.Functions.User
         private CommandData executeScalarCommand;
         private OracleValueComponent functionReturn;
         private CommandData returnCommand;
-        private ProfileSentence commandText;
+        private SqlTextBuilder commandText;
         private ParameterCollection commandParameters;
         private OracleVersion dbVersion = OracleVersion.Oracle9;
 
@@ -84,7 +83,7 @@ namespace Telremex.Data.OracleClient.Functions.User
 
         public DataScalar ExecuteScalar()
         {
-            RuntimeGuard.Check();
+            TrialGuard.CheckExecutionLimit();
             DataScalar dataScalar = new DataScalar();
             if (this.SqlBuilder())
             {
@@ -122,7 +121,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                                 {
                                     // Results go into clones so the parameters from the data
                                     // schema keep their values between calls.
-                                    parameter2 = component.Parameter.Clone() as Parameter;
+                                    parameter2 = ((ICloneable)component.Parameter).Clone() as Parameter;
                                     if (parameter2 != null)
                                     {
                                         // Output values are looked up by the component's parameter
@@ -137,10 +136,10 @@ namespace Telremex.Data.OracleClient.Functions.User
                             // either missing, only output parameters are returned.
                             if (this.FunctionReturn != null && this.ReturnComponent != null)
                             {
-                                @return = this.FunctionReturn.Clone() as Return;
+                                @return = ((ICloneable)this.FunctionReturn).Clone() as Return;
                                 if (@return != null)
                                 {
-                                    @return.Value = command.Parameters[this.ReturnComponent.ParameterName].Value;
+                                    @return.Value = command.Parameters[this.ReturnComponent.BaseParameterName].Value;
                                     dataScalar.Add(@return);
                                 }
                             }
@@ -149,7 +148,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                         {
                             // Provider errors go to the shared handler; if it does not throw, the
                             // method still returns the partially filled DataScalar.
-                            ErrorManager.Handler.RaiseError(exception);
+                            ExceptionHelper.ThrowExecuteFailed(exception);
                         }
                         finally
                         {
@@ -165,7 +164,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             {
                 // Nothing is executed when the build fails, and an empty DataScalar is returned
                 // unless the handler throws.
-                ErrorManager.Handler.RaiseBuildError();
+                ExceptionHelper.ThrowSqlBuildFailed();
             }
             return dataScalar;
         }
@@ -199,7 +198,7 @@ namespace Telremex.Data.OracleClient.Functions.User
 
         private ProviderName GetProviderName()
         {
-            return ProviderName.Oracle;
+            return ProviderName.OracleClient;
         }
 
         private Object GetProviderVersion()
@@ -254,8 +253,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             else
             {
                 // Any other component type is reported with the two accepted types.
-                ErrorHandler handler = ErrorManager.Handler;
-                handler.RaiseInvalidComponent(this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     new Type[] { typeof(OracleParameterCollectionComponent), typeof(OracleValueComponent) });
             }
         }
@@ -390,14 +388,14 @@ namespace Telremex.Data.OracleClient.Functions.User
         /// </summary>
         protected override void InitDataEntityName()
         {
-            if (this.EntityFullName == null)
+            if (this.dataSchema == null)
             {
-                this.DataEntityName = String.Empty;
+                this.name = String.Empty;
             }
             else
             {
-                this.DataEntityName = GetDataFactory().TableFactory.GetDataEntityName(
-                    this.EntityFullName).ToUpper();
+                this.name = GetDataFactory().TableFactory.GetDataEntityName(
+                    this.dataSchema).ToUpper();
             }
         }
 
@@ -410,7 +408,7 @@ namespace Telremex.Data.OracleClient.Functions.User
             base.InitInstance();
             this.executeScalarCommand = new CommandData();
             this.returnCommand = new CommandData();
-            this.commandText = new ProfileSentence();
+            this.commandText = new SqlTextBuilder();
             this.commandParameters = new ParameterCollection();
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Telremex.Data.Common;
-using Telremex.Data.Common.Udfs;
 using Telremex.Data.SqlClient.Common;
 using Telremex.Data.SqlClient.Columns;
 using Telremex.Data.SqlClient.Tables;
@@ -21,7 +20,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
         private CommandData cmdUdt;
         private CommandData cmdCalcPartition;
         private CommandData cmdCalcOrder;
-        internal SqlTextCollection cmdCalc;
+        internal SqlTextBuilder cmdCalc;
         private ISqlComponent sqlValue;
         private Column colReturn;
         private ColumnComponent sqlReturn;
@@ -191,8 +190,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                 }
                 else
                 {
-                    if (sqlValue != null) ExceptionHelpers.Throw.Component.ComponentHasBeenUsed(
-                        "component", component, this);
+                    if (sqlValue != null) ExceptionHelper.ThrowComponentExists("component", component, this);
                     sqlValue = component;
                     component.Site = CreateSqlSite(component);
                     this.Changed = true;
@@ -228,8 +226,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                 }
                 else
                 {
-                    if (sqlReturn != null) ExceptionHelpers.Throw.Component.ComponentHasBeenUsed(
-                        "component", component, this);
+                    if (sqlReturn != null) ExceptionHelper.ThrowComponentExists("component", component, this);
                     sqlReturn = (SqlSelectColumn)component;
                     component.Site = CreateSqlSite(component);
                     this.Changed = true;
@@ -237,8 +234,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
             }
             else
             {
-                ExceptionHelpers.Throw.Component.InvalidComponentType(
-                    "component", this, types);
+                ExceptionHelper.ThrowInvalidComponentType("component", this, types);
             }
         }
 
@@ -258,8 +254,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                 // component can be detached, and it is recreated lazily on next access.
                 if ((sqlValue == component) || (sqlReturn == component))
                 {
-                    ExceptionHelpers.Throw.Component.ComponentCanNotBeUnused(
-                        "component", component, this);
+                    ExceptionHelper.ThrowComponentNotFound(this);
                 }
                 else if (sqlOver == component)
                 {
@@ -426,7 +421,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
             }
             else
             {
-                ExceptionHelpers.Throw.Member.MemberCannotBeNull("Return");
+                ExceptionHelper.ThrowArgumentNull("Return");
             }
         }
 
@@ -435,7 +430,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
             cmdUdt = new CommandData();
             cmdCalcPartition = new CommandData();
             cmdCalcOrder = new CommandData();
-            cmdCalc = new SqlTextCollection();
+            cmdCalc = new SqlTextBuilder();
             cmdParams = new ParameterCollection();
         }
 
@@ -443,16 +438,16 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
         {
             // The return column is named after the function, so it must run after SetName; the
             // name is copied once and does not follow later renames.
-            colReturn = new Column(DataFactories.GetSqlDataFactory());
+            colReturn = new Column();
             colReturn.SetName(funName);
             colReturn.SetDbType(DbType.VarNumeric);
         }
         
         protected virtual void Validation()
         {
-            if (!Over.IsValid)
+            if (!Over.OrderByCondition)
             {
-                ExceptionHelpers.Throw.Function.InvalidOver(this);
+                ExceptionHelper.ThrowInvalidComponent("Over", this);
             }
         }
 
@@ -509,7 +504,7 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                     ISqlContainer container = this.GetSqlContainer();
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.ColumnSql);
+                        container.RegisterSql(this, this.sqlSelectReferenceColumn);
                     }
                     flag = true;
                     this.Changed = false;
