@@ -4,6 +4,9 @@ using Telremex.Data.VSPEditor.SqlobjectXml;
 
 namespace Telremex.Data.VSPEditor90
 {
+	using Column = Telremex.Data.VSPEditor.SqlobjectXml.Column;
+	using Parameter = Telremex.Data.VSPEditor.SqlobjectXml.Parameter;
+
 	internal static partial class Commands
 	{
 		internal static partial class Synchronizer
@@ -22,9 +25,9 @@ namespace Telremex.Data.VSPEditor90
 
 				// A project without mapped objects or an empty list of tables means there is
 				// nothing to update, so return quietly instead of throwing.
-				if (db.Project == null ||
-					db.Project.SqlDataObjects == null ||
-					db.Project.SqlDataObjects.Count < 1 ||
+				if (db.Parent == null ||
+					db.Parent.SqlDataObjects == null ||
+					db.Parent.SqlDataObjects.Count < 1 ||
 					tables.Count < 1)
 				{
 					return;
@@ -32,7 +35,7 @@ namespace Telremex.Data.VSPEditor90
 
 				// Only SQL Server 2000 providers are synchronized; any other provider returns
 				// without changes or an error.
-				if (GetProviderName(db.Provider) != ProviderName.SqlServer2000)
+				if (Utilities.GetProviderName(db.Provider) != ProviderName.SqlClient)
 				{
 					return;
 				}
@@ -50,7 +53,7 @@ namespace Telremex.Data.VSPEditor90
 				{
 					// One database table can be mapped by several classes in the project, so each
 					// match is refreshed.
-					relatedTablesArray = FindTableObjects(db.Project.SqlDataObjects, db.ID, table.Schema, table.Name);
+					relatedTablesArray = FindTableObjects(db.Parent.SqlDataObjects, db.ID, table.Schema, table.Name);
 
 					//scan table objects exist in the project
 					if (relatedTablesArray == null || relatedTablesArray.Count < 1)
@@ -60,7 +63,7 @@ namespace Telremex.Data.VSPEditor90
 
 					foreach (TableObject tableObject in relatedTablesArray)
 					{
-						dbTable = tableObject.Table;
+						dbTable = tableObject.SourceTable;
 						//col
 						if (tableObject.Columns == null)
 						{
@@ -80,7 +83,7 @@ namespace Telremex.Data.VSPEditor90
 							if (includeAllColumns || column.PrimaryKey || column.UniqueKey || !column.HasDefault)
 							{
 								columnObj = new ColumnObject(column);
-								columnObj.PropertyName = PublicMembers.Naming.GetPropertyName(column.Name);
+								columnObj.PropertyName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(column.Name);
 								tableObject.Columns.Add(columnObj);
 							}
 						}
@@ -107,7 +110,7 @@ namespace Telremex.Data.VSPEditor90
 								foreach (Relation relation in dbTable.Relations)
 								{
 									//find primary table
-									relatedTables = FindTableObjects(db.Project.SqlDataObjects, relation.DatabaseID, relation.To.Schema, relation.To.Name);
+									relatedTables = FindTableObjects(db.Parent.SqlDataObjects, db.ID, relation.To.Schema, relation.To.Name);
 
 									//scan primary table objects exist in the project
 									if (relatedTables == null || relatedTables.Count < 1)
@@ -122,7 +125,7 @@ namespace Telremex.Data.VSPEditor90
 											relationObj = new RelationObject(relation);
 											tableObj = relatedTables[0];
 											relationObj.TableObjectReference = new TableObjectReference(relationObj, tableObj.Namespace, tableObj.TypeName);
-											relationObj.PropertyName = PublicMembers.Naming.GetPropertyName(relation.Name);
+											relationObj.PropertyName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(relation.Name);
 											tableObject.Relations.Add(relationObj);
 										}
 										else
@@ -131,7 +134,7 @@ namespace Telremex.Data.VSPEditor90
 											// lookup only finds relations added earlier in this
 											// same loop; a relation name repeated in the schema is
 											// added once.
-											relationObj = tableObject.Relations.Find(relation.Schema, relation.Name);
+											relationObj = FindRelationObject(tableObject.Relations, relation.Schema, relation.Name);
 
 											//add new relation
 											if (relationObj == null)
@@ -139,7 +142,7 @@ namespace Telremex.Data.VSPEditor90
 												relationObj = new RelationObject(relation);
 												tableObj = relatedTables[0];
 												relationObj.TableObjectReference = new TableObjectReference(relationObj, tableObj.Namespace, tableObj.TypeName);
-												relationObj.PropertyName = PublicMembers.Naming.GetPropertyName(relation.Name);
+												relationObj.PropertyName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(relation.Name);
 												tableObject.Relations.Add(relationObj);
 											}
 											else
@@ -150,7 +153,7 @@ namespace Telremex.Data.VSPEditor90
 													tableObj = relatedTables[0];
 													relationObj.TableObjectReference = new TableObjectReference(relationObj, tableObj.Namespace, tableObj.TypeName);
 												}
-												else if (db.Project.SqlDataObjects.Find(relationObj.TableObjectReference.Namespace, relationObj.TableObjectReference.TypeName) == null)
+												else if (relationObj.TableObjectReference.Table == null)
 												{
 													tableObj = relatedTables[0];
 													relationObj.TableObjectReference = new TableObjectReference(relationObj, tableObj.Namespace, tableObj.TypeName);
@@ -175,7 +178,7 @@ namespace Telremex.Data.VSPEditor90
 											}
 											else
 											{
-												userRelationObj = item.Relations.FindUserRelation(tableObject.Namespace, tableObject.TypeName, TableStatus.PrimaryOrUniqueTable);
+												userRelationObj = Utilities.RelationBuilder.FindUserRelation(item, tableObject.Namespace, tableObject.TypeName, TableStatus.PrimaryOrUniqueTable);
 											}
 
 											if (userRelationObj == null)
@@ -193,7 +196,7 @@ namespace Telremex.Data.VSPEditor90
 												// GetSelfRelationName; otherwise the name joins both
 												// type names, e.g. Order and Customer give
 												// OrderCustomer.
-												userRelationObj.PropertyName = item.TypeName.Equals(tableObject.TypeName, NamingRules.TypeNameComparison) ? item.GetSelfRelationName(tableObject.TypeName) : item.TypeName + tableObject.TypeName;
+												userRelationObj.PropertyName = item.TypeName.Equals(tableObject.TypeName, EditorOptions.StringComparisonMode) ? item.GetUniqueName(tableObject.TypeName) : item.TypeName + tableObject.TypeName;
 												item.Relations.Add(userRelationObj);
 											}
 											else
@@ -247,15 +250,15 @@ namespace Telremex.Data.VSPEditor90
 					throw new ArgumentNullException("procs");
 				}
 
-				if (db.Project == null ||
-					db.Project.SqlDataObjects == null ||
-					db.Project.SqlDataObjects.Count < 1 ||
+				if (db.Parent == null ||
+					db.Parent.SqlDataObjects == null ||
+					db.Parent.SqlDataObjects.Count < 1 ||
 					procs.Count < 1)
 				{
 					return;
 				}
 
-				if (GetProviderName(db.Provider) != ProviderName.SqlServer2000)
+				if (Utilities.GetProviderName(db.Provider) != ProviderName.SqlClient)
 				{
 					return;
 				}
@@ -265,7 +268,7 @@ namespace Telremex.Data.VSPEditor90
 				List<ProcedureObject> procedureObjectArray = null;
 				foreach (DbProviders.DbObject proc in procs)
 				{
-					procedureObjectArray = FindProcedureObjects(db.Project.SqlDataObjects, db.ID, proc.Schema, proc.Name);
+					procedureObjectArray = FindProcedureObjects(db.Parent.SqlDataObjects, db.ID, proc.Schema, proc.Name);
 
 					//scan procedure objects exist in the project
 					if (procedureObjectArray == null || procedureObjectArray.Count < 1)
@@ -275,7 +278,7 @@ namespace Telremex.Data.VSPEditor90
 
 					foreach (ProcedureObject procedureObject in procedureObjectArray)
 					{
-						procedure = procedureObject.Procedure;
+						procedure = procedureObject.ProcedureRef;
 
 						//param
 						if (procedure.Parameters != null)
@@ -295,7 +298,7 @@ namespace Telremex.Data.VSPEditor90
 							{
 								//add new parameter
 								parObj = new ParameterObject(parameter);
-								parObj.PropertyName = PublicMembers.Naming.GetPropertyName(parameter.Name);
+								parObj.PropertyName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(parameter.Name);
 								procedureObject.Parameters.Add(parObj);
 							}
 						}

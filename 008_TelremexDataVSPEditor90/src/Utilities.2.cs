@@ -19,7 +19,7 @@ namespace Telremex.Data.VSPEditor90 {
 				if (database == null ||
 					database.Tables == null || database.Tables.Count < 1) {
 					return;
-				} else if (GetProviderName(database.Provider) != Telremex.Data.VSPEditor.SqlobjectXml.ProviderName.SqlServer) {
+				} else if (GetProviderName(database.Provider) != ProviderName.SqlClient) {
 					return;
 				}
 				Telremex.Data.VSPEditor.SqlobjectXml.Table b = null;
@@ -42,9 +42,9 @@ namespace Telremex.Data.VSPEditor90 {
 					// a later table sharing that name (for example in another schema) gets one
 					// from its full name, so the two type names differ.
 					if (group.Tables.Find(i.Name) == null) {
-						c.TypeName = Telremex.Data.VSPEditor90.Utilities.Naming.Identifier.FromName(i.Name);
+						c.TypeName = Telremex.Data.VSPEditor.SqlobjectXml.ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(i.Name);
 					} else {
-						c.TypeName = Telremex.Data.VSPEditor90.Utilities.Naming.Identifier.FromName(i.FullName);
+						c.TypeName = Telremex.Data.VSPEditor.SqlobjectXml.ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(i.FullName);
 					}
 					// All table objects are added before relations are processed, so that
 					// FindTableObjects can resolve tables that come later in the database list.
@@ -53,7 +53,7 @@ namespace Telremex.Data.VSPEditor90 {
 				// Check the tables list of DataObjectGroup instance again, and process
 				foreach (Telremex.Data.VSPEditor.SqlobjectXml.TableObject j in group.Tables) {
 					// Get plain table.
-					b = j.PlainTable;
+					b = j.SourceTable;
 					// The column list is rebuilt on every call, so columns from a previous call
 					// are not kept.
 					j.Columns = new Telremex.Data.VSPEditor.SqlobjectXml.ColumnObjectList(j);
@@ -65,7 +65,7 @@ namespace Telremex.Data.VSPEditor90 {
 							k.PrimaryKey || k.UniqueKey || !k.IsNullable) {
 							// Initialize a ColumnObject instance.
 							d = new Telremex.Data.VSPEditor.SqlobjectXml.ColumnObject(k);
-							d.PropertyName = Telremex.Data.VSPEditor90.Utilities.Naming.Identifier.FromName(k.Name);
+							d.PropertyName = Telremex.Data.VSPEditor.SqlobjectXml.ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(k.Name);
 							j.Columns.Add(d);
 						}
 					}
@@ -77,7 +77,7 @@ namespace Telremex.Data.VSPEditor90 {
 							// Add relations to object instance.
 							j.Relations = new Telremex.Data.VSPEditor.SqlobjectXml.RelationObjectList(j);
 							foreach (Telremex.Data.VSPEditor.SqlobjectXml.Relation l in b.Relations) {
-								h = FindTableObjects(group, l.RelationType, l.To.Schema, l.To.Name);
+								h = EditorHelper.SqlObjectHelper.GetTablesByMapTo(group, database.ID, l.To.Schema, l.To.Name);
 								if (h == null || h.Count < 1) {
 									// Every relation must resolve to at least one table object
 									// already in the group; otherwise the whole build stops here,
@@ -92,7 +92,7 @@ namespace Telremex.Data.VSPEditor90 {
 									// table object, even when several match.
 									c = h[0];
 									e.TableObjectReference = new Telremex.Data.VSPEditor.SqlobjectXml.TableObjectReference(e, c.Namespace, c.TypeName);
-									e.PropertyName = Telremex.Data.VSPEditor90.Utilities.Naming.Identifier.FromName(l.Name);
+									e.PropertyName = Telremex.Data.VSPEditor.SqlobjectXml.ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(l.Name);
 									j.Relations.Add(e);
 								}
 								if (extendUserRelations) {
@@ -119,7 +119,7 @@ namespace Telremex.Data.VSPEditor90 {
 										// GetSelfRelationName, because joining the two type names
 										// would repeat the same name twice; otherwise, for tables
 										// Order and Customer, the property is "CustomerOrder".
-										f.PropertyName = m.TypeName.Equals(j.TypeName, Telremex.Data.VSPEditor.SqlobjectXml.NameComparer.Comparison) ? m.GetSelfRelationName(j.TypeName) : m.TypeName + j.TypeName;
+										f.PropertyName = m.TypeName.Equals(j.TypeName, Telremex.Data.VSPEditor.SqlobjectXml.EditorOptions.StringComparisonMode) ? m.GetUniqueName(j.TypeName) : m.TypeName + j.TypeName;
 										// Related tables may not have been processed yet and may
 										// still lack a relation list.
 										if (m.Relations == null) {
@@ -160,12 +160,12 @@ namespace Telremex.Data.VSPEditor90 {
 					if (c is Telremex.Data.VSPEditor.SqlobjectXml.UserRelationObject) {
 						b = c as Telremex.Data.VSPEditor.SqlobjectXml.UserRelationObject;
 						// A match needs the same status and the same namespace and type name under
-						// NameComparer.Comparison; a null namespace matches only a null reference
+						// EditorOptions.StringComparisonMode; a null namespace matches only a null reference
 						// namespace.
 						if (b.TableObjectReference != null &&
 							b.TableStatus == status &&
-							string.Equals(dependentNamespace, b.TableObjectReference.Namespace, Telremex.Data.VSPEditor.SqlobjectXml.NameComparer.Comparison) &&
-							string.Equals(dependentTypeName, b.TableObjectReference.TypeName, Telremex.Data.VSPEditor.SqlobjectXml.NameComparer.Comparison)) {
+							string.Equals(dependentNamespace, b.TableObjectReference.Namespace, Telremex.Data.VSPEditor.SqlobjectXml.EditorOptions.StringComparisonMode) &&
+							string.Equals(dependentTypeName, b.TableObjectReference.TypeName, Telremex.Data.VSPEditor.SqlobjectXml.EditorOptions.StringComparisonMode)) {
 							return true;
 						}
 					}
@@ -201,8 +201,8 @@ namespace Telremex.Data.VSPEditor90 {
 						b = c as Telremex.Data.VSPEditor.SqlobjectXml.UserRelationObject;
 						if (b.TableObjectReference != null &&
 							b.TableStatus == status &&
-							string.Equals(dependentNamespace, b.TableObjectReference.Namespace, Telremex.Data.VSPEditor.SqlobjectXml.NameComparer.Comparison) &&
-							string.Equals(dependentTypeName, b.TableObjectReference.TypeName, Telremex.Data.VSPEditor.SqlobjectXml.NameComparer.Comparison)) {
+							string.Equals(dependentNamespace, b.TableObjectReference.Namespace, Telremex.Data.VSPEditor.SqlobjectXml.EditorOptions.StringComparisonMode) &&
+							string.Equals(dependentTypeName, b.TableObjectReference.TypeName, Telremex.Data.VSPEditor.SqlobjectXml.EditorOptions.StringComparisonMode)) {
 							return b;
 						}
 					}
