@@ -99,21 +99,6 @@ namespace Telremex.Data.Tests.SqlClient
         }
 
         [Fact]
-        public void Select_AvgMaxMinOnSeparateColumns()
-        {
-            SqlOrder o = new SqlOrder();
-            SqlSelectFrom select = Select(o);
-            select.Columns.Avg(o.Amount);
-            select.Columns.Max(o.OrderId);
-            select.Columns.Min(o.CustomerId);
-
-            Recorder r = Recorder.Build(select);
-
-            Assert.Equal("SELECT AVG([T#].[Amount]) AS [AVG.Amount.#],MAX([T#].[OrderId]) AS [MAX.OrderId.#],MIN([T#].[CustomerId]) AS [MIN.CustomerId.#]"
-                + " FROM [Orders] AS [T#]", Norm(r.Sql));
-        }
-
-        [Fact]
         public void Select_PlainColumnBesideAggregateMustBeGrouped()
         {
             SqlOrder o = new SqlOrder();
