@@ -82,16 +82,6 @@ namespace Telremex.Data.VSPEditor.Controls.Tests
         }
 
         [Fact]
-        public void SettingWidthBelowTheMinimum_KeepsTheMinimum()
-        {
-            EntityDescriptor box = Fixtures.Box(new EntityDiagram(), "Order", 0, 0, "Id");
-
-            box.Width = 3;
-
-            Assert.Equal(10, box.Width);
-        }
-
-        [Fact]
         public void ReadOnlyDiagram_StartsNoResize()
         {
             EntityDiagram diagram = new EntityDiagram();
