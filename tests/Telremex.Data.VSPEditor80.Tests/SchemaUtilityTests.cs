@@ -61,22 +61,12 @@ namespace Telremex.Data.VSPEditor80.Tests
 			return table.Select();
 		}
 
-		[Fact]
-		public void ColumnsMatchByNameAndAColumnWithoutMatchIsReported()
-		{
-			DataRow[] rows = SchemaRows("dbo", "Customer", "Id", "dbo", "Customer", "Name", "dbo", "Order", "Total");
-			DbTable customer = new DbTable("DBO", "customer");
-
-			Assert.True(Match("ContainsColumn", customer, Column("ID"), rows));
-			Assert.True(Match("ContainsColumn", customer, Column("name"), rows));
-			Assert.False(Match("ContainsColumn", customer, Column("Total"), rows));
-			Assert.False(Match("ContainsColumn", customer, Column("Email"), rows));
-		}
-
 		[Theory]
 		[InlineData("sales", "Customer", "Id", false)]
 		[InlineData(null, "Customer", "Id", false)]
 		[InlineData("dbo", "Customer", "Id", true)]
+		[InlineData("DBO", "customer", "ID", true)]
+		[InlineData("dbo", "Customer", "Email", false)]
 		public void TablesAndViewsMatchBySchemaAndName(string schema, string table, string column, bool expected)
 		{
 			DataRow[] rows = SchemaRows("dbo", "Customer", "Id");
