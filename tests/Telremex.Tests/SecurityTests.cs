@@ -8,22 +8,8 @@ namespace Telremex.Tests
 {
     public class SecurityTests
     {
-        [Fact]
-        public void DictionaryAccessControl_LockedReadOnlyRefusesAddRemoveAndClear()
-        {
-            var dictionary = new DictionaryAccessControl<string, int>(CollectionAccess.Read);
-            dictionary.Add("a", 1);
-            dictionary.Lock();
-
-            Assert.Equal(1, dictionary["a"]);
-            Assert.Throws<AccessViolationException>(() => dictionary.Add("b", 2));
-            Assert.Throws<AccessViolationException>(() => dictionary.Remove("a"));
-            Assert.Throws<AccessViolationException>(() => dictionary.Clear());
-            Assert.Throws<AccessViolationException>(() => dictionary["a"] = 5);
-            Assert.Equal(1, dictionary.Count);
-        }
-
         [Theory]
+        [InlineData(CollectionAccess.Read, "none")]
         [InlineData(CollectionAccess.Read | CollectionAccess.Add, "add")]
         [InlineData(CollectionAccess.Read | CollectionAccess.Remove, "remove")]
         [InlineData(CollectionAccess.Read | CollectionAccess.Clear, "clear")]
