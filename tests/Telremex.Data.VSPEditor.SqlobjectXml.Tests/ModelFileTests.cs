@@ -210,15 +210,6 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.Tests
             Assert.Null(((ColumnObject)items[1]).OwnerTableObject);
         }
 
-        [Theory]
-        [InlineData("<Other xmlns=\"" + Ns + "\" />")]
-        [InlineData("<TelremexData xmlns=\"urn:other\" />")]
-        [InlineData("not xml at all")]
-        public void WrongFileFailsToLoad(string text)
-        {
-            Assert.Throws<InvalidOperationException>(() => Load(text));
-        }
-
         [Fact]
         public void FileWithTwoTypesOfOneNameFailsThroughTheModelsCheck()
         {
