@@ -14,7 +14,7 @@ namespace Telremex.Data.VSPEditorSetupAction.Tests {
     /// Needs MONO_IOMAP=all (the action builds paths with backslashes).
     /// </summary>
     public class RegistrySetupTests : IDisposable {
-        static readonly string RegistryDir = Path.Combine(Path.GetTempPath(), "telremex-setup-registry");
+        static readonly string RegistryDir = Path.Combine(Path.GetTempPath(), "telremex-setup-registry-" + Guid.NewGuid().ToString("N"));
         static readonly string Vs = Environment.Is64BitOperatingSystem
             ? @"SOFTWARE\Wow6432Node\Microsoft\VisualStudio\10.0" : @"SOFTWARE\Microsoft\VisualStudio\10.0";
         const string Package = @"\Packages\{d03b9956-3b6f-4e9b-8b2a-252e01e6fd99}";
