@@ -387,7 +387,7 @@ namespace Telremex.Data.Common
         /// Copies the column values of a row's schema object into the statement's own schema
         /// object, field by field, and runs the INSERT. Returns the number of rows affected.
         /// </summary>
-        internal int Insert(InsertInto insertInto, object data)
+        internal virtual int Insert(InsertInto insertInto, object data)
         {
             CopyColumnValues(((IInsertInto)insertInto).Table.DataSchema, data);
             return insertInto.Execute();
@@ -397,7 +397,7 @@ namespace Telremex.Data.Common
         /// Copies the column values of a row's schema object into the statement's own schema
         /// object, field by field, and runs the UPDATE. Returns the number of rows affected.
         /// </summary>
-        internal int Update(Update update, object data)
+        internal virtual int Update(Update update, object data)
         {
             CopyColumnValues(((IUpdate)update).Table.DataSchema, data);
             return update.Execute();

@@ -8,7 +8,7 @@ namespace Telremex.Data.SqlClient.Common
         /// SQL Server inserts go through SqlInsertInto.Execute(object); any other insert type falls back
         /// to the base behaviour.
         /// </summary>
-        internal new int Insert(InsertInto insert, object transaction)
+        internal override int Insert(InsertInto insert, object transaction)
         {
             if (insert is SqlInsertInto)
             {
@@ -24,7 +24,7 @@ namespace Telremex.Data.SqlClient.Common
         /// SQL Server updates use SqlUpdate.Execute(object); other update types use the base
         /// implementation.
         /// </summary>
-        internal new int Update(Telremex.Data.Common.Update update, object transaction)
+        internal override int Update(Telremex.Data.Common.Update update, object transaction)
         {
             if (update is SqlUpdate)
             {
