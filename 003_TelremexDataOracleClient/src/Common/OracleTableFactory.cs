@@ -10,32 +10,30 @@ namespace Telremex.Data.OracleClient.Common
     /// </summary>
 	public class OracleTableFactory : TableFactory
     {
-#if TABLEFACTORY_RUNPROCESS // Left out: the core TableFactory.Insert/Update (not virtual) copy the row and run the statement for every provider, and the statements have no RunProcess (see README).
         #region Internal Methods
         /// <summary>
-        /// Oracle insert statements run through their own RunProcess; any other InsertInto falls
+        /// Oracle insert statements run through their own Execute; any other InsertInto falls
         /// back to the base factory.
         /// </summary>
-        internal override int CreateTable(InsertInto insert, object parameters)
+        internal override int Insert(InsertInto insert, object parameters)
         {
             if (insert is OracleInsertInto) {
-                return (insert as OracleInsertInto).RunProcess(parameters);
+                return (insert as OracleInsertInto).Execute(parameters);
             }
-            return base.CreateTable(insert, parameters);
+            return base.Insert(insert, parameters);
         }
 
         /// <summary>
         /// Same dispatch for updates: OracleUpdate runs itself, other updates go to the base
         /// implementation.
         /// </summary>
-        internal override int UpdateTable(Update update, object parameters)
+        internal override int Update(Update update, object parameters)
         {
             if (update is OracleUpdate) {
-                return (update as OracleUpdate).RunProcess(parameters);
+                return (update as OracleUpdate).Execute(parameters);
             }
-            return base.UpdateTable(update, parameters);
+            return base.Update(update, parameters);
         }
         #endregion
-#endif
     }
 }
