@@ -17,16 +17,16 @@ namespace Telremex.Data.OleDb.Common
         /// <returns>
         /// 执行结果值
         /// </returns>
-        internal virtual int ExecuteInsertInto(InsertInto insertInto, object parameter)
+        internal override int Insert(InsertInto insertInto, object parameter)
         {
-            // OLE DB statement objects and those of other factories alike run through the base
-            // factory's Insert, which copies the row's values and calls the statement's Execute.
+            // Only OLE DB statement objects run through their own Into; any other InsertInto
+            // falls back to the base factory, so objects from other factories still work.
             if (insertInto is OleDbInsertInto)
             {
-                return Insert(insertInto, parameter);
+                return ((OleDbInsertInto)insertInto).Into(parameter);
             }
 
-            return Insert(insertInto, parameter);
+            return base.Insert(insertInto, parameter);
         }
 
         /// <summary>
@@ -37,16 +37,16 @@ namespace Telremex.Data.OleDb.Common
         /// <returns>
         /// 执行结果值
         /// </returns>
-        internal virtual int ExecuteUpdate(Update update, object parameter)
+        internal override int Update(Update update, object parameter)
         {
-            // Same as for inserts: the base factory's Update copies the values and runs the
-            // statement's Execute.
+            // Same dispatch as for inserts: OleDbUpdate runs itself, any other Update goes to the
+            // base implementation.
             if (update is OleDbUpdate)
             {
-                return Update(update, parameter);
+                return ((OleDbUpdate)update).Execute(parameter);
             }
 
-            return Update(update, parameter);
+            return base.Update(update, parameter);
         }
 
         /// <summary>
