@@ -52,11 +52,6 @@ namespace Oracle.DataAccess.Client
 			throw new NotSupportedException("ODP.NET stand-in: no Oracle client library or server is available, so the connection cannot be opened.");
 		}
 
-		public new OracleCommand CreateCommand()
-		{
-			return new OracleCommand(string.Empty, this);
-		}
-
 		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
 		{
 			throw new InvalidOperationException("ODP.NET stand-in: the connection is not open.");
@@ -64,7 +59,7 @@ namespace Oracle.DataAccess.Client
 
 		protected override DbCommand CreateDbCommand()
 		{
-			return CreateCommand();
+			return new OracleCommand(string.Empty, this);
 		}
 	}
 }

@@ -12,12 +12,6 @@ namespace Oracle.DataAccess.Client
 	{
 		readonly List<OracleParameter> m_Items = new List<OracleParameter>();
 
-		public new OracleParameter this[int index]
-		{
-			get { return m_Items[index]; }
-			set { m_Items[index] = value; }
-		}
-
 		public new OracleParameter this[string parameterName]
 		{
 			get

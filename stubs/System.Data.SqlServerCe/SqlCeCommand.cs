@@ -19,11 +19,6 @@ namespace System.Data.SqlServerCe
 		{
 		}
 
-		public SqlCeCommand(string commandText)
-		{
-			CommandText = commandText;
-		}
-
 		public SqlCeCommand(string commandText, SqlCeConnection connection)
 		{
 			CommandText = commandText;
@@ -76,14 +71,9 @@ namespace System.Data.SqlServerCe
 		{
 		}
 
-		public new SqlCeParameter CreateParameter()
-		{
-			return new SqlCeParameter();
-		}
-
 		protected override DbParameter CreateDbParameter()
 		{
-			return CreateParameter();
+			return new SqlCeParameter();
 		}
 
 		public override int ExecuteNonQuery()

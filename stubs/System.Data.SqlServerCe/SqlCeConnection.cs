@@ -81,14 +81,9 @@ namespace System.Data.SqlServerCe
 			inner.Close();
 		}
 
-		public new SqlCeCommand CreateCommand()
-		{
-			return new SqlCeCommand(null, this);
-		}
-
 		protected override DbCommand CreateDbCommand()
 		{
-			return CreateCommand();
+			return new SqlCeCommand(null, this);
 		}
 
 		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
