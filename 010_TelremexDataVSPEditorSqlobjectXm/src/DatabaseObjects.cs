@@ -298,6 +298,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
         private bool _uniqueKey;
         private bool _foreignKey;
         private bool _readOnly;
+        private bool _isNullable;
+        private bool _hasDefault;
+        private bool _isIdentity;
 
         public Column() { }
 
@@ -331,6 +334,54 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             set { if (_size != value) { NotifyPropertyChanging("Size"); _size = value; NotifyPropertyChanged("Size"); } }
         }
 
+        [XmlAttribute, ReadOnly(true), DefaultValue(false)]
+        public bool PrimaryKey
+        {
+            get { return _primaryKey; }
+            set { if (_primaryKey != value) { NotifyPropertyChanging("PrimaryKey"); _primaryKey = value; NotifyPropertyChanged("PrimaryKey"); } }
+        }
+
+        [XmlAttribute, ReadOnly(true), DefaultValue(false)]
+        public bool UniqueKey
+        {
+            get { return _uniqueKey; }
+            set { if (_uniqueKey != value) { NotifyPropertyChanging("UniqueKey"); _uniqueKey = value; NotifyPropertyChanged("UniqueKey"); } }
+        }
+
+        [XmlAttribute, ReadOnly(true), DefaultValue(false)]
+        public bool ForeignKey
+        {
+            get { return _foreignKey; }
+            set { if (_foreignKey != value) { NotifyPropertyChanging("ForeignKey"); _foreignKey = value; NotifyPropertyChanged("ForeignKey"); } }
+        }
+
+        [XmlAttribute, ReadOnly(true), DefaultValue(false)]
+        public bool ReadOnly
+        {
+            get { return _readOnly; }
+            set { if (_readOnly != value) { NotifyPropertyChanging("ReadOnly"); _readOnly = value; NotifyPropertyChanged("ReadOnly"); } }
+        }
+
+        [XmlAttribute, ReadOnly(true), DefaultValue(false)]
+        public bool IsNullable
+        {
+            get { return _isNullable; }
+            set { if (_isNullable != value) { NotifyPropertyChanging("IsNullable"); _isNullable = value; NotifyPropertyChanged("IsNullable"); } }
+        }
+
+        [XmlAttribute, ReadOnly(true), DefaultValue(false)]
+        public bool HasDefault
+        {
+            get { return _hasDefault; }
+            set { if (_hasDefault != value) { NotifyPropertyChanging("HasDefault"); _hasDefault = value; NotifyPropertyChanged("HasDefault"); } }
+        }
+
+        [XmlAttribute, ReadOnly(true), DefaultValue(false)]
+        public bool IsIdentity
+        {
+            get { return _isIdentity; }
+            set { if (_isIdentity != value) { NotifyPropertyChanging("IsIdentity"); _isIdentity = value; NotifyPropertyChanged("IsIdentity"); } }
+        }
 
 
         /// <summary>
@@ -829,6 +880,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             set { if (_size != value) { OnPropertyChanging("Size"); _size = value; OnPropertyChanged("Size"); } }
         }
 
+        [XmlAttribute, ReadOnly(true), DefaultValue(System.Data.ParameterDirection.Input)]
+        public System.Data.ParameterDirection Direction
+        {
+            get { return _direction; }
+            set { if (_direction != value) { OnPropertyChanging("Direction"); _direction = value; OnPropertyChanged("Direction"); } }
+        }
 
         private void OnPropertyChanging(string propName)
         {

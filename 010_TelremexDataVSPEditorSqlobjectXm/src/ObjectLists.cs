@@ -52,6 +52,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             }
         }
 
+        public new void Clear()
+        {
+            UnlinkItems();
+            base.Clear();
+        }
+
         /// <summary>
         /// Links every item to the owner, e.g. after the list was read from XML.
         /// </summary>
