@@ -2,7 +2,8 @@
 // .sqlobj file in the add-in's editor and no more. It creates the package, gives it the services
 // it asks for, asks the editor factory for an editor on the file, loads the file into the editor's
 // document data, shows the pane in a window and saves the document on close when it is dirty.
-// Start: MONO_IOMAP=all mono VSPEditorHost.exe FILE.sqlobj (under a display or xvfb-run).
+// Start: MONO_IOMAP=all mono VSPEditorHost.exe [--vs2008] FILE.sqlobj (under a display or xvfb-run);
+// --vs2008 opens the file in the Visual Studio 2008 build of the add-in (Telremex.Data.VSPEditor90).
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -21,20 +22,22 @@ namespace VSPEditorHost
 		[STAThread]
 		private static int Main(string[] args)
 		{
-			if (args.Length != 1)
+			bool vs2008 = args.Length == 2 && args[0] == "--vs2008";
+
+			if (args.Length != 1 && !vs2008)
 			{
-				Console.Error.WriteLine("usage: VSPEditorHost.exe FILE.sqlobj");
+				Console.Error.WriteLine("usage: VSPEditorHost.exe [--vs2008] FILE.sqlobj");
 				return 2;
 			}
 
-			string path = Path.GetFullPath(args[0]);
+			string path = Path.GetFullPath(args[args.Length - 1]);
 			HostServices services = new HostServices();
 			IVsEditorFactory factory;
 
 			// Visual Studio sites the package, whose Initialize registers the editor factory.
 			try
 			{
-				((IVsPackage)new TelremexDataEditorVSPackage()).SetSite(services);
+				((IVsPackage)(vs2008 ? (object)new Telremex.Data.VSPEditor90.TelremexDataEditorVSPackage() : new TelremexDataEditorVSPackage())).SetSite(services);
 				factory = services.EditorFactory;
 			}
 			catch (FileNotFoundException e)
@@ -42,7 +45,7 @@ namespace VSPEditorHost
 				// The Shell's Package base needs WPF (PresentationFramework) to be sited, which
 				// Mono lacks: create the factory as the package's Initialize does.
 				Console.Error.WriteLine("The package can't be sited outside Visual Studio (" + e.Message + "); creating its editor factory.");
-				factory = new TelremexDataEditorFactory();
+				factory = vs2008 ? new Telremex.Data.VSPEditor90.TelremexDataEditorFactory() : new TelremexDataEditorFactory();
 			}
 
 			ErrorHandler.ThrowOnFailure(factory.SetSite(services));
