@@ -39,11 +39,11 @@ namespace Telremex.Data.VSPEditor90 {
                 foreach (DbProviders.DbObject x in links) {
                     // Each procedure is added to the model before its parameters and results are
                     // read, so it stays in the list even if it ends up with neither.
-                    procedure = new Telremex.Data.VSPEditor.SqlobjectXml.Procedure(db, x.Name, x.Type);
+                    procedure = new Telremex.Data.VSPEditor.SqlobjectXml.Procedure(db, x.Schema, x.Name);
                     db.Procedures.Add(procedure);
                     // These same parameters are passed on to GetResultTables below, so they are
                     // read even when the procedure has none worth keeping.
-                    parameters = Telremex.Data.VSPEditor90.DbProviders.SqlSchema.Procedures.GetParameters(db.ConnectionString, x.FullName);
+                    parameters = Telremex.Data.VSPEditor90.DbProviders.SqlSchema.Procedures.GetParameters(db.ConnectionString, x.QualifiedName);
                     if ((parameters != null)) {
                         if ((parameters.Length > 0)) {
                             // The list is created whenever any parameter came back, even if every
@@ -54,7 +54,7 @@ namespace Telremex.Data.VSPEditor90 {
                                 // parameter. If more than one entry carries this name, the last
                                 // one wins.
                                 if (("@RETURN_VALUE" == sqlParameter.ParameterName)) {
-                                    procedure.Return = new Telremex.Data.VSPEditor.SqlobjectXml.ProcedureReturn(procedure, sqlParameter.DbType, sqlParameter.Size);
+                                    procedure.Return = new Telremex.Data.VSPEditor.SqlobjectXml.ProcedureReturn() { DbType = sqlParameter.DbType };
                                 }
                                 else {
                                     // Entries named @TABLE_RETURN_VALUE are skipped and never
@@ -75,16 +75,16 @@ namespace Telremex.Data.VSPEditor90 {
                     }
                     // Result tables are read even when the procedure has no parameters, in which
                     // case parameters may be null.
-                    reader = Telremex.Data.VSPEditor90.DbProviders.SqlSchema.Procedures.GetResultTables(db.ConnectionString, x.FullName, parameters);
+                    reader = Telremex.Data.VSPEditor90.DbProviders.SqlSchema.Procedures.GetResultTables(db.ConnectionString, x.QualifiedName, parameters);
                     if ((reader != null)) {
                         if ((reader.Count > 0)) {
                             // Results stays null when no result table comes back, so consumers
                             // must check it for null as well as for an empty list.
                             procedure.Results = new Telremex.Data.VSPEditor.SqlobjectXml.ProcedureResults(procedure);
-                            procedure.Results.Tables = new Telremex.Data.VSPEditor.SqlobjectXml.TableProcedureList(procedure.Results);
+                            procedure.Results.Tables = new System.Collections.Generic.List<Telremex.Data.VSPEditor.SqlobjectXml.TableProcedure>();
                             foreach (DataTable resultTable in reader) {
                                 table = new Telremex.Data.VSPEditor.SqlobjectXml.TableProcedure();
-                                table.Columns = new Telremex.Data.VSPEditor.SqlobjectXml.TableProcColumnList(table);
+                                table.Columns = new Telremex.Data.VSPEditor.SqlobjectXml.ColumnList();
                                 // Tables are added in the order they are returned. A result set
                                 // whose columns are all hidden still adds an empty table, which
                                 // keeps the positions of the later tables.
@@ -131,7 +131,7 @@ namespace Telremex.Data.VSPEditor90 {
                             || (db.Tables.Count < 1))) {
                     return;
                 }
-                if ((GetProviderName(db.Provider) != ProviderName.SqlServer)) {
+                if ((Utilities.GetProviderName(db.Provider) != ProviderName.SqlClient)) {
                     return;
                 }
                 Telremex.Data.VSPEditor.SqlobjectXml.Table schemaTable = null;
@@ -150,10 +150,10 @@ namespace Telremex.Data.VSPEditor90 {
                 foreach (Telremex.Data.VSPEditor.SqlobjectXml.Table sourceTable in db.Tables) {
                     table = new Telremex.Data.VSPEditor.SqlobjectXml.TableObject(sourceTable, false);
                     if ((dataObject.Tables.Find(sourceTable.Name) == null)) {
-                        table.TypeName = Naming.Identifiers.ToIdentifier(sourceTable.Name);
+                        table.TypeName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(sourceTable.Name);
                     }
                     else {
-                        table.TypeName = Naming.Identifiers.ToIdentifier(sourceTable.FullName);
+                        table.TypeName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(sourceTable.FullName);
                     }
                     dataObject.Tables.Add(table);
                 }
@@ -168,9 +168,9 @@ namespace Telremex.Data.VSPEditor90 {
                         if ((((load 
                                     || sourceColumn.PrimaryKey) 
                                     || sourceColumn.UniqueKey) 
-                                    || (sourceColumn.IsForeignKey == false))) {
+                                    || (sourceColumn.ForeignKey == false))) {
                             columnModel = new Telremex.Data.VSPEditor.SqlobjectXml.ColumnObject(sourceColumn);
-                            columnModel.PropertyName = Naming.Identifiers.ToIdentifier(sourceColumn.Name);
+                            columnModel.PropertyName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(sourceColumn.Name);
                             tableObject.Columns.Add(columnModel);
                         }
                     }
@@ -183,7 +183,7 @@ namespace Telremex.Data.VSPEditor90 {
                                 // The target must already be in the group. If it is not found, the
                                 // whole import stops with an exception, after the columns of the
                                 // earlier tables have already been replaced.
-                                r4Alter = FindTableObjects(dataObject, relation.Catalog, relation.To.Schema, relation.To.Name);
+                                r4Alter = EditorHelper.SqlObjectHelper.GetTablesByMapTo(dataObject, db.ID, relation.To.Schema, relation.To.Name);
                                 if (((r4Alter == null) 
                                             || (r4Alter.Count < 1))) {
                                     throw new System.InvalidOperationException("Related table type not exist.");
@@ -194,7 +194,7 @@ namespace Telremex.Data.VSPEditor90 {
                                     // only at the first one.
                                     table = r4Alter[0];
                                     r.TableObjectReference = new Telremex.Data.VSPEditor.SqlobjectXml.TableObjectReference(r, table.Namespace, table.TypeName);
-                                    r.PropertyName = Naming.Identifiers.ToIdentifier(relation.Name);
+                                    r.PropertyName = ReadOnlyPropertyHelpers.IdentifierHelpers.VSPString.RemoveSpecialCharForString(relation.Name);
                                     tableObject.Relations.Add(r);
                                 }
                                 if (userRelations) {
@@ -205,14 +205,14 @@ namespace Telremex.Data.VSPEditor90 {
                                     // type name doubled.
                                     foreach (Telremex.Data.VSPEditor.SqlobjectXml.TableObject relatedTable in r4Alter) {
                                         ur = new Telremex.Data.VSPEditor.SqlobjectXml.UserRelationObject();
-                                        ur.TableStatus = Telremex.Data.VSPEditor.SqlobjectXml.TableStatus.Added;
+                                        ur.TableStatus = TableStatus.PrimaryOrUniqueTable;
                                         ur.ColumnPairs = new Telremex.Data.VSPEditor.SqlobjectXml.ColumnObjectPairList(ur);
                                         foreach (Telremex.Data.VSPEditor.SqlobjectXml.ColumnPair pair in relation.ColumnPairs) {
                                             col = new Telremex.Data.VSPEditor.SqlobjectXml.ColumnPair(ur, pair.PrincipalColumn, pair.DependantColumn);
                                             ur.ColumnPairs.Add(col);
                                         }
                                         ur.TableObjectReference = new Telremex.Data.VSPEditor.SqlobjectXml.TableObjectReference(ur, tableObject.Namespace, tableObject.TypeName);
-                                        ur.PropertyName = (relatedTable.TypeName.Equals(tableObject.TypeName, Telremex.Data.VSPEditor.SqlobjectXml.NameRules.Comparison) ? relatedTable.GetSelfRelationName(tableObject.TypeName) : (relatedTable.TypeName + tableObject.TypeName));
+                                        ur.PropertyName = (relatedTable.TypeName.Equals(tableObject.TypeName, EditorOptions.StringComparisonMode) ? relatedTable.GetUniqueName(tableObject.TypeName) : (relatedTable.TypeName + tableObject.TypeName));
                                         if ((relatedTable.Relations == null)) {
                                             relatedTable.Relations = new Telremex.Data.VSPEditor.SqlobjectXml.RelationObjectList(relatedTable);
                                         }

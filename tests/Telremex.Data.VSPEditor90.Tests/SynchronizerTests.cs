@@ -20,6 +20,9 @@ namespace Telremex.Data.VSPEditor90.Tests
 			"<Table Schema=\"dbo\" Name=\"Customer\"><Columns><Column Name=\"Id\" DbType=\"Int32\" /></Columns></Table>" +
 			"</Tables></Database></Databases></TelremexData>";
 
+		/// <summary>
+		/// Imports the model's tables into a new data-object group, as the schema import does after reading the database.
+		/// </summary>
 		private static TableObject MapCustomer(out Database database)
 		{
 			TelremexData data;
@@ -27,16 +30,15 @@ namespace Telremex.Data.VSPEditor90.Tests
 			database = data.Databases[0];
 			data.SqlDataObjects = new DataObjectGroupList();
 			DataObjectGroup group = new DataObjectGroup("Shop");
-			group.Tables = new TableObjectList();
 			data.SqlDataObjects.Add(group);
-			TableObject customer = new TableObject(database.Tables[0]);
-			customer.TypeName = "Customer";
-			group.Tables.Add(customer);
+			SchemaImport.SqlServer.LoadTables(ref group, database, true, false, false);
+			TableObject customer = Assert.Single(group.Tables);
+			Assert.Equal("Customer", customer.TypeName);
 			return customer;
 		}
 
 		[Fact]
-		public void ColumnAddedToTheTableAppearsInTheMappedClass()
+		public void ColumnAddedToTheImportedTableAppearsInTheMappedClass()
 		{
 			Database database;
 			TableObject customer = MapCustomer(out database);
@@ -62,6 +64,23 @@ namespace Telremex.Data.VSPEditor90.Tests
 			Commands.Synchronizer.SynchronizeTable(database, new[] { new DbObject("db1", "dbo", "Customer") }, true, false, false);
 
 			Assert.Equal(before, customer.Columns == null ? 0 : customer.Columns.Count);
+		}
+
+		/// <summary>
+		/// The procedure import reads the SQL Server schema before it touches the model: a server that can't be
+		/// reached leaves the model's procedures as they were.
+		/// </summary>
+		[Fact]
+		public void ProcedureImportReadsTheServerBeforeReplacingTheModel()
+		{
+			Database database;
+			MapCustomer(out database);
+			database.ConnectionString = "Data Source=127.0.0.1,1;Initial Catalog=Shop;User ID=sa;Password=x;Connect Timeout=2";
+			ProcedureList before = database.Procedures;
+
+			Assert.ThrowsAny<System.Data.Common.DbException>(() => SchemaImport.SqlServer.LoadProcedures(ref database, null));
+
+			Assert.Same(before, database.Procedures);
 		}
 	}
 }
