@@ -106,7 +106,7 @@ namespace Telremex.Data.VSPEditor90
                 return false;
             }
 
-            private static bool IsIndexColumn(DbProviders.DbObject table, DataRow column, DataRow[] rows)
+            internal static bool IsIndexColumn(DbProviders.DbObject table, DataRow column, DataRow[] rows)
             {
                 return MatchesTableColumn(table, column, rows);
             }
@@ -116,7 +116,7 @@ namespace Telremex.Data.VSPEditor90
                 return MatchesTableColumn(table, column, rows);
             }
 
-            private static bool IsConstraintColumn(DbProviders.DbObject table, DataRow column, DataRow[] rows)
+            internal static bool IsConstraintColumn(DbProviders.DbObject table, DataRow column, DataRow[] rows)
             {
                 return MatchesTableColumn(table, column, rows);
             }

@@ -23,18 +23,18 @@ namespace Telremex.Data.VSPEditor90
                 // the starting set.
                 if (providers == null || providers.Count < 1)
                 {
-                    dict = DbProviderFactoryManager.GetAvailableDbProviders(schema.ConnectionString, false);
+                    dict = DbProviderHost.OracleProvider.GetTables(schema.ConnectionString, false, schema);
 
                     providers = new List<DbProviders.DbObject>(dict.Values);
                 }
 
                 // retrieve the parent -> child relations of selected tables
-                DataTable dtTable = DbProviderFactoryManager.GetOwnerAndTableSchema(schema.ConnectionString, "U");
+                DataTable dtTable = DbProviderHost.OracleProvider.GetIndexColumns(schema.ConnectionString, "U");
                 // "U" and "O" fetch two separate owner/table schemas. Their rows feed the
                 // unique-key check and the read-only check respectively.
-                DataTable dtView = DbProviderFactoryManager.GetOwnerAndTableSchema(schema.ConnectionString, "O");
+                DataTable dtView = DbProviderHost.OracleProvider.GetIndexColumns(schema.ConnectionString, "O");
 
-                DataTable dtRelation = DbProviderFactoryManager.GetRelationSchema(schema.ConnectionString);
+                DataTable dtRelation = DbProviderHost.OracleProvider.GetForeignKeyColumns(schema.ConnectionString);
 
                 DataTable dtColumn = null;
 
@@ -74,12 +74,12 @@ namespace Telremex.Data.VSPEditor90
                 {
                     foreach (DbProviders.DbObject provider in lstProviders)
                     {
-                        dtColumn = DbProviderFactoryManager.GetColumnSchema(schema.ConnectionString, provider.ConnectiontStringID);
+                        dtColumn = DbProviderHost.OracleProvider.GetColumns(schema.ConnectionString, provider.QualifiedName);
 
                         // The filter takes the relation rows where this table is the foreign
                         // (child) side.
                         drsChild = dtRelation.Select(string.Format(@"{0} = '{1}' AND {2} = '{3}'",
-                            "FOREIGN_TABLE_OWNER", EscapeFilterValue(provider.TableOwner), "FOREIGN_TABLE", EscapeFilterValue(provider.TableName)));
+                            "FOREIGN_TABLE_OWNER", EscapeFilterValue(provider.Schema), "FOREIGN_TABLE", EscapeFilterValue(provider.Name)));
 
                         foreach (DataRow drC in dtColumn.Rows)
                         {
@@ -116,22 +116,22 @@ namespace Telremex.Data.VSPEditor90
 
                 foreach (DbProviders.DbObject provider in providers)
                 {
-                    table = new Table(schema, provider.TableOwner, provider.TableName);
+                    table = new Table(schema, provider.Schema, provider.Name);
 
                     schema.Tables.Add(table);
 
-                    dtColumn = DbProviderFactoryManager.GetColumnSchema(schema.ConnectionString, provider.ConnectiontStringID);
+                    dtColumn = DbProviderHost.OracleProvider.GetColumns(schema.ConnectionString, provider.QualifiedName);
 
                     // Quotes in owner or table names are doubled by EscapeFilterValue, so a name
                     // such as O'Brien becomes O''Brien and the Select filter stays valid.
                     drsColumn = dtTable.Select(string.Format(@"{0} = '{1}' AND {2} = '{3}'",
-                        "TABLE_OWNER", EscapeFilterValue(provider.TableOwner), "TABLE", EscapeFilterValue(provider.TableName)));
+                        "TABLE_OWNER", EscapeFilterValue(provider.Schema), "TABLE", EscapeFilterValue(provider.Name)));
 
                     drsParent = dtView.Select(string.Format(@"{0} = '{1}' AND {2} = '{3}'",
-                        "TABLE_OWNER", EscapeFilterValue(provider.TableOwner), "TABLE", EscapeFilterValue(provider.TableName)));
+                        "TABLE_OWNER", EscapeFilterValue(provider.Schema), "TABLE", EscapeFilterValue(provider.Name)));
 
                     drsChild = dtRelation.Select(string.Format(@"{0} = '{1}' AND {2} = '{3}'",
-                        "FOREIGN_TABLE_OWNER", EscapeFilterValue(provider.TableOwner), "FOREIGN_TABLE", EscapeFilterValue(provider.TableName)));
+                        "FOREIGN_TABLE_OWNER", EscapeFilterValue(provider.Schema), "FOREIGN_TABLE", EscapeFilterValue(provider.Name)));
 
                     if (dtColumn != null && dtColumn.Rows.Count > 0)
                     {
@@ -172,10 +172,10 @@ namespace Telremex.Data.VSPEditor90
                             isPrimaryKey = objValue is bool ? (bool)objValue : false;
 
                             // retrieve the column schema mark as 'IsUnique' of selected tables
-                            isUniqueKey = IsUniqueKeyColumn(provider, drC, drsColumn);
+                            isUniqueKey = DbConnectionUiDialog.ColumnMatching.IsIndexColumn(provider, drC, drsColumn);
 
                             // retrieve the column schema mark as 'IsReadOnly' of selected tables
-                            isReadOnly = IsReadOnlyColumn(provider, drC, drsParent);
+                            isReadOnly = DbConnectionUiDialog.ColumnMatching.IsConstraintColumn(provider, drC, drsParent);
 
                             // retrieve the column schema mark as 'IsReference' of selected tables
                             execflag = IsReferenceColumn(provider, drC, drsChild);
@@ -190,7 +190,7 @@ namespace Telremex.Data.VSPEditor90
                             column.ReadOnly = isReadOnly;
 
 
-                            column.Reference = execflag;
+                            column.ForeignKey = execflag;
 
                             objValue = drC["DataType"];
                             column.DbType = objValue is Type ? DbTypeMapper.Instance.GetDefaultDbType((Type)objValue) : DbType.Object;
