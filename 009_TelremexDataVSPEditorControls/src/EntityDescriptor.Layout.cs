@@ -1,4 +1,4 @@
-// Members of EntityDescriptor that the other parts (EntityDescriptor.cs, .2, .3, .4) call but none of
+// Members of EntityDescriptor that the other parts (EntityDescriptor.cs, .2 to .5) call but none of
 // them declares: the header and footer strips, the layout steps, the widening and selection marker
 // helpers and the ISelectedControl members. Written from their callers.
 using System;
@@ -34,6 +34,31 @@ namespace Telremex.Data.VSPEditor.Controls
         private GraphicsPath _rightBottomShadowBackGroundPath;
         private GraphicsPath _headerShadowBackGroundPath;
         private GraphicsPath _bottomShadowBackGroundPath;
+
+        // Read and written by the outline layout methods of EntityDescriptor.5.cs.
+        private int _cornerRadius = 8;
+        private bool _hidePrimaryKey;
+        private Color _catalogColor = DrawingResources.Colors.HighlightBorder;
+        private Color _anchorStartColor = DrawingResources.Colors.HighlightLight;
+        private Color _anchorEndColor = DrawingResources.Colors.HighlightDark;
+        private Pen _catalogPen;
+        private LinearGradientBrush _leftAnchorBrush;
+        private LinearGradientBrush _rightAnchorBrush;
+        private GraphicsPath _roundRectanglePath;
+        private GraphicsPath _shadowRoundRectanglePath;
+        private Rectangle _headerRectangle;
+        private Rectangle _primaryKeyRectangle;
+        private Rectangle _columnsRectangle;
+        private Rectangle _textRectangle;
+        private Rectangle _deleteButtonRectangle;
+        private Rectangle _propertyButtonRectangle;
+        private Rectangle _propertyButtonMarkRectangle;
+        private Rectangle _outerBoundingRectangle;
+        private Rectangle _innerBoundingRectangle;
+        private Rectangle _leftAnchorRectangle;
+        private Rectangle _leftAnchorShadowRectangle;
+        private Rectangle _rightAnchorRectangle;
+        private Rectangle _rightAnchorShadowRectangle;
 
         #region ISelectedControl
         public bool RootContainerInFocus
@@ -240,9 +265,22 @@ namespace Telremex.Data.VSPEditor.Controls
             return header.IsVisible(x, y);
         }
 
+        /// <summary>
+        /// True over the sections. Dragging the sections of a selected entity with the left button
+        /// starts the diagram's moving marker, grabbed at the offset taken when the button went down.
+        /// </summary>
         private bool HandleAccordionGroupMouseMove(int x, int y)
         {
-            return accordionGroup.ClientRectangle.Contains(x, y);
+            if (!accordionGroup.ClientRectangle.Contains(x, y))
+                return false;
+            if (Selected && Control.MouseButtons == MouseButtons.Left
+                && EntityDiagram != null && EntityDiagram.MovingMarker == null)
+            {
+                EntityDiagram.MovingMarker = new MovingMarker(this);
+                EntityDiagram.MovingMarker.MouseDown(new MouseEventArgs(MouseButtons.Left, 1,
+                    X - _mouseDownOffset.X, Y - _mouseDownOffset.Y, 0));
+            }
+            return true;
         }
         #endregion
 

@@ -7,7 +7,6 @@ namespace Telremex.Data.OleDb
 	using Telremex.Collections.Generic;
 	using Telremex.Data;
 	using Telremex.Data.Common;
-	using Telremex.Data.Diagnostics;
 	using Telremex.Data.OleDb.Common;
 	using Telremex.Data.OleDb.Conditions;
 	using Telremex.Data.OleDb.Tables;
@@ -110,7 +109,7 @@ namespace Telremex.Data.OleDb
 		{
 			if (string.IsNullOrEmpty(ConnectionString))
 			{
-				PropertyError.NotSet("ConnectionString");
+				ExceptionHelper.ThrowArgumentNullOrEmpty("ConnectionString");
 			}
 			// -1 is returned when no command is executed. Otherwise the result is the row count
 			// from ExecuteNonQuery.
@@ -137,7 +136,7 @@ namespace Telremex.Data.OleDb
 						}
 						catch (Exception ex)
 						{
-							SqlProviderError.QueryFailed(ex);
+							ExceptionHelper.ThrowExecuteFailed(ex);
 						}
 						finally
 						{
@@ -151,7 +150,7 @@ namespace Telremex.Data.OleDb
 			}
 			else
 			{
-				SqlProviderError.NoSqlCommand();
+				ExceptionHelper.ThrowSqlBuildFailed();
 			}
 			return affectedRows;
 		}
@@ -241,7 +240,7 @@ namespace Telremex.Data.OleDb
 				{
 					// Re-adding the registered part only registers it again when its site does not
 					// belong to this statement. A second, different part of the same kind is
-					// reported through ComponentError.Exclusive.
+					// reported through ExceptionHelper.ThrowComponentExists.
 					if (component.Site == null || component.Site.Container != this)
 					{
 						RegisterDeleteComponent(component);
@@ -251,7 +250,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (deleteComponent != null)
 					{
-						ComponentError.Exclusive("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					deleteComponent = (DeleteComponent)component;
 					RegisterDeleteComponent(component);
@@ -270,7 +269,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (fromComponent != null)
 					{
-						ComponentError.Exclusive("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					fromComponent = (FromComponent)component;
 					RegisterFromComponent(component);
@@ -296,7 +295,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (tableComponent != null)
 					{
-						ComponentError.Exclusive("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					tableComponent = (OleDbDeleteTable)component;
 					RegisterTableComponent(component);
@@ -320,7 +319,7 @@ namespace Telremex.Data.OleDb
 				{
 					if (whereComponent != null)
 					{
-						ComponentError.Exclusive("component", component, this);
+						ExceptionHelper.ThrowComponentExists("component", component, this);
 					}
 					whereComponent = (OleDbDeleteWhere)component;
 					RegisterConditionComponent(component);
@@ -355,7 +354,7 @@ namespace Telremex.Data.OleDb
 			// list.
 			if (component != null && (component == (ISqlComponent)deleteComponent || component == (ISqlComponent)fromComponent || component == (ISqlComponent)tableComponent || component == (ISqlComponent)whereComponent))
 			{
-				ComponentError.ExclusiveRemoved("component", component, this);
+				ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
 			}
 			else
 			{
@@ -545,7 +544,8 @@ namespace Telremex.Data.OleDb
 			if (GetSqlSite() != null)
 			{
 				ISqlMapper mapper = GetSqlSite().Mapper;
-				GetDataFactory().TableFactory.SetTableInformation(dataSchema, mapper.ProviderName, mapper.ConnectionString);
+				GetDataFactory().TableFactory.SetDatabaseProvider(dataSchema, mapper.ProviderName);
+				GetDataFactory().TableFactory.SetUpDataProvider(dataSchema, mapper.ConnectionString);
 			}
 		}
 
@@ -615,7 +615,7 @@ namespace Telremex.Data.OleDb
 			// reported.
 			if (item == null)
 			{
-				SqlProviderError.ComponentNotRegistered(existing);
+				ExceptionHelper.ThrowComponentNotFound(existing);
 			}
 			KeyedLinkedListNode<ISqlComponent, CommandData> target = componentData.AddAfter(item, source, new CommandData());
 			if (target != null)
@@ -631,7 +631,7 @@ namespace Telremex.Data.OleDb
 			KeyedLinkedListNode<ISqlComponent, CommandData> item = componentData.FindKey(existing);
 			if (item == null)
 			{
-				SqlProviderError.ComponentNotRegistered(existing);
+				ExceptionHelper.ThrowComponentNotFound(existing);
 			}
 			KeyedLinkedListNode<ISqlComponent, CommandData> target = componentData.AddBefore(item, source, new CommandData());
 			if (target != null)

@@ -32,7 +32,7 @@ namespace Telremex.Data.OracleClient.Columns
         {
             this.components =
                 new MultiKeyValuePairCollection<Column, OracleSelectFromDualColumnCollectionItem>();
-            this.commandTextInfos = new NotifyList<string>(",");
+            this.commandTextInfos = new SqlTextBuilder(",");
             this.processorParameters = new ParameterCollection();
             this.SetSqlContainer(sqlContainer);
         }
@@ -260,6 +260,34 @@ namespace Telremex.Data.OracleClient.Columns
         }
 
         /// <summary>
+        /// FROM DUAL 语句没有可供汇总的表列，不支持按列创建聚合函数。
+        /// </summary>
+        protected override AggregateFunction CreateAvg(Column column)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override AggregateFunction CreateCount(Column column)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override AggregateFunction CreateMax(Column column)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override AggregateFunction CreateMin(Column column)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override AggregateFunction CreateSum(Column column)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
         /// 向该集合中添加一个 Sql 组件元素。
         /// </summary>
         /// <param name="component">
@@ -285,15 +313,15 @@ namespace Telremex.Data.OracleClient.Columns
             {
                 OracleScalarUserDefinedFunctionColumn func =
                     component as OracleScalarUserDefinedFunctionColumn;
-                column = func.ColumnComponent.ColumnSchema;
+                column = func.ColumnReturn.ColumnSchema;
 
                 columnComponent = new OracleSelectFromDualColumnCollectionItem();
                 columnComponent.SqlComponent = component;
             }
             else
             {
-                throw new ArgumentTypeException(
-                    "component",
+                ExceptionHelper.ThrowInvalidComponentType(
+                    "component", this,
                     new Type[]
                     {
                         typeof(OracleAggregateFunction),
@@ -508,7 +536,7 @@ namespace Telremex.Data.OracleClient.Columns
             {
                 if (keyValuePair.Value.SqlComponent is OracleScalarUserDefinedFunctionColumn)
                 {
-                    value = (keyValuePair.Value.SqlComponent as OracleScalarUserDefinedFunctionColumn).ScalarName;
+                    value = (keyValuePair.Value.SqlComponent as OracleScalarUserDefinedFunctionColumn).name;
                     if (!string.IsNullOrEmpty(value))
                     {
                         break;
@@ -557,7 +585,7 @@ namespace Telremex.Data.OracleClient.Columns
                 {
                     OracleScalarUserDefinedFunctionColumn func =
                         this.SqlComponent as OracleScalarUserDefinedFunctionColumn;
-                    component = func.ColumnComponent;
+                    component = func.ColumnReturn;
                 }
 
                 return component;

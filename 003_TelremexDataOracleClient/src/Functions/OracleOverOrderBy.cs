@@ -67,7 +67,7 @@ namespace Telremex.Data.OracleClient.Functions
                     // throws instead of replacing the first.
                     if (this._columns != null)
                     {
-                        SqlExceptionHelper.ThrowComponentAlreadyExists("component", component, this);
+                        ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
                     this._columns = component as ColumnCollection;
@@ -78,7 +78,7 @@ namespace Telremex.Data.OracleClient.Functions
             }
             else
             {
-                SqlExceptionHelper.ThrowInvalidComponent("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -154,9 +154,9 @@ namespace Telremex.Data.OracleClient.Functions
             {
                 // Add throws on a duplicate column, while AddRange silently skips duplicates and
                 // always uses ascending order.
-                if (this.ContainerComponents.Contains(column))
+                if (this.InnerCollection.Contains(column))
                 {
-                    SqlExceptionHelper.ThrowColumnAlreadyExists("column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
 
                 // The component registers itself with this collection through its container
@@ -169,7 +169,7 @@ namespace Telremex.Data.OracleClient.Functions
             {
                 foreach (Column column in columns)
                 {
-                    if (!this.ContainerComponents.Contains(column))
+                    if (!this.InnerCollection.Contains(column))
                     {
                         new ColumnComponent(column, this.GetColumnTable(column), this);
                     }
@@ -189,12 +189,12 @@ namespace Telremex.Data.OracleClient.Functions
 
                     // The column schema is both the key and a reference key, which is what
                     // Contains and Tables_CollectionChanged look up.
-                    this.ContainerComponents.Add(column.ColumnSchema, item);
-                    this.ContainerComponents.AddRefKey(column.ColumnSchema, component);
+                    this.InnerCollection.Add(column.ColumnSchema, item);
+                    this.InnerCollection.AddRefKey(column.ColumnSchema, component);
                 }
                 else
                 {
-                    SqlExceptionHelper.ThrowInvalidComponent("component", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
 
                 // A component of the wrong type never reaches this line, because
@@ -215,7 +215,7 @@ namespace Telremex.Data.OracleClient.Functions
                 }
                 catch
                 {
-                    SchemaExceptionHelper.ThrowTableNotInStatement((column as FieldBase).Name);
+                    ExceptionHelper.ThrowColumnNotFound((column as FieldBase).Name);
                 }
 
                 return table;
@@ -233,9 +233,9 @@ namespace Telremex.Data.OracleClient.Functions
                     List<Column> removedSchemas = new List<Column>();
                     List<Column> columnsToRemove = new List<Column>();
 
-                    foreach (KeyValuePair<object, OracleSelectTableCollection.TableItem> removedTable in e.OldItems)
+                    foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> removedTable in e.OldItems)
                     {
-                        foreach (Column removedColumn in removedTable.Value.TableComponent.Columns.Schema)
+                        foreach (Column removedColumn in removedTable.Value.Table.Columns.Schema)
                         {
                             removedSchemas.Add(removedColumn);
                         }
@@ -243,12 +243,12 @@ namespace Telremex.Data.OracleClient.Functions
 
                     if (removedSchemas.Count > 0)
                     {
-                        foreach (Column columnSchema in this.ContainerComponents.Keys)
+                        foreach (Column columnSchema in this.InnerCollection.Keys)
                         {
                             // An ordered column is matched through its BaseColumn against the
                             // schema columns of each removed table, so every entry tied to that
                             // table is dropped.
-                            if (removedSchemas.Contains(columnSchema.BaseColumn))
+                            if (removedSchemas.Contains(columnSchema.SourceColumn))
                             {
                                 columnsToRemove.Add(columnSchema);
                             }
@@ -328,16 +328,16 @@ namespace Telremex.Data.OracleClient.Functions
                 if (this.Changed)
                 {
                     ISqlContainer container = this.GetSqlContainer();
-                    this.SqlSyntaxes.Clear();
+                    this.mSqlParts.Clear();
 
                     // Each column is written as its alias followed by its direction, for example
                     // an alias then "DESC".
-                    this.SqlSyntaxes.Add(this.ColumnAlias);
-                    this.SqlSyntaxes.Add(this.GetSortOrder());
+                    this.mSqlParts.Add(this.QualifiedName);
+                    this.mSqlParts.Add(this.GetSortOrder());
 
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.SqlSyntaxes.ToString());
+                        container.RegisterSql(this, this.mSqlParts.ToString());
                     }
 
                     success = true;

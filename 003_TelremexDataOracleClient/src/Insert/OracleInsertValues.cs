@@ -11,7 +11,7 @@ namespace Telremex.Data.OracleClient.Insert
         Dictionary<ISqlComponent, CommandData> comp_commandDataMap;
         OracleInsertColumnCollection comp_columns;
         ParameterCollection parameters;
-        NotifyStringBuilder generatedSqlTextList;
+        SqlTextBuilder generatedSqlTextList;
 
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public OracleInsertColumnCollection Columns
@@ -82,14 +82,14 @@ namespace Telremex.Data.OracleClient.Insert
                 comp_commandDataMap.Clear();
                 generatedSqlTextList.Clear();
                 parameters.Clear();
-                if (comp_columns.Count > 0)
+                if (((IColumnCollection)comp_columns).Count > 0)
                 {
-                    NotifyStringBuilder sqlBuilder = new NotifyStringBuilder(",");
+                    SqlTextBuilder sqlBuilder = new SqlTextBuilder(",");
                     CommandData commandData = null;
 
-                    foreach (OracleInsertColumn column in comp_columns.Items)
+                    foreach (OracleInsertColumn column in comp_columns.Columns)
                     {
-                        commandData = GetCommandData(column, column.InlineExpression);
+                        commandData = BuildValues(column, column._ColumnExpr);
                         // Dictionary.Add throws if the same column object appears twice in the
                         // collection.
                         comp_commandDataMap.Add(column, commandData);
@@ -140,7 +140,7 @@ namespace Telremex.Data.OracleClient.Insert
         protected virtual void InitInstance()
         {
             comp_commandDataMap = new Dictionary<ISqlComponent, CommandData>();
-            generatedSqlTextList = new NotifyStringBuilder();
+            generatedSqlTextList = new SqlTextBuilder();
             parameters = new ParameterCollection();
         }
     }

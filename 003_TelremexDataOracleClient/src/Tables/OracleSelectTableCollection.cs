@@ -10,7 +10,6 @@ using System.Data;
 using Telremex.Collections;
 using Telremex.Collections.Generic;
 using Telremex.Data;
-using Telremex.Data.Utilities;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Relations;
@@ -76,7 +75,7 @@ namespace Telremex.Data.OracleClient.Tables
         /// <summary> 關連式敘述集合。 </summary>
         private Dictionary<ISqlComponent, CommandData> joins;
         /// <summary> Sql 片段集合。 </summary>
-        private SqlFragmentCollection fragments;
+        private SqlTextBuilder fragments;
         /// <summary> 參數集合。 </summary>
         private ParameterCollection parameters;
 
@@ -320,7 +319,7 @@ namespace Telremex.Data.OracleClient.Tables
                         // property change is forwarded with null arguments.
                         return;
                     }
-                    this.OnComponentChanged( component, null );
+                    this.BroadcastComponentChanged( component, null );
                     return;
                 }
             }
@@ -343,7 +342,7 @@ namespace Telremex.Data.OracleClient.Tables
                 // below fails on a null main table.
                 if ( this.FirstDataSchema == null || this.sqlComponent == null )
                 {
-                    ExceptionNotifier.Instance.DataMember.NotifyDataMemberError( "FirstDataSchema", this );
+                    ExceptionHelper.ThrowArgumentNull( "FirstDataSchema" );
                 }
                 // Both lists are rebuilt from scratch on each changed build, so fragments never
                 // accumulate across builds.
@@ -463,7 +462,7 @@ namespace Telremex.Data.OracleClient.Tables
         {
             this.dictionary = new SelectTableDictionary<object, SelectTableValue>();
             this.joins = new Dictionary<ISqlComponent, CommandData>();
-            this.fragments = new SqlFragmentCollection();
+            this.fragments = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
         }
 
@@ -514,7 +513,7 @@ namespace Telremex.Data.OracleClient.Tables
                         if ( site != null )
                         {
                             ISqlMapper mapper = site.Mapper;
-                            this.GetDataFactory().TableFactory.CreateCollection( dataTable.DataSchema, mapper.ProviderName, mapper.ConnectionString );
+                            this.GetDataFactory().TableFactory.UpdateRelatedTablesStatus( dataTable.DataSchema, mapper.ProviderName, mapper.ConnectionString );
                         }
                     }
                     // _dataSchema always follows the main component so RemoveComponent and
@@ -530,7 +529,7 @@ namespace Telremex.Data.OracleClient.Tables
                     OracleTableUserDefinedFunction func = component as OracleTableUserDefinedFunction;
                     SelectTableValue value = new SelectTableValue();
                     value.Component = func;
-                    value.Table = func.DataObject;
+                    value.Table = func.PlaceHold_Table;
                     this.sqlComponent = component;
                     this.sqlComponent.Site = this.CreateSqlSite( this.sqlComponent );
                     if ( this.commandData == null )
@@ -572,7 +571,7 @@ namespace Telremex.Data.OracleClient.Tables
                     {
                         // A duplicate schema is reported but, if the notifier returns, the join is
                         // still added to joins without a dictionary entry.
-                        ExceptionNotifier.Instance.Relation.NotifyDataMemberExsist( dataSchema, this );
+                        ExceptionHelper.ThrowComponentExists( "component", component, this );
                     }
                     this.joins.Add( join, new CommandData() );
                     // The site is set after registering, so callbacks from the join already find
@@ -583,7 +582,7 @@ namespace Telremex.Data.OracleClient.Tables
             }
             else
             {
-                ExceptionNotifier.Instance.Argument.NotifyArgumentTypeError( "component", this, new Type[]
+                ExceptionHelper.ThrowInvalidComponentType( "component", this, new Type[]
                 {
                     typeof( OracleSelectTable ),
                     typeof( OracleCrossJoin ),
@@ -793,7 +792,7 @@ namespace Telremex.Data.OracleClient.Tables
                     }
                     else if ( pair.Value.Component is OracleTableUserDefinedFunction )
                     {
-                        tableName = ( pair.Value.Component as OracleTableUserDefinedFunction ).FunctionAsSql;
+                        tableName = ( pair.Value.Component as OracleTableUserDefinedFunction ).PlaceHold_Function_Name;
                         if ( String.IsNullOrEmpty( tableName ) == false )
                         {
                             break;
@@ -812,7 +811,7 @@ namespace Telremex.Data.OracleClient.Tables
                         }
                         else if ( join.TableComponent is OracleTableUserDefinedFunction )
                         {
-                            tableName = ( join.TableComponent as OracleTableUserDefinedFunction ).FunctionAsSql;
+                            tableName = ( join.TableComponent as OracleTableUserDefinedFunction ).PlaceHold_Function_Name;
                             if ( String.IsNullOrEmpty( tableName ) == false )
                             {
                                 break;

@@ -25,7 +25,7 @@ namespace Telremex.Data.OleDb.Columns
 
         internal MultiKeyValuePairCollection<Column, ColumnItem> _columnComponents;
         private OleDbSelectTableCollection _tables;
-        private SeparatedStringBuilder _sqlBuilder;
+        private SqlTextBuilder _sqlBuilder;
         private ParameterCollection _parameterCollection;
         private bool _emptyColumns;
 
@@ -149,10 +149,9 @@ namespace Telremex.Data.OleDb.Columns
                 {
                     ISqlSite site = GetSqlSite();
 
-                    ThrowHelper.Sql.Arguments.ThrowTableNotFound(
+                    ExceptionHelper.ThrowTypeMismatch(
                         "tableForm",
-                        tableForm,
-                        site != null && site.Mapper != null ? site.Mapper : (object)_tables);
+                        tableForm);
                 }
 
                 #endregion Table form verify.
@@ -173,7 +172,7 @@ namespace Telremex.Data.OleDb.Columns
         {
             if (_columnComponents.Contains(column))
             {
-                ThrowHelper.Sql.Arguments.ThrowAlreadyAdded("column");
+                ExceptionHelper.ThrowColumnExists("column");
             }
 
             OleDbSelectColumn component = GetColumn(column);
@@ -333,7 +332,7 @@ namespace Telremex.Data.OleDb.Columns
             {
                 // The listed valid types omit OleDbColumnExpressionComponent even though it is
                 // accepted above.
-                ThrowHelper.Sql.Arguments.ThrowInvalidType("component", this,
+                ExceptionHelper.ThrowInvalidComponentType("component", this,
                     new Type[] { typeof(OleDbSelectColumn), typeof(OleDbAggregateFunction) });
             }
 
@@ -353,12 +352,12 @@ namespace Telremex.Data.OleDb.Columns
                 }
                 else
                 {
-                    ThrowHelper.Sql.Components.ThrowSchemaAlreadyAdded();
+                    ExceptionHelper.ThrowComponentExists("component", component, this);
                 }
             }
             else
             {
-                PropertyThrowHelper.ThrowNullValue("ColumnSchema", component);
+                ExceptionHelper.ThrowInvalidPropertyValue("component", "ColumnSchema", component, null);
             }
         }
 
@@ -540,7 +539,7 @@ namespace Telremex.Data.OleDb.Columns
         private void InitializeComponent()
         {
             _columnComponents = new MultiKeyValuePairCollection<Column, ColumnItem>();
-            _sqlBuilder = new SeparatedStringBuilder(",");
+            _sqlBuilder = new SqlTextBuilder(",");
             _parameterCollection = new ParameterCollection();
         }
 
@@ -560,7 +559,7 @@ namespace Telremex.Data.OleDb.Columns
                 }
                 catch
                 {
-                    ThrowHelper.Sql.Components.ThrowColumnNotFound(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
             }
 
@@ -581,11 +580,11 @@ namespace Telremex.Data.OleDb.Columns
             {
                 if (_emptyColumns)
                 {
-                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableItem> item in e.NewItems)
+                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> item in e.NewItems)
                     {
-                        if (item.Value.DataTable != null)
+                        if (item.Value.Table != null)
                         {
-                            this.AddRange(item.Value.DataTable.Columns.Schema);
+                            this.AddRange(item.Value.Table.Columns.Schema);
                         }
                     }
                 }
@@ -595,9 +594,9 @@ namespace Telremex.Data.OleDb.Columns
                 schemas = new List<Column>();
                 removes = new List<Column>();
 
-                foreach (KeyValuePair<object, OleDbSelectTableCollection.TableItem> item in e.OldItems)
+                foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> item in e.OldItems)
                 {
-                    foreach (Column schema in item.Value.DataTable.Columns.Schema)
+                    foreach (Column schema in item.Value.Table.Columns.Schema)
                     {
                         schemas.Add(schema);
                     }
@@ -609,7 +608,7 @@ namespace Telremex.Data.OleDb.Columns
                     {
                         // OriginalColumn is matched rather than the key itself, so keys that map
                         // back to a column of the removed table are also dropped.
-                        if (schemas.Contains(key.OriginalColumn))
+                        if (schemas.Contains(key.SourceColumn))
                         {
                             removes.Add(key);
                         }

@@ -6,8 +6,6 @@ using System.ComponentModel;
 
 using Telremex.Data.Common;
 using Telremex.Data.OleDb.Common;
-using Telremex.Data.Transaction;
-using Telremex.Data.Transaction.OleDb;
 
 #endregion
 
@@ -24,7 +22,7 @@ namespace Telremex.Data.OleDb.Columns
         /// Reused buffer for the "column = value" fragment; it is cleared at the start of every
         /// build.
         /// </summary>
-        private CString _literal;
+        private SqlTextBuilder _literal;
 
         /// <summary>
         /// 更新的表对象
@@ -216,25 +214,25 @@ namespace Telremex.Data.OleDb.Columns
         /// </summary>
         protected override void InitFromColumnSchema()
         {
-            if (this.SchemaColumn == null)
+            if (this._columnSchema == null)
             {
-                this.schemaParameterName = string.Empty;
+                this._name = string.Empty;
                 return;
             }
             OleDbSite scsite = this.GetSqlSite() as OleDbSite;
 			// Before a site is attached, the provider is taken from the value source's site
 			// instead.
-			if (scsite == null && this.ValueSource != null)
-				scsite = ((ISqlComponent)this.ValueSource).Site as OleDbSite;
+			if (scsite == null && this.GetSqlContainer() is ISqlComponent)
+				scsite = ((ISqlComponent)this.GetSqlContainer()).Site as OleDbSite;
 			if (scsite != null && scsite.ProviderID == DbProviderID.Oracle)
 			{
 				// Oracle gets an upper-cased name, e.g. "price" becomes "PRICE"; other providers
 				// keep the schema name as is.
-				this.schemaParameterName = this.SchemaColumn.Name.ToUpper();
+				this._name = this._columnSchema.Name.ToUpper();
 			}
 			else
 			{
-				this.schemaParameterName = this.SchemaColumn.Name;
+				this._name = this._columnSchema.Name;
 			}
         }
         #endregion
@@ -245,10 +243,10 @@ namespace Telremex.Data.OleDb.Columns
         /// </summary>
         protected virtual void InitInstance()
         {
-            this._literal = new CString();
+            this._literal = new SqlTextBuilder();
             // A new GUID per instance keeps two updates of the same column from sharing a
             // parameter name.
-            _parameterPrefixName = DataFactories.CreateGuid();
+            _parameterPrefixName = UniqueNames.Parameter.Next();
         }
 	    #endregion
     }
@@ -275,7 +273,7 @@ namespace Telremex.Data.OleDb.Columns
 		/// <param name="table">插入列的表对象</param>
 		/// <param name="container">SQL容器对象</param>
 		internal OleDbUpdateAll(OleDbUpdateTable table, ISqlContainer container)
-			: base(Column.CreateEmpty(), table, container)
+			: base(new Column(), table, container)
 		{
 			this.InitColumnCollection();
 		}

@@ -17,16 +17,16 @@ namespace Telremex.Data.OleDb.Common
         /// <returns>
         /// 执行结果值
         /// </returns>
-        internal override int ExecuteInsertInto(InsertInto insertInto, object parameter)
+        internal override int Insert(InsertInto insertInto, object parameter)
         {
-            // Only OLE DB statement objects run through their own Execute; any other InsertInto
+            // Only OLE DB statement objects run through their own Into; any other InsertInto
             // falls back to the base factory, so objects from other factories still work.
             if (insertInto is OleDbInsertInto)
             {
-                return ((OleDbInsertInto)insertInto).Execute(parameter);
+                return ((OleDbInsertInto)insertInto).Into(parameter);
             }
 
-            return base.ExecuteInsertInto(insertInto, parameter);
+            return base.Insert(insertInto, parameter);
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Telremex.Data.OleDb.Common
         /// <returns>
         /// 执行结果值
         /// </returns>
-        internal override int ExecuteUpdate(Update update, object parameter)
+        internal override int Update(Update update, object parameter)
         {
             // Same dispatch as for inserts: OleDbUpdate runs itself, any other Update goes to the
             // base implementation.
@@ -46,7 +46,7 @@ namespace Telremex.Data.OleDb.Common
                 return ((OleDbUpdate)update).Execute(parameter);
             }
 
-            return base.ExecuteUpdate(update, parameter);
+            return base.Update(update, parameter);
         }
 
         /// <summary>

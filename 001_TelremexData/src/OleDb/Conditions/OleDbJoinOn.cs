@@ -44,7 +44,7 @@ namespace Telremex.Data.OleDb.Conditions
         /// </summary>
         private new OleDbJoinOn.LogicalExpression LeftOperand
         {
-            get { return base.LeftOperand as OleDbJoinOn.LogicalExpression; }
+            get { return base.complexCondition as OleDbJoinOn.LogicalExpression; }
         }
 
         /// <summary>Initializes a new instance of the <see cref="OleDbJoinOn" /> class.</summary>
@@ -509,7 +509,7 @@ namespace Telremex.Data.OleDb.Conditions
                     // its source column.
                     List<Column> columns = new List<Column>();
                     List<ISqlComponent> components = new List<ISqlComponent>();
-                    foreach (KeyValuePair<object, OleDbSelectTableCollection.SqlContainers> item in e.OldItems)
+                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> item in e.OldItems)
                     {
                         foreach (Column column in item.Value.Table.Columns.Schema)
                         {
@@ -525,7 +525,7 @@ namespace Telremex.Data.OleDb.Conditions
                         // Matching components are gathered into a separate list and removed only
                         // after this loop ends, because removing from Components while enumerating
                         // its Keys would invalidate the enumerator.
-                        foreach (ISqlComponent component in this.Components.Keys)
+                        foreach (ISqlComponent component in this.components.Keys)
                         {
                             if (component is ICondition)
                             {
@@ -560,7 +560,7 @@ namespace Telremex.Data.OleDb.Conditions
                         // changed.
                         if (components.Count > 0)
                         {
-                            this.NotifyChanged();
+                            this.Changed = true;
                         }
                     }
                 }
@@ -610,6 +610,7 @@ namespace Telremex.Data.OleDb.Conditions
                         this.RemoveComponent(this.leftComponent);
                     }
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
             protected override void SetMinValue(object value)
@@ -626,6 +627,7 @@ namespace Telremex.Data.OleDb.Conditions
                         this.RemoveComponent(this.minComponent);
                     }
                     this.minComponent = this.CreateMinComponent(value);
+                    this.ArrangeMinComponent();
                 }
             }
             protected override void SetMaxValue(object value)
@@ -642,6 +644,7 @@ namespace Telremex.Data.OleDb.Conditions
                         this.RemoveComponent(this.maxComponent);
                     }
                     this.maxComponent = this.CreateMaxComponent(value);
+                    this.ArrangeMaxComponent();
                 }
             }
             /// <summary>
@@ -654,54 +657,8 @@ namespace Telremex.Data.OleDb.Conditions
                 if (component is Telremex.Data.OleDb.Columns.OleDbSelectColumn
                     || component is OleDbValueComponent)
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
-                        {
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                    }
-                    else if (component == this.minComponent)
-                    {
-                        if (this.minComponent.Site == null || this.minComponent.Site.Container != this)
-                        {
-                            this.AddMinComponent();
-                        }
-                    }
-                    else if (component == this.maxComponent)
-                    {
-                        if (this.maxComponent.Site == null || this.maxComponent.Site.Container != this)
-                        {
-                            this.AddMaxComponent();
-                        }
-                    }
-                    else
-                    {
-                        // An unknown operand component fills the first empty slot in left, min,
-                        // max order. When all three slots are already filled it throws, even
-                        // though the message says the component is a duplicate.
-                        if (this.leftComponent == null)
-                        {
-                            this.leftComponent = component;
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                        else if (this.minComponent == null)
-                        {
-                            this.minComponent = component;
-                            this.AddMinComponent();
-                        }
-                        else if (this.maxComponent == null)
-                        {
-                            this.maxComponent = component;
-                            this.AddMaxComponent();
-                        }
-                        else
-                        {
-                            throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture,
-                                "Cannot add component '{0}' to this object: The component is already a child of this object.",
-                                new object[] { component.SqlDocument }));
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else
                 {
@@ -714,13 +671,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     else
                     {
-                        throw new ArgumentException("The component is not a valid type for this object.", "component",
-                            new CheckedTypeMismatchException(
-                                "component",
-                                component,
-                                this,
-                                new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent) })
-                            );
+                        ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
                     }
                 }
             }
@@ -812,7 +763,7 @@ namespace Telremex.Data.OleDb.Conditions
                     ISqlContainer container = this.GetSqlContainer();
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.SqlText);
+                        container.RegisterSql(this, this.SqlPath);
                     }
                     retValue = true;
                     this.Changed = false;
@@ -866,11 +817,12 @@ namespace Telremex.Data.OleDb.Conditions
                         throw new ArgumentNullException("value");
                     }
                     this.leftOperand = value;
-                    if (this.leftComponent != null)
+                    if (this.leftOperandComponent != null)
                     {
-                        this.RemoveComponent(this.leftComponent);
+                        this.RemoveComponent(this.leftOperandComponent);
                     }
-                    this.leftComponent = this.CreateLeftComponent(value);
+                    this.leftOperandComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftOperandComponent);
                 }
             }
             protected override void SetRightOperand(object value)
@@ -882,11 +834,12 @@ namespace Telremex.Data.OleDb.Conditions
                         throw new ArgumentNullException("value");
                     }
                     this.rightOperand = value;
-                    if (this.rightComponent != null)
+                    if (this.rightOperandComponent != null)
                     {
-                        this.RemoveComponent(this.rightComponent);
+                        this.RemoveComponent(this.rightOperandComponent);
                     }
-                    this.rightComponent = this.CreateRightComponent(value);
+                    this.rightOperandComponent = this.CreateRightComponent(value);
+                    this.Initialize();
                 }
             }
             protected override void AddComponent(ISqlComponent component)
@@ -894,39 +847,8 @@ namespace Telremex.Data.OleDb.Conditions
                 if (component is Telremex.Data.OleDb.Columns.OleDbSelectColumn
                     || component is OleDbValueComponent)
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
-                        {
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                    }
-                    else if (component == this.rightComponent)
-                    {
-                        if (this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
-                        {
-                            this.AddRightComponent();
-                        }
-                    }
-                    else
-                    {
-                        if (this.leftComponent == null)
-                        {
-                            this.leftComponent = component;
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                        else if (this.rightComponent == null)
-                        {
-                            this.rightComponent = component;
-                            this.AddRightComponent();
-                        }
-                        else
-                        {
-                            throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture,
-                                "Cannot add component '{0}' to this object: The component is already a child of this object.",
-                                new object[] { component.SqlDocument }));
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else
                 {
@@ -936,13 +858,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     else
                     {
-                        throw new ArgumentException("The component is not a valid type for this object.", "component",
-                            new CheckedTypeMismatchException(
-                                "component",
-                                component,
-                                this,
-                                new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(ComparisonOperatorComponent) })
-                            );
+                        ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(ComparisonOperatorComponent) });
                     }
                 }
             }
@@ -1043,49 +959,21 @@ namespace Telremex.Data.OleDb.Conditions
                 if (component is Telremex.Data.OleDb.Columns.OleDbSelectColumn
                     || component is OleDbValueComponent)
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
-                        {
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                    }
-                    else
-                    {
-                        // An In test has only one operand slot of its own; the right values belong
-                        // to the operand collection. A second column or value component is
-                        // therefore refused unless it is the existing left operand.
-                        if (this.leftComponent == null)
-                        {
-                            this.leftComponent = component;
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                        else
-                        {
-                            throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture,
-                                "Cannot add component '{0}' to this object: The component is already a child of this object.",
-                                new object[] { component.SqlDocument }));
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else
                 {
                     // Besides plain SQL components, the right operand collection itself is
                     // accepted as a child, so that the list of values can be attached.
                     if (component is Telremex.Data.Common.SqlComponent
-                        || component is Telremex.Data.Common.InCondition.OperandCollection)
+                        || component is Telremex.Data.Common.SqlContainer)
                     {
                         base.AddComponent(component);
                     }
                     else
                     {
-                        throw new ArgumentException("The component is not a valid type for this object.", "component",
-                            new CheckedTypeMismatchException(
-                                "component",
-                                component,
-                                this,
-                                new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent), typeof(Telremex.Data.Common.InCondition.OperandCollection) })
-                            );
+                        ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent), typeof(Telremex.Data.Common.SqlContainer) });
                     }
                 }
             }
@@ -1093,13 +981,6 @@ namespace Telremex.Data.OleDb.Conditions
             protected override ISqlComponent CreateLeftComponent(object value)
             {
                 return this.CreateComponent(this, value);
-            }
-            protected override void CreateRightOperandCollection()
-            {
-                base.CreateRightOperandCollection();
-                // Makes the right operand collection appear as a SQL component of its own, so the
-                // list of values takes part in building the SQL text.
-                RightOperands.ShowAsSqlComponent = true;
             }
             protected override ISqlComponent CreateRightComponent(ISqlContainer container, object value)
             {
@@ -1174,34 +1055,36 @@ namespace Telremex.Data.OleDb.Conditions
             }
             protected override void SetLeftOperand(object value)
             {
-                if (this.leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    this.leftOperand = value;
+                    this.leftValue = value;
                     if (this.leftComponent != null)
                     {
                         this.RemoveComponent(this.leftComponent);
                     }
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
             protected override void SetRightOperand(object value)
             {
-                if (this.rightOperand != value)
+                if (this.rightValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
-                    this.rightOperand = value;
+                    this.rightValue = value;
                     if (this.rightComponent != null)
                     {
                         this.RemoveComponent(this.rightComponent);
                     }
                     this.rightComponent = this.CreateRightComponent(value);
+                    this.ArrangeRightComponent();
                 }
             }
             protected override void AddComponent(ISqlComponent component)
@@ -1209,39 +1092,8 @@ namespace Telremex.Data.OleDb.Conditions
                 if (component is Telremex.Data.OleDb.Columns.OleDbSelectColumn
                     || component is OleDbValueComponent)
                 {
-                    if (component == this.leftComponent)
-                    {
-                        if (this.leftComponent.Site == null || this.leftComponent.Site.Container != this)
-                        {
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                    }
-                    else if (component == this.rightComponent)
-                    {
-                        if (this.rightComponent.Site == null || this.rightComponent.Site.Container != this)
-                        {
-                            this.AddRightComponent();
-                        }
-                    }
-                    else
-                    {
-                        if (this.leftComponent == null)
-                        {
-                            this.leftComponent = component;
-                            this.AddLeftComponent(this.leftComponent);
-                        }
-                        else if (this.rightComponent == null)
-                        {
-                            this.rightComponent = component;
-                            this.AddRightComponent();
-                        }
-                        else
-                        {
-                            throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture,
-                                "Cannot add component '{0}' to this object: The component is already a child of this object.",
-                                new object[] { component.SqlDocument }));
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else
                 {
@@ -1251,13 +1103,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     else
                     {
-                        throw new ArgumentException("The component is not a valid type for this object.", "component",
-                            new CheckedTypeMismatchException(
-                                "component",
-                                component,
-                                this,
-                                new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent) })
-                            );
+                        ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(Telremex.Data.OleDb.Columns.OleDbSelectColumn), typeof(OleDbValueComponent), typeof(Telremex.Data.Common.SqlComponent) });
                     }
                 }
             }

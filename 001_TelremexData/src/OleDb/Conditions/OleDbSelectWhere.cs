@@ -43,7 +43,7 @@ namespace Telremex.Data.OleDb.Conditions
         /// </summary>
         private new ComplexCondition Container
         {
-            get { return base.Container as ComplexCondition; }
+            get { return base.complexCondition as ComplexCondition; }
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace Telremex.Data.OleDb.Conditions
                     // OldItems holds key/table-item pairs. Every schema column of each departing
                     // table is collected, so one pass over the conditions can test against all of
                     // them at once.
-                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableItem> item in e.OldItems)
+                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> item in e.OldItems)
                     {
                         foreach (Column column in item.Value.Table.Columns.Schema)
                         {
@@ -258,7 +258,7 @@ namespace Telremex.Data.OleDb.Conditions
                     {
                         ICondition condition = null;
                         Column column2 = null;
-                        foreach (ISqlComponent component in _componentDic.Keys)
+                        foreach (ISqlComponent component in components.Keys)
                         {
                             if (component is ICondition)
                             {
@@ -272,7 +272,7 @@ namespace Telremex.Data.OleDb.Conditions
                                         // by identity. A condition's operand is a SelectColumn
                                         // wrapper created per condition, so only the underlying
                                         // schema column matches the departing table's columns.
-                                        if (columnList.Contains(column2.SchemaColumn))
+                                        if (columnList.Contains(column2.SourceColumn))
                                         {
                                             removeComponents.Add(component);
                                             // One matching operand is enough to drop the whole
@@ -295,7 +295,7 @@ namespace Telremex.Data.OleDb.Conditions
                         // container's state untouched.
                         if (removeComponents.Count > 0)
                         {
-                            NotifyChanged();
+                            Changed = true;
                         }
                     }
                 }
@@ -332,56 +332,10 @@ namespace Telremex.Data.OleDb.Conditions
             /// <exception cref="T:System.NotSupportedException">不支持的组件。</exception>
             protected override void AddComponent(ISqlComponent component)
             {
-                // Operands fill fixed slots in order: the first goes to _min, the second to _max,
-                // the third to _middle. A component that already occupies a slot is re-added only
-                // when it is not yet sited in this container, which makes repeated adds
-                // idempotent.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
-                    if (component == _min)
-                    {
-                        if (_min.Site == null || _min.Site.Container != this)
-                        {
-                            AddOperand(component);
-                        }
-                    }
-                    else if (component == _max)
-                    {
-                        if (_max.Site == null || _max.Site.Container != this)
-                        {
-                            AddMaxOperand();
-                        }
-                    }
-                    else if (component == _middle)
-                    {
-                        if (_middle.Site == null || _middle.Site.Container != this)
-                        {
-                            AddMiddleOperand();
-                        }
-                    }
-                    else
-                    {
-                        if (_min == null)
-                        {
-                            _min = component;
-                            AddOperand(component);
-                        }
-                        else if (_max == null)
-                        {
-                            _max = component;
-                            AddMaxOperand();
-                        }
-                        else if (_middle == null)
-                        {
-                            _middle = component;
-                            AddMiddleOperand();
-                        }
-                        else
-                        {
-                            // all field is not null
-                            SqlException.CheckNullArgument("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is SqlComponent)
                 {
@@ -391,7 +345,7 @@ namespace Telremex.Data.OleDb.Conditions
                 {
                     // Any component that is not a select column, a value or an SqlComponent is
                     // rejected with the accepted types listed.
-                    SqlException.CheckContainerArgument(
+                    ExceptionHelper.ThrowInvalidComponentType(
                             "component",
                             this,
                             typeof(OleDbSelectColumn),
@@ -416,7 +370,7 @@ namespace Telremex.Data.OleDb.Conditions
                     {
                         // A column is accepted only if its schema's table is part of the select
                         // and that table exposes the column. An indexer failure and a null result
-                        // are both turned into one SelectColumnNotMatchException naming the
+                        // are both turned into one column-not-found error naming the
                         // column.
                         component = _tables[column.DataSchema].Columns[column];
                         if (component == null)
@@ -426,7 +380,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        throw new SelectColumnNotMatchException(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     // Wraps the found select column in a SelectColumn owned by this condition. The
                     // condition removal logic matches on the wrapper's SchemaColumn.
@@ -477,7 +431,7 @@ namespace Telremex.Data.OleDb.Conditions
                     ISqlContainer container = GetSqlContainer();
                     if (container != null)
                     {
-                        container.RegisterSql(this, ColumnSql);
+                        container.RegisterSql(this, SqlPath);
                     }
                     success = true;
                     Changed = false;
@@ -530,42 +484,10 @@ namespace Telremex.Data.OleDb.Conditions
             /// <exception cref="T:System.NotSupportedException">不支持的组件。</exception>
             protected override void AddComponent(ISqlComponent component)
             {
-                // Two slots, _left then _right. A third operand is refused by the helper call
-                // below. The operator is accepted only as a ComparisonOperatorComponent.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
-                    if (component == _left)
-                    {
-                        if (_left.Site == null || _left.Site.Container != this)
-                        {
-                            AddOperand(component);
-                        }
-                    }
-                    else if (component == _right)
-                    {
-                        if (_right.Site == null || _right.Site.Container != this)
-                        {
-                            AddRightOperand();
-                        }
-                    }
-                    else
-                    {
-                        if (_left == null)
-                        {
-                            _left = component;
-                            AddOperand(component);
-                        }
-                        else if (_right == null)
-                        {
-                            _right = component;
-                            AddRightOperand();
-                        }
-                        else
-                        {
-                            // all field is not null
-                            SqlException.CheckNullArgument("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is ComparisonOperatorComponent)
                 {
@@ -573,7 +495,7 @@ namespace Telremex.Data.OleDb.Conditions
                 }
                 else
                 {
-                    SqlException.CheckContainerArgument(
+                    ExceptionHelper.ThrowInvalidComponentType(
                             "component",
                             this,
                             typeof(OleDbSelectColumn),
@@ -604,7 +526,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        throw new SelectColumnNotMatchException(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     operand = new SelectColumn(component, this);
                     OleDbType = Common.OleDbTypeMapper.Instance.GetDefaultOleDbType(column.DbType);
@@ -653,44 +575,24 @@ namespace Telremex.Data.OleDb.Conditions
             /// <exception cref="T:System.NotSupportedException">不支持的组件。</exception>
             protected override void AddComponent(ISqlComponent component)
             {
-                // An IN condition has a single left operand slot. The right-hand list arrives as
-                // an OperandCollection or an SqlComponent and is handled by the base class.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
-                    if (component == _leftOperand)
-                    {
-                        if (_leftOperand.Site == null || _leftOperand.Site.Container != this)
-                        {
-                            AddOperand(component);
-                        }
-                    }
-                    else
-                    {
-                        if (_leftOperand == null)
-                        {
-                            _leftOperand = component;
-                            AddOperand(component);
-                        }
-                        else
-                        {
-                            // all field is not null
-                            SqlException.CheckNullArgument("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
-                else if (component is SqlComponent || component is OperandCollection)
+                else if (component is SqlComponent || component is Telremex.Data.Common.SqlContainer)
                 {
                     base.AddComponent(component);
                 }
                 else
                 {
-                    SqlException.CheckContainerArgument(
+                    ExceptionHelper.ThrowInvalidComponentType(
                         "component",
                         this,
                         typeof(OleDbSelectColumn),
                         typeof(OleDbValueComponent),
                         typeof(SqlComponent),
-                        typeof(OperandCollection));
+                        typeof(Telremex.Data.Common.SqlContainer));
                 }
             }
 
@@ -720,7 +622,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        throw new SelectColumnNotMatchException(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     operand = new SelectColumn(component, container);
                     OleDbType = Common.OleDbTypeMapper.Instance.GetDefaultOleDbType(column.DbType);
@@ -769,42 +671,10 @@ namespace Telremex.Data.OleDb.Conditions
             /// <exception cref="T:System.NotSupportedException">不支持的组件。</exception>
             protected override void AddComponent(ISqlComponent component)
             {
-                // The same two-slot scheme as the comparison condition: the column or value comes
-                // first, then the pattern.
                 if (component is OleDbSelectColumn || component is OleDbValueComponent)
                 {
-                    if (component == _left)
-                    {
-                        if (_left.Site == null || _left.Site.Container != this)
-                        {
-                            AddOperand(component);
-                        }
-                    }
-                    else if (component == _right)
-                    {
-                        if (_right.Site == null || _right.Site.Container != this)
-                        {
-                            AddRightOperand();
-                        }
-                    }
-                    else
-                    {
-                        if (_left == null)
-                        {
-                            _left = component;
-                            AddOperand(component);
-                        }
-                        else if (_right == null)
-                        {
-                            _right = component;
-                            AddRightOperand();
-                        }
-                        else
-                        {
-                            // all field is not null
-                            SqlException.CheckNullArgument("component", component, this);
-                        }
-                    }
+                    // The base condition places the operand in its slot (left, operator, right).
+                    base.AddComponent(component);
                 }
                 else if (component is SqlComponent)
                 {
@@ -812,7 +682,7 @@ namespace Telremex.Data.OleDb.Conditions
                 }
                 else
                 {
-                    SqlException.CheckContainerArgument(
+                    ExceptionHelper.ThrowInvalidComponentType(
                             "component",
                             this,
                             typeof(OleDbSelectColumn),
@@ -843,7 +713,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
                     catch
                     {
-                        throw new SelectColumnNotMatchException(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     operand = new SelectColumn(component, this);
                     OleDbType = Common.OleDbTypeMapper.Instance.GetDefaultOleDbType(column.DbType);

@@ -3,9 +3,7 @@ using System.Data;
 using System.Data.OleDb;
 using System.ComponentModel;
 using Telremex.Data.Common;
-using Telremex.Data.Common.Management;
 using Telremex.Data.OleDb.Common;
-using Telremex.Data.OleDb.Common.Management;
 
 namespace Telremex.Data.OleDb.Conditions
 {
@@ -309,6 +307,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -331,6 +330,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.minComponent = this.CreateMinComponent(value);
+                    this.ArrangeMinComponent();
                 }
             }
 
@@ -353,6 +353,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.maxComponent = this.CreateMaxComponent(value);
+                    this.ArrangeMaxComponent();
                 }
             }
 
@@ -423,12 +424,13 @@ namespace Telremex.Data.OleDb.Conditions
 
                     this.leftOperand = value;
 
-                    if (this.leftComponent != null)
+                    if (this.leftOperandComponent != null)
                     {
-                        this.RemoveComponent(this.leftComponent);
+                        this.RemoveComponent(this.leftOperandComponent);
                     }
 
-                    this.leftComponent = this.CreateLeftComponent(value);
+                    this.leftOperandComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftOperandComponent);
                 }
             }
 
@@ -447,12 +449,13 @@ namespace Telremex.Data.OleDb.Conditions
 
                     this.rightOperand = value;
 
-                    if (this.rightComponent != null)
+                    if (this.rightOperandComponent != null)
                     {
-                        this.RemoveComponent(this.rightComponent);
+                        this.RemoveComponent(this.rightOperandComponent);
                     }
 
-                    this.rightComponent = this.CreateRightComponent(value);
+                    this.rightOperandComponent = this.CreateRightComponent(value);
+                    this.Initialize();
                 }
             }
 
@@ -520,14 +523,14 @@ namespace Telremex.Data.OleDb.Conditions
 
             protected override void SetLeftOperand(object value)
             {
-                if (this.leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.leftOperand = value;
+                    this.leftValue = value;
 
                     if (this.leftComponent != null)
                     {
@@ -535,6 +538,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -585,14 +589,14 @@ namespace Telremex.Data.OleDb.Conditions
 
             protected override void SetLeftOperand(object value)
             {
-                if (this.leftOperand != value)
+                if (this.leftValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.leftOperand = value;
+                    this.leftValue = value;
 
                     if (this.leftComponent != null)
                     {
@@ -600,6 +604,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.leftComponent = this.CreateLeftComponent(value);
+                    this.MoveFirst(this.leftComponent);
                 }
             }
 
@@ -609,14 +614,14 @@ namespace Telremex.Data.OleDb.Conditions
             /// </summary>
             protected override void SetRightOperand(object value)
             {
-                if (this.rightOperand != value)
+                if (this.rightValue != value)
                 {
                     if (value == null)
                     {
                         throw new ArgumentNullException("value");
                     }
 
-                    this.rightOperand = value;
+                    this.rightValue = value;
 
                     if (this.rightComponent != null)
                     {
@@ -624,6 +629,7 @@ namespace Telremex.Data.OleDb.Conditions
                     }
 
                     this.rightComponent = this.CreateRightComponent(value);
+                    this.ArrangeRightComponent();
                 }
             }
 

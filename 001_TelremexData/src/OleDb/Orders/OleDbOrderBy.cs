@@ -32,7 +32,7 @@ namespace Telremex.Data.OleDb.Orders
 
         private ParameterCollection m_Parameters;
 
-        private ParameterGenerator m_Wheres;
+        private SqlTextBuilder m_Wheres;
 
         #endregion
 
@@ -71,7 +71,7 @@ namespace Telremex.Data.OleDb.Orders
         public OleDbOrderBy(OleDbSelectFromColumnCollection columns, OleDbSelectTableCollection tables, ISqlContainer container) : base()
         {
             this.m_CommandData = new CommandData();
-            this.m_Wheres = new ParameterGenerator();
+            this.m_Wheres = new SqlTextBuilder();
             this.m_Parameters = new ParameterCollection();
             this.SetColumns(columns);
             this.SetTables(tables);
@@ -195,7 +195,7 @@ namespace Telremex.Data.OleDb.Orders
             else
             {
                 // Only a ColumnCollection is accepted as a component. Any other type throws.
-                SR.ThrowInvalidArgumentException("component", component);
+                ExceptionHelper.ThrowInvalidComponent("component", component);
             }
         }
 
@@ -405,17 +405,17 @@ namespace Telremex.Data.OleDb.Orders
                 {
                     // The alias comes from the source column when it is an OleDbSelectColumn.
                     // Other sources leave the current alias unchanged.
-                    this.SetAlias(schema.AliasName);
+                    this.SetAlias(schema.SqlAlias);
                 }
             }
 
-            internal override string Serialize()
+            internal override string GetSqlPath()
             {
                 // A non-empty alias takes precedence over the normal serialized name. This lets
                 // the sort use the name given in the select list.
                 if (string.IsNullOrEmpty(this.m_Alias))
                 {
-                    return base.Serialize();
+                    return base.GetSqlPath();
                 }
                 else
                 {
@@ -456,16 +456,16 @@ namespace Telremex.Data.OleDb.Orders
                 if (this.Changed)
                 {
                     ISqlContainer sqlContainer = this.GetSqlContainer();
-                    this.m_Wheres.Clear();
-                    // The column name comes first and then the direction, joined by m_Wheres.
-                    this.m_Wheres.Add(this.SerializedName);
-                    this.m_Wheres.Add(this.GetOrder());
+                    this.SqlBuilder.Clear();
+                    // The column name comes first and then the direction, joined by SqlBuilder.
+                    this.SqlBuilder.Add(this.SqlPath);
+                    this.SqlBuilder.Add(this.GetOrder());
 
                     // Without a container the text is built but not registered, and the build
                     // still reports success.
                     if (sqlContainer != null)
                     {
-                        sqlContainer.RegisterSql(this, this.m_Wheres.ToString());
+                        sqlContainer.RegisterSql(this, this.SqlBuilder.ToString());
                     }
 
                     bResult = true;
@@ -497,7 +497,7 @@ namespace Telremex.Data.OleDb.Orders
 
             private OleDbSelectTableCollection m_ColTables;
 
-            private ParameterGenerator m_Wheres;
+            private SqlTextBuilder m_Wheres;
 
             private ParameterCollection m_Parameters;
 
@@ -552,13 +552,13 @@ namespace Telremex.Data.OleDb.Orders
                         if (this.m_ColTables != null)
                         {
                             this.Clear();
-                            this.m_ColTables.TablesChanged -= new NotifyCollectionChangedEventHandler(OnRemoveSelectTable);
+                            this.m_ColTables.CollectionChanged -= new NotifyCollectionChangedEventHandler(OnRemoveSelectTable);
                         }
 
                         this.m_ColTables = value;
                         // Subscribing keeps sort columns in step with the query's tables. Passing
                         // null here throws when the handler is attached.
-                        this.m_ColTables.TablesChanged += new NotifyCollectionChangedEventHandler(OnRemoveSelectTable);
+                        this.m_ColTables.CollectionChanged += new NotifyCollectionChangedEventHandler(OnRemoveSelectTable);
                         this.Changed = true;
                     }
                 }
@@ -571,7 +571,7 @@ namespace Telremex.Data.OleDb.Orders
             internal ColumnCollection(OleDbSelectFromColumnCollection columns, OleDbSelectTableCollection tables, ISqlContainer container) : base()
             {
                 this.m_ColItems = new MultiKeyValuePairCollection<Column, ContainerItem>();
-                this.m_Wheres = new ParameterGenerator(",");
+                this.m_Wheres = new SqlTextBuilder(",");
                 this.m_Parameters = new ParameterCollection();
                 this.Columns = columns;
                 this.Tables = tables;
@@ -605,7 +605,7 @@ namespace Telremex.Data.OleDb.Orders
                 // duplicates without an error.
                 if (this.m_ColItems.Contains(column))
                 {
-                    SR.ThrowBeContained("column");
+                    ExceptionHelper.ThrowColumnExists("column");
                 }
 
                 // The component receives this collection as its container, and its table is
@@ -749,7 +749,7 @@ namespace Telremex.Data.OleDb.Orders
                 }
                 else
                 {
-                    SR.ThrowInvalidArgumentException("component", component);
+                    ExceptionHelper.ThrowInvalidComponent("component", component);
                 }
 
                 if (column != null)
@@ -768,13 +768,13 @@ namespace Telremex.Data.OleDb.Orders
                     {
                         // A second component for the same column throws, which keeps one sort
                         // entry per column.
-                        SR.ThrowBeContained();
+                        ExceptionHelper.ThrowColumnExists("component");
                     }
                 }
                 else
                 {
                     // A component whose ColumnSchema is null cannot be keyed and throws.
-                    SR.ThrowHasNoValue("ColumnSchema", component);
+                    ExceptionHelper.ThrowInvalidPropertyValue("component", "ColumnSchema", component, null);
                 }
             }
 
@@ -933,7 +933,7 @@ namespace Telremex.Data.OleDb.Orders
                 }
                 catch
                 {
-                    SR.ThrowObjectNotFound(column.Name);
+                    ExceptionHelper.ThrowColumnNotFound(column.Name);
                 }
 
                 return table;
@@ -950,7 +950,7 @@ namespace Telremex.Data.OleDb.Orders
                     List<Column> removeColumns = new List<Column>();
                     List<Column> removeComponents = new List<Column>();
 
-                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableItem> pair in e.OldItems)
+                    foreach (KeyValuePair<object, OleDbSelectTableCollection.TableBuilderData> pair in e.OldItems)
                     {
                         // Collects every schema column of each removed table.
                         foreach (Column column in pair.Value.Table.Columns.Schema)
@@ -965,7 +965,7 @@ namespace Telremex.Data.OleDb.Orders
                         {
                             // Held keys are matched by their BaseColumn against the removed schema
                             // columns.
-                            if (removeColumns.Contains(column.BaseColumn))
+                            if (removeColumns.Contains(column.SourceColumn))
                             {
                                 removeComponents.Add(column);
                             }

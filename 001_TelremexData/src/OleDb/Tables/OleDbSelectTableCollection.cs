@@ -31,7 +31,7 @@ namespace Telremex.Data.OleDb.Tables {
 		/// subscribed to them too.
 		/// </summary>
 		private NotifyCollection<NotifyCollectionChangedEventHandler> notifyChanged;
-		private SqlBuilder builder;
+		private SqlTextBuilder builder;
 		private ParameterCollection parameters;
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -192,15 +192,15 @@ namespace Telremex.Data.OleDb.Tables {
 				((ISqlContainer)item).Add(component);
 			} else if (component is OleDbInnerJoin || component is OleDbOuterJoin) {
 				// Inner and outer joins attach to the newest tree. With no tree this raises the
-				// error; return is reached only if Raise returns.
+				// error; the helper throws, so return is not reached.
 				item = GetLastTree();
 				if (item == null) {
-					ErrorHandler.Components.MissingProperty.Raise("FirstDataSchema", this);
+					ExceptionHelper.ThrowArgumentNull("FirstDataSchema");
 					return;
 				}
 				((ISqlContainer)item).Add(component);
 			} else {
-				ErrorHandler.Components.InvalidArgument.RaiseTypeMismatch("component", this, new Type[] { typeof(OleDbSelectTable), typeof(TableTree), typeof(OleDbCrossJoin), typeof(OleDbInnerJoin), typeof(OleDbOuterJoin) });
+				ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(OleDbSelectTable), typeof(TableTree), typeof(OleDbCrossJoin), typeof(OleDbInnerJoin), typeof(OleDbOuterJoin) });
 			}
 		}
 
@@ -323,7 +323,9 @@ namespace Telremex.Data.OleDb.Tables {
 			TableTree tableCollection = CreateSubTreesContainer();
 			OleDbCrossJoin o = new OleDbCrossJoin(dataSchema, tableCollection);
 			// A new cross join is marked changed so its SQL is built on the next pass.
-			o.IsChanged = true;
+			o.Changed = true;
+			// It heads its own tree, and trees are joined by commas, so it writes only its table.
+			o.IsFirst = true;
 			return o;
 		}
 
@@ -352,7 +354,7 @@ namespace Telremex.Data.OleDb.Tables {
 		protected virtual void InitInstance() {
 			trees = new MultiKeyValuePairCollection<TableTree, CommandData>();
 			component = new MultiKeyValuePairCollection<ISqlComponent, ISqlContainer>();
-			builder = new SqlBuilder();
+			builder = new SqlTextBuilder();
 			parameters = new ParameterCollection();
 			notifyChanged = new NotifyCollection<NotifyCollectionChangedEventHandler>();
 			// Changes to the handler list are mirrored onto the trees present at that time.
@@ -380,6 +382,22 @@ namespace Telremex.Data.OleDb.Tables {
 				if (item.Key.keyValues.ContainsKey(column.DataSchema)) {
 					result = item.Key.keyValues[column.DataSchema].Table.Columns[column];
 					break;
+				}
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// The connection string mapped on the first table (in tree order) that has one, or the
+		/// empty string.
+		/// </summary>
+		internal String FindConnectionString() {
+			string result = String.Empty;
+			foreach (KeyValuePair<TableTree, CommandData> item in trees) {
+				foreach (TableBuilderData data in item.Key.Values) {
+					if (data.Table != null && !String.IsNullOrEmpty(data.Table.MappedConnectionString)) {
+						return data.Table.MappedConnectionString;
+					}
 				}
 			}
 			return result;

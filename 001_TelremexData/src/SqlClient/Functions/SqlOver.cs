@@ -2,7 +2,6 @@ namespace Telremex.Data.SqlClient.Functions
 {
     using Telremex.Data.Common;
     using Telremex.Data.SqlClient.Common;
-    using Telremex.Data.SqlClient.Components;
     using Telremex.Data.SqlClient.Tables;
     using System;
     using System.Collections.Generic;
@@ -86,7 +85,7 @@ namespace Telremex.Data.SqlClient.Functions
         {
             get
             {
-                return this.partitionBy != null && this.partitionBy.CanBuild;
+                return this.partitionBy != null && this.partitionBy.HasExpression;
             }
         }
 
@@ -94,7 +93,7 @@ namespace Telremex.Data.SqlClient.Functions
         {
             get
             {
-                return this.orderBy != null && this.orderBy.CanBuild;
+                return this.orderBy != null && this.orderBy.HasColumns;
             }
         }
 
@@ -218,8 +217,7 @@ namespace Telremex.Data.SqlClient.Functions
             }
             else
             {
-                ComponentExceptions exceptions = ExceptionManager.Default.Components;
-                exceptions.ThrowInvalidComponentType("component", this, new Type[]
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[]
                 {
                     typeof(SqlOverPartitionBy),
                     typeof(SqlOverOrderBy)

@@ -22,7 +22,7 @@ namespace Telremex.Data.SqlClient.Functions
             /// </summary>
             private MultiKeyValuePairCollection<object, ContainerItem> _expressions;
             private SqlSelectTableCollection _tableCollection;
-            private SqlStringBuilder _exprBuilder;
+            private SqlTextBuilder _exprBuilder;
             private ParameterCollection _parameters;
 
             [EditorBrowsable(EditorBrowsableState.Never)]
@@ -52,7 +52,7 @@ namespace Telremex.Data.SqlClient.Functions
             {
                 _expressions = new MultiKeyValuePairCollection<object, ContainerItem>();
                 // Separator used when concatenating the entries, e.g. "A" and "B" become "A,B".
-                _exprBuilder = new SqlStringBuilder(",");
+                _exprBuilder = new SqlTextBuilder(",");
                 _parameters = new ParameterCollection();
                 SetTableCollection(tableCollection);
                 SetSqlContainer(container);
@@ -135,8 +135,7 @@ namespace Telremex.Data.SqlClient.Functions
                     _expressions.AddRefKey(value.Value, component);
                 }
                 else
-                    Error.Argument.TypeMismatch("component", this,
-                        new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent) });
+                    ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(SqlSelectColumn), typeof(SqlValueComponent) });
                 component.Site = CreateSqlSite(component);
                 Changed = true;
             }
@@ -267,7 +266,7 @@ namespace Telremex.Data.SqlClient.Functions
                     }
                     catch
                     {
-                        Error.Column.NotFound(column.Name);
+                        ExceptionHelper.ThrowColumnNotFound(column.Name);
                     }
                     component = new SqlOverPartitionBy.ColumnComponent(selectColumn, container);
                 }

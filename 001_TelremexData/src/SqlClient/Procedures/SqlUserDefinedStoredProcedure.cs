@@ -1,7 +1,6 @@
 namespace Telremex.Data.SqlClient.Procedures
 {
     using Telremex.Data.Common;
-    using Telremex.Data.Providers;
     using Telremex.Data.SqlClient.Attributes;
     using Telremex.Data.SqlClient.Common;
     using System;
@@ -18,7 +17,7 @@ namespace Telremex.Data.SqlClient.Procedures
         private Return returnValue;
         private CommandData returnCommandData;
         private ISqlComponent returnComponent;
-        private SqlTextCollection sqlText;
+        private SqlTextBuilder sqlText;
         private ParameterCollection commandParameters;
 
         public SqlSpTableResultCollection TableResults
@@ -64,9 +63,9 @@ namespace Telremex.Data.SqlClient.Procedures
                 // schema it gives "[GetUser]".
                 if (string.IsNullOrEmpty(this.schemaName))
                 {
-                    return string.Format("[{0}]", this.entityName);
+                    return string.Format("[{0}]", this.dataEntityName);
                 }
-                return string.Format("[{0}].[{1}]", this.schemaName, this.entityName);
+                return string.Format("[{0}].[{1}]", this.schemaName, this.dataEntityName);
             }
         }
 
@@ -160,9 +159,8 @@ namespace Telremex.Data.SqlClient.Procedures
             {
                 // Only a parameter collection or a value component can belong to a procedure. Any
                 // other type is reported as invalid.
-                ErrorProvider.Errors.ComponentErrors componentErrors = ErrorProvider.Instance.Component;
                 Type[] componentTypes = new Type[] { typeof(SqlUserDefinedStoredProcedure.ParameterCollectionComponent), typeof(SqlValueComponent) };
-                componentErrors.InvalidComponentType(this, componentTypes);
+                ExceptionHelper.ThrowInvalidComponentType("component", this, componentTypes);
             }
         }
 
@@ -290,7 +288,7 @@ namespace Telremex.Data.SqlClient.Procedures
 
         protected override void InitDataEntityName()
         {
-            ProcedureAttribute schemaInfo = SqlDataFactory.Instance.ProcedureFactory.GetProcedureAttribute(this.dataSchema);
+            ProcedureAttribute schemaInfo = SqlDataFactory.Instance.ProcedureFactory.GetAttribute(this.dataSchema);
             if (schemaInfo is SqlUserDefinedProcedureAttribute)
             {
                 SqlUserDefinedProcedureAttribute method = schemaInfo as SqlUserDefinedProcedureAttribute;
@@ -299,13 +297,13 @@ namespace Telremex.Data.SqlClient.Procedures
                 // reported, and QualifiedName then falls back to the bare name.
                 if (string.IsNullOrEmpty(this.schemaName))
                 {
-                    ErrorProvider.Instance.Attribute.MissingProperty("SchemaName", method);
+                    ExceptionHelper.ThrowInvalidPropertyValue("attribute", "SchemaName", method, null);
                 }
             }
-            this.entityName = schemaInfo.Name;
-            if (string.IsNullOrEmpty(this.entityName))
+            this.dataEntityName = schemaInfo.Name;
+            if (string.IsNullOrEmpty(this.dataEntityName))
             {
-                this.entityName = this.dataSchema.GetType().Name;
+                this.dataEntityName = this.dataSchema.GetType().Name;
             }
         }
 
@@ -314,7 +312,7 @@ namespace Telremex.Data.SqlClient.Procedures
             base.InitInstance();
             this.procedureCommandData = new CommandData();
             this.tableResults = new SqlSpTableResultCollection();
-            this.sqlText = new SqlTextCollection();
+            this.sqlText = new SqlTextBuilder();
             this.commandParameters = new ParameterCollection();
         }
 
@@ -376,7 +374,7 @@ namespace Telremex.Data.SqlClient.Procedures
                 }
                 else
                 {
-                    ErrorProvider.Instance.Component.InvalidFieldType(typeof(ReturnTableAttribute), info2.Name, typeof(TableAttribute));
+                    ExceptionHelper.ThrowAttributeNotApplied(typeof(ReturnTableAttribute), info2.Name, typeof(TableAttribute));
                 }
             }
         }
@@ -394,7 +392,7 @@ namespace Telremex.Data.SqlClient.Procedures
                     this.returnValue = info2.FieldInfo.GetValue(dataSchema) as Return;
                     if (this.returnValue == null)
                     {
-                        ErrorProvider.Instance.Component.NullFieldValue(typeof(ReturnScalarAttribute), info2.Name, typeof(Return));
+                        ExceptionHelper.ThrowAttributeNotApplied(typeof(ReturnScalarAttribute), info2.Name, typeof(Return));
                     }
                     else
                     {
@@ -406,7 +404,7 @@ namespace Telremex.Data.SqlClient.Procedures
                 }
                 else
                 {
-                    ErrorProvider.Instance.Component.DuplicateReturn(this);
+                    ExceptionHelper.ThrowInvalidReturn();
                 }
             }
         }
@@ -423,9 +421,8 @@ namespace Telremex.Data.SqlClient.Procedures
                 // invalid, because the return value is carried by the separate return component.
                 if ((item.ParameterDirection != ParameterDirection.Input) && (item.ParameterDirection != ParameterDirection.Output))
                 {
-                    ValidationErrors.Argument.EnumValueErrors enumValueErrors = ErrorProvider.Instance.Argument;
                     Enum[] enumValuesePD = new Enum[] { ParameterDirection.Input, ParameterDirection.Output };
-                    enumValueErrors.InvalidEnumValue("item", this.GetSqlContainer(), enumValuesePD);
+                    ExceptionHelper.ThrowArgumentOutOfRange("item", enumValuesePD);
                 }
                 base.Add(item);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Telremex.Data.Common;
 
 namespace Telremex.Data.SqlClient.Functions.User
 {
@@ -10,7 +11,7 @@ namespace Telremex.Data.SqlClient.Functions.User
         private CommandData functionDropCommandData;
         private Telremex.Data.SqlClient.Common.SqlValueComponent returnValueComponent;
         private CommandData functionBodyCommandData;
-        private ComponentDataBuilder builder;
+        private SqlTextBuilder builder;
         private ParameterCollection parameters;
 
         public SqlScalarUserDefinedFunction(object dataSchema, ISqlContainer container)
@@ -45,9 +46,9 @@ namespace Telremex.Data.SqlClient.Functions.User
                 // "[GetTotal]".
                 if (string.IsNullOrEmpty(this.schemaName))
                 {
-                    return string.Format("[{0}]", this.functionName);
+                    return string.Format("[{0}]", this.name);
                 }
-                return string.Format("[{0}].[{1}]", this.schemaName, this.functionName);
+                return string.Format("[{0}].[{1}]", this.schemaName, this.name);
             }
         }
 
@@ -107,7 +108,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             }
             else 
             {
-                Telremex.Diagnostics.Errors.InvalidComponentType.Handle(this, new Type[] { typeof(ParameterCollectionComponent), typeof(Telremex.Data.SqlClient.Common.SqlValueComponent) });
+                ExceptionHelper.ThrowInvalidComponentType("component", this, new Type[] { typeof(ParameterCollectionComponent), typeof(Telremex.Data.SqlClient.Common.SqlValueComponent) });
             }
         }
 
@@ -212,10 +213,10 @@ namespace Telremex.Data.SqlClient.Functions.User
                 // The return component is built first, then the parameter collection. Each build
                 // reports its SQL and parameters back through RegisterSql and RegisterParameter,
                 // so both command data objects are filled before they are combined below.
-                result = this.returnValueComponent.SqlBuilder();
+                result = ((ISqlComponent)this.returnValueComponent).SqlBuilder();
                 if (result)
                 {
-                    result = this.parameterCollectionComponent.SqlBuilder();
+                    result = ((ISqlComponent)this.parameterCollectionComponent).SqlBuilder();
                 }
                 if (result)
                 {
@@ -260,14 +261,14 @@ namespace Telremex.Data.SqlClient.Functions.User
                 this.schemaName = attribute.SchemaName;
                 if (string.IsNullOrEmpty(this.schemaName))
                 {
-                    Telremex.Diagnostics.Errors.MissingAttributeValue.Report("SchemaName", attribute);
+                    ExceptionHelper.ThrowInvalidPropertyValue("attribute", "SchemaName", attribute, null);
                 }
             }
-            this.functionName = function.Name;
+            this.name = function.Name;
             // An empty function name falls back to the type name of the data schema object.
-            if (string.IsNullOrEmpty(this.functionName))
+            if (string.IsNullOrEmpty(this.name))
             {
-                this.functionName = this.dataSchema.GetType().Name;
+                this.name = this.dataSchema.GetType().Name;
             }
         }
 
@@ -278,7 +279,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             // registers SQL or a build runs.
             this.functionDropCommandData = new CommandData();
             this.functionBodyCommandData = new CommandData();
-            this.builder = new ComponentDataBuilder();
+            this.builder = new SqlTextBuilder();
             this.parameters = new ParameterCollection();
         }
 
@@ -315,7 +316,7 @@ namespace Telremex.Data.SqlClient.Functions.User
             {
                 if (item.ParameterDirection != ParameterDirection.Input)
                 {
-                    Telremex.Diagnostics.Errors.InvalidArgumentValue.Throw("item", this.GetSqlContainer(), ParameterDirection.Input);
+                    ExceptionHelper.ThrowArgumentOutOfRange("item", ParameterDirection.Input);
                 }
                  base.Add(item);
             }
