@@ -20,8 +20,6 @@ namespace Microsoft.Data.ConnectionUI
 			DataProvider.SqlDataProvider);
 		public static readonly DataSource OracleDataSource = new DataSource("Oracle", "Oracle Database",
 			DataProvider.OracleDataProvider, DataProvider.OleDBDataProvider, DataProvider.OdbcDataProvider);
-		public static readonly DataSource OdbcDataSource = new DataSource("OdbcDsn", "Microsoft ODBC Data Source",
-			DataProvider.OdbcDataProvider);
 
 		public DataSource(string name, string displayName, params DataProvider[] providers)
 		{
@@ -49,11 +47,6 @@ namespace Microsoft.Data.ConnectionUI
 		public ICollection<DataProvider> Providers
 		{
 			get { return _providers; }
-		}
-
-		public DataProvider DefaultProvider
-		{
-			get { return _providers.Count > 0 ? _providers[0] : null; }
 		}
 
 		public override string ToString()
