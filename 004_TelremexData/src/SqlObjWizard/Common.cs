@@ -5,6 +5,7 @@ using System.Data.OleDb;
 using Telremex.Data;
 using Telremex.Data.VSPEditor.DbProviders;
 using Telremex.Data.VSPEditor.SqlobjectXml;
+using Telremex.Data.VSPEditor.SqlobjectXml.Utility;
 
 namespace Telremex.Data.SqlObjWizard
 {
@@ -34,14 +35,14 @@ namespace Telremex.Data.SqlObjWizard
                     val = inColumn["TABLE_SCHEMA"];
                     // Any non-string value, including DBNull for a missing schema, becomes
                     // String.Empty, so a row without a schema matches only when session.SchemaName
-                    // compares equal to an empty string under Utils.Text.IsEqual.
+                    // compares equal to an empty string under StringUtility.IsEqual.
                     schema = (val is string ? val.ToString() : String.Empty);
 
                     val = inColumn["TABLE_NAME"];
                     name = (val is string ? val.ToString() : String.Empty);
 
-                    if (Utils.Text.IsEqual(schema, session.SchemaName, StringComparison.InvariantCultureIgnoreCase) &&
-                        Utils.Text.IsEqual(name, session.TableName, StringComparison.InvariantCultureIgnoreCase))
+                    if (StringUtility.IsEqual(schema, session.SchemaName, StringComparison.InvariantCultureIgnoreCase) &&
+                        StringUtility.IsEqual(name, session.TableName, StringComparison.InvariantCultureIgnoreCase))
                     {
                         val = inColumn["COLUMN_NAME"];
                         inColumnName = (val is string ? val.ToString() : String.Empty);
@@ -54,7 +55,7 @@ namespace Telremex.Data.SqlObjWizard
 
                         // Names compare ignoring case with the invariant culture, so "OrderID" and
                         // "orderid" count as the same column.
-                        if (Utils.Text.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
+                        if (StringUtility.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             // Returns on the first match; duplicate rows for the same column do
                             // not change the result.
@@ -86,7 +87,7 @@ namespace Telremex.Data.SqlObjWizard
                     val = inColumn["TABLE"];
                     name = (val is string ? val.ToString() : String.Empty);
 
-                    if (Utils.Text.IsEqual(name, session.TableName, StringComparison.InvariantCultureIgnoreCase))
+                    if (StringUtility.IsEqual(name, session.TableName, StringComparison.InvariantCultureIgnoreCase))
                     {
                         val = inColumn["COLUMN"];
                         inColumnName = (val is string ? val.ToString() : String.Empty);
@@ -94,7 +95,7 @@ namespace Telremex.Data.SqlObjWizard
                         val = column["ColumnName"];
                         columnName = (val is string ? val.ToString() : String.Empty);
 
-                        if (Utils.Text.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
+                        if (StringUtility.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             return true;
                         }
@@ -127,8 +128,8 @@ namespace Telremex.Data.SqlObjWizard
                     val = inColumn["TABLE_NAME"];
                     name = (val is string ? val.ToString() : String.Empty);
 
-                    if (Utils.Text.IsEqual(schema, catalog.SchemaName, StringComparison.InvariantCultureIgnoreCase) &&
-                        Utils.Text.IsEqual(name, catalog.TableName, StringComparison.InvariantCultureIgnoreCase))
+                    if (StringUtility.IsEqual(schema, catalog.SchemaName, StringComparison.InvariantCultureIgnoreCase) &&
+                        StringUtility.IsEqual(name, catalog.TableName, StringComparison.InvariantCultureIgnoreCase))
                     {
                         val = inColumn["COLUMN_NAME"];
                         inColumnName = (val is string ? val.ToString() : String.Empty);
@@ -136,7 +137,7 @@ namespace Telremex.Data.SqlObjWizard
                         val = column["ColumnName"];
                         columnName = (val is string ? val.ToString() : String.Empty);
 
-                        if (Utils.Text.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
+                        if (StringUtility.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             return true;
                         }
@@ -165,7 +166,7 @@ namespace Telremex.Data.SqlObjWizard
                     val = inColumn["TABLE"];
                     name = (val is string ? val.ToString() : String.Empty);
 
-                    if (Utils.Text.IsEqual(name, session.TableName, StringComparison.InvariantCultureIgnoreCase))
+                    if (StringUtility.IsEqual(name, session.TableName, StringComparison.InvariantCultureIgnoreCase))
                     {
                         val = inColumn["COLUMN"];
                         inColumnName = (val is string ? val.ToString() : String.Empty);
@@ -173,7 +174,7 @@ namespace Telremex.Data.SqlObjWizard
                         val = column["ColumnName"];
                         columnName = (val is string ? val.ToString() : String.Empty);
 
-                        if (Utils.Text.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
+                        if (StringUtility.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             return true;
                         }
@@ -198,7 +199,7 @@ namespace Telremex.Data.SqlObjWizard
                     val = inColumn["TABLE"];
                     name = (val is string ? val.ToString() : String.Empty);
 
-                    if (Utils.Text.IsEqual(name, session.TableName, StringComparison.InvariantCultureIgnoreCase))
+                    if (StringUtility.IsEqual(name, session.TableName, StringComparison.InvariantCultureIgnoreCase))
                     {
                         val = inColumn["COLUMN"];
                         inColumnName = (val is string ? val.ToString() : String.Empty);
@@ -206,7 +207,7 @@ namespace Telremex.Data.SqlObjWizard
                         val = column["ColumnName"];
                         columnName = (val is string ? val.ToString() : String.Empty);
 
-                        if (Utils.Text.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
+                        if (StringUtility.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             return true;
                         }
@@ -235,7 +236,7 @@ namespace Telremex.Data.SqlObjWizard
                     val = inColumn["TABLE"];
                     name = (val is string ? val.ToString() : String.Empty);
 
-                    if (Utils.Text.IsEqual(name, session.TableName, StringComparison.InvariantCultureIgnoreCase))
+                    if (StringUtility.IsEqual(name, session.TableName, StringComparison.InvariantCultureIgnoreCase))
                     {
                         val = inColumn["COLUMN"];
                         inColumnName = (val is string ? val.ToString() : String.Empty);
@@ -243,7 +244,7 @@ namespace Telremex.Data.SqlObjWizard
                         val = column["ColumnName"];
                         columnName = (val is string ? val.ToString() : String.Empty);
 
-                        if (Utils.Text.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
+                        if (StringUtility.IsEqual(inColumnName, columnName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             return true;
                         }

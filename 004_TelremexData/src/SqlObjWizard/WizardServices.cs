@@ -369,17 +369,3 @@ namespace Telremex.Data.SqlObjWizard
             "Use this selection to connect to MySQL using MySQL Connector/NET.", typeof(MySql.Data.MySqlClient.MySqlConnection));
     }
 }
-
-namespace Telremex.Data.SqlObjWizard
-{
-    internal static class Utils
-    {
-        internal static class Text
-        {
-            internal static bool IsEqual(string a, string b, StringComparison comparison)
-            {
-                return string.Equals(a, b, comparison);
-            }
-        }
-    }
-}

@@ -3,7 +3,7 @@ using System;
 namespace Telremex.Data.VSPEditor.SqlobjectXml.Utility
 {
 	/// <summary>
-	/// String helpers, written from their callers (007 SchemaUtility.ColumnMatcher; 004 and 008 call the same compare).
+	/// String helpers, written from their callers (007 SchemaUtility.ColumnMatcher, 004 Common.DbProviders).
 	/// </summary>
 	internal static class StringUtility
 	{
