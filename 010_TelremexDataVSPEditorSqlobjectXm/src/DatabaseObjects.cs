@@ -185,11 +185,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             foreach (T item in this)
             {
                 item.Database = Parent;
-                LinkItem(item);
             }
         }
-
-        internal virtual void LinkItem(T item) { }
     }
 
     #region Tables
