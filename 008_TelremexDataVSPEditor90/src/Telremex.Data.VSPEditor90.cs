@@ -213,7 +213,7 @@ namespace Telremex.Data.VSPEditor90 {
                                 // table names.
                                 d = new Telremex.Data.VSPEditor90.DbProviders.DbObject(table.DatabaseName, i, j);
                                 // Entries already in the existing list are skipped, and the test
-                                // relies on how TableLinkIndex defines equality; duplicates within
+                                // relies on how DbObject defines equality; duplicates within
                                 // foreignKeys itself are not removed.
                                 if (existing == null
                                 || existing.Contains(d) == false) {
@@ -235,7 +235,7 @@ namespace Telremex.Data.VSPEditor90 {
             /// <param name="index">The link of the table which refers to other tables.</param>
             /// <param name="column">The column collected by connected database.</param>
             /// <param name="foreignKeys">The foreign keys collected by connected database.</param>
-            /// <returns>The list of <see cref="Telremex.Data.VSPEditor90.DbProviders.DbObject"/> instance.</returns>
+            /// <returns>The list of <see cref="Telremex.Data.VSPEditor90.DbProviders.ColumnLinkIndex"/> instance.</returns>
             private static System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.ColumnLinkIndex> GetForeignKeys(
                 System.Collections.Generic.List<Telremex.Data.VSPEditor90.DbProviders.ColumnLinkIndex> existing,
                 Telremex.Data.VSPEditor90.DbProviders.ColumnLinkIndex index,
