@@ -68,7 +68,7 @@ namespace Telremex.Data.SqlObjWizard
                     }
                     if (this._form != null)
                     {
-                        // btnRetry follows the same validity flag as CanDoNext.
+                        // btnNext follows the same validity flag as CanDoNext.
                         this._form.btnNext.Enabled = this.mValid;
                     }
                 }
