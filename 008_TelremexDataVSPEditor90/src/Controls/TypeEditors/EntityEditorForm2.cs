@@ -431,7 +431,7 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
         {
             if (nodeTreeView.TreeView.SelectedNode == null)
             {
-                Telremex.Data.VSPEditor.MessageHelper.Dialogs.ShowWarning(Telremex.Data.VSPEditor.Resources.MSG_SELECT_TABLE_REFERENCE, Telremex.Data.VSPEditor.Resources.TITLE_MESSAGE);
+                Telremex.Data.VSPEditor90.Utilities.VisualStudioUI.MessageDialog.ShowWarning(Telremex.Data.VSPEditor.Resources.MSG_SELECT_TABLE_REFERENCE, Telremex.Data.VSPEditor.Resources.TITLE_MESSAGE);
 
                 return;
             }
