@@ -5,12 +5,10 @@ using System.Collections.Generic;
 namespace Microsoft.VisualStudio.TemplateWizard
 {
 	/// <summary>
-	/// How a template wizard is run: for a whole project, a project group or a single item.
+	/// How a template wizard is run (the add-in's item template: a single item).
 	/// </summary>
 	public enum WizardRunKind
 	{
-		AsNewProject = 1,
-		AsMultiProject = 2,
 		AsNewItem = 4
 	}
 
