@@ -91,11 +91,6 @@ namespace Microsoft.Data.ConnectionUI
 		/// </summary>
 		public static DialogResult Show(DataConnectionDialog dialog)
 		{
-			return Show(dialog, null);
-		}
-
-		public static DialogResult Show(DataConnectionDialog dialog, IWin32Window owner)
-		{
 			if (dialog == null)
 			{
 				throw new ArgumentNullException("dialog");
@@ -109,7 +104,7 @@ namespace Microsoft.Data.ConnectionUI
 			}
 			dialog.SelectedDataSource = selected;
 			dialog.SelectedDataProvider = provider;
-			return dialog.ShowDialog(owner);
+			return dialog.ShowDialog();
 		}
 
 		private void FillProviders()
