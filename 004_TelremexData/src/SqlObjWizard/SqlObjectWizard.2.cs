@@ -115,11 +115,11 @@ namespace Telremex.Data.SqlObjWizard
             {
                 // This runs on the worker thread. If the argument has another type, Result stays
                 // null.
-                if (e.Argument is ConnectionTestArguments)
+                if (e.Argument is DataSourceEntity)
                 {
-                    ConnectionTestArguments arguments = e.Argument as ConnectionTestArguments;
+                    DataSourceEntity arguments = e.Argument as DataSourceEntity;
 
-                    if (CanConnect(arguments.DataSource, arguments.DataProvider, arguments.ConnectionString))
+                    if (TestConnection(arguments.DataSource, arguments.DataProvider, arguments.ConnectionString))
                     {
                         e.Result = boundTestSucceeded;
                     }
@@ -137,7 +137,7 @@ namespace Telremex.Data.SqlObjWizard
             {
                 if (e.UserState is string)
                 {
-                    LogInformation(e.UserState as string);
+                    ShowMessage(e.UserState as string);
                 }
             }
 
@@ -148,7 +148,7 @@ namespace Telremex.Data.SqlObjWizard
             {
                 // The test is ended before the result is checked, so this happens for every
                 // outcome.
-                EndConnectionTest();
+                HideMessage();
                 if (e.Result is string)
                 {
                     if (boundTestSucceeded.Equals(e.Result))
@@ -189,7 +189,7 @@ namespace Telremex.Data.SqlObjWizard
                         BrowseButton.Enabled = ProviderBox.Enabled = DataSourceBox.Enabled = false;
                         // The selections are read here on the UI thread, because the worker thread
                         // must not touch the controls.
-                        LoadWorker.RunWorkerAsync(new ConnectionTestArguments(
+                        LoadWorker.RunWorkerAsync(new DataSourceEntity(
                             DataSourceBox.SelectedItem as Microsoft.Data.ConnectionUI.DataSource,
                             ProviderBox.SelectedItem as Microsoft.Data.ConnectionUI.DataProvider,
                             ConnectionStringBox.Text));

@@ -189,7 +189,7 @@ namespace Telremex.Data.SqlObjWizard {
                                 = DataSourceBox.Enabled = false;
                     // The current values are copied into the arguments so the worker does not read
                     // the controls from its background thread.
-                    LoadWorker.RunWorkerAsync(new ConnectionTestArguments(
+                    LoadWorker.RunWorkerAsync(new DataSourceEntity(
 
                                 DataSourceBox.SelectedItem as DataSource, ProviderBox.SelectedItem as DataProvider, ConnectionStringBox.Text));
                 }

@@ -102,7 +102,7 @@ namespace Telremex.Data.SqlObjWizard
 
             bool IWizardStep.CancelStep()
             {
-                return this.CancelWizard();
+                return this.OnNext();
             }
 
             #endregion

@@ -11,9 +11,9 @@ using Telremex.Data.VSPEditor.Controls;
 
 namespace Telremex.Data.SqlObjWizard
 {
-    // The members the steps call that no file of the wizard holds, written from their calls (the
-    // connection page's own IWizardStep part, SqlObjectWizard.WizardPage.cs, names hidden fields
-    // and stays out of the build).
+    // The members the steps call that no file of the wizard holds, written from their calls; the
+    // hidden fields SqlObjectWizard.WizardPage.cs and SqlObjectWizard.FinalizeStep.cs use are
+    // declared here under their own names, joined to the members that hold the same values.
     internal partial class SqlObjectWizard
     {
         private partial class WizardPage : IWizardStep
@@ -26,47 +26,51 @@ namespace Telremex.Data.SqlObjWizard
             private bool controlsCreated;
 
             /// <summary>
-            /// Opens a connection of the provider with the connection string; any failure is a
-            /// failed test.
+            /// Set while a connection test runs; the server and database of the last connection
+            /// that tested well.
             /// </summary>
-            /// <summary>
-            /// The database of the last connection that tested well.
-            /// </summary>
-            internal string DatabaseName = string.Empty;
+            private bool ç6363632329116323UéíQtÖ639I12363e45Ì63æ8ßWÈ62Ï634533826636312362îR6363Š63ÙÚ6393ù28Ìq63Ó63017Ç233763ž;
+            private string ô30ã58cwt96áýÃö63714p63ÿwQ63Su18Ô6394Ò46ñ3863Y363óÆnö60µ63ùÞ6363ü63ì72Ö8ñ12246300l30Ç6343 = string.Empty;
+            internal string x6320TL6363S1663æ394ø6363ø63Ì4563ÞLI63Ð8Å5636363æ636363Éã6318ÑGŠ63_21NN3047Žÿ63663ëÝÇ6328ŠËÒ563 = string.Empty;
 
-            private bool CanConnect(DataSource dataSource, DataProvider dataProvider, string connectionString)
+            internal string DatabaseName
             {
-                LoadWorker.ReportProgress(0, "Re-test connection string, please wait...");
-                if (dataProvider == null || dataProvider.TargetConnectionType == null || string.IsNullOrEmpty(connectionString))
-                {
-                    return false;
-                }
-
-                try
-                {
-                    using (DbConnection connection = (DbConnection)Activator.CreateInstance(dataProvider.TargetConnectionType))
-                    {
-                        connection.ConnectionString = connectionString;
-                        connection.Open();
-                        DatabaseName = connection.Database;
-                    }
-                    return true;
-                }
-                catch
-                {
-                    return false;
-                }
+                get { return x6320TL6363S1663æ394ø6363ø63Ì4563ÞLI63Ð8Å5636363æ636363Éã6318ÑGŠ63_21NN3047Žÿ63663ëÝÇ6328ŠËÒ563; }
             }
 
-            private void LogInformation(string message)
+            private Label Íj29Þá7w259636362436394171mïÑ5öÞTö763é6363Sã63Ü9163Ó93äxA6338È6347Ü3663636396þ2Ì63638163ê38
             {
-                dtaLblInfo.Text = message;
-                dtaLblInfo.Visible = !string.IsNullOrEmpty(message);
+                get { return dtaLblInfo; }
             }
 
-            private void EndConnectionTest()
+            private bool x63636312äÖ6328jeZô6363íù926363Vç64Å63ÖQþ29è63Ÿ63636363Ì12563åsƒ6336Šr32563ÖO56363Á415863Ä92Ø641512563
             {
-                dtaLblInfo.Visible = false;
+                get { return CanMovePrevious; }
+            }
+
+            private bool x444ð636393å91dÍ45bÐf9104TŽL636326eÊ63ÿ63å61634063ÀÜa3046ø42k91CsÄ63gq6363xÐrµßÑì2447965892924
+            {
+                get { return CanMoveNext; }
+            }
+
+            private bool wá63n41íÄAe4180ø63ud9363ÄÕtûe0J63ªg41Žt124Ä63žûÛsYj266363ê6363wéa6363œ406363ûË356343dQ063
+            {
+                get { return CanFinish; }
+            }
+
+            private bool x27p207636426ÔØ23ÇYà6340ú9è6363916344HY56363N63Ð12724æ2å638ïÀ636363ªî94î163ð63ÛmwGFäV63t63Y3363
+            {
+                get { return CanCancel; }
+            }
+
+            private Form ëë63f2663mUÜ33763ï63F63Ôð6363ËÞÍ63ÛSyG4163Ù63z63Œš63è63D63125Œ4763Ù63123Ý26Z93ëúÅÝ18wÌŒ_606331
+            {
+                get { return Wizard; }
+            }
+
+            private Panel Ë6347ÆÖF63C931636363418Qãs044ô4661236363Ð46ÿ16636363127ú663uþA96îK6345Î1Dƒ663à35ä7Xº61Ÿðx9263126
+            {
+                get { return Container; }
             }
 
             /// <summary>
@@ -91,70 +95,6 @@ namespace Telremex.Data.SqlObjWizard
                 }
                 return "DefaultConnection";
             }
-
-            #region IWizardStep Members
-
-            bool IWizardStep.CanDoPrevious
-            {
-                get { return CanMovePrevious; }
-            }
-
-            bool IWizardStep.CanDoNext
-            {
-                get { return CanMoveNext; }
-            }
-
-            bool IWizardStep.CanDoFinish
-            {
-                get { return CanFinish; }
-            }
-
-            bool IWizardStep.CanDoCancel
-            {
-                get { return CanCancel; }
-            }
-
-            Form IWizardStep.Dialog
-            {
-                get { return Wizard; }
-            }
-
-            Panel IWizardStep.Container
-            {
-                get { return Container; }
-            }
-
-            void IWizardStep.LoadData()
-            {
-                LoadDataSourceTypes();
-            }
-
-            void IWizardStep.InitializeComponent(Panel content, Form form)
-            {
-                ShowStep(content, form as SqlObjectWizard);
-            }
-
-            IWizardStep IWizardStep.PreviousStep()
-            {
-                return null;
-            }
-
-            IWizardStep IWizardStep.NextStep()
-            {
-                return GetNextStep();
-            }
-
-            bool IWizardStep.FinishStep()
-            {
-                return CanFinish;
-            }
-
-            bool IWizardStep.CancelStep()
-            {
-                return BeforeMoveToNextStep();
-            }
-
-            #endregion IWizardStep Members
         }
         private partial class ModelSourcePage : IWizardStep
         {
@@ -222,19 +162,20 @@ namespace Telremex.Data.SqlObjWizard
     internal partial class SqlObjectWizard
     {
         /// <summary>
-        /// The connection a background worker tests or reads.
+        /// The database an OLE DB connection string names: its catalog, else its data file.
         /// </summary>
-        private sealed class ConnectionTestArguments
+        private static class OleDbConnectionHelper
         {
-            internal readonly DataSource DataSource;
-            internal readonly DataProvider DataProvider;
-            internal readonly string ConnectionString;
-
-            internal ConnectionTestArguments(DataSource dataSource, DataProvider dataProvider, string connectionString)
+            internal static string GetDatabaseName(string connectionString)
             {
-                DataSource = dataSource;
-                DataProvider = dataProvider;
-                ConnectionString = connectionString;
+                DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
+                builder.ConnectionString = connectionString;
+                object database;
+                if (builder.TryGetValue("Initial Catalog", out database))
+                {
+                    return database.ToString();
+                }
+                return builder.TryGetValue("Data Source", out database) ? System.IO.Path.GetFileNameWithoutExtension(database.ToString()) : string.Empty;
             }
         }
 
@@ -251,6 +192,11 @@ namespace Telremex.Data.SqlObjWizard
             /// The connection page this step came from.
             /// </summary>
             internal IWizardStep m_parent;
+
+            private IWizardStep OwnerWizard
+            {
+                get { return m_parent; }
+            }
 
             internal System.Windows.Forms.Label lblLoadingInfo;
             internal System.Windows.Forms.TreeView tvDbObjects;
@@ -278,6 +224,13 @@ namespace Telremex.Data.SqlObjWizard
             private bool _connectionChangedByUser;
             private bool Initialized;
             private bool IsGenerating;
+            private bool x44Ùvû6394M18ó47e63ÛÆL63u6363436359Ý6363ôÝ26636331032žÜ26363Íï63cû636358422Ñ212663ÎrF63pQ6363A563;
+            private object Ý15Í633463ôç5863256358ª127æ92ØF11636341dxÄ634èuØ7Íµ636311Ÿm36393S527úVåH63ã28ùÎy21Æ6342J63h9363;
+
+            private BackgroundWorker W445Ý63636342saÅPrŒß20Äöoz63s25ô2663602163Ÿ1k63ÿƒÒåÙ63a63H741f5ñ636363Š63ô637Ä4Kýíç63Ð47
+            {
+                get { return backgroundWorker; }
+            }
 
             internal static FinalizeStep Instance
             {
@@ -306,7 +259,7 @@ namespace Telremex.Data.SqlObjWizard
                     tvDbObjects.Nodes.Clear();
                     lblLoadingInfo.Text = "Loading database objects, please wait...";
                     pnlMessage.Visible = true;
-                    backgroundWorker.RunWorkerAsync(new ConnectionTestArguments(page.CurrentDataSource, page.CurrentDataProvider, page.ConnectionStringBox.Text));
+                    backgroundWorker.RunWorkerAsync(new WizardPage.DataSourceEntity(page.CurrentDataSource, page.CurrentDataProvider, page.ConnectionStringBox.Text));
                 }
             }
 
@@ -328,15 +281,6 @@ namespace Telremex.Data.SqlObjWizard
                 return false;
             }
 
-            private bool CancelWizard()
-            {
-                if (backgroundWorker.IsBusy)
-                {
-                    backgroundWorker.CancelAsync();
-                }
-                return true;
-            }
-
             /// <summary>
             /// Reads the routines of the connection, one descriptor per provider family.
             /// </summary>
@@ -347,7 +291,7 @@ namespace Telremex.Data.SqlObjWizard
                     e.Result = GenerateDataObjects();
                     return;
                 }
-                ConnectionTestArguments arguments = (ConnectionTestArguments)e.Argument;
+                WizardPage.DataSourceEntity arguments = (WizardPage.DataSourceEntity)e.Argument;
                 using (DbConnection connection = (DbConnection)Activator.CreateInstance(arguments.DataProvider.TargetConnectionType))
                 {
                     connection.ConnectionString = arguments.ConnectionString;

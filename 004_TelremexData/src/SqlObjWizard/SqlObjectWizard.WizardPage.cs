@@ -67,8 +67,8 @@ namespace Telremex.Data.SqlObjWizard
                             // For OLE DB, and for Access through the Access provider, the database
                             // name is parsed from the connection string instead of being read from
                             // the open connection.
-                            bool useOleDbName = dataProvider == WizardDataProviders.OleDbProvider
-                                || (dataSource == WizardDataSources.AccessDataSource && dataProvider == WizardDataProviders.AccessProvider);
+                            bool useOleDbName = dataProvider == DataProvider.OleDBDataProvider
+                                || (dataSource == AdditionalDataSources.AccessDataSource && dataProvider == ExtendedDataProviders.AccessDataProvider);
                             x6320TL6363S1663æ394ø6363ø63Ì4563ÞLI63Ð8Å5636363æ636363Éã6318ÑGŠ63_21NN3047Žÿ63663ëÝÇ6328ŠËÒ563 = useOleDbName
                                 ? OleDbConnectionHelper.GetDatabaseName(connectionString)
                                 : connection.Database;
@@ -98,24 +98,24 @@ namespace Telremex.Data.SqlObjWizard
                 // The selected provider decides first. The data source is checked only when no
                 // known provider matches.
                 if (DataProvider.SqlDataProvider.Equals(selectedProvider)) {
-                    return SqlConnectionHelper.GetDisplayText(text);
+                    return GenericProvider.DescribeConnection(text, WizardResources.NotSpecified);
                 }
                 // These providers are compared only when they are not null; the SQL provider is
                 // not checked for null.
-                if (WizardDataProviders.OracleProvider != null && WizardDataProviders.OracleProvider.Equals(selectedProvider)) {
-                    return OracleConnectionHelper.GetDisplayText(text);
+                if (ExtendedDataProviders.OracleDataProvider != null && ExtendedDataProviders.OracleDataProvider.Equals(selectedProvider)) {
+                    return GenericProvider.DescribeConnection(text, WizardResources.NotSpecified);
                 }
-                if (WizardDataProviders.OleDbProvider != null && WizardDataProviders.OleDbProvider.Equals(selectedProvider)) {
-                    return OleDbConnectionHelper.GetDisplayText(text);
+                if (DataProvider.OleDBDataProvider != null && DataProvider.OleDBDataProvider.Equals(selectedProvider)) {
+                    return GenericProvider.DescribeConnection(text, WizardResources.NotSpecified);
                 }
-                if (WizardDataProviders.OdbcProvider != null && WizardDataProviders.OdbcProvider.Equals(selectedProvider)) {
-                    return OdbcConnectionHelper.GetDisplayText(text);
+                if (DataProvider.OdbcDataProvider != null && DataProvider.OdbcDataProvider.Equals(selectedProvider)) {
+                    return GenericProvider.DescribeConnection(text, WizardResources.NotSpecified);
                 }
                 if (DataSource.SqlDataSource.Equals(DataSourceBox.SelectedItem)) {
-                    return SqlConnectionHelper.GetDisplayText(text);
+                    return GenericProvider.DescribeConnection(text, WizardResources.NotSpecified);
                 }
                 // Any other combination falls back to OLE DB formatting.
-                return OleDbConnectionHelper.GetDisplayText(text);
+                return GenericProvider.DescribeConnection(text, WizardResources.NotSpecified);
             }
 
             /// <summary>
@@ -191,14 +191,14 @@ namespace Telremex.Data.SqlObjWizard
             }
 
             void IWizardStep.LoadData() {
-                LoadPageData();
+                LoadDataSourceTypes();
             }
 
             /// <summary>
             /// A form that is not a SqlObjectWizard reaches InitializePage as null.
             /// </summary>
             void IWizardStep.InitializeComponent(Panel content, Form form) {
-                InitializePage(content, form as SqlObjectWizard);
+                ShowStep(content, form as SqlObjectWizard);
             }
 
             /// <summary>
@@ -213,11 +213,11 @@ namespace Telremex.Data.SqlObjWizard
             }
 
             bool IWizardStep.FinishStep() {
-                return FinishPage();
+                return CanFinish;
             }
 
             bool IWizardStep.CancelStep() {
-                return CancelPage();
+                return BeforeMoveToNextStep();
             }
 
             #endregion IWizardStep Members
@@ -226,7 +226,7 @@ namespace Telremex.Data.SqlObjWizard
             /// <summary>
             /// DataSourceEntity class definition. Include: DataSource, DataProvider and ConnectionString.
             /// </summary>
-            private class DataSourceEntity {
+            internal class DataSourceEntity {
                 #region Class Public Fields
 
                 /// <summary>

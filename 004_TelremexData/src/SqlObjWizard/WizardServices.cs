@@ -346,6 +346,11 @@ namespace Telremex.Data.SqlObjWizard
         internal static readonly DataSource SecondDataSource = DataSource.OracleDataSource;
         internal static readonly DataSource ThirdDataSource = new DataSource("MySql", "MySQL Database",
             ExtendedDataProviders.MySqlDataProvider);
+
+        /// <summary>
+        /// An Access database file; the wizard does not offer it.
+        /// </summary>
+        internal static readonly DataSource AccessDataSource = null;
     }
 
     /// <summary>
@@ -364,6 +369,7 @@ namespace Telremex.Data.SqlObjWizard
         /// </summary>
         internal static readonly DataProvider MicrosoftDataProvider = null;
         internal static readonly DataProvider DataDirectProvider = null;
+        internal static readonly DataProvider AccessDataProvider = null;
 
         internal static readonly DataProvider MySqlDataProvider = new DataProvider("MySql.Data.MySqlClient", ".NET Framework Data Provider for MySQL",
             "Use this selection to connect to MySQL using MySQL Connector/NET.", typeof(MySql.Data.MySqlClient.MySqlConnection));
