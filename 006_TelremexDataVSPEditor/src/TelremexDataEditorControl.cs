@@ -65,22 +65,7 @@ namespace Telremex.Data.VSPEditor
 					SmallAccordionTreeView.TreeNodeExt tableNode = databaseNode.AddTreeNode(table.Name, table.Name, TreeNodeType.Table);
 					tableNode.DataItem = table;
 
-					EntityDescriptor entity = new EntityDescriptor();
-					entity.Name = table.Name;
-					entity.DataItem = table;
-
-					EntityAccordion columns = new EntityAccordion(null);
-					columns.Title = "Columns";
-					entity.Accordions.Add(columns);
-
-					if (table.Columns != null)
-					{
-						foreach (SqlobjectXml.Column column in table.Columns)
-						{
-							columns.List.Add(column);
-						}
-					}
-
+					EntityDescriptor entity = CreateEntity(table);
 					entityDiagram.Entities.Add(entity);
 					entity.X = left;
 					entity.Y = 10;
@@ -90,6 +75,50 @@ namespace Telremex.Data.VSPEditor
 
 				databaseNode.Expand();
 			}
+		}
+
+		/// <summary>
+		/// Makes the diagram box of a model item (a <see cref="SqlobjectXml.Table"/>, function,
+		/// procedure or data class); null where the item has no box.
+		/// </summary>
+		protected virtual EntityDescriptor CreateEntity(object dataItem)
+		{
+			SqlobjectXml.Table table = dataItem as SqlobjectXml.Table;
+
+			if (table == null)
+			{
+				return null;
+			}
+
+			EntityDescriptor entity = new EntityDescriptor();
+			entity.Name = table.Name;
+			entity.DataItem = table;
+
+			EntityAccordion columns = new EntityAccordion(null);
+			columns.Title = "Columns";
+			entity.Accordions.Add(columns);
+
+			if (table.Columns != null)
+			{
+				foreach (SqlobjectXml.Column column in table.Columns)
+				{
+					columns.List.Add(column);
+				}
+			}
+
+			return entity;
+		}
+
+		/// <summary>
+		/// Makes the accordion node of a data class of <c>SqlDataObjects</c> (a table, function or
+		/// procedure object).
+		/// </summary>
+		protected virtual SmallAccordionTreeView.TreeNodeExt CreateDataClassNode(SqlobjectXml.DataClass dataClass)
+		{
+			SmallAccordionTreeView.TreeNodeExt node = new SmallAccordionTreeView.TreeNodeExt(dataClass.TypeName,
+				dataClass is SqlobjectXml.ProcedureObject ? TreeNodeType.Procedure : dataClass is SqlobjectXml.FunctionObject ? TreeNodeType.ScalarFunction : TreeNodeType.Table);
+			node.DataItem = dataClass;
+			return node;
 		}
 	}
 }

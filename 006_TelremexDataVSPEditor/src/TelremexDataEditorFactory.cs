@@ -51,10 +51,18 @@ namespace Telremex.Data.VSPEditor
 				return VSConstants.VS_E_INCOMPATIBLEDOCDATA;
 			}
 
-			TelremexDataVsEditorPane pane = new TelremexDataVsEditorPane(site, pguidCmdUI);
+			TelremexDataVsEditorPane pane = new TelremexDataVsEditorPane(site, pguidCmdUI, CreateEditorControl());
 			ppunkDocView = Marshal.GetIUnknownForObject(pane);
 			ppunkDocData = Marshal.GetIUnknownForObject(pane);
 			return VSConstants.S_OK;
+		}
+
+		/// <summary>
+		/// The designer each pane shows; the builds for older Visual Studio versions show their own.
+		/// </summary>
+		protected virtual TelremexDataEditorControl CreateEditorControl()
+		{
+			return new TelremexDataEditorControl();
 		}
 	}
 }

@@ -23,11 +23,12 @@ namespace Telremex.Data.VSPEditor
 
 		/// <param name="site">The services the editor factory was given.</param>
 		/// <param name="editorFactoryId">The GUID of the editor factory creating the pane.</param>
-		public TelremexDataVsEditorPane(Microsoft.VisualStudio.OLE.Interop.IServiceProvider site, Guid editorFactoryId)
+		/// <param name="editorControl">The designer the pane shows.</param>
+		public TelremexDataVsEditorPane(Microsoft.VisualStudio.OLE.Interop.IServiceProvider site, Guid editorFactoryId, TelremexDataEditorControl editorControl)
 		{
 			this.site = site;
 			this.editorFactoryId = editorFactoryId;
-			editorControl = new TelremexDataEditorControl();
+			this.editorControl = editorControl;
 		}
 
 		/// <summary>
