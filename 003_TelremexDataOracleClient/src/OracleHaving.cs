@@ -634,7 +634,7 @@ namespace Telremex.Data.OracleClient
                     // unchanged and success is returned.
                     if (container != null)
                     {
-                        container.RegisterSql(this, this.Name);
+                        container.RegisterSql(this, this.QualifiedName);
                     }
 
                     isSuccess = true;

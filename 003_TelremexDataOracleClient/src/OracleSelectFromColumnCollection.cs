@@ -9,6 +9,7 @@ using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Columns;
 using Telremex.Data.OracleClient.Common;
 using Telremex.Data.OracleClient.Functions.Aggregate;
+using Telremex.Data.OracleClient.Functions.Analytic;
 using Telremex.Data.OracleClient.Functions.User;
 using Telremex.Data.OracleClient.Tables;
 
@@ -278,6 +279,12 @@ namespace Telremex.Data.OracleClient
             else if (component is OracleScalarUserDefinedFunctionColumn)
             {
                 column = (component as OracleScalarUserDefinedFunctionColumn).ColumnReturn.ColumnSchema;
+                item = new ContainerItem();
+                item.SqlComponent = component;
+            }
+            else if (component is OracleAnalyticFunction)
+            {
+                column = (component as OracleAnalyticFunction).ReturnComponent.ColumnSchema;
                 item = new ContainerItem();
                 item.SqlComponent = component;
             }

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Text.RegularExpressions;
 using Telremex.Data;
 using Telremex.Data.Common;
 using Telremex.Data.OracleClient.Common;
@@ -25,8 +26,35 @@ namespace Telremex.Data.OracleClient.Tests
             SqlRecorder r = SqlRecorder.Build(select);
             Assert.Equal("SELECT \"T\".\"NAME\" AS \"T_NAME#\" FROM \"ORDERS\" \"T\" INNER JOIN \"CUSTOMERS\" \"T\" "
                 + "ON \"T\".\"CUSTOMERID\" = \"T\".\"ID\" WHERE \"T\".\"AMOUNT\" > :p GROUP BY \"T\".\"NAME\" "
-                + "HAVING NAME <> :p ORDER BY \"T\".\"NAME\" DESC", r.Shape);
+                + "HAVING \"T\".\"NAME\" <> :p ORDER BY \"T\".\"NAME\" DESC", r.Shape);
             r.AssertParameters(100m, "X");
+        }
+
+        [Fact]
+        public void OrderByScalarFunctionNamesTheSelectListAlias()
+        {
+            Order o = new Order();
+            Bonus bonus = new Bonus();
+            bonus.Amount.Value = o.Amount;
+            OracleSelectFrom select = (OracleSelectFrom)OracleDataFactory.Instance.CreateSelectFrom(o);
+            select.Columns.Add(o.Id);
+            select.Order.ByUserScalarFunction(bonus, SortOrder.Descending);
+            string sql = SqlRecorder.Build(select).Sql;
+            Match alias = Regex.Match(sql, "FN_BONUS \\( \"T\\d+\"\\.\"AMOUNT\" \\) AS (\"BONUS_\\d+\")");
+            Assert.True(alias.Success, sql);
+            Assert.EndsWith(" ORDER BY " + alias.Groups[1].Value + " DESC", sql);
+        }
+
+        [Fact]
+        public void RankStandsInTheSelectListWithItsAlias()
+        {
+            Order o = new Order();
+            OracleSelectFrom select = (OracleSelectFrom)OracleDataFactory.Instance.CreateSelectFrom(o);
+            select.Columns.Add(o.Id);
+            OracleRankFunction rank = new OracleRankFunction(select.Tables, select.Columns);
+            rank.Over.Order.By(o.Amount, SortOrder.Descending);
+            Assert.Equal("SELECT \"T\".\"ID\" AS \"T_ID#\",RANK() OVER ( ORDER BY \"T\".\"AMOUNT\" DESC ) AS \"RANK.RANK#\" "
+                + "FROM \"ORDERS\" \"T\"", SqlRecorder.Build(select).Shape);
         }
 
         [Fact]

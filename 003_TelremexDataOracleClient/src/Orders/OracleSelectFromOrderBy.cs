@@ -229,7 +229,8 @@ namespace Telremex.Data.OracleClient.Orders
 				{
 					ISqlContainer container = this.GetSqlContainer();
 					this.mSqlParts.Clear();
-					this.mSqlParts.Add(this.QualifiedName);
+					// A function's return column has no table: it is sorted by the alias the select list gives it.
+					this.mSqlParts.Add(this.Table == null ? this.SqlAliasName : this.QualifiedName);
 					this.mSqlParts.Add(this.GetSortOrder());
 					if (container != null)
 					{
