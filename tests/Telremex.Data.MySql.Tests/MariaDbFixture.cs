@@ -76,6 +76,29 @@ namespace Telremex.Data.MySql.Tests
         public Dept() { DataFactories.InitTableSchema(this); }
     }
 
+    [Table("plot")]
+    public class Plot
+    {
+        [Column("code", DbType.String, PrimaryKey = true)] internal Column Code;
+        [Column("owner", DbType.String)] internal Column Owner;
+        [Relation("plot_crops", typeof(Plot), typeof(Crop), new[] { "code" }, new[] { "plot_code" }, TableStatus.ForeignTable, ProviderName.MySql)]
+        internal Table<Crop> Crops;
+
+        public Plot() { DataFactories.InitTableSchema(this); }
+    }
+
+    [Table("crop")]
+    public class Crop
+    {
+        [Column("id", DbType.Int32, PrimaryKey = true)] internal Column Id;
+        [Column("plot_code", DbType.String)] internal Column PlotCode;
+        [Column("kilos", DbType.Int32)] internal Column Kilos;
+        [Relation("plot_crops", typeof(Plot), typeof(Crop), new[] { "code" }, new[] { "plot_code" }, TableStatus.PrimaryOrUniqueTable, ProviderName.MySql)]
+        internal Table<Plot> Plot;
+
+        public Crop() { DataFactories.InitTableSchema(this); }
+    }
+
     [Table("nosuchtable")]
     public class Missing
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Telremex.Data;
 using Telremex.Data.Common;
 using Telremex.Data.MySql;
@@ -158,6 +159,31 @@ namespace Telremex.Data.MySql.Tests
                 MySqlSelectFrom sum = new MySqlSelectFrom(s, MySqlVersion.MySql5_6, db.ConnectionString);
                 sum.Columns.Sum(s.Salary);
                 Assert.Equal(1200m, Convert.ToDecimal(sum.Execute().Rows[0][0]));
+            }
+        }
+
+        [Fact]
+        public void RelationFieldsReadTheRelatedRowsBothWays()
+        {
+            using (MariaDb db = new MariaDb(
+                "CREATE TABLE plot (code VARCHAR(10) PRIMARY KEY, owner VARCHAR(40))",
+                "CREATE TABLE crop (id INT PRIMARY KEY, plot_code VARCHAR(10), kilos INT)",
+                "INSERT INTO plot VALUES ('P7','Ines'),('P8','Omar')",
+                "INSERT INTO crop VALUES (1,'P7',40),(2,'P8',55),(3,'P7',61),(4,'P7',72)"))
+            {
+                // The plot's crops: the relation's default status, the rows on the foreign side.
+                Plot plot = new Plot();
+                plot.Code.Value = "P7";
+                plot.Crops.ConnectionString = db.ConnectionString;
+                plot.Crops.Select();
+                Assert.Equal(new[] { 40, 61, 72 }, plot.Crops.Rows.Select(r => Convert.ToInt32(r.DataItem.Kilos.Value)).OrderBy(k => k));
+
+                // The crop's plot: the rows on the primary or unique side.
+                Crop crop = new Crop();
+                crop.PlotCode.Value = "P8";
+                crop.Plot.ConnectionString = db.ConnectionString;
+                crop.Plot.Select();
+                Assert.Equal("Omar", crop.Plot.Rows.Single().DataItem.Owner.Value);
             }
         }
 

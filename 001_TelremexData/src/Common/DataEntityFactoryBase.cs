@@ -513,11 +513,12 @@ namespace Telremex.Data.Common
             {
                 switch (fieldInfo.TableStatus.Value)
                 {
-                    case TableStatus.ForeignTable:
-                        // A normal table is the foreign-key side of the relation. This schema's
-                        // type must match ForeignKeyDataSchemaType exactly, because Equals is
-                        // used, so a subclass does not match. The created Table<> is typed by the
-                        // primary or unique key schema, and this schema becomes its foreign end.
+                    case TableStatus.PrimaryOrUniqueTable:
+                        // The field's rows are the primary or unique key side, so this schema is
+                        // the foreign-key side of the relation. Its type must match
+                        // ForeignKeyDataSchemaType exactly, because Equals is used, so a subclass
+                        // does not match. The created Table<> is typed by the primary or unique
+                        // key schema, and this schema becomes its foreign end.
                         if (fieldInfo.ForeignKeyDataSchemaType.Equals(dataSchema.GetType()))
                         {
                             foreignObject = dataSchema;
@@ -531,9 +532,10 @@ namespace Telremex.Data.Common
                         }
                         break;
                     default:
-                        // Any status other than NormalTable treats this schema as the primary or
-                        // unique key side. Its type must match PrimaryOrUniqueKeyDataSchemaType
-                        // exactly. The created Table<> is typed by the foreign-key schema, and
+                        // ForeignTable (the attribute's default): the field's rows are the
+                        // foreign-key side, so this schema is the primary or unique key side. Its
+                        // type must match PrimaryOrUniqueKeyDataSchemaType exactly. The created
+                        // Table<> is typed by the foreign-key schema, and
                         // this schema becomes its primary or unique end.
                         if (fieldInfo.PrimaryOrUniqueKeyDataSchemaType.Equals(dataSchema.GetType()))
                         {
