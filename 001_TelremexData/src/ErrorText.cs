@@ -14,7 +14,7 @@ namespace Telremex.Data
         internal const string ComponentNotFound = "The {0} is not in the container.";
         internal const string InvalidComponent = "A component of type {0} is not supported here.";
         internal const string InvalidComponentType = "The {0} takes only components of these types: {1}.";
-        internal const string VersionNotSupported = "The {0} is not supported by version {1}.";
+        internal const string VersionNotSupported = "The {0} requires version {1} or later.";
         internal const string InvalidCondition = "The condition is not well formed: brackets must match, and conditions must be joined by AND or OR.";
         internal const string ColumnNotFound = "The column '{0}' is not found.";
         internal const string ColumnExists = "The column has already been added.";

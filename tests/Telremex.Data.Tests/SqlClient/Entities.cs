@@ -85,6 +85,23 @@ namespace Telremex.Data.Tests.SqlClient
         public Return Total { get { return total; } }
     }
 
+    [Telremex.Data.SqlClient.Attributes.SqlScalarUserDefinedFunction("lib", "fn_LateFee")]
+    public class LateFeeFunction
+    {
+        [Parameter("OrderId", System.Data.DbType.Int32)]
+        private Parameter orderId;
+
+        [ReturnScalar("Fee", System.Data.DbType.Decimal)]
+        private Return fee;
+
+        public LateFeeFunction()
+        {
+            DataFactories.InitFunctionSchema(this);
+        }
+
+        public Parameter OrderId { get { return orderId; } }
+    }
+
     [Telremex.Data.SqlClient.Attributes.SqlTableUserDefinedFunction("dbo", "OrdersOf")]
     public class OrdersOfFunction
     {

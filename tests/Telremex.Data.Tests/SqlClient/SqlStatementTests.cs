@@ -134,6 +134,36 @@ namespace Telremex.Data.Tests.SqlClient
         }
 
         [Fact]
+        public void Select_OrderByScalarFunctionNamesItsSelectAlias()
+        {
+            SqlOrder o = new SqlOrder();
+            LateFeeFunction fee = new LateFeeFunction();
+            fee.OrderId.Value = o.OrderId;
+            SqlSelectFrom select = Select(o);
+            select.Column(o.CustomerId);
+            select.Columns.AddUserScalarFunction(fee);
+            select.Order.ByUserScalarFunction(fee, SortOrder.Descending);
+
+            Recorder r = Recorder.Build(select);
+
+            Match alias = Regex.Match(r.Sql, @"\[lib\]\.\[fn_LateFee\] \( \[T\d+\]\.\[OrderId\] \) AS (\[Fee\.\d+\]) FROM");
+            Assert.True(alias.Success, r.Sql);
+            Assert.EndsWith(" ORDER BY " + alias.Groups[1].Value + " DESC", r.Sql);
+        }
+
+        [Fact]
+        public void Select_RowNumberOnSql2000NamesTheVersionItRequires()
+        {
+            SqlOrder o = new SqlOrder();
+            SqlSelectFrom select = new SqlSelectFrom(o, SqlServerVersion.Sql2000);
+            select.Columns.RowNumber().Over.Order.By(o.OrderId, SortOrder.Ascending);
+
+            NotSupportedException error = Assert.Throws<NotSupportedException>(() => Recorder.Build(select));
+
+            Assert.Equal("The SqlRowNumberFunction requires version Sql2005 or later.", error.Message);
+        }
+
+        [Fact]
         public void Insert_ChosenColumnsAndAllColumns()
         {
             SqlCustomer c = new SqlCustomer();

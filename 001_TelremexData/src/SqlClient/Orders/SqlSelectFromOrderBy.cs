@@ -213,7 +213,7 @@ namespace Telremex.Data.SqlClient.Orders
                 base.Copy(obj);
                 if (obj is SqlSelectColumn)
                 {
-                    this.SetSqlCommand((obj as SqlSelectColumn).sqlColumnName);
+                    this.SetSqlCommand((obj as SqlSelectColumn).sqlSelectReferenceColumn);
                 }
             }
 
