@@ -527,7 +527,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 					// below Oracle11.
 					if (isVerison && version < OracleVersion.Oracle11)
 					{
-						ExceptionHelper.ThrowVersionNotSupported(this, OracleVersion.Oracle9);
+						ExceptionHelper.ThrowVersionNotSupported(this, OracleVersion.Oracle11);
 					}
 				}
 			}
