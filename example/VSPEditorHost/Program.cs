@@ -4,8 +4,8 @@
 // document data, shows the pane in a window and saves the document on close when it is dirty.
 // Start: MONO_IOMAP=all mono VSPEditorHost.exe [--vs2008] FILE.sqlobj (under a display or xvfb-run);
 // --vs2008 opens the file in the Visual Studio 2008 build of the add-in (Telremex.Data.VSPEditor90).
-// Adding a new item from the add-in's item template: VSPEditorHost.exe --add-item NAMESPACE;
-// Visual Studio runs the template's wizard through IWizard, as the host does here.
+// Adding a new item from the add-in's item template to the project in PROJECTDIR:
+// VSPEditorHost.exe --add-item NAMESPACE PROJECTDIR (see AddItem.cs).
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -24,16 +24,16 @@ namespace VSPEditorHost
 		[STAThread]
 		private static int Main(string[] args)
 		{
-			if (args.Length == 2 && args[0] == "--add-item")
+			if (args.Length == 3 && args[0] == "--add-item")
 			{
-				return AddItem(args[1]);
+				return AddItem(args[1], args[2]);
 			}
 
 			bool vs2008 = args.Length == 2 && args[0] == "--vs2008";
 
 			if (args.Length != 1 && !vs2008)
 			{
-				Console.Error.WriteLine("usage: VSPEditorHost.exe [--vs2008] FILE.sqlobj | --add-item NAMESPACE");
+				Console.Error.WriteLine("usage: VSPEditorHost.exe [--vs2008] FILE.sqlobj | --add-item NAMESPACE PROJECTDIR");
 				return 2;
 			}
 
@@ -95,24 +95,6 @@ namespace VSPEditorHost
 
 			Application.Run(window);
 			document.Close();
-			return 0;
-		}
-	}
-
-	internal static partial class Program
-	{
-		/// <summary>
-		/// What Visual Studio does with the item template's wizard when an item is added: the
-		/// template's replacements go to RunStarted, which shows the wizard; then RunFinished.
-		/// Without a solution there is no project (no automation object).
-		/// </summary>
-		private static int AddItem(string rootNamespace)
-		{
-			Microsoft.VisualStudio.TemplateWizard.IWizard wizard = new Telremex.Data.SqlObjWizard.SqlObjectWizard();
-			System.Collections.Generic.Dictionary<string, string> replacements = new System.Collections.Generic.Dictionary<string, string>();
-			replacements["$rootnamespace$"] = rootNamespace;
-			wizard.RunStarted(null, replacements, Microsoft.VisualStudio.TemplateWizard.WizardRunKind.AsNewItem, new object[0]);
-			wizard.RunFinished();
 			return 0;
 		}
 	}

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Configuration.Install;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Microsoft.Win32;
 using Xunit;
 
@@ -82,9 +84,9 @@ namespace Telremex.Data.VSPEditorSetupAction.Tests {
             }
         }
 
-        Hashtable Commit() {
+        Hashtable Commit(string targetDir = null) {
             Hashtable state = new Hashtable();
-            RegistrySetup setup = Installer(target);
+            RegistrySetup setup = Installer(targetDir ?? target);
             setup.Install(state);
             setup.Commit(state);
             return state;
@@ -107,6 +109,22 @@ namespace Telremex.Data.VSPEditorSetupAction.Tests {
             Assert.Equal(Path.Combine(target, "VisualStudio", "Telremex.Data.CodeGenerator.dll"), Value(Clsid, "CodeBase"));
             Assert.Equal(Path.Combine(target, @"VisualStudio.10.0\Templates"), Value(TemplateDir, "TemplatesDir"));
             Assert.Equal("/setup", File.ReadAllText(devenvLog).Trim());
+        }
+
+        [Fact]
+        public void Commit_FromTheBuiltLayout_InstallsItsItemTemplateAndAssemblies() {
+            // The folder the add-in's build lays out (006's csproj), given to the installer as DP_TargetDir.
+            string layout = typeof(RegistrySetupTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "SetupLayout").Value;
+            Hashtable state = Commit(layout);
+            try {
+                Assert.Equal(File.ReadAllBytes(Path.Combine(layout, "VisualStudio.10.0", "Templates", "ItemTemplates", "Telremex.Data.VSPEditor.SqlObjTemplate.CS.zip")),
+                    File.ReadAllBytes(Path.Combine(root, "vs", "ItemTemplates", "CSharp", "Telremex", "SqlObjTemplate.zip")));
+                Assert.True(File.Exists(Private("Telremex.Data.VSPEditor.SqlobjectXml.dll")));
+                Assert.True(File.Exists((string)Value(Package, "CodeBase")));
+            }
+            finally {
+                Installer(null).Uninstall(state);
+            }
         }
 
         [Fact]

@@ -133,13 +133,30 @@ namespace Telremex.Data.SqlObjWizard
         {
         }
 
+        /// <summary>
+        /// The new item's file (the template's empty model) gets the database and data classes
+        /// the wizard built.
+        /// </summary>
         public void ProjectItemFinishedGenerating(object projectItem)
         {
+            Telremex.Data.VSPEditor.SqlobjectXml.TelremexData data = new Telremex.Data.VSPEditor.SqlobjectXml.TelremexData();
+            data.InitializeDatabases();
+            data.InitializeSqlDataObjects();
+            data.InitializeDiagrams();
+            data.Databases.Add(database);
+            if (dataObjectGroup != null)
+                data.SqlDataObjects.Add(dataObjectGroup);
+            string text;
+            Telremex.Data.VSPEditor.EditorHelper.SqlObjectHelper.Serialize(data, out text);
+            System.IO.File.WriteAllText(((EnvDTE.ProjectItem)projectItem).get_FileNames(1), text);
         }
 
+        /// <summary>
+        /// A cancelled wizard adds no item.
+        /// </summary>
         public bool ShouldAddProjectItem(string filePath)
         {
-            return true;
+            return this.DialogResult == DialogResult.OK;
         }
 
         public void BeforeOpeningFile(object projectItem)

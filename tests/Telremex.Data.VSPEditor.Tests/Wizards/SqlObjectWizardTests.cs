@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Microsoft.Data.ConnectionUI;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TemplateWizard;
 using Telremex.Data.SqlObjWizard;
+using Telremex.Data.VSPEditor.SqlobjectXml;
 using Xunit;
 
 namespace Telremex.Data.VSPEditor.Tests.Wizards
@@ -77,33 +82,56 @@ namespace Telremex.Data.VSPEditor.Tests.Wizards
 		private static List<string> shellMessages;
 
 		[Fact]
-		public void FinishBuildsTheDatabaseAndDataClassesOfTheCheckedRoutines()
+		public void FinishWritesTheCheckedRoutinesAndTheirDataClassesIntoTheNewItemAndSavesTheConnection()
 		{
 			using (TestDatabase database = new TestDatabase(
 				"CREATE TABLE Customer (Id INT PRIMARY KEY, Name VARCHAR(100))",
 				"CREATE PROCEDURE GetCustomers() SELECT Id, Name FROM Customer",
-				"CREATE PROCEDURE AddCustomer(IN id INT, IN name VARCHAR(100)) INSERT INTO Customer VALUES (id, name)",
-				"CREATE PROCEDURE DropCustomers() DELETE FROM Customer"))
+				"CREATE PROCEDURE DropCustomers() DELETE FROM Customer",
+				"CREATE FUNCTION CustomerCount() RETURNS INT READS SQL DATA RETURN (SELECT COUNT(*) FROM Customer)"))
 			{
-				SqlObjectWizard wizard = null;
+				string project = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), database.Name)).FullName;
+				string item = Path.Combine(project, "DataObjects.sqlobj");
 				List<string> messages = new List<string>();
 				WizardScript.OnUiThread(delegate
 				{
-					wizard = new SqlObjectWizard();
+					SqlObjectWizard wizard = new SqlObjectWizard();
 					using (WizardScript script = new WizardScript(Script(() => wizard, database.ConnectionString, messages)))
 					{
-						((IWizard)wizard).RunStarted(null, new Dictionary<string, string> { { "$rootnamespace$", "Shop.Data" } }, WizardRunKind.AsNewItem, null);
+						// Visual Studio's order for an item template: RunStarted (the wizard, modal), the
+						// item written when allowed, ProjectItemFinishedGenerating, BeforeOpeningFile,
+						// RunFinished.
+						IWizard templateWizard = wizard;
+						object projectFile = Path.Combine(project, "Shop.csproj");
+						EnvDTE.Project dteProject = Automation.Of<EnvDTE.Project>(name => name == "get_FullName" ? projectFile : null);
+						templateWizard.RunStarted(Automation.Of<EnvDTE.DTE>(name => new object[] { dteProject }),
+							new Dictionary<string, string> { { "$rootnamespace$", "Shop.Data" } }, WizardRunKind.AsNewItem, null);
 						script.Check();
 						Assert.True(script.Done);
+						Assert.True(templateWizard.ShouldAddProjectItem(item));
+						EnvDTE.ProjectItem projectItem = Automation.Of<EnvDTE.ProjectItem>(name => item);
+						templateWizard.ProjectItemFinishedGenerating(projectItem);
+						templateWizard.BeforeOpeningFile(projectItem);
+						templateWizard.RunFinished();
 					}
 				});
 
-				Assert.Equal(DialogResult.OK, wizard.DialogResult);
-				Assert.Equal(database.Name, wizard.Database.Name);
-				Assert.Equal("MySql.Data.MySqlClient", wizard.Database.Provider);
-				Assert.Equal(new[] { "AddCustomer", "GetCustomers" }, wizard.Database.Procedures.Select(p => p.Name).OrderBy(n => n).ToArray());
-				Assert.Equal("Shop.Data", wizard.DataObjectGroup.Namespace);
-				Assert.Equal(2, wizard.DataObjectGroup.Procedures.Count);
+				TelremexData data;
+				Assert.Equal(0, EditorHelper.SqlObjectHelper.Deserialize(File.ReadAllText(item), out data));
+				XDocument appConfig = XDocument.Load(Path.Combine(project, "App.config"));
+				Directory.Delete(project, true);
+				Database model = data.Databases.Single();
+				Assert.Equal(database.Name, model.Name);
+				Assert.Equal("MySql.Data.MySqlClient", model.Provider);
+				Assert.Equal("GetCustomers", model.Procedures.Single().Name);
+				Assert.Equal("CustomerCount", model.Functions.Single().Name);
+				DataObjectGroup group = data.SqlDataObjects.Single();
+				Assert.Equal("Shop.Data", group.Namespace);
+				Assert.Equal("GetCustomers", group.Procedures.Single().TypeName);
+				Assert.Equal("CustomerCount", group.Functions.Single().TypeName);
+				XElement connection = appConfig.Root.Element("connectionStrings").Element("add");
+				Assert.Equal("ShopDb", connection.Attribute("name").Value);
+				Assert.Equal(database.ConnectionString, connection.Attribute("connectionString").Value);
 			}
 		}
 
@@ -114,18 +142,43 @@ namespace Telremex.Data.VSPEditor.Tests.Wizards
 				yield return step;
 			}
 			Assert.Empty(shellMessages);
+			Find<CheckBox>(wizard(), "ckSetDefaultConnection").Checked = true;
+			Find<TextBox>(wizard(), "tbConnectionName").Text = "ShopDb";
+			Find<CheckBox>(wizard(), "ckSaveAppConfig").Checked = true;
 
 			Click(wizard(), wizard().btnNext);
 			yield return () => Find<TreeView>(wizard(), "tvDbObjects") != null && Find<TreeView>(wizard(), "tvDbObjects").Nodes.ContainsKey("Procedures");
 			TreeView tree = Find<TreeView>(wizard(), "tvDbObjects");
-			TreeNode procedures = tree.Nodes["Procedures"];
-			Assert.Equal(3, procedures.Nodes.Count);
-			foreach (TreeNode node in procedures.Nodes)
+			foreach (TreeNode node in tree.Nodes["Procedures"].Nodes.Cast<TreeNode>().Concat(tree.Nodes["Functions"].Nodes.Cast<TreeNode>()))
 			{
-				node.Checked = node.Text.EndsWith("GetCustomers") || node.Text.EndsWith("AddCustomer");
+				node.Checked = !node.Text.EndsWith("DropCustomers");
 			}
 			Find<CheckBox>(wizard(), "cbGenDalaClasses").Checked = true;
 			Click(wizard(), wizard().btnFinish);
+		}
+
+		/// <summary>
+		/// Test fake of Visual Studio's automation objects (EnvDTE): each member answers by its name.
+		/// </summary>
+		private sealed class Automation : RealProxy
+		{
+			private readonly Func<string, object> member;
+
+			private Automation(Type type, Func<string, object> member) : base(type)
+			{
+				this.member = member;
+			}
+
+			internal static T Of<T>(Func<string, object> member)
+			{
+				return (T)new Automation(typeof(T), member).GetTransparentProxy();
+			}
+
+			public override IMessage Invoke(IMessage msg)
+			{
+				IMethodCallMessage call = (IMethodCallMessage)msg;
+				return new ReturnMessage(member(call.MethodName), null, 0, call.LogicalCallContext, call);
+			}
 		}
 
 		[Fact]
@@ -145,6 +198,7 @@ namespace Telremex.Data.VSPEditor.Tests.Wizards
 				}
 			});
 			Assert.Null(wizard.Database);
+			Assert.False(((IWizard)wizard).ShouldAddProjectItem("DataObjects.sqlobj"));
 		}
 
 		private static IEnumerable<Func<bool>> WrongConnection(Func<SqlObjectWizard> wizard, string connectionString, List<string> messages)
