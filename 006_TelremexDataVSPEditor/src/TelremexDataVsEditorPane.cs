@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
+using Telremex.Data.VSPEditor.Controls;
 using Telremex.Data.VSPEditor.SqlobjectXml;
 
 namespace Telremex.Data.VSPEditor
@@ -29,6 +30,19 @@ namespace Telremex.Data.VSPEditor
 			this.site = site;
 			this.editorFactoryId = editorFactoryId;
 			this.editorControl = editorControl;
+			editorControl.SelectedControlManager.SelectedControlChanged += SelectedControlChanged;
+		}
+
+		/// <summary>
+		/// The data item of the box or accordion node selected goes to the Properties window, as
+		/// Visual Studio's panes hand their selection to it.
+		/// </summary>
+		private void SelectedControlChanged(object sender, SelectedControlChangedArgs e)
+		{
+			object dataItem = e.Control == null ? null : e.Control.DataItem;
+			SelectionContainer selection = new SelectionContainer();
+			selection.SelectableObjects = selection.SelectedObjects = dataItem == null ? new object[0] : new[] { dataItem };
+			((ITrackSelection)GetService(typeof(STrackSelection))).OnSelectChange(selection);
 		}
 
 		/// <summary>
@@ -107,10 +121,11 @@ namespace Telremex.Data.VSPEditor
 				return VSConstants.E_FAIL;
 			}
 
-			// Reading the file set the model's properties; only changes after this count.
-			data.ClearDirty();
 			fileName = pszMkDocument;
 			editorControl.Document = data;
+			// Reading the file and showing it (the diagram shown becomes ActiveView) set the
+			// model's properties; only changes after this count.
+			data.ClearDirty();
 			return VSConstants.S_OK;
 		}
 

@@ -25,6 +25,7 @@ namespace Telremex.Data.VSPEditor.Controls
 				if (this._entityDescriptor != null)
 				{
 					this._entityDescriptor.LocationChanged -= this.Destination_Changed;
+					this._entityDescriptor.EntityLocationChanged -= this.Destination_Changed;
 					this.SetEndingSide(ConnectorSide.None);
 				}
 
@@ -35,6 +36,7 @@ namespace Telremex.Data.VSPEditor.Controls
 					this.CalculateLineLayout();
 					this.InitRegion();
 					this._entityDescriptor.LocationChanged += this.Destination_Changed;
+					this._entityDescriptor.EntityLocationChanged += this.Destination_Changed;
 				}
 			}
 		}

@@ -269,11 +269,11 @@ namespace Telremex.Data.VSPEditor.Controls
             {
                 // Collapsed, the box is just header plus footer: a 20 high header and 10 high
                 // footer give 30.
-                Height = header.Height + footer.Height;
+                UpdateHeight(header.Height + footer.Height);
             }
             else
             {
-                Height = header.Height + accordionGroup.Height + footer.Height;
+                UpdateHeight(header.Height + accordionGroup.Height + footer.Height);
             }
         }
 

@@ -90,21 +90,22 @@ namespace Telremex.Data.VSPEditor.Controls
         #endregion
 
         /// <summary>
-        /// Left edge set by a finished widening drag.
+        /// Left edge set by a finished widening drag; raises EntityLocationChanged.
         /// </summary>
         internal int WideningX
         {
             get { return X; }
-            set { X = value; }
+            set { UpdateX(value); }
         }
 
         /// <summary>
-        /// Width set by a finished widening drag; SetWidth keeps it at least minWidth.
+        /// Width set by a finished widening drag (the marker keeps it at least minWidth); raises
+        /// EntitySizeChanged.
         /// </summary>
         internal int WideningWidth
         {
             get { return Width; }
-            set { Width = value; }
+            set { UpdateWidth(value); }
         }
 
         #region Layout

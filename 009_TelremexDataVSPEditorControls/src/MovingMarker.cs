@@ -89,8 +89,17 @@ namespace Telremex.Data.VSPEditor.Controls
 							// The old area is repainted before the target moves and the new one
 							// after the marker hides, so no frame is left behind.
 							this.ControlPainter.RepaintMovement(this.ControlTarget, true, false);
-							this.ControlTarget.X = this.X;
-							this.ControlTarget.Y = this.Y;
+							// An entity is moved as by the user, raising its EntityLocationChanged.
+							if (this.ControlTarget is EntityDescriptor)
+							{
+								((EntityDescriptor)this.ControlTarget).UpdateX(this.X);
+								((EntityDescriptor)this.ControlTarget).UpdateY(this.Y);
+							}
+							else
+							{
+								this.ControlTarget.X = this.X;
+								this.ControlTarget.Y = this.Y;
+							}
 							this.Hide();
 							this.ControlPainter.RepaintMovement(this.ControlTarget, false, true);
 							// Clearing the diagram's marker ends this drag; a new marker is needed

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Windows.Forms;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
 
@@ -10,11 +11,13 @@ namespace Telremex.Data.VSPEditor.Tests
 {
 	/// <summary>
 	/// Test fake of Visual Studio's service provider: its IVsUIShell records the message boxes
-	/// asked for and answers OK.
+	/// asked for and answers OK; its track-selection service shows the selected objects in a
+	/// property grid, as the Properties window does.
 	/// </summary>
-	internal sealed class VsServices : Microsoft.VisualStudio.OLE.Interop.IServiceProvider
+	internal sealed class VsServices : Microsoft.VisualStudio.OLE.Interop.IServiceProvider, ITrackSelection
 	{
 		internal readonly List<string> Messages = new List<string>();
+		internal readonly PropertyGrid Properties = new PropertyGrid();
 
 		private readonly object uiShell;
 
@@ -27,12 +30,22 @@ namespace Telremex.Data.VSPEditor.Tests
 		{
 			ppvObject = IntPtr.Zero;
 
-			if (guidService != typeof(SVsUIShell).GUID)
+			if (guidService != typeof(SVsUIShell).GUID && guidService != typeof(STrackSelection).GUID)
 			{
 				return VSConstants.E_NOINTERFACE;
 			}
 
-			ppvObject = Marshal.GetIUnknownForObject(uiShell);
+			ppvObject = Marshal.GetIUnknownForObject(guidService == typeof(SVsUIShell).GUID ? uiShell : this);
+			return VSConstants.S_OK;
+		}
+
+		public int OnSelectChange(ISelectionContainer pSC)
+		{
+			uint count;
+			pSC.CountObjects((uint)Constants.GETOBJS_SELECTED, out count);
+			object[] selected = new object[count];
+			pSC.GetObjects((uint)Constants.GETOBJS_SELECTED, count, selected);
+			Properties.SelectedObjects = selected;
 			return VSConstants.S_OK;
 		}
 
