@@ -150,6 +150,8 @@ namespace Telremex.Data.VSPEditor
 			{
 				ShowShapes(((SqlobjectXml.ClassDiagram)diagram).Shapes, s => (object)s._tableObj ?? (object)s._functionObj ?? s._procedureObj);
 			}
+
+			entityDiagram.Invalidate();
 		}
 
 		private void ClearDiagram()
@@ -192,7 +194,8 @@ namespace Telremex.Data.VSPEditor
 		}
 
 		/// <summary>
-		/// A box removed from the diagram (its Remove menu) takes its shape out of the model's diagram.
+		/// A box removed from the diagram (its Remove menu) leaves the screen and takes its shape out
+		/// of the model's diagram.
 		/// </summary>
 		private void EntitiesChanged(object sender, Telremex.Collections.NotifyCollectionChangedEventArgs e)
 		{
@@ -200,6 +203,8 @@ namespace Telremex.Data.VSPEditor
 			{
 				return;
 			}
+
+			entityDiagram.Invalidate();
 
 			foreach (EntityDescriptor entity in e.OldItems)
 			{

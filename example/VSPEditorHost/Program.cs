@@ -1,12 +1,16 @@
 // Stand-in for Visual Studio (no part of the add-in): it does what Visual Studio does to open a
 // .sqlobj file in the add-in's editor and no more. It creates the package, gives it the services
 // it asks for, asks the editor factory for an editor on the file, loads the file into the editor's
-// document data, shows the pane in a window and saves the document on close when it is dirty.
-// Start: MONO_IOMAP=all mono VSPEditorHost.exe [--vs2008] FILE.sqlobj (under a display or xvfb-run);
-// --vs2008 opens the file in the Visual Studio 2008 build of the add-in (Telremex.Data.VSPEditor90).
+// document data, shows the pane in a window beside a property grid standing in for the Properties
+// window (the pane's selection reaches it through STrackSelection) and saves the document on close
+// when it is dirty.
+// Start: MONO_IOMAP=all mono VSPEditorHost.exe [--vs2005|--vs2008] FILE.sqlobj (under a display or
+// xvfb-run); --vs2005 and --vs2008 open the file in the Visual Studio 2005 or 2008 build of the
+// add-in (Telremex.Data.VSPEditor80, Telremex.Data.VSPEditor90).
 // Adding a new item from the add-in's item template: VSPEditorHost.exe --add-item NAMESPACE;
 // Visual Studio runs the template's wizard through IWizard, as the host does here.
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Runtime.Remoting.Messaging;
@@ -16,6 +20,7 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Telremex.Data.VSPEditor;
+using Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors;
 
 namespace VSPEditorHost
 {
@@ -29,11 +34,12 @@ namespace VSPEditorHost
 				return AddItem(args[1]);
 			}
 
+			bool vs2005 = args.Length == 2 && args[0] == "--vs2005";
 			bool vs2008 = args.Length == 2 && args[0] == "--vs2008";
 
-			if (args.Length != 1 && !vs2008)
+			if (args.Length != 1 && !vs2005 && !vs2008)
 			{
-				Console.Error.WriteLine("usage: VSPEditorHost.exe [--vs2008] FILE.sqlobj | --add-item NAMESPACE");
+				Console.Error.WriteLine("usage: VSPEditorHost.exe [--vs2005|--vs2008] FILE.sqlobj | --add-item NAMESPACE");
 				return 2;
 			}
 
@@ -41,18 +47,23 @@ namespace VSPEditorHost
 			HostServices services = new HostServices();
 			IVsEditorFactory factory;
 
-			// Visual Studio sites the package, whose Initialize registers the editor factory.
+			// Visual Studio sites the package, whose Initialize registers the editor factory and
+			// offers its services.
 			try
 			{
-				((IVsPackage)(vs2008 ? (object)new Telremex.Data.VSPEditor90.TelremexDataEditorVSPackage() : new TelremexDataEditorVSPackage())).SetSite(services);
+				Package package = vs2008 ? new Telremex.Data.VSPEditor90.TelremexDataEditorVSPackage() : vs2005 ? new Telremex.Data.VSPEditor80.TelremexDataEditorVSPackage() : (Package)new TelremexDataEditorVSPackage();
+				((IVsPackage)package).SetSite(services);
 				factory = services.EditorFactory;
+				services.EditorService = ((System.IServiceProvider)package).GetService(typeof(IEditorService));
 			}
 			catch (FileNotFoundException e)
 			{
 				// The Shell's Package base needs WPF (PresentationFramework) to be sited, which
-				// Mono lacks: create the factory as the package's Initialize does.
+				// Mono lacks: create the factory as the package's Initialize does, and the editor
+				// service the 2008 package offers.
 				Console.Error.WriteLine("The package can't be sited outside Visual Studio (" + e.Message + "); creating its editor factory.");
-				factory = vs2008 ? new Telremex.Data.VSPEditor90.TelremexDataEditorFactory() : new TelremexDataEditorFactory();
+				factory = vs2008 ? new Telremex.Data.VSPEditor90.TelremexDataEditorFactory() : vs2005 ? new Telremex.Data.VSPEditor80.TelremexDataEditorFactory() : new TelremexDataEditorFactory();
+				services.EditorService = vs2008 ? new Telremex.Data.VSPEditor90.Services.EditorService() : null;
 			}
 
 			ErrorHandler.ThrowOnFailure(factory.SetSite(services));
@@ -80,6 +91,9 @@ namespace VSPEditorHost
 			Control view = (Control)pane.Window;
 			view.Dock = DockStyle.Fill;
 			window.Controls.Add(view);
+			services.PropertiesWindow.Dock = DockStyle.Right;
+			services.PropertiesWindow.Width = 280;
+			window.Controls.Add(services.PropertiesWindow);
 			window.FormClosing += delegate
 			{
 				int dirty;
@@ -119,13 +133,23 @@ namespace VSPEditorHost
 
 	/// <summary>
 	/// The host's service provider: the message box service (IVsUIShell) and the editor
-	/// registration service (IVsRegisterEditors) the package uses.
+	/// registration service (IVsRegisterEditors) the package uses, and the track-selection service
+	/// (STrackSelection) the pane hands its selection to. The selected objects go to the Properties
+	/// window stand-in, a property grid whose site this is: it answers the model's IEditorService,
+	/// which the type editors ask for.
 	/// </summary>
-	internal sealed class HostServices : Microsoft.VisualStudio.OLE.Interop.IServiceProvider, IVsRegisterEditors
+	internal sealed class HostServices : Microsoft.VisualStudio.OLE.Interop.IServiceProvider, IVsRegisterEditors, ITrackSelection, ISite
 	{
 		private readonly object uiShell = new UIShell().GetTransparentProxy();
 
 		internal IVsEditorFactory EditorFactory;
+		internal object EditorService;
+		internal readonly PropertyGrid PropertiesWindow = new PropertyGrid();
+
+		internal HostServices()
+		{
+			PropertiesWindow.Site = this;
+		}
 
 		public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
 		{
@@ -135,7 +159,7 @@ namespace VSPEditorHost
 			{
 				ppvObject = Marshal.GetIUnknownForObject(uiShell);
 			}
-			else if (guidService == typeof(SVsRegisterEditors).GUID)
+			else if (guidService == typeof(SVsRegisterEditors).GUID || guidService == typeof(STrackSelection).GUID)
 			{
 				ppvObject = Marshal.GetIUnknownForObject(this);
 			}
@@ -159,6 +183,29 @@ namespace VSPEditorHost
 			EditorFactory = null;
 			return VSConstants.S_OK;
 		}
+
+		public int OnSelectChange(ISelectionContainer pSC)
+		{
+			uint count;
+			pSC.CountObjects((uint)Constants.GETOBJS_SELECTED, out count);
+			object[] selected = new object[count];
+			pSC.GetObjects((uint)Constants.GETOBJS_SELECTED, count, selected);
+			PropertiesWindow.SelectedObjects = selected;
+			return VSConstants.S_OK;
+		}
+
+		public object GetService(Type serviceType)
+		{
+			return serviceType == typeof(IEditorService) ? EditorService : null;
+		}
+
+		public IComponent Component { get { return null; } }
+
+		public IContainer Container { get { return null; } }
+
+		public bool DesignMode { get { return false; } }
+
+		public string Name { get; set; }
 	}
 
 	/// <summary>
