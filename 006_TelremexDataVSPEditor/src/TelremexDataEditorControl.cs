@@ -13,7 +13,7 @@ namespace Telremex.Data.VSPEditor
 	/// </summary>
 	public class TelremexDataEditorControl : Editor
 	{
-		private readonly EntityDiagram entityDiagram;
+		protected readonly EntityDiagram entityDiagram;
 		private readonly SmallAccordion databasesAccordion;
 		private readonly SmallAccordion dataClassesAccordion;
 		private SqlobjectXml.TelremexData document;

@@ -1,10 +1,13 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
 using Telremex.Data.VSPEditor;
+using Telremex.Data.VSPEditor.Controls;
+using Telremex.Data.VSPEditor90.Controls;
 using Telremex.Data.VSPEditor.SqlobjectXml;
 using Xunit;
 
@@ -22,6 +25,22 @@ namespace Telremex.Data.VSPEditor90.Tests
 			"<Databases><Database ID=\"db1\" Name=\"Shop\" ConnectionString=\"Server=x\"><Tables>" +
 			"<Table Schema=\"dbo\" Name=\"Customer\"><Columns><Column Name=\"Id\" DbType=\"Int32\" /></Columns></Table>" +
 			"</Tables></Database></Databases></TelremexData>";
+
+		// A class diagram (the active view) with the data class Client and a function object's
+		// shape, and a table diagram with Customer.
+		private const string DiagramModel =
+			"<TelremexData xmlns=\"http://www.vendor.example/2013/1/TelremexData\">" +
+			"<Databases><Database ID=\"db1\" Name=\"Shop\" ConnectionString=\"Server=x\"><Tables>" +
+			"<Table Schema=\"dbo\" Name=\"Customer\"><Columns><Column Name=\"Id\" DbType=\"Int32\" /></Columns></Table>" +
+			"</Tables></Database></Databases>" +
+			"<SqlDataObjects><DataObjectGroup Namespace=\"Shop\"><TableObject TypeName=\"Client\">" +
+			"<MapTo DatabaseID=\"db1\" Schema=\"dbo\" Name=\"Customer\" /></TableObject>" +
+			"<FunctionObject TypeName=\"Total\" /></DataObjectGroup></SqlDataObjects>" +
+			"<Diagrams ActiveView=\"Classes\">" +
+			"<ClassDiagram Name=\"Classes\"><ClassShape Namespace=\"Shop\" TypeName=\"Client\" Model=\"Table\" PointX=\"50\" PointY=\"60\" Width=\"140\" IsExpanded=\"true\" />" +
+			"<ClassShape Namespace=\"Shop\" TypeName=\"Total\" Model=\"Function\" PointX=\"250\" PointY=\"60\" Width=\"140\" IsExpanded=\"true\" /></ClassDiagram>" +
+			"<DataEntityDiagram Name=\"Tables\"><DataEntityShape DatabaseID=\"db1\" Schema=\"dbo\" Name=\"Customer\" Model=\"Table\" PointX=\"20\" PointY=\"30\" Width=\"150\" IsExpanded=\"true\" />" +
+			"</DataEntityDiagram></Diagrams></TelremexData>";
 
 		private static readonly Guid EditorFactory2008 = new Guid("E6A5FC2B-5114-48D2-B04F-4DD0B9F301B2");
 
@@ -63,6 +82,42 @@ namespace Telremex.Data.VSPEditor90.Tests
 			Assert.Equal(0, Telremex.Data.VSPEditor.EditorHelper.SqlObjectHelper.Deserialize(text, out reread));
 			Assert.Equal("Customer", reread.Databases[0].Tables[0].Name);
 			Assert.Equal("Id", reread.Databases[0].Tables[0].Columns[0].Name);
+		}
+
+		private static System.Collections.Generic.IEnumerable<T> Find<T>(Control control) where T : Control
+		{
+			return control.Controls.OfType<T>().Concat(control.Controls.Cast<Control>().SelectMany(Find<T>));
+		}
+
+		[Fact]
+		public void PaneShowsTheClassDiagramsDataClassesAndTheTablesThroughThe2008Boxes()
+		{
+			File.WriteAllText(path, DiagramModel);
+			Telremex.Data.VSPEditor90.TelremexDataEditorFactory factory = new Telremex.Data.VSPEditor90.TelremexDataEditorFactory();
+			factory.SetSite(new ShellServices());
+			IntPtr docView, docData;
+			string caption;
+			Guid commandUI;
+			int flags;
+			factory.CreateEditorInstance(VSConstants.CEF_OPENFILE, path, null, null, 0, IntPtr.Zero, out docView, out docData, out caption, out commandUI, out flags);
+			TelremexDataVsEditorPane pane = (TelremexDataVsEditorPane)Marshal.GetObjectForIUnknown(docView);
+			Marshal.Release(docView);
+			Marshal.Release(docData);
+			Assert.Equal(VSConstants.S_OK, ((IVsPersistDocData)pane).LoadDocData(path));
+			EntityDiagram diagram = Find<EntityDiagram>(pane.EditorControl).Single();
+			TelremexData model = pane.EditorControl.Document;
+
+			// The function object has no box on the class diagram; its accordion node is the 2008 build's.
+			TableObjectPanel client = Assert.IsType<TableObjectPanel>(diagram.Entities.Single());
+			Assert.Same(model.SqlDataObjects[0].Tables[0], client.DataItem);
+			Assert.Equal("Client 50,60", client.HeaderTitle + " " + client.X + "," + client.Y);
+			SmallAccordionTreeView.TreeNodeExt total = Find<SmallAccordion>(pane.EditorControl).SelectMany(a => a.TreeView.Nodes.Cast<TreeNode>()).SelectMany(n => n.Nodes.Cast<SmallAccordionTreeView.TreeNodeExt>()).Single(n => n.Text == "Total");
+			Assert.IsType<FunctionTreeNode>(total);
+
+			pane.EditorControl.ActiveEditor = "Tables";
+			TablePanel customer = Assert.IsType<TablePanel>(diagram.Entities.Single());
+			Assert.Same(model.Databases[0].Tables[0], customer.DataItem);
+			Assert.Equal("Columns", customer.Accordions.Single().Title);
 		}
 
 		[Fact]

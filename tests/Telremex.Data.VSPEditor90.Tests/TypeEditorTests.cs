@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using Telremex.Data.VSPEditor.Controls;
@@ -113,6 +114,35 @@ namespace Telremex.Data.VSPEditor90.Tests
 			Assert.Same(relation.TableObjectReference, reference);
 			Assert.Equal("Shop", reference.Namespace);
 			Assert.Equal("Customer", reference.TypeName);
+		}
+
+		[Fact]
+		public void FunctionReturnEditorOpensItsFormThroughTheServiceThePackageOffers()
+		{
+			FunctionObject function = new FunctionObject();
+			ReturnScalarFunctionObject scalar = new ReturnScalarFunctionObject();
+			scalar.PropertyName = "Total";
+			function.Return = scalar;
+			// What the package offers Visual Studio, the Properties window hands the type editor.
+			object offered = ((IServiceProvider)new TelremexDataEditorVSPackage()).GetService(typeof(IEditorService));
+
+			Timer timer = new Timer { Interval = 100 };
+			timer.Tick += delegate
+			{
+				Form form = Application.OpenForms.OfType<Telremex.Data.VSPEditor.SqlobjectXml.Controls.ReturnFuncObjectEditorForm>().FirstOrDefault();
+				if (form != null)
+				{
+					timer.Stop();
+					form.Controls.OfType<TextBox>().Single().Text = "Sum";
+					form.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+				}
+			};
+			timer.Start();
+			UITypeEditor editor = (UITypeEditor)TypeDescriptor.GetProperties(function)["Return"].GetEditor(typeof(UITypeEditor));
+			editor.EditValue(new GridContext(function, offered), new GridContext(function, offered), scalar);
+			timer.Dispose();
+
+			Assert.Equal("Sum", ((ReturnScalarFunctionObject)function.Return).PropertyName);
 		}
 	}
 }

@@ -13,6 +13,7 @@ namespace Telremex.Data.VSPEditor90.Controls
         {
             Table = table;
             HeaderTitle = table.Name;
+            DataItem = table;
         }
 
         internal Table Table { get; private set; }
@@ -28,6 +29,7 @@ namespace Telremex.Data.VSPEditor90.Controls
         {
             Function = function;
             HeaderTitle = function.Name;
+            DataItem = function;
         }
 
         internal Function Function { get; private set; }
@@ -43,6 +45,7 @@ namespace Telremex.Data.VSPEditor90.Controls
         {
             Procedure = procedure;
             HeaderTitle = procedure.Name;
+            DataItem = procedure;
         }
 
         internal Procedure Procedure { get; private set; }
@@ -58,6 +61,7 @@ namespace Telremex.Data.VSPEditor90.Controls
         {
             TableObject = tableObject;
             HeaderTitle = tableObject.TypeName;
+            DataItem = tableObject;
         }
 
         internal TableObject TableObject { get; private set; }
