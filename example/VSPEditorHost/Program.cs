@@ -47,23 +47,22 @@ namespace VSPEditorHost
 			HostServices services = new HostServices();
 			IVsEditorFactory factory;
 
-			// Visual Studio sites the package, whose Initialize registers the editor factory and
-			// offers its services.
+			// Visual Studio sites the package, whose Initialize registers the editor factory; the
+			// services the package offers are asked of it.
+			Package package = vs2008 ? new Telremex.Data.VSPEditor90.TelremexDataEditorVSPackage() : vs2005 ? new Telremex.Data.VSPEditor80.TelremexDataEditorVSPackage() : (Package)new TelremexDataEditorVSPackage();
+			services.EditorService = ((System.IServiceProvider)package).GetService(typeof(IEditorService));
+
 			try
 			{
-				Package package = vs2008 ? new Telremex.Data.VSPEditor90.TelremexDataEditorVSPackage() : vs2005 ? new Telremex.Data.VSPEditor80.TelremexDataEditorVSPackage() : (Package)new TelremexDataEditorVSPackage();
 				((IVsPackage)package).SetSite(services);
 				factory = services.EditorFactory;
-				services.EditorService = ((System.IServiceProvider)package).GetService(typeof(IEditorService));
 			}
 			catch (FileNotFoundException e)
 			{
 				// The Shell's Package base needs WPF (PresentationFramework) to be sited, which
-				// Mono lacks: create the factory as the package's Initialize does, and the editor
-				// service the 2008 package offers.
+				// Mono lacks: create the factory as the package's Initialize does.
 				Console.Error.WriteLine("The package can't be sited outside Visual Studio (" + e.Message + "); creating its editor factory.");
 				factory = vs2008 ? new Telremex.Data.VSPEditor90.TelremexDataEditorFactory() : vs2005 ? new Telremex.Data.VSPEditor80.TelremexDataEditorFactory() : new TelremexDataEditorFactory();
-				services.EditorService = vs2008 ? new Telremex.Data.VSPEditor90.Services.EditorService() : null;
 			}
 
 			ErrorHandler.ThrowOnFailure(factory.SetSite(services));
