@@ -128,6 +128,36 @@ namespace Telremex.Data.VSPEditorSetupAction.Tests {
         }
 
         [Fact]
+        public void Commit_FromTheBuiltLayout_ForVisualStudio2005And2008_NamesPackagesThatAreThere() {
+            string layout = typeof(RegistrySetupTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "SetupLayout").Value;
+            string[] versions = { "8.0", "9.0" };
+            foreach (string version in versions) {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Vs.Replace("10.0", version) + @"\Setup\VS")) {
+                    key.SetValue("EnvironmentDirectory", ide);
+                    key.SetValue("EnvironmentPath", Path.Combine(ide, "devenv.exe"));
+                    key.SetValue("ProductDir", Path.Combine(root, "vs"));
+                }
+            }
+            Hashtable state = Commit(layout);
+            try {
+                foreach (string package in new[] { @"8.0\Packages\{cfba05ea-7a17-4975-95a4-59d7d96a34cf}", @"9.0\Packages\{ec36a867-f5e5-4101-afff-38168a5ed861}" }) {
+                    string codeBase;
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(Vs.Replace("10.0", package))) {
+                        codeBase = (string)key.GetValue("CodeBase");
+                    }
+                    Assert.True(File.Exists(codeBase), codeBase);
+                    Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(codeBase), "Telremex.Data.VSPEditor.dll")));
+                }
+            }
+            finally {
+                Installer(null).Uninstall(state);
+                foreach (string version in versions) {
+                    Registry.LocalMachine.DeleteSubKeyTree(Vs.Replace("10.0", version), false);
+                }
+            }
+        }
+
+        [Fact]
         public void Uninstall_RemovesWhatCommitWrote_AndCanRunTwice() {
             Hashtable state = Commit();
 
