@@ -36,6 +36,15 @@ namespace Telremex.Data.VSPEditor.Controls
                             item = group.List.Items[value];
                             return item;
                         }
+                        // Items are keyed by their data object (a model Column), while a relation
+                        // names its key column by text: the item showing that text is the one.
+                        foreach (EntityAccordion.ListBoxItem i in group.List.Items.Values)
+                        {
+                            if (i.Text == value as string)
+                            {
+                                return i;
+                            }
+                        }
                     }
                 }
             }

@@ -120,6 +120,60 @@ namespace Telremex.Data.VSPEditor90.Tests
 			Assert.Equal("Columns", customer.Accordions.Single().Title);
 		}
 
+		// Plant's PlotId refers to Plot's PlotId; Plant's shape comes first, so Plot's box is added
+		// after the relation is built.
+		private const string GardenModel =
+			"<TelremexData xmlns=\"http://www.vendor.example/2013/1/TelremexData\">" +
+			"<Databases><Database ID=\"g\" Name=\"Garden\" ConnectionString=\"Server=x\"><Tables>" +
+			"<Table Schema=\"garden\" Name=\"Plot\"><Columns><Column Name=\"PlotId\" DbType=\"Int32\" /><Column Name=\"Area\" DbType=\"Decimal\" /></Columns></Table>" +
+			"<Table Schema=\"garden\" Name=\"Plant\"><Columns><Column Name=\"PlantId\" DbType=\"Int32\" /><Column Name=\"PlotId\" DbType=\"Int32\" /></Columns>" +
+			"<Relations><Relation Name=\"fk_plant_plot\" Schema=\"garden\" TableStatus=\"ForeignTable\"><To Schema=\"garden\" Name=\"Plot\" />" +
+			"<ColumnPair PrincipalColumn=\"PlotId\" DependantColumn=\"PlotId\" /></Relation></Relations></Table>" +
+			"</Tables></Database></Databases><Diagrams ActiveView=\"Garden\"><DataEntityDiagram Name=\"Garden\">" +
+			"<DataEntityShape DatabaseID=\"g\" Schema=\"garden\" Name=\"Plant\" Model=\"Table\" PointX=\"320\" PointY=\"140\" Width=\"170\" IsExpanded=\"true\" />" +
+			"<DataEntityShape DatabaseID=\"g\" Schema=\"garden\" Name=\"Plot\" Model=\"Table\" PointX=\"20\" PointY=\"20\" Width=\"160\" IsExpanded=\"true\" />" +
+			"</DataEntityDiagram></Diagrams></TelremexData>";
+
+		[Fact]
+		public void DiagramOfTwoRelatedTablesDrawsTheRelationToThePrincipalBox_AndItsEndFollowsThatBox()
+		{
+			File.WriteAllText(path, GardenModel);
+			Telremex.Data.VSPEditor90.TelremexDataEditorFactory factory = new Telremex.Data.VSPEditor90.TelremexDataEditorFactory();
+			factory.SetSite(new ShellServices());
+			IntPtr docView, docData;
+			string caption;
+			Guid commandUI;
+			int flags;
+			factory.CreateEditorInstance(VSConstants.CEF_OPENFILE, path, null, null, 0, IntPtr.Zero, out docView, out docData, out caption, out commandUI, out flags);
+			TelremexDataVsEditorPane pane = (TelremexDataVsEditorPane)Marshal.GetObjectForIUnknown(docView);
+			Marshal.Release(docView);
+			Marshal.Release(docData);
+			Assert.Equal(VSConstants.S_OK, ((IVsPersistDocData)pane).LoadDocData(path));
+			EntityDiagram diagram = Find<EntityDiagram>(pane.EditorControl).Single();
+			TablePanel plant = (TablePanel)diagram.Entities[0], plot = (TablePanel)diagram.Entities[1];
+			EntityAccordion.ListBoxItem key = plot.Accordions[0].List.Items[plot.Table.Columns[0]];
+			System.Reflection.FieldInfo lineEnd = typeof(RelationBase).GetField("_lineEndingPoint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			// Painted the way WM_PAINT does: the lines' visibility is brought up to date first.
+			using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(800, 600))
+			using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
+			{
+				typeof(EntityDiagram).GetMethod("OnPaint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(diagram, new object[] { new PaintEventArgs(g, new System.Drawing.Rectangle(0, 0, 800, 600)) });
+			}
+
+			RelationBase relation = plant.RelationListAssociated.Single();
+			Assert.Same(plot, relation.EntityDescriptor);
+			Assert.True(relation.Registered);
+			Assert.True(relation.Visible);
+			Assert.Equal(key.RightPlugInConnPoint, lineEnd.GetValue(relation));
+
+			plot.X = 40;
+			plot.Y = 300;
+
+			Assert.Equal(key.RightPlugInConnPoint, lineEnd.GetValue(relation));
+			Assert.True(key.RightPlugInConnPoint.Y > 300);
+		}
+
 		[Fact]
 		public void SerializingNoModelGivesAnEmptyText()
 		{

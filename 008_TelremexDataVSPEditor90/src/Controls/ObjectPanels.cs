@@ -13,6 +13,7 @@ namespace Telremex.Data.VSPEditor90.Controls
         {
             Table = table;
             HeaderTitle = table.Name;
+            Name = table.FullName;
             DataItem = table;
         }
 
