@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
@@ -152,6 +154,11 @@ namespace Telremex.Data.SqlObjWizard
                 return connectionType == null ? string.Empty : connectionType.Namespace;
             }
 
+            /// <summary>
+            /// Adds the checked routines, each with its parameters and a function with its return, read
+            /// from the wizard's connection (MySQL's "Procedure Parameters", the others' derived
+            /// parameters); packages and SQL Server Compact's items (its tables) have none to read.
+            /// </summary>
             private static void AddRoutines<T>(Telremex.Data.VSPEditor.SqlobjectXml.Database database, List<T> items, string objectType)
                 where T : Telremex.Data.VSPEditor.DbProviders.SchemaObjectItem
             {
@@ -159,12 +166,102 @@ namespace Telremex.Data.SqlObjWizard
                     database.Procedures = new Telremex.Data.VSPEditor.SqlobjectXml.ProcedureList();
                 if (database.Functions == null)
                     database.Functions = new Telremex.Data.VSPEditor.SqlobjectXml.FunctionList();
-                foreach (T item in items)
+                bool read = objectType != Telremex.Data.VSPEditor.DbProviders.SchemaObjectItem.PackageType && typeof(T) != typeof(Telremex.Data.VSPEditor.DbProviders.ViewItem);
+                bool mySql = database.Provider == typeof(MySql.Data.MySqlClient.MySqlConnection).Namespace;
+                using (DbConnection connection = !read ? null : mySql ? new MySql.Data.MySqlClient.MySqlConnection() : DbProviderFactories.GetFactory(database.Provider).CreateConnection())
                 {
-                    if (objectType == Telremex.Data.VSPEditor.DbProviders.SchemaObjectItem.FunctionType)
-                        database.Functions.Add(new Telremex.Data.VSPEditor.SqlobjectXml.Function(database, item.SchemaName, item.TableName));
+                    if (read)
+                    {
+                        connection.ConnectionString = database.ConnectionString;
+                        connection.Open();
+                    }
+                    foreach (T item in items)
+                    {
+                        Telremex.Data.VSPEditor.SqlobjectXml.Function function = null;
+                        Telremex.Data.VSPEditor.SqlobjectXml.Procedure procedure = null;
+                        if (objectType == Telremex.Data.VSPEditor.DbProviders.SchemaObjectItem.FunctionType)
+                            database.Functions.Add(function = new Telremex.Data.VSPEditor.SqlobjectXml.Function(database, item.SchemaName, item.TableName));
+                        else
+                            database.Procedures.Add(procedure = new Telremex.Data.VSPEditor.SqlobjectXml.Procedure(database, item.SchemaName, item.TableName));
+                        if (read)
+                            ImportParameters(procedure, function, mySql ? ReadMySqlParameters(connection, item) : DeriveParameters(connection, item));
+                    }
+                }
+            }
+
+            /// <summary>
+            /// As 008's loaders take them: a table return is skipped, the return value (SQL Server's
+            /// @RETURN_VALUE) is the routine's Return, every '@' is dropped from a name.
+            /// </summary>
+            internal static void ImportParameters(Telremex.Data.VSPEditor.SqlobjectXml.Procedure procedure, Telremex.Data.VSPEditor.SqlobjectXml.Function function, IEnumerable<DbParameter> parameters)
+            {
+                foreach (DbParameter parameter in parameters)
+                {
+                    if (parameter.ParameterName == Telremex.Data.VSPEditor.DbProviders.ReturnValueParameterNames.TableReturnValue)
+                        continue;
+                    if (parameter.Direction != ParameterDirection.ReturnValue)
+                        (function != null ? function.Parameters : procedure.Parameters).Add(new Telremex.Data.VSPEditor.SqlobjectXml.Parameter(parameter.ParameterName.Replace("@", ""), parameter.DbType) { Size = parameter.Size, Direction = parameter.Direction });
+                    else if (function != null)
+                        function.Return = new Telremex.Data.VSPEditor.SqlobjectXml.ReturnScalarFunction(function) { DbType = parameter.DbType, Size = parameter.Size };
                     else
-                        database.Procedures.Add(new Telremex.Data.VSPEditor.SqlobjectXml.Procedure(database, item.SchemaName, item.TableName));
+                        procedure.Return = new Telremex.Data.VSPEditor.SqlobjectXml.ProcedureReturn() { DbType = parameter.DbType };
+                }
+            }
+
+            /// <summary>
+            /// A MySQL routine's parameters: position 0 is a function's return; the type is the
+            /// provider's DataTypes entry through the library's DbType mapping.
+            /// </summary>
+            private static IEnumerable<DbParameter> ReadMySqlParameters(DbConnection connection, Telremex.Data.VSPEditor.DbProviders.SchemaObjectItem item)
+            {
+                System.Data.DataTable types = connection.GetSchema(Telremex.Data.VSPEditor.DbProviders.SchemaCollectionNames.DataTypeCollection);
+                System.Data.DataTable rows = connection.GetSchema(Telremex.Data.VSPEditor.DbProviders.SchemaCollectionNames.ParameterCollection, new string[] { null, item.SchemaName, item.TableName, item.ObjectType });
+                foreach (System.Data.DataRow row in rows.Rows)
+                {
+                    // The restrictions match with LIKE: a_b finds axb as well.
+                    if (!item.SchemaName.Equals(row["SPECIFIC_SCHEMA"]) || !item.TableName.Equals(row[Telremex.Data.VSPEditor.DbProviders.RoutineColumnNames.SpecificName]))
+                        continue;
+                    MySql.Data.MySqlClient.MySqlParameter parameter = new MySql.Data.MySqlClient.MySqlParameter();
+                    parameter.ParameterName = row["PARAMETER_NAME"].ToString();
+                    string mode = row["PARAMETER_MODE"].ToString();
+                    parameter.Direction = Convert.ToInt32(row["ORDINAL_POSITION"]) == 0 ? ParameterDirection.ReturnValue
+                        : mode == "OUT" ? ParameterDirection.Output : mode == "INOUT" ? ParameterDirection.InputOutput : ParameterDirection.Input;
+                    parameter.DbType = DbType.Object;
+                    foreach (System.Data.DataRow type in types.Rows)
+                    {
+                        if (string.Equals(type[DbMetaDataColumnNames.TypeName].ToString(), row[Telremex.Data.VSPEditor.DbProviders.RoutineColumnNames.DataType].ToString(), StringComparison.OrdinalIgnoreCase))
+                        {
+                            parameter.DbType = Telremex.Data.Common.DbTypeMapper.Instance.GetDefaultDbType(Type.GetType(type[DbMetaDataColumnNames.DataType].ToString()));
+                            break;
+                        }
+                    }
+                    object size = row[Telremex.Data.VSPEditor.DbProviders.RoutineColumnNames.CharacterMaximumLength];
+                    parameter.Size = size is DBNull ? 0 : (int)Math.Min(Convert.ToInt64(size), int.MaxValue);
+                    yield return parameter;
+                }
+            }
+
+            /// <summary>
+            /// A routine's parameters as its provider (SqlClient, OracleClient, OLE DB, ODBC) derives them.
+            /// </summary>
+            private static DbParameter[] DeriveParameters(DbConnection connection, Telremex.Data.VSPEditor.DbProviders.SchemaObjectItem item)
+            {
+                using (DbCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = item.ToString();
+                    command.CommandType = CommandType.StoredProcedure;
+                    if (command is System.Data.SqlClient.SqlCommand)
+                        System.Data.SqlClient.SqlCommandBuilder.DeriveParameters((System.Data.SqlClient.SqlCommand)command);
+                    else if (command is System.Data.OleDb.OleDbCommand)
+                        System.Data.OleDb.OleDbCommandBuilder.DeriveParameters((System.Data.OleDb.OleDbCommand)command);
+                    else if (command is System.Data.Odbc.OdbcCommand)
+                        System.Data.Odbc.OdbcCommandBuilder.DeriveParameters((System.Data.Odbc.OdbcCommand)command);
+                    else
+                        System.Data.OracleClient.OracleCommandBuilder.DeriveParameters((System.Data.OracleClient.OracleCommand)command);
+                    DbParameter[] parameters = new DbParameter[command.Parameters.Count];
+                    command.Parameters.CopyTo(parameters, 0);
+                    command.Parameters.Clear();
+                    return parameters;
                 }
             }
 

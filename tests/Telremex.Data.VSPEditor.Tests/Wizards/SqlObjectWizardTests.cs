@@ -90,36 +90,8 @@ namespace Telremex.Data.VSPEditor.Tests.Wizards
 				"CREATE PROCEDURE DropCustomers() DELETE FROM Customer",
 				"CREATE FUNCTION CustomerCount() RETURNS INT READS SQL DATA RETURN (SELECT COUNT(*) FROM Customer)"))
 			{
-				string project = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), database.Name)).FullName;
-				string item = Path.Combine(project, "DataObjects.sqlobj");
-				List<string> messages = new List<string>();
-				WizardScript.OnUiThread(delegate
-				{
-					SqlObjectWizard wizard = new SqlObjectWizard();
-					using (WizardScript script = new WizardScript(Script(() => wizard, database.ConnectionString, messages)))
-					{
-						// Visual Studio's order for an item template: RunStarted (the wizard, modal), the
-						// item written when allowed, ProjectItemFinishedGenerating, BeforeOpeningFile,
-						// RunFinished.
-						IWizard templateWizard = wizard;
-						object projectFile = Path.Combine(project, "Shop.csproj");
-						EnvDTE.Project dteProject = Automation.Of<EnvDTE.Project>(name => name == "get_FullName" ? projectFile : null);
-						templateWizard.RunStarted(Automation.Of<EnvDTE.DTE>(name => new object[] { dteProject }),
-							new Dictionary<string, string> { { "$rootnamespace$", "Shop.Data" } }, WizardRunKind.AsNewItem, null);
-						script.Check();
-						Assert.True(script.Done);
-						Assert.True(templateWizard.ShouldAddProjectItem(item));
-						EnvDTE.ProjectItem projectItem = Automation.Of<EnvDTE.ProjectItem>(name => item);
-						templateWizard.ProjectItemFinishedGenerating(projectItem);
-						templateWizard.BeforeOpeningFile(projectItem);
-						templateWizard.RunFinished();
-					}
-				});
-
-				TelremexData data;
-				Assert.Equal(0, EditorHelper.SqlObjectHelper.Deserialize(File.ReadAllText(item), out data));
-				XDocument appConfig = XDocument.Load(Path.Combine(project, "App.config"));
-				Directory.Delete(project, true);
+				XDocument appConfig;
+				TelremexData data = Finish(database, out appConfig);
 				Database model = data.Databases.Single();
 				Assert.Equal(database.Name, model.Name);
 				Assert.Equal("MySql.Data.MySqlClient", model.Provider);
@@ -133,6 +105,79 @@ namespace Telremex.Data.VSPEditor.Tests.Wizards
 				Assert.Equal("ShopDb", connection.Attribute("name").Value);
 				Assert.Equal(database.ConnectionString, connection.Attribute("connectionString").Value);
 			}
+		}
+
+		[Fact]
+		public void FinishImportsTheRoutinesWithTheirParametersAndTheFunctionsReturn()
+		{
+			using (TestDatabase database = new TestDatabase(
+				"CREATE PROCEDURE ingredients_of(IN p_supplier INT, OUT p_name VARCHAR(40)) SET p_name = 'flour'",
+				"CREATE FUNCTION stock_of(p_ingredient INT) RETURNS INT RETURN p_ingredient"))
+			{
+				XDocument appConfig;
+				TelremexData data = Finish(database, out appConfig);
+				Database model = data.Databases.Single();
+				Assert.Equal(new[] { "p_supplier Int32 Input 0", "p_name String Output 40" },
+					model.Procedures.Single().Parameters.Select(p => p.Name + " " + p.DbType + " " + p.Direction + " " + p.Size));
+				Function function = model.Functions.Single();
+				Assert.Equal("p_ingredient Int32 Input", function.Parameters.Select(p => p.Name + " " + p.DbType + " " + p.Direction).Single());
+				Assert.Equal(System.Data.DbType.Int32, Assert.IsType<ReturnScalarFunction>(function.Return).DbType);
+				DataObjectGroup group = data.SqlDataObjects.Single();
+				Assert.Equal(new[] { "p_supplier", "p_name" }, group.Procedures.Single().Parameters.Select(p => p.MapTo));
+				Assert.Equal("p_ingredient", group.Functions.Single().Parameters.Single().MapTo);
+				Assert.IsType<ReturnScalarFunctionObject>(group.Functions.Single().Return);
+			}
+		}
+
+		[Fact]
+		public void SqlServersDerivedReturnValueIsTheProceduresReturnAndItsTableReturnIsSkipped()
+		{
+			Procedure procedure = new Procedure(null, "dbo", "GetOrders");
+			WizardServices.CodeGenerator.ImportParameters(procedure, null, new[] {
+				new System.Data.SqlClient.SqlParameter("@RETURN_VALUE", System.Data.SqlDbType.Int) { Direction = System.Data.ParameterDirection.ReturnValue },
+				new System.Data.SqlClient.SqlParameter("@TABLE_RETURN_VALUE", System.Data.SqlDbType.Structured) { Direction = System.Data.ParameterDirection.ReturnValue },
+				new System.Data.SqlClient.SqlParameter("@customer", System.Data.SqlDbType.NVarChar, 40) });
+			Assert.Equal(System.Data.DbType.Int32, procedure.Return.DbType);
+			Assert.Equal("customer String 40 Input", procedure.Parameters.Select(p => p.Name + " " + p.DbType + " " + p.Size + " " + p.Direction).Single());
+		}
+
+		/// <summary>
+		/// Adds the item to a new project through the wizard (its routines checked but DropCustomers,
+		/// with data classes and the connection saved) and reads the item and App.config back.
+		/// </summary>
+		private static TelremexData Finish(TestDatabase database, out XDocument appConfig)
+		{
+			string project = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), database.Name)).FullName;
+			string item = Path.Combine(project, "DataObjects.sqlobj");
+			List<string> messages = new List<string>();
+			WizardScript.OnUiThread(delegate
+			{
+				SqlObjectWizard wizard = new SqlObjectWizard();
+				using (WizardScript script = new WizardScript(Script(() => wizard, database.ConnectionString, messages)))
+				{
+					// Visual Studio's order for an item template: RunStarted (the wizard, modal), the
+					// item written when allowed, ProjectItemFinishedGenerating, BeforeOpeningFile,
+					// RunFinished.
+					IWizard templateWizard = wizard;
+					object projectFile = Path.Combine(project, "Shop.csproj");
+					EnvDTE.Project dteProject = Automation.Of<EnvDTE.Project>(name => name == "get_FullName" ? projectFile : null);
+					templateWizard.RunStarted(Automation.Of<EnvDTE.DTE>(name => new object[] { dteProject }),
+						new Dictionary<string, string> { { "$rootnamespace$", "Shop.Data" } }, WizardRunKind.AsNewItem, null);
+					script.Check();
+					Assert.True(script.Done);
+					Assert.True(templateWizard.ShouldAddProjectItem(item));
+					EnvDTE.ProjectItem projectItem = Automation.Of<EnvDTE.ProjectItem>(name => item);
+					templateWizard.ProjectItemFinishedGenerating(projectItem);
+					templateWizard.BeforeOpeningFile(projectItem);
+					templateWizard.RunFinished();
+				}
+			});
+
+			TelremexData data;
+			Assert.Equal(0, EditorHelper.SqlObjectHelper.Deserialize(File.ReadAllText(item), out data));
+			appConfig = XDocument.Load(Path.Combine(project, "App.config"));
+			Directory.Delete(project, true);
+			return data;
 		}
 
 		private static IEnumerable<Func<bool>> Script(Func<SqlObjectWizard> wizard, string connectionString, List<string> messages)
