@@ -89,10 +89,10 @@ namespace Telremex.Data.VSPEditor90.Tests
 			return control.Controls.OfType<T>().Concat(control.Controls.Cast<Control>().SelectMany(Find<T>));
 		}
 
-		[Fact]
-		public void PaneShowsTheClassDiagramsDataClassesAndTheTablesThroughThe2008Boxes()
+		// The model written to the file and opened through the 2008 factory's pane, as Visual Studio opens it.
+		private TelremexDataVsEditorPane OpenPane(string model)
 		{
-			File.WriteAllText(path, DiagramModel);
+			File.WriteAllText(path, model);
 			Telremex.Data.VSPEditor90.TelremexDataEditorFactory factory = new Telremex.Data.VSPEditor90.TelremexDataEditorFactory();
 			factory.SetSite(new ShellServices());
 			IntPtr docView, docData;
@@ -104,6 +104,13 @@ namespace Telremex.Data.VSPEditor90.Tests
 			Marshal.Release(docView);
 			Marshal.Release(docData);
 			Assert.Equal(VSConstants.S_OK, ((IVsPersistDocData)pane).LoadDocData(path));
+			return pane;
+		}
+
+		[Fact]
+		public void PaneShowsTheClassDiagramsDataClassesAndTheTablesThroughThe2008Boxes()
+		{
+			TelremexDataVsEditorPane pane = OpenPane(DiagramModel);
 			EntityDiagram diagram = Find<EntityDiagram>(pane.EditorControl).Single();
 			TelremexData model = pane.EditorControl.Document;
 
@@ -137,18 +144,7 @@ namespace Telremex.Data.VSPEditor90.Tests
 		[Fact]
 		public void DiagramOfTwoRelatedTablesDrawsTheRelationToThePrincipalBox_AndItsEndFollowsThatBox()
 		{
-			File.WriteAllText(path, GardenModel);
-			Telremex.Data.VSPEditor90.TelremexDataEditorFactory factory = new Telremex.Data.VSPEditor90.TelremexDataEditorFactory();
-			factory.SetSite(new ShellServices());
-			IntPtr docView, docData;
-			string caption;
-			Guid commandUI;
-			int flags;
-			factory.CreateEditorInstance(VSConstants.CEF_OPENFILE, path, null, null, 0, IntPtr.Zero, out docView, out docData, out caption, out commandUI, out flags);
-			TelremexDataVsEditorPane pane = (TelremexDataVsEditorPane)Marshal.GetObjectForIUnknown(docView);
-			Marshal.Release(docView);
-			Marshal.Release(docData);
-			Assert.Equal(VSConstants.S_OK, ((IVsPersistDocData)pane).LoadDocData(path));
+			TelremexDataVsEditorPane pane = OpenPane(GardenModel);
 			EntityDiagram diagram = Find<EntityDiagram>(pane.EditorControl).Single();
 			TablePanel plant = (TablePanel)diagram.Entities[0], plot = (TablePanel)diagram.Entities[1];
 			EntityAccordion.ListBoxItem key = plot.Accordions[0].List.Items[plot.Table.Columns[0]];
