@@ -826,9 +826,12 @@ namespace Telremex.Data.Common
                     }
                     built = true;
                 }
-                // Changed is reset even if a child failed to build. A following call then returns
-                // true without retrying until the next change.
-                Changed = false;
+                // Changed is reset only when every child built, so a failed build is tried again
+                // on the next call.
+                if (built)
+                {
+                    Changed = false;
+                }
             }
             else
             {
@@ -913,6 +916,7 @@ namespace Telremex.Data.Common
                                 // Removing an operator that directly precedes a close bracket
                                 // turns "A AND )" into "A )".
                                 RemoveComponent(nodeEx.Key);
+                                logicalOperatorCount--;
                                 node = node.Next;
                             }
                             else
@@ -956,6 +960,7 @@ namespace Telremex.Data.Common
                             // Of two adjacent operators, the earlier one is dropped and only the
                             // current one is counted.
                             RemoveComponent(nodeEx.Key);
+                            logicalOperatorCount--;
                             logicalOperatorCount++;
                             node = node.Next;
                         }
