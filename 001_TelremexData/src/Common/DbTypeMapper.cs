@@ -141,7 +141,7 @@ namespace Telremex.Data.Common
 			MapTypeToDbType (typeof(ushort),           DbType.UInt16,               true);
 			MapTypeToDbType (typeof(uint),             DbType.UInt32,               true);
 			MapTypeToDbType (typeof(ulong),            DbType.UInt64,               true);
-			MapDbTypeToType (typeof(ulong),            DbType.VarNumeric,           true);
+			MapDbTypeToType (typeof(decimal),          DbType.VarNumeric,           true);
 			MapDbTypeToType (typeof(string),           DbType.Xml,                  true);
 		}
 
