@@ -338,6 +338,13 @@ namespace Telremex.Data.Common
         /// <param name="component">The ISqlComponent.</param>
         protected override void AddComponent(ISqlComponent component)
         {
+            // A unary expression checks its own children and keeps its operator beside the operand.
+            if (this is UnaryExpressionComponent)
+            {
+                base.AddComponent(component);
+                return;
+            }
+
             // Clearing first keeps at most one child, so a new value or nested expression replaces
             // the old one rather than sitting beside it.
             Clear();
@@ -439,11 +446,11 @@ namespace Telremex.Data.Common
                 // Unlike the base class, a unary expression needs an operand, so null is rejected.
                 if (value == null)
                     throw new TelremexException("value");
-                this.value = value;
                 // The old operand is removed first, which also clears value; it is set again just
-                // above, so removal must not run after the assignment.
+                // below, so removal must not run after the assignment.
                 if (sqlComponent != null)
                     RemoveComponent(sqlComponent);
+                this.value = value;
                 if (value is ISqlComponent)
                 {
                     sqlComponent = value as ISqlComponent;
@@ -470,9 +477,9 @@ namespace Telremex.Data.Common
                 // object reaches CreateOperatorComponent and throws there.
                 if (value == null)
                     throw new TelremexException("value");
-                op = value;
                 if (operatorComponent != null)
                     RemoveComponent(operatorComponent);
+                op = value;
                 if (value is ISqlComponent)
                 {
                     operatorComponent = value as ISqlComponent;
