@@ -162,9 +162,9 @@ namespace Telremex.Data.Common {
         /// time stays in place.
         /// </summary>
         protected override bool ComponentSqlBuilder() {
-            bool result = false;
+            bool result = true;
 
-            // With no parts the first loop never runs, so the result stays false and nothing is
+            // With no parts the first loop never runs, so the result stays true and empty text is
             // reported to the container.
             if (this.Changed) {
                 ISqlContainer container = this.GetSqlContainer();
@@ -208,7 +208,7 @@ namespace Telremex.Data.Common {
                     }
                 }
 
-                this.Changed = false;
+                this.Changed = !result;
             }
             else {
                 result = true;
