@@ -206,7 +206,7 @@ namespace Telremex.Data.Common
                 param.Value.SqlComponent = null;
                 Changed = true;
             }
-            return false;
+            return result != null;
         }
 
         /// <summary>
@@ -340,9 +340,12 @@ namespace Telremex.Data.Common
                     }
                 }
 
-                // Changed is reset even after a failed build, so the next call returns true
-                // without retrying until something changes again.
-                Changed = false;
+                // Changed is reset only after a successful build, so a failed build is tried
+                // again on the next call.
+                if (result)
+                {
+                    Changed = false;
+                }
             }
             else
             {
