@@ -236,7 +236,7 @@ namespace Telremex.Data.Common
 				{
 					this.returnValue = returnValue;
 				}
-				else
+				else if (null != returnValue)
 				{
 					// A second field holding a non-null Return is rejected, because a scalar
 					// function has exactly one return value.
