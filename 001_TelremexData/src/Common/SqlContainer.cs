@@ -224,9 +224,12 @@ namespace Telremex.Data.Common
                         container.RegisterParameter(this, parameters.ToArray());
                     }
                 }
-                // Changed is reset even when a child failed, so the next call returns true without
-                // rebuilding until something marks this container changed again.
-                base.Changed = false;
+                // Changed is reset only when the build succeeded, so a failed build is tried again
+                // on the next call.
+                if (status == true)
+                {
+                    base.Changed = false;
+                }
             }
             else
             {
