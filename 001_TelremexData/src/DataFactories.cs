@@ -151,8 +151,8 @@ namespace Telremex.Data
 
         /// <summary>
         /// Prefers an assembly already loaded in the current AppDomain, matched by exact,
-        /// case-sensitive simple name. Otherwise it loads by name, and Assembly.Load throws when
-        /// the assembly cannot be found rather than returning null.
+        /// case-sensitive simple name. Otherwise it loads by name, and an assembly that cannot be
+        /// found yields a null type.
         /// </summary>
         internal static Type GetTypeInAssembly(string assemblyName, string typeName)
         {
@@ -174,7 +174,14 @@ namespace Telremex.Data
 
             if (factoryAssembly == null)
             {
-                factoryAssembly = Assembly.Load(assemblyName);
+                try
+                {
+                    factoryAssembly = Assembly.Load(assemblyName);
+                }
+                catch (FileNotFoundException)
+                {
+                    factoryAssembly = null;
+                }
             }
 
             if (factoryAssembly != null)
