@@ -200,6 +200,11 @@ namespace Telremex.Data
 
 				// Pages are rebuilt only when the size actually changes.
 				MakePages();
+
+				if (pageKey >= Count)
+				{
+					pageKey = Count - 1;
+				}
 			}
 		}
 
