@@ -71,7 +71,7 @@ namespace Telremex.Data {
         #endregion
 
         public override bool CanResetValue(object component) {
-            return IsReadOnly;
+            return !IsReadOnly;
         }
 
         /// <summary>
