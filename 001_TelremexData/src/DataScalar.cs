@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace Telremex.Data
 {
@@ -12,13 +13,13 @@ namespace Telremex.Data
         #region Fields
 
         /// <summary>
-        /// Marked NonSerialized, so after binary deserialization this field is null and the
-        /// constructor does not run; Parameters, ParameterCol and Add would then throw.
+        /// Marked NonSerialized, so its contents are not kept across binary serialization; the
+        /// constructor does not run on deserialization, so an empty collection is created then.
         /// </summary>
         [NonSerialized]
         private ParameterItems _parameters;
         /// <summary>
-        /// Same as the parameters field: not serialized and left null after deserialization.
+        /// Same as the parameters field: not serialized and recreated empty after deserialization.
         /// </summary>
         [NonSerialized]
         private ReturnItems _returns;
@@ -301,6 +302,12 @@ namespace Telremex.Data
         {
             this._parameters = new ParameterItems(new ParameterCollection());
             this._returns = new ReturnItems(new ReturnCollection());
+        }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            this.InitInstance();
         }
 
         #endregion
