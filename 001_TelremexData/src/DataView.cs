@@ -296,9 +296,9 @@ namespace Telremex.Data
 
             if (SchemaColumns.ContainsKey(dataSchema))
             {
-                // Here the instance type comes from T, not from dataSchema's runtime type as in
+                // Here the instance type comes from dataSchema's runtime type, as in
                 // FillDataSchemaObject.
-                Type type = typeof(T);
+                Type type = dataSchema.GetType();
 
                 Telremex.Data.Common.DataFactory factory = GetDataFactory();
 
@@ -679,7 +679,8 @@ namespace Telremex.Data
         {
             get
             {
-                return true;
+                // GetList returns a flat list of rows, not a list of lists.
+                return false;
             }
         }
 
