@@ -217,7 +217,7 @@ namespace Telremex.Data.OleDb.Columns
 		[EditorBrowsableAttribute(EditorBrowsableState.Never)]
 		public override bool Remove(Column column)
 		{
-			return RemoveComponent(components[column].Value.SqlComponent);
+			return components.Contains(column) && RemoveComponent(components[column].Value.SqlComponent);
 		}
 
 		/// <summary>
@@ -435,9 +435,10 @@ namespace Telremex.Data.OleDb.Columns
 					}
 				}
 				#endregion
-				// Reset whatever the build result, so the next call returns true without
+				// Reset only after a successful build, so the next call returns true without
 				// rebuilding until something marks the collection changed again.
-				Changed = false;
+				if (result == true)
+					Changed = false;
 			}
 			else
 			{
