@@ -61,7 +61,7 @@ namespace Telremex.Data.OleDb.Columns
                 {
                     // Only the name is registered, with no parameters, since the star column has
                     // none.
-                    container.RegisterSql(this, this.SqlName);
+                    container.RegisterSql(this, "*");
                 }
 
                 ret = true;
