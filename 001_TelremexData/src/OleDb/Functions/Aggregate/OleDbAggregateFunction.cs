@@ -111,6 +111,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                     // keeps its existing component when the tables change.
                     if (param is Column)
                     {
+                        calllee = null;
                         CreateParameterComponents();
                     }
                 }
@@ -517,9 +518,12 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                     }
                 }
 
-                // Changed is cleared whether or not the build succeeded. A later call therefore
-                // returns true without rebuilding until something changes again.
-                Changed = false;
+                // Changed is cleared only when the build succeeded, so a failed build is tried
+                // again on the next call.
+                if (isBuilt)
+                {
+                    Changed = false;
+                }
             }
             else
             {
