@@ -427,7 +427,7 @@ namespace Telremex.Data.OleDb
             if (this.func_para is Column)
             {
                 var col = this.func_para as Column;
-                compara = new OleDbAggregateFunction.ParameterColumnComponent(col, tables[col.DataSchema], this);
+                compara = new OleDbAggregateFunction.ParameterColumnComponent(col, (null != tables ? tables[col.DataSchema] : null), this);
                 return;
             }
             // Any non-Column argument becomes a literal value typed from its CLR type. A null
