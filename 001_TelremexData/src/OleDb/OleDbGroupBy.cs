@@ -215,7 +215,7 @@ namespace Telremex.Data.OleDb
 					ret = ( (ISqlComponent) columns ).SqlBuilder();
 
 					// 构造Having SQL代码
-					if (ret)
+					if (ret && having != null)
 						ret = ( (ISqlComponent) having ).SqlBuilder();
 
 					// 创建完整SQL代码
@@ -244,13 +244,14 @@ namespace Telremex.Data.OleDb
 				if (ret && container != null)
 				{
 					// Registration happens only when both builds succeed; on failure Changed is
-					// still cleared, so the stale text stays registered until another change.
+					// kept, so the next build tries again.
 					container.RegisterSql(this, sqlText.ToString());
 					container.RegisterParameter(this, sqlParameters.ToArray());
 				}
 
 				// 标识SQL代码已经创建
-				Changed = false;
+				if (ret)
+					Changed = false;
 			}
 			else
 			{
@@ -309,8 +310,8 @@ namespace Telremex.Data.OleDb
 		{
 			bool ret = false;
 
-			// Throws if the columns were removed, since columns is then null.
-			if ( ( (IColumnCollection) columns ).Count > 0 )
+			// Reports no data if the columns were removed, since columns is then null.
+			if ( columns != null && ( (IColumnCollection) columns ).Count > 0 )
 				ret = true;
 
 			return ret;
