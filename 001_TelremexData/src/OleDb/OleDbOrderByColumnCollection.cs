@@ -125,8 +125,12 @@ namespace Telremex.Data.OleDb
 		/// </returns>
 		public override bool Remove(Column column)
 		{
-			// The indexer is read before the null check in RemoveComponent, so a column that is
-			// not in the collection does not reach the false return path.
+			// A column that is not in the collection is reported as not removed before the
+			// indexer is read.
+			if (!this.components.Contains(column))
+			{
+				return false;
+			}
 			return this.RemoveComponent(this.components[column].Value.SqlComponent);
 		}
 
