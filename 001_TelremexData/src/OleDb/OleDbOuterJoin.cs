@@ -392,7 +392,7 @@ namespace Telremex.Data.OleDb
 					// Build sql text.
 					output = this._component.SqlBuilder();
 					// The on condition is built only after the table builds; if either fails,
-					// nothing is registered, yet the changed flag is still reset below.
+					// nothing is registered and the changed flag stays set.
 					if(output)
 						output = ((ISqlComponent)this._innerOn).SqlBuilder();
 
@@ -426,7 +426,8 @@ namespace Telremex.Data.OleDb
 				}
 
 				// Reset the changed flag.
-				this.Changed = false;
+				if(output)
+					this.Changed = false;
 			}
 			else
 			{
