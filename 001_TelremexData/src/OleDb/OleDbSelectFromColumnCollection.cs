@@ -236,6 +236,10 @@ namespace Telremex.Data.OleDb
         {
             // Removal goes through the component, so the entry, its reference key and its site are
             // all cleared together.
+            if (!this.selectColumns.Contains(column))
+            {
+                return false;
+            }
             return this.RemoveComponent(this.selectColumns[column].Value.SqlComponent);
         }
 
@@ -275,6 +279,8 @@ namespace Telremex.Data.OleDb
                             this.AddRange(item.Value.DataSource.Columns.Schema);
                         }
                     }
+                    // Tables added later still get all their columns.
+                    this.isAllColumns = true;
                 }
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)
