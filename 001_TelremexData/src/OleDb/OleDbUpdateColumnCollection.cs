@@ -225,9 +225,9 @@ namespace Telremex.Data.OleDb
                     }
                 }
 
-                // Cleared even when a component failed, so a failed build is not retried until
-                // something changes again.
-                this.Changed = false;
+                // Cleared only when every component built, so a failed build is retried on the
+                // next call.
+                this.Changed = !rtnValue;
             }
             else
             {
