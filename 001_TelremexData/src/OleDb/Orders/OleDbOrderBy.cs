@@ -54,7 +54,7 @@ namespace Telremex.Data.OleDb.Orders
         {
             // True only when at least one sort column is held. When it is false, the builder
             // registers an empty clause with no ORDER BY keyword at all.
-            get { return ((IColumnCollection)this.m_ColOrderByColumns).Count > 0; }
+            get { return this.m_ColOrderByColumns != null && ((IColumnCollection)this.m_ColOrderByColumns).Count > 0; }
         }
 
         #endregion
@@ -319,9 +319,12 @@ namespace Telremex.Data.OleDb.Orders
                     sqlContainer.RegisterParameter(this, this.m_Parameters.ToArray());
                 }
 
-                // Changed is reset even when the build failed. A later call then returns true
-                // without rebuilding unless something marks the object changed again.
-                this.Changed = false;
+                // Changed is reset only when the build succeeded, so a failed build is tried
+                // again on the next call.
+                if (bResult)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
@@ -658,7 +661,7 @@ namespace Telremex.Data.OleDb.Orders
             {
                 // The column is looked up first, and then removal goes through the component. That
                 // way the site is detached and Changed is set the same way as in RemoveComponent.
-                return this.RemoveComponent(this.m_ColItems[(object)column].Value.SqlComponent);
+                return this.m_ColItems.Contains(column) && this.RemoveComponent(this.m_ColItems[(object)column].Value.SqlComponent);
             }
 
             /// <summary>
@@ -906,8 +909,11 @@ namespace Telremex.Data.OleDb.Orders
                         }
                     }
 
-                    // Reset even after a failure, as in the outer builder.
-                    this.Changed = false;
+                    // Reset only after a successful build, as in the outer builder.
+                    if (bResult)
+                    {
+                        this.Changed = false;
+                    }
                 }
                 else
                 {
