@@ -450,8 +450,8 @@ namespace Telremex.Data.OleDb.Relations
                 this.parameters.Clear();
 
                 // Both a table and a condition are required; if either is missing nothing is
-                // registered, yet Changed is still cleared below, so the join yields no text until
-                // something marks it changed again.
+                // registered and Changed stays set below, so later builds keep reporting failure
+                // until one succeeds.
                 if (this.table != null && this.join_on != null)
                 {
                     ret = this.table.SqlBuilder();
@@ -484,7 +484,10 @@ namespace Telremex.Data.OleDb.Relations
                     }
                 }
 
-                this.Changed = false;
+                if (ret)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
