@@ -23,6 +23,7 @@ namespace Telremex.Data.OleDb.Tables {
 			private CommandData currentData = null;
 			internal NotifyDictionary<object, TableBuilderData> keyValues = null;
 			private Dictionary<ISqlComponent, CommandData> valueKeys = null;
+			private List<ISqlComponent> joinOrder = null;
 			private SqlTextBuilder builder = null;
 			private ParameterCollection parameters = null;
 
@@ -60,7 +61,10 @@ namespace Telremex.Data.OleDb.Tables {
 					values[i].Component.Site = null;
 				}
 				valueKeys.Clear();
+				joinOrder.Clear();
 				keyValues.Clear();
+				siteContainer = null;
+				currentDataSchema = null;
 				Changed = true;
 			}
 			public bool Contains(object index) {
@@ -107,7 +111,7 @@ namespace Telremex.Data.OleDb.Tables {
 					}
 					result = siteContainer.SqlBuilder();
 					if (result) {
-						foreach (ISqlComponent component in valueKeys.Keys) {
+						foreach (ISqlComponent component in joinOrder) {
 							result = component.SqlBuilder();
 							if (!result) {
 								break;
@@ -116,11 +120,12 @@ namespace Telremex.Data.OleDb.Tables {
 					}
 					if (result) {
 						// Each join nests what came before: with first text "T" and joins "J1",
-						// "J2", the result is "((TJ1)J2)". Join order follows valueKeys
-						// enumeration.
+						// "J2", the result is "((TJ1)J2)". Join order follows the order in
+						// which the joins were added.
 						builder.Add(currentData.SqlText);
 						parameters.AddRange(currentData.Parameters);
-						foreach (KeyValuePair<ISqlComponent, CommandData> item in valueKeys) {
+						foreach (ISqlComponent key in joinOrder) {
+							KeyValuePair<ISqlComponent, CommandData> item = new KeyValuePair<ISqlComponent, CommandData>(key, valueKeys[key]);
 							if (!String.IsNullOrEmpty(item.Value.SqlText)) {
 								builder.Insert(0, "(");
 								builder.Add(item.Value.SqlText);
@@ -135,7 +140,9 @@ namespace Telremex.Data.OleDb.Tables {
 							container.RegisterParameter(this, parameters.ToArray());
 						}
 					}
-					Changed = false;
+					if (result) {
+						Changed = false;
+					}
 				} else {
 					result = true;
 				}
@@ -215,6 +222,7 @@ namespace Telremex.Data.OleDb.Tables {
 						keyValues.Add(iJoin.TableComponent.DataSchema, builderData);
 					}
 					valueKeys.Add(iJoin, new CommandData());
+					joinOrder.Add(iJoin);
 					component.Site = CreateSqlSite(component);
 					Changed = true;
 				} else {
@@ -252,6 +260,7 @@ namespace Telremex.Data.OleDb.Tables {
 					if (valueKeys.ContainsKey(component)) {
 						result = valueKeys.Remove(component);
 						if (result) {
+							joinOrder.Remove(component);
 							IJoin iJoin = component as IJoin;
 							keyValues.Remove(iJoin.TableComponent.DataSchema);
 						}
@@ -305,7 +314,6 @@ namespace Telremex.Data.OleDb.Tables {
 							TableBuilderData builderData = null;
 							if (keyValues.ContainsKey(arg.OldValue)) {
 								builderData = keyValues[arg.OldValue];
-								builderData.Component.Site = null;
 								keyValues.Remove(arg.OldValue);
 							}
 							if (arg.NewValue != null) {
@@ -316,6 +324,7 @@ namespace Telremex.Data.OleDb.Tables {
 								builderData.Table = ((IJoin)component).TableComponent as OleDbSelectTable;
 								keyValues.Add(arg.NewValue, builderData);
 							}
+							Changed = true;
 							return;
 						}
 						// Other property changes of a join are reported as this tree's own change.
@@ -333,7 +342,7 @@ namespace Telremex.Data.OleDb.Tables {
 				if (siteContainer != null) {
 					components.Add(siteContainer);
 				}
-				foreach (ISqlComponent component in valueKeys.Keys) {
+				foreach (ISqlComponent component in joinOrder) {
 					components.Add(component);
 				}
 				return new SqlComponentCollection(components.ToArray());
@@ -397,6 +406,7 @@ namespace Telremex.Data.OleDb.Tables {
 			private void InitInstance() {
 				keyValues = new NotifyDictionary<object, TableBuilderData>();
 				valueKeys = new Dictionary<ISqlComponent, CommandData>();
+				joinOrder = new List<ISqlComponent>();
 				builder = new SqlTextBuilder();
 				parameters = new ParameterCollection();
 			}
