@@ -42,22 +42,15 @@ namespace Telremex.Data.OleDb.Tables {
 		}
 
 		internal event NotifyCollectionChangedEventHandler CollectionChanged {
-			// A handler is stored and also attached to every existing tree; AddComponent attaches
-			// it to trees added afterwards.
+			// A handler is stored, and the handler list's change callback attaches it to every
+			// existing tree; AddComponent attaches it to trees added afterwards.
 			add {
 				notifyChanged.Add(value);
-				foreach (TableTree key in trees.Keys) {
-					key.CollectionChanged += value;
-				}
 			}
 			remove {
-				// Detach from the trees only when the handler was registered, so an unknown
-				// handler leaves the trees untouched.
-				if (notifyChanged.Remove(value)) {
-					foreach (TableTree key in trees.Keys) {
-						key.CollectionChanged -= value;
-					}
-				}
+				// The handler list's change callback detaches it from the trees only when the
+				// handler was registered, so an unknown handler leaves the trees untouched.
+				notifyChanged.Remove(value);
 			}
 		}
 
@@ -278,8 +271,8 @@ namespace Telremex.Data.OleDb.Tables {
 		/// Two passes: every tree first rebuilds and registers its SQL through RegisterSql and
 		/// RegisterParameter, then the cached texts are joined with commas in tree order and
 		/// parameters appended in the same order. For tree texts "A" and "(B JOIN C)" the result is
-		/// "A,(B JOIN C)". If a tree fails, nothing is registered with the parent, but Changed is
-		/// still reset.
+		/// "A,(B JOIN C)". If a tree fails, nothing is registered with the parent and Changed stays
+		/// set, so the next call builds again.
 		/// </summary>
 		protected override bool ComponentSqlBuilder() {
 			bool result = true;
@@ -312,7 +305,9 @@ namespace Telremex.Data.OleDb.Tables {
 						sqlContainer.RegisterParameter(this, parameters.ToArray());
 					}
 				}
-				Changed = false;
+				if (result) {
+					Changed = false;
+				}
 			} else {
 				result = true;
 			}
@@ -424,7 +419,7 @@ namespace Telremex.Data.OleDb.Tables {
 					}
 				}
 			} else if (e.Action == NotifyCollectionChangedAction.Remove) {
-				foreach (NotifyCollectionChangedEventHandler item in e.NewItems) {
+				foreach (NotifyCollectionChangedEventHandler item in e.OldItems) {
 					foreach (KeyValuePair<TableTree, CommandData> tree in trees) {
 						tree.Key.CollectionChanged -= item;
 					}
