@@ -137,8 +137,8 @@ namespace Telremex.Data.SqlClient.Columns
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override bool Remove(Column column)
         {
-            // The indexer on the column is read without checking that the column is present.
-            return RemoveComponent(componentList[column].Value.SqlComponent);
+            // The indexer on the column is read only once the column is known to be present.
+            return componentList.Contains(column) && RemoveComponent(componentList[column].Value.SqlComponent);
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -316,8 +316,8 @@ namespace Telremex.Data.SqlClient.Columns
 
         /// <summary>
         /// Rebuilds only when Changed is set; otherwise the cached SQL and parameters stand and
-        /// true is returned. Changed is cleared even when a component fails to build, so a failed
-        /// build is not retried until something changes again.
+        /// true is returned. Changed is cleared only when every component built, so a failed
+        /// build is retried on the next call.
         /// </summary>
         protected override bool ComponentSqlBuilder()
         {
@@ -374,7 +374,7 @@ namespace Telremex.Data.SqlClient.Columns
                     }
                 }
 
-                Changed = false;
+                Changed = !success;
             }
             else
             {
