@@ -211,8 +211,7 @@ namespace Telremex.Data.SqlClient.Common
         {
             // Order matters. SetDefaultMap overwrites earlier entries, so a later call with
             // setAsDefault true replaces the default for the same SqlDbType. For example, the
-            // UInt16, UInt32 and UInt64 calls run last and become the defaults for SmallInt, Int
-            // and BigInt.
+            // cloned SqlDbType registrations run after the DbType registrations.
             RegisterDefaultsByDbMapper();
             RegisterDefaultsBySqlMapper();
             RegisterDefaultsByTypeMapper();
@@ -313,11 +312,11 @@ namespace Telremex.Data.SqlClient.Common
             RegisterDefaults(DbType.Byte, SqlDbType.TinyInt, true);
             RegisterDefaults(DbType.Boolean, SqlDbType.Bit, true);
             RegisterDefaults(DbType.Currency, SqlDbType.Money, true);
-            // Date is registered first with setAsDefault true, and the DateTime and Time calls
-            // below pass false. The default for SqlDbType.DateTime therefore stays the Date map,
-            // while DateTime and Time still gain a DateTime entry.
-            RegisterDefaults(DbType.Date, SqlDbType.DateTime, true);
-            RegisterDefaults(DbType.DateTime, SqlDbType.DateTime, false);
+            // DateTime is registered with setAsDefault true, and the Date and Time calls pass
+            // false. The default for SqlDbType.DateTime is therefore the DateTime map, while Date
+            // and Time still gain a DateTime entry.
+            RegisterDefaults(DbType.Date, SqlDbType.DateTime, false);
+            RegisterDefaults(DbType.DateTime, SqlDbType.DateTime, true);
             RegisterDefaults(DbType.Decimal, SqlDbType.Decimal, true);
             RegisterDefaults(DbType.Double, SqlDbType.Float, true);
             RegisterDefaults(DbType.Guid, SqlDbType.UniqueIdentifier, true);
@@ -358,11 +357,11 @@ namespace Telremex.Data.SqlClient.Common
         /// </summary>
         private static void RegisterDefaultsByTypeMapper()
         {
-            // These run after the DbType registrations and replace the Int16, Int32 and Int64 maps
-            // as the defaults for SmallInt, Int and BigInt.
-            RegisterDefaults(DbType.UInt16, SqlDbType.SmallInt, true);
-            RegisterDefaults(DbType.UInt32, SqlDbType.Int, true);
-            RegisterDefaults(DbType.UInt64, SqlDbType.BigInt, true);
+            // These run after the DbType registrations and map unsigned types to wider SQL types
+            // without replacing the signed defaults for Int, BigInt and Decimal.
+            RegisterDefaults(DbType.UInt16, SqlDbType.Int, false);
+            RegisterDefaults(DbType.UInt32, SqlDbType.BigInt, false);
+            RegisterDefaults(DbType.UInt64, SqlDbType.Decimal, false);
         }
 
         #endregion RegisterDefaults
