@@ -88,13 +88,13 @@ namespace Telremex.Data.SqlClient.Common{
                     // A null value is sent as DBNull.Value, because SqlParameter does not treat
                     // null as a database NULL.
                     sqlParameter.Value      = this.Parameter.Value==null ? DBNull.Value : this.Parameter.Value;
-                    // Output parameters need a size; when none was given, value types use their
-                    // marshalled size and strings use int.MaxValue.
+                    // Output parameters need a size; when none was given, value types with a fixed
+                    // layout use their marshalled size and strings use int.MaxValue.
                     if(sqlParameter.Direction == System.Data.ParameterDirection.Output && sqlParameter.Size<1){
                         Type defaultType = SqlDbTypeMapper.Instance.GetDefaultType(sqlParameter.SqlDbType);
 
                         // For example, a default type of Int32 gives a Size of 4.
-                        if(defaultType.IsValueType){
+                        if(defaultType.IsValueType && !defaultType.IsAutoLayout){
                             sqlParameter.Size = System.Runtime.InteropServices.Marshal.SizeOf(defaultType);
                         }
                         else if(defaultType == typeof(System.String)){
@@ -103,9 +103,10 @@ namespace Telremex.Data.SqlClient.Common{
                     }
 
                     if(container != null){
-                        // Output parameters are written with OUT; other directions outside Input
+                        // Output and InputOutput parameters are written with OUT; other directions outside Input
                         // register no SQL text but still register the SqlParameter.
-                        if(this.Parameter.ParameterDirection == System.Data.ParameterDirection.Output){
+                        if(this.Parameter.ParameterDirection == System.Data.ParameterDirection.Output
+                            || this.Parameter.ParameterDirection == System.Data.ParameterDirection.InputOutput){
                             container.RegisterSql(this,string.Format("{0} {1}",sqlName,"OUT"));
                         }
                         else if(this.Parameter.ParameterDirection == System.Data.ParameterDirection.Input){
