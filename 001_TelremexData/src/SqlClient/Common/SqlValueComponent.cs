@@ -157,13 +157,13 @@ namespace Telremex.Data.SqlClient.Common
 					}
 				}
 
-				// Output parameters need a size; a value type gets its marshalled byte size, e.g.
-				// 4 when the mapped type is Int32, and a string gets int.MaxValue.
+				// Output parameters need a size; a value type without auto layout gets its marshalled
+				// byte size, e.g. 4 when the mapped type is Int32, and a string gets int.MaxValue.
 				if (sqlParameter.Direction == ParameterDirection.Output && sqlParameter.Size < 1)
 				{
 					Type type = SqlDbTypeMapper.Instance.GetDefaultType(sqlParameter.SqlDbType);
 					
-					if (type.IsValueType)
+					if (type.IsValueType && !type.IsAutoLayout)
 						sqlParameter.Size = System.Runtime.InteropServices.Marshal.SizeOf(type);
 					else if (type == typeof(string))
 						sqlParameter.Size = int.MaxValue;
