@@ -93,6 +93,12 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                     // rebuilt when the tables change; a constant argument is left alone.
                     if (param is Column)
                     {
+                        if ((sqlParameterComponent != null) && (tables != null))
+                        {
+                            ISqlComponent oldComponent = sqlParameterComponent;
+                            sqlParameterComponent = null;
+                            oldComponent.Site = null;
+                        }
                         CreateParameterComponents();
                     }
                 }
@@ -377,9 +383,9 @@ namespace Telremex.Data.SqlClient.Functions.Aggregate
                         sqlContainer.RegisterParameter(this, sqlParameterCollection.ToArray());
                     }
                 }
-                // Changed is cleared even when a child build fails, so the next call returns true
-                // without rebuilding.
-                Changed = false;
+                // Changed is cleared only when every child built, so a failed build is retried on
+                // the next call.
+                Changed = !flag;
             }
             else
             {
