@@ -13,12 +13,14 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
         {
             // The version check runs only when a non-null site differs from the current one;
             // clearing the site or setting the same site again skips it.
-            if (site != null && this.GetSqlSite() != site)
+            ISqlSite previousSite = this.GetSqlSite();
+
+            base.SetSqlSite(site);
+
+            if (site != null && previousSite != site)
             {
                 EnsureSqlServer2005VersionAsMinimum();
             }
-
-            base.SetSqlSite(site);
         }
 
         private void EnsureSqlServer2005VersionAsMinimum()
