@@ -29,14 +29,15 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
         {
             // The version check runs only when a non-null site differs from the current one, so
             // re-attaching to the same site never re-checks and detaching never throws.
-            if (site != null && this.GetSqlSite() != site)
-            {
-                // The check runs before the base call, so it reads the previous site rather than
-                // the one being attached.
-                this.CheckSqlServerVersion();
-            }
+            bool siteChanged = site != null && this.GetSqlSite() != site;
 
             base.SetSqlSite(site);
+
+            if (siteChanged)
+            {
+                // The check runs after the base call, so it reads the site being attached.
+                this.CheckSqlServerVersion();
+            }
         }
 
         /// <summary>
