@@ -8,12 +8,13 @@ namespace Telremex.Data.SqlClient.Functions.Ranking{
         public SqlRankFunction(SqlSelectTableCollection tables,ISqlContainer container):base("RANK",tables,container){
         }
         protected override void SetSqlSite(ISqlSite site){
-            // The version is checked only when the site actually changes, before the base stores
+            // The version is checked only when the site actually changes, after the base stores
             // it.
-            if(site != null && GetSqlSite() != site){
+            bool changed = site != null && GetSqlSite() != site;
+            base.SetSqlSite(site);
+            if(changed){
                 this.CheckSqlServerVersionLegal2000();
             }
-            base.SetSqlSite(site);
         }
         private void CheckSqlServerVersionLegal2000(){
             ISqlSite site = GetSqlSite();
@@ -47,11 +48,12 @@ namespace Telremex.Data.SqlClient.Functions.Ranking{
         public SqlRowNumberFunction(SqlSelectTableCollection tables,ISqlContainer container):base("ROW_NUMBER",tables,container){
         }
         protected override void SetSqlSite(ISqlSite site){
-            // Checked only when the site changes, before the base stores it.
-            if(site != null && GetSqlSite() != site){
+            // Checked only when the site changes, after the base stores it.
+            bool changed = site != null && GetSqlSite() != site;
+            base.SetSqlSite(site);
+            if(changed){
                 this.CheckSqlServerVersionLegal2000();
             }
-            base.SetSqlSite(site);
         }
         private void CheckSqlServerVersionLegal2000(){
             ISqlSite site = GetSqlSite();
