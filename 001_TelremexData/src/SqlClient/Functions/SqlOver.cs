@@ -336,23 +336,22 @@ namespace Telremex.Data.SqlClient.Functions
                     // keeping whatever SQL it registered before.
                     if (this.PartitionByBuildStatus)
                     {
-                        // The partition child is cast without a null check; this relies on
-                        // PartitionByBuildStatus only being true while the child exists, since
-                        // IsBuildOver may be true because of the ordering part alone.
-                        flags = ((ISqlComponent)this.partitionBy).SqlBuilder();
+                        // The partition child may be absent, since IsBuildOver may be true
+                        // because of the ordering part alone.
+                        flags = this.partitionBy == null || ((ISqlComponent)this.partitionBy).SqlBuilder();
                     }
                     else
                     {
                         flags = true;
                     }
 
-                    // The ordering part is only built after a successful partition build; after a
-                    // failed partition build the else branch sets flags back to true.
+                    // The ordering part is only built after a successful partition build; a
+                    // failed partition build leaves flags false.
                     if (this.OrderByBuildStatus && flags != false)
                     {
-                        flags = ((ISqlComponent)this.orderBy).SqlBuilder();
+                        flags = this.orderBy == null || ((ISqlComponent)this.orderBy).SqlBuilder();
                     }
-                    else
+                    else if (flags != false)
                     {
                         flags = true;
                     }
@@ -386,9 +385,9 @@ namespace Telremex.Data.SqlClient.Functions
                     container.RegisterParameter(this, this.overParameters.ToArray());
                 }
 
-                // Changed is reset even when flags is false, so a failed build is not retried
-                // until something marks the object changed again.
-                Changed = false;
+                // Changed is reset only when flags is true, so a failed build is retried on the
+                // next call.
+                Changed = !flags;
             }
             else
             {
