@@ -68,14 +68,33 @@ namespace Telremex.Data.SqlClient.Functions
             [EditorBrowsable(EditorBrowsableState.Never)]
             public override void Clear()
             {
-                // Clears the entries without touching Changed or the components' sites.
+                // Clears the entries and marks the collection as changed; components' sites are not touched.
                 _expressions.Clear();
+                Changed = true;
             }
 
             [EditorBrowsable(EditorBrowsableState.Never)]
             public override bool Remove(object expr)
             {
-                return _expressions.Remove(expr);
+                ISqlComponent component = null;
+                foreach (KeyValuePair<object, ContainerItem> kv in _expressions)
+                {
+                    if (object.Equals(kv.Key, expr))
+                    {
+                        component = kv.Value.SqlComponent;
+                        break;
+                    }
+                }
+                bool retVal = _expressions.Remove(expr);
+                if (retVal)
+                {
+                    if (component != null && component.Site != null)
+                    {
+                        component.Site = null;
+                    }
+                    Changed = true;
+                }
+                return retVal;
             }
 
             [EditorBrowsable(EditorBrowsableState.Never)]
@@ -190,7 +209,7 @@ namespace Telremex.Data.SqlClient.Functions
 
             protected override bool ComponentSqlBuilder()
             {
-                bool retVal = false;
+                bool retVal = true;
                 if (Changed)
                 {
                     ISqlContainer container = GetSqlContainer();
@@ -230,8 +249,8 @@ namespace Telremex.Data.SqlClient.Functions
                             container.RegisterSql(this, _exprBuilder.ToString());
                             container.RegisterParameter(this, _parameters.ToArray());
                         }
+                        Changed = false;
                     }
-                    Changed = false;
                 }
                 else
                 {
