@@ -400,9 +400,9 @@ namespace Telremex.Data.SqlClient.Functions.User
                         container.RegisterParameter(this, m_DataParameter.ToArray());
                     }
                 }
-                // Reset even when a child build failed, so a failed build is not retried until
-                // something changes again.
-                Changed = false;
+                // Reset only after a successful build, so a failed build is retried on the next
+                // call.
+                Changed = !result;
             }
             else
             {
