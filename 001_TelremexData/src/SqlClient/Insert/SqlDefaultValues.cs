@@ -27,7 +27,7 @@ namespace Telremex.Data.SqlClient.Insert
         {
             if (GetSqlSite() != site) {
                 if (site != null) {
-                    CheckProviderVersion();
+                    CheckProviderVersion(site);
                 }
                 base.SetSqlSite(site);
             }
@@ -65,7 +65,11 @@ namespace Telremex.Data.SqlClient.Insert
         /// </summary>
         private void CheckProviderVersion()
         {
-            ISqlSite site = GetSqlSite();
+            CheckProviderVersion(GetSqlSite());
+        }
+
+        private void CheckProviderVersion(ISqlSite site)
+        {
             if (site != null && site.Mapper != null && site.Mapper.ProviderVersion != null) {
                 bool isKnown = false;
                 // This initial value is never compared, because isKnown is still false unless the
