@@ -316,9 +316,9 @@ namespace Telremex.Data.SqlClient.Orders
                     }
                 }
 
-                // Cleared even when the build failed, so later calls return true without
-                // rebuilding until another change sets Changed.
-                Changed = false;
+                // Cleared only when the build succeeded, so a failed build is retried on the next
+                // call.
+                Changed = !result;
             } else {   
                 result = true;
             }
@@ -400,7 +400,7 @@ namespace Telremex.Data.SqlClient.Orders
             {
                 // Removal goes through the column's component, so clearing the site and setting
                 // Changed happen in RemoveComponent.
-                return RemoveComponent(m_List[column].Value.SqlComponent);
+                return m_List.Contains(column) && RemoveComponent(m_List[column].Value.SqlComponent);
             }
 
             [EditorBrowsable(EditorBrowsableState.Never)]
@@ -602,9 +602,9 @@ namespace Telremex.Data.SqlClient.Orders
                         }
                     }
 
-                    // Cleared even after a failed child build, so nothing is retried until another
-                    // change.
-                    Changed = false;
+                    // Cleared only when every child built, so a failed build is retried on the next
+                    // call.
+                    Changed = !result;
                 } else {   
                     result = true;
                 }
