@@ -177,7 +177,7 @@ namespace Telremex.Data.SqlClient.Relations
 						// The old child and value are captured before the fields are overwritten,
 						// so the event reports both sides.
 						argv.OldChildComponent = mTableComponent;
-						argv.OldValue = mTable.DataSchema;
+						argv.OldValue = (mTable == null ? null : mTable.DataSchema);
 					}
 					mTableComponent = component;
 					component.Site = this.CreateSqlSite(component);
@@ -207,7 +207,7 @@ namespace Telremex.Data.SqlClient.Relations
 					if (mTableComponent != null)
 					{
 						argv.OldChildComponent = mTableComponent;
-						argv.OldValue = mTable.DataSchema;
+						argv.OldValue = (mTable == null ? null : mTable.DataSchema);
 					}
 					mTableComponent = component;
 					component.Site = this.CreateSqlSite(component);
@@ -249,9 +249,9 @@ namespace Telremex.Data.SqlClient.Relations
 					SqlComponentChangedEventArgs argv = new SqlComponentChangedEventArgs(this);
 					argv.PropertyName = "DataSchema";
 					argv.OldChildComponent = mTableComponent;
-					// The old value is read before mTable is cleared. mTable must be non-null when
-					// the table component is removed.
-					argv.OldValue = mTable.DataSchema;
+					// The old value is read before mTable is cleared. mTable may be null for a
+					// function without a mapper.
+					argv.OldValue = (mTable == null ? null : mTable.DataSchema);
 
 					mTableComponent = null;
 					mTable = null;
@@ -370,9 +370,9 @@ namespace Telremex.Data.SqlClient.Relations
 						}
 					}
 				}
-				// Cleared even when building failed, so a failed build is not retried until
-				// another change marks the join dirty.
-				this.Changed = false;
+				// Cleared only when building succeeded, so a failed build is retried on the next
+				// call.
+				this.Changed = !result;
 			}
 			else
 			{
@@ -401,7 +401,7 @@ namespace Telremex.Data.SqlClient.Relations
 
 		private void Init()
 		{
-			if (!mOnComponent.IsActive)
+			if (mOnComponent != null && !mOnComponent.IsActive)
 			{
 				ExceptionHelper.ThrowInvalidCondition();
 			}
