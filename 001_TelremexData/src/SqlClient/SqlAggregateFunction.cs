@@ -130,9 +130,9 @@ namespace Telremex.Data.SqlClient
                         container.RegisterParameter(this, this.parameters.ToArray());
                     }
                 }
-                // Cleared even when a child build failed, so a later call returns true without
-                // rebuilding unless something marks the function changed again.
-                this.Changed = false;
+                // Cleared only when every child built, so a failed build is retried on the next
+                // call.
+                this.Changed = !result;
             }
             else
             {
@@ -418,7 +418,7 @@ namespace Telremex.Data.SqlClient
                 Column column = this.parameter as Column;
                 // The table is looked up by the column's DataSchema in the tables passed to the
                 // constructor; with the object-only constructor tables is never set.
-                this.parameterComponent = new ParameterColumnComponent(column, this.tables[column.DataSchema], this);
+                this.parameterComponent = new ParameterColumnComponent(column, this.tables != null ? this.tables[column.DataSchema] : null, this);
             }
             else
             {
