@@ -657,9 +657,9 @@ namespace Telremex.Data.SqlClient
                     }
                 }
 
-                // Changed is cleared even when the build failed. A following call then reports
-                // success with the partial text until something changes again.
-                this.Changed = false;
+                // Changed is cleared only when the build succeeded, so a failed build is retried
+                // on the next call.
+                this.Changed = !result;
             }
             else
             {
@@ -710,7 +710,7 @@ namespace Telremex.Data.SqlClient
                     }
                 }
 
-                this.Changed = false;
+                this.Changed = !result;
             }
             else
             {
