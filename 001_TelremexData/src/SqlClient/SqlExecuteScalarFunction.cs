@@ -401,10 +401,9 @@ namespace Telremex.Data.SqlClient
                     }
                 }
 
-                // Changed is reset even when SqlBuilder fails, so a later call returns true with
-                // whatever text and parameters are left, which may be empty after the Clear calls
-                // above.
-                Changed = false;
+                // Changed is reset only when SqlBuilder succeeds, so a failed build is redone on
+                // the next call.
+                Changed = !result;
             }
             else
             {
@@ -437,7 +436,7 @@ namespace Telremex.Data.SqlClient
                     commandParameters.AddRange(commandData.Parameters.ToArray());
                 }
 
-                Changed = false;
+                Changed = !result;
             }
             else
             {
