@@ -141,6 +141,7 @@ namespace Telremex.Data.SqlClient
 							}
 							finally
 							{
+								cmd.Parameters.Clear();
 								conn.Close();
 							}
 						}
