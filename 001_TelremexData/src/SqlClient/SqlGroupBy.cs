@@ -255,9 +255,9 @@ namespace Telremex.Data.SqlClient
                     // empty.
                     success = ((ISqlComponent)this.columns).SqlBuilder();
 
-                    if (success)
+                    if (success && this.having != null)
                     {
-                        // This assumes the Having is present; RemoveComponent can set it to null
+                        // The Having is built only when present; RemoveComponent can set it to null
                         // while columns remain.
                         success = ((ISqlComponent)this.having).SqlBuilder();
                     }
@@ -286,9 +286,12 @@ namespace Telremex.Data.SqlClient
                     container.RegisterParameter(this, this.sqlParamsBuilder.ToArray());
                 }
 
-                // Changed is reset even after a failure, so the next call returns true without
-                // retrying until a change occurs.
-                this.Changed = false;
+                // Changed is reset only after success, so a failed build is retried on the next
+                // call.
+                if (success)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
@@ -356,8 +359,8 @@ namespace Telremex.Data.SqlClient
         {
             bool valid = false;
 
-            // Only the column count decides validity; a Having with no columns is never emitted.
-            if (((IColumnCollection)this.columns).Count > 0)
+            // A missing or empty column collection is invalid; a Having with no columns is never emitted.
+            if (this.columns != null && ((IColumnCollection)this.columns).Count > 0)
             {
                 valid = true;
             }
