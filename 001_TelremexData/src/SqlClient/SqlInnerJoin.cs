@@ -58,6 +58,8 @@ namespace Telremex.Data.SqlClient {
                 arg.NewChildComponent = tableComponent;
                 arg.NewValue = table.DataSchema;
                 SetChanged(true, arg);
+            } else if (component is SqlSelectTable) {
+                // The table that is already held was added again, so nothing changes.
             } else if (component is SqlJoinOn) {
                 onComponent = component as SqlJoinOn;
                 ((ISqlComponent)onComponent).Site = CreateSqlSite(onComponent);
@@ -153,8 +155,8 @@ namespace Telremex.Data.SqlClient {
 
         /// <summary>
         /// Without changes the last output stands and true is returned. After a rebuild, Changed is
-        /// cleared even when a part is missing or fails, so nothing is registered until the next
-        /// change.
+        /// cleared only when the build succeeded, so a missing or failing part is retried on the
+        /// next call.
         /// </summary>
         protected override bool ComponentSqlBuilder() {
             bool retValue = false;
@@ -184,7 +186,7 @@ namespace Telremex.Data.SqlClient {
                         }
                     }
                 }
-                Changed = false;
+                Changed = !retValue;
             } else {
                 retValue = true;
             }
