@@ -89,6 +89,10 @@ namespace Telremex.Data.SqlClient
 
         public override bool Remove(Column column)
         {
+            if (!this.items.Contains(column))
+            {
+                return false;
+            }
             return this.RemoveComponent(this.items[column].Value.SqlComponent);
         }
 
@@ -153,8 +157,8 @@ namespace Telremex.Data.SqlClient
                         sqlContainer.RegisterParameter(this, this.parameters.ToArray());
                     }
                 }
-                // Cleared whether or not the build succeeded.
-                this.Changed = false;
+                // Cleared only when the build succeeded.
+                this.Changed = !flag;
             }
             else
             {
