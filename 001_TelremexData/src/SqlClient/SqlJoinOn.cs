@@ -639,9 +639,13 @@ namespace Telremex.Data.SqlClient
         /// </summary>
         private void TablesChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Only Reset notifications are handled. Add, Remove, Replace and Move leave the
-            // conditions untouched.
+            // A Reset carries no old items, so every condition is dropped. Remove and Replace
+            // prune conditions of the old tables. Add and Move leave the conditions untouched.
             if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                this.Clear();
+            }
+            else if ((e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace) && e.OldItems != null)
             {
                 List<Column> columns = new List<Column>();
                 List<ISqlComponent> removeList = new List<ISqlComponent>();
