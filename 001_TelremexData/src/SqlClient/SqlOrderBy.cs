@@ -112,8 +112,8 @@ namespace Telremex.Data.SqlClient
             bool changed = false;
 
             if (component == this.columns) {
-                // After removal the columns field is null, so HasColumns and the Columns property
-                // must not be used until a collection is added again.
+                // After removal the columns field is null, so the Columns property returns null
+                // until a collection is added again.
                 this.columns = null;
                 changed = true;
             }
@@ -201,9 +201,9 @@ namespace Telremex.Data.SqlClient
                         this.sqlParameters.ToArray());
                 }
 
-                // Changed is reset even when the build failed, so a failed build is not retried
-                // until another change is made.
-                Changed = false;
+                // Changed is reset only when the build succeeded, so a failed build is retried on
+                // the next call.
+                Changed = !builded;
             } else {
                 builded = true;
             }
@@ -262,7 +262,7 @@ namespace Telremex.Data.SqlClient
         {
             bool b = false;
 
-            if (((IColumnCollection)columns).Count > 0) {
+            if (columns != null && ((IColumnCollection)columns).Count > 0) {
                 b = true;
             }
 
