@@ -101,7 +101,7 @@ namespace Telremex.Data.SqlClient {
                         }
                     }
                 }
-                Changed = false;
+                Changed = !parseOk;
             } else {
                 parseOk = true;
             }
@@ -138,7 +138,7 @@ namespace Telremex.Data.SqlClient {
                 // Replacing the ON condition marks a rebuild without raising a change event,
                 // unlike the table component.
                 Changed = true;
-            } else {
+            } else if(!(component is SqlSelectTable)) {
                 // Only SqlSelectTable and SqlJoinOn are accepted as children.
                 throw GetDataFactory().CreateSqlObjectException(Resources.NotSqlComponent, null);
             }
