@@ -755,7 +755,8 @@ namespace Telremex.Data.SqlClient
                     }
                 }
 
-                Changed = false;
+                if (result)
+                    Changed = false;
             }
             else
             {
@@ -801,7 +802,8 @@ namespace Telremex.Data.SqlClient
                     }
                 }
 
-                Changed = false;
+                if (result)
+                    Changed = false;
             }
             else
             {
