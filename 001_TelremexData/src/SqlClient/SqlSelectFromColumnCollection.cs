@@ -160,9 +160,9 @@ namespace Telremex.Data.SqlClient
 
         public override bool Remove(Column column)
         {
-            // The indexer on the collection is used to reach the item; an unknown column is not
-            // caught here, so it fails at that lookup rather than returning false.
-            return RemoveComponent(((MultiKeyedCollection<Column, KeyValuePair<Column, ContainerItem>>) selectColumns)[column].Value.SqlComponent);
+            // The indexer on the collection is used to reach the item; an unknown column returns
+            // false before that lookup.
+            return selectColumns.Contains(column) && RemoveComponent(((MultiKeyedCollection<Column, KeyValuePair<Column, ContainerItem>>) selectColumns)[column].Value.SqlComponent);
         }
 
         public override IEnumerator GetEnumerator()
@@ -439,9 +439,12 @@ namespace Telremex.Data.SqlClient
                     }
                 }
 
-                // Changed is reset even when a component failed, so the next call returns true
-                // without building again until something else changes.
-                Changed = false;
+                // Changed is reset only when every component built, so a failed build is tried
+                // again on the next call.
+                if (retVal)
+                {
+                    Changed = false;
+                }
             }
             else
             {
@@ -618,6 +621,8 @@ namespace Telremex.Data.SqlClient
                             AddRange(item.Value.SelectTable.Columns.Schema);
                         }
                     }
+
+                    containsAll = true;
                 }
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)
