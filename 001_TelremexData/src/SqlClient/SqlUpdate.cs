@@ -205,6 +205,10 @@ namespace Telremex.Data.SqlClient
         {
             // Values are copied into the schema object's columns before the build, so the
             // parameters produced for this run carry the record's values.
+            if (((IColumnCollection)this.Columns).Count < 1)
+            {
+                this.Columns.All();
+            }
             this.CopyValues(data);
             return this.Execute();
         }
@@ -470,9 +474,9 @@ namespace Telremex.Data.SqlClient
                         container.RegisterParameter(this, this.parameters.ToArray());
                     }
                 }
-                // Cleared even when the build failed, so a failed build is not retried until
-                // something changes again; Execute then throws "Invalid Sql." only once.
-                this.Changed = false;
+                // Cleared only when the build succeeded, so a failed build is retried on the next
+                // call; Execute then throws "Invalid Sql." each time.
+                this.Changed = !result;
             }
             else
             {
@@ -511,7 +515,7 @@ namespace Telremex.Data.SqlClient
                         }
                     }
                 }
-                this.Changed = false;
+                this.Changed = !result;
             }
             else
             {
