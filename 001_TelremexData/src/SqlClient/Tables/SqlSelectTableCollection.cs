@@ -127,7 +127,7 @@ namespace Telremex.Data.SqlClient.Tables
 			bool removed = false;
 			// Reading the indexer goes through the alias-aware GetValue, so an alias works here
 			// too.
-			SqlSelectTableCollection.TableDataSet dataSet = this.dataSchemaCollection[dataSchema];
+			SqlSelectTableCollection.TableDataSet dataSet = this.dataSchemaCollection.ContainsKey(dataSchema) ? this.dataSchemaCollection[dataSchema] : null;
 			if (dataSet != null)
 			{
 				removed = this.RemoveComponent(dataSet.sqlComponent);
@@ -538,7 +538,7 @@ namespace Telremex.Data.SqlClient.Tables
 						if (this.dataSchemaCollection.ContainsKey(arg.OldValue))
 						{
 							dataSet = this.dataSchemaCollection[arg.OldValue];
-							dataSet.sqlComponent.Site = null;
+							dataSet.sqlComponent.Site = this.CreateSqlSite(dataSet.sqlComponent);
 							this.dataSchemaCollection.Remove(arg.OldValue);
 						}
 						// A null new schema leaves the join with no entry in the map while it
@@ -553,6 +553,7 @@ namespace Telremex.Data.SqlClient.Tables
 							dataSet.tableComponent = (component as IJoin).TableComponent as SqlSelectTable;
 							this.dataSchemaCollection.Add(arg.NewValue, dataSet);
 						}
+						this.Changed = true;
 					}
 					else
 					{
@@ -619,9 +620,9 @@ namespace Telremex.Data.SqlClient.Tables
 						container.RegisterParameter(this, this.sqlParameters.ToArray());
 					}
 				}
-				// Changed is cleared even when building fails, so the next call returns true
-				// without retrying until something changes again.
-				this.Changed = false;
+				// Changed is cleared only when building succeeded, so a failed build is retried on
+				// the next call.
+				this.Changed = !built;
 			}
 			else
 			{
@@ -710,7 +711,7 @@ namespace Telremex.Data.SqlClient.Tables
 		{
 			string name = string.Empty;
 			IJoin join = null;
-			while (string.IsNullOrEmpty(name))
+			if (string.IsNullOrEmpty(name))
 			{
 				foreach (KeyValuePair<object, SqlSelectTableCollection.TableDataSet> pair in this.dataSchemaCollection)
 				{
@@ -1041,10 +1042,9 @@ namespace Telremex.Data.SqlClient.Tables
 
 			protected override void SetValue(TKey key, TValue value)
 			{
-				// ContainsKey here is the alias-aware override, so an alias that passes this test
-				// is written through the base setter as given, not through the primary key it maps
-				// to.
-				if (this.ContainsKey(key))
+				// Only a primary key is written directly; an alias is written through the primary
+				// key it maps to.
+				if (base.ContainsKey(key))
 				{
 					base.SetValue(key, value);
 				}
