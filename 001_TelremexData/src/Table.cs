@@ -1058,7 +1058,7 @@ namespace Telremex.Data
                             // The first key condition is added without a preceding AND. Each
                             // condition starts with a null right operand, which is filled per row
                             // later.
-                            if (where.Count > 1)
+                            if (where.Count > 0)
                             {
                                 where.And();
                             }
@@ -1109,7 +1109,7 @@ namespace Telremex.Data
                         column = cfi.FieldInfo.GetValue(dataSchema) as Column;
                         if (column != null)
                         {
-                            if (where.Count > 1)
+                            if (where.Count > 0)
                             {
                                 where.And();
                             }
@@ -1255,9 +1255,8 @@ namespace Telremex.Data
 
         bool IListSource.ContainsListCollection
         {
-            // This reports that the bound list holds items which are themselves list sources, as
-            // expected by data-binding consumers.
-            get { return true; }
+            // The bound list is the row collection's flat list of records, not a list of lists.
+            get { return false; }
         }
 
         System.Collections.IList IListSource.GetList()
