@@ -162,11 +162,11 @@ namespace Telremex.Data
         #region IListSource Implementation
 
         /// <summary>
-        /// Returns true even though GetList returns a flat list of records.
+        /// Returns false because GetList returns a flat list of records.
         /// </summary>
         bool IListSource.ContainsListCollection
         {
-            get { return true; }
+            get { return false; }
         }
 
         IList IListSource.GetList()
