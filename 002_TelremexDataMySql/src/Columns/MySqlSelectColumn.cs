@@ -166,6 +166,7 @@ namespace Telremex.Data.MySql.Columns
 		/// <summary>
 		/// An explicit schema alias wins. Otherwise the alias is host.name.UniqueID, or
 		/// name.UniqueID without a table, so two selections of one column get distinct aliases.
+		/// Without a schema the UniqueID part is left out.
 		/// </summary>
 		internal virtual String GetAliasName()
 		{
@@ -176,6 +177,17 @@ namespace Telremex.Data.MySql.Columns
 			}
 			else
 			{
+				if (base.ColumnSchema == null)
+				{
+					if (this.Table != null)
+					{
+						return String.Format("{0}.{1}",
+							this.Table.Alias,
+							base.Name);
+					}
+					return String.Format("{0}",
+						base.Name);
+				}
 				if (this.Table != null)
 				{
 					// This fallback reads ColumnSchema.UniqueID, so ColumnSchema must be non-null
