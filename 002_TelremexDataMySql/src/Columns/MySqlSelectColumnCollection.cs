@@ -224,7 +224,7 @@ namespace Telremex.Data.MySql.Columns
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override bool Remove(Column column)
         {
-            return this.RemoveComponent(
+            return this.columnCollection.Contains(column) && this.RemoveComponent(
                 ((MultiKeyedCollection<Column, KeyValuePair<Column, SelectColumnItem>>)this.columnCollection)[(object)column].Value.SqlComponent);
         }
 
@@ -460,7 +460,10 @@ namespace Telremex.Data.MySql.Columns
                     }
                 }
 
-                this.Changed = false;
+                if (b)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
