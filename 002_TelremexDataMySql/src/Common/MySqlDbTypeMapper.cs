@@ -187,7 +187,7 @@ namespace Telremex.Data.MySql.Common
             RegisterAdditionalMap(DbType.Int32, MySqlDbType.Int24, true);
             RegisterAdditionalMap(DbType.Date, MySqlDbType.Year, true);
             RegisterAdditionalMap(DbType.Date, MySqlDbType.Newdate, true);
-            RegisterAdditionalMap(DbType.Date, MySqlDbType.VarString, true);
+            RegisterAdditionalMap(DbType.String, MySqlDbType.VarString, true);
             RegisterAdditionalMap(DbType.UInt64, MySqlDbType.Bit, true);
             RegisterAdditionalMap(DbType.Decimal, MySqlDbType.NewDecimal, true);
             RegisterAdditionalMap(DbType.String, MySqlDbType.Enum, true);
@@ -197,12 +197,12 @@ namespace Telremex.Data.MySql.Common
             RegisterAdditionalMap(DbType.Object, MySqlDbType.LongBlob, true);
             RegisterAdditionalMap(DbType.StringFixedLength, MySqlDbType.Geometry, true);
             RegisterAdditionalMap(DbType.UInt32, MySqlDbType.UInt24, true);
-            RegisterAdditionalMap(DbType.UInt32, MySqlDbType.Binary, true);
-            RegisterAdditionalMap(DbType.UInt32, MySqlDbType.VarBinary, true);
-            RegisterAdditionalMap(DbType.UInt32, MySqlDbType.TinyText, true);
-            RegisterAdditionalMap(DbType.UInt32, MySqlDbType.MediumText, true);
-            RegisterAdditionalMap(DbType.UInt32, MySqlDbType.LongText, true);
-            RegisterAdditionalMap(DbType.UInt32, MySqlDbType.Text, true);
+            RegisterAdditionalMap(DbType.Binary, MySqlDbType.Binary, true);
+            RegisterAdditionalMap(DbType.Binary, MySqlDbType.VarBinary, true);
+            RegisterAdditionalMap(DbType.String, MySqlDbType.TinyText, true);
+            RegisterAdditionalMap(DbType.String, MySqlDbType.MediumText, true);
+            RegisterAdditionalMap(DbType.String, MySqlDbType.LongText, true);
+            RegisterAdditionalMap(DbType.String, MySqlDbType.Text, true);
         }
 
         /// <summary>
