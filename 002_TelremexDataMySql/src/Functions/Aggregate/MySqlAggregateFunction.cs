@@ -147,6 +147,14 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                     // argument, since it was resolved against the previous tables.
                     if (m_param is Column)
                     {
+                        ISqlComponent previous = m_paramComponent;
+                        m_paramComponent = null;
+
+                        if (previous != null)
+                        {
+                            previous.Site = null;
+                        }
+
                         this.CreateParameterComponents();
                     }
                 }
@@ -480,7 +488,7 @@ namespace Telremex.Data.MySql.Functions.Aggregate
                     }
                 }
 
-                this.Changed = false;                
+                this.Changed = !result;
             }
             else
             {
