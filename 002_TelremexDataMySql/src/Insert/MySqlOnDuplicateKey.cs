@@ -181,7 +181,7 @@ namespace Telremex.Data.MySql.Insert
 					}
 				}
 
-				this.Changed = false;
+				this.Changed = !result;
 			}
 			else
 			{
@@ -312,7 +312,7 @@ namespace Telremex.Data.MySql.Insert
 				}
 				else
 				{
-					if (component is MySqlValueComponent)
+					if (component is MySqlValueComponent || component is MySqlOnDuplicateKeyColumn)
 					{
 						// The value side follows the same rule as the column side: one value
 						// component at a time, and the old one is detached.
@@ -437,7 +437,7 @@ namespace Telremex.Data.MySql.Insert
 						}
 					}
 
-					this.Changed = false;
+					this.Changed = !result;
 				}
 				else
 				{
@@ -502,6 +502,7 @@ namespace Telremex.Data.MySql.Insert
 
 			internal MySqlOnDuplicateKeyColumn(Column reference, ISqlContainer container)
 			{
+				this.SetReference(reference);
 				this.SetSqlContainer(container);
 			}
 
