@@ -291,14 +291,13 @@ namespace Telremex.Data.MySql
 		/// <returns>SqlComponentCollection 实例。</returns>
 		protected override SqlComponentCollection GetSqlComponentCollection()
 		{
-			// The array has one extra slot for LIMIT. When there is no LIMIT that slot stays null.
-			// When LIMIT is already among the keys it appears twice, once at its list position and
-			// once at the end.
-			ISqlComponent[] components = new ISqlComponent[this._sqlComponent.Count + 1];
+			// The array has one extra slot for LIMIT only when a LIMIT exists that is not already
+			// among the keys.
+			ISqlComponent[] components = new ISqlComponent[this._limitComponent != null && !this._sqlComponent.ContainsKey(this._limitComponent) ? this._sqlComponent.Count + 1 : this._sqlComponent.Count];
 
 			this._sqlComponent.Keys.CopyTo(components, 0);
 
-			if(this._limitComponent != null)
+			if(components.Length > this._sqlComponent.Count)
 			{
 				components[this._sqlComponent.Count] = this._limitComponent;
 			}
@@ -770,9 +769,8 @@ namespace Telremex.Data.MySql
 					}
 				}
 
-				// Changed is cleared even on failure, so a later call returns true with the
-				// partial or empty output until something changes again.
-				this.Changed = false;
+				// Changed is cleared only on success, so a later call after a failure rebuilds.
+				this.Changed = !success;
 			}
 			else
 			{
@@ -829,7 +827,7 @@ namespace Telremex.Data.MySql
 					}
 				}
 
-				this.Changed = false;
+				this.Changed = !success;
 			}
 			else
 			{
