@@ -722,8 +722,11 @@ namespace Telremex.Data.MySql
                         container.RegisterParameter(this, this._parameter.ToArray());
                     }
                 }
-                // Changed is cleared whether or not the build succeeded.
-                this.Changed = false;
+                // Changed is cleared only when the build succeeded.
+                if (success)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
@@ -771,7 +774,10 @@ namespace Telremex.Data.MySql
                     }
                 }
 
-                this.Changed = false;
+                if (success)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
