@@ -193,6 +193,11 @@ namespace Telremex.Data.MySql
 		{
 			// The row's values are copied into the schema object before building. The statement is
 			// always built from the schema object, never from the row.
+			if (_columns.Count < 1)
+			{
+				_columns.AddAllColumns();
+			}
+
 			SyncFieldPairs(row);
 			
 			return Execute();
@@ -529,9 +534,10 @@ namespace Telremex.Data.MySql
 					}
 				}
 
-				// The flag is reset even after a failed build, so a repeated call returns true
-				// without rebuilding until something changes again.
-				Changed = false;
+				// The flag is reset only after a successful build, so a failed build is tried
+				// again on the next call.
+				if (retVal)
+					Changed = false;
 			}
 			else
 				retVal = true;
@@ -572,7 +578,8 @@ namespace Telremex.Data.MySql
 					}
 				}
 
-				Changed = false;
+				if (retVal)
+					Changed = false;
 			}
 			else
 				retVal = true;
