@@ -52,7 +52,7 @@ namespace Telremex.Data.MySql.Orders
                 if (site != null)
                 {
                     // 取宿主网站上设置的提供者版本
-                    this.CheckMySqlVersion();
+                    this.CheckMySqlVersion(site);
                 }
 
                 base.SetSqlSite(site);
@@ -121,7 +121,11 @@ namespace Telremex.Data.MySql.Orders
 
         private void CheckMySqlVersion()
         {
-            ISqlSite site = this.GetSqlSite();
+            this.CheckMySqlVersion(this.GetSqlSite());
+        }
+
+        private void CheckMySqlVersion(ISqlSite site)
+        {
 
             if (site != null && site.Mapper != null && site.Mapper.ProviderVersion != null)
             {
