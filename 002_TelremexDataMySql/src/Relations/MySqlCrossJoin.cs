@@ -233,7 +233,7 @@ namespace Telremex.Data.MySql.Relations
 				if (this.tableComponent != null)
 				{
 					// With no table component builderResult stays false, so nothing is emitted,
-					// yet Changed is still cleared below.
+					// and Changed stays set below.
 					builderResult = this.tableComponent.SqlBuilder();
 				}
 				if (builderResult &&
@@ -263,7 +263,7 @@ namespace Telremex.Data.MySql.Relations
 						container.RegisterParameter(this, this.parameters.ToArray());
 					}
 				}
-				base.Changed = false;
+				base.Changed = !builderResult;
 			}
 			else
 			{
