@@ -259,8 +259,7 @@ namespace Telremex.Data.MySql.Relations {
         protected override bool ComponentSqlBuilder() {
             // Rebuilds only when Changed is set; otherwise returns true and leaves the text and
             // parameters already registered with the container as they are. Changed is cleared
-            // even when the build fails, so a failed build is not retried until a child or the
-            // table changes again.
+            // only when the build succeeds, so a failed build is retried on the next call.
             bool built = false;
             if (Changed) {
                 ISqlContainer container = GetSqlContainer();
@@ -297,7 +296,7 @@ namespace Telremex.Data.MySql.Relations {
                         container.RegisterParameter(this, mParameters.ToArray());
                     }
                 }
-                Changed = false;
+                Changed = !built;
             } else {
                 built = true;
             }
