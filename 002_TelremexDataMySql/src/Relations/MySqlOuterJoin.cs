@@ -338,9 +338,9 @@ namespace Telremex.Data.MySql.Relations
                     }
                 }
 
-                // Changed is cleared even when building failed, so a failed build is not retried
-                // until some component reports a change again.
-                this.Changed = false;
+                // Changed is cleared only after a successful build, so a failed build is retried
+                // on the next call.
+                this.Changed = !builder;
             }
             else
             {
