@@ -433,11 +433,12 @@ namespace Telremex.Data.MySql.Tables
 						if (dataSchemaTableDictionary.ContainsKey(arg.OldValue))
 						{
 							tableData = dataSchemaTableDictionary[arg.OldValue];
-							// The join's site is cleared while it stays in componentData, so it
-							// remains listed as a component.
-							tableData.Component.Site = null;
+							// The join keeps its site and stays in componentData, so it still
+							// registers SQL here.
 							dataSchemaTableDictionary.Remove(arg.OldValue);
 						}
+
+						Changed = true;
 
 						if (arg.NewValue != null)
 						{
@@ -496,7 +497,7 @@ namespace Telremex.Data.MySql.Tables
 						if (!builded)
 						{
 							// The first failing join stops the build; nothing is registered with
-							// the container, but Changed is still reset.
+							// the container, and Changed stays set.
 							break;
 						}
 					}
@@ -529,7 +530,7 @@ namespace Telremex.Data.MySql.Tables
 					}
 				}
 
-				Changed = false;
+				Changed = !builded;
 			}
 			else
 			{
