@@ -158,9 +158,10 @@ namespace Telremex.Data.OracleClient.Columns {
         /// </returns>
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override bool Remove(Column column) {
-            // The indexer is used without a Contains check first, so the result for a column that
-            // is not present depends on MultiKeyValuePairCollection, not on the false described
-            // above.
+            // A column that is not present returns false before the indexer is used.
+            if (!mItemCollection.Contains(column)) {
+                return false;
+            }
             return RemoveComponent(mItemCollection[column].Value.SqlComponent);
         }
 
@@ -394,7 +395,10 @@ namespace Telremex.Data.OracleClient.Columns {
                         sqlContainer.RegisterParameter(this, mParameterCollection.ToArray());
                     }
                 }
-                Changed = false;
+                // Cleared only after a successful build, so a failed build is tried again.
+                if (isSuccess) {
+                    Changed = false;
+                }
             } else {
                 isSuccess = true;
             }
