@@ -161,9 +161,10 @@ namespace Telremex.Data.OracleClient.Columns
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override bool Remove(Column column)
         {
-            // The column's entry is looked up directly, without a Contains check, and removal goes
+            // The column's entry is looked up only when it is in the collection, and removal goes
             // through its SQL component so that the site is detached as well.
-            return this.RemoveComponent(this.components[column].Value.SqlComponent);
+            return this.components.Contains(column) &&
+                this.RemoveComponent(this.components[column].Value.SqlComponent);
         }
 
         /// <summary>
@@ -514,7 +515,11 @@ namespace Telremex.Data.OracleClient.Columns
                     }
                 }
 
-                base.Changed = false;
+                // Cleared only after a successful build, so a failed build is tried again.
+                if (result)
+                {
+                    base.Changed = false;
+                }
             }
             else
             {
