@@ -88,8 +88,10 @@ namespace Telremex.Data.OracleClient.Columns {
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override bool Remove(Column column) {
-            // Looks up the item by column before removing, so the lookup's behaviour decides what
-            // happens for a column that is not in the collection.
+            // A column that is not in the collection returns false before the item is looked up.
+            if (column == null || !this.components.Contains(column)) {
+                return false;
+            }
             return this.RemoveComponent(this.components[column].Value.SqlComponent);
         }
 
@@ -260,9 +262,8 @@ namespace Telremex.Data.OracleClient.Columns {
                         sqlContainer.RegisterParameter(this, this.parameterCollection.ToArray());
                     }
                 }
-                // Changed is cleared even after a failed build, so the next call returns true
-                // without retrying until something changes again.
-                this.Changed = false;
+                // Changed stays set after a failed build, so the next call builds again.
+                this.Changed = !passed;
             } else {
                 passed = true;
             }
