@@ -132,6 +132,8 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                     // the column expression is created again against the new set.
                     if (this.parameter is Column)
                     {
+                        this.parameterComponent = null;
+                        this.Changed = true;
                         this.CreateParameterComponents();
                     }
                 }
@@ -498,10 +500,9 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                 ISqlContainer container = this.GetSqlContainer();
                 this.text.Clear();
                 this.parameters.Clear();
-                // Assumes a parameter component exists; if a column argument was given without
-                // tables, CreateParameterComponents returned early and this call would meet a null
-                // component.
-                flag = this.parameterComponent.SqlBuilder();
+                // If a column argument was given without tables, CreateParameterComponents returned
+                // early and no parameter component exists, so the build does not succeed.
+                flag = this.parameterComponent != null && this.parameterComponent.SqlBuilder();
                 if (flag && this.over != null)
                 {
                     // The window clause is built only once it has been created, so an untouched
@@ -534,9 +535,12 @@ namespace Telremex.Data.OracleClient.Functions.Aggregate
                         container.RegisterParameter(this, this.parameters.ToArray());
                     }
                 }
-                // Changed is cleared even when a child build fails, so a later call returns true
-                // without rebuilding until something is marked changed again.
-                this.Changed = false;
+                // Changed is cleared only when every part built, so a later call after a failure
+                // builds again.
+                if (flag)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
