@@ -138,7 +138,7 @@ namespace Telremex.Data.OracleClient.Groups
             ]
             public override bool Remove(Column column)
             {
-                return this.RemoveComponent(this.itemTable[column].Value.SqlComponent);
+                return this.itemTable.Contains(column) && this.RemoveComponent(this.itemTable[column].Value.SqlComponent);
             }
 
             /// <summary>
@@ -413,9 +413,12 @@ namespace Telremex.Data.OracleClient.Groups
                             sc.RegisterParameter(this, this.parameterCOllection.ToArray());
                         }
                     }
-                    // Changed is reset even when a column failed to build. Later calls then return
-                    // true without rebuilding until something marks the collection changed again.
-                    Changed = false;
+                    // Changed is reset only when every column built, so later calls rebuild after a
+                    // failure.
+                    if (canRegisterSql)
+                    {
+                        Changed = false;
+                    }
                 }
                 else
                 {
@@ -885,13 +888,16 @@ namespace Telremex.Data.OracleClient.Groups
                     canTellSql = true;
                 }
 
-                // A failed build registers nothing, but Changed is still reset below.
+                // A failed build registers nothing and leaves Changed set.
                 if (canTellSql && sc != null)
                 {
                     sc.RegisterSql(this, this.sqlArray.ToString());
                     sc.RegisterParameter(this, this.parameterCollection.ToArray());
                 }
-                Changed = false;
+                if (canTellSql)
+                {
+                    Changed = false;
+                }
             }
             else
             {
