@@ -469,9 +469,12 @@ namespace Telremex.Data.OracleClient
                         sqlContainer.RegisterParameter(this, this.parameters.ToArray());
                     }
                 }
-                // Changed is reset even when a build fails. A repeated call then returns true and
-                // works with the cleared text and parameters.
-                this.Changed = false;
+                // Changed is reset only after a successful build, so a repeated call after a
+                // failure builds again.
+                if (result)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
@@ -516,9 +519,12 @@ namespace Telremex.Data.OracleClient
                         }
                     }
                 }
-                // Changed is reset even after a failed build, so only the first attempt reports
+                // Changed is reset only after a successful build, so every failed attempt reports
                 // the failure.
-                this.Changed = false;
+                if (result)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
