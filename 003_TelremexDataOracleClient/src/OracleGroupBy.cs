@@ -221,7 +221,7 @@ namespace Telremex.Data.OracleClient
 				{
 					result = ((ISqlComponent)this.__column).SqlBuilder();
 
-					if (result)
+					if (result && this.__having != null)
 					{
 						// The filter is built only after the columns succeed, so a failed column
 						// build leaves the clause empty and nothing is registered.
