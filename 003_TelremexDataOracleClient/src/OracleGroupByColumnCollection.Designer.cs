@@ -111,6 +111,10 @@ namespace Telremex.Data.OracleClient
         /// </summary>
         public override bool Remove(Column column)
         {
+            if (!this.ColumnSet.Contains(column))
+            {
+                return false;
+            }
             return this.RemoveComponent(this.ColumnSet[column].Value.SqlComponent);
         }
 
