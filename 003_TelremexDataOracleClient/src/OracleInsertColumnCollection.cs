@@ -159,8 +159,12 @@ namespace Telremex.Data.OracleClient
         /// <returns>如果成功移除了 Column，则为 true；否则为 false。如果未在 Column 中找到 item，则此方法也会返回 false。</returns>
         public override bool Remove(Column column)
         {
-            // Removal goes through the component, so its reference key and Site are cleared along
-            // with the Column entry.
+            // A column that is not present returns false. Removal goes through the component, so
+            // its reference key and Site are cleared along with the Column entry.
+            if (!Columns.Contains(column))
+            {
+                return false;
+            }
             return RemoveComponent(Columns[column].Value.SqlComponent);
         }
 
@@ -238,7 +242,8 @@ namespace Telremex.Data.OracleClient
                     }
                 }
 
-                Changed = false;
+                if (CommandDataOK)
+                    Changed = false;
             }
             else
             {
