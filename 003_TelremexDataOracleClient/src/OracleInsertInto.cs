@@ -434,10 +434,9 @@ namespace Telremex.Data.OracleClient {
                         sqlContainer.RegisterParameter(this, this.parameters.ToArray());
                     }
                 }
-                // Changed is reset even when a component failed to build. A later call then
-                // returns true with the text and parameters left cleared, unless something marks
-                // the statement changed again.
-                base.Changed = false;
+                // Changed stays set when a component failed to build, so a later call builds
+                // again.
+                base.Changed = !result;
             } else {
                 result = true;
             }
@@ -472,7 +471,7 @@ namespace Telremex.Data.OracleClient {
                         }
                     }
                 }
-                base.Changed = false;
+                base.Changed = !result;
             } else {
                 result = true;
             }
