@@ -202,9 +202,11 @@ namespace Telremex.Data.OracleClient {
 					container.RegisterSql(this, this.sqlParts.ToString());
 					container.RegisterParameter(this, this.sqlParameters.ToArray());
 				}
-				// The flag is cleared even when the build fails, so a later call returns true
-				// without rebuilding until another change sets it again.
-				base.Changed = false;
+				// The flag is cleared only when the build succeeds, so a failed build is
+				// attempted again on the next call.
+				if (result) {
+					base.Changed = false;
+				}
 			} else {
 				// Nothing changed since the last build, so the text already registered with the
 				// container still holds.
