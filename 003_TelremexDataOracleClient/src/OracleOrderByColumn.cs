@@ -102,6 +102,11 @@ namespace Telremex.Data.OracleClient
                 // The source's SQL statement is stored as the component text, and GetObjectName
                 // returns it ahead of the base name from then on.
                 SetStatement(((OracleSelectColumn)obj).sqlStatement);
+
+                if (obj is OracleOrderByColumn)
+                {
+                    SetSortOrder(((OracleOrderByColumn)obj).sortOrder);
+                }
             }
         }
 
