@@ -104,7 +104,7 @@ namespace Telremex.Data.OracleClient
                 on_X.Site = this.CreateSqlSite(on_X);
                 Changed = true;
             }
-            else
+            else if (!(component is OracleSelectTable))
             {
                 throw GetDataFactory().CreateSqlObjectException("Invalid SQL component.", null);
             }
