@@ -118,9 +118,16 @@ namespace Telremex.Data.OracleClient {
 			}
 			
 			if(Table != null) {
+				if(ColumnSchema == null) {
+					return String.Format("{0}_{1}", Table.TableAlias, Name);
+				}
 				// The schema's UniqueID keeps the alias distinct when the same column name occurs
 				// more than once.
 				return String.Format("{0}_{1}_{2}", Table.TableAlias, Name, ColumnSchema.UniqueID);
+			}
+			
+			if(ColumnSchema == null) {
+				return Name;
 			}
 			
 			return String.Format("{0}_{1}", Name, ColumnSchema.UniqueID);
