@@ -428,9 +428,11 @@ namespace Telremex.Data.OracleClient {
                     }
                 }
 
-                // Changed is reset even when building failed, so a later call returns true without
-                // rebuilding until something changes again.
-                Changed = false;
+                // Changed is reset only when building succeeded, so a failed build is tried again
+                // on the next call.
+                if (layout) {
+                    Changed = false;
+                }
             } else {
                 // With nothing changed, the last registered result stands, and the method reports
                 // success.
