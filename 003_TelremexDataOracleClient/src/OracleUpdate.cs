@@ -519,9 +519,12 @@ namespace Telremex.Data.OracleClient
                     }
                 }
 
-                // Changed is cleared even after a failed build, so a retry without further changes
-                // returns true and reuses whatever text was gathered before.
-                base.Changed = false;
+                // Changed is cleared only after a successful build, so a retry after a failure
+                // builds again.
+                if(b)
+                {
+                    base.Changed = false;
+                }
             }
             else
             {
@@ -568,7 +571,10 @@ namespace Telremex.Data.OracleClient
                     }
                 }
 
-                base.Changed = false;
+                if(b)
+                {
+                    base.Changed = false;
+                }
             }
             else
             {
