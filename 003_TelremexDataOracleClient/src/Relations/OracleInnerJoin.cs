@@ -195,7 +195,7 @@ namespace Telremex.Data.OracleClient.Relations
                         arg.OldChildComponent = this._tableComponent;
                         // Old values go into the event so listeners can see the replaced table and
                         // schema.
-                        arg.OldValue = this._innerJoinComponent.DataSchema;
+                        arg.OldValue = this._innerJoinComponent == null ? null : this._innerJoinComponent.DataSchema;
                     }
                     this._tableComponent = component;
                     // Site is set before the schema is read so the child is attached when the
@@ -224,7 +224,7 @@ namespace Telremex.Data.OracleClient.Relations
                     if (this._tableComponent != null)
                     {
                         arg.OldChildComponent = this._tableComponent;
-                        arg.OldValue = this._innerJoinComponent.DataSchema;
+                        arg.OldValue = this._innerJoinComponent == null ? null : this._innerJoinComponent.DataSchema;
                     }
                     this._tableComponent = component;
                     component.Site = this.CreateSqlSite(component);
@@ -270,9 +270,8 @@ namespace Telremex.Data.OracleClient.Relations
                     SqlComponentChangedEventArgs arg = new SqlComponentChangedEventArgs(this);
                     arg.PropertyName = "DataSchema";
                     arg.OldChildComponent = this._tableComponent;
-                    // Dereferences _innerJoinComponent, so removing a function child whose
-                    // ResultTable is null throws here.
-                    arg.OldValue = this._innerJoinComponent.DataSchema;
+                    // A function child whose ResultTable is null reports a null old schema.
+                    arg.OldValue = this._innerJoinComponent == null ? null : this._innerJoinComponent.DataSchema;
                     this._tableComponent = null;
                     this._innerJoinComponent = null;
                     if (component.Site != null)
@@ -363,8 +362,7 @@ namespace Telremex.Data.OracleClient.Relations
                 ISqlContainer container = this.GetSqlContainer();
                 this._joinContainer.Clear();
                 this._parContainer.Clear();
-                // Runs before the null check, so a missing ON child throws a null reference
-                // instead of the not-active error.
+                // A missing ON child is left to the null check below, which fails the build.
                 SqlCheckNotifier();
                 if (this._tableComponent != null && this._onComponent != null)
                 {
@@ -390,9 +388,11 @@ namespace Telremex.Data.OracleClient.Relations
                         }
                     }
                 }
-                // Cleared even when a child failed or is missing, so a later build returns true
-                // without retrying until something changes.
-                this.Changed = false;
+                // Cleared only after a successful build, so a failed or incomplete build is retried.
+                if (componentBuildFlag)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
@@ -425,7 +425,7 @@ namespace Telremex.Data.OracleClient.Relations
         {
             // An inactive ON condition aborts the build with an exception rather than emitting a
             // join without a condition.
-            if (!this._onComponent.IsActive)
+            if (this._onComponent != null && !this._onComponent.IsActive)
             {
                 ExceptionHelper.ThrowSqlBuildFailed();
             }
