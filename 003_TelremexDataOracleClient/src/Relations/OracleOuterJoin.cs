@@ -205,7 +205,7 @@ namespace Telremex.Data.OracleClient.Relations
 					if (dataSchemaComponent_ != null)
 					{
 						arg.OldChildComponent = dataSchemaComponent_;
-						arg.OldValue = tableComponent_.DataSchema;
+						arg.OldValue = tableComponent_ == null ? null : tableComponent_.DataSchema;
 					}
 					dataSchemaComponent_ = component;
 					component.Site = CreateSqlSite(component);
@@ -232,7 +232,7 @@ namespace Telremex.Data.OracleClient.Relations
 					if (dataSchemaComponent_ != null)
 					{
 						arg.OldChildComponent = dataSchemaComponent_;
-						arg.OldValue = tableComponent_.DataSchema;
+						arg.OldValue = tableComponent_ == null ? null : tableComponent_.DataSchema;
 					}
 					dataSchemaComponent_ = component;
 					component.Site = CreateSqlSite(component);
@@ -279,7 +279,7 @@ namespace Telremex.Data.OracleClient.Relations
 					SqlComponentChangedEventArgs arg = new SqlComponentChangedEventArgs(this);
 					arg.PropertyName = "DataSchema";
 					arg.OldChildComponent = dataSchemaComponent_;
-					arg.OldValue = tableComponent_.DataSchema;
+					arg.OldValue = tableComponent_ == null ? null : tableComponent_.DataSchema;
 					dataSchemaComponent_ = null;
 					tableComponent_ = null;
 					if (component.Site != null)
@@ -396,7 +396,11 @@ namespace Telremex.Data.OracleClient.Relations
 						}
 					}
 				}
-				Changed = false;
+				// Cleared only after a successful build, so a failed or incomplete build is retried.
+				if (response)
+				{
+					Changed = false;
+				}
 			}
 			else
 			{
@@ -429,7 +433,7 @@ namespace Telremex.Data.OracleClient.Relations
 		/// </summary>
 		private void SqlBuilder()
 		{
-			if (!onComponent_.IsActive)
+			if (onComponent_ != null && !onComponent_.IsActive)
 			{
 				ExceptionHelper.ThrowInvalidCondition();
 			}
