@@ -121,9 +121,12 @@ namespace Telremex.Data.OracleClient.Tables
         public bool Remove( object dataSchema )
         {
             bool success = false;
-            // The indexer goes through GetValue, which throws KeyNotFoundException for an unknown
-            // schema or alias instead of returning null.
-            SelectTableValue value = this.dictionary[ dataSchema ];
+            // ContainsKey resolves aliases, so the indexer is read only for a known schema or alias.
+            SelectTableValue value = null;
+            if ( this.dictionary.ContainsKey( dataSchema ) )
+            {
+                value = this.dictionary[ dataSchema ];
+            }
             if ( value != null )
             {
                 success = this.RemoveComponent( value.Component );
@@ -296,9 +299,7 @@ namespace Telremex.Data.OracleClient.Tables
                         if ( this.dictionary.ContainsKey( arg.OldValue ) )
                         {
                             value = this.dictionary[ arg.OldValue ];
-                            // The site is cleared even though the same join is added back under
-                            // the new key below.
-                            value.Component.Site = null;
+                            // The join keeps its site and its place in joins; only its key moves.
                             this.dictionary.Remove( arg.OldValue );
                         }
                         // A null new schema leaves the join in joins but with no dictionary entry,
@@ -315,8 +316,10 @@ namespace Telremex.Data.OracleClient.Tables
                             // entry is already gone by then.
                             this.dictionary.Add( arg.NewValue, value );
                         }
-                        // Schema changes are absorbed here and not forwarded; any other join
-                        // property change is forwarded with null arguments.
+                        // Schema changes are not forwarded; the collection is marked changed so
+                        // the join is built again. Any other join property change is forwarded
+                        // with null arguments.
+                        this.Changed = true;
                         return;
                     }
                     this.BroadcastComponentChanged( component, null );
@@ -390,9 +393,12 @@ namespace Telremex.Data.OracleClient.Tables
                         parent.RegisterParameter( this, this.parameters.ToArray() );
                     }
                 }
-                // Cleared even when the build failed, so a failed build is not retried until
-                // something marks the collection changed again.
-                this.Changed = false;
+                // Cleared only when the build succeeded, so a failed build is tried again on the
+                // next call.
+                if ( success )
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
