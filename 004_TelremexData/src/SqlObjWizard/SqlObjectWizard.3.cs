@@ -156,7 +156,7 @@ namespace Telremex.Data.SqlObjWizard {
                     // item in the open list. For example, a client bottom of 21 and an item bottom
                     // of 30 give 51.
                     Top = (ProviderBox.ClientRectangle.Bottom + e.Bounds.Bottom);
-                    ItemText = WizardHelpers.ProviderInfo.GetDescription(ProviderBox.SelectedItem as DataProvider);
+                    ItemText = WizardHelpers.ProviderInfo.GetDescription(ProviderBox.Items[e.Index] as DataProvider);
                     ProviderToolTip.Show(ItemText, ProviderBox, e.Bounds.Left, Top);
                 }
                 e.DrawFocusRectangle();
