@@ -194,7 +194,7 @@ namespace Telremex.Data.SqlServerCe.Columns
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override bool Remove(Column column)
         {
-            return this.RemoveComponent(_items[column].Value.SqlComponent);
+            return _items.Contains(column) && this.RemoveComponent(_items[column].Value.SqlComponent);
         }
 
         /// <summary>
@@ -431,7 +431,9 @@ namespace Telremex.Data.SqlServerCe.Columns
                     }
                 }
 
-                this.Changed = false;
+                if (_flag) {
+                    this.Changed = false;
+                }
             }
             else {
                 _flag = true;
