@@ -377,7 +377,7 @@ namespace Telremex.Data.SqlServerCe.Relations
 						container.RegisterParameter(this, _parameters.ToArray());
 					}
 				}
-				Changed = false;
+				Changed = !returnValue;
 			}
 			else
 			{
