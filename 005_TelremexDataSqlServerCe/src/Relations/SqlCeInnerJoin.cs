@@ -313,9 +313,9 @@ namespace Telremex.Data.SqlServerCe.Relations {
 						}
 					}
 				}
-				// This is reset even when a child build failed, so the next call will not retry
-				// until another change marks this join.
-				Changed = false;
+				// This is reset only when the build succeeded, so a failed build is retried on
+				// the next call.
+				Changed = !result;
 			}
 			else {
 				result = true;
@@ -360,7 +360,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
 		}
 
 		private void ValidateOnCondition() {
-			if (!onCondition.IsActive) {
+			if (onCondition != null && !onCondition.IsActive) {
 				ExceptionHelper.ThrowInvalidCondition();
 			}
 		}
