@@ -398,7 +398,7 @@ namespace Telremex.Data.SqlServerCe.Relations {
                 // clause from being emitted.
                 CheckOnComponentActive();
                 // Without both a table and a condition, nothing is emitted and false is returned.
-                // Changed is still cleared, so the next call reports true until a child changes.
+                // Changed stays set, so the next call builds again.
                 if ((this.tableComponent != null) && (this.onComponent != null)) {
                     // The table is built before the condition, and the condition is skipped if the
                     // table fails.
@@ -422,9 +422,10 @@ namespace Telremex.Data.SqlServerCe.Relations {
                         }
                     }
                 }
-                // Cleared even on failure, so a failed build is not retried until something marks
-                // the join changed again.
-                this.Changed = false;
+                // Cleared only on success, so a failed build is retried on the next call.
+                if (success) {
+                    this.Changed = false;
+                }
             } else {
                 success = true;
             }
