@@ -428,7 +428,7 @@ namespace Telremex.Data.SqlServerCe
 					}
 				}
 
-				Changed = false;
+				Changed = !result;
 			}
 			else
 			{
@@ -475,7 +475,7 @@ namespace Telremex.Data.SqlServerCe
 					}
 				}
 
-				Changed = false;
+				Changed = !result;
 			}
 			else
 			{
