@@ -125,6 +125,8 @@ namespace Telremex.Data.VSPEditor.Controls.Wizards
             /// </summary>
             private void ShowMessage(string message)
             {
+                this.lblMessage.AutoSize = true;
+                this.lblMessage.Text = message;
                 if (this.lblMessage.Width > this.txtServerName.Width - 20)
                 {
                     int left = 10;
