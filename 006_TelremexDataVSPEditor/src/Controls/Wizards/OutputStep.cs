@@ -65,6 +65,7 @@ namespace Telremex.Data.VSPEditor.Controls.Wizards
 			if (!base.DesignMode)
 			{
 				NextStep = (IWizardStep)OutputStep.Wizard.CurrentStep;
+				InitializeComponent();
 				return;
 			}
 
