@@ -49,6 +49,7 @@ namespace Telremex.Data.VSPEditor90
 				List<TableObject> relatedTablesArray = null;
 				List<TableObject> relatedTables = null;
 				bool isNewRelation;
+				List<KeyValuePair<TableObject, UserRelationObject>> addedUserRelations = new List<KeyValuePair<TableObject, UserRelationObject>>();
 				foreach (DbProviders.DbObject table in tables)
 				{
 					// One database table can be mapped by several classes in the project, so each
@@ -102,6 +103,13 @@ namespace Telremex.Data.VSPEditor90
 								else
 								{
 									tableObject.Relations.Clear();
+									foreach (KeyValuePair<TableObject, UserRelationObject> added in addedUserRelations)
+									{
+										if (added.Key == tableObject)
+										{
+											tableObject.Relations.Add(added.Value);
+										}
+									}
 								}
 
 								// Every relation's target table must already be mapped in the
@@ -218,6 +226,11 @@ namespace Telremex.Data.VSPEditor90
 													colPair = new ColumnPair(userRelationObj, pair.PrincipalColumn, pair.DependantColumn);
 													userRelationObj.ColumnPairs.Add(colPair);
 												}
+											}
+											KeyValuePair<TableObject, UserRelationObject> touched = new KeyValuePair<TableObject, UserRelationObject>(item, userRelationObj);
+											if (!addedUserRelations.Contains(touched))
+											{
+												addedUserRelations.Add(touched);
 											}
 										}
 									}
