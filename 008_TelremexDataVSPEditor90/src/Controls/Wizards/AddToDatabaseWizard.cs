@@ -113,10 +113,9 @@ namespace Telremex.Data.VSPEditor90.Controls.Wizards
                             }
                         }
 
-                        // This line runs after the three recording loops, so the chkRefresh choice
-                        // is in effect only while those objects are added. From here on
-                        // AutoRefresh is always true, whatever the box showed.
-                        wizardData.Document.Settings.AutoRefresh = true;
+                        // This line runs after the three recording loops and applies the
+                        // chkRefresh choice again, so AutoRefresh keeps what the box showed.
+                        wizardData.Document.Settings.AutoRefresh = chkRefresh.Checked;
 
                         // Data objects follow one pattern for each kind: gather the checked nodes
                         // with the provider's tag type, then call the generator once with the
