@@ -213,6 +213,8 @@ namespace Telremex.Data.VSPEditor90.Controls.Wizards
                 // When the message label is wider than the server box less a 10 pixel margin on
                 // each side, it is pinned inside that margin with wrapping instead of being
                 // centred.
+                wØä38Iqa4J6329063v36NQP63ÖtË73647Ê60ôB1714kVŸ63f233961í631963Òh22uÕª63Á115822øµgâæ22Õ63363.AutoSize = true;
+                wØä38Iqa4J6329063v36NQP63ÖtË73647Ê60ôB1714kVŸ63f233961í631963Òh22uÕª63Á115822øµgâæ22Õ63363.Text = message;
                 if (wØä38Iqa4J6329063v36NQP63ÖtË73647Ê60ôB1714kVŸ63f233961í631963Òh22uÕª63Á115822øµgâæ22Õ63363.Width > tkt63Ù39ô2939Vn343676320o15À10266416ð9640û946313ºZR611263j146329Qæ63zÏ6363f63ò41_Éj6R6363q2963ô20þ.Width - 20)
                 {
                     int left = 10;
