@@ -65,7 +65,7 @@ namespace Telremex.Data.VSPEditor90
 				{
 					tables.Add(tableReference);
 				}
-				while (currentTables != null && currentTables.Count > 0)
+				while (includeForeignTables && currentTables != null && currentTables.Count > 0)
 				{
 					foreach (DbProviders.DbObject currentReference in currentTables)
 					{
