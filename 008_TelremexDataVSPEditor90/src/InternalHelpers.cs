@@ -44,6 +44,15 @@ namespace Telremex.Data.VSPEditor90 {
                     }
                     group.Tables.Add(to);
                 }
+                // Relation lists are recreated up front so that reverse relations added to a table
+                // while processing other tables are kept.
+                if (fullImport && (addRelations || addReverseRelations)) {
+                    foreach (TableObject existingTable in group.Tables) {
+                        if (existingTable.SourceTable.Relations != null && existingTable.SourceTable.Relations.Count > 0) {
+                            existingTable.Relations = new RelationObjectList(existingTable);
+                        }
+                    }
+                }
                 // Runs as a second pass so that every table in the database already has a
                 // TableObject before any relation is resolved. It also walks tables that were in
                 // the group before this call.
@@ -65,7 +74,9 @@ namespace Telremex.Data.VSPEditor90 {
                     // relation kind is requested.
                     if (fullImport && t.Relations != null && t.Relations.Count > 0) {
                         if (addRelations || addReverseRelations) {
-                            matchedTable.Relations = new RelationObjectList(matchedTable);
+                            if (matchedTable.Relations == null) {
+                                matchedTable.Relations = new RelationObjectList(matchedTable);
+                            }
     
                             foreach (Relation r in t.Relations) {
                                 lto = FindTableObjects(group, r.TargetDatabase, r.To.Schema, r.To.Name);
