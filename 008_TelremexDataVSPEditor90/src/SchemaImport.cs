@@ -157,6 +157,17 @@ namespace Telremex.Data.VSPEditor90 {
                     }
                     dataObject.Tables.Add(table);
                 }
+                // Relation lists are recreated before any table is processed, so reverse relations
+                // added to a table while processing an earlier table are kept.
+                if ((load 
+                            && (relations || userRelations))) {
+                    foreach (Telremex.Data.VSPEditor.SqlobjectXml.TableObject tableObject in dataObject.Tables) {
+                        if (((tableObject.SourceTable.Relations != null) 
+                                    && (tableObject.SourceTable.Relations.Count > 0))) {
+                            tableObject.Relations = new Telremex.Data.VSPEditor.SqlobjectXml.RelationObjectList(tableObject);
+                        }
+                    }
+                }
                 // This loop runs over every table in the group, including ones that were there
                 // before this call, and rebuilds each table's column list.
                 foreach (Telremex.Data.VSPEditor.SqlobjectXml.TableObject tableObject in dataObject.Tables) {
@@ -178,7 +189,6 @@ namespace Telremex.Data.VSPEditor90 {
                                 && (schemaTable.Relations != null)) 
                                 && (schemaTable.Relations.Count > 0))) {
                         if ((relations || userRelations)) {
-                            tableObject.Relations = new Telremex.Data.VSPEditor.SqlobjectXml.RelationObjectList(tableObject);
                             foreach (Telremex.Data.VSPEditor.SqlobjectXml.Relation relation in schemaTable.Relations) {
                                 // The target must already be in the group. If it is not found, the
                                 // whole import stops with an exception, after the columns of the
