@@ -203,6 +203,7 @@ internal static void LoadFunctions(ref Database database, List<Telremex.Data.VSP
 	foreach (Telremex.Data.VSPEditor90.DbProviders.DbObject functionInfo in functions)
 	{
 		returnsTable = false;
+		scalarReturn = null;
 		function = new Function(database, functionInfo.Owner, functionInfo.Name);
 		database.Functions.Add(function);
 		
