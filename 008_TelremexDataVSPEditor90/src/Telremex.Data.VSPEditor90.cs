@@ -26,8 +26,8 @@ namespace Telremex.Data.VSPEditor90 {
                     System.Collections.Generic.List<Telremex.Data.VSPEditor.SqlobjectXml.TableObject> b
                         = new System.Collections.Generic.List<Telremex.Data.VSPEditor.SqlobjectXml.TableObject>();
 
-                    // A null group gives an empty list, never null.
-                    if (group != null) {
+                    // A null group or a group without tables gives an empty list, never null.
+                    if (group != null && group.Tables != null) {
                         foreach (Telremex.Data.VSPEditor.SqlobjectXml.TableObject c in group.Tables) {
                             // Tables without a MapTo are skipped; all three parts must match,
                             // ignoring case, and a null argument only matches a null part.
