@@ -50,6 +50,16 @@ namespace Telremex.Data.VSPEditor90 {
 					// FindTableObjects can resolve tables that come later in the database list.
 					group.Tables.Add(c);
 				}
+				// Relation lists are recreated before any table is processed, so custom relations
+				// added to a table while processing an earlier table are kept.
+				if (extendRelations &&
+					(extendForeignRelations || extendUserRelations)) {
+					foreach (Telremex.Data.VSPEditor.SqlobjectXml.TableObject j in group.Tables) {
+						if (j.SourceTable.Relations != null && j.SourceTable.Relations.Count > 0) {
+							j.Relations = new Telremex.Data.VSPEditor.SqlobjectXml.RelationObjectList(j);
+						}
+					}
+				}
 				// Check the tables list of DataObjectGroup instance again, and process
 				foreach (Telremex.Data.VSPEditor.SqlobjectXml.TableObject j in group.Tables) {
 					// Get plain table.
@@ -75,7 +85,6 @@ namespace Telremex.Data.VSPEditor90 {
 						if (extendForeignRelations ||
 							extendUserRelations) {
 							// Add relations to object instance.
-							j.Relations = new Telremex.Data.VSPEditor.SqlobjectXml.RelationObjectList(j);
 							foreach (Telremex.Data.VSPEditor.SqlobjectXml.Relation l in b.Relations) {
 								h = EditorHelper.SqlObjectHelper.GetTablesByMapTo(group, database.ID, l.To.Schema, l.To.Name);
 								if (h == null || h.Count < 1) {
