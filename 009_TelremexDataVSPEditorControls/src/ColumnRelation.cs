@@ -112,7 +112,7 @@ namespace Telremex.Data.VSPEditor.Controls
 		/// <param name="g">The graphics information.</param>
 		protected override void OnPaint(Graphics g)
 		{
-			if (!this.Visible) { return; }
+			if (!this.Visible || this.linePen == null || this.lineHighlight == null) { return; }
 
 			g.SmoothingMode = SmoothingMode.AntiAlias;
 			g.PixelOffsetMode = PixelOffsetMode.HighQuality;
@@ -131,6 +131,7 @@ namespace Telremex.Data.VSPEditor.Controls
 		{
 			// The erase pass reuses the same pen, width and end points as OnPaint, so it covers
 			// exactly the pixels the line was drawn on, in the transparent color passed in.
+			if (this.linePen == null) { return; }
 			this.lineClearBrush.Color = c;
 			this.linePen.Brush = this.lineClearBrush;
 			g.DrawLine(this.linePen, this._lineStartingPoint, this._lineEndingPoint);
