@@ -289,6 +289,7 @@ namespace Telremex.Data.VSPEditor.Controls
                     // list at that place.
                     this.PositionAccordion(entityAccordion, e.NewStartingIndex);
                     this.SetAccordionWidth(entityAccordion);
+                    ArrangeAccordions();
                     entityAccordion.SizeChanged += OnAccordionSizeChanged;
                     // Only the first relation of each listed item is passed on. Nothing is passed
                     // on when the parent is not an EntityDescriptor.
