@@ -262,14 +262,14 @@ namespace Telremex.Data.VSPEditor.Controls
             InitClock();
             UpdateSelectedMarkers();
             // When the width changes, the horizontal layout and both connector points are
-            // recomputed. The vertical layout is updated only when just the height changed.
+            // recomputed. The vertical layout is updated whenever the height changed.
             if (e.WidthChanged)
             {
                 UpdateHorizontalLayout();
                 UpdateLeftConnectorPoint();
                 UpdateRightConnectorPoint();
             }
-            else if (e.HeightChanged)
+            if (e.HeightChanged)
             {
                 UpdateVerticalLayout();
             }
