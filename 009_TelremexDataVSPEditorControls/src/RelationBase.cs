@@ -108,7 +108,7 @@ namespace Telremex.Data.VSPEditor.Controls
 		
 		/// <summary>
 		/// Visible reports the combined state, not the raw _visible flag. The side setters test it,
-		/// so while the line is hidden a side change only removes the old marker, and the new one
+		/// so while the line is hidden a side change adds or removes no marker, and the new one
 		/// is added once this check turns true.
 		/// </summary>
 		protected override bool GetVisible()
@@ -261,9 +261,9 @@ namespace Telremex.Data.VSPEditor.Controls
 			}
 			else {
 				if (s == ConnectorSide.None) {
-					if (_endingSide == ConnectorSide.Left)
+					if (Visible && _endingSide == ConnectorSide.Left)
 						_relationControlDestination.RemoveLeftConnector();
-					else if (_endingSide == ConnectorSide.Right)
+					else if (Visible && _endingSide == ConnectorSide.Right)
 						_relationControlDestination.RemoveRightConnector();
 					
 					_lineEndingPoint = new Point(0, 0);
@@ -282,9 +282,8 @@ namespace Telremex.Data.VSPEditor.Controls
 							_relationControlDestination.ChangeToLeftConnector();
 						}
 						else {
-							// A hidden line only drops the old marker here. The new one is added
-							// once CheckVisibleStatus sees the line become visible.
-							_relationControlDestination.RemoveRightConnector();
+							// A hidden line holds no marker here, as CheckVisibleStatus removed it. The
+							// new one is added once CheckVisibleStatus sees the line become visible.
 						}
 					}
 					
@@ -301,7 +300,7 @@ namespace Telremex.Data.VSPEditor.Controls
 							_relationControlDestination.ChangeToRightConnector();
 						}
 						else {
-							_relationControlDestination.RemoveLeftConnector();
+							// A hidden line holds no marker here.
 						}
 					}
 					
@@ -325,9 +324,9 @@ namespace Telremex.Data.VSPEditor.Controls
 			}
 			else {
 				if (s == ConnectorSide.None) {
-					if (_startingSide == ConnectorSide.Left)
+					if (Visible && _startingSide == ConnectorSide.Left)
 						Origin.RemoveLeftConnector();
-					else if (_startingSide == ConnectorSide.Right)
+					else if (Visible && _startingSide == ConnectorSide.Right)
 						Origin.RemoveRightConnector();
 					
 					_lineStartingPoint = new Point(0, 0);
@@ -343,7 +342,7 @@ namespace Telremex.Data.VSPEditor.Controls
 							Origin.ChangeToLeftConnector();
 						}
 						else {
-							Origin.RemoveRightConnector();
+							// A hidden line holds no marker here.
 						}
 					}
 					
@@ -360,7 +359,7 @@ namespace Telremex.Data.VSPEditor.Controls
 							Origin.ChangeToRightConnector();
 						}
 						else {
-							Origin.RemoveLeftConnector();
+							// A hidden line holds no marker here.
 						}
 					}
 					
