@@ -7,8 +7,8 @@ namespace Telremex.Data.VSPEditor.Controls
     {
         public static double GetAngle(int x, int y)
         {
-            return Math.Sin(x / Hypotenuse
-                (x, y)) * 90.0;
+            return Math.Asin(x / Hypotenuse
+                (x, y)) * 180.0 / Math.PI;
         }
 
         /// <summary>
@@ -21,8 +21,8 @@ namespace Telremex.Data.VSPEditor.Controls
 
         public static double GetAngle(float x, float y)
         {
-            return Math.Sin(x / Hypotenuse
-                (x, y)) * 90.0;
+            return Math.Asin(x / Hypotenuse
+                (x, y)) * 180.0 / Math.PI;
         }
 
         public static double Hypotenuse(float x, float y)
