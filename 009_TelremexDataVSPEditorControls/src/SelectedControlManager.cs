@@ -199,6 +199,14 @@ namespace Telremex.Data.VSPEditor.Controls
 					{
 						// The cache keeps one element per root container; selecting another
 						// element under the same root replaces the earlier entry.
+						ISelectedControl tPrevious = mSelectedControlCache[value.RootControl];
+						bool tPreviousDisposed = (tPrevious is Control && ((Control)tPrevious).IsDisposed)
+							|| (tPrevious is VirtualControlBase && ((VirtualControlBase)tPrevious).IsDisposed);
+						if (tPrevious != null && tPrevious != value && !tPreviousDisposed
+							&& mControlInFocusInternal == value.RootControl)
+						{
+							tPrevious.RootContainerInFocus = false;
+						}
 						mSelectedControlCache[value.RootControl] = value;
 					}
 					else
@@ -209,6 +217,7 @@ namespace Telremex.Data.VSPEditor.Controls
 					// Selecting an element moves focus to its root container, which flags the
 					// element just cached as RootContainerInFocus.
 					ControlInFocus = value.RootControl;
+					value.RootContainerInFocus = true;
 				}
 
 				// Changed is raised for every real change, including a change to null.
