@@ -304,6 +304,7 @@ namespace Telremex.Data.VSPEditor.Controls {
 		/// </summary>
 		protected override void WndProc(ref Message m) {
 			TreeNode tmptn = null;
+			bool restoreSelection = false;
 			TreeViewHitTestInfo info = null;
 			if (m.Msg == WM_LBUTTONDOWN || m.Msg == WM_LBUTTONUP || m.Msg == WM_LBUTTONDBLCLK) {
 				// LParam packs the client x in the low word and y in the high word; casting to
@@ -313,10 +314,11 @@ namespace Telremex.Data.VSPEditor.Controls {
 				info = this.HitTest(xPos, yPos1);
 				if (info.Node is TreeNodeExt && !((TreeNodeExt)info.Node).CanSelect) {
 					tmptn = info.Node.TreeView.SelectedNode;
+					restoreSelection = true;
 				}
 			}
 			base.WndProc(ref m);
-			if (tmptn != null && info != null)
+			if (restoreSelection && info != null)
 				info.Node.TreeView.SelectedNode = tmptn;
 		}
 		/// <summary>
