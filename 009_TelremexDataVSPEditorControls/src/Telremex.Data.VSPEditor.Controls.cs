@@ -167,6 +167,7 @@ namespace Telremex.Data.VSPEditor.Controls
                     if (_selectedRowCell != null && _selectedRowCell.Parent == _selectedRow)
                     {
                         _selectedRowCell.Selected = false;
+                        _selectedRowCell = null;
                     }
 
                     _selectedRow.Selected = false;
@@ -189,12 +190,12 @@ namespace Telremex.Data.VSPEditor.Controls
         {
             if (_selectedRowCell != rc)
             {
-                // With no cell selected, choosing a cell in the current row first clears the row
-                // highlight. The row is then selected again below, so the row colours are
+                // With no cell selected, choosing a cell first clears the current row
+                // highlight. The cell's row is then selected below, so the row colours are
                 // reapplied before the cell colour.
                 if (_selectedRowCell == null)
                 {
-                    if (rc != null && _selectedRow != null && rc.Parent == _selectedRow)
+                    if (_selectedRow != null)
                     {
                         _selectedRow.Selected = false;
                     }
@@ -310,18 +311,20 @@ namespace Telremex.Data.VSPEditor.Controls
                         }
                     }
                 }
+
+                RelocateRows(Math.Max(e.OldStartingIndex, 0));
             }
             else if (e.Action == NotifyCollectionChangedAction.Move)
             {
                 Row moved = e.OldItems[0] as Row;
 
-                if (this.Controls.Contains(moved))
+                if (!this.Controls.Contains(moved))
                 {
-                    this.Controls.Remove(moved);
+                    this.Controls.Add(moved);
                 }
 
-                // Rows are relocated from the old position of the moved row onward.
-                RelocateRows(e.OldStartingIndex);
+                // Rows are relocated from the lower of the old and new positions onward.
+                RelocateRows(Math.Min(e.OldStartingIndex, e.NewStartingIndex));
             }
         }
 
@@ -1878,6 +1881,10 @@ namespace Telremex.Data.VSPEditor.Controls
                 // managed path.
                 if (!this.IsDisposed)
                 {
+                    if (disposing && _headerCell != null)
+                    {
+                        _headerCell.SizeChanged -= new EventHandler(HeaderCell_SizeChanged);
+                    }
                     if (disposing && _contentControl != null)
                     {
                         _contentControl.Dispose();
@@ -2304,11 +2311,11 @@ namespace Telremex.Data.VSPEditor.Controls
 
             private void MyComboBox_SelectedIndexChanged(object sender, EventArgs e)
             {
-                // The cached text is updated only for an index above zero. The first item and "no
-                // selection" leave the previous value in place.
-                if (ComboBox.SelectedIndex > 0)
+                // The cached text is updated for any selected item. "No selection" leaves the
+                // previous value in place.
+                if (ComboBox.SelectedIndex >= 0)
                 {
-                    _text = ComboBox.SelectedText;
+                    _text = ComboBox.Text;
                 }
             }
             #endregion
@@ -2505,14 +2512,14 @@ namespace Telremex.Data.VSPEditor.Controls
 
                 // Items are added in menu order: Undo, then editing commands, then Select All,
                 // with separators between the groups.
-                newContextMenuStrip.Items.Add("Undo", null, new EventHandler(myUndoToolStripMenuItem_Click));
+                newContextMenuStrip.Items.Add("Undo", null, new EventHandler(myUndoToolStripMenuItem_Click)).Name = "Undo";
                 newContextMenuStrip.Items.Add(new ToolStripSeparator());
-                newContextMenuStrip.Items.Add("Cut", null, new EventHandler(myCutToolStripMenuItem_Click));
-                newContextMenuStrip.Items.Add("Copy", null, new EventHandler(myCopyToolStripMenuItem_Click));
-                newContextMenuStrip.Items.Add("Paste", null, new EventHandler(myPasteToolStripMenuItem_Click));
-                newContextMenuStrip.Items.Add("Delete", null, new EventHandler(myDeleteToolStripMenuItem_Click));
+                newContextMenuStrip.Items.Add("Cut", null, new EventHandler(myCutToolStripMenuItem_Click)).Name = "Cut";
+                newContextMenuStrip.Items.Add("Copy", null, new EventHandler(myCopyToolStripMenuItem_Click)).Name = "Copy";
+                newContextMenuStrip.Items.Add("Paste", null, new EventHandler(myPasteToolStripMenuItem_Click)).Name = "Paste";
+                newContextMenuStrip.Items.Add("Delete", null, new EventHandler(myDeleteToolStripMenuItem_Click)).Name = "Delete";
                 newContextMenuStrip.Items.Add(new ToolStripSeparator());
-                newContextMenuStrip.Items.Add("Select All", null, new EventHandler(mySelectAllToolStripMenuItem_Click));
+                newContextMenuStrip.Items.Add("Select All", null, new EventHandler(mySelectAllToolStripMenuItem_Click)).Name = "Select All";
 
                 return newContextMenuStrip;
             }
