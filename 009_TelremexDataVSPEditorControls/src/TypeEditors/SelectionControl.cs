@@ -54,7 +54,10 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
         {
             // Clearing raises OnControlRemoved for every row, so a bound selection is reset to
             // null and SelectionItemChanged fires before the new rows arrive.
+            Control[] oldRows = new Control[Controls.Count];
+            Controls.CopyTo(oldRows, 0);
             Controls.Clear();
+            foreach (Control row in oldRows) row.Dispose();
 
             if (data == null) return;
 
