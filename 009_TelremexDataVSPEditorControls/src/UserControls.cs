@@ -307,9 +307,9 @@ namespace Telremex.Data.VSPEditor.Controls
 
         private void InitBrshBg()
         {
-            // Alpha comes from Opacity, not from the colour's own alpha: opacity 0.5 gives
-            // (int)127.5 = 127.
-            brushBg.Color = Color.FromArgb((int)(255 * opacity), backColor);
+            // Alpha is the colour's own alpha scaled by Opacity: an opaque colour at opacity 0.5
+            // gives (int)127.5 = 127.
+            brushBg.Color = Color.FromArgb((int)(backColor.A * opacity), backColor);
         }
 
         private void InitBorderPen()
