@@ -482,6 +482,7 @@ namespace Telremex.Data.VSPEditor.Controls
                 X_Y = null;
                 H_W = null;
                 _clientRectangle = r;
+                _shadowRectangle = new Rectangle(r.X + this._shadowRange, r.Y + this._shadowRange, r.Width, r.Height);
 
                 // Flags for the axes that moved are combined. For example, X going from 10 to 20
                 // and Y from 5 to 8 gives X | Y, and the args carry 10, 20, 5, 8.
