@@ -318,16 +318,16 @@ namespace Telremex.Data.VSPEditor.Controls
 
         /// <summary>
         /// A body move shifts the control by the same delta so the outline keeps its offset inside
-        /// it. When X and Y both change, only the X branch runs.
+        /// it. When X and Y both change, both shifts are applied.
         /// </summary>
         protected virtual void OnBodyLocationChanged(LocationChangedArgs e)
         {
-            if (e.LocationChangedType == LocationChangedType.X)
+            if ((e.LocationChangedType & LocationChangedType.X) == LocationChangedType.X)
             {
                 int dX = e.NewX - e.OldX;
                 this.X += dX;
             }
-            else
+            if ((e.LocationChangedType & LocationChangedType.Y) == LocationChangedType.Y)
             {
                 int dY = e.NewY - e.OldY;
                 this.Y += dY;
@@ -336,16 +336,16 @@ namespace Telremex.Data.VSPEditor.Controls
         }
 
         /// <summary>
-        /// When both height and width change, only the height branch adjusts the control size.
+        /// When both height and width change, both are applied to the control size.
         /// </summary>
         protected virtual void OnBodySizeChanged(SizeChangedArgs e)
         {
-            if (e.SizeChangedType == SizeChangedType.Height)
+            if ((e.SizeChangedType & SizeChangedType.Height) == SizeChangedType.Height)
             {
                 int dH = e.NewHeight - e.OldHeight;
                 this.Height += dH;                
             }
-            else
+            if ((e.SizeChangedType & SizeChangedType.Width) == SizeChangedType.Width)
             {
                 int dW = e.NewWidth - e.OldWidth;
                 this.Width += dW;                
