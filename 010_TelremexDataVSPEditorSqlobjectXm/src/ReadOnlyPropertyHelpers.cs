@@ -44,6 +44,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                         itemPropertyDescriptor = currentObject as System.ComponentModel.PropertyDescriptor;
                         readOnlyAttribute = itemPropertyDescriptor.Attributes[typeof(System.ComponentModel.ReadOnlyAttribute)] as System.ComponentModel.ReadOnlyAttribute;
                         // The field is written only when the state actually changes.
+                        // The shared static instances returned for unmarked properties are never written.
+                        if (object.ReferenceEquals(readOnlyAttribute, System.ComponentModel.ReadOnlyAttribute.Default) || object.ReferenceEquals(readOnlyAttribute, System.ComponentModel.ReadOnlyAttribute.No) || object.ReferenceEquals(readOnlyAttribute, System.ComponentModel.ReadOnlyAttribute.Yes)) { continue; }
                         if (readOnlyAttribute.IsReadOnly != value) { ReadOnlyAttributeSetter.SetReadOnly(readOnlyAttribute, value); }
                     }
                 }
