@@ -248,6 +248,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     }
 
                     _mapTo = value;
+                    _relationMapTo = null;
 
                     if (_mapTo != null)
                     {
@@ -301,8 +302,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
             if (_relationMapTo == null)
             {
                 // The relation is resolved lazily and cached. It is looked up again only after the
-                // cache is cleared, either by a change on the mapped entity or by setting a
-                // different relation.
+                // cache is cleared, either by a change on or replacement of the mapped entity or by
+                // setting a different relation.
                 _relationMapTo = FindRelationMapTo();
             }
 
@@ -321,6 +322,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     // and copies its table status. Setting null only clears the cached relation;
                     // the existing MapTo and TableStatus stay as they were.
                     this.MapTo = new Entity(_relationMapTo.OwnerType, _relationMapTo.Schema, _relationMapTo.Name);
+                    _relationMapTo = value;
                     this.TableStatus = value.TableStatus;
                 }
             }
