@@ -43,7 +43,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             if (obj2 is ColumnObject)
             {
                 // Only one owner is assigned, checked in this order; a table wins if several owner
-                // fields were ever set on this editor.
+                // fields were set during this edit.
                 if (this._tableObject != null)
                 {
                     ((ColumnObject) obj2).OwnerTableObject = this._tableObject;
@@ -79,6 +79,9 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
         {
             // The owner is taken from the grid context first; the list's own back-reference below
             // is used only when the context gave none.
+            this._tableObject = null;
+            this._tableFunctionColumns = null;
+            this._singleResultColumns = null;
             if ((context != null) && (context.Instance is TableObject))
             {
                 this._tableObject = context.Instance as TableObject;
@@ -91,8 +94,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             {
                 this._singleResultColumns = context.Instance as SingleResultColumns;
             }
-            // Owner fields are never cleared, so an editor instance reused for another property
-            // can keep an owner from an earlier edit.
+            // Owner fields are cleared at the start of each edit, so an editor instance reused for
+            // another property does not keep an owner from an earlier edit.
             if (value is ColumnObjectList)
             {
                 this._columnList = value as ColumnObjectList;
