@@ -106,15 +106,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
 
                 // Blocks until the drop-down closes, either by the selection handler or by the
                 // user dismissing it.
+                object initialSelection = control.SelectedItem;
                 service.DropDownControl(control);
 
-                // A chosen Column is stored by name; otherwise the control's selection, possibly
-                // null or the preselected string, is returned.
-                if (control.SelectedItem is Column)
+                // A newly chosen Column is stored by name; otherwise the current value is kept.
+                if (control.SelectedItem is Column && control.SelectedItem != initialSelection)
                 {
                     value = ((Column)control.SelectedItem).Name;
                 }
-                else { value = control.SelectedItem; }
             }
 
             return value;
