@@ -100,8 +100,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
         /// <returns>一个对象，表示已编辑的值。</returns>
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            // These fields persist across edits; a non-relation context with a non-list value
-            // keeps the owner from the previous edit.
+            // These fields are cleared at the start of each edit, then set from the context
+            // instance and the edited value.
+            relationObject = null;
+            editValue = null;
             if (context != null && context.Instance is RelationObjectBase)
             {
                 relationObject = context.Instance as RelationObjectBase;
