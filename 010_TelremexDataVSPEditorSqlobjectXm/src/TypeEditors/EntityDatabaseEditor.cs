@@ -22,6 +22,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
         /// </summary>
         private IWindowsFormsEditorService edSvc;
         /// <summary>
+        /// True once the user has picked an item during the current edit.
+        /// </summary>
+        private bool selectionItemChosen;
+        /// <summary>
         /// One control is reused across edits and is cleared before each use.
         /// </summary>
         private SelectionControl selectionControl;/*11-30：使用选择控件代替原来的TreeView*/
@@ -117,16 +121,17 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                         selectionControl.Add(value);
                     }
                 }                
+                selectionItemChosen = false;
                 // Blocks until the drop-down closes, either by selection or by the user dismissing
                 // it.
                 edSvc.DropDownControl(selectionControl);/*11-30：向属性窗口提出下拉控件*/            
                 // A Database item is stored as its ID, so the property always holds a string name.
                 // Any other item is returned as it is.
-                if(selectionControl.SelectedItem is Database)
+                if(selectionItemChosen && selectionControl.SelectedItem is Database)
                 {
                     value = ((Database)selectionControl.SelectedItem).ID;
                 }
-                else
+                else if(selectionItemChosen)
                 {
                     value = selectionControl.SelectedItem;
                 }
@@ -139,6 +144,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
         private void OnSelectionControlSelectionItemChanged(object sender, SelectionItemChangedArgs e)
         {
             SelectionControl control = sender as SelectionControl;
+            selectionItemChosen = true;
             if (control != null && edSvc != null)
             {
                 edSvc.CloseDropDown();
