@@ -23,6 +23,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
         /// </summary>
         private SelectionControl selectionControl;/*12-8：使用选择控件代替原来的TreeView*/
         /// <summary>
+        /// Set when the user picks an item during the current drop-down.
+        /// </summary>
+        private bool selectionMade;
+        /// <summary>
         /// Without a context the property grid shows no drop-down button.
         /// </summary>
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
@@ -77,7 +81,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                         Database database = entity.Function.ObjectGroup.Owner.Databases.Find(entity.DatabaseID);/*12-8：从其父类中找到数据库对象*/
                         if(database!=null)
                         {
-                            List<string> functions = database.Functions.GetAllFunctionName();
+                            // Schema names are collected from the database's functions.
+                            List<string> functions = new List<string>();
+                            foreach (Function function in database.Functions)
+                            {
+                                if (!functions.Contains(function.Schema)) { functions.Add(function.Schema); }
+                            }
                             selectionControl.Bind(functions);
                             if (value is string && functions.Contains((string)value))//如果当前值不为null，则使用前值值为选中值
                             {
@@ -88,9 +97,14 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                     }
                 }
                 // Blocks until a selection or dismissal closes the drop-down.
+                selectionMade = false;
                 typedoxSvc.DropDownControl(selectionControl);/*11-30：向属性窗口提出下拉控件*/            
                 // A Database item is stored as its ID. Otherwise the selected name is returned as
                 // it is.
+                if (!selectionMade)
+                {
+                    return value;
+                }
                 if(selectionControl.SelectedItem is Database)
                 {
                     value = ((Database)selectionControl.SelectedItem).ID;
@@ -110,6 +124,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             SelectionControl control = sender as SelectionControl;
             if (control != null && typedoxSvc != null)
             {
+                selectionMade = true;
                 typedoxSvc.CloseDropDown();
             }
         }
