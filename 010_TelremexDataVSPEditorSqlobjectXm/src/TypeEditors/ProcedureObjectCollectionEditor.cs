@@ -32,7 +32,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
         }
 
         /// <summary>
-        /// Removal is allowed here, but SetItems only adds, so removed items remain in the list.
+        /// Removal is allowed here; SetItems drops items that are no longer in the edited array.
         /// </summary>
         protected override bool CanRemoveInstance(object value)
         {
@@ -77,11 +77,12 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
 
         protected override object SetItems(object editValue, object[] value)
         {
-            // Only items not already in the list are appended; existing order is kept and
-            // duplicates are skipped.
+            // Items no longer in the array are removed; items not already in the list are
+            // appended; existing order is kept and duplicates are skipped.
             if (editValue is ProcedureObjectList)
             {
                 ProcedureObjectList list = editValue as ProcedureObjectList;
+                RemoveMissingItems(list, value);
                 ProcedureObject proceduceObject = null;
                 foreach (object item in value)
                 {
@@ -97,6 +98,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             else if (editValue is IList<ProcedureObject>)
             {
                 IList<ProcedureObject> list = editValue as IList<ProcedureObject>;
+                RemoveMissingItems(list, value);
                 ProcedureObject proceduceObject = null;
                 foreach (object item in value)
                 {
@@ -111,6 +113,20 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             }
             // For any other value type nothing is written and the value is returned unchanged.
             return editValue;
+        }
+
+        /// <summary>
+        /// Remove goes through the group list, so a dropped procedure also leaves its group.
+        /// </summary>
+        private static void RemoveMissingItems(IList<ProcedureObject> list, object[] value)
+        {
+            for (int i = list.Count - 1; i >= 0; i--)
+            {
+                if (Array.IndexOf(value, list[i]) < 0)
+                {
+                    list.Remove(list[i]);
+                }
+            }
         }
 
         protected override IList GetObjectsFromInstance(object instance)
