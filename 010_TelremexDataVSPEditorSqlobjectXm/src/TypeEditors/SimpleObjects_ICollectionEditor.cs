@@ -81,8 +81,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
         }
 
         /// <summary>
-        /// Items are only added, never removed here: an item missing from value stays in the list,
-        /// and an item already present is not added twice. Entries that are not FunctionObject are
+        /// The list is refilled in the order of value, so an item missing from value is removed,
+        /// and an item is not added twice. Entries that are not FunctionObject are
         /// skipped.
         /// </summary>
         protected override object SetItems(object editValue, object[] value)
@@ -91,6 +91,13 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             {
                 FunctionObjectList list = editValue as FunctionObjectList;
                 FunctionObject reNode = null;
+                // Dropped items go through Remove, which takes them out of the group; Clear keeps
+                // the group of the items that are added back.
+                foreach (FunctionObject item in new List<FunctionObject>(list))
+                {
+                    if (Array.IndexOf(value, item) < 0) { list.Remove(item); }
+                }
+                list.Clear();
 
                 foreach (object obj in value)
                 {
@@ -108,6 +115,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             {
                 IList<FunctionObject> list = editValue as IList<FunctionObject>;
                 FunctionObject reNode = null;
+                foreach (FunctionObject item in new List<FunctionObject>(list))
+                {
+                    if (Array.IndexOf(value, item) < 0) { list.Remove(item); }
+                }
+                list.Clear();
 
                 foreach (object obj in value)
                 {
@@ -200,8 +212,8 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
         }
 
         /// <summary>
-        /// Adds only items not already in the list and never removes any; non-TableObject entries
-        /// are ignored.
+        /// Same as the function editor: the list is refilled in the order of value, so an item
+        /// missing from value is removed; non-TableObject entries are ignored.
         /// </summary>
         protected override object SetItems(object editValue, object[] value)
         {
@@ -209,6 +221,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             {
                 TableObjectList list = editValue as TableObjectList;
                 TableObject reNode = null;
+                foreach (TableObject item in new List<TableObject>(list))
+                {
+                    if (Array.IndexOf(value, item) < 0) { list.Remove(item); }
+                }
+                list.Clear();
 
                 foreach (object obj in value)
                 {
@@ -226,6 +243,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
             {
                 IList<TableObject> list = editValue as IList<TableObject>;
                 TableObject reNode = null;
+                foreach (TableObject item in new List<TableObject>(list))
+                {
+                    if (Array.IndexOf(value, item) < 0) { list.Remove(item); }
+                }
+                list.Clear();
 
                 foreach (object obj in value)
                 {
