@@ -2605,9 +2605,21 @@ namespace Telremex.Data.VSPEditorSetupAction {
             }
 
             // This is matched against the exact message DeleteSubKeyTree gives when the named
-            // subkey is missing. A missing subkey is recognised only by this text, with no
-            // separate existence check.
+            // subkey is missing. A missing subkey is first recognised by a separate existence
+            // check, since this text differs where runtime messages are localized.
             string errMsg = "Cannot delete a subkey tree because the subkey does not exist.";
+
+            RegistryKey existing = root.OpenSubKey(subKeyToDelete);
+
+            if (existing == null) {
+                if (throwOnMissingSubKey) {
+                    throw new ArgumentException(errMsg);
+                }
+
+                return;
+            }
+
+            existing.Close();
 
             try {
                 root.DeleteSubKeyTree(subKeyToDelete);
