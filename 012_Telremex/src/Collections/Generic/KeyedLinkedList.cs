@@ -379,6 +379,9 @@ namespace Telremex.Collections.Generic {
 
 				KeyedLinkedListNode<TKey, TValue> movePreviousNode = moveNode.Previous;
 				KeyedLinkedListNode<TKey, TValue> moveNextNode = moveNode.Next;
+				if (moveNode.Equals(anchPosteriorNode)) {
+					anchPosteriorNode = moveNextNode;
+				}
 
 				Connect(movePreviousNode, moveNextNode);
 
@@ -417,6 +420,9 @@ namespace Telremex.Collections.Generic {
 
 				KeyedLinkedListNode<TKey, TValue> movePreviousNode = moveNode.Previous;
 				KeyedLinkedListNode<TKey, TValue> moveNextNode = moveNode.Next;
+				if (moveNode.Equals(anchPreviousNode)) {
+					anchPreviousNode = movePreviousNode;
+				}
 
 				Connect(movePreviousNode, moveNextNode);
 
@@ -452,6 +458,12 @@ namespace Telremex.Collections.Generic {
 		public bool Replace(KeyedLinkedListNode<TKey, TValue> node, KeyedLinkedListNode<TKey, TValue> newNode) {
 			bool result = ((ICollection<KeyedLinkedListNode<TKey, TValue>>)this).Contains(node);
 			if (result) {
+				KeyedLinkedListNode<TKey, TValue> existing = FindKey(newNode.Key);
+
+				if (existing != null && !existing.Equals(node)) {
+					throw new ArgumentException(ExceptionMessages.IdentifierDuplicated);
+				}
+
 				KeyedLinkedListNode<TKey, TValue> curPrevious = node.Previous;
 				KeyedLinkedListNode<TKey, TValue> curNext = node.Next;
 
