@@ -119,12 +119,21 @@ namespace Telremex.Collections.Generic
 		{
 			get
 			{
-				// A fresh empty dictionary is returned while the base has not built its lookup
-				// table yet, for example below the creation threshold; it is not stored, so
-				// changes made to it are lost.
+				// A fresh dictionary built from the current items is returned while the base has
+				// not built its lookup table yet, for example below the creation threshold; it is
+				// not stored, so changes made to it are lost.
 				if (base.Dictionary == null)
 				{
-					return new Dictionary<TKey, TItem>();
+					Dictionary<TKey, TItem> dict = new Dictionary<TKey, TItem>(this.Comparer);
+					foreach (TItem item in this)
+					{
+						TKey itemKey = this.GetKeyForItem(item);
+						if (itemKey != null)
+						{
+							dict[itemKey] = item;
+						}
+					}
+					return dict;
 				}
 				return base.Dictionary;
 			}
@@ -373,10 +382,9 @@ namespace Telremex.Collections.Generic
             ArrayList refKeys = new ArrayList();
 			foreach (KeyValuePair<object, TKey> masterKey in this.MasterKeys)
 			{
-				// Matching uses Equals on the stored primary key, not the collection's comparer,
-				// so with a custom comparer some reference keys may not be found for a key the
-				// collection treats as equal.
-				if (masterKey.Value.Equals((object)key))
+				// Matching uses the collection's comparer, so reference keys are found for any key
+				// the collection treats as equal.
+				if (this.KeyEquals(masterKey.Value, key))
 				{
 					refKeys.Add(masterKey.Key);
 				}
@@ -423,7 +431,7 @@ namespace Telremex.Collections.Generic
             // Reference keys follow a primary key only while it stays the same; when the key
             // changes they are dropped before the replacement instead of being moved to the new
             // key.
-            if (!oldKey.Equals(newKey))
+            if (!this.KeyEquals(oldKey, newKey))
             {
                 this.RemoveRefKeysWithMasterKey(oldKey);
             }
