@@ -132,9 +132,8 @@ namespace Telremex.Collections.Generic
 
             #region 验证有效性
             // The check runs before any write, so a rejected value leaves the list unchanged. It
-            // searches the whole list, including the slot at index, so assigning the value already
-            // stored there also throws.
-            if(Contains(value))
+            // is skipped when the value is already stored at index, so that assignment is a no-op.
+            if(!EqualityComparer<T>.Default.Equals(innerList[index], value) && Contains(value))
                 throw  new ArgumentException(ErrorMessages.Argument_AlreadyExistsInList);
             #endregion
 
