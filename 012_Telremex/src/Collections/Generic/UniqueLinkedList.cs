@@ -362,10 +362,15 @@ namespace Telremex.Collections.Generic
                 // the other node. Replacing them with the nodes themselves makes the four links
                 // below produce prev, second, first, next. For example, with A F S B the result is
                 // A S F B instead of a cycle.
-                if (firstNodeParentNext.Equals(secondNode) && secondNodeParentPrevious.Equals(firstNode))
+                if (secondNode.Equals(firstNodeParentNext) && firstNode.Equals(secondNodeParentPrevious))
                 {
                     firstNodeParentNext = firstNode;
                     secondNodeParentPrevious = secondNode;
+                }
+                else if (firstNode.Equals(secondNodeParentNext) && secondNode.Equals(firstNodeParentPrevious))
+                {
+                    secondNodeParentNext = secondNode;
+                    firstNodeParentPrevious = firstNode;
                 }
 
                 // The swap is four relinks: firstNode moves into secondNode's old neighbourhood,
@@ -429,6 +434,11 @@ namespace Telremex.Collections.Generic
                 UniqueLinkedListNode<T> moveNodePrevious = moveNode.Previous;
                 UniqueLinkedListNode<T> moveNodeNext = moveNode.Next;
 
+                if (moveNode.Equals(anchNodeNext))
+                {
+                    anchNodeNext = moveNodeNext;
+                }
+
                 // The moved node is unlinked first and the head or tail is reassigned if it was
                 // the node. Only after that is it reinserted after anchNodeNext's predecessor, so
                 // a node taken from the end does not leave Last pointing at it.
@@ -485,6 +495,11 @@ namespace Telremex.Collections.Generic
                 UniqueLinkedListNode<T> moveNodePrevious = moveNode.Previous;
                 UniqueLinkedListNode<T> moveNodeNext = moveNode.Next;
 
+                if (moveNode.Equals(anchNodePrevious))
+                {
+                    anchNodePrevious = moveNodePrevious;
+                }
+
                 // Same unlink-then-reinsert order as MoveAfter. The anchor's previous node was
                 // captured before unlinking, so it is used as the new predecessor of the moved
                 // node.
@@ -532,6 +547,14 @@ namespace Telremex.Collections.Generic
 
             if (result)
             {
+                UniqueLinkedListNode<T> existing = Find(newNode.Value);
+
+                if (existing != null && !existing.Equals(node))
+                {
+                    throw new ArgumentException(
+                        "New node cannot be added because it exists already in this collection.");
+                }
+
                 UniqueLinkedListNode<T> nodePrevious = node.Previous;
                 UniqueLinkedListNode<T> nodeNext = node.Next;
 
