@@ -162,6 +162,10 @@ namespace Telremex.Data.OleDb.Columns
             // The constructed object registers itself with this collection, so the result is not
             // kept.
             new OleDbSelectAll(table, this);
+
+            // Gathering the columns above ends the "all columns" mode; with no table form it
+            // stays on, so tables added later get all their columns.
+            _emptyColumns = tableForm == null;
         }
 
         /// <summary>
@@ -216,9 +220,8 @@ namespace Telremex.Data.OleDb.Columns
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override bool Remove(Column column)
         {
-            // The indexer lookup is not guarded by Contains, so what happens for a column not in
-            // the list depends on MultiKeyValuePairCollection.
-            return this.RemoveComponent(_columnComponents[column].Value.SqlComponent);
+            // A column that is not selected is reported as not removed.
+            return _columnComponents.Contains(column) && this.RemoveComponent(_columnComponents[column].Value.SqlComponent);
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -448,7 +451,7 @@ namespace Telremex.Data.OleDb.Columns
                 }
 
                 // With no components, result stays false, so an empty list registers nothing with
-                // the container. Changed is still reset below.
+                // the container, and Changed stays set below.
                 if (result)
                 {
                     foreach (KeyValuePair<Column, ColumnItem> item in _columnComponents)
@@ -473,9 +476,12 @@ namespace Telremex.Data.OleDb.Columns
                     }
                 }
 
-                // Changed is cleared even when a component failed, so a later call returns true
-                // without retrying until something marks the collection changed again.
-                Changed = false;
+                // Changed is cleared only when every component built, so a failed build is tried
+                // again on the next call.
+                if (result)
+                {
+                    Changed = false;
+                }
             }
             else
             {
@@ -587,6 +593,8 @@ namespace Telremex.Data.OleDb.Columns
                             this.AddRange(item.Value.Table.Columns.Schema);
                         }
                     }
+                    // Tables added later still get all their columns.
+                    _emptyColumns = true;
                 }
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)
