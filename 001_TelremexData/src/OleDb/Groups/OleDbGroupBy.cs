@@ -346,9 +346,12 @@ namespace Telremex.Data.OleDb.Groups
                     container.RegisterSql(this, this.strCommand.ToString());
                     container.RegisterParameter(this, this.adsParameter.ToArray());
                 }
-                // Changed is cleared even when a build failed. A later call will not retry until
-                // another change marks this clause again.
-                this.Changed = false;
+                // Changed is cleared only when the build succeeded, so a failed build is tried
+                // again on the next call.
+                if (ret)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
@@ -499,7 +502,7 @@ namespace Telremex.Data.OleDb.Groups
             {
                 // The column is cast to object, so the lookup uses the indexer that takes an
                 // object key.
-                return this.RemoveComponent(this.columns[(object)column].Value.SqlComponent);
+                return this.columns.Contains(column) && this.RemoveComponent(this.columns[(object)column].Value.SqlComponent);
             }
 
             [EditorBrowsable(EditorBrowsableState.Never)]
@@ -739,7 +742,10 @@ namespace Telremex.Data.OleDb.Groups
                             container.RegisterParameter(this, this.adsParameter.ToArray());
                         }
                     }
-                    this.Changed = false;
+                    if (ret)
+                    {
+                        this.Changed = false;
+                    }
                 }
                 else
                 {
