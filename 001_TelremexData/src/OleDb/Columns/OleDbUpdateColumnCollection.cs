@@ -145,8 +145,8 @@ namespace Telremex.Data.OleDb.Columns
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override bool Remove(Column column)
         {
-            // Indexes components directly by column, so the column must already be present.
-            return RemoveComponent(components[column].Value.SqlComponent);
+            // A column that is not in the collection is reported as not removed.
+            return components.Contains(column) && RemoveComponent(components[column].Value.SqlComponent);
         }
 
         /// <summary>
@@ -304,8 +304,8 @@ namespace Telremex.Data.OleDb.Columns
 
         /// <summary>
         /// Rebuilds only when Changed is set; otherwise reports success without touching the cached
-        /// SQL list or parameters. Changed is cleared even when a member's SqlBuilder fails, so a
-        /// failed build is not retried until something marks the collection changed again.
+        /// SQL list or parameters. Changed is cleared only when every member built, so a failed
+        /// build is retried on the next call.
         /// </summary>
         protected override bool ComponentSqlBuilder()
         {
@@ -351,7 +351,10 @@ namespace Telremex.Data.OleDb.Columns
                         sqlContainer.RegisterParameter(this, parameters.ToArray());
                     }
                 }
-                Changed = false;
+                if (flag)
+                {
+                    Changed = false;
+                }
             }
             else
             {
