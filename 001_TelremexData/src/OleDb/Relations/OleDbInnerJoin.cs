@@ -403,9 +403,8 @@ namespace Telremex.Data.OleDb.Relations
 		/// <returns>成功组装返回true，否则返回false</returns>
 		protected override bool ComponentSqlBuilder()
 		{
-			// Changed is cleared even when the build fails or the table or condition is missing. A
-			// later call then returns true without rebuilding until something marks the join
-			// changed again.
+			// Changed stays set when the build fails or the table or condition is missing, so a
+			// later call builds again.
 			bool result = false;
 			// 如果当前Join组件发生了改变的情况下，才需要重新组装SQL语句
 			if (this.Changed == true)
@@ -453,7 +452,10 @@ namespace Telremex.Data.OleDb.Relations
 					}
 				}
 				// 恢复变化状态
-				this.Changed = false;
+				if (result == true)
+				{
+					this.Changed = false;
+				}
 			}
 			else
 			{
