@@ -227,8 +227,8 @@ namespace Telremex.Data.OleDb.Relations
                     // commandData before it is read below.
                     result = this.tableComponent.SqlBuilder();
                 }
-                // With no table or a failed table build nothing is sent to the container, but
-                // Changed is still reset.
+                // With no table or a failed table build nothing is sent to the container, and
+                // Changed stays set.
                 if (result)
                 {
                     if (!IsFirst)
@@ -243,7 +243,10 @@ namespace Telremex.Data.OleDb.Relations
                         container.RegisterParameter(this, this.joinParameters.ToArray());
                     }
                 }
-                Changed = false;
+                if (result)
+                {
+                    Changed = false;
+                }
             }
             else
             {
