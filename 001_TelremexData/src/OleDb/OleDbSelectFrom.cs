@@ -550,7 +550,9 @@ namespace Telremex.Data.OleDb {
 						container.RegisterParameter(this, this.parameters.ToArray());
 					}
 				}
-				this.Changed = false;
+				if (result) {
+					this.Changed = false;
+				}
 			}
 			else {
 				result = true;
@@ -584,7 +586,9 @@ namespace Telremex.Data.OleDb {
 						}
 					}
 				}
-				this.Changed = false;
+				if (result) {
+					this.Changed = false;
+				}
 			}
 			else {
 				result = true;
