@@ -736,7 +736,10 @@ namespace Telremex.Data.OleDb
                         container.RegisterParameter(this, parameters.ToArray());
                     }
                 }
-                Changed = false;
+                if (success)
+                {
+                    Changed = false;
+                }
             }
             else
             {
@@ -778,7 +781,10 @@ namespace Telremex.Data.OleDb
                         }
                     }
                 }
-                Changed = false;
+                if (success)
+                {
+                    Changed = false;
+                }
             }
             else
             {
