@@ -466,7 +466,10 @@ namespace Telremex.Data.OleDb
 						container.RegisterParameter(this, parameters.ToArray());
 					}
 				}
-				Changed = false;
+				if (dealt)
+				{
+					Changed = false;
+				}
 			}
 			else
 			{
@@ -508,7 +511,10 @@ namespace Telremex.Data.OleDb
 						}
 					}
 				}
-				Changed = false;
+				if (dealt)
+				{
+					Changed = false;
+				}
 			}
 			else
 			{
