@@ -583,7 +583,10 @@ namespace Telremex.Data.OleDb
 					}
 				}
 
-				this.Changed = false;
+				if (resulte == true)
+				{
+					this.Changed = false;
+				}
 			}
 			else
 			{
@@ -629,7 +632,10 @@ namespace Telremex.Data.OleDb
 					}
 				}
 
-				this.Changed = false;
+				if (resulte == true)
+				{
+					this.Changed = false;
+				}
 			}
 			else
 			{
