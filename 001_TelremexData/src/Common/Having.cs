@@ -787,9 +787,12 @@ namespace Telremex.Data.Common
                     sqlContainer.RegisterParameter(this, _parameterCollection.ToArray());
                     result = true;
                 }
-                // Changed is reset even when a child build failed, so a later call returns true
-                // without rebuilding until something marks the component as changed again.
-                Changed = false;
+                // Changed is reset only when the build succeeded, so a failed build is tried again
+                // on the next call.
+                if (result)
+                {
+                    Changed = false;
+                }
             }
             else
             {
