@@ -583,9 +583,12 @@ namespace Telremex.Data.Common
                         bRet = true;
                     }
                 }
-                // Changed is reset even when a build fails, so the next call returns true without
-                // trying again until something else sets Changed.
-                Changed = false;
+                // Changed is reset only when the build succeeded, so a failed build is tried again
+                // on the next call.
+                if (bRet)
+                {
+                    Changed = false;
+                }
             }
             else
             {
