@@ -308,7 +308,10 @@ namespace Telremex.Data.Common
                 }
 
                 //-- 将组件状态标记为未修改
-                Changed = false;
+                if (result)
+                {
+                    Changed = false;
+                }
             }
             else
             {
