@@ -148,7 +148,7 @@ namespace Telremex.Data.SqlClient.Columns
         {
             // The column's component is removed through RemoveComponent, so its site is detached
             // and Changed is set as for any other removal.
-            return this.RemoveComponent( this.dict[ column ].Value.SqlComponent );
+            return this.dict.Contains( column ) && this.RemoveComponent( this.dict[ column ].Value.SqlComponent );
         }
 
         /// <summary>This method is not supported.</summary>
@@ -374,8 +374,8 @@ namespace Telremex.Data.SqlClient.Columns
                     if( !result )
                     {
                         // On the first failure the remaining components are not built and nothing
-                        // is registered with the container, yet Changed is still cleared below, so
-                        // a later call will not retry until another change sets it again.
+                        // is registered with the container; Changed stays set below, so a later
+                        // call retries.
                         break;
                     }
                 }
@@ -406,7 +406,7 @@ namespace Telremex.Data.SqlClient.Columns
                     }
                 }
 
-                this.Changed = false;
+                this.Changed = !result;
             }
             else
             {
