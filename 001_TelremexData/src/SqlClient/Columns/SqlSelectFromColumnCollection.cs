@@ -242,6 +242,10 @@ namespace Telremex.Data.SqlClient.Columns
 
             // The instance is not kept. A null table here stands for all tables.
             new SqlSelectAll(table, this);
+
+            // SqlSelectAll fills the columns through AddRange, which ends all-columns mode, so the
+            // mode is set again here.
+            _isAll = (tableForm == null);
         }
 
         /// <summary>
@@ -340,7 +344,7 @@ namespace Telremex.Data.SqlClient.Columns
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override bool Remove(Column column)
         {
-            return RemoveComponent(this._columns[column].Value.SqlComponent);
+            return this._columns.Contains(column) && RemoveComponent(this._columns[column].Value.SqlComponent);
         }
 
         /// <summary>
@@ -631,8 +635,9 @@ namespace Telremex.Data.SqlClient.Columns
                     }
                 }
 
-                // Changed is reset after a built pass, whether or not every component succeeded.
-                Changed = false;
+                // Changed is reset only when every component built, so a failed build is tried
+                // again on the next call.
+                Changed = !result;
             }
             else
             {
@@ -748,6 +753,8 @@ namespace Telremex.Data.SqlClient.Columns
                             this.AddRange(tableItem.Value.tableComponent.Columns.Schema);
                         }
                     }
+
+                    this._isAll = true;
                 }
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)
