@@ -113,9 +113,8 @@ namespace Telremex.Data.SqlClient.Columns {
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override bool Remove(Column column) {
-			// The indexer on itemCollection is used without checking Contains first, so what
-			// happens for a column not in the collection depends on MultiKeyValuePairCollection.
-			return this.RemoveComponent(this.itemCollection[column].Value.SqlComponent);
+			// The indexer on itemCollection is read only once the column is known to be present.
+			return this.itemCollection.Contains(column) && this.RemoveComponent(this.itemCollection[column].Value.SqlComponent);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -259,8 +258,8 @@ namespace Telremex.Data.SqlClient.Columns {
 
 		/// <summary>
 		/// Rebuilds only when Changed is set; otherwise the clause and parameters registered last
-		/// time stay valid and true is returned. Changed is cleared even when a column fails to
-		/// build, so a retry without a further change returns true.
+		/// time stay valid and true is returned. Changed is cleared only when every column built,
+		/// so a failed build is retried on the next call.
 		/// </summary>
 		protected override bool ComponentSqlBuilder() {
 			bool rtn = true;
@@ -294,7 +293,7 @@ namespace Telremex.Data.SqlClient.Columns {
 						container.RegisterParameter(this, commandParameters.ToArray());
 					}
 				}
-				this.Changed = false;
+				this.Changed = !rtn;
 			}
 			else {
 				rtn = true;
