@@ -386,9 +386,9 @@ namespace Telremex.Data.SqlClient.Functions.Ranking
                     }
                 }
 
-                // Changed is reset even when a child build failed, so a later call returns true
-                // without rebuilding until something marks the function as changed again.
-                this.Changed = false;
+                // Changed is reset only when every child built, so a failed build is retried on
+                // the next call.
+                this.Changed = !flag;
             }
             else
             {
