@@ -215,9 +215,9 @@ namespace Telremex.Data.SqlClient.Functions
                     container.RegisterSql(this, _sqlBuilder.ToString());
                     container.RegisterParameter(this, _parameters.ToArray());
                 }
-                // Cleared even when the child build fails, so the next call does not retry until
-                // something changes again.
-                Changed = false;
+                // Cleared only when the build succeeded, so a failed build is retried on the next
+                // call.
+                Changed = !retVal;
             }
             else
             {
