@@ -238,7 +238,7 @@ namespace Telremex.Data.SqlClient.Functions.User
                         container.RegisterParameter(this, this.parameters.ToArray());
                     }
                 }
-                this.Changed = false;
+                this.Changed = !result;
             }
             else
             {
