@@ -323,9 +323,9 @@ namespace Telremex.Data.SqlClient.Functions.User
                     }
                 }
 
-                // Changed is cleared even when the parameter build fails, so a later call returns
-                // true without retrying unless a component changes again.
-                this.Changed = false;
+                // Changed is cleared only when the parameter build succeeded, so a failed build is
+                // retried on the next call.
+                this.Changed = !success;
             }
             else
             {
