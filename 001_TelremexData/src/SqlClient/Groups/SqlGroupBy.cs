@@ -240,7 +240,7 @@ namespace Telremex.Data.SqlClient.Groups
 
         /// <summary>
         /// Rebuilds only when something changed. The columns are built before HAVING, and HAVING
-        /// runs only if the columns succeed. Changed is reset even when a build fails.
+        /// runs only if the columns succeed. Changed is reset only when the build succeeds.
         /// </summary>
         protected override bool ComponentSqlBuilder()
         {
@@ -276,7 +276,7 @@ namespace Telremex.Data.SqlClient.Groups
                     sqlContainer.RegisterSql(this, this.sb.ToString());
                     sqlContainer.RegisterParameter(this, this.groupByParam.ToArray());
                 }
-                this.Changed = false;
+                this.Changed = !result;
             }
             else
             {
@@ -388,7 +388,7 @@ namespace Telremex.Data.SqlClient.Groups
             [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
             public override bool Remove(Column column)
             {
-                return RemoveComponent(this.infoCollection[column].Value.SqlComponent);
+                return this.infoCollection.Contains(column) && RemoveComponent(this.infoCollection[column].Value.SqlComponent);
             }
 
             [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
@@ -597,7 +597,7 @@ namespace Telremex.Data.SqlClient.Groups
                             sqlContainer.RegisterParameter(this, this.sqlColumnParam.ToArray());
                         }
                     }
-                    this.Changed = false;
+                    this.Changed = !result;
                 }
                 else
                 {
