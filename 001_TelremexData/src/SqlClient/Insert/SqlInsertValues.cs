@@ -89,8 +89,8 @@ namespace Telremex.Data.SqlClient.Insert
                 m_commandQueue.Clear();
                 m_parameters.Clear();
 
-                // With no columns nothing is registered and false is returned, yet Changed is
-                // still reset below.
+                // With no columns nothing is registered and false is returned, and Changed stays
+                // set below.
                 if (((IColumnCollection)m_columns).Count > 0)
                 {
                     ISqlContainer sqlContainer = GetSqlContainer();
@@ -136,7 +136,7 @@ namespace Telremex.Data.SqlClient.Insert
                     result = true;
                 }
 
-                Changed = false;
+                Changed = !result;
             }
             else
             {
