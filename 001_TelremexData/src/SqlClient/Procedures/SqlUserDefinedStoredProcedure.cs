@@ -277,7 +277,7 @@ namespace Telremex.Data.SqlClient.Procedures
                         sqlContainer.RegisterParameter(this, this.commandParameters.ToArray());
                     }
                 }
-                this.Changed = false;
+                this.Changed = !flag;
             }
             else
             {
