@@ -367,8 +367,7 @@ namespace Telremex.Data.SqlClient.Relations
                 paras.Clear();
 
                 // With no child, or when the child fails to build, nothing is emitted or
-                // registered. Changed is still cleared below, so the next call returns true
-                // without retrying.
+                // registered. Changed then stays set below, so the next call retries.
                 if (childComponent != null)
                 {
                     construct = childComponent.SqlBuilder();
@@ -391,7 +390,7 @@ namespace Telremex.Data.SqlClient.Relations
                     }
                 }
 
-                Changed = false;
+                Changed = !construct;
             }
             else
             {
