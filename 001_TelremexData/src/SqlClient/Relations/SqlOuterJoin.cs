@@ -285,7 +285,7 @@ namespace Telremex.Data.SqlClient.Relations
                         // The old values are filled in only when a previous member exists; on the
                         // first add the event carries just the new member.
                         arg.OldChildComponent = m_dataSchemaComponent;
-                        arg.OldValue = m_tableInstance.DataSchema;
+                        arg.OldValue = (m_tableInstance == null) ? null : m_tableInstance.DataSchema;
                     }
                     m_dataSchemaComponent = component;
                     component.Site = this.CreateSqlSite(component);
@@ -314,7 +314,7 @@ namespace Telremex.Data.SqlClient.Relations
                     if (m_dataSchemaComponent != null)
                     {
                         arg.OldChildComponent = m_dataSchemaComponent;
-                        arg.OldValue = m_tableInstance.DataSchema;
+                        arg.OldValue = (m_tableInstance == null) ? null : m_tableInstance.DataSchema;
                     }
                     m_dataSchemaComponent = component;
                     component.Site = this.CreateSqlSite(component);
@@ -380,7 +380,7 @@ namespace Telremex.Data.SqlClient.Relations
                     SqlComponentChangedEventArgs arg = new SqlComponentChangedEventArgs(this);
                     arg.PropertyName = "DataSchema";
                     arg.OldChildComponent = m_dataSchemaComponent;
-                    arg.OldValue = m_tableInstance.DataSchema;
+                    arg.OldValue = (m_tableInstance == null) ? null : m_tableInstance.DataSchema;
                     m_dataSchemaComponent = null;
                     m_tableInstance = null;
                     if (component.Site != null)
@@ -526,9 +526,9 @@ namespace Telremex.Data.SqlClient.Relations
                         }
                     }
                 }
-                // The flag is cleared after every build attempt, so later calls take the unchanged
-                // path until a member change sets it again.
-                this.Changed = false;
+                // The flag is cleared only after a successful build, so a failed build is retried
+                // on the next call.
+                this.Changed = !isSucceed;
             }
             else
             {
@@ -579,7 +579,7 @@ namespace Telremex.Data.SqlClient.Relations
         /// </summary>
         private void CheckOnCondition()
         {
-            if (!m_onCondition.IsActive)
+            if (m_onCondition != null && !m_onCondition.IsActive)
             {
                 ExceptionHelper.ThrowInvalidCondition();
             }
