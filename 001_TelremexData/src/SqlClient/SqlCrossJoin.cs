@@ -96,8 +96,8 @@ namespace Telremex.Data.SqlClient
                 this._parameterCollection.Clear();
                 if (this._tableComponent != null)
                 {
-                    // With no table component, blResult stays false and nothing is registered, yet
-                    // Changed is still reset below. Later calls then return true.
+                    // With no table component, blResult stays false and nothing is registered, and
+                    // Changed stays set below.
                     blResult = this._tableComponent.SqlBuilder();
                 }
                 if (blResult)
@@ -116,7 +116,7 @@ namespace Telremex.Data.SqlClient
 
                 #endregion
 
-                this.Changed = false;
+                this.Changed = !blResult;
             }
             else
             {
