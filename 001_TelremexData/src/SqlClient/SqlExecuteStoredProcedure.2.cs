@@ -116,8 +116,8 @@ namespace Telremex.Data.SqlClient
 
 		/// <summary>
 		/// Rebuilds only when Changed is set; otherwise the cached text and parameters count as
-		/// valid. The result is also passed up to the enclosing container. Changed is cleared even
-		/// when the build fails, so the next call reports success without rebuilding.
+		/// valid. The result is also passed up to the enclosing container. Changed is cleared only
+		/// when the build succeeds, so a failed build is retried on the next call.
 		/// </summary>
 		protected override bool ComponentSqlBuilder()
 		{
@@ -141,7 +141,7 @@ namespace Telremex.Data.SqlClient
 						container.RegisterParameter(this, m_Parameters.ToArray());
 					}
 				}
-				Changed = false;
+				Changed = !returnObject;
 			}
 			else
 			{
@@ -168,7 +168,7 @@ namespace Telremex.Data.SqlClient
 					m_SqlText.Add(m_Procedure.SqlText);
 					m_Parameters.AddRange(m_Procedure.Parameters.ToArray());
 				}
-				Changed = false;
+				Changed = !returnObject;
 			}
 			else
 			{
