@@ -104,9 +104,8 @@ namespace Telremex.Data.SqlClient {
         /// <returns>如果移除列成功为 true，否则为 false。</returns>
         public override bool Remove(Column column) {
             // Removal goes through the component so that its Site is cleared and
-            // OnCollectionChanged is raised; a column that was never added makes the indexer
-            // lookup fail rather than return false.
-            return this.RemoveComponent(this.columns[column].Value.SqlComponent);
+            // OnCollectionChanged is raised; a column that was never added returns false.
+            return this.columns.Contains(column) && this.RemoveComponent(this.columns[column].Value.SqlComponent);
         }
         /// <summary>
         /// 检查指定的列是否为一个有效的选择列。
@@ -284,9 +283,9 @@ namespace Telremex.Data.SqlClient {
                         container.RegisterParameter(this, this.parameters.ToArray());
                     }
                 }
-                // Changed is reset even when a column build failed, so a later call does not retry
-                // until something else marks the collection changed.
-                this.Changed = false;
+                // Changed is reset only when every column built, so a failed build is retried on
+                // the next call.
+                this.Changed = !result;
             } else {
                 result = true;
             }
