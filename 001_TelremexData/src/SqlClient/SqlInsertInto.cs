@@ -198,6 +198,10 @@ namespace Telremex.Data.SqlClient
         /// </summary>
         internal int Execute(object dataSchema)
         {
+            if (((IColumnCollection)_columns).Count < 1)
+            {
+                _columns.All();
+            }
             CopyValues(dataSchema);
             return Execute();
         }
@@ -525,7 +529,7 @@ namespace Telremex.Data.SqlClient
                         sqlContainer.RegisterParameter(this, _sqlParam.ToArray());
                     }
                 }
-                Changed = false;
+                Changed = !isBuilded;
             }
             else
             {
@@ -538,8 +542,8 @@ namespace Telremex.Data.SqlClient
         /// <summary>
         /// Rebuilds only when Changed is set; otherwise the cached text and parameters are reused
         /// and true is returned. Every component builds first, and the text is joined only when all
-        /// succeeded. Changed is reset even after a failed build, so a later call returns true with
-        /// whatever text was left behind.
+        /// succeeded. Changed is reset only after a successful build, so a failed build is retried
+        /// on the next call.
         /// </summary>
         protected override bool MapperSqlBuilder()
         {
@@ -573,7 +577,7 @@ namespace Telremex.Data.SqlClient
                         }
                     }
                 }
-                Changed = false;
+                Changed = !isBuilded;
             }
             else
             {
