@@ -86,9 +86,8 @@ namespace Telremex.Data.SqlClient
 		}
 		public override bool Remove(Column column)
 		{
-			// Throws if the column is absent, because the indexer result is dereferenced before
-			// any lookup check.
-			return RemoveComponent(this.sqlComponents[column].Value.SqlComponent);
+			// An absent column returns false; the indexer is read only once the column is found.
+			return this.sqlComponents.Contains(column) && RemoveComponent(this.sqlComponents[column].Value.SqlComponent);
 		}
 
 		//--------Contains Method--------
@@ -231,9 +230,9 @@ namespace Telremex.Data.SqlClient
 						container.RegisterParameter(this, this.parameters.ToArray());
 					}
 				}
-				// Changed is reset even after a failed build, so a later call does not retry until
-				// something changes again.
-				this.Changed = false;
+				// Changed is reset only after a successful build, so a failed build is retried on
+				// the next call.
+				this.Changed = !isBuilded;
 			}
 			else
 			{
