@@ -349,7 +349,7 @@ namespace Telremex.Data.SqlClient
                         container.RegisterParameter(this, parameters.ToArray());
                     }
                 }
-                Changed = false;
+                Changed = !result;
             }
             else
             {
@@ -376,7 +376,7 @@ namespace Telremex.Data.SqlClient
                     sqlBuilder.Add(commandData.SqlText);
                     parameters.AddRange(commandData.Parameters);
                 }
-                Changed = false;
+                Changed = !result;
             }
             else
             {
