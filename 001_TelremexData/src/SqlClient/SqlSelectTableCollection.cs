@@ -515,7 +515,7 @@ namespace Telremex.Data.SqlClient
                         sqlContainer.RegisterParameter(this, this.parameters.ToArray());
                     }
                 }
-                this.Changed = false;
+                this.Changed = !result;
             }
             else
             {
@@ -941,7 +941,7 @@ namespace Telremex.Data.SqlClient
             /// <param name="value">值</param>
             protected override void SetValue(TKey key, TValue value)
             {
-                if (this.ContainsKey(key))
+                if (base.ContainsKey(key))
                 {
                     base.SetValue(key, value);
                 }
