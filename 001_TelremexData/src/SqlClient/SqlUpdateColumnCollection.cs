@@ -197,7 +197,7 @@ namespace Telremex.Data.SqlClient
         public override bool Remove(Column column)
         {
             // Get the UpdateColumn and remove itself from the UpdateColumnCollection.
-            return this.RemoveComponent(this._Columns[column].Value.SqlComponent);
+            return this._Columns.Contains(column) && this.RemoveComponent(this._Columns[column].Value.SqlComponent);
         }
 
         /// <summary>
@@ -240,8 +240,7 @@ namespace Telremex.Data.SqlClient
                     if (!result)
                     {
                         // The first failing column stops the loop; nothing is registered with the
-                        // parent, yet Changed is still reset below, so the next build does nothing
-                        // until something changes again.
+                        // parent, and Changed stays set below, so the next build retries.
                         break;
                     }
                 }
@@ -282,8 +281,8 @@ namespace Telremex.Data.SqlClient
                     }
                 }
 
-                // Reset the stage of the component to unchanged.
-                this.Changed = false;
+                // Reset the stage of the component to unchanged once it built.
+                this.Changed = !result;
             }
             else
             {
