@@ -156,9 +156,8 @@ namespace Telremex.Data.Tests.SqlClient
         {
             SqlOrder o = new SqlOrder();
             SqlSelectFrom select = new SqlSelectFrom(o, SqlServerVersion.Sql2000);
-            select.Columns.RowNumber().Over.Order.By(o.OrderId, SortOrder.Ascending);
 
-            NotSupportedException error = Assert.Throws<NotSupportedException>(() => Recorder.Build(select));
+            NotSupportedException error = Assert.Throws<NotSupportedException>(() => select.Columns.RowNumber());
 
             Assert.Equal("The SqlRowNumberFunction requires version Sql2005 or later.", error.Message);
         }
