@@ -243,7 +243,7 @@ namespace Telremex.Data.MySql.Columns
 						container.RegisterParameter(this, this.commandParameters.ToArray());
 					}
 				}
-				this.Changed = false;
+				this.Changed = !result;
 			}
 			return result;
 		}
