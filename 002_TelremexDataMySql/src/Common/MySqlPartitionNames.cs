@@ -283,8 +283,8 @@ namespace Telremex.Data.MySql.Common
                             break;
                         }
                     }
-                    // On failure no clause is produced, yet the empty text is still registered and
-                    // Changed is still cleared below.
+                    // On failure no clause is produced, yet the empty text is still registered;
+                    // Changed stays set below.
                     if (isSuccess)
                     {
                         // For names p0 and p1 this yields the tokens PARTITION, (, p0,p1 and ).
@@ -300,9 +300,9 @@ namespace Telremex.Data.MySql.Common
                     container.RegisterSql(this, sqlStringBuilder.ToString());
                     container.RegisterParameter(this, parameters.ToArray());
                 }
-                // Cleared only after registering, so the next build is skipped until a name is
-                // added, removed or the list changes.
-                Changed = false;
+                // Cleared only after a successful build, so the next build is skipped until a
+                // name is added, removed or the list changes.
+                Changed = !isSuccess;
             }
             return isSuccess;
         }
