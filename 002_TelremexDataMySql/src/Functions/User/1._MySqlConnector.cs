@@ -117,9 +117,9 @@ namespace Telremex.Data.MySql.Functions.User
                         container.RegisterParameter(this, commandData.Parameters.ToArray());
                     }
                 }
-                // Changed is cleared whether or not the build succeeded, so later calls return
-                // true without rebuilding until something sets Changed again.
-                Changed = false;
+                // Changed is cleared only when the build succeeded, so a failed build is retried
+                // on the next call.
+                Changed = !bResult;
             }
             else
             {
