@@ -361,14 +361,14 @@ namespace Telremex.Data.MySql.Groups
                 {
                     result = true;
                 }
-                // On failure nothing is registered, yet Changed is still reset below. A later call
-                // will not rebuild until something changes again.
+                // On failure nothing is registered, and Changed stays set below, so a later call
+                // rebuilds.
                 if (result && container != null)
                 {
                     container.RegisterSql(this, this.sqlList.ToString());
                     container.RegisterParameter(this, this.parameters.ToArray());
                 }
-                base.Changed = false;
+                base.Changed = !result;
             }
             else
             {
@@ -839,7 +839,7 @@ namespace Telremex.Data.MySql.Groups
                             container.RegisterParameter(this, this.parameters.ToArray());
                         }
                     }
-                    base.Changed = false;
+                    base.Changed = !result;
                 }
                 else
                 {
