@@ -99,7 +99,7 @@ namespace Telremex.Data.MySql.Orders {
             /// </returns>
             [EditorBrowsable(EditorBrowsableState.Never)]
             public override bool Remove(Column column) {
-                return this.RemoveComponent(this.items[column].Value.SqlComponent);
+                return this.items.Contains(column) && this.RemoveComponent(this.items[column].Value.SqlComponent);
             }
 
             /// <summary>
@@ -301,9 +301,9 @@ namespace Telremex.Data.MySql.Orders {
                             cont.RegisterParameter(this, this.metaParams.ToArray());
                         }
                     }
-                    // The flag is reset whether or not the build succeeded. A later call then
-                    // returns true without rebuilding until something sets Changed again.
-                    this.Changed = false;
+                    // The flag is reset only when the build succeeded, so a failed build is
+                    // retried on the next call.
+                    this.Changed = !registered;
                 }
                 else {
                     // When nothing has changed, the container already holds the last registered
@@ -618,7 +618,7 @@ namespace Telremex.Data.MySql.Orders {
                     cont.RegisterSql(this, this.childComponentsSqlBuilder.ToString());
                     cont.RegisterParameter(this, this.metaParams.ToArray());
                 }
-                this.Changed = false;
+                this.Changed = !registered;
             }
             else {
                 registered = true;
