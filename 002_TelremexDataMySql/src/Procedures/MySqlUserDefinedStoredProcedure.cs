@@ -308,9 +308,9 @@ namespace Telremex.Data.MySql.Procedures
                     }
                 }
                 #endregion
-                // Changed is reset even when building failed, so a failed build is not retried
-                // until something changes again.
-                Changed = false;
+                // Changed is reset only when building succeeded, so a failed build is retried on
+                // the next call.
+                Changed = !rv;
             }
             else
             {
