@@ -454,7 +454,7 @@ namespace Telremex.Data.MySql
                 }
             }
 
-            this.Changed = false;
+            this.Changed = !success;
             return success;
         }
 
