@@ -357,9 +357,9 @@ namespace Telremex.Data.SqlServerCe.Columns
                             d.RegisterParameter(this, this.parameterCollection.ToArray());
                         }
                     }
-                    // Changed is reset even after a failed build, so the next call will not retry
-                    // until something changes again.
-                    base.Changed = false;
+                    // Changed is reset only after a successful build, so a failed build is retried
+                    // on the next call.
+                    base.Changed = !b;
                 }
             }
             else
