@@ -437,7 +437,7 @@ namespace Telremex.Data.SqlServerCe.Columns
 					}
 				}
 
-				base.Changed = false;
+				base.Changed = !result;
 			}
 			else
 			{
