@@ -268,7 +268,7 @@ namespace Telremex.Data.SqlServerCe.Functions.Aggregate
 						container.RegisterParameter(this, parameters.ToArray());
 					}
 				}
-				Changed = false;
+				Changed = !result;
 			}
 			else
 			{
