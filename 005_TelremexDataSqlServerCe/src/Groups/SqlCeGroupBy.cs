@@ -386,15 +386,15 @@ namespace Telremex.Data.SqlServerCe.Groups
                     result = true;
                 }
 
-                // If a build fails, the container keeps its earlier SQL, yet Changed is still
-                // cleared below.
+                // If a build fails, the container keeps its earlier SQL, and Changed stays set
+                // below.
                 if (result &&
                     container != null)
                 {
                     container.RegisterSql(this, this.builder.ToString());
                     container.RegisterParameter(this, this.parameters.ToArray());
                 }
-                this.Changed = false;
+                this.Changed = !result;
             }
             else
             {
@@ -916,9 +916,9 @@ namespace Telremex.Data.SqlServerCe.Groups
                             container.RegisterParameter(this, this.parameters.ToArray());
                         }
                     }
-                    // Changed is cleared even when a child failed, so a later build does nothing
-                    // until something marks the collection changed again.
-                    this.Changed = false;
+                    // Changed is cleared only when every child succeeded, so a failed build is
+                    // retried on the next call.
+                    this.Changed = !result;
                 }
                 else
                 {
