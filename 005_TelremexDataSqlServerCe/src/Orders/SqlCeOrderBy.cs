@@ -364,9 +364,9 @@ namespace Telremex.Data.SqlServerCe.Orders
 					container.RegisterSql(this, m_SqlBuilder.ToString());
 					container.RegisterParameter(this, m_Parameters.ToArray());
 				}
-				// Changed is reset even when the build failed, so the next call does nothing and
-				// returns true until something marks the clause changed again.
-				base.Changed = false;
+				// Changed is reset only when the build succeeded, so a failed build is retried on
+				// the next call.
+				base.Changed = !success;
 			}
 			else
 			{
@@ -713,9 +713,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 			[EditorBrowsable(EditorBrowsableState.Never)]
 			public override bool Remove(Column column)
 			{
-				// This throws rather than returning false if the column was never added, because
-				// the indexer is read before anything else.
-				return this.RemoveComponent(m_Columns[column].Value.SqlComponent);
+				return m_Columns.Contains(column) && this.RemoveComponent(m_Columns[column].Value.SqlComponent);
 			}
 
 			/// <summary>
@@ -932,7 +930,7 @@ namespace Telremex.Data.SqlServerCe.Orders
 							container.RegisterParameter(this, m_Parameters.ToArray());
 						}
 					}
-					base.Changed = false;
+					base.Changed = !success;
 				}
 				else
 				{
