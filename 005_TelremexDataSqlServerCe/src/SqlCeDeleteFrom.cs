@@ -425,7 +425,7 @@ namespace Telremex.Data.SqlServerCe
                         container.RegisterParameter(this, mParameters.ToArray());
                     }
                 }
-                Changed = false;
+                Changed = !flag;
             }
             else
             {
@@ -467,7 +467,7 @@ namespace Telremex.Data.SqlServerCe
                         }
                     }
                 }
-                Changed = false;
+                Changed = !flag;
             }
             else
             {
