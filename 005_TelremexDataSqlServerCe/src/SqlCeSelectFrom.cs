@@ -427,7 +427,7 @@ namespace Telremex.Data.SqlServerCe
 				}
 			}
 
-			Changed = false;
+			Changed = !success;
 			return success;
 		}
 
