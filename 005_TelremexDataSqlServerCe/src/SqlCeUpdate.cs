@@ -210,6 +210,11 @@ namespace Telremex.Data.SqlServerCe
 		{
 			// The data object's column values are copied into the schema object before the
 			// statement runs.
+			if (((IColumnCollection)this.columnsComponent).Count < 1)
+			{
+				this.columnsComponent.LoadAllColumns();
+			}
+
 			this.SetColumnValues(data);
 
 			return this.Execute();
@@ -808,7 +813,7 @@ namespace Telremex.Data.SqlServerCe
 					}
 				}
 
-				base.Changed = false;
+				base.Changed = !result;
 			}
 			else
 			{
@@ -861,7 +866,7 @@ namespace Telremex.Data.SqlServerCe
 					}
 				}
 
-				base.Changed = false;
+				base.Changed = !result;
 			}
 			else
 			{
