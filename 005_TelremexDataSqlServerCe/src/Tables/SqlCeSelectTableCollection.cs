@@ -318,7 +318,7 @@ namespace Telremex.Data.SqlServerCe.Tables
 						container.RegisterParameter(this, parameters.ToArray());
 					}
 				}
-				Changed = false;
+				Changed = !result;
 			}
 			return result;
 		}
