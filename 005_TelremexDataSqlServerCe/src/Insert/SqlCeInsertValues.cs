@@ -100,9 +100,8 @@ namespace Telremex.Data.SqlServerCe.Insert
                 sqlText.Clear( );
                 param.Clear( );
 
-                // With no columns nothing is registered and the method returns false, yet Changed
-                // is still reset below, so a later call with nothing changed returns true without
-                // building.
+                // With no columns nothing is registered and the method returns false, and Changed
+                // stays set below, so a later call builds again.
                 if( ((IColumnCollection)columns).Count > 0 )
                 {
                     SqlTextBuilder values = new SqlTextBuilder( "," );
@@ -151,7 +150,7 @@ namespace Telremex.Data.SqlServerCe.Insert
                     result = true;
                 }
 
-                Changed = false;
+                Changed = !result;
             }
             else
             {
