@@ -114,13 +114,15 @@ namespace Telremex.Data.SqlServerCe.Columns
 
         /// <summary>
         /// A non-empty alias wins; otherwise the name joins table SQL name, column name and
-        /// UniqueID with dots, e.g. "Orders.Total.7". The fallback branches read ColumnSchema
-        /// without a null check, so they need a schema.
+        /// UniqueID with dots, e.g. "Orders.Total.7". Without a schema the UniqueID part is left
+        /// out.
         /// </summary>
         internal virtual string ConvertToSql()
         {
             if (ColumnSchema != null && !string.IsNullOrEmpty(ColumnSchema.AliasName))
                 return ColumnSchema.AliasName;
+            else if (ColumnSchema == null)
+                return Table != null ? string.Format("{0}.{1}", Table.ReferenceSql, Name) : Name;
             else if (Table != null)
                 return string.Format("{0}.{1}.{2}", Table.ReferenceSql,
                     Name, ColumnSchema.UniqueID);
