@@ -74,7 +74,7 @@ namespace Telremex.Data.MySql.Orders
                     // The version is checked only when a non-null site is attached, before the
                     // base class takes it, so an unsupported server fails before the clause joins
                     // the statement. Detaching with null never throws.
-                    this.CheckVersion();
+                    this.CheckVersion(site);
                 }
                 base.SetSqlSite(site);
             }
@@ -136,9 +136,8 @@ namespace Telremex.Data.MySql.Orders
             new MySqlDeleteFromOrderBy.ColumnCollection(this._Table, this);
         }
 
-        private void CheckVersion()
+        private void CheckVersion(ISqlSite site)
         {
-            ISqlSite site = GetSqlSite();
             if (((site != null) 
                         && ((site.Mapper != null) 
                         && (site.Mapper.ProviderVersion != null))))
