@@ -364,7 +364,11 @@ namespace Telremex.Data.OracleClient
                     sqlContainer.RegisterSql(this, this.sql.ToString());
                     sqlContainer.RegisterParameter(this, this.parameters.ToArray());
                 }
-                this.Changed = false;
+                // Cleared only after a successful build, so a failed build is tried again.
+                if (result)
+                {
+                    this.Changed = false;
+                }
             }
             return result;
         }
@@ -375,7 +379,10 @@ namespace Telremex.Data.OracleClient
             if (this.Changed)
             {
                 result = this.BuildSql();
-                this.Changed = false;
+                if (result)
+                {
+                    this.Changed = false;
+                }
             }
             return result;
         }
