@@ -177,9 +177,9 @@ namespace Telremex.Data.OracleClient
 
         public override bool Remove(Column column)
         {
-            // The indexer is used directly, so a column that is not in the list is not checked
-            // here before its component is read.
-            return this.RemoveComponent(this.sqlComponents[column].Value.SqlComponent);
+            // A column that is not in the list returns false before its component is read.
+            return this.sqlComponents.Contains(column) &&
+                this.RemoveComponent(this.sqlComponents[column].Value.SqlComponent);
         }
 
         public override System.Collections.IEnumerator GetEnumerator()
@@ -415,9 +415,12 @@ namespace Telremex.Data.OracleClient
                         parent.RegisterParameter(this, this.parameters.ToArray());
                     }
                 }
-                // Changed is reset even when a child fails, so a later call returns true without
-                // rebuilding until something marks the collection changed again.
-                base.Changed = false;
+                // Changed is reset only when every child succeeded, so a later call rebuilds after
+                // a failure.
+                if (success)
+                {
+                    base.Changed = false;
+                }
             }
             else
             {
