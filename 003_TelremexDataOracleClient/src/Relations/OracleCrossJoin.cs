@@ -195,8 +195,7 @@ namespace Telremex.Data.OracleClient.Relations
                 ISqlContainer container = GetSqlContainer();
                 builder.Clear();
                 paramBuilder.Clear();
-                // With no child, result stays false, nothing is registered and Changed is still
-                // cleared.
+                // With no child, result stays false, nothing is registered and Changed stays set.
                 if (this.component != null) { result = this.component.SqlBuilder(); }
                 if (result)
                 {
@@ -211,9 +210,12 @@ namespace Telremex.Data.OracleClient.Relations
                         container.RegisterParameter(this, paramBuilder.ToArray());
                     }
                 }
-                // Changed is cleared even if the child failed to build, so the next call returns
-                // true without retrying.
-                Changed = false;
+                // Changed is cleared only after a successful build, so the next call retries a
+                // failed one.
+                if (result)
+                {
+                    Changed = false;
+                }
             }
             else { result = true; }
 
