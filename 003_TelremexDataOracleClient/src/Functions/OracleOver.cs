@@ -398,9 +398,10 @@ namespace Telremex.Data.OracleClient.Functions
 					container.RegisterSql(this, sqlStatement.ToString());
 					container.RegisterParameter(this, cmdParams.ToArray());
 				}
-				// Changed is reset even when the build failed, so a repeat call returns true
-				// without rebuilding until something changes again.
-				Changed = false;
+				// Changed is reset only when the build succeeded, so a repeat call after a failure
+				// builds again.
+				if (isSucceeded)
+					Changed = false;
 			}
 			else
 				isSucceeded = true;
