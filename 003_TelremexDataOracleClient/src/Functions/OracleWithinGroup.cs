@@ -255,9 +255,11 @@ namespace Telremex.Data.OracleClient.Functions
                     }
                 }
 
-                // Changed is cleared even when the build failed, so a failed build is not retried
-                // until something else marks the condition as changed.
-                Changed = false;
+                // Changed is cleared only when the build succeeded, so a failed build is retried.
+                if(done)
+                {
+                    Changed = false;
+                }
             }
             else
             {
