@@ -161,7 +161,8 @@ namespace Telremex.Data.OracleClient.Functions
 					container.RegisterSql(this, sqlStatement.ToString());
 					container.RegisterParameter(this, cmdParams.ToArray());
 				}
-				Changed = false;
+				if (isSucceeded)
+					Changed = false;
 			}
 			else
 				isSucceeded = true;
@@ -334,7 +335,8 @@ namespace Telremex.Data.OracleClient.Functions
 							container.RegisterParameter(this, cmdParams.ToArray());
 						}
 					}
-					Changed = false;
+					if (isSucceeded)
+						Changed = false;
 				}
 				else
 					isSucceeded = true;
