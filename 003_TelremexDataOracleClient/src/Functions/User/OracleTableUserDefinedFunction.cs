@@ -547,7 +547,10 @@ namespace Telremex.Data.OracleClient.Functions.User
                         container.RegisterParameter(this, sqlParameters.ToArray());
                     }
                 }
-                Changed = false;
+                if (returnValue)
+                {
+                    Changed = false;
+                }
             }
             else
             {
