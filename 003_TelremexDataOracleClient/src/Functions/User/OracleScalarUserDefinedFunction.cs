@@ -373,7 +373,10 @@ namespace Telremex.Data.OracleClient.Functions.User
                         site.RegisterParameter(this, this.commandParameters.ToArray());
                     }
                 }
-                base.Changed = false;
+                if (result)
+                {
+                    base.Changed = false;
+                }
             }
             else
             {
@@ -435,7 +438,10 @@ namespace Telremex.Data.OracleClient.Functions.User
                     this.commandParameters.AddRange(this.returnCommand.Parameters.ToArray());
                     this.commandParameters.AddRange(this.executeScalarCommand.Parameters.ToArray());
                 }
-                this.Changed = false;
+                if (result)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
