@@ -212,8 +212,11 @@ namespace Telremex.Data.OracleClient.Functions.User
                     }
                 }
 
-                // Changed
-                this.Changed = false;
+                // Changed is cleared only after a successful build.
+                if (build)
+                {
+                    this.Changed = false;
+                }
                 #endregion SqlTextBuilder
             }
             else
