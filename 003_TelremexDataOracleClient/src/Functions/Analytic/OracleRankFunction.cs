@@ -322,7 +322,10 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 					}
 				}
 
-				Changed = false;
+				if (success)
+				{
+					Changed = false;
+				}
 			}
 			else
 			{
