@@ -268,7 +268,10 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                         container.RegisterParameter(this, _parameters.ToArray());
                     }
                 }
-                base.Changed = false;
+                if (success)
+                {
+                    base.Changed = false;
+                }
             }
             else
             {
