@@ -529,7 +529,10 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                     }
                 }
 
-                this.Changed = false;
+                if (success)
+                {
+                    this.Changed = false;
+                }
             }
             else
             {
