@@ -123,9 +123,12 @@ namespace Telremex.Data.OracleClient.Insert
 
                     isValid = true;
                 }
-                // Changed is reset even when there are no columns, so an empty set returns false
-                // once and then true on later calls until something changes again.
-                Changed = false;
+                // Changed is reset only when values were built, so an empty set returns false on
+                // every call.
+                if (isValid)
+                {
+                    Changed = false;
+                }
             }
             else
             {
