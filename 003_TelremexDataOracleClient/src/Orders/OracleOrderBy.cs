@@ -156,7 +156,10 @@ namespace Telremex.Data.OracleClient.Orders
 					container.RegisterSql(this, this.sqlParts.ToString());
 					container.RegisterParameter(this, this.sqlParameters.ToArray());
 				}
-				this.Changed = false;
+				if (result)
+				{
+					this.Changed = false;
+				}
 			}
 			else
 			{
@@ -337,7 +340,10 @@ namespace Telremex.Data.OracleClient.Orders
 							container.RegisterParameter(this, this.sqlParameters.ToArray());
 						}
 					}
-					this.Changed = false;
+					if (result)
+					{
+						this.Changed = false;
+					}
 				}
 				else
 				{
