@@ -192,6 +192,10 @@ namespace Telremex.Data.OracleClient.Orders
 				{
 					SetTableNameSpecified((obj as OracleSelectColumn).TableNameSpecified);
 				}
+				if (obj is ColumnComponent)
+				{
+					this.SortOrder = ((ColumnComponent)obj)._sortOrder;
+				}
 			}
 
 			internal override string GetTableNameSpecified()
