@@ -149,9 +149,17 @@ namespace Telremex.Data.OracleClient.Columns
 			}
 			if (Table != null)
 			{
+				if (ColumnSchema == null)
+				{
+					return string.Format("{0}_{1}", Table.AliasName, Name);
+				}
 				// For example, table ORDERS, column ID and unique id 3 give ORDERS_ID_3, so the
 				// same column name from two tables gets distinct aliases.
 				return string.Format("{0}_{1}_{2}", Table.AliasName, Name, ColumnSchema.UniqueID);
+			}
+			if (ColumnSchema == null)
+			{
+				return Name;
 			}
 			return string.Format("{0}_{1}", Name, ColumnSchema.UniqueID);
 		}
