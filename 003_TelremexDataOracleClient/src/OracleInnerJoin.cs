@@ -311,8 +311,7 @@ namespace Telremex.Data.OracleClient
                 parameters.Clear();
 
                 // Without both table and condition nothing is registered and the result is false,
-                // but Changed is still cleared, so later builds return true until something
-                // changes again.
+                // and Changed stays set, so later builds try again.
                 if ((null != tableForm)
                     && (null != onCondition))
                 {
@@ -343,8 +342,11 @@ namespace Telremex.Data.OracleClient
                     }
                 }
 
-                // Cleared even after a failed build, so a failure is reported once only.
-                Changed = false;
+                // Cleared only after a successful build, so every failed build is reported.
+                if (isSucceed)
+                {
+                    Changed = false;
+                }
             }
             else
             {
