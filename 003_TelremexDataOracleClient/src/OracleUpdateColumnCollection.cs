@@ -120,8 +120,11 @@ namespace Telremex.Data.OracleClient
 
         public override bool Remove(Column column)
         {
-            // The column must be present: its entry is read before anything is removed, so the
-            // call does not simply return false for an absent column.
+            // A column that is not present returns false before its entry is read.
+            if (!this.columns.Contains(column))
+            {
+                return false;
+            }
             return this.RemoveComponent(this.columns[column].Value.SqlComponent);
         }
 
@@ -178,9 +181,12 @@ namespace Telremex.Data.OracleClient
                         sqlContainer.RegisterParameter(this, parameters.ToArray());
                     }
                 }
-                // Changed is cleared even after a failed build, so the next call returns true
-                // without rebuilding until something changes again.
-                Changed = false;
+                // Changed is cleared only after a successful build, so the next call builds again
+                // after a failure.
+                if (ret)
+                {
+                    Changed = false;
+                }
             }
             else
             {
