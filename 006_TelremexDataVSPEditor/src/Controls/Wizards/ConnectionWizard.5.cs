@@ -81,7 +81,7 @@ namespace Telremex.Data.VSPEditor.Controls.Wizards {
                     int topPos;
                     topPos = cboDataProvider.ClientRectangle.Bottom + e.Bounds.Bottom;
 
-                    itemText = DbProviderDescriptions.GetDescription(cboDataProvider.SelectedItem as DataProvider);
+                    itemText = DbProviderDescriptions.GetDescription(cboDataProvider.Items[e.Index] as DataProvider);
                     providerToolTip.Show(itemText, cboDataProvider, e.Bounds.Left, topPos);
                 }
                 e.DrawFocusRectangle();
