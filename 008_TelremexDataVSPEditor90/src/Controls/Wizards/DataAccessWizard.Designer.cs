@@ -74,7 +74,7 @@ namespace Telremex.Data.VSPEditor90.Controls.Wizards {
                     ((e.State & System.Windows.Forms.DrawItemState.Selected) == System.Windows.Forms.DrawItemState.Selected)) {
                     int y = dataProviderComboBox.ClientRectangle.Bottom + e.Bounds.Bottom;
                     int x = e.Bounds.Left;
-                    text = EditorPackage.ProviderInfo.GetDescription(dataProviderComboBox.SelectedItem as Microsoft.Data.ConnectionUI.DataProvider);
+                    text = EditorPackage.ProviderInfo.GetDescription(dataProviderComboBox.Items[e.Index] as Microsoft.Data.ConnectionUI.DataProvider);
                     providerToolTip.Show(text, dataProviderComboBox, x, y);
                 }
 
