@@ -125,9 +125,11 @@ namespace Telremex.Data.SqlObjWizard
                 Label messageLabel = Íj29Þá7w259636362436394171mïÑ5öÞTö763é6363Sã63Ü9163Ó93äxA6338È6347Ü3663636396þ2Ì63638163ê38;
                 int availableWidth = ConnectionStringBox.Width - 20;
 
-                // The width checked is the label's width before the new text is set. A label wider
+                // The width checked is the label's natural width with the new text. A label wider
                 // than the box minus 20 pixels becomes a fixed box inset 10 pixels so the text
                 // wraps.
+                messageLabel.AutoSize = true;
+                messageLabel.Text = message;
                 if (messageLabel.Width > availableWidth) {
                     messageLabel.AutoSize = false;
                     messageLabel.Text = message;
