@@ -93,6 +93,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
         /// </summary>
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
+            // The owner fields are cleared first, so an edit does not keep the table or list of an
+            // earlier one.
+            currentTableObject = null;
+            relList = null;
             if (context != null && context.Instance is TableObject)
             {
                 currentTableObject = context.Instance as TableObject;
@@ -110,10 +114,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.TypeEditors
                 }
             }
 
-            if (currentTableObject != null)
-            {
-                _readOnly = !currentTableObject.IsNoMappingTable;
-            }
+            _readOnly = (currentTableObject != null) && !currentTableObject.IsNoMappingTable;
             
             return base.EditValue(context, provider, value);
         }
