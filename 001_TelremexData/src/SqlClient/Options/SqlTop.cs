@@ -117,9 +117,9 @@ namespace Telremex.Data.SqlClient.Options
 
         protected override bool ComponentSqlBuilder()
         {
-            bool effected = false;
-            // Rebuilds only when a setting changed; otherwise nothing is registered again and
-            // false is returned.
+            bool effected = true;
+            // Rebuilds only when a setting changed; otherwise the text registered before stands
+            // and true is returned.
             if (Changed)
             {
                 ISqlContainer sqlContainer = GetSqlContainer();
@@ -145,7 +145,6 @@ namespace Telremex.Data.SqlClient.Options
                     // This component adds no query parameters, so null is registered.
                     sqlContainer.RegisterParameter(this, null);
                 }
-                effected = true;
                 // Reset only after a successful build; if the ties check throws, Changed stays set
                 // and the next build retries.
                 Changed = false;
