@@ -134,10 +134,9 @@ namespace Telremex.Data.SqlClient
 
         protected override bool ComponentSqlBuilder()
         {
-            bool result = false;
+            bool result = true;
 
-            // Returning false when nothing changed lets the caller skip re-registering identical
-            // SQL.
+            // When nothing changed the SQL registered before stands, so true is returned.
             if (Changed)
             {
                 ISqlContainer container = GetSqlContainer();
@@ -166,7 +165,6 @@ namespace Telremex.Data.SqlClient
                     container.RegisterParameter(this, null);
                 }
 
-                result = true;
                 Changed = false;
             }
 
