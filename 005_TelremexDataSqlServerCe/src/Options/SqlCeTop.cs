@@ -65,10 +65,10 @@ namespace Telremex.Data.SqlServerCe.Options
 
 		protected override bool ComponentSqlBuilder()
 		{
-			bool result = false;
+			bool result = true;
 
 			// Nothing is rebuilt or registered unless the value changed since the last build; the
-			// method then returns false.
+			// text registered before then stands and true is returned.
 			if (Changed)
 			{
 				#region 生成 Top Sql 语句
@@ -88,9 +88,8 @@ namespace Telremex.Data.SqlServerCe.Options
 
 				#endregion
 
-				result = true;
-				// Cleared only after building, so the next call returns false until the value
-				// changes again.
+				// Cleared only after building, so the next call keeps the registered text until the
+				// value changes again.
 				Changed = false;
 			}
 
