@@ -38,6 +38,20 @@ namespace Telremex.Data.Tests.SqlClient
         }
 
         [Fact]
+        public void SelectWithTop_BuildsAgainAfterAChange()
+        {
+            SqlCustomer c = new SqlCustomer();
+            SqlSelectFrom select = Select(c);
+            select.Top(5).Column(c.Id);
+            Recorder r = Recorder.Build(select);
+
+            select.Column(c.Name);
+            Assert.True(((ISqlComponent)select).SqlBuilder());
+
+            Assert.Equal("SELECT TOP(5) [T#].[Id] AS [T#.Id.#],[T#].[Name] AS [T#.Name.#] FROM [Customers] AS [T#]", Norm(r.Sql));
+        }
+
+        [Fact]
         public void RemovedPartitionExpression_LeavesTheOverClause()
         {
             SqlOrder o = new SqlOrder();
