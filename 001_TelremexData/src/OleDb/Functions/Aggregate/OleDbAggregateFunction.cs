@@ -27,7 +27,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
         /// <summary>
         /// 参数构造体。
         /// </summary>
-        private ISqlComponent calllee;
+        private ISqlComponent parameterComponent;
 
         /// <summary>
         /// 函数的返回对象。
@@ -111,7 +111,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                     // keeps its existing component when the tables change.
                     if (param is Column)
                     {
-                        calllee = null;
+                        parameterComponent = null;
                         CreateParameterComponents();
                     }
                 }
@@ -199,9 +199,9 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
 
             // Either slot may still be empty while the constructor is running, so empty slots are
             // skipped.
-            if (calllee != null)
+            if (parameterComponent != null)
             {
-                components.Add(calllee);
+                components.Add(parameterComponent);
             }
 
             if (returnComponent != null)
@@ -242,7 +242,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
             // This always returns one element, and that element is null if no argument component
             // has been added yet.
             ISqlComponent[] components = new ISqlComponent[1];
-            components[0] = calllee;
+            components[0] = parameterComponent;
             return components;
         }
 
@@ -322,7 +322,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
             // container. Adding a different component to a filled slot throws.
             if (component is OleDbColumnExpressionComponent || component is OleDbValueComponent)
             {
-                if (component == calllee)
+                if (component == parameterComponent)
                 {
                     if (component.Site == null || component.Site.Container != this)
                     {
@@ -331,12 +331,12 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
                 }
                 else
                 {
-                    if (calllee != null)
+                    if (parameterComponent != null)
                     {
                         ExceptionHelper.ThrowComponentExists("component", component, this);
                     }
 
-                    calllee = component;
+                    parameterComponent = component;
                     component.Site = CreateSqlSite(component);
 
                     Changed = true;
@@ -378,7 +378,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
         /// <returns>如果包含在该SQL构造体中，则返回true，否则返回false。</returns>
         protected override bool ContainsComponent(ISqlComponent component)
         {
-            return (calllee == component) || (returnComponent == component);
+            return (parameterComponent == component) || (returnComponent == component);
         }
 
         /// <summary>
@@ -393,7 +393,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
             {
                 // Both slots are fixed parts of the function call, so neither the argument nor the
                 // return column can be removed.
-                if ((calllee == component) || (returnComponent == component))
+                if ((parameterComponent == component) || (returnComponent == component))
                 {
                     ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
@@ -425,7 +425,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
             {
                 // Children report their SQL here, and it is kept per slot so ComponentSqlBuilder
                 // can place the argument inside the parentheses and the alias after AS.
-                if (calllee == component)
+                if (parameterComponent == component)
                 {
                     callCommandData.SqlText = sql;
                     isRegistered = true;
@@ -451,7 +451,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
             bool isRegistered = false;
             if (component != null)
             {
-                if (calllee == component)
+                if (parameterComponent == component)
                 {
                     // The old parameters are cleared first so a rebuild replaces them instead of
                     // adding to them.
@@ -486,7 +486,7 @@ namespace Telremex.Data.OleDb.Functions.Aggregate
 
                 // The return column is built only if the argument built successfully. If either
                 // build fails, no text is registered with the container.
-                isBuilt = calllee.SqlBuilder();
+                isBuilt = parameterComponent.SqlBuilder();
                 if (isBuilt)
                 {
                     isBuilt = ((ISqlComponent)returnComponent).SqlBuilder();
