@@ -7,7 +7,7 @@ namespace Telremex.Data.OleDb
 {
     /// <summary>
     /// Builds "NAME(param) AS return" SQL for an aggregate such as SUM or COUNT. It holds one
-    /// parameter component (compara) and one return column component (component), and merges their
+    /// parameter component (parameterComponent) and one return column component (component), and merges their
     /// SQL and parameters.
     /// </summary>
     public abstract class OleDbAggregateFunction : Telremex.Data.Common.AggregateFunction
@@ -110,7 +110,7 @@ namespace Telremex.Data.OleDb
         private CommandData command = null;
         private Telremex.Data.Common.ColumnComponent component = null;
         private object func_return = null;
-        private ISqlComponent compara = null;
+        private ISqlComponent parameterComponent = null;
         private ParameterCollection parameter = null;
         private CommandData returnCommand = null;
         private SqlTextBuilder commandText = null;
@@ -178,7 +178,7 @@ namespace Telremex.Data.OleDb
                 // The parameter must build before the return column. Each child's SqlBuilder
                 // pushes its text into command or returnCommand through RegisterSql, and the
                 // concatenation below reads those.
-                result = compara.SqlBuilder();
+                result = parameterComponent.SqlBuilder();
                 if (result)
                 {
                     result = ((ISqlComponent)component).SqlBuilder();
@@ -225,21 +225,21 @@ namespace Telremex.Data.OleDb
         protected override void AddComponent(ISqlComponent component)
         {
             ISqlComponent ori_component = null;
-            if (component is OleDbAggregateFunction.ParameterColumnComponent && this.compara != component)
+            if (component is OleDbAggregateFunction.ParameterColumnComponent && this.parameterComponent != component)
             {
-                if (null != this.compara)
+                if (null != this.parameterComponent)
                 {
-                    ori_component = this.compara;
+                    ori_component = this.parameterComponent;
                 }
-                this.compara = component;
+                this.parameterComponent = component;
             }
-            else if ((component is OleDbValueComponent) && this.compara != component)
+            else if ((component is OleDbValueComponent) && this.parameterComponent != component)
             {
-                if (null != this.compara)
+                if (null != this.parameterComponent)
                 {
-                    ori_component = this.compara;
+                    ori_component = this.parameterComponent;
                 }
-                this.compara = component;
+                this.parameterComponent = component;
             }
             else if (component is OleDbAggregateFunction.ReturnColumnComponent && this.component != component)
             {
@@ -266,7 +266,7 @@ namespace Telremex.Data.OleDb
 
         protected override bool ContainsComponent(ISqlComponent component)
         {
-            return (this.compara == component || this.component == component);
+            return (this.parameterComponent == component || this.component == component);
         }
 
         protected override bool RemoveComponent(ISqlComponent component)
@@ -274,9 +274,9 @@ namespace Telremex.Data.OleDb
             bool result = false;
             if (null != component)
             {
-                if (this.compara == component)
+                if (this.parameterComponent == component)
                 {
-                    this.compara = null;
+                    this.parameterComponent = null;
                     result = true;
                 }
                 else if (this.component == component)
@@ -308,7 +308,7 @@ namespace Telremex.Data.OleDb
             bool result = false;
             if (null != component)
             {
-                if (this.compara == component)
+                if (this.parameterComponent == component)
                 {
                     this.command.SqlText = sql;
                     result = true;
@@ -328,7 +328,7 @@ namespace Telremex.Data.OleDb
             bool result = false;
             if (null != component)
             {
-                if (this.compara == component)
+                if (this.parameterComponent == component)
                 {
                     // Parameters are replaced rather than appended, so repeated registration does
                     // not duplicate them.
@@ -355,9 +355,9 @@ namespace Telremex.Data.OleDb
         protected override SqlComponentCollection GetSqlComponentCollection()
         {
             List<ISqlComponent> comps = new List<ISqlComponent>();
-            if (null != this.compara)
+            if (null != this.parameterComponent)
             {
-                comps.Add(this.compara);
+                comps.Add(this.parameterComponent);
             }
             if (null != this.component)
             {
@@ -379,7 +379,7 @@ namespace Telremex.Data.OleDb
         protected override ISqlComponent[] GetParameterComponents()
         {
             // This may hold null after RemoveComponent has removed the argument.
-            return new ISqlComponent[] { compara };
+            return new ISqlComponent[] { parameterComponent };
         }
 
         protected override object GetReturn()
@@ -427,13 +427,13 @@ namespace Telremex.Data.OleDb
             if (this.func_para is Column)
             {
                 var col = this.func_para as Column;
-                compara = new OleDbAggregateFunction.ParameterColumnComponent(col, (null != tables ? tables[col.DataSchema] : null), this);
+                parameterComponent = new OleDbAggregateFunction.ParameterColumnComponent(col, (null != tables ? tables[col.DataSchema] : null), this);
                 return;
             }
             // Any non-Column argument becomes a literal value typed from its CLR type. A null
             // argument throws here on GetType.
             var type = OleDbTypeMapper.Instance.GetDefaultOleDbType(this.func_para.GetType());
-            compara = new OleDbValueComponent(type, this.func_para, this);
+            parameterComponent = new OleDbValueComponent(type, this.func_para, this);
         }
 
         protected virtual void CreateReturnComponent()
