@@ -333,7 +333,7 @@ namespace Telremex.Data.SqlClient.Procedures
         {
             object dataSchema = this.GetDataSchema();
             Dictionary<string, ColumnFieldInfo> columnFieldInfoList = this.GetDataFactory().FunctionFactory.GetColumnFieldInfos(dataSchema);
-            Dictionary<string, ReturnTableFieldInfo> dictionary2 = this.GetDataFactory().FunctionFactory.GetReturnTableFieldInfos(dataSchema);
+            Dictionary<string, ReturnTableFieldInfo> returnTableFieldInfoList = this.GetDataFactory().FunctionFactory.GetReturnTableFieldInfos(dataSchema);
             Column column = null;
             SqlSpTableResult result = null;
             // Columns declared directly on the schema object form one result keyed by that object.
@@ -341,11 +341,11 @@ namespace Telremex.Data.SqlClient.Procedures
             if (columnFieldInfoList.Count > 0)
             {
                 result = new SqlSpTableResult();
-                foreach (ColumnFieldInfo obj4 in columnFieldInfoList.Values)
+                foreach (ColumnFieldInfo columnFieldInfo in columnFieldInfoList.Values)
                 {
                     // Fields whose value is null or is not a Column are skipped, so a result may
                     // hold fewer columns than declared fields.
-                    column = obj4.FieldInfo.GetValue(dataSchema) as Column;
+                    column = columnFieldInfo.FieldInfo.GetValue(dataSchema) as Column;
                     if (column != null)
                     {
                         result.Columns.Add(column);
@@ -355,26 +355,26 @@ namespace Telremex.Data.SqlClient.Procedures
             }
             // Each ReturnTable field adds one more result keyed by its value. Values that are not
             // a valid table type are reported instead of added.
-            foreach (ReturnTableFieldInfo info2 in dictionary2.Values)
+            foreach (ReturnTableFieldInfo returnTableFieldInfo in returnTableFieldInfoList.Values)
             {
-                object enumerator2 = info2.FieldInfo.GetValue(dataSchema);
-                if (this.GetDataFactory().TableFactory.IsValidType(enumerator2))
+                object returnTable = returnTableFieldInfo.FieldInfo.GetValue(dataSchema);
+                if (this.GetDataFactory().TableFactory.IsValidType(returnTable))
                 {
-                    columnFieldInfoList = this.GetDataFactory().TableFactory.GetColumnFieldInfos(enumerator2);
+                    columnFieldInfoList = this.GetDataFactory().TableFactory.GetColumnFieldInfos(returnTable);
                     result = new SqlSpTableResult();
-                    foreach (ColumnFieldInfo obj5 in columnFieldInfoList.Values)
+                    foreach (ColumnFieldInfo columnFieldInfo in columnFieldInfoList.Values)
                     {
-                        column = obj5.FieldInfo.GetValue(enumerator2) as Column;
+                        column = columnFieldInfo.FieldInfo.GetValue(returnTable) as Column;
                         if (column != null)
                         {
                             result.Columns.Add(column);
                         }
                     }
-                    this.tableResults.Add(enumerator2, result);
+                    this.tableResults.Add(returnTable, result);
                 }
                 else
                 {
-                    ExceptionHelper.ThrowAttributeNotApplied(typeof(ReturnTableAttribute), info2.Name, typeof(TableAttribute));
+                    ExceptionHelper.ThrowAttributeNotApplied(typeof(ReturnTableAttribute), returnTableFieldInfo.Name, typeof(TableAttribute));
                 }
             }
         }
