@@ -637,11 +637,11 @@ namespace Telremex.Data.OleDb.Conditions
                             if (component is ICondition)
                             {
                                 condition = component as ICondition;
-                                foreach (object obj2 in condition.Operands)
+                                foreach (object operand in condition.Operands)
                                 {
-                                    if (obj2 is Column)
+                                    if (operand is Column)
                                     {
-                                        column = obj2 as Column;
+                                        column = operand as Column;
                                         // A condition is tied to a removed grouping column through
                                         // the Source of its Column operand. A condition whose
                                         // operand column is no longer grouped would produce
