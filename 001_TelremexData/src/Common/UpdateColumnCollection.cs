@@ -111,21 +111,21 @@ namespace Telremex.Data.Common
 					}
 					// The name placed in the SQL text and the name set on the parameter come from
 					// separate factory calls, because some providers write them differently.
-					string parameterName = this.GetDataFactory().GetParameterMarker(prefixName);
-					string parameterName1 = this.GetDataFactory().GetParameterName(prefixName);
-					DbParameter comandParam = this.GetDataFactory().CreateParameter();
-					comandParam.ParameterName = parameterName1;
-					comandParam.Direction = ParameterDirection.Input;
-					comandParam.DbType = column.DbType;
+					string parameterMarker = this.GetDataFactory().GetParameterMarker(prefixName);
+					string parameterName = this.GetDataFactory().GetParameterName(prefixName);
+					DbParameter commandParameter = this.GetDataFactory().CreateParameter();
+					commandParameter.ParameterName = parameterName;
+					commandParameter.Direction = ParameterDirection.Input;
+					commandParameter.DbType = column.DbType;
 					// Size comes from the schema column so string and binary parameters match the
 					// column width.
-					comandParam.Size = column.ColumnSchema.Size;
+					commandParameter.Size = column.ColumnSchema.Size;
 					// A null value is sent as DBNull, since ADO.NET does not treat a null
 					// parameter value as SQL NULL.
-					comandParam.Value = column.Value == null ? DBNull.Value : column.Value;
+					commandParameter.Value = column.Value == null ? DBNull.Value : column.Value;
 
-					childData.SqlText = parameterName;
-					childData.Parameters.Add(comandParam);
+					childData.SqlText = parameterMarker;
+					childData.Parameters.Add(commandParameter);
 				}
 			}
             return childData;
