@@ -286,11 +286,11 @@ namespace Telremex.Data.MySql.Conditions
             // An out argument must have exactly the parameter's type, so the MySQL-typed local
             // receives the condition first. It is then widened to the common BetweenCondition type
             // of this overload's out parameter.
-            MySqlJoinOn obj = Between(MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(dbType), leftValue, minValue, maxValue, out myCond);
+            MySqlJoinOn result = Between(MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(dbType), leftValue, minValue, maxValue, out myCond);
             // The assignment is an implicit upcast and needs no check.
             // MySqlJoinOn.BetweenCondition derives from Telremex.Data.Common.BetweenCondition.
             cond = myCond;
-            return obj;
+            return result;
         }
 
         /// <summary>
@@ -358,9 +358,9 @@ namespace Telremex.Data.MySql.Conditions
             // A local of the exact MySQL type is needed because out arguments cannot be widened
             // implicitly.
             MySqlJoinOn.ComparisonCondition myCond = null;
-            MySqlJoinOn obj = Compare(MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(dbType), leftValue, op, rightValue, out myCond);
+            MySqlJoinOn result = Compare(MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(dbType), leftValue, op, rightValue, out myCond);
             cond = myCond;
-            return obj;
+            return result;
         }
 
         /// <summary>
@@ -423,9 +423,9 @@ namespace Telremex.Data.MySql.Conditions
             // A local of the exact MySQL type is needed for the out argument and is widened
             // afterwards.
             MySqlJoinOn.InCondition myCond = null;
-            MySqlJoinOn obj = In(out myCond, MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(dbType), leftValue, rightValues);
+            MySqlJoinOn result = In(out myCond, MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(dbType), leftValue, rightValues);
             cond = myCond;
-            return obj;
+            return result;
         }
 
         /// <summary>
@@ -487,9 +487,9 @@ namespace Telremex.Data.MySql.Conditions
             // A local of the exact MySQL type is needed for the out argument and is widened
             // afterwards.
             MySqlJoinOn.LikeCondition myCond = null;
-            MySqlJoinOn obj = Like(MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(dbType), leftValue, rightValue, out myCond);
+            MySqlJoinOn result = Like(MySqlDbTypeMapper.Instance.GetDefaultMySqlDbType(dbType), leftValue, rightValue, out myCond);
             cond = myCond;
-            return obj;
+            return result;
         }
 
         /// <summary>

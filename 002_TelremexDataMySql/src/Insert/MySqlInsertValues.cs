@@ -94,17 +94,17 @@ namespace Telremex.Data.MySql.Insert
 					}
 					// Values are joined in the map's enumeration order, which must match the
 					// column list emitted elsewhere.
-					foreach (CommandData cmdData1 in this.textMap.Values)
+					foreach (CommandData valueData in this.textMap.Values)
 					{
 						// A value with empty SQL text is skipped, yet its parameters are still
 						// collected.
-						if (!string.IsNullOrEmpty(cmdData1.SqlText))
+						if (!string.IsNullOrEmpty(valueData.SqlText))
 						{
-							valueBuilder.Add(cmdData1.SqlText);
+							valueBuilder.Add(valueData.SqlText);
 						}
-						if (cmdData1.Parameters != null)
+						if (valueData.Parameters != null)
 						{
-							this.valuePars.AddRange(cmdData1.Parameters);
+							this.valuePars.AddRange(valueData.Parameters);
 						}
 					}
 					this.valueList.Add("VALUES");

@@ -289,15 +289,15 @@ namespace Telremex.Data.MySql.Functions.User
                 {
                     if (param.Value is Column)
                     {
-                        MySqlScalarUserDefinedFunctionColumn container2 = Function;
+                        MySqlScalarUserDefinedFunctionColumn ownerFunction = Function;
                         // Without the query's tables a column argument cannot be resolved, so no
                         // component is produced.
-                        if (container2 == null || container2.tables == null)
+                        if (ownerFunction == null || ownerFunction.tables == null)
                         {
                             return null;
                         }
                         Column column = param.Value as Column;
-                        ISqlComponent tableComponent = container2.tables.dataSchemaTableDictionary[column.DataSchema].Component;
+                        ISqlComponent tableComponent = ownerFunction.tables.dataSchemaTableDictionary[column.DataSchema].Component;
                         // A column may come from a derived select or from a plain table. Anything
                         // else throws below.
                         if (tableComponent is Telremex.Data.Common.SelectExpression)
@@ -334,13 +334,13 @@ namespace Telremex.Data.MySql.Functions.User
                         }
                         if (param.Value is MySqlScalarUserDefinedFunctionColumn)
                         {
-                            MySqlScalarUserDefinedFunctionColumn function2 = param.Value as MySqlScalarUserDefinedFunctionColumn;
-                            container.Add(function2);
+                            MySqlScalarUserDefinedFunctionColumn scalarFunction = param.Value as MySqlScalarUserDefinedFunctionColumn;
+                            container.Add(scalarFunction);
                             if (Function != null)
                             {
-                                function2.Tables = Function.tables;
+                                scalarFunction.Tables = Function.tables;
                             }
-                            return function2;
+                            return scalarFunction;
                         }
                     }
                 }
