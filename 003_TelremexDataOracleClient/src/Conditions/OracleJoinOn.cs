@@ -1619,7 +1619,7 @@ namespace Telremex.Data.OracleClient.Conditions
                     if (columns.Count > 0)
                     {
                         ICondition cond = null;
-                        Column column2 = null;
+                        Column operandColumn = null;
                         // Components are only collected here and removed in a second pass, because
                         // removing them while enumerating the keys would change the collection
                         // being enumerated.
@@ -1632,11 +1632,11 @@ namespace Telremex.Data.OracleClient.Conditions
                                 {
                                     if (operand is Column)
                                     {
-                                        column2 = operand as Column;
+                                        operandColumn = operand as Column;
                                         // Operands are compared through their source column, so an
                                         // operand that wraps a column of a removed table still
                                         // matches that table's schema column.
-                                        if (columns.Contains(column2.SourceColumn))
+                                        if (columns.Contains(operandColumn.SourceColumn))
                                         {
                                             removeList.Add(component);
                                             // One matching operand is enough to drop the whole

@@ -110,7 +110,7 @@ namespace Telremex.Data.OracleClient.Functions.User
                             }
                             command.ExecuteScalar();
                             OracleParameterComponent component = null;
-                            Parameter parameter2;
+                            Parameter outputParameter;
                             Return @return;
                             foreach (ISqlComponent item in this.ParameterComponents)
                             {
@@ -121,14 +121,14 @@ namespace Telremex.Data.OracleClient.Functions.User
                                 {
                                     // Results go into clones so the parameters from the data
                                     // schema keep their values between calls.
-                                    parameter2 = ((ICloneable)component.Parameter).Clone() as Parameter;
-                                    if (parameter2 != null)
+                                    outputParameter = ((ICloneable)component.Parameter).Clone() as Parameter;
+                                    if (outputParameter != null)
                                     {
                                         // Output values are looked up by the component's parameter
                                         // name, so that name must match the one registered on the
                                         // command.
-                                        parameter2.Value = command.Parameters[component.ParameterName].Value;
-                                        dataScalar.Add(parameter2);
+                                        outputParameter.Value = command.Parameters[component.ParameterName].Value;
+                                        dataScalar.Add(outputParameter);
                                     }
                                 }
                             }
