@@ -567,13 +567,13 @@ namespace Telremex.Data.SqlServerCe
             if (node == null) {
                 ExceptionHelper.ThrowComponentNotFound(reference);
             }
-            KeyedLinkedListNode<ISqlComponent, CommandData> node1 = mComponents.AddAfter(node, component, new CommandData());
-            if (node1 != null)
+            KeyedLinkedListNode<ISqlComponent, CommandData> newNode = mComponents.AddAfter(node, component, new CommandData());
+            if (newNode != null)
             {
                 component.Site = CreateSqlSite(component);
                 Changed = true;
             }
-            return node1;
+            return newNode;
         }
 
         private KeyedLinkedListNode<ISqlComponent, CommandData> AddBeforeNode(ISqlComponent reference, ISqlComponent component) {
@@ -581,13 +581,13 @@ namespace Telremex.Data.SqlServerCe
             if (node == null) {
                 ExceptionHelper.ThrowComponentNotFound(reference);
             }
-            KeyedLinkedListNode<ISqlComponent, CommandData> node1 = mComponents.AddBefore(node, component, new CommandData());
-            if (node1 != null)
+            KeyedLinkedListNode<ISqlComponent, CommandData> newNode = mComponents.AddBefore(node, component, new CommandData());
+            if (newNode != null)
             {
                 component.Site = CreateSqlSite(component);
                 Changed = true;
             }
-            return node1;
+            return newNode;
         }
 
         private KeyedLinkedListNode<ISqlComponent, CommandData> AddLastNode(ISqlComponent component) {

@@ -218,17 +218,17 @@ namespace Telremex.Data.SqlServerCe.Common
 			TypeMap typeMap = DbTypeMapper.Instance.FindDefaultMap(dbType, true);
 			// The clone leaves the shared DbType map unchanged; it holds only VarBinary or
 			// NVarChar from the earlier calls.
-			TypeMap typeMap2 = typeMap.Clone() as TypeMap;
+			TypeMap clonedTypeMap = typeMap.Clone() as TypeMap;
 			
-			typeMap2.Add(Instance, sqlDbType);
-			Instance.RegisterNew(typeMap2);
+			clonedTypeMap.Add(Instance, sqlDbType);
+			Instance.RegisterNew(clonedTypeMap);
 			
 			if (setToDefault) 
 			{
-				AddTypeMapToDefault(sqlDbType, typeMap2);
+				AddTypeMapToDefault(sqlDbType, clonedTypeMap);
 			}
 
-			return typeMap2;
+			return clonedTypeMap;
 		}
 
 		/// <summary>
