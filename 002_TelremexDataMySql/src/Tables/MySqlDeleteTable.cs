@@ -47,7 +47,7 @@ namespace Telremex.Data.MySql.Tables
 				ISqlContainer container = GetSqlContainer();
 				// Without a container, registration is skipped but the build still counts as done.
 				if (container != null) {
-					container.RegisterSql((ISqlComponent)this, SqlName);
+					container.RegisterSql(this, SqlName);
 				}
 				hasChanges = true;
 				// Clearing the flag registers the name once per change; later builds skip

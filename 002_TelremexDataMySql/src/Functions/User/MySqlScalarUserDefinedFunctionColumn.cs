@@ -36,7 +36,7 @@ namespace Telremex.Data.MySql.Functions.User
         {
             get
             {
-                return (object)GetReturnComponent() as Telremex.Data.MySql.Columns.MySqlSelectColumn;
+                return GetReturnComponent() as Telremex.Data.MySql.Columns.MySqlSelectColumn;
             }
         }
 
