@@ -37,7 +37,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
         }
 
         public OracleDenseRankFunction(OracleSelectTableCollection tables, ISqlContainer container, params object[] values)
-            : base("DENSE_RANK", (object)values, tables, container)
+            : base("DENSE_RANK", values, tables, container)
         {
         }
 
@@ -473,7 +473,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                     // through. Only a converted version older than Oracle9 throws.
                     try
                     {
-                        version = (OracleVersion)(object)site.Mapper.ProviderVersion;
+                        version = (OracleVersion)site.Mapper.ProviderVersion;
                         converted = true;
                     }
                     catch
