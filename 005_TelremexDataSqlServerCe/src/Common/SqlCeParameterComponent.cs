@@ -145,7 +145,7 @@ namespace Telremex.Data.SqlServerCe.Common
                 innerParameter.SqlDbType = GetSqlDbType();
                 innerParameter.Size = Parameter.Size;
                 // A null value is sent as DBNull.Value, which the provider treats as SQL NULL.
-                innerParameter.Value = (Parameter.Value == null ? (object)DBNull.Value : (object)Parameter.Value);
+                innerParameter.Value = (Parameter.Value == null ? (object)DBNull.Value : Parameter.Value);
 
                 // Without a container the provider parameter is still rebuilt and the build still
                 // counts as successful, but nothing is registered.

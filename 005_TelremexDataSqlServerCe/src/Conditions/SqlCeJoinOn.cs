@@ -694,7 +694,7 @@ namespace Telremex.Data.SqlServerCe.Conditions
                     {
                         // Registers this.sql exactly as it stands, so the text must already be set
                         // before this is called.
-                        container.RegisterSql((ISqlComponent)this, this.SqlOrderName);
+                        container.RegisterSql(this, this.SqlOrderName);
                     }
                     result = true;
                     base.Changed = false;
