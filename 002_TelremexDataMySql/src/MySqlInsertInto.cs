@@ -1007,52 +1007,52 @@ namespace Telremex.Data.MySql
         /// </summary>
         private KeyedLinkedListNode<ISqlComponent, CommandData> AddSqlComponent(ISqlComponent component)
         {
-            KeyedLinkedListNode<ISqlComponent, CommandData> temp =
+            KeyedLinkedListNode<ISqlComponent, CommandData> node =
                 this._components.AddFirst(component, new CommandData());
-            if (temp != null)
+            if (node != null)
             {
                 component.Site = this.CreateSqlSite(component);
                 this.Changed = true;
             }
-            return temp;
+            return node;
         }
 
         private KeyedLinkedListNode<ISqlComponent, CommandData> AddSqlComponent(ISqlComponent component, ISqlComponent preNode)
         {
             // The anchor must already be in the list. A missing anchor throws instead of placing
             // the component somewhere else.
-            KeyedLinkedListNode<ISqlComponent, CommandData> temp = this._components.FindKey(preNode);
+            KeyedLinkedListNode<ISqlComponent, CommandData> node = this._components.FindKey(preNode);
 
-            if (temp == null)
+            if (node == null)
             {
                 throw new ArgumentNullException("prevNode");
             }
 
-            temp = this._components.AddAfter(temp, component, new CommandData());
-            if (temp != null)
+            node = this._components.AddAfter(node, component, new CommandData());
+            if (node != null)
             {
                 component.Site = this.CreateSqlSite(component);
                 this.Changed = true;
             }
-            return temp;
+            return node;
         }
 
         private KeyedLinkedListNode<ISqlComponent, CommandData> AddSqlComponentBefore(ISqlComponent component, ISqlComponent nextNode)
         {
-            KeyedLinkedListNode<ISqlComponent, CommandData> temp = this._components.FindKey(nextNode);
+            KeyedLinkedListNode<ISqlComponent, CommandData> node = this._components.FindKey(nextNode);
 
-            if (temp == null)
+            if (node == null)
             {
                 throw new ArgumentNullException("nextNode");
             }
 
-            temp = this._components.AddBefore(temp, component, new CommandData());
-            if (temp != null)
+            node = this._components.AddBefore(node, component, new CommandData());
+            if (node != null)
             {
                 component.Site = this.CreateSqlSite(component);
                 this.Changed = true;
             }
-            return temp;
+            return node;
         }
 
         /// <summary>
@@ -1060,14 +1060,14 @@ namespace Telremex.Data.MySql
         /// </summary>
         private KeyedLinkedListNode<ISqlComponent, CommandData> AddSqlComponentAfterLast(ISqlComponent component)
         {
-            KeyedLinkedListNode<ISqlComponent, CommandData> temp =
+            KeyedLinkedListNode<ISqlComponent, CommandData> node =
                 this._components.AddLast(component, new CommandData());
-            if (temp != null)
+            if (node != null)
             {
                 component.Site = this.CreateSqlSite(component);
                 this.Changed = true;
             }
-            return temp;
+            return node;
         }
         #endregion
         #endregion
