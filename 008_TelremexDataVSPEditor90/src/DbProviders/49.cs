@@ -4,7 +4,7 @@ namespace Telremex.Data.VSPEditor90.DbProviders {
     /// these match the framework's SchemaTableColumn and SchemaTableOptionalColumn names, so
     /// changing a value breaks lookups against that table.
     /// </summary>
-    internal static class SRCOResources {
+    internal static class SchemaTableColumns {
         
         internal const string ColumnName = "ColumnName";
         
