@@ -14,7 +14,7 @@ namespace Telremex.Data.SqlObjWizard
         {
             #region Internal Fields
 
-            internal System.Windows.Forms.TextBox m_textbox6;
+            internal System.Windows.Forms.TextBox m_connectionInfoBox;
 
             #endregion
 
@@ -212,7 +212,7 @@ namespace Telremex.Data.SqlObjWizard
                 // specified" text instead of describing anything.
                 if (dataProvider == null || string.IsNullOrEmpty(connectionString))
                 {
-                    this.m_textbox6.Text = WizardResources.NotSpecified;
+                    this.m_connectionInfoBox.Text = WizardResources.NotSpecified;
 
                     return;
                 }
@@ -221,7 +221,7 @@ namespace Telremex.Data.SqlObjWizard
                 // down.
                 if (DataProvider.SqlDataProvider.Equals(dataProvider))
                 {
-                    this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
+                    this.m_connectionInfoBox.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
 
                     return;
@@ -230,35 +230,35 @@ namespace Telremex.Data.SqlObjWizard
                 // on it.
                 if (ExtendedDataProviders.OracleDataProvider != null && ExtendedDataProviders.OracleDataProvider.Equals(dataProvider))
                 {
-                    this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
+                    this.m_connectionInfoBox.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
 
                     return;
                 }
                 if (ExtendedDataProviders.MicrosoftDataProvider != null && ExtendedDataProviders.MicrosoftDataProvider.Equals(dataProvider))
                 {
-                    this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
+                    this.m_connectionInfoBox.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
 
                     return;
                 }
                 if (ExtendedDataProviders.DataDirectProvider != null && ExtendedDataProviders.DataDirectProvider.Equals(dataProvider))
                 {
-                    this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
+                    this.m_connectionInfoBox.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
 
                     return;
                 }
                 if (dataSource != null && dataSource.Equals(DataSource.SqlDataSource))
                 {
-                    this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
+                    this.m_connectionInfoBox.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
 
                     return;
                 }
 
                 // Any connection that matched nothing above gets the generic description.
-                this.m_textbox6.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
+                this.m_connectionInfoBox.Text = Telremex.Data.VSPEditor.DbProviders.GenericProvider.DescribeConnection(
                         connectionString, WizardResources.NotSpecified);
             }
 
