@@ -25,9 +25,8 @@ namespace Telremex.Data.VSPEditor80.Controls.Wizards
             if (!base.DesignMode)
             {
                 // Skipped in the designer, where the static wizard Instance and its current step
-                // do not exist at design time; at run time this cast throws if the current step is
-                // not an IWizardStep.
-                currentStep = (IWizardStep)WizardTableAddinStrSef.Instance.Step;
+                // do not exist at design time.
+                currentStep = WizardTableAddinStrSef.Instance.Step;
             }
         }
 
