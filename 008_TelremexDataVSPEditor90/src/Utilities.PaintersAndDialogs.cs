@@ -26,8 +26,7 @@ namespace Telremex.Data.VSPEditor90
                 // its own extra check.
                 if (dataItem == null) return null;
 
-                Telremex.Data.VSPEditor90.Controls.FunctionTreeNode painter = new Telremex.Data.VSPEditor90.Controls.FunctionTreeNode(dataItem, theTreeNode);
-                return painter;
+                return new Telremex.Data.VSPEditor90.Controls.FunctionTreeNode(dataItem, theTreeNode);
             }
 
             /// <summary>
@@ -67,8 +66,7 @@ namespace Telremex.Data.VSPEditor90
                 // kinds alike.
                 if (dataItem == null) return null;
 
-                Telremex.Data.VSPEditor90.Controls.ProcedureTreeNode painter = new Telremex.Data.VSPEditor90.Controls.ProcedureTreeNode(dataItem, theTreeNode);
-                return painter;
+                return new Telremex.Data.VSPEditor90.Controls.ProcedureTreeNode(dataItem, theTreeNode);
             }
 
             /// <summary>
