@@ -35,7 +35,7 @@ namespace Telremex.Data.VSPEditor.Controls
         private GraphicsPath _headerShadowBackGroundPath;
         private GraphicsPath _bottomShadowBackGroundPath;
 
-        // Read and written by the outline layout methods of EntityDescriptor.5.cs.
+        // Read and written by the outline layout methods of EntityDescriptor.Geometry.cs.
         private int _cornerRadius = 8;
         private bool _hidePrimaryKey;
         private Color _catalogColor = DrawingResources.Colors.HighlightBorder;
