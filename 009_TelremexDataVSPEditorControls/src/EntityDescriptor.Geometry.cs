@@ -7,7 +7,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
     public partial class EntityDescriptor : VirtualControlBase, ISelectedControl, IRelationControl
     {
-        private void DrawCaptionSeperator()
+        private void PlaceCaptionRectangles()
         {
             int captionHeight = this.Y + 10;
             int captionSeperator = captionHeight + 13;
@@ -21,18 +21,18 @@ namespace Telremex.Data.VSPEditor.Controls
             this._textRectangle.Y = captionSeperator;
         }
 
-        private void DrawPrimaryKeySeperator()
+        private void PlaceHeaderRectangle()
         {
             this._headerRectangle.X = this.Left;
             this._headerRectangle.Y = this.Top;
         }
 
-        private void DrawPrimaryKeySeperator2()
+        private void SizeHeaderRectangle()
         {
             this._headerRectangle.Width = this.Width;
         }
 
-        private void DrawPrimaryKeySeperator3()
+        private void PlacePrimaryKeyRectangle()
         {
             this._primaryKeyRectangle.X = this.Left + 1;
             // Reads the header's Bottom, so the header rectangle must be positioned before this
@@ -40,14 +40,14 @@ namespace Telremex.Data.VSPEditor.Controls
             this._primaryKeyRectangle.Y = this._headerRectangle.Bottom;
         }
 
-        private void DrawPrimaryKeySeperator4()
+        private void SizePrimaryKeyRectangle()
         {
             // Two pixels narrower, matching the one-pixel inset on X, so the area sits one pixel
             // inside the border on each side.
             this._primaryKeyRectangle.Width = this.Width - 2;
         }
 
-        private void DrawPrimaryKeySeperator5()
+        private void PlaceColumnsRectangle()
         {
             this._columnsRectangle.X = this.Left;
             // With the key area hidden, the columns start directly under the header and the key
@@ -61,7 +61,7 @@ namespace Telremex.Data.VSPEditor.Controls
             this._columnsRectangle.Y = this._primaryKeyRectangle.Bottom;
         }
 
-        private void DrawPrimaryKeySeperator6()
+        private void SizeColumnsRectangle()
         {
             this._columnsRectangle.Width = this.Width;
         }
