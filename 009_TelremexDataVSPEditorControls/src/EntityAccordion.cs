@@ -2166,23 +2166,23 @@ namespace Telremex.Data.VSPEditor.Controls
             {
                 // The icon is drawn at Left + 18, so the text starts one pixel after the icon
                 // ends. With a 16px icon, the text starts at Left + 35.
-                _rectangleF.X = (float)(Left + 19 + _image.Width);
-                _rectangleF.Y = (float)(Top);
+                _rectangleF.X = Left + 19 + _image.Width;
+                _rectangleF.Y = Top;
             }
 
             private void InitializeRectangleFSize()
             {
-                _rectangleF.Height = (float)Height;
+                _rectangleF.Height = Height;
                 // Text is narrowed while a right connector is shown so it does not run under the
                 // right plug. With Width 200 and a 16px icon, the text width is 200 - 16 - 29 =
                 // 155 with a connector and 164 without.
                 if (HasRightConnector)
                 {
-                    _rectangleF.Width = (float)(Width - _image.Width - 29);
+                    _rectangleF.Width = Width - _image.Width - 29;
                 }
                 else
                 {
-                    _rectangleF.Width = (float)(Width - _image.Width - 20);
+                    _rectangleF.Width = Width - _image.Width - 20;
                 }
             }
 

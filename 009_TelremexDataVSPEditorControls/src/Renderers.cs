@@ -84,8 +84,8 @@ namespace Telremex.Data.VSPEditor.Controls
         public static void Project(Point start, Point end, double angle, double length, out PointF first, out PointF second)
         {
             Project(
-                new PointF((float)start.X, (float)start.Y),
-                new PointF((float)end.X, (float)end.Y),
+                new PointF(start.X, start.Y),
+                new PointF(end.X, end.Y),
                 angle, length, out first, out second);
         }
 

@@ -94,7 +94,7 @@ namespace Telremex.Data.VSPEditor.Controls
 
             // The title starts at x = 2 + 17 = 19 and y = 2 - 3 = -1, which places it just right
             // of the arrow.
-            e.Graphics.DrawString(Title, this.Font, new SolidBrush(ForeColor), (float)(_rndOffsetX + 17), (float)(_rndOffsetY - 3));
+            e.Graphics.DrawString(Title, this.Font, new SolidBrush(ForeColor), _rndOffsetX + 17, _rndOffsetY - 3);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)

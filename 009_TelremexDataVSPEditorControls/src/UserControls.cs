@@ -70,7 +70,7 @@ namespace Telremex.Data.VSPEditor.Controls
             rectangle = new Rectangle(this.ClientRectangle.X, this.ClientRectangle.Y
                 , this.ClientRectangle.Width - 1, this.ClientRectangle.Height - 1);
             rectangle.Inflate(-1, -1);
-            borderPen = new Pen(borderColor, (float)borderWidth);
+            borderPen = new Pen(borderColor, borderWidth);
             brushBg = new SolidBrush(this.backColor);
         }
 
@@ -128,7 +128,7 @@ namespace Telremex.Data.VSPEditor.Controls
                 }
                 borderWidth = value;
                 // Changing width does not touch the colour, so the opacity-based alpha is kept.
-                borderPen.Width = (float)borderWidth;
+                borderPen.Width = borderWidth;
                 this.Refresh();
             }
         }
