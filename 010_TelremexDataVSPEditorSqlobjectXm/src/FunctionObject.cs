@@ -433,7 +433,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                         }
                         else
                         {
-                            _properties.Add(p.PropertyName, p as IDataClassProperty);
+                            _properties.Add(p.PropertyName, p);
                         }
                     }
                 }

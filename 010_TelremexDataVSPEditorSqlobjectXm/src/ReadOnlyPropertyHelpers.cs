@@ -211,7 +211,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					{
 						if (prompt)
 						{
-							((Telremex.Prompting.Prompter)PromptHost.Current).Required.Show("name");
+							PromptHost.Current.Required.Show("name");
 						}
 						return false;
 					}
@@ -223,7 +223,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					}
 					if (prompt)
 					{
-						((Telremex.Prompting.Prompter.InvalidCharsPrompt)PromptHost.Current.InvalidChars).Show("name", GetWhiteSpaceCharsFromMatches(regexMatches));
+						PromptHost.Current.InvalidChars.Show("name", GetWhiteSpaceCharsFromMatches(regexMatches));
 					}
 					return false;
 				}
@@ -239,7 +239,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					{
 						if (prompt)
 						{
-							((Telremex.Prompting.Prompter)PromptHost.Current).Required.Show("name");
+							PromptHost.Current.Required.Show("name");
 						}
 						return false;
 					}
@@ -252,7 +252,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					}
 					if (prompt)
 					{
-						((Telremex.Prompting.Prompter.InvalidCharsPrompt)PromptHost.Current.InvalidChars).Show("name", GetWhiteSpaceCharsFromMatches(regexMatches));
+						PromptHost.Current.InvalidChars.Show("name", GetWhiteSpaceCharsFromMatches(regexMatches));
 					}
 					return false;
 				}
