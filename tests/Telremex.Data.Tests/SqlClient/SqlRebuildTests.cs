@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using Telremex.Data;
 using Telremex.Data.SqlClient;
 using Telremex.Data.SqlClient.Common;
@@ -15,13 +14,6 @@ namespace Telremex.Data.Tests.SqlClient
     /// </summary>
     public class SqlRebuildTests
     {
-        private static string Norm(string sql)
-        {
-            sql = Regex.Replace(sql, @"\bT\d+\b", "T#");
-            sql = Regex.Replace(sql, @"@P\d+", "@P#");
-            return Regex.Replace(sql, @"\.\d+\]", ".#]");
-        }
-
         private static SqlSelectFrom Select(object dataSchema)
         {
             return (SqlSelectFrom)SqlDataFactory.Instance.CreateSelectFrom(dataSchema);
@@ -48,7 +40,7 @@ namespace Telremex.Data.Tests.SqlClient
             select.Column(c.Name);
             Assert.True(((ISqlComponent)select).SqlBuilder());
 
-            Assert.Equal("SELECT TOP(5) [T#].[Id] AS [T#.Id.#],[T#].[Name] AS [T#.Name.#] FROM [Customers] AS [T#]", Norm(r.Sql));
+            Assert.Equal("SELECT TOP(5) [T#].[Id] AS [T#.Id.#],[T#].[Name] AS [T#.Name.#] FROM [Customers] AS [T#]", SqlStatementTests.Norm(r.Sql));
         }
 
         [Fact]
@@ -66,7 +58,7 @@ namespace Telremex.Data.Tests.SqlClient
             Assert.True(((ISqlComponent)select).SqlBuilder());
 
             Assert.Equal("SELECT [T#].[OrderId] AS [T#.OrderId.#],RANK() OVER ( ORDER BY [T#].[Amount] DESC ) AS [RANK.#]"
-                + " FROM [Orders] AS [T#]", Norm(r.Sql));
+                + " FROM [Orders] AS [T#]", SqlStatementTests.Norm(r.Sql));
         }
 
         [Fact]
@@ -84,7 +76,7 @@ namespace Telremex.Data.Tests.SqlClient
             Assert.True(((ISqlComponent)select).SqlBuilder());
 
             Assert.Equal("SELECT [T#].[Id] AS [T#.Id.#] FROM [Customers] AS [T#] INNER JOIN [Customers] AS [T#]"
-                + " ON [T#].[CustomerId] = [T#].[Id]", Norm(r.Sql));
+                + " ON [T#].[CustomerId] = [T#].[Id]", SqlStatementTests.Norm(r.Sql));
         }
 
         [Fact]
@@ -104,7 +96,7 @@ namespace Telremex.Data.Tests.SqlClient
                 + "[T#].[OrderId] AS [T#.OrderId.#],[T#].[CustomerId] AS [T#.CustomerId.#],[T#].[Amount] AS [T#.Amount.#],"
                 + "[T#].[OrderId] AS [T#.OrderId.#],[T#].[CustomerId] AS [T#.CustomerId.#],[T#].[Amount] AS [T#.Amount.#]"
                 + " FROM [Customers] AS [T#] INNER JOIN [Orders] AS [T#] ON [T#].[CustomerId] = [T#].[Id] CROSS JOIN [Orders] AS [T#]",
-                Norm(r.Sql));
+                SqlStatementTests.Norm(r.Sql));
         }
 
         [Fact]

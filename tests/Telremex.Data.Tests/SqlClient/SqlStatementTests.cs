@@ -15,7 +15,7 @@ namespace Telremex.Data.Tests.SqlClient
     /// </summary>
     public class SqlStatementTests
     {
-        private static string Norm(string sql)
+        internal static string Norm(string sql)
         {
             sql = Regex.Replace(sql, @"\bT\d+\b", "T#");
             sql = Regex.Replace(sql, @"@P\d+", "@P#");
