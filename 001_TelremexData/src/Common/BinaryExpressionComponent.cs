@@ -361,12 +361,12 @@ namespace Telremex.Data.Common
       // when both the old and new values are null.
       if (_firstValue != value || _firstValueComponent == null)
       {
-        _firstValue = value;
-
         if (_firstValueComponent != null)
         {
           RemoveComponent(_firstValueComponent);
         }
+
+        _firstValue = value;
 
         // A value that is already a component is used as is and placed through AddComponent. Any
         // other value is wrapped in a value component.
@@ -401,12 +401,12 @@ namespace Telremex.Data.Common
           throw new System.ArgumentNullException("value");
         }
 
-        _operator = value;
-
         if (_operatorComponent != null)
         {
           RemoveComponent(_operatorComponent);
         }
+
+        _operator = value;
 
         // An operator given as a component is placed directly. An enum value is turned into its
         // matching operator component.
@@ -432,12 +432,12 @@ namespace Telremex.Data.Common
     {
       if (_secondValue != value || _secondValueComponent == null)
       {
-        _secondValue = value;
-
         if (_secondValueComponent != null)
         {
           RemoveComponent(_secondValueComponent);
         }
+
+        _secondValue = value;
 
         if (value is ISqlComponent)
         {

@@ -2,6 +2,7 @@ using System;
 using Telremex.Data;
 using Telremex.Data.SqlClient;
 using Telremex.Data.SqlClient.Common;
+using Telremex.Data.SqlClient.Expressions;
 using Telremex.Data.SqlClient.Functions.Ranking;
 using Telremex.Data.SqlClient.Relations;
 using Xunit;
@@ -97,6 +98,24 @@ namespace Telremex.Data.Tests.SqlClient
                 + "[T#].[OrderId] AS [T#.OrderId.#],[T#].[CustomerId] AS [T#.CustomerId.#],[T#].[Amount] AS [T#.Amount.#]"
                 + " FROM [Customers] AS [T#] INNER JOIN [Orders] AS [T#] ON [T#].[CustomerId] = [T#].[Id] CROSS JOIN [Orders] AS [T#]",
                 SqlStatementTests.Norm(r.Sql));
+        }
+
+        [Fact]
+        public void BinaryExpression_KeepsTheValuesAndOperatorItIsChangedTo()
+        {
+            SqlBinaryExpressionComponent e = new SqlBinaryExpressionComponent(1, ArithmeticOperator.Add, 2, null);
+            Recorder r = Recorder.Build(e);
+
+            e.FirstValue = 5;
+            e.Operator = ArithmeticOperator.Multiply;
+            e.SecondValue = 7;
+            Assert.True(((ISqlComponent)e).SqlBuilder());
+
+            Assert.Equal("@P# * @P#", SqlStatementTests.Norm(r.Sql));
+            Assert.Equal(5, e.FirstValue);
+            Assert.Equal(ArithmeticOperator.Multiply, e.Operator);
+            Assert.Equal(7, e.SecondValue);
+            Assert.Throws<ArgumentNullException>(() => e.Operator = null);
         }
 
         [Fact]
