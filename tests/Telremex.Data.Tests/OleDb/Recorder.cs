@@ -16,12 +16,13 @@ namespace Telremex.Data.Tests.OleDb
         public IDataParameter[] Parameters = new IDataParameter[0];
 
         /// <summary>
-        /// Hangs the statement under this recorder through the provider's own site and builds it.
+        /// Hangs the statement (or a single part) under this recorder through the provider's own site
+        /// and builds it.
         /// </summary>
         public static Recorder Build(ISqlComponent statement)
         {
             Recorder recorder = new Recorder();
-            statement.Site = OleDbDataFactory.Instance.CreateSqlSite(statement, recorder, (ISqlMapper)statement);
+            statement.Site = OleDbDataFactory.Instance.CreateSqlSite(statement, recorder, statement as ISqlMapper);
             Assert(statement.SqlBuilder());
             return recorder;
         }

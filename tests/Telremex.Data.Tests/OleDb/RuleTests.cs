@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.OleDb;
 using System.Text.RegularExpressions;
 using Telremex.Data;
 using Telremex.Data.OleDb;
@@ -58,6 +59,26 @@ namespace Telremex.Data.Tests.OleDb
 
             Assert.Equal("INSERT INTO Orders ( OrderId,Customer ) VALUES ( ?,DEFAULT )", r.Sql);
             Assert.Single(r.Parameters);
+        }
+
+        [Fact]
+        public void HeldValue_AfterADefaultOrNullBuild_IsBuiltAsATypedParameter()
+        {
+            OleDbValueComponent byDefault = new OleDbValueComponent(OleDbType.Integer, Column.DEFAULT, null);
+            OleDbValueComponent byNull = new OleDbValueComponent(OleDbType.Integer, null, null);
+            Recorder d = Recorder.Build(byDefault);
+            Recorder n = Recorder.Build(byNull);
+            IDataParameter untyped = n.Parameters[0];
+
+            byDefault.Value = new ValueHolder(5);
+            byNull.Value = new ValueHolder(5);
+            Assert.True(((ISqlComponent)byDefault).SqlBuilder());
+            Assert.True(((ISqlComponent)byNull).SqlBuilder());
+
+            // Mono's OleDbParameter can't read back its type: the null-built one must be made anew.
+            Assert.Equal("?", d.Sql);
+            Assert.Single(d.Parameters);
+            Assert.NotSame(untyped, Assert.Single(n.Parameters));
         }
 
         [Fact]

@@ -88,14 +88,20 @@ namespace Telremex.Data.OleDb.Common
 
         protected override void SetValue(object value)
         {
-            // A ValueHolder is unwrapped and its inner value stored without raising Changed. An
-            // already built parameter is updated in place instead, with null sent as DBNull.
+            // A ValueHolder is unwrapped and its inner value stored. A parameter built for a
+            // non-null value (so typed and sized) takes it in place without raising Changed, with
+            // null sent as DBNull; with none such, or for DEFAULT, Changed is raised to rebuild.
             if (value is ValueHolder)
             {
+                bool typed = _dbParameter != null && _value != null;
                 _value = ((ValueHolder)value).Value;
-                if (_dbParameter != null)
+                if (typed && !IsDefaultValue)
                 {
                     _dbParameter.Value = Value ?? System.DBNull.Value;
+                }
+                else
+                {
+                    Changed = true;
                 }
             }
             else
