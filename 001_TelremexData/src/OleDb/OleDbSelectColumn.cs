@@ -290,8 +290,12 @@ namespace Telremex.Data.OleDb
                 return ColumnSchema.AliasName;
             }
 
-            // This point is reached only when the schema has no alias of its own, and ColumnSchema
-            // is read below without a null check, so a column with no schema fails here.
+            // Without a schema the UniqueID part is left out.
+            if (ColumnSchema == null)
+            {
+                return this.Table != null ? string.Format("{0}_{1}", this.Table.SelectName, Name) : Name;
+            }
+
             if (this.Table != null)
             {
                 // A generated alias joins the select name, the column name and the schema

@@ -182,5 +182,23 @@ namespace Telremex.Data.Tests.OleDb
             Assert.False(Factory.FunctionFactory.IsSupported(typeof(Order)));
             Assert.False(Factory.FunctionFactory.IsSupported(new Order()));
         }
+
+        /// <summary>A select column made without a schema, given its name by hand.</summary>
+        private sealed class UnlinkedColumn : Telremex.Data.OleDb.Columns.OleDbSelectColumn
+        {
+            public UnlinkedColumn(string name) : base((Column)null, null, null)
+            {
+                SetName(name);
+            }
+        }
+
+        [Fact]
+        public void Column_WithoutSchemaBuildsWithoutUniqueId()
+        {
+            UnlinkedColumn column = new UnlinkedColumn("Total");
+
+            Assert.True(((ISqlComponent)column).SqlBuilder());
+            Assert.Equal("Total AS Total", column.SqlBuilder.ToString());
+        }
     }
 }

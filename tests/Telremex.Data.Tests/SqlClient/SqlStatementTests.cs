@@ -251,5 +251,22 @@ namespace Telremex.Data.Tests.SqlClient
             Assert.Equal("SELECT [T#].[Amount] AS [T#.Amount.#] FROM [dbo].[OrdersOf] ( @P# ) AS [T#]", Norm(r.Sql));
             AssertParameters(r, 3);
         }
+
+        /// <summary>A select column made without a schema, given its name by hand.</summary>
+        private sealed class UnlinkedColumn : Telremex.Data.SqlClient.Columns.SqlSelectColumn
+        {
+            public UnlinkedColumn(string name) : base((Column)null, null, null)
+            {
+                SetName(name);
+            }
+        }
+
+        [Fact]
+        public void Column_WithoutSchemaBuildsWithoutUniqueId()
+        {
+            Recorder r = Recorder.Build(new UnlinkedColumn("Total"));
+
+            Assert.Equal("[Total] AS [Total]", r.Sql);
+        }
     }
 }

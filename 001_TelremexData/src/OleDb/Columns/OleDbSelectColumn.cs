@@ -120,7 +120,8 @@ namespace Telremex.Data.OleDb.Columns
         }
 
         /// <summary>
-        /// A non-empty alias on the schema always wins over the generated one.
+        /// A non-empty alias on the schema always wins over the generated one. Without a schema
+        /// the UniqueID part is left out.
         /// </summary>
         internal virtual String GetSqlAlias()
         {
@@ -128,11 +129,14 @@ namespace Telremex.Data.OleDb.Columns
             {
                 return this.ColumnSchema.AliasName;
             }
+            else if (this.ColumnSchema == null)
+            {
+                return this.Table != null ? String.Format("{0}_{1}", this.Table.TableName, this.Name) : this.Name;
+            }
             else if (this.Table != null)
             {
                 // Without a schema alias, the alias joins table path, name and schema UniqueID,
-                // e.g. table T, column Qty, id 7 gives T_Qty_7. This branch reads ColumnSchema
-                // without a null check.
+                // e.g. table T, column Qty, id 7 gives T_Qty_7.
                 return String.Format("{0}_{1}_{2}", this.Table.TableName, this.Name, this.ColumnSchema.UniqueID);
             }
             else

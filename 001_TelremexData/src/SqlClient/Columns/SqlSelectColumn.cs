@@ -102,10 +102,12 @@ namespace Telremex.Data.SqlClient.Columns {
         }
 
         internal virtual string GetSelectColumn() {
-            // A non-empty AliasName takes precedence. The generated forms below dereference
-            // ColumnSchema without a null check, so they expect it to be set.
+            // A non-empty AliasName takes precedence. Without a schema the UniqueID part is
+            // left out.
             if (ColumnSchema != null && !string.IsNullOrEmpty(ColumnSchema.AliasName)) {
                 return ColumnSchema.AliasName;
+            } else if (ColumnSchema == null) {
+                return Table != null ? string.Format("{0}.{1}", Table.Schema, Name) : Name;
             } else if (Table != null) {
                 // Generated alias without a custom name: table "T", column "Id", UniqueID 7 gives
                 // "T.Id.7". The dots sit inside one bracketed name, so SQL Server reads it as a
