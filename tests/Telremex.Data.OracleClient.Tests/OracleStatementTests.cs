@@ -135,6 +135,12 @@ namespace Telremex.Data.OracleClient.Tests
             denseRank.Over.Order.By(m.Amount, SortOrder.Ascending);
             Assert.Equal("DENSE_RANK() OVER ( PARTITION BY \"T\".\"CUSTOMERID\" ORDER BY \"T\".\"AMOUNT\" ASC ) AS \"DENSE_RANK.DENSE_RANK#\"",
                 SqlRecorder.Build(denseRank).Shape);
+            // Switching to the WITHIN GROUP form drops the OVER form.
+            denseRank = new OracleDenseRankFunction(select.Tables, null, 500m);
+            denseRank.Over.Order.By(m.Amount, SortOrder.Ascending);
+            denseRank.WithinGroup.Order.By(m.Amount, SortOrder.Ascending);
+            Assert.Equal("DENSE_RANK((:p)) WITHIN GROUP ( ORDER BY \"T\".\"AMOUNT\" ASC ) AS \"DENSE_RANK.DENSE_RANK#\"",
+                SqlRecorder.Build(denseRank).Shape);
 
             // Hypothetical rank of the value 500 among the amounts: RANK(500) WITHIN GROUP (ORDER BY amount).
             OracleRankFunction hypothetical = new OracleRankFunction(select.Tables, null, 500m);

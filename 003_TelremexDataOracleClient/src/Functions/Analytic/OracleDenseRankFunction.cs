@@ -120,7 +120,7 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
                 && (this._parameter == component
                     || component == this._overComponent
                     || component == this._parameterCollectionComponent
-                    || this._overComponent == component);
+                    || this._returnComponent == component);
         }
 
         protected override bool RemoveComponent(ISqlComponent component)
@@ -128,9 +128,9 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
             bool removed = false;
             if (component != null)
             {
-                // The values and OVER components are fixed parts of the function. Trying to remove
+                // The values and the alias are fixed parts of the function. Trying to remove
                 // either one throws instead of returning false.
-                if (this._parameter == component || this._overComponent == component)
+                if (this._parameter == component || this._returnComponent == component)
                 {
                     ExceptionHelper.ThrowComponentNotRemovable("component", component, this);
                 }
