@@ -438,7 +438,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     }
                 }
             }
-            else if (e.Action == Telremex.Collections.NotifyCollectionChangedAction.Remove)
+            else if (e.Action == Telremex.Collections.NotifyCollectionChangedAction.Remove || e.Action == Telremex.Collections.NotifyCollectionChangedAction.Clear)
             {
                 // Every removed item's name is dropped from _properties.
                 if (e.OldItems != null && e.OldItems.Count > 0)

@@ -237,7 +237,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     }
                 }
             }
-            else if (e.Action == Telremex.Collections.NotifyCollectionChangedAction.Remove)
+            else if (e.Action == Telremex.Collections.NotifyCollectionChangedAction.Remove || e.Action == Telremex.Collections.NotifyCollectionChangedAction.Clear)
             {
                 if ((e.OldItems != null) && (e.OldItems.Count > 0))
                 {

@@ -175,7 +175,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
 					}
 				}
 			}
-			else if (e.Action == NotifyCollectionChangedAction.Remove) {
+			else if (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Clear) {
 				if (e.OldItems != null && e.OldItems.Count > 0) {
 					ColumnObject temp = null;
 					foreach (object item in e.OldItems) {

@@ -211,6 +211,42 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.Tests
         }
 
         [Fact]
+        public void ClearedListsGiveTheirPropertyNamesBack()
+        {
+            TelremexData data = Load(Save(NewModel()));
+            DataObjectGroup group = data.SqlDataObjects.Find("Shop");
+            ProcedureObject query = group.Procedures.Find("OrderQuery");
+            FunctionObject total = group.Functions.Find("OrderTotal");
+            TableProcedure result = new TableProcedure();
+            result.Columns.Add(new Column("Id", DbType.Int32));
+            result.Columns.Add(new Column("Amount", DbType.Decimal));
+
+            // A procedure's single result and a table function's columns, rebuilt from a table.
+            SingleResultColumns single = new SingleResultColumns { Columns = new SingleResultColumnObjectList() };
+            query.Result = single;
+            single.InitializeColumns(result.Columns);
+            single.InitializeColumns(result.Columns);
+            Assert.Same(single.Columns[1], query._properties["Amount"]);
+            TableFunctionColumns returned = new TableFunctionColumns { Columns = new TableFunctionColumnObjectList() };
+            total.Return = returned;
+            returned.LoadColumns(result.Columns);
+            returned.LoadColumns(result.Columns);
+            Assert.Same(returned.Columns[1], total._properties["Amount"]);
+
+            // A function's parameters, read from the file, then rebuilt.
+            total.LoadParameters(total.SourceFunction.Parameters);
+            Assert.Same(total.Parameters[0], total._properties["OrderId"]);
+
+            // A procedure's several results.
+            MultiResults multi = new MultiResults { Tables = new MultiResultsTableList() };
+            query.Result = multi;
+            multi.Tables.Add(new TableProcedureReference { PropertyName = "Orders" });
+            multi.Tables.Clear();
+            multi.Tables.Add(new TableProcedureReference { PropertyName = "Orders" });
+            Assert.Same(multi.Tables[0], query._properties["Orders"]);
+        }
+
+        [Fact]
         public void FileWithTwoTypesOfOneNameFailsThroughTheModelsCheck()
         {
             string text = Save(NewModel()).Replace("TypeName=\"Order\"", "TypeName=\"Customer\"");
