@@ -36,7 +36,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     {
                         throw new NullReferenceException(ErrorMessages.PropertyNameRequired);
                     }
-                    if (this.Function != null && this.Function._properties.ContainsKey(value))
+                    if (this.Function != null)
                     {
                         if (!string.IsNullOrEmpty(this.Function.TypeName) && this.Function.TypeName.Equals(value, EditorOptions.StringComparisonMode))
                         {

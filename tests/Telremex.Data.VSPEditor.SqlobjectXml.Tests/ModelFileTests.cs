@@ -247,6 +247,17 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.Tests
         }
 
         [Fact]
+        public void TableFunctionResultCannotTakeTheFunctionsTypeName()
+        {
+            FunctionObject total = NewModel().SqlDataObjects.Find("Shop").Functions.Find("OrderTotal");
+            TableFunctionReference returned = new TableFunctionReference { PropertyName = "Rows" };
+            total.Return = returned;
+            Assert.Throws<ApplicationException>(() => returned.PropertyName = "OrderTotal");
+            Assert.Equal("Rows", returned.PropertyName);
+            Assert.Same(returned, total._properties["Rows"]);
+        }
+
+        [Fact]
         public void FileWithTwoTypesOfOneNameFailsThroughTheModelsCheck()
         {
             string text = Save(NewModel()).Replace("TypeName=\"Order\"", "TypeName=\"Customer\"");
