@@ -91,7 +91,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                 FunctionObject previous = base.Function;
                 if (previous != value)
                 {
-                    if (value != null)
+                    if (value != null && !string.IsNullOrEmpty(this.propertyName))
                     {
                         if (!string.IsNullOrEmpty(value.TypeName) && value.TypeName.Equals(this.propertyName, EditorOptions.StringComparisonMode))
                         {

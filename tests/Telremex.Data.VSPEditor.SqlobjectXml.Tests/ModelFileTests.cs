@@ -247,7 +247,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.Tests
         }
 
         [Fact]
-        public void TableFunctionResultCannotTakeTheFunctionsTypeName()
+        public void TableFunctionReferenceRefusesTheTypeNameAndAttachesUnnamed()
         {
             FunctionObject total = NewModel().SqlDataObjects.Find("Shop").Functions.Find("OrderTotal");
             TableFunctionReference returned = new TableFunctionReference { PropertyName = "Rows" };
@@ -255,6 +255,10 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.Tests
             Assert.Throws<ApplicationException>(() => returned.PropertyName = "OrderTotal");
             Assert.Equal("Rows", returned.PropertyName);
             Assert.Same(returned, total._properties["Rows"]);
+
+            // The return dialog's "Reference" choice hands over a reference that has no name yet.
+            total.Return = new TableFunctionReference();
+            Assert.False(total._properties.ContainsKey("Rows"));
         }
 
         [Fact]
