@@ -139,7 +139,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                             }
                             ReportPropertyChanged(PropertyNames.TypeNameProperty);
                         }
-                        else if (this.referredTable == null || string.IsNullOrEmpty(this.referredTable.TypeName) || !this.referredTable.TypeName.Equals(this.typeName, EditorOptions.StringComparisonMode))
+                        else if (this.referredTable == null || string.IsNullOrEmpty(this.referredTable.TypeName) || !this.referredTable.TypeName.Equals(this.typeName, EditorOptions.StringComparisonMode) || this.referredTable.ObjectGroup != this.referredDataGroup)
                         {
                             TableObject newRefTble = FindTableObject();
                             // Table not found: the name is cleared, the cached table is dropped,
@@ -318,7 +318,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                             this.referredTable = null;
                         }
                     }
-                    else if (this.referredTable == null || string.IsNullOrEmpty(this.referredTable.TypeName) || !this.referredTable.TypeName.Equals(this.typeName, EditorOptions.StringComparisonMode))
+                    else if (this.referredTable == null || string.IsNullOrEmpty(this.referredTable.TypeName) || !this.referredTable.TypeName.Equals(this.typeName, EditorOptions.StringComparisonMode) || this.referredTable.ObjectGroup != this.referredDataGroup)
                     {
                         TableObject newRefTble = FindTableObject();
                         if (newRefTble == null)

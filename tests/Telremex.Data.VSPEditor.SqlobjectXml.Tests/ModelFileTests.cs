@@ -262,6 +262,26 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.Tests
         }
 
         [Fact]
+        public void TableReferenceLooksItsTypeUpInANewNamespace()
+        {
+            TelremexData data = NewModel();
+            DataObjectGroup shop = data.SqlDataObjects.Find("Shop");
+            DataObjectGroup archive = new DataObjectGroup("Archive");
+            data.SqlDataObjects.Add(archive);
+            TableObject archived = new TableObject(data.Databases[0].Tables.Find("dbo", "Customers")) { TypeName = "Customer" };
+            archive.Tables.Add(archived);
+            data.SqlDataObjects.Add(new DataObjectGroup("Empty"));
+
+            TableObjectReference reference = new TableObjectReference(shop.Tables.Find("Order").Relations[0], "Shop", "Customer");
+            Assert.Same(shop.Tables.Find("Customer"), reference.Table);
+            reference.Namespace = "Archive";
+            Assert.Same(archived, reference.Table);
+            reference.Namespace = "Empty";
+            Assert.Equal(string.Empty, reference.TypeName);
+            Assert.Null(reference.Table);
+        }
+
+        [Fact]
         public void FileWithTwoTypesOfOneNameFailsThroughTheModelsCheck()
         {
             string text = Save(NewModel()).Replace("TypeName=\"Order\"", "TypeName=\"Customer\"");
