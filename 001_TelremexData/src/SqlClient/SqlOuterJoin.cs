@@ -69,8 +69,8 @@ namespace Telremex.Data.SqlClient {
                 // stale text or duplicate parameters.
                 sqlText.Clear();
                 parameters.Clear();
-                // With either the table or the ON condition missing, nothing is registered, yet
-                // Changed is still reset below and false is returned.
+                // With either the table or the ON condition missing, nothing is registered,
+                // Changed stays set and false is returned.
                 if(sqlTableComponent != null && onCondition != null) {
                     // Generates sql for table component
                     parseOk = sqlTableComponent.SqlBuilder();
