@@ -39,12 +39,27 @@ namespace Telremex.Tests
             dictionary.Add("b", 2);
             dictionary.Remove("a");
 
-            // The views refuse CopyTo, so they are read by enumerating.
             Assert.Equal(new[] { "b" }, dictionary.Keys.Select(k => k).ToArray());
             Assert.Equal(new[] { 2 }, dictionary.Values.Select(v => v).ToArray());
 
             dictionary.Clear();
             Assert.Equal(0, dictionary.Keys.Count);
+        }
+
+        [Fact]
+        public void DictionaryAccessControl_KeysAndValuesCopyToArrays()
+        {
+            var dictionary = new DictionaryAccessControl<string, int>(CollectionAccess.Read);
+            dictionary.Add("a", 1);
+            dictionary.Add("b", 2);
+            dictionary.Lock();
+
+            Assert.Equal(new[] { "a", "b" }, dictionary.Keys.ToArray());
+            Assert.Equal(new[] { 1, 2 }, dictionary.Values.ToList());
+
+            var values = new int[3];
+            dictionary.Values.CopyTo(values, 1);
+            Assert.Equal(new[] { 0, 1, 2 }, values);
         }
 
         [Fact]

@@ -437,8 +437,7 @@ namespace Telremex.Collections.Security
 
             void System.Collections.Generic.ICollection<T2>.CopyTo(T2[] array, int arrayIndex)
             {
-                // CopyTo also throws, so callers must enumerate the view instead of copying it.
-                throw new NotSupportedException("As protected collection, you cannot modify items in the collection.");
+                this.items.CopyTo(array, arrayIndex);
             }
 
             int System.Collections.Generic.ICollection<T2>.Count
@@ -558,7 +557,7 @@ namespace Telremex.Collections.Security
 
             void System.Collections.Generic.ICollection<T2>.CopyTo(T2[] array, int arrayIndex)
             {
-                throw new NotSupportedException("As protected collection, you cannot modify items in the collection.");
+                this.items.CopyTo(array, arrayIndex);
             }
 
             int System.Collections.Generic.ICollection<T2>.Count
