@@ -63,6 +63,20 @@ namespace Telremex.Tests
         }
 
         [Fact]
+        public void DictionaryAccessControl_ValuesFollowAValueSetThroughTheIndexer()
+        {
+            var dictionary = new DictionaryAccessControl<string, int>(CollectionAccess.Read | CollectionAccess.Change);
+            dictionary.Add("a", 1);
+            dictionary.Add("b", 2);
+            dictionary.Lock();
+
+            dictionary["b"] = 20;
+
+            Assert.Equal(20, dictionary["b"]);
+            Assert.Equal(new[] { 1, 20 }, dictionary.Values.Select(v => v).ToArray());
+        }
+
+        [Fact]
         public void MD5_EncryptToString_GivesTheKnownDigest()
         {
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", new MD5().EncryptToString("abc"));

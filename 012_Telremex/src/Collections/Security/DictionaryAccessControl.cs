@@ -220,6 +220,12 @@ namespace Telremex.Collections.Security
                     throw new IndexOutOfRangeException("The specified key does not exist.");
 
                 item.Value = value;
+
+                // The entry is changed in place, which raises no change event, so the value view
+                // is set here at the entry's index.
+                int index = items.IndexOf(item);
+                values.RemoveProtectedValue(index);
+                values.InsertProtectedValue(index, value);
             }
         }
 
