@@ -77,6 +77,20 @@ namespace Telremex.Tests
         }
 
         [Fact]
+        public void DictionaryAccessControl_AddingAKeyTwiceThrowsAndKeepsTheFirstEntry()
+        {
+            var dictionary = new DictionaryAccessControl<string, int>(CollectionAccess.Read);
+            dictionary.Add("a", 1);
+
+            Assert.Throws<ArgumentException>(() => dictionary.Add("a", 2));
+
+            Assert.Equal(1, dictionary.Count);
+            Assert.Equal(1, dictionary["a"]);
+            Assert.True(dictionary.Remove("a"));
+            Assert.False(dictionary.ContainsKey("a"));
+        }
+
+        [Fact]
         public void MD5_EncryptToString_GivesTheKnownDigest()
         {
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", new MD5().EncryptToString("abc"));

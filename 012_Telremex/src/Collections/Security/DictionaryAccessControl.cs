@@ -295,6 +295,9 @@ namespace Telremex.Collections.Security
             if (HasAccess(CollectionAccess.Add) == false)
                 throw new AccessViolationException("This operation requires Add accesss.");
 
+            if (FindItem(item.Key) != null)
+                throw new ArgumentException("The specified key already exists.", "item");
+
             UpdateItemAccess(ref item);
             items.Add(item);
         }
