@@ -105,7 +105,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                         _parent._properties.Remove(_propertyName);
                     }
                     _parent = value;
-                    if (_parent != null && !string.IsNullOrEmpty(_propertyName))
+                    if (_parent != null && !string.IsNullOrEmpty(_propertyName) && !_parent._properties.ContainsKey(_propertyName))
                     {
                         _parent._properties.Add(_propertyName, this);
                     }

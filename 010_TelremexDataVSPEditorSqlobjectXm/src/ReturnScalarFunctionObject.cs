@@ -83,7 +83,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml {
                     if  (oldFunction != null && !string.IsNullOrEmpty(propertyName) && oldFunction._properties.ContainsKey(propertyName))
                         oldFunction._properties.Remove(propertyName);
                     base.Function = value;
-                    if  (value != null && !string.IsNullOrEmpty(propertyName))
+                    if  (value != null && !string.IsNullOrEmpty(propertyName) && !value._properties.ContainsKey(propertyName))
                         value._properties.Add(propertyName, this);
                 }
             }

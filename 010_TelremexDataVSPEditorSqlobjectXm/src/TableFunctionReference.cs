@@ -119,7 +119,7 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     }
                     else
                     {
-                        if (!string.IsNullOrEmpty(this.propertyName))
+                        if (!string.IsNullOrEmpty(this.propertyName) && !value._properties.ContainsKey(this.propertyName))
                         {
                             value._properties.Add(this.propertyName, this);
                         }

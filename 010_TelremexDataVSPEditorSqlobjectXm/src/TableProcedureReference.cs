@@ -154,11 +154,11 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml
                     }
                     else
                     {
-                        if (!string.IsNullOrEmpty(this.PropertyName))
+                        if (!string.IsNullOrEmpty(this.PropertyName) && !value._properties.ContainsKey(this.PropertyName))
                         {
                             // Register under the current name only after base.Procedure holds the
-                            // new owner. The checks above ensure this Add never meets a duplicate
-                            // key held by another result.
+                            // new owner. The checks above ensure any key already there is this
+                            // result itself, which stays as it is.
                             value._properties.Add(this.PropertyName, this);
                         }
 

@@ -262,6 +262,39 @@ namespace Telremex.Data.VSPEditor.SqlobjectXml.Tests
         }
 
         [Fact]
+        public void PropertyAlreadyListedUnderItsNameAttachesToItsNewOwner()
+        {
+            DataObjectGroup group = NewModel().SqlDataObjects.Find("Shop");
+            FunctionObject total = group.Functions.Find("OrderTotal");
+            ProcedureObject query = group.Procedures.Find("OrderQuery");
+            TableObject customer = group.Tables.Find("Customer");
+
+            // The owner's check lets an entry that is the object itself pass.
+            TableFunctionReference returned = new TableFunctionReference { PropertyName = "Rows" };
+            total._properties.Add("Rows", returned);
+            total.Return = returned;
+            Assert.Same(total, returned.Function);
+            Assert.Same(returned, total._properties["Rows"]);
+
+            ReturnScalarFunctionObject scalar = new ReturnScalarFunctionObject();
+            total._properties.Add("Return", scalar);
+            total.Return = scalar;
+            Assert.Same(total, scalar.Function);
+            Assert.False(total._properties.ContainsKey("Rows"));
+
+            TableProcedureReference result = new TableProcedureReference { PropertyName = "Orders" };
+            query._properties.Add("Orders", result);
+            query.Result = result;
+            Assert.Same(query, result.Procedure);
+
+            ColumnObject email = new ColumnObject { PropertyName = "Email" };
+            customer._properties.Add("Email", email);
+            customer.Columns.Add(email);
+            Assert.Same(customer, email.OwnerTableObject);
+            Assert.Same(email, customer._properties["Email"]);
+        }
+
+        [Fact]
         public void TableReferenceLooksItsTypeUpInANewNamespace()
         {
             TelremexData data = NewModel();
