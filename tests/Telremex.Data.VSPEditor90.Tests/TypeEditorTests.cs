@@ -117,6 +117,38 @@ namespace Telremex.Data.VSPEditor90.Tests
 		}
 
 		[Fact]
+		public void UserRelationKeepsItsColumnPairsWhenTheirDialogWasNotUsed()
+		{
+			TelremexData data = new TelremexData();
+			data.SqlDataObjects = new DataObjectGroupList();
+			DataObjectGroup group = new DataObjectGroup("Shop");
+			group.Tables = new TableObjectList();
+			data.SqlDataObjects.Add(group);
+			AddTable(group, "Customer");
+			TableObject order = AddTable(group, "Order");
+			order.Relations = new RelationObjectList();
+			UserRelationObject relation = new UserRelationObject();
+			relation.PropertyName = "Buyer";
+			order.Relations.Add(relation);
+			relation.TableObjectReference = new TableObjectReference();
+			ColumnObjectPairList pairs = new ColumnObjectPairList(relation);
+			pairs.Add(new ColumnPair(relation, "Id", "CustomerId"));
+			relation.ColumnPairs = pairs;
+
+			using (EntityEditorForm2 form = new EntityEditorForm2(relation))
+			{
+				form.Show();
+				SmallAccordionTreeView tree = FindControl<SmallAccordion>(form).TreeView;
+				tree.SelectedNode = tree.Nodes[0].Nodes[0];
+				form.Controls.Find("btnOk", true).OfType<Button>().Single().PerformClick();
+
+				Assert.Equal(DialogResult.OK, form.DialogResult);
+				Assert.Same(pairs, relation.ColumnPairs);
+				Assert.Equal("CustomerId", relation.ColumnPairs.Single().DependantColumn);
+			}
+		}
+
+		[Fact]
 		public void FunctionReturnEditorOpensItsFormThroughTheServiceThePackageOffers()
 		{
 			FunctionObject function = new FunctionObject();

@@ -606,8 +606,8 @@ namespace Telremex.Data.VSPEditor.Controls.TypeEditors
             }
 
             // Column pairs are written back only when OK is pressed. If the menu was never
-            // confirmed, _columnPairs is still null and null is assigned.
-            if (RelationObject is SqlobjectXml.UserRelationObject)
+            // confirmed, _columnPairs is still null and the relation keeps its pairs.
+            if (RelationObject is SqlobjectXml.UserRelationObject && _columnPairs != null)
             {
                 ((SqlobjectXml.UserRelationObject)RelationObject).ColumnPairs = _columnPairs;
             }

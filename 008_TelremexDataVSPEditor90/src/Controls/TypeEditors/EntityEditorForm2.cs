@@ -448,9 +448,9 @@ namespace Telremex.Data.VSPEditor90.Controls.TypeEditors
                 _typeName = table.TypeName;
             }
 
-            // Only user relations take the column pairs; the value is null when the column dialog
-            // was never confirmed.
-            if (RelationObject is UserRelationObject)
+            // Only user relations take the column pairs, and only when the column dialog was
+            // confirmed; otherwise the relation keeps its pairs.
+            if (RelationObject is UserRelationObject && _columnPairs != null)
             {
                 ((UserRelationObject)RelationObject).ColumnPairs = _columnPairs;
             }
