@@ -67,6 +67,19 @@ namespace Telremex.Data.OracleClient.Tests
         }
 
         [Fact]
+        public void AllColumns()
+        {
+            Order o = new Order();
+            Customer c = new Customer();
+            OracleSelectFrom select = (OracleSelectFrom)OracleDataFactory.Instance.CreateSelectFrom(o);
+            select.Tables.CrossJoin(c);
+            select.Columns.All();
+            Assert.Equal("SELECT \"T\".\"ID\" AS \"T_ID#\",\"T\".\"CUSTOMERID\" AS \"T_CUSTOMERID#\",\"T\".\"AMOUNT\" AS \"T_AMOUNT#\","
+                + "\"T\".\"ID\" AS \"T_ID#\",\"T\".\"NAME\" AS \"T_NAME#\" FROM \"ORDERS\" \"T\" CROSS JOIN \"CUSTOMERS\" \"T\"",
+                SqlRecorder.Build(select).Shape);
+        }
+
+        [Fact]
         public void InsertUpdateDeleteWithWhere()
         {
             Order o = new Order();

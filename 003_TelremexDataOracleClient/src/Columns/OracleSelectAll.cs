@@ -43,7 +43,7 @@ namespace Telremex.Data.OracleClient.Columns
 		/// <param name="table">当前字段的父表对象。</param>
 		/// <param name="container">SQL容器。</param>
 		internal OracleSelectAll(OracleSelectTable table, ISqlContainer container)
-			: base(new Column("*", System.Data.DbType.Object, table.DataSchema), table, container)
+			: base(new Column("*", System.Data.DbType.Object), table, container)
 		{
 			this.RebuildColumnCollections();
 		}
