@@ -152,6 +152,9 @@ namespace Telremex.Data.OracleClient
             }
             // The created object adds itself through the parent reference.
             new OracleSelectAll(table, this);
+            // Gathering the columns above ends the "all columns" mode; with no table form it stays
+            // on, so tables added later get all their columns.
+            this.isAll = tableForm == null;
         }
 
         public void AddRange(Column[] columns)
@@ -490,8 +493,8 @@ namespace Telremex.Data.OracleClient
                 if (this.isAll)
                 {
                     // Only while "all columns" is active do newly added tables contribute their
-                    // columns; AddRange skips columns already present and then clears isAll, so
-                    // the flag does not survive this call.
+                    // columns; AddRange skips columns already present and clears isAll, so it is
+                    // set again for the tables added later.
                     foreach (KeyValuePair<object, OracleSelectTableCollection.SelectTableValue> item in e.NewItems)
                     {
                         if (item.Value.Table != null)
@@ -499,6 +502,7 @@ namespace Telremex.Data.OracleClient
                             this.AddRange(item.Value.Table.Columns.Schema);
                         }
                     }
+                    this.isAll = true;
                 }
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)

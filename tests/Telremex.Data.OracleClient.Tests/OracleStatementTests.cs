@@ -77,6 +77,19 @@ namespace Telremex.Data.OracleClient.Tests
             Assert.Equal("SELECT \"T\".\"ID\" AS \"T_ID#\",\"T\".\"CUSTOMERID\" AS \"T_CUSTOMERID#\",\"T\".\"AMOUNT\" AS \"T_AMOUNT#\","
                 + "\"T\".\"ID\" AS \"T_ID#\",\"T\".\"NAME\" AS \"T_NAME#\" FROM \"ORDERS\" \"T\" CROSS JOIN \"CUSTOMERS\" \"T\"",
                 SqlRecorder.Build(select).Shape);
+
+            // Tables added one after another, after All(), each bring all their columns.
+            Order m = new Order();
+            Customer first = new Customer();
+            Customer second = new Customer();
+            select = (OracleSelectFrom)OracleDataFactory.Instance.CreateSelectFrom(m);
+            select.Columns.All();
+            select.Tables.CrossJoin(first);
+            select.Tables.CrossJoin(second);
+            Assert.Equal("SELECT \"T\".\"ID\" AS \"T_ID#\",\"T\".\"CUSTOMERID\" AS \"T_CUSTOMERID#\",\"T\".\"AMOUNT\" AS \"T_AMOUNT#\","
+                + "\"T\".\"ID\" AS \"T_ID#\",\"T\".\"NAME\" AS \"T_NAME#\",\"T\".\"ID\" AS \"T_ID#\",\"T\".\"NAME\" AS \"T_NAME#\" "
+                + "FROM \"ORDERS\" \"T\" CROSS JOIN \"CUSTOMERS\" \"T\" CROSS JOIN \"CUSTOMERS\" \"T\"",
+                SqlRecorder.Build(select).Shape);
         }
 
         [Fact]
