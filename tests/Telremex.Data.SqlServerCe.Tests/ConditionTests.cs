@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using Telremex.Data;
 using Telremex.Data.Common;
+using Telremex.Data.SqlServerCe.Common;
 using Xunit;
 
 namespace Telremex.Data.SqlServerCe.Tests
@@ -42,6 +43,26 @@ namespace Telremex.Data.SqlServerCe.Tests
 					ids[i] = Convert.ToString(view.Rows[i][order.Id]);
 				}
 				Assert.Equal(expectedIds, string.Join(",", ids));
+			}
+		}
+
+		/// <summary>
+		/// A value wrapped in SqlValue, given before any parameter is built, is bound like a plain one.
+		/// </summary>
+		[Fact]
+		public void Where_TakesAWrappedValue()
+		{
+			using (TestDatabase db = new TestDatabase())
+			{
+				Order order = new Order();
+				SqlCeSelectFrom select = new SqlCeSelectFrom(order, SqlServerCeVersion.SSCE3_5, db.ConnectionString);
+				select.Column(order.Id);
+				select.Where.Compare(order.Id, ComparisonOperator.Equal, new SqlValue(4));
+
+				DataView view = select.Execute();
+
+				Assert.Equal(1, view.Rows.Count);
+				Assert.Equal(4, Convert.ToInt32(view.Rows[0][order.Id]));
 			}
 		}
 

@@ -114,11 +114,18 @@ namespace Telremex.Data.SqlServerCe.Common
 		protected override void SetValue( Object value )
 		{
 			// A wrapped SqlValue is unwrapped and pushed straight into the current parameter, with
-			// null sent as DBNull.
+			// null sent as DBNull; before a parameter is built, Changed is raised to build one.
 			if( value is SqlValue )
 			{
 				this._value = (( SqlValue )value).Value;
-				this.sqlParameter.Value = ( this.Value == null ) ? DBNull.Value : ( Object )this.Value;
+				if( this.sqlParameter != null )
+				{
+					this.sqlParameter.Value = ( this.Value == null ) ? DBNull.Value : ( Object )this.Value;
+				}
+				else
+				{
+					this.Changed = true;
+				}
 			}
 			else if( this._value != value )
 			{
