@@ -31,6 +31,19 @@ namespace Telremex.Data.OracleClient.Tests
         }
 
         [Fact]
+        public void WhereTakesTheValueOfAValueComponent()
+        {
+            Order o = new Order();
+            OracleSelectFrom select = (OracleSelectFrom)OracleDataFactory.Instance.CreateSelectFrom(o);
+            select.Columns.Add(o.Id);
+            select.Where.Compare(o.Amount, ComparisonOperator.Greater, new OracleValueComponent(Oracle.DataAccess.Client.OracleDbType.Decimal, 100m, null));
+
+            SqlRecorder r = SqlRecorder.Build(select);
+            Assert.Equal("SELECT \"T\".\"ID\" AS \"T_ID#\" FROM \"ORDERS\" \"T\" WHERE \"T\".\"AMOUNT\" > :p", r.Shape);
+            r.AssertParameters(100m);
+        }
+
+        [Fact]
         public void OrderByScalarFunctionNamesTheSelectListAlias()
         {
             Order o = new Order();

@@ -186,14 +186,21 @@ namespace Telremex.Data.OracleClient.Common
         /// <param name="value">参数值。</param>
         protected override void SetValue(object value)
         {
-            // Copying from another ValueComponent writes straight into the existing
-            // OracleParameter and does not set Changed, so the statement is reused;
-            // oracleParameter must already exist, meaning ComponentSqlBuilder has run.
+            // Copying from another ValueComponent writes straight into an existing
+            // OracleParameter and does not set Changed, so the statement is reused; before
+            // ComponentSqlBuilder has made one, Changed is set so that it is built.
             if (value is ValueComponent)
             {
                 this._value = ((ValueComponent)value).Value;
-                this.oracleParameter.Value
-                    = base.Value == null ? DBNull.Value : base.Value;
+                if (this.oracleParameter != null)
+                {
+                    this.oracleParameter.Value
+                        = base.Value == null ? DBNull.Value : base.Value;
+                }
+                else
+                {
+                    base.Changed = true;
+                }
             }
             else if (this._value != value)
             {
