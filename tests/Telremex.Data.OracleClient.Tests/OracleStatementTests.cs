@@ -187,6 +187,21 @@ namespace Telremex.Data.OracleClient.Tests
             r = SqlRecorder.Build(hypothetical);
             Assert.Equal("RANK((:p)) WITHIN GROUP ( ORDER BY \"T\".\"AMOUNT\" ASC ) AS \"RANK.RANK#\"", r.Shape);
             r.AssertParameters(500m);
+
+            // Built in the OVER form first, then switched to WITHIN GROUP: the OVER text goes.
+            denseRank = new OracleDenseRankFunction(select.Tables, null, 500m);
+            denseRank.Over.Order.By(m.Amount, SortOrder.Ascending);
+            r = SqlRecorder.Build(denseRank);
+            denseRank.WithinGroup.Order.By(m.Amount, SortOrder.Ascending);
+            Assert.True(((ISqlComponent)denseRank).SqlBuilder());
+            Assert.Equal("DENSE_RANK((:p)) WITHIN GROUP ( ORDER BY \"T\".\"AMOUNT\" ASC ) AS \"DENSE_RANK.DENSE_RANK#\"", r.Shape);
+            hypothetical = new OracleRankFunction(select.Tables, null, 500m);
+            hypothetical.Over.Order.By(m.Amount, SortOrder.Ascending);
+            r = SqlRecorder.Build(hypothetical);
+            hypothetical.WithinGroup.Order.By(m.Amount, SortOrder.Ascending);
+            Assert.True(((ISqlComponent)hypothetical).SqlBuilder());
+            Assert.Equal("RANK((:p)) WITHIN GROUP ( ORDER BY \"T\".\"AMOUNT\" ASC ) AS \"RANK.RANK#\"", r.Shape);
+            r.AssertParameters(500m);
         }
 
         [Fact]

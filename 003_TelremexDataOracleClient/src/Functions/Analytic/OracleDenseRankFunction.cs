@@ -83,8 +83,10 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
             if (component is OracleWithinGroup)
             {
                 // The WITHIN GROUP and OVER by-expression forms exclude each other, so adding a
-                // group drops any by-expressions first.
+                // group drops any by-expressions first, with the SQL and parameters they had
+                // registered.
                 RemoveComponent(this._overComponent);
+                _overCommand.Clear();
                 if (component == _parameterCollectionComponent)
                 {
                     // When the same group is added again, it is only re-sited if it has no site or

@@ -87,8 +87,10 @@ namespace Telremex.Data.OracleClient.Functions.Analytic
 			}
 			else if (component is OracleWithinGroup)
 			{
-				// Adding WITHIN GROUP removes any OVER first, for the same reason.
+				// Adding WITHIN GROUP removes any OVER first, for the same reason, with the SQL and
+				// parameters cached from it.
 				RemoveComponent(_overComponent);
+				_overCommand.Clear();
 
 				if (component != _group)
 				{
