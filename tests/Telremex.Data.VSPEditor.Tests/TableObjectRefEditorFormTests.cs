@@ -46,6 +46,9 @@ namespace Telremex.Data.VSPEditor.Tests
 			relation.PropertyName = "Buyer";
 			order.Relations.Add(relation);
 			relation.TableObjectReference = new TableObjectReference();
+			ColumnObjectPairList pairs = new ColumnObjectPairList(relation);
+			pairs.Add(new ColumnPair(relation, "Id", "ProductId"));
+			relation.ColumnPairs = pairs;
 
 			using (TableObjectRefEditorForm form = new TableObjectRefEditorForm(relation))
 			{
@@ -62,38 +65,9 @@ namespace Telremex.Data.VSPEditor.Tests
 				Assert.Equal(DialogResult.OK, form.DialogResult);
 				Assert.Equal("Shop", form.Namespace);
 				Assert.Equal("Product", form.TypeName);
-			}
-		}
-
-		[Fact]
-		public void UserRelationKeepsItsColumnPairsWhenTheirMenuWasNotUsed()
-		{
-			TelremexData data = new TelremexData();
-			data.SqlDataObjects = new DataObjectGroupList();
-			DataObjectGroup group = new DataObjectGroup("Shop");
-			group.Tables = new TableObjectList();
-			data.SqlDataObjects.Add(group);
-			AddTable(group, "Customer");
-			TableObject order = AddTable(group, "Order");
-			order.Relations = new RelationObjectList();
-			UserRelationObject relation = new UserRelationObject();
-			relation.PropertyName = "Buyer";
-			order.Relations.Add(relation);
-			relation.TableObjectReference = new TableObjectReference();
-			ColumnObjectPairList pairs = new ColumnObjectPairList(relation);
-			pairs.Add(new ColumnPair(relation, "Id", "CustomerId"));
-			relation.ColumnPairs = pairs;
-
-			using (TableObjectRefEditorForm form = new TableObjectRefEditorForm(relation))
-			{
-				form.Show();
-				SmallAccordionTreeView tree = FindControl<SmallAccordion>(form).TreeView;
-				tree.SelectedNode = tree.Nodes[0].Nodes[0];
-				form.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
-
-				Assert.Equal(DialogResult.OK, form.DialogResult);
+				// The column-pair menu was not used, so the relation keeps its pairs.
 				Assert.Same(pairs, relation.ColumnPairs);
-				Assert.Equal("CustomerId", relation.ColumnPairs.Single().DependantColumn);
+				Assert.Equal("ProductId", relation.ColumnPairs.Single().DependantColumn);
 			}
 		}
 	}
